@@ -1,0 +1,67 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace BridaNia.MetaModel.CompoundKeys
+{
+    /// <summary>
+    /// CompoundKey that represents the object root (not to be confused with eSpace-level objects)
+    /// 
+    /// Example: "/"
+    /// Serialized form: "/"
+    /// </summary>
+    [Serializable]
+    public sealed class RootCompoundKey : CompoundKey
+    {
+        /// <summary>
+        /// Only to be used for serialization/deserialization purposes
+        /// </summary>
+        [JsonConstructor]
+        private RootCompoundKey()
+        {
+        }
+
+        public override void Accept(ICompoundKeyVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
+        public override void SerializeToString(StringBuilder buffer, Action<StringBuilder, CompoundKeyPart> encoder)
+        {
+            buffer.Append(PathSeparator);
+        }
+
+        /// <summary>
+        /// Singleton instance
+        /// </summary>
+        public static readonly RootCompoundKey Instance = new RootCompoundKey();
+
+        /// <summary>
+        /// Identity hash is consistent with Equals, because Instance is the only object the private
+        /// constructor creates here.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return RuntimeHelpers.GetHashCode(this);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as ICompoundKey;
+            if (other == null)
+            {
+                return false;
+            }
+
+            return this.Equals(other);
+        }
+
+        public override bool Equals(ICompoundKey other)
+        {
+            // Any RootCompoundKey is equal to any other, including one built by deserialization
+            // rather than Instance.
+            return other is RootCompoundKey;
+        }
+    }
+}

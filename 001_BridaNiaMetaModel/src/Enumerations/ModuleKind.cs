@@ -1,0 +1,11 @@
+namespace BridaNia.MetaModel.Enumerations
+{
+    /// <summary>
+    /// No explicit values, so reordering members changes their underlying numbers.
+    /// </summary>
+    public enum ModuleKind
+    {
+        Espace,
+        Extension
+    }
+}

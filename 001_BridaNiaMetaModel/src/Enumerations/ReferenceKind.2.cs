@@ -1,0 +1,15 @@
+namespace BridaNia.MetaModel.Enumerations
+{
+    using BridaNia.FrameworkExtensions;
+
+    /// <summary>
+    /// Display text comes from ReferenceKindExtensions.DisplayName; eSpace is 0 and is the default.
+    /// </summary>
+    [DisplayNameMethod(typeof(ReferenceKindExtensions), nameof(ReferenceKindExtensions.DisplayName))]
+    public enum ReferenceKind
+    {
+        eSpace,
+        Extension,
+        Unknown,
+    }
+}

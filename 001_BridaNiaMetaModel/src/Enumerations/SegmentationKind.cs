@@ -1,0 +1,20 @@
+namespace BridaNia.MetaModel.Enumerations
+{
+    using BridaNia.FrameworkExtensions;
+
+    /// <summary>
+    /// Unknown sits in the middle at value 3, so the default value is WebResponsive, not Unknown.
+    /// </summary>
+    [DisplayNameMethod(typeof(SegmentationKindExtensions), nameof(SegmentationKindExtensions.DisplayName))]
+    public enum SegmentationKind
+    {
+        WebResponsive,
+        Mobile,
+        Service,
+        Unknown,
+        CrossDevice,
+        MobileLibrary,
+        ReactiveLibrary,
+        WebResponsiveLibrary
+    }
+}

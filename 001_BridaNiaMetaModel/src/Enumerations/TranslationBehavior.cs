@@ -1,0 +1,15 @@
+namespace BridaNia.MetaModel.Enumerations
+{
+    using BridaNia.FrameworkExtensions;
+
+    /// <summary>
+    /// Undefined is 0, so an unset behavior is neither Translate nor DontTranslate.
+    /// </summary>
+    [DisplayNameMethod(typeof(TranslationBehaviorExtensions), nameof(TranslationBehaviorExtensions.DisplayName))]
+    public enum TranslationBehavior
+    {
+        Undefined,
+        Translate,
+        DontTranslate
+    }
+}

@@ -1,0 +1,15 @@
+namespace BridaNia.MetaModel.ModelFeatures
+{
+    /// <summary>
+    /// Undefined is 0 and is the default, distinct from every lifecycle stage.
+    /// </summary>
+    public enum ModelFeatureStatus
+    {
+        Undefined,
+        Removed,
+        InDevelopment,
+        EarlyAccess,
+        Preview,
+        Stable
+    }
+}

@@ -1,0 +1,13 @@
+namespace ServiceStudio.Commands {
+    using ServiceStudio.Model.PropertyDescriptors;
+
+    /// <summary>
+    /// RealPropertyDescriptor and PropertyDescriptor may differ when the shown property stands for
+    /// another one.
+    /// </summary>
+    public interface IPropertyCommandTarget : ICommandTarget
+    {
+        PropertyDescriptor RealPropertyDescriptor { get; }
+        PropertyDescriptor PropertyDescriptor { get; }
+    }
+}

@@ -1,0 +1,110 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Commands.LegacyIntelliWarp
+{
+    /// <summary>
+    /// Template lookup by name for a theme, and registration of action references for template
+    /// items.
+    /// </summary>
+    public interface ILegacyIntelliWarp
+    {
+        string GetTemplateString(string name, ITheme theme);
+
+        void AddActionReference(LegacyIntelliWarpTemplateItem item);
+    }
+
+    /// <summary>
+    /// Names of template placeholders. The strings must match the placeholders used in the
+    /// templates.
+    /// </summary>
+    public static class LegacyIntelliWarpConstants
+    {
+        public const string HeaderPlaceholder = "Header";
+        public const string MenuPlaceholder = "Menu";
+        public const string TitlePlaceholder = "Title";
+        public const string ActionsPlaceholder = "Actions";
+        public const string MainContentPlaceholder = "MainContent";
+        public const string FooterPlaceholder = "Footer";
+    }
+
+
+    /// <summary>
+    /// Content snippets inserted into templates.
+    /// </summary>
+    public enum LegacyIntelliWarpContentSnippets
+    {
+        ChangePicture,
+        SubMenuEntry,
+        MenuEntry,
+        MenuEntryDropDown,
+        ListSnippet,
+        DetailList,
+        ExportToExcelForActionsPlaceholder,
+        ExportToExcelInInlineActions
+    }
+
+    /// <summary>
+    /// Template items that can be referenced. Members are referred to by name, so renaming one
+    /// changes which item is meant.
+    /// </summary>
+    public enum LegacyIntelliWarpTemplateItem
+    {
+	    AutoComplete,
+	    AutoCompleteGetIdentifier,
+	    BooleanStructure,
+	    CellMergeRight,
+	    ContainerRound,
+	    DatePrettyFormat,
+	    DateTimePrettyFormat,
+	    DropDownMenu,
+	    FeedbackMessage,
+	    GetApplicationNameAction,
+	    InputCalendar,
+	    InputSetPrompt,
+	    LastModified,
+	    ListBulkSelect,
+	    ListCounter,
+	    ListNavigation,
+	    ListNavigationResetStartIndexAction,
+	    ListSortColumn,
+	    ListSortColumnGetOrderByAction,
+	    MenuGetStyle,
+	    MenuHighlightActive,
+	    MobileScripts,
+	    PopupEditor,
+	    PopupInfoBalloon,
+	    PopupUpload,
+	    PopupUploadGetFile,
+	    UploadFileStructure,
+	    RecentItems,
+	    RecentItemAddAction,
+	    RecentItemRemoveAction,
+	    JQueryUI,
+
+	    AreaChart,
+	    BarChart,
+	    ColumnChart,
+	    LineChart,
+	    PieChart,
+	    HighCharts,
+	    OSHighCharts,
+	    BarColumnChartHighCharts,
+	    LineAreaChartHighCharts,
+	    PieChartHighCharts,
+	    LondonTheme,
+	    LondonFixedTheme,
+        User_Login,
+
+	    Regex_Replace
+    }
+
+    /// <summary>
+    /// Whether the operation creates elements or changes existing ones.
+    /// </summary>
+    public enum LegacyIntelliWarpOperationType
+    {
+        Create,
+        Change
+    }
+}

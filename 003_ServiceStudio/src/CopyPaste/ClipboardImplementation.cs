@@ -1,0 +1,19 @@
+using BridaNia.Internal.Db;
+using ServiceStudio.Commands;
+using ServiceStudio.Commands.RecommendedActions;
+using ServiceStudio.Model;
+using ServiceStudio.PropertyEditors.TextResources;
+using ServiceStudio.Framework.DependencyInjection;
+
+namespace ServiceStudio.CopyPaste
+{
+    /// <summary>
+    /// Unknown is the default value. The other two name the clipboard mechanism in use.
+    /// </summary>
+    public enum ClipboardImplementation
+    {
+        Unknown,
+        Legacy,
+        SystemTracked
+    }
+}

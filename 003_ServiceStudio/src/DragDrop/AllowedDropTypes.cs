@@ -1,0 +1,62 @@
+using ServiceStudio.Model;
+using System;
+
+namespace ServiceStudio.DragDrop
+{
+    /// <summary>
+    /// Bit flags, so values combine. All is 7, which is 1 | 2 | 4.
+    /// </summary>
+    [Flags]
+    public enum AllowedDropTypes
+    {
+        None = 0,
+        MoveOrOpen = 1,
+        CopyOrCreate = 2,
+        LinkCreateOrLinkUpdate = 4,
+        All = 7
+    }
+
+    /// <summary>
+    /// Continue lets the next handler try; Forbidden refuses the drop.
+    /// </summary>
+    public enum DropHandleType
+    {
+        Handled,
+        Continue,
+        Forbidden
+    }
+
+    /// <summary>
+    /// Plain values, not flags. Any is 7, which overlaps numerically with AllowedDropTypes.All.
+    /// </summary>
+    public enum DropType
+    {
+        Open = 0,
+        Move = 1,
+        Copy = 2,
+        Create = 3,
+        LinkCreate = 4,
+        LinkUpdate = 5,
+        Replace = 6,
+        Any = 7
+    }
+
+    /// <summary>
+    /// Handlers are picked by the types of the target and of the relative location.
+    /// </summary>
+    public interface IDropHandler
+    {
+        Type DropTargetType { get; }
+        Type DropTargetRelativeLocationType { get; }
+        DropResult Handle(IDropTarget dropTarget, DropTargetRelativeLocation dropTargetRelativeLocation, DropParameters dropParameters);
+    }
+
+    /// <summary>
+    /// IsBelowAllSiblingWidgets reports whether the drop falls after every sibling.
+    /// </summary>
+    public interface IDropLocationExtraInfo
+    {
+        bool IsBefore(Model.Interfaces.ICompositeWidgetCell cell);
+        bool IsBelowAllSiblingWidgets { get; }
+    }
+}

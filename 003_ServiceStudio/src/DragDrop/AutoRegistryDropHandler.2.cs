@@ -1,0 +1,15 @@
+using ServiceStudio.Errors;
+using ServiceStudio.Model.Implementation;
+using ServiceStudio.Model.Interfaces;
+
+namespace ServiceStudio.DragDrop
+{
+    /// <summary>
+    /// The self-referencing constraint ties each handler to its own registry entry, and new() lets
+    /// the registry create it.
+    /// </summary>
+    public abstract class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler
+        where ConcreteDropHandler : AutoRegistryDropHandler<ConcreteDropHandler>, new()
+    {
+    }
+}

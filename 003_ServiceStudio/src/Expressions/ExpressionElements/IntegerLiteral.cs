@@ -1,0 +1,111 @@
+using BridaNia.Model.Expressions;
+using ServiceStudio.Expressions.Visitors;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Undo;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.Model.API;
+using BridaNia.Model.Types;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Expressions.ExpressionElements
+{
+    /// <summary>
+    /// Integer literal whose text value reads back as an int or a long depending on its resolved
+    /// type.
+    /// </summary>
+    public sealed class IntegerLiteral : Literal
+    {
+        internal override VisitorResult CallOnEnterOfVisitor(ExpressionElementVisitor visitor)
+        {
+            return visitor.OnEnter(this);
+        }
+
+        internal override void CallOnExitOfVisitor(ExpressionElementVisitor visitor)
+        {
+            visitor.OnExit(this);
+        }
+
+        internal IntegerLiteral(ParsedExpression ownerExpression)
+            : base(ownerExpression)
+        { }
+
+        public IntegerLiteral(ParsedExpression ownerExpression, string value)
+            : base(ownerExpression, value)
+        { }
+
+        /// <summary>
+        /// The number is formatted with the shared integer format provider, so the stored text does
+        /// not depend on the current culture.
+        /// </summary>
+        public IntegerLiteral(ParsedExpression ownerExpression, long value)
+            : base(ownerExpression, value.ToString(Constants.IntegerFormatProvider))
+        { }
+
+        public IntegerLiteral(IUndoDeserializer reader)
+            : base(reader)
+        { }
+        
+        public override string TagName => "Integer";
+
+        /// <summary>
+        /// Cloning copies the stored text, not the parsed number, so the original spelling
+        /// survives.
+        /// </summary>
+        public override ExpressionElement CreateClone(ParsedExpression newOwnerExpression, Func<IReferer, AbstractObject, AbstractObject> mapper)
+        {
+            return new IntegerLiteral(newOwnerExpression, Value).SetFormatting(FormattingBefore, FormattingAfter);
+        }
+
+        /// <summary>
+        /// Any underlying type other than Integer, including a long, is read as a long literal.
+        /// </summary>
+        public override object ActualValue => Type.UnderlyingType == TypeKind.Integer ?
+            this.AsIntegerLiteral() : this.AsLongLiteral();
+
+        /// <summary>
+        /// Unlike ActualValue, this tolerates a null Type and falls back to the long form; the
+        /// casts rely on ActualValue boxing int or long to match.
+        /// </summary>
+        internal override IExpressionElement AsModelAPIExpressionElement =>
+            Type?.UnderlyingType == TypeKind.Integer
+                ? new IntLiteral(this, (int)ActualValue)
+                : (IExpressionElement)new LongLiteral(this, (long) ActualValue);
+
+        /// <summary>
+        /// Leaf adapter exposing the value to the model API; it has no children.
+        /// </summary>
+        class IntLiteral : IIntegerLiteral
+        {
+            public ITypeSignature Type { get; }
+
+            public IEnumerable<IExpressionElement> Children => Enumerable.Empty<IExpressionElement>();
+
+            public int Value { get; }
+
+            public IntLiteral(IntegerLiteral literal, int value)
+            {
+                Type = literal.Type?.Type;
+                Value = value;
+            }
+        }
+
+        class LongLiteral : ILongLiteral
+        {
+            public ITypeSignature Type { get; }
+
+            public IEnumerable<IExpressionElement> Children => Enumerable.Empty<IExpressionElement>();
+
+            public long Value { get; }
+
+            public LongLiteral(IntegerLiteral literal, long value)
+            {
+                Type = literal.Type?.Type;
+                Value = value;
+            }
+        }
+    }
+}

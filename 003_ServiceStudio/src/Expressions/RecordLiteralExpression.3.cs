@@ -1,0 +1,705 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Import;
+using ServiceStudio.Merge;
+using ServiceStudio.Merge.LCS;
+using ServiceStudio.Model;
+using ServiceStudio.Model.EntityActions;
+using ServiceStudio.Model.GenericTypes;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using IExpression = BridaNia.Model.IExpression;
+using CollectionMetadata = ServiceStudio.Model.CollectionMetadata;
+
+namespace ServiceStudio.Expressions
+{
+    public sealed class RecordLiteralExpression : AbstractObjectExpression, IParent<RecordLiteralField>
+    {
+        public RecordLiteralExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
+            : base(parent, associatedProperty)
+        {
+            _fields = Collections.EmptySequence<RecordLiteralField>();
+        }
+
+        public override string GetText()
+        {
+            // Fields with no value and fields no longer bound to an attribute are left out; with
+            // no fields shown the text is "{  }".
+            return "{ " + Fields.Where(f => f.Value != null && !f.IsUnused).Select(f => f.ToString()).StrCat(", ") + " }";
+        }        
+
+
+        // 'IgnoreAttribute' condition checks if given Record Attribute belongs to Create Entity and if it's Auto number - in that case we need to ignore such attribute
+        private bool IgnoreAttribute(AbstractAttribute attr)
+        {
+            if (FeaturesProvider.Values.FixIdAttributeInEntityActions)
+            {
+                // With the feature on, this looks up the nearest ancestor execute action and skips
+                // an attribute only when it is the entity's identifier, that identifier is marked
+                // as identity auto-number, and the action is a Create Entity.
+                return this.FindParent<AbstractExecuteAction>()?.Action is CreateEntity createEntity && createEntity.Parent?.GetIdentifier() is AbstractEntityAttribute id && ReferenceEquals(id, attr) &&
+                       id.IsAutoNumber == AutoNumber.MarkedAsIdentity;
+            }
+
+            // Without the feature, only the shape field -> parent -> Argument -> execute action is
+            // recognised, so a record literal nested at any other depth never has attributes
+            // ignored.
+            if (GetParent() is RecordLiteralField { Parent: {} fieldParent } && fieldParent.GetParent() is Argument argument)
+            {
+                if ((argument.Parent as AbstractExecuteAction)?.Action is AbstractEntityAction entityAction)
+                {
+                    // The cast assumes every entity identifier is an entity attribute; another
+                    // kind throws here.
+                    AbstractEntityAttribute id = (AbstractEntityAttribute)entityAction.Parent.GetIdentifier();
+                    if (ReferenceEquals(attr, id) && id.IsAutoNumber == AutoNumber.MarkedAsIdentity)
+                    {
+                        // Other entity actions such as updates keep the identifier field, since
+                        // they need it to find the record.
+                        return entityAction is CreateEntity;
+                    }
+                }
+            }
+
+            return false;
+        }
+        protected override void HandleTypeChange()
+        {
+            // A null type means this literal is being removed, so rebuilding fields would be
+            // wasted work.
+            if (ExpressionType == null)
+            {
+                // For performance reasons we do not need to handle this delete, since this literal will be deleted soon
+                return;
+            }
+
+            // A generic record type has no concrete attributes to match fields against, so the
+            // current fields are kept as they are.
+            if (ExpressionType is RecordGenericType)
+            {
+                // Do not handle type change in this case
+                return;
+            }
+
+            AbstractRecord newAbstractRecordValue = ExpressionType as AbstractRecord;
+
+            // Any type that is neither a generic record nor a concrete record cannot be a record
+            // literal, so the element deletes itself.
+            if (newAbstractRecordValue == null)
+            {
+                Delete();
+                return;
+            }
+
+            // Fields update themselves against the new record type first; the dictionary built
+            // next reflects the attributes they hold after that update.
+            Fields.ToArray().Apply(f => f.HandleRecordTypeChange());
+            var useSafeToDictionary = FeaturesProvider.Values.FixIdAttributeInEntityActions;
+            // When the feature is off, a duplicate attribute among the fields makes this throw.
+            var fieldsByAttribute = useSafeToDictionary ? SafeGetFieldsByAttribute() : GetFieldsByAttribute();
+            var allAttributes = newAbstractRecordValue.GetAttributes();
+            IEnumerable<AbstractAttribute> attributes;
+
+            if (useSafeToDictionary)
+            {
+                // The ignore check is made once per attribute and the result is split into two
+                // groups, so updating and deleting work from the same decision.
+                var (ignoredAttributes, includedAttributes) = FilterAttributes(allAttributes);
+                UpdateFields(fieldsByAttribute, includedAttributes);
+                // Runs after UpdateFields so that a field whose attribute is now ignored (an
+                // auto-number identifier of a Create Entity) is removed instead of being left as a
+                // stale entry.
+                DeleteIgnoredFields(fieldsByAttribute, ignoredAttributes);
+                attributes = includedAttributes;
+            }
+            else
+            {
+                // This path has no deletion step, so a field already bound to an ignored attribute
+                // stays in the sequence; it only lacks a place in the ordered part.
+                attributes = newAbstractRecordValue.GetAttributes().Where(a => !IgnoreAttribute(a)).ToArray();
+                foreach (AbstractAttribute attr in attributes)
+                {
+                    if (fieldsByAttribute.TryGetValue(attr, out RecordLiteralField recordField))
+                    {
+                        recordField.Value?.UpdateExpressionType(false);
+                    }
+                    else
+                    {
+                        recordField = new RecordLiteralField(this) { Attribute = attr };
+                        fieldsByAttribute.Add(attr, recordField);
+                    }
+                }
+            }
+
+            // Delete all unused ones that are empty
+            Fields.Where(f => f.IsUnused && f.Value == null).ToArray().Apply(f => f.Delete());
+
+            // Sort unused fields by name
+            var unusedFields = Fields.Where(f => f.IsUnused).OrderBy(f => f.PreviousAttributeValue.PreviousName);
+
+            // Concat the known attributes with the unused ones which were sorted
+            IEnumerable<RecordLiteralField> orderedFields = attributes.Select(attr => fieldsByAttribute[attr]).Concat(unusedFields);
+            // Final order: fields of the record's current attributes in attribute order, then
+            // unused fields by their previous name; every included attribute must have a
+            // dictionary entry by now, or the lookup throws.
+            Fields.SetOrderTo(orderedFields);
+        }
+
+        private Dictionary<AbstractAttribute, RecordLiteralField> SafeGetFieldsByAttribute()
+        {
+            var fieldsWithoutNullAttributes = Fields.Where(f => f.Attribute != null);
+            // The first attempt assumes attributes are unique; only a failure takes the repair
+            // path, and errors are handled silently so a bad model does not stop the type change.
+            return Safe.Function<Dictionary<AbstractAttribute, RecordLiteralField>>(() =>
+                    fieldsWithoutNullAttributes.ToDictionary(f => f.Attribute, f => f))
+                .OnError(_ =>
+                {
+                    // Duplicate attributes make ToDictionary throw; the first field per attribute
+                    // is kept and every later duplicate has its Attribute cleared, so it is
+                    // treated as unused in the rest of HandleTypeChange and goes to the end of the
+                    // order, or is deleted if it has no value.
+                    var distinctFields = fieldsWithoutNullAttributes.DistinctBy(x => x.Attribute);
+                    fieldsWithoutNullAttributes.Except(distinctFields).Apply(f => f.Attribute = null);
+                    return distinctFields.ToDictionary(f => f.Attribute, f => f);
+                })
+                .ExecuteWithSilentErrorHandling("HandleTypeChange - ToDictionary");
+        }
+
+        private Dictionary<AbstractAttribute, RecordLiteralField> GetFieldsByAttribute()
+        {
+            return Fields.Where(f => f.Attribute != null).ToDictionary(f => f.Attribute, f => f);
+        }
+
+        private (HashSet<AbstractAttribute> ignoredAttributes, List<AbstractAttribute> includedAttributes) FilterAttributes(IEnumerable<AbstractAttribute> attributes)
+        {
+            HashSet<AbstractAttribute> ignoredAttributes = new HashSet<AbstractAttribute>();
+            List<AbstractAttribute> includedAttributes = new List<AbstractAttribute>();
+            foreach (AbstractAttribute attr in attributes)
+            {
+                if (IgnoreAttribute(attr))
+                {
+                    ignoredAttributes.Add(attr);
+                }
+                else
+                {
+                    includedAttributes.Add(attr);
+                }
+            }
+
+            return (ignoredAttributes, includedAttributes);
+        }
+
+        private void UpdateFields(Dictionary<AbstractAttribute, RecordLiteralField> fieldsByAttribute, IEnumerable<AbstractAttribute> includedAttributes)
+        {
+            foreach (AbstractAttribute attr in includedAttributes)
+            {
+                if (fieldsByAttribute.TryGetValue(attr, out var recordField))
+                {
+                    recordField.Value?.UpdateExpressionType(false);
+                }
+                else
+                {
+                    recordField = CreateRecordLiteralField(this, attr);
+                    fieldsByAttribute.Add(attr, recordField);
+                }
+            }
+        }
+
+        private void DeleteIgnoredFields(Dictionary<AbstractAttribute, RecordLiteralField> fieldsByAttribute, HashSet<AbstractAttribute> ignoredAttributes)
+        {
+            foreach (var attr in ignoredAttributes)
+            {
+                if (fieldsByAttribute.TryGetValue(attr, out var recordField))
+                {
+                    recordField.Delete();
+                }
+            }
+        }
+
+        public override bool ContainsReferenceToObject(AbstractObject obj)
+        {
+            return Fields.Any(f => f.ContainsReferenceToObject(obj));
+        }
+
+        protected override IEnumerable<LCSAtom> InnerGetAtoms(LCSStringMinimumDetailLevel detailLevel)
+        {
+            yield return new LCSAtom("{", '{');
+
+            // Commas go only between fields, giving "{", "a", ":", value, ",", "b", ":", value,
+            // "}" for two fields.
+            for (int i = 0; i < Fields.Count; i++)
+            {
+                if (i != 0)
+                {
+                    yield return new LCSAtom(",", ',');
+                }
+
+                var field = Fields[i];
+
+                // A field without an attribute is shown by the name it had before it lost its
+                // binding, so merge comparison still has text for it.
+                if (field.Attribute == null)
+                {
+                    yield return new LCSAtom(field.PreviousAttributeValue.PreviousName, field.PreviousAttributeValue.PreviousName);
+                }
+                else
+                {
+                    // Bound fields use the attribute object as the atom's key, so a rename keeps
+                    // the match while the display name changes.
+                    yield return new LCSAtom(field.Attribute.DisplayName, field.Attribute);
+                }
+
+                yield return new LCSAtom(":", ':');
+
+                if (field.Value != null)
+                {
+                    foreach (var atom in field.Value.GetAtoms(detailLevel))
+                    {
+                        yield return atom;
+                    }
+                }
+            }
+
+            yield return new LCSAtom("}", '}');
+        }
+
+        public override IEnumerable<ParsedExpression> GetParsedExpressions()
+        {
+            return Fields.SelectMany(f => f.GetParsedExpressions());
+        }
+
+        public sealed override AbstractObjectExpressionKind AbstractObjectExpressionKind
+        {
+            get { return Kind.Instance; }
+        }
+
+        // Kind initializer
+
+        public sealed class Kind : AbstractObjectExpressionKind<RecordLiteralExpression.Kind>
+        {
+            public override string TagName
+            {
+                get { return "RecordLiteralExpression"; }
+            }
+
+            public override string DisplayName
+            {
+                get { return "Record"; }
+            }
+
+            public override bool ExcludeFromAutoDoc
+            {
+                get { return true; }
+            }
+
+            protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+            {
+                return new RecordLiteralExpression(key);
+            }
+
+            protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+            {
+                return new RecordLiteralExpression(key);
+            }
+
+            public override SoftwareUnitClass SoftwareUnitClass
+            {
+                get { return SoftwareUnitClass.RecordLiteralExpression; }
+            }
+
+            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+            {
+                get
+                {
+                    yield return Pair.Create(AbstractObjectExpression.ExpressionTypePropertyDescriptor, ExpressionTypePropertyMetadata);
+                }
+            }
+
+            public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties => Enumerable.Empty<Triplet<string, bool, string>>();
+
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    yield return FieldsCollectionMetadata;
+                }
+            }
+        }
+
+
+        public sealed class FromRecordLiteralExpressionToReferenceExpressionConversion : FromReferenceableElementToReferenceElementConversion<FromRecordLiteralExpressionToReferenceExpressionConversion>
+        {
+            public override AbstractObjectKind SourceKind
+            {
+                get { return AbstractObjectExpressionKind<Kind>.Instance; }
+            }
+
+            public override AbstractObjectKind TargetKind
+            {
+                get { return AbstractExpressionKind<ReferenceExpression.Kind>.Instance; }
+            }
+        }
+
+
+        // Fields
+
+        private ISSSequence<RecordLiteralField> _fields;
+        private static readonly System.Func<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsGetter;
+        private static readonly System.Action<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsSetter;
+        internal static readonly CollectionMetadata FieldsCollectionMetadata;
+        private static List<IPropertyDescriptor> specificProperties;
+        private static List<IPropertyDescriptor> inheritedProperties;
+        private static List<IPropertyDescriptor> propertyCollection;
+
+        [DebuggerNonUserCode]
+        public sealed override void Accept(Visitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
+
+
+        [DebuggerNonUserCode]
+        protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor) { return visitor.OnEnter(this); }
+
+        [DebuggerNonUserCode]
+        protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) { visitor.OnExit(this); }
+
+        [DebuggerNonUserCode]
+        public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+        {
+            // All three marker interfaces can only occur among this element's children through its
+            // fields collection.
+            if (typeof(Type) == typeof(IIntermediateObject))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+            else if (typeof(Type) == typeof(IObjectWithMetadata))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+            else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+
+            // For any other type no collection is yielded; the call only checks the requested
+            // type.
+            CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+        }
+
+        [DebuggerNonUserCode]
+        public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+        {
+            if (typeof(Type) == typeof(IIntermediateObject))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+            else if (typeof(Type) == typeof(IObjectWithMetadata))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+            else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+            {
+                yield return FieldsCollectionMetadata;
+                yield break;
+            }
+
+            CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+        }
+
+
+        // Properties
+
+
+        /* Object corresponding to the property ExpressionKind.Fields, with ordered ObjectType = IObject.*/
+        public ISSSequence<RecordLiteralField> Fields
+        {
+            get
+            {
+                return _fields;
+            }
+            private set
+            {
+                if (!ReferenceEquals(_fields, value))
+                {
+                    // The change is recorded through the getter and setter before the field is
+                    // replaced, so undo can put the previous sequence back.
+                    Operations.CreateChangeField(this, _fieldsGetter, _fieldsSetter);
+                    _fields = value;
+                }
+            }
+        }
+
+
+        internal override void MergeSequencesOrder()
+        {
+            base.MergeSequencesOrder();
+            RecordLiteralExpression MatchedObject = (RecordLiteralExpression)Match.ForeignObject;
+            // Order merging is skipped when this collection is excluded from the match; a
+            // child-moved update is raised only when the order really changed.
+            if (!Match.SkipProperty(CollectionIndex.RecordLiteralExpressionFields) && Fields != null && Fields.MergeOrderWith(MatchedObject.Fields))
+                OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
+        }
+
+        // Children collections update delegation
+
+        public sealed override IEnumerable<CollectionMetadata> ChildCollections
+        {
+            get
+            {
+                yield return FieldsCollectionMetadata;
+            }
+        }
+
+        public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.RecordLiteralExpressionFields: return ReferenceEquals(childKind, AbstractObjectKind<RecordLiteralField.Kind>.Instance) && childKind.IsAllowedIn(this);
+                default: return base.AcceptsKindInCollection(collectionIndex, childKind);
+            }
+        }
+
+        protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.RecordLiteralExpressionFields: return _fields;
+                default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+            }
+        }
+
+        internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.RecordLiteralExpressionFields:
+                    // Before loading the field sequence is still the read-only empty placeholder
+                    // from the constructors.
+                    _fields.IsReadOnly.MustBeTrue();
+                    if(_fields.IsEmpty())
+                    {
+                        _fields = Collections.CreateSSSequence<RecordLiteralField>(this, FieldsCollectionMetadata, capacity);
+                    }
+                    else
+                    {
+                        // If fields is not empty, it means the current sequence of records was generated by the system structure, 
+                        // or an error ocurred while loading the model.
+                        _fields.All(x => x.FromSystemStructure).MustBeTrue();
+                        var oldFields = _fields;
+                        _fields = Collections.CreateSSSequence<RecordLiteralField>(this, FieldsCollectionMetadata, capacity + oldFields.Count);
+                        _fields.AddAll(oldFields);
+                    }
+                    break;
+
+                default: base.InitializeCollectionDuringLoad(collectionIndex, capacity); break;
+            }
+        }
+
+        public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.RecordLiteralExpressionFields: return Fields.IsEmpty();
+                default: return base.ChildCollectionIsEmpty(collectionIndex);
+            }
+        }
+
+        void IParent<RecordLiteralField>.AddChild(RecordLiteralField child, bool isLazyLoading)
+        {
+            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
+            {
+                // Swaps the shared empty placeholder for a real owned sequence on the first add;
+                // this happens inside the scope-cache change so scope data is refreshed.
+                Fields = Fields.Initialize(this, FieldsCollectionMetadata);
+                Fields.Add(child).AndCheckResult();
+            });
+
+            OnAfterChildAdded(child);
+            OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildCreated);
+        }
+
+        void IParent<RecordLiteralField>.RemoveChild(RecordLiteralField child)
+        {
+            // The index is read before removal because OnAfterChildRemoved needs the child's old
+            // position.
+            int indexInParent = Fields.IndexOf(child).AndCheckResult();
+            OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => Fields.RemoveAt(indexInParent));
+            OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildDeleted);
+            OnAfterChildRemoved(child, indexInParent);
+        }
+
+        void IParent<RecordLiteralField>.OnChildUpdate(RecordLiteralField child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        {
+            OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
+            OnAfterChildUpdated(child);
+        }
+
+        CollectionMetadata IParent<RecordLiteralField>.GetChildCollectionMetadata(RecordLiteralField child)
+        {
+            return FieldsCollectionMetadata;
+        }
+
+        ISSCollection<RecordLiteralField> IParent<RecordLiteralField>.GetChildCollection(RecordLiteralField child)
+        {
+            return Fields;
+        }
+
+        public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
+        {
+            if (ReferenceEquals(kind, AbstractObjectKind<RecordLiteralField.Kind>.Instance)) return FieldsCollectionMetadata;
+            return base.GetChildCollectionMetadataForKind(kind);
+        }
+
+        // Getters and Setters for Fields
+
+        static RecordLiteralExpression()
+        {
+            _fieldsGetter = obj => obj._fields;
+            _fieldsSetter = (obj, val) => obj._fields = val;
+
+            // One shared metadata instance identifies the fields collection for saving, loading,
+            // undo, merging and property display.
+            FieldsCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordLiteralExpressionFields, null, false, false, true, false, false, false, false, null, "All", false, typeof(RecordLiteralField.Kind), false, false, false, false, true, false, false, false, false, false);
+        }
+
+
+        private RecordLiteralExpression(ObjectKey key) : base(key) 
+        {
+            _fields = Collections.EmptySequence<RecordLiteralField>();
+        }
+
+        public RecordLiteralExpression(IUndoDeserializer reader) : base(reader)
+        {
+            _fields = Collections.EmptySequence<RecordLiteralField>();
+            
+            // Undo data may hold no sequence; the placeholder is put back so Fields is never null.
+            reader.Read(out _fields);
+
+            _fields ??= Collections.EmptySequence<RecordLiteralField>();
+        }
+
+        public override void Serialize(IBinarySerializer writer)
+        {
+            base.Serialize(writer);
+            if (writer.ShouldSerialize(FieldsCollectionMetadata))
+                writer.Write(Fields);
+        }
+
+        protected override void InnerLoadChildren(IXmlDeserializer loader)
+        {
+            base.InnerLoadChildren(loader);
+            if (loader.ShouldLoad(FieldsCollectionMetadata))
+                loader.LoadChildren(this, CollectionIndex.RecordLiteralExpressionFields);
+        }
+
+        public override void SaveChildren(IXmlSerializer saver)
+        {
+            base.SaveChildren(saver);
+            if (saver.ShouldSave(this, FieldsCollectionMetadata))
+                saver.SaveChildren<RecordLiteralField>(this, FieldsCollectionMetadata, Fields, Fields.Count);
+        }
+
+        // Scope and Children Scope
+
+        public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
+        {
+            return new RecordLiteralExpressionScopeEntry(parent, context, this);
+        }
+
+        protected override ScopeCache CreateTopLevelScopeEntriesCache()
+        {
+            return new RecordLiteralExpressionScopeCache(this);
+        }
+
+        private class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
+        {
+            private RecordLiteralExpression Owner
+            { get { return (RecordLiteralExpression)owner; } }
+
+            public RecordLiteralExpressionScopeCache(RecordLiteralExpression owner) : base(owner)
+            {
+            }
+
+            protected override void AddEntries()
+            {
+                base.AddEntries(); 
+            }
+        }
+
+
+        private class RecordLiteralExpressionScopeEntry : AbstractObjectExpressionScopeEntry
+        {
+            private RecordLiteralExpression Owner
+            { get { return (RecordLiteralExpression)OwnerObject; } }
+
+            public RecordLiteralExpressionScopeEntry(ScopeEntry parent, AbstractObject context, RecordLiteralExpression owner)
+                : base(parent, context, owner)
+            {
+            }
+        }
+
+        // PROPERTIES
+        protected override List<IPropertyDescriptor> SpecificPropertyCollection
+        {
+            get
+            {
+                // Built lazily without a lock; PropertyCollection calls this while holding the
+                // type lock.
+                if (specificProperties == null)
+                {
+                    specificProperties = new List<IPropertyDescriptor>
+                    {
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.RecordLiteralExpressionFields, "Fields")
+                    };
+                }
+                return specificProperties;
+            }
+        }
+        
+        protected override List<IPropertyDescriptor> PropertyCollection
+        {
+            get
+            {
+                // Locks on the type object so the shared static lists are built only once across
+                // threads.
+                lock (typeof(RecordLiteralExpression))
+                {
+                    if (inheritedProperties == null)
+                    {
+                        inheritedProperties = new List<IPropertyDescriptor>();
+                    }
+
+                    if (propertyCollection == null)
+                    {
+                        propertyCollection = new List<IPropertyDescriptor>();
+                        propertyCollection.AddRange(inheritedProperties);
+                        propertyCollection.AddRange(SpecificPropertyCollection);
+                        // The order is customised only once, when the shared list is first built,
+                        // and every instance then uses that same list.
+                        CustomizePropertiesOrder(propertyCollection);
+                    }
+
+                    return propertyCollection;
+                }
+            }
+        }
+    }
+}

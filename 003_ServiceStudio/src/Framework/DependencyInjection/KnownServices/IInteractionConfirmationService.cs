@@ -1,0 +1,25 @@
+using ServiceStudio.Properties;
+using ServiceStudio.Merge;
+using ServiceStudio.Framework.Merge;
+using ServiceStudio.MergeHelpers.PropertyDescriptors;
+using BridaNia.ExternalLibraries.SAL.Metadata.Entities.MergeWps;
+using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
+
+namespace ServiceStudio.Framework.DependencyInjection.KnownServices
+{
+    /// <summary>
+    /// Checks asked before a property is set or something is pasted.
+    /// </summary>
+    public interface IInteractionConfirmationService
+    {
+        /// <returns>
+        /// <c>True</c> if the given property can be set on the given object value, <c>False</c> otherwise. 
+        /// </returns>
+        bool CanSetPropertyValue(Model.Interfaces.IObject obj, Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor, object propValue);
+
+        /// <summary>
+        /// Returns whether the clipboard contents can be pasted into the target.
+        /// </summary>
+        bool CanPasteObjectInTarget(CopyPaste.IPasteTarget target, CopyPaste.ClipboardManager clipboardManager);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.Framework
+{
+	/// <summary>
+	/// Where a module was opened from.
+	/// </summary>
+	public enum ESpaceOpenedFromSource { PublishedVersion, OtherVersion, FromFileSystem }
+}

@@ -1,0 +1,14 @@
+using ServiceStudio.Presenter;
+
+namespace ServiceStudio.Framework.Recorder
+{
+    /// <summary>
+    /// Turns a presenter into text for recording; Encode is meant only for presenters AppliesTo
+    /// accepts.
+    /// </summary>
+    public interface IPresenterSerializer
+    {
+        bool AppliesTo(IPresenter presenter);
+        string Encode(IPresenter presenter);
+    }
+}

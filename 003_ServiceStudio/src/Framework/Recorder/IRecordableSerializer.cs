@@ -1,0 +1,17 @@
+namespace ServiceStudio.Framework.Recorder
+{
+    public enum EventRecordingType
+    {
+        ByKey,
+        ByPath
+    }
+
+    /// <summary>
+    /// Turns a recordable into text; call Encode only when AppliesTo returns true.
+    /// </summary>
+    public interface IRecordableSerializer
+    {
+        bool AppliesTo(IRecordable recordable);
+        string Encode(IRecordable recordable);
+    }
+}

@@ -1,0 +1,50 @@
+using BridaNia.Model.Implementation;
+using ServiceStudio.Model;
+using BridaNia.MetaModel;
+using BridaNia.Model.Implementation.Interfaces;
+using ServiceStudio.Model.Implementation;
+using ServiceStudio.Model.Interfaces;
+
+namespace ServiceStudio.Merge
+{
+    using Model = Model.Implementation;
+
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+
+    /// <summary>
+    /// Type of differences between two generic objects
+    /// </summary>
+    [SuppressMessage("Microsoft.Naming", "CA1717:OnlyFlagsEnumsShouldHavePluralNames")]
+    [Flags]
+    public enum DifferenceType
+    {
+        /// <summary>
+        /// Indicates that no difference was found in properties
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Bit 0 and bit 16 are left unused; None is 0 and the others mix, so Conflict with
+        /// ChangedInLocal gives 1280.
+        /// </summary>
+        NotInitialized = 1 << 1,
+        Different = 1 << 2,
+        DifferenceInChildren = 1 << 3,
+        AddedToLocal = 1 << 4,
+        AddedToForeign = 1 << 5,
+        RemovedFromLocal = 1 << 6,
+        RemovedFromForeign = 1 << 7,
+        ChangedInLocal = 1 << 8,
+        ChangedInForeign = 1 << 9,
+        Conflict = 1 << 10,
+        DifferenceInLocalChildren = 1 << 11,
+        DifferenceInForeignChildren = 1 << 12,
+        DifferenceInLocalMergeUnit = 1 << 13,
+        DifferenceInForeignMergeUnit = 1 << 14,
+        ConflictInMergeUnit = 1 << 15,
+        /// <summary>
+        /// MergeableDifference takes bit 17, value 131072.
+        /// </summary>
+        MergeableDifference = 1 << 17
+    }
+}

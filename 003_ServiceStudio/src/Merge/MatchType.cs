@@ -1,0 +1,13 @@
+namespace ServiceStudio.Merge
+{
+    /// <summary>
+    /// Which of the merged modules hold a matched element.
+    /// </summary>
+    public enum MatchType
+    {
+        InBothESpaces,
+        InLocalESpaceOnly,
+        InForeignESpaceOnly,
+        InBaseESpaceOnly
+    }
+}

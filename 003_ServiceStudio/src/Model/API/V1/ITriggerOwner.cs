@@ -1,0 +1,12 @@
+using BridaNia.Model.Implementation.Enumerations;
+
+namespace ServiceStudio.Model.API.V1
+{
+    /// <summary>
+    /// Object that owns an event trigger.
+    /// </summary>
+    internal interface ITriggerOwner
+    {
+        Trigger EventTrigger { get; set; }
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+using BridaNia.Model.Implementation;
+using BridaNia.MetaModel.ModelFeatures;
+using ServiceStudio.ModelFeatures;
+using ServiceStudio.Model.Entities;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Utilities;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Properties;
+
+using ServiceStudio.Commands;
+using ModelExtensions = ServiceStudio.Commands.ModelExtensions;
+
+
+namespace ServiceStudio.Model
+{
+    public static partial class Variables
+    {
+        public abstract partial class AbstractConstantDBInputParameter: AbstractInputParameter
+        {
+           
+
+            /// <summary>
+            /// Scope cache for constant database input parameters. It adds no entries beyond those
+            /// of the input-parameter base class.
+            /// </summary>
+            protected class AbstractConstantDBInputParameterScopeCache : AbstractInputParameterScopeCache
+            {
+                private AbstractConstantDBInputParameter Owner
+                {
+                    get
+                    {
+                        return (AbstractConstantDBInputParameter)owner;
+                    }
+                }
+
+                public AbstractConstantDBInputParameterScopeCache(AbstractConstantDBInputParameter owner)
+                    : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// Scope entry that keeps the read-only and other behaviour of the input-parameter base
+            /// class unchanged.
+            /// </summary>
+            protected class AbstractConstantDBInputParameterScopeEntry : AbstractInputParameterScopeEntry
+            {
+                private AbstractConstantDBInputParameter Owner
+                {
+                    get
+                    {
+                        return (AbstractConstantDBInputParameter)OwnerObject;
+                    }
+                }
+
+                public AbstractConstantDBInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, AbstractConstantDBInputParameter owner)
+                    : base(parent, context, owner)
+                {
+                }
+            }
+
+            #region Serialization
+
+            #region Properties
+
+            /// <summary>
+            /// Static property accessors passed to the property metadata below. They go through the
+            /// public properties, not the raw fields.
+            /// </summary>
+            private static string GetDescription (AbstractConstantDBInputParameter obj) {return obj.Description;}
+            private static void SetDescription (AbstractConstantDBInputParameter obj, string val) {obj.Description = val;}
+            private static AbstractConstantDBType GetTypeValue (AbstractConstantDBInputParameter obj) {return obj.Type;}
+            private static void SetTypeValue (AbstractConstantDBInputParameter obj, AbstractConstantDBType val) {obj.Type = val;}
+            private static PreviousValue GetPreviousTypeValue (AbstractConstantDBInputParameter obj) {return obj.PreviousTypeValue;}
+            private static void SetPreviousTypeValue (AbstractConstantDBInputParameter obj, PreviousValue val) {obj.PreviousTypeValue = val;}
+            #endregion // Properties
+
+            #region Metadata
+
+            /// <summary>
+            /// Description defaults to null, not to an empty string.
+            /// </summary>
+            private static object GetDescriptionDefaultValue (IObject obj) {return null;}
+            /// <summary>
+            /// Description is grouped under the Values attribute, while Type and PreviousType are
+            /// grouped under DBData.
+            /// </summary>
+            public static readonly PropertyMetadata<string, AbstractConstantDBInputParameter, string> DescriptionPropertyMetadata = new PropertyMetadata<string, AbstractConstantDBInputParameter, string>
+            (
+                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.DescriptionPropertyMetadata);},
+                null, false, false, true, nameof(Resources.DescriptionProperty_Name), GetDescription, SetDescription, GetDescriptionDefaultValue, null, Resources.Values_Attribute, false, false, false, false, false, false, false, false
+            );
+            /// <summary>
+            /// The default comes from the instance's TypeDefaultValue, so it can differ per object.
+            /// </summary>
+            private static object GetTypeDefaultValue (IObject obj) {return ((AbstractConstantDBInputParameter)obj).TypeDefaultValue;}
+            /// <summary>
+            /// Declared with new, so it hides the base input parameter's TypePropertyMetadata; code
+            /// referring to this class gets this descriptor instead.
+            /// </summary>
+            public static new readonly PropertyMetadata<AbstractConstantDBType, AbstractConstantDBInputParameter, AbstractConstantDBType> TypePropertyMetadata = new PropertyMetadata<AbstractConstantDBType, AbstractConstantDBInputParameter, AbstractConstantDBType>
+            (
+                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.TypePropertyMetadata);},
+                null, false, false, true, nameof(Resources.DBTypeProperty_Name), GetTypeValue, SetTypeValue, GetTypeDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, false, false
+            );
+            private static object GetPreviousTypeValueDefaultValue (IObject obj) {return null;}
+            /// <summary>
+            /// This is the only one of the three descriptors whose second-to-last flag is true,
+            /// unlike Description and Type.
+            /// </summary>
+            public static readonly PropertyMetadata<PreviousValue, AbstractConstantDBInputParameter, PreviousValue> PreviousTypeValuePropertyMetadata = new PropertyMetadata<PreviousValue, AbstractConstantDBInputParameter, PreviousValue>
+            (
+                (Variables.AbstractConstantDBInputParameter o) => {return (Variables.AbstractConstantDBInputParameter.PreviousTypeValuePropertyMetadata);},
+                null, false, false, true, nameof(Resources.PreviousTypeProperty_Name), GetPreviousTypeValue, SetPreviousTypeValue, GetPreviousTypeValueDefaultValue, null, Resources.DBData_Ttribute, false, false, false, false, false, false, true, false
+            );
+            #endregion // Metadata
+
+            #region Accessors
+
+            /// <summary>
+            /// Field-level accessors that bypass the property setters, for raw reads and writes of
+            /// the stored values.
+            /// </summary>
+            private static readonly Func<AbstractConstantDBInputParameter, string> _descriptionGetter = obj => obj._description;
+            private static readonly Action<AbstractConstantDBInputParameter, string> _descriptionSetter = (obj, val) => {obj._description = val;};
+            private static readonly Func<AbstractConstantDBInputParameter, AbstractConstantDBType> _typeGetter = obj => obj._type;
+            private static readonly Action<AbstractConstantDBInputParameter, AbstractConstantDBType> _typeSetter = (obj, val) => {obj._type = val;};
+            private static readonly Func<AbstractConstantDBInputParameter, PreviousValue> _previousTypeValueGetter = obj => obj._previousTypeValue;
+            private static readonly Action<AbstractConstantDBInputParameter, PreviousValue> _previousTypeValueSetter = (obj, val) => {obj._previousTypeValue = val;};
+            #endregion // Accessors
+
+            #endregion // Serialization
+        }
+    }
+}

@@ -1,0 +1,12 @@
+#nullable enable
+
+namespace ServiceStudio.Model
+{
+    partial class Flows
+    {
+        public abstract partial class AbstractContentNodeActionFlowKind : AbstractActionFlowKind
+        {
+
+        }
+    }
+}

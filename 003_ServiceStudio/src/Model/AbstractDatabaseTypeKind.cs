@@ -1,0 +1,10 @@
+namespace ServiceStudio.Model 
+{
+    /// <summary>
+    /// Database types are URL-serializable type kinds.
+    /// </summary>
+    public abstract class AbstractDatabaseTypeKind : AbstractURLSerializableTypeKind 
+    {
+        protected AbstractDatabaseTypeKind() : base() {}
+    }
+}

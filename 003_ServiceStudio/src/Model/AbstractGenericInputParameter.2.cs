@@ -1,0 +1,91 @@
+namespace ServiceStudio.Model
+{
+    using System.Collections.Generic;
+    using Interfaces;
+    using Metadata;
+    using ServiceStudio.Services;
+    using Serialization;
+    using SyntaxTree;
+    using Undo;
+    using Utils;
+
+    public static partial class Variables
+    {
+        /// <summary>
+        /// Just like AbstractGenericOutputParameter, but for input parameters.
+        /// </summary>
+        public abstract class AbstractGenericInputParameter : AbstractInputParameter
+        {
+            /// <summary>
+            /// Holds the previous generic type if it exists otherwise it's <see langword="null"/>.
+            /// </summary>
+            public string PreviousGenericTypeName => PreviousTypeValue?.PreviousName;
+
+
+            /// <inheritdoc />
+            public override AbstractObject CastExpressionTypeAsAbstractObject(bool isImpliedType)
+            {
+                // Without a type there is nothing to cast, so null is returned.
+                if (Type == null)
+                    return null;
+                else if (IsList != null && isImpliedType)
+                {
+                    // Only an IsList explicitly persisted as false gives the bare type; an
+                    // unpersisted value wraps the type as a list when it is implied.
+                    if (IsList.PersistedValue is false)
+                        return Type;
+                    else
+                        return new ListType(Type);
+                }
+                else
+                    return Type;
+            }
+
+            /// <inheritdoc />
+            internal override IEnumerable<AbstractObject> YieldReferencedTypes()
+            {
+                foreach (var obj in base.YieldReferencedTypes())
+                {
+                    yield return obj;
+                }
+                // The generic type field is yielded after the inherited references, including any
+                // lambda parameter type, so callers see base types first.
+                if (_type != null)
+                    yield return _type;
+            }
+
+            internal IEnumerable<string> YieldGenericTypes()
+            {
+                // Only a recorded previous type value yields a name, so a parameter whose type
+                // never changed yields nothing; the yielded name itself may still be null.
+                if (PreviousTypeValue != null)
+                {
+                    yield return PreviousTypeValue.PreviousName;
+                }
+            }
+
+            protected class AbstractGenericInputParameterScopeCache : AbstractInputParameterScopeCache
+            {
+                private Variables.AbstractGenericInputParameter Owner { get { return (Variables.AbstractGenericInputParameter)owner; } }
+
+                public AbstractGenericInputParameterScopeCache(Variables.AbstractGenericInputParameter owner) : base(owner) { }
+
+                /// <summary>
+                /// No entries beyond the inherited ones are added for generic input parameters.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            protected class AbstractGenericInputParameterScopeEntry : AbstractInputParameterScopeEntry
+            {
+                private Variables.AbstractGenericInputParameter Owner { get { return (Variables.AbstractGenericInputParameter)OwnerObject; } }
+
+                public AbstractGenericInputParameterScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Variables.AbstractGenericInputParameter owner) : base(parent, context, owner) { }
+            }
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using BridaNia.Model.Implementation.MemoryTypes;
+
+namespace ServiceStudio.Model {
+
+    /// <summary>
+    /// Generic types add nothing to type kinds.
+    /// </summary>
+    public abstract class AbstractGenericTypeKind : AbstractTypeKind {
+        protected AbstractGenericTypeKind() : base() { }
+    }
+}

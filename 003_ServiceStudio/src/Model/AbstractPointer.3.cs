@@ -1,0 +1,154 @@
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using BridaNia.Model.Implementation;
+using BridaNia.Model;
+using System;
+using System.Collections.Generic;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.DragDrop.Hints;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Localization;
+using ServiceStudio.ModelFeatures;
+using ServiceStudio.Properties;
+using ServiceStudio.Tracing;
+using ServiceStudio.Undo;
+using ServiceStudio.Validation;
+using ServiceStudio.WeakReferences;
+using IEnumerable = System.Collections.IEnumerable;
+using ReflectionObject = System.Object;
+using SSString = System.String;
+using ServiceStudio.FileSystem;
+using ServiceStudio.FileSystem.RepositoryObjects;
+using ServiceStudio.ModelFeatures.IgnoreConflicts;
+using ServiceStudio.PropertyEditors;
+using ServiceStudio.PropertyEditors.AppTestEditors;
+using ServiceStudio.PropertyEditors.Custom;
+using ServiceStudio.Serialization;
+using ServiceStudio.Commands;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Events;
+using ServiceStudio.Properties.FormLayout;
+using ServiceStudio.Wires;
+using AbstractObject = ServiceStudio.Model.AbstractObject;
+using ServiceStudio.Concurrency;
+using ServiceStudio.Upgrade;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Serializers;
+using ServiceStudio.CopyPaste.Check;
+
+namespace ServiceStudio.Model
+{
+    public static partial class ScriptNodes
+    {
+        
+        
+        public abstract partial class AbstractPointer : AbstractNode, Interfaces.IObjectWithWritableLabel
+        {
+            
+            #region LabelPropertyDescriptor
+            public new class LabelPropertyDescriptorClass : AbstractNode.LabelPropertyDescriptorClass
+            {
+                public LabelPropertyDescriptorClass(Type type) : 
+                        base(type)
+                {
+                }
+                
+                public override bool AllowEmpty {
+                    get { return true; }
+                }
+                
+            }
+			public new static readonly LabelPropertyDescriptorClass LabelPropertyDescriptor = new(null);
+            
+            #endregion
+            
+            #region MetadataCollectionMetadata
+            public new static readonly CollectionMetadata<AbstractNode, AbstractMetadata> MetadataCollectionMetadata =
+                new CollectionMetadata<AbstractNode, AbstractMetadata>(
+                    name: "Metadata", 
+                    instanceEntryKind: AbstractMetadata.KeepCurrentIfSameType(AbstractMetadata.Kind.TextMetadataNoPlaceholders),
+                    getter: (obj) => ((ScriptNodes.AbstractPointer) obj).Metadata, 
+                    setter: (obj, val) => ((ScriptNodes.AbstractPointer) obj).Metadata = val) {
+					ModelFeature = ServiceStudio.ModelFeatures.ModelFeatures.Metadata
+				};
+            #endregion
+            
+            internal AbstractPointer(ObjectKey key) : 
+                    base(key)
+            {
+            }
+            
+            internal AbstractPointer(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, AbstractObjectKind kind, bool allowIncrement = true) : 
+                    base(parent, kind, true)
+            {
+                // The following policy was the one used in legacy Service Studio (and still used for object types being added to structure)
+                // First, check for a name to use in metadata, in this order: this object's name, the parent's name, and the parent's parent's name.
+                SSString genericName = "";
+                var objectName = this.Name;
+                var parentName = parent.Name;
+                var parentparentName = parent.Parent != null ? parent.Parent.Name : "";
+                // Second, select the first non-empty string in this list
+                if (!string.IsNullOrEmpty(objectName))
+                {
+                    genericName = objectName;
+                }
+                else if (!string.IsNullOrEmpty(parentName))
+                {
+                    genericName = parentName;
+                }
+                else if (!string.IsNullOrEmpty(parentparentName))
+                {
+                    genericName = parentparentName;
+                }
+                // That's it. On a side note, putting a "TO DO: " prefix on the metadata is just for spotting uninitialized metadata in the structure treeview.
+                this.Metadata.Add(new TextMetadataNoPlaceholders() {
+                            Locale = Locale.DefaultLocale, Text = "TODO: " + genericName});
+            }
+            
+            internal AbstractPointer(PasteIntoContext context, AbstractPointer source, ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, bool allowIncrement = true) : 
+                    base(context, source, parent)
+            {
+            }
+            
+            public new class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
+            {
+                
+                private new AbstractPointer Owner {
+                    get { return ((AbstractPointer) this.owner); }
+                }
+                
+                public AbstractPointerScopeCache(AbstractPointer owner) : 
+                        base(owner)
+                {
+                }
+                
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            
+            public new class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            {
+                
+                private new AbstractPointer Owner {
+                    get { return ((AbstractPointer) this.OwnerObject); }
+                }
+                
+                public AbstractPointerScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, AbstractPointer owner) : 
+                        base(parent, context, owner)
+                {
+                }
+            }
+            
+            public new static IEnumerable<PropertyDescriptors.PropertyDescriptor> GetAllPropertyDescriptors()
+            {
+                yield return LabelPropertyDescriptor;
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+using System;
+using System.Collections.Generic;
+using BridaNia.Model.Implementation;
+using BridaNia.ObjectKeys;
+
+namespace ServiceStudio.Model {
+    public static partial class Flows {
+
+        /// <summary>
+        /// Signature for finding destinations of a flow: the predicate receives each candidate and
+        /// a string, and matches are added to the caller-supplied collection rather than returned.
+        /// </summary>
+        public delegate void FindDestinationsDelegate(AbstractFlow sourceMethod, Func<IDestination, string, bool> predicate, ICollection<IDestination> resultDestinations);
+
+        partial class AbstractProcessCallback {
+
+            /// <summary>
+            /// Scope cache shared by process callbacks; it adds no entries beyond those of a flow.
+            /// </summary>
+            protected class AbstractProcessCallbackScopeCache : FlowScopeCache {
+
+                public AbstractProcessCallbackScopeCache(AbstractProcessCallback owner) : base(owner) { }
+
+                /// <summary>
+                /// Kept as an override point so subclasses can call base.AddEntries and extend it.
+                /// </summary>
+                protected override void AddEntries() {
+                    base.AddEntries();
+                }
+            }
+
+            protected class AbstractProcessCallbackScopeEntry : FlowScopeEntry {
+
+                /// <summary>
+                /// Casts OwnerObject, so the owner passed to the constructor must be an
+                /// AbstractProcessCallback or this getter throws.
+                /// </summary>
+                public new AbstractProcessCallback Owner { get { return (AbstractProcessCallback)OwnerObject; } }
+
+                public AbstractProcessCallbackScopeEntry(ScopeEntry parent, AbstractObject context, AbstractProcessCallback owner) : base(parent, context, owner) { }
+            }
+        }
+    }
+}

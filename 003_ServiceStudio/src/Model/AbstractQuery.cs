@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using BridaNia.Model;
+using BridaNia.ObjectKeys;
+using BridaNia.SSAuxiliar;
+using ServiceStudio.Common;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Common.FeatureManagement.ModelFeatures;
+using ServiceStudio.Diagnostics.RuntimeLog;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Hashes;
+using ServiceStudio.Model.API;
+using ServiceStudio.Model.Flows;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Media;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.UserInterface.Widgets;
+using ServiceStudio.VisualStudioInterops;
+using Action = System.Action;
+using Directory = ServiceStudio.Model.Directory;
+using Process = ServiceStudio.Model.Process;
+using ServiceStudio.Messages.Logs;
+using Enum = ServiceStudio.Model.Enum;
+using C5;
+using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfaces;
+using ServiceStudio.ExpressionParser.Expressions;
+using ServiceStudio.ExpressionParser.Expressions.Scope;
+using ServiceStudio.Model.Types;
+using ServiceStudio.Model.Types.Wrap;
+using Flow = ServiceStudio.Model.Flow;
+using Interaction = ServiceStudio.Model.Interaction;
+using Type = ServiceStudio.Model.Types.Type;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Nodes
+    {
+        public abstract partial class AbstractQuery :
+            AbstractNode,
+            IFlowNode,
+            IQueryInstanceProvider,
+            IInputParametersProvider,
+            ITestableObject,
+            IObjectWithWritableName,
+            IObjectWithTypeDependentOnRecordDefinition,
+            ITypeSuggestionsProvider,
+            IWatchable,
+            IRefreshQueryTarget
+        {
+            ISequence<IMetadata> IFlowNode.Metadata
+            {
+                // Wraps the metadata in a live view over the Metadata property, the same way the
+                // go-to node does.
+                get { return new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, (c) => c); }
+            }
+
+            IEnumerable<ITextResource> IFlowNode.TextResources
+            {
+                // A node without text resources yields an empty sequence instead of null.
+                get { return TextResources?.Resources ?? Enumerable.Empty<ITextResource>(); }
+            }
+
+            T IFlowNode.CreateMetadata<T>(string name, string managedBy)
+            {
+                // Creates metadata with this query as its parent. The null argument is passed
+                // through unchanged.
+                return API.ModelFactory.Create<T>(this, null, name, managedBy);
+            }
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
+using ServiceStudio.Validations;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Scope;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Context;
+using BridaNia.Model;
+using ServiceStudio.Model.Queries;
+using ServiceStudio.Model.V1;
+using ServiceStudio.Model.Context.Searchers;
+using BridaNia.Model.Implementation.Keys;
+using ServiceStudio.Model.PropertyDescriptors.ComplexDescriptors;
+using ServiceStudio.Undo;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Commands;
+using ISSSerializable = ServiceStudio.Serialization.ISSSerializable;
+using ISubmitableArea = ServiceStudio.Model.Interfaces.ISubmitableArea;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Actions;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Exceptions;
+using ErrorMessage = ServiceStudio.Validations.ErrorMessage;
+using BridaNia.Model.V1;
+using ServiceStudio.Quality.Rules;
+using ServiceStudio.Search;
+using ServiceStudio.Model.Underscores;
+using BridaNia.MetaModel.Enumerations;
+using ServiceStudio.Model.Structures;
+using ServiceStudio.Model.Parsing;
+using ServiceStudio.Track;
+using BridaNia.Model.Implementation;
+using ServiceStudio.Server.ApiLog;
+using ServiceStudio.Styles;
+using ServiceStudio.Model.Flows.ActionFlow;
+using PluginIWebBlock = ServiceStudio.PluginAPI.Model.UI.IWebBlock;
+
+namespace ServiceStudio.Model {
+    /// <summary>
+    /// Referenced web block that implements the plugin block interface only in name. Every plugin
+    /// member that would read or edit its content throws NotSupportedException. The exception is
+    /// ThemeBeingUsed.
+    /// </summary>
+    public abstract class AbstractReferenceWebBlock : AbstractObject, PluginIWebBlock {
+        /// <summary>
+        /// Uses the theme of the parent web flow. If the parent is not a web flow or has no theme,
+        /// it falls back to the owning module's default theme, and it is null when there is no
+        /// owning module.
+        /// </summary>
+        public ServiceStudio.PluginAPI.Model.UI.ITheme ThemeBeingUsed => (GetParent() as Model.Interfaces.IWebFlow)?.Theme ?? OwnerESpace?.EffectiveDefaultTheme;
+
+        public IEnumerable<string> ApplicableCssClasses => throw new NotSupportedException();
+
+        string ServiceStudio.PluginAPI.Model.UI.IContentNode.StyleSheet {
+            get {
+                throw new NotSupportedException();
+            }
+            set {
+                throw new NotSupportedException();
+            }
+        }
+
+        public ServiceStudio.PluginAPI.Model.UI.GridType GridType => throw new NotSupportedException();
+
+        string ServiceStudio.PluginAPI.Model.IModelObjectWithName.Name {
+            get {
+                throw new NotSupportedException();
+            }
+
+            set {
+                throw new NotSupportedException();
+            }
+        }
+
+        public IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> Widgets => throw new NotSupportedException();
+
+        ServiceStudio.PluginAPI.Model.UI.ICustomWidget ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) {
+            throw new NotSupportedException();
+        }
+
+        WidgetType ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget<WidgetType>() {
+            throw new NotSupportedException();
+        }
+
+        public ServiceStudio.PluginAPI.Model.UI.IWidget GetChildAtIndex(int index) {
+            throw new NotSupportedException();
+        }
+
+        public ServiceStudio.PluginAPI.Model.IInputParameter CreateInputParameter(string name, ServiceStudio.PluginAPI.Model.IType type, bool isMandatory) {
+            throw new NotSupportedException();
+        }
+
+        public bool IsOrIsInside<T>() where T : ServiceStudio.PluginAPI.Model.IModelObject {
+            throw new NotSupportedException();
+        }
+
+        public bool IsOrIsInsideObjectWithDescriptor<T>() where T : ServiceStudio.PluginAPI.Descriptors.ICustomObjectDescriptor {
+            throw new NotSupportedException();
+        }
+
+        public bool IsInsideObjectWithDescriptor<T>() where T : ServiceStudio.PluginAPI.Descriptors.ICustomObjectDescriptor {
+            throw new NotSupportedException();
+        }
+
+        public void ForceValidate() {
+            throw new NotSupportedException();
+        }
+
+        internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter) {
+            base.RefreshState(reason, wasSet, additionalDataGetter);
+            // Runs after the base refresh so it sees the refreshed visibility and parameters.
+            FixParameterTypes();
+        }
+
+        /// <summary>
+        /// Only hidden blocks are changed. Visible blocks keep their parameter types unchanged.
+        /// </summary>
+        public virtual void FixParameterTypes() {
+            if (IsHidden) {
+                ConvertNonBasicTypesToText(GetInputParameters());
+            }
+        }
+
+        /// <summary>
+        /// Sets Text as the type of every parameter whose type is missing or not basic. For
+        /// example, a parameter of a record type becomes Text, an Integer parameter stays Integer,
+        /// and a parameter with no type becomes Text. An empty sequence changes nothing.
+        /// </summary>
+        protected void ConvertNonBasicTypesToText<T>(IEnumerable<T> parameters) where T : ServiceStudio.Model.Interfaces.IObjectWithTypeProperty {
+            parameters
+                .Where(p => p.Type == null || !p.Type.AbstractTypeKind.IsBasicType)
+                .Apply(p => p.Type = BasicTypes.GetTextType(OwnerESpace));
+        }
+
+        public sealed override AbstractObjectKind AbstractObjectKind => AbstractReferenceWebBlockKind;
+
+        /// <summary>
+        /// The lock is taken and released so construction follows the same write-lock protocol as
+        /// other model objects. The finally block makes sure the lock is released.
+        /// </summary>
+        protected AbstractReferenceWebBlock(AbstractObject parent) : base(parent) {
+            EnterWriteLock();
+
+            try {
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
+        protected AbstractReferenceWebBlock(ObjectKey key) : base(key) { }
+
+        protected internal AbstractReferenceWebBlock(AbstractObject parent, ObjectKey key) : base(parent, key) {
+            EnterWriteLock();
+
+            try {
+            } finally {
+                ExitWriteLock();
+            }
+        }
+
+        protected AbstractReferenceWebBlock(IUndoDeserializer reader) : base(reader) { }
+
+        protected class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache {
+            private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)owner;
+
+            public AbstractReferenceWebBlockScopeCache(AbstractReferenceWebBlock owner) : base(owner) { }
+
+            protected override void AddEntries() {
+                base.AddEntries();
+            }
+        }
+
+        protected class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry {
+            private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)OwnerObject;
+
+            public AbstractReferenceWebBlockScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceWebBlock owner) : base(parent, context, owner) { }
+        }
+    }
+}

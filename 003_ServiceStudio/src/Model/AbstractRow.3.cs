@@ -1,0 +1,81 @@
+using BridaNia.Internal.Common;
+using BridaNia.ObjectKeys;
+using BridaNia.Model;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Common;
+using BridaNia.Internal.Db;
+using ServiceStudio.Model.Interfaces;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web;
+using BridaNia.Internal.Common;
+using ServiceStudio.DataTransferObjects;
+using BridaNia.Validation;
+using ServiceStudio.Debugger;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.ThemeEditor.Catalogue;
+using ServiceStudio.PluginAPI.CatalogueAccess;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Commands;
+using ServiceStudio.StaticWorkflows.Commands;
+using ServiceStudio.PluginAPI.ProjectVersioning;
+using ServiceStudio.Model.HtmlModel;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        /// <summary>
+        /// The base row carries the same type id, enum name, commands and shortcuts as TableRow,
+        /// but defines no property categories of its own; TableRow declares them. Subclasses that
+        /// reuse these attributes inherit the "TableRow" identity unless they declare their own.
+        /// </summary>
+        [IsInScriptDependencies]
+        [ServiceStudio.Model.Interfaces.WidgetTypeIdAttribute("288bc00d-7bba-4de5-a89b-fb3eb803f88f")]
+        [ServiceStudio.Model.Interfaces.WidgetEnumNameAttribute("TableRow")]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.CutWithDescendants)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.CopyWithDescendants)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.Cut)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.Copy)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.Delete)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.EditXmlValue)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.RemoveFormatting)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.GoToDefinition)]
+        [global::ServiceStudio.Commands.SupportsCommand(global::ServiceStudio.Commands.Command.FindUsages)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+X", global::ServiceStudio.Commands.Command.CutWithDescendants)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+C", global::ServiceStudio.Commands.Command.CopyWithDescendants)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+X", global::ServiceStudio.Commands.Command.Cut)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+C", global::ServiceStudio.Commands.Command.Copy)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Delete", global::ServiceStudio.Commands.Command.Delete)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+R", global::ServiceStudio.Commands.Command.RemoveFormatting)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Ctrl+Shift+D", global::ServiceStudio.Commands.Command.GoToDefinition)]
+        [global::ServiceStudio.Shortcuts.CommandShortcut("Shift+F12", global::ServiceStudio.Commands.Command.FindUsages)]
+        [global::ServiceStudio.ComponentModel.DefaultProperty("Name")]
+        [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.TableCell))]
+        [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.CustomWidget))]
+        //WebWidgets.AbstractRow
+        public abstract partial class AbstractRow : AbstractNonReferenceWidget, IHtmlElementWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature
+        {
+            // Extended properties are keyed by string, so two entries with the same key refer to
+            // one slot. The collection is persistent and, unlike on AbstractWidget, is not hidden
+            // from the property grid.
+            [SupportsProcessAutomation]
+            [ProcessPropertyGroup("") ]
+            [Persistent]//WebWidgets.AbstractRow.ExtendedProperties
+            public CollectionMetadata<string, ExtendedProperty> ExtendedProperties
+            {
+                // No setter: the collection instance is fixed and only its entries change.
+                get
+                {
+                    return this.ExtendedProperties_;
+                }
+            }
+
+            // "ExtendedProperties_" must stay equal to the backing field name for the metadata
+            // lookup to work. This is the only collection here with a shadow type,
+            // AbstractRow._ShadowForVisionSimulation, used for vision simulation; renaming or
+            // moving that nested type breaks this typeof.
+            internal static readonly BridaNia.Internal.Common.CollectionMetadataGeneric<ExtendedProperty> ExtendedPropertiesCollectionMetadata = new BridaNia.Internal.Common.CollectionMetadataGeneric<ExtendedProperty>("ExtendedProperties_", "ExtendedProperty", "ExtendedProperty", BridaNia.Model.UI.Web.DependencyFilterMetadata.Unfiltered, null, null, default(bool), default(bool), default(bool), false, default(bool), false, false, false, false, false, false, false, false, default(bool), new ShadowForVisionSimulation(typeof(ServiceStudio.Model.WebWidgets.AbstractRow._ShadowForVisionSimulation)), default(InitializationRequirement), default(string), default(ScopeMetadata), GhostMode.NoGhost, default(ModificationMetadata));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+#nullable enable
+
+namespace ServiceStudio.Model
+{
+    partial class Flows
+    {
+        public abstract partial class AbstractScreenPreparationFlowKind : AbstractPreparationFlowKind
+        {
+        }
+    }
+}

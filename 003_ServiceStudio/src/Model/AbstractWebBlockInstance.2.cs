@@ -1,0 +1,709 @@
+#pragma warning disable CS8019 // ignore unnecessary using directives
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.RuntimeCommon;
+using BridaNia.ExternalLibraries.SdkDotNet;
+using BridaNia.ServiceStudio.Core;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Common;
+using BridaNia.Model.Repositories;
+using BridaNia.ModelExplorer;
+using BridaNia.ModelExplorer.Telemetry;
+using BridaNia.ObjectKeys;
+using BridaNia.SourceControl;
+using ServiceStudio.CrashHandling;
+using ServiceStudio.Drawing;
+using ServiceStudio.Expressions;
+using ServiceStudio.ExtendedProperties;
+using ServiceStudio.ExtendedProperties.Model;
+using ServiceStudio.MenuAccess;
+using ServiceStudio.MenuAccess.Menu;
+using ServiceStudio.MenuAccess.Model;
+using ServiceStudio.Model.AttributeArbitrator;
+using ServiceStudio.Model.BusinessComponentModel;
+using ServiceStudio.Model.ContentProvider;
+using ServiceStudio.Model.DataActions;
+using ServiceStudio.Model.DataNavigation;
+using ServiceStudio.Model.EntityBrowser;
+using ServiceStudio.Model.EspaceConfigurations;
+using ServiceStudio.Model.eSpaceModel;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.ScreensModuleModel;
+using ServiceStudio.Model.ServicesModuleModel;
+using ServiceStudio.Model.Templates;
+using ServiceStudio.Model.Theming;
+using ServiceStudio.Model.TreeDiff;
+using ServiceStudio.Model.WebScreenEditor;
+using ServiceStudio.ModelExplorer.Temica;
+using ServiceStudio.RoleProvider;
+using ServiceStudio.UiDesigners.WebScreenDesigner;
+using System.Security.Cryptography;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.RuntimeCommon;
+using BridaNia.ExternalLibraries.SdkDotNet;
+using BridaNia.ServiceStudio.Core;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Common;
+using BridaNia.Model.Repositories;
+using BridaNia.ModelExplorer;
+using BridaNia.ModelExplorer.Telemetry;
+using BridaNia.ObjectKeys;
+using BridaNia.SourceControl;
+using ServiceStudio.CrashHandling;
+using ServiceStudio.MenuAccess;
+using ServiceStudio.MenuAccess.Menu;
+using ServiceStudio.MenuAccess.Model;
+using ServiceStudio.Model.AttributeArbitrator;
+using ServiceStudio.Model.BusinessComponentModel;
+using ServiceStudio.Model.ContentProvider;
+using ServiceStudio.Model.DataNavigation;
+using ServiceStudio.Model.EntityBrowser;
+using ServiceStudio.Model.eSpaceModel;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.ScreensModuleModel;
+using ServiceStudio.Model.ServicesModuleModel;
+using ServiceStudio.Model.TreeDiff;
+using ServiceStudio.Model.WebScreenEditor;
+using ServiceStudio.Model.BusinessComponentModel;
+using BridaNia.HubEdition.RuntimeCommon;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.AttributeArbitrator;
+using ServiceStudio.Model.BusinessComponentModel;
+using ServiceStudio.Model.ContentProvider;
+using ServiceStudio.Model.DataActions;
+using ServiceStudio.Model.EntityBrowser;
+using ServiceStudio.Model.ScreensModuleModel;
+using ServiceStudio.Model.WebScreenEditor.HtmlModel;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using SD.Tools.OCUtils;
+using System;
+using System.Collections.Generic;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+
+
+namespace ServiceStudio.Model {
+    #region WebWidgets
+    public static partial class WebWidgets {
+        public abstract partial class AbstractWebBlockInstance {
+
+            #region Public properties
+
+            /// <summary>
+            /// Set/Get a value for the name property
+            /// </summary>
+            public String Name {
+                // Name is a plain backing-field property with no validation or change
+                // notification, so a null or empty name is stored as given and its metadata
+                // reports no default value.
+                get {
+                    return _name;
+                }
+                set {
+                    _name = value;
+                }
+            }
+
+            // Just return null and no logical subset, the CFC is handled with the new CF for all widgets
+            ConditionalFormattingCollection BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature.GetConditionalFormattings() {
+                // This explicit interface member always returns null, so callers through
+                // IWebWidgetSignature must accept a null collection rather than an empty one.
+                return null;
+            }
+
+            /// <summary>
+            /// Set/Get a value for the SourceWebBlock property
+            /// </summary>
+            public ServiceStudio.Model.Interfaces.IServerWebBlock SourceWebBlock {
+                get {
+                    return _sourceWebBlock;
+                }
+                set {
+                    _sourceWebBlock = value;
+                }
+            }
+
+            /// <summary>
+            /// Set/Get a value for the PreviousSourceWebBlockValue property
+            /// </summary>
+            public PreviousValue PreviousSourceWebBlockValue {
+                get {
+                    return _previousSourceWebBlockValue;
+                }
+                set {
+                    _previousSourceWebBlockValue = value;
+                }
+            }
+
+            /// <summary>
+            /// Set/Get a value for the DesignMode property
+            /// </summary>
+            public BridaNia.Model.Implementation.Enumerations.DesignMode DesignMode {
+                get {
+                    return _designMode;
+                }
+                set {
+                    _designMode = value;
+                }
+            }
+
+            /// <summary>
+            /// Set/Get a value for the CustomName property
+            /// </summary>
+            public String CustomName {
+                get {
+                    return _customName;
+                }
+                set {
+                    _customName = value;
+                }
+            }
+
+            /// <summary>
+            /// Set/Get a value for the CustomNameIsSuffix property
+            /// </summary>
+            public Boolean CustomNameIsSuffix {
+                get {
+                    return _customNameIsSuffix;
+                }
+                set {
+                    _customNameIsSuffix = value;
+                }
+            }
+            #endregion // Public properties
+
+            #region Protected properties
+            #endregion // Protected properties
+
+            #region Properties
+            #region PropertyMetaData
+            /// <summary>
+            /// PropertyMetadata object for Name
+            /// </summary>
+            public static PropertyMetadata NamePropertyMetadata {
+                get {
+                    // The metadata is created once on first read and cached in a static field, so
+                    // every instance shares one object; the default-value delegate returns null,
+                    // meaning Name has no design-time default.
+                    return _nameMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        return null;
+                    }, (o) => {
+                        // The second delegate hands back this same cached metadata object, so a
+                        // lookup made through it resolves to the property itself and not to a
+                        // copy.
+                        return NamePropertyMetadata;
+                    });
+                }
+            }
+
+            /// <summary>
+            /// PropertyMetadata object for SourceWebBlock
+            /// </summary>
+            public static PropertyMetadata SourceWebBlockPropertyMetadata {
+                get {
+                    return _sourceWebBlockMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        return null;
+                    }, (o) => {
+                        return SourceWebBlockPropertyMetadata;
+                    });
+                }
+            }
+
+            /// <summary>
+            /// PropertyMetadata object for PreviousSourceWebBlockValue
+            /// </summary>
+            public static PropertyMetadata PreviousSourceWebBlockValuePropertyMetadata {
+                get {
+                    // Unlike Name and SourceWebBlock, this property is marked Real with an
+                    // Instance change category, so edits to the previous source value are tracked
+                    // per instance rather than treated as virtual.
+                    return _previousSourceWebBlockValueMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        return null;
+                    }, (o) => {
+                        return PreviousSourceWebBlockValuePropertyMetadata;
+                    });
+                }
+            }
+
+            /// <summary>
+            /// PropertyMetadata object for DesignMode
+            /// </summary>
+            public static PropertyMetadata DesignModePropertyMetadata {
+                get {
+                    return _designModeMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        // The default is read from the instance, so the cast requires obj to be an
+                        // AbstractWebBlockInstance; passing any other object type throws
+                        // InvalidCastException.
+                        return (((AbstractWebBlockInstance)obj)).DesignModeDefaultValue;
+                    }, (o) => {
+                        return DesignModePropertyMetadata;
+                    });
+                }
+            }
+
+            /// <summary>
+            /// PropertyMetadata object for CustomName
+            /// </summary>
+            public static PropertyMetadata CustomNamePropertyMetadata {
+                get {
+                    // CustomName and CustomNameIsSuffix share the same Real, Instance and Default
+                    // settings, so they carry a stored default that the caller can compare against
+                    // when deciding whether a value was changed.
+                    return _customNameMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.Default, true, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        return null;
+                    }, (o) => {
+                        return CustomNamePropertyMetadata;
+                    });
+                }
+            }
+
+            /// <summary>
+            /// PropertyMetadata object for CustomNameIsSuffix
+            /// </summary>
+            public static PropertyMetadata CustomNameIsSuffixPropertyMetadata {
+                get {
+                    return _customNameIsSuffixMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.Default, true, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
+                        // The default for CustomNameIsSuffix is false, so a new instance treats
+                        // CustomName as a full name rather than a suffix unless this is set.
+                        return false;
+                    }, (o) => {
+                        return CustomNameIsSuffixPropertyMetadata;
+                    });
+                }
+            }
+            #endregion // PropertyMetaData
+
+            #region Private fields
+            private String _name;
+            private ServiceStudio.Model.Interfaces.IServerWebBlock _sourceWebBlock;
+            private PreviousValue _previousSourceWebBlockValue;
+            private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
+            private String _customName;
+            private Boolean _customNameIsSuffix;
+            #endregion // Private fields
+
+            #endregion // Properties
+
+            /// <summary>
+            /// The Metaobject Kind that represents this class
+            /// </summary>
+            public override AbstractObjectKind MetaobjectKind {
+                get {
+                    // The kind is shared with web blocks rather than being a distinct instance
+                    // kind, so anything keyed on MetaobjectKind handles an instance the same way
+                    // as the block node kind.
+                    return Nodes.AbstractWebInteractiveContentNodeKind<Nodes.WebBlock.Kind>.Instance;
+                }
+            }
+            #region Children
+            #region Collection Children
+            #endregion // Collection Children
+
+            private ISSCollection<Argument> _arguments;
+            /// <summary>
+            /// ISSCollection with the Child Object Arguments
+            /// </summary>
+            public ISSCollection<Argument> Arguments {
+                get {
+                    return _arguments;
+                }
+                set {
+                    _arguments = value;
+                }
+            }
+
+            private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments;
+            /// <summary>
+            /// ISSSequence with the Child Object PlaceholderArguments
+            /// </summary>
+            public ISSSequence<WebWidgets.PlaceholderArgument> PlaceholderArguments {
+                get {
+                    return _placeholderArguments;
+                }
+                set {
+                    _placeholderArguments = value;
+                }
+            }
+
+            private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments;
+            /// <summary>
+            /// ISSCollection with the Child Object ReferenceParameterArguments
+            /// </summary>
+            public ISSCollection<ReferenceParameterArgument> ReferenceParameterArguments {
+                get {
+                    return _referenceParameterArguments;
+                }
+                set {
+                    _referenceParameterArguments = value;
+                }
+            }
+
+            #region PropertyMetaData for Collection Children
+            /// <summary>
+            /// Children PropertyMetadata object for Arguments
+            /// </summary>
+            public static PropertyMetadata ArgumentsCollectionMetadata {
+                get {
+                    // The initializer replaces the collection with whatever Collections.Initialize
+                    // returns, passing the current value and this metadata, so the owner and
+                    // metadata attached to the collection stay in step.
+                    return _argumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
+                        ((AbstractWebBlockInstance)o).Arguments = Collections.Initialize(((AbstractWebBlockInstance)o).Arguments, o, ArgumentsCollectionMetadata);
+                    });
+                }
+            }
+
+            /// <summary>
+            /// Children PropertyMetadata object for PlaceholderArguments
+            /// </summary>
+            public static PropertyMetadata PlaceholderArgumentsCollectionMetadata {
+                get {
+                    return _placeholderArgumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
+                        ((AbstractWebBlockInstance)o).PlaceholderArguments = Collections.Initialize(((AbstractWebBlockInstance)o).PlaceholderArguments, o, PlaceholderArgumentsCollectionMetadata);
+                    });
+                }
+            }
+
+            /// <summary>
+            /// Children PropertyMetadata object for ReferenceParameterArguments
+            /// </summary>
+            public static PropertyMetadata ReferenceParameterArgumentsCollectionMetadata {
+                get {
+                    return _referenceParameterArgumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
+                        ((AbstractWebBlockInstance)o).ReferenceParameterArguments = Collections.Initialize(((AbstractWebBlockInstance)o).ReferenceParameterArguments, o, ReferenceParameterArgumentsCollectionMetadata);
+                    });
+                }
+            }
+            #endregion // PropertyMetaData for Collection Children
+
+            #region Design-Time Default Values
+            #region Derived
+            #endregion // Derived
+            #endregion // Design-Time Default Values
+
+            #region Keys for Collection Children
+
+            #endregion // Keys for Collection Children
+            #region IEnumerable<AbstractObject> GetChildren()
+            public IEnumerable<AbstractObject> GetChildren() {
+                // Direct children come first and the source block is yielded last, so consumers
+                // that walk children see the referenced block after the instance's own children.
+                foreach (AbstractObject obj in (GetDirectChildren())) {
+                    yield return obj;
+                }
+                // The source block is yielded only when set, so an instance with no source block
+                // contributes no null entry.
+                if ((_sourceWebBlock != null)) {
+                    yield return (((ServiceStudio.Model.Interfaces.IObject)(_sourceWebBlock)).AsAbstractObject);
+                }
+            }
+            #endregion
+            #region Enumerable<AbstractObject> OtherChildren()
+            private IEnumerable<AbstractObject> OtherChildren() {
+                // Each collection is checked for null because the collections are created lazily,
+                // on first add or by the metadata initializer.
+                if ((_arguments != null)) {
+                    foreach (Argument child in _arguments) {
+                        yield return child;
+                    }
+                }
+                if ((_placeholderArguments != null)) {
+                    foreach (WebWidgets.PlaceholderArgument child in _placeholderArguments) {
+                        yield return child;
+                    }
+                }
+                if ((_referenceParameterArguments != null)) {
+                    foreach (ReferenceParameterArgument child in _referenceParameterArguments) {
+                        yield return child;
+                    }
+                }
+            }
+            #endregion
+            #region void AddChild(AbstractObject child, bool addToAll)
+            private void OtherAddChild(AbstractObject child, bool addToAll) {
+                if ((child is Argument)) {
+                    // The collection is created on first add so that an instance with no arguments
+                    // never allocates one.
+                    if ((_arguments == null)) {
+                        Arguments = Collections.Initialize(_arguments, this, ArgumentsCollectionMetadata);
+                    }
+                    // With addToAll the child is added unconditionally; otherwise AddNotNull is
+                    // used, so the two paths differ in how a null child is treated.
+                    if (addToAll) {
+                        _arguments.Add(((Argument)(child)));
+                        return;
+                    }
+                    _arguments.AddNotNull(((Argument)(child)));
+                    return;
+                }
+                if ((child is WebWidgets.PlaceholderArgument)) {
+                    if ((_placeholderArguments == null)) {
+                        PlaceholderArguments = Collections.Initialize(_placeholderArguments, this, PlaceholderArgumentsCollectionMetadata);
+                    }
+                    if (addToAll) {
+                        _placeholderArguments.Add(((WebWidgets.PlaceholderArgument)(child)));
+                        return;
+                    }
+                    _placeholderArguments.AddNotNull(((WebWidgets.PlaceholderArgument)(child)));
+                    return;
+                }
+                if ((child is ReferenceParameterArgument)) {
+                    if ((_referenceParameterArguments == null)) {
+                        ReferenceParameterArguments = Collections.Initialize(_referenceParameterArguments, this, ReferenceParameterArgumentsCollectionMetadata);
+                    }
+                    if (addToAll) {
+                        _referenceParameterArguments.Add(((ReferenceParameterArgument)(child)));
+                        return;
+                    }
+                    _referenceParameterArguments.AddNotNull(((ReferenceParameterArgument)(child)));
+                }
+            }
+            #endregion
+            #region bool RemoveChild(AbstractObject child)
+            private bool OtherRemoveChild(AbstractObject child) {
+                // Remove assumes the matching collection already exists; calling it before any
+                // child of that type was added throws NullReferenceException.
+                if ((child is Argument)) {
+                    _arguments.Remove(((Argument)(child)));
+                    return true;
+                }
+                if ((child is WebWidgets.PlaceholderArgument)) {
+                    _placeholderArguments.Remove(((WebWidgets.PlaceholderArgument)(child)));
+                    return true;
+                }
+                if ((child is ReferenceParameterArgument)) {
+                    _referenceParameterArguments.Remove(((ReferenceParameterArgument)(child)));
+                    return true;
+                }
+                // False tells the caller the child was of none of the three handled types.
+                return false;
+            }
+            #endregion
+            #region bool RemoveChildByIndex(AbstractObject child, int indexInParent)
+            private bool OtherRemoveChildByIndex(AbstractObject child, int indexInParent) {
+                if ((child is Argument)) {
+                    ((Argument)(child)).LogicalIndex = indexInParent;
+                    _arguments.Remove(((Argument)(child)));
+                    return true;
+                }
+                if ((child is WebWidgets.PlaceholderArgument)) {
+                    ((WebWidgets.PlaceholderArgument)(child)).LogicalIndex = indexInParent;
+                    // Placeholder arguments are the ordered sequence, so removal goes by position
+                    // and indexInParent must match the child's current index; the other two
+                    // collections remove by identity.
+                    _placeholderArguments.RemoveAt(indexInParent);
+                    return true;
+                }
+                if ((child is ReferenceParameterArgument)) {
+                    ((ReferenceParameterArgument)(child)).LogicalIndex = indexInParent;
+                    _referenceParameterArguments.Remove(((ReferenceParameterArgument)(child)));
+                    return true;
+                }
+                return false;
+            }
+            #endregion
+            #endregion // Children
+
+            #region Collection Helpers
+
+            #region Argument
+
+            /// <summary>
+            /// ArgumentExists: checks whether a key exists on the collection
+            /// </summary>
+            /// <param name="key">the key of the object</param>
+            /// <returns></returns>
+            internal bool ArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
+                // The check compares keys rather than references, so a different object with an
+                // equal key counts as present; it throws if the arguments collection has not been
+                // created yet.
+                return _arguments.Select((Argument o) => {
+                    return o.Key;
+                }).Contains(key);
+            }
+
+            #endregion // Argument
+
+            #region ReferenceParameterArgument
+
+            /// <summary>
+            /// ReferenceParameterArgumentExists: checks whether a key exists on the collection
+            /// </summary>
+            /// <param name="key">the key of the object</param>
+            /// <returns></returns>
+            internal bool ReferenceParameterArgumentExists(BridaNia.ObjectKeys.ObjectKey key) {
+                // This throws NullReferenceException when no reference parameter argument has ever
+                // been added, because the collection is still null.
+                return _referenceParameterArguments.Select((ReferenceParameterArgument o) => {
+                    return o.Key;
+                }).Contains(key);
+            }
+
+            #endregion // ReferenceParameterArgument
+ 
+            #endregion // Collection Helpers
+
+            #region Verify
+
+            #region Other verify
+            #endregion // Other verify
+
+            #endregion
+
+            #region IDraggableObject overrides and supported drop types
+
+            #endregion // IDraggableObject overrides and supported drop types
+
+            #region Paste Target
+            #endregion // Paste Target
+
+            #region Drop Target
+            #endregion
+
+            #region Command Target
+            #endregion // Command Target
+
+            #region Dependency Analyzer
+            #endregion // Dependency Analyzer
+
+            #region Possible Actions
+            #endregion
+
+            #region DesignMode
+            /// <summary>
+            /// Available DesignModes
+            /// </summary>
+            public static IEnumerable<BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModes {
+                get {
+                    // The order fixes how the modes are listed, with DesignTime first.
+                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.DesignTime;
+                    yield return BridaNia.Model.Implementation.Enumerations.DesignMode.RunTime;
+                    yield break;
+                }
+            }
+            #endregion
+
+            #region CustomStyle/CustomClass
+            #endregion
+
+            #region Validations
+
+            /// <summary>
+            /// Invalidate verify-cache
+            /// </summary>
+            protected override void InvalidateSelfVerifyCache() {
+                // The base cache is cleared first and then each child's, so a change to this
+                // instance also forces its arguments to be verified again.
+                base.InvalidateSelfVerifyCache();
+                if ((_arguments != null)) {
+                    foreach (Argument child in _arguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+                if ((_placeholderArguments != null)) {
+                    foreach (WebWidgets.PlaceholderArgument child in _placeholderArguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+                if ((_referenceParameterArguments != null)) {
+                    foreach (ReferenceParameterArgument child in _referenceParameterArguments) {
+                        child.InvalidateSelfVerifyCache();
+                    }
+                }
+            }
+
+            #region member = WidgetWithVariables.GetVariables()
+            /// <summary>
+            /// Get variables present in the widget's expressions.
+            /// </summary>
+            /// <returns>Enumerable with all variables in the widget and all the children widgets</returns>
+            private IEnumerable<AbstractExpression> InternalGetVariables() {
+                //Widget properties
+                foreach (AbstractExpression variable in Expressions) {
+                    // The instance's own expressions come before the argument values, and each
+                    // argument's value is yielded before the variables of its content.
+                    yield return variable;
+                }
+                if ((_arguments != null)) {
+                    foreach (Argument child in _arguments) {
+                        //Widget argument value
+                        yield return child.Value;
+                        //Expand widgets if they are widgets with variables;
+                        if ((child.Content is ServiceStudio.Model.Interfaces.IWidgetWithVariables)) {
+                            // Content is expanded only when it also holds variables, and a null
+                            // result from it is skipped, so nesting of any depth is flattened into
+                            // one sequence.
+                            IEnumerable<AbstractExpression> w = (((ServiceStudio.Model.Interfaces.IWidgetWithVariables)(child.Content)).GetVariables());
+                            if ((w != null)) {
+                                foreach (AbstractExpression v in w) {
+                                    yield return v;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            /// <summary>
+            /// Ensures that the variables cache reflects the current object state.
+            /// </summary>
+            void ServiceStudio.Model.Interfaces.IWidgetWithVariables.RefreshVariables() {
+                // The method returns at once unless the cache is marked dirty, so repeated calls
+                // cost nothing until the cache is next invalidated.
+                if ((((ServiceStudio.Model.Interfaces.IWidgetWithVariables)(this)).VariablesDirty != true)) {
+                    return ;
+                }
+                ((Nodes.WebEditor)(Root)).WebEditor.GetVariableReferencesCollector().Clear(this);
+                ((TreeObject)(this)).VariablesSetDependentDirty = true;
+                // The references previously collected for this widget are cleared before they are
+                // gathered again, so references that were removed do not linger; the cast assumes
+                // the root is a WebEditor node.
+                foreach (AbstractExpression expression in InternalGetVariables()) {
+                    _RefreshVariables(expression, this, ((TreeObject)(this)).GetParentScreen());
+                }
+                ((ServiceStudio.Model.Interfaces.IWidgetWithVariables)(this)).VariablesDirty = false;
+            }
+            /// <summary>
+            /// Invalidate variables cache
+            /// </summary>
+            void ServiceStudio.Model.Interfaces.IWidgetWithVariables.InvalidateVariablesCache() {
+                ((ServiceStudio.Model.Interfaces.IWidgetWithVariables)(this)).VariablesDirty = true;
+                // Only arguments are invalidated; placeholder and reference parameter arguments
+                // are not, because they are not walked by InternalGetVariables.
+                if ((_arguments != null)) {
+                    foreach (Argument child in _arguments) {
+                        ((ServiceStudio.Model.Interfaces.IWidgetWithVariables)(child)).InvalidateVariablesCache();
+                    }
+                }
+            }
+            #endregion
+
+            #region ITranslatableContentContainer Implementation
+            #endregion // ITranslatableContentContainer Implementation
+            #endregion // Validations
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,408 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using C5;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Hashes;
+using ServiceStudio.Import;
+using ServiceStudio.Intermediate;
+using ServiceStudio.Intermediate.Visitors;
+using ServiceStudio.Model.Escape;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.ObjectKeys;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.RuntimeInternal;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.XmlSerialization;
+using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Processes;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.ModelFeatures;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using BridaNia.MetaModel;
+using BridaNia.MetaModel.AbstractTypeMembers;
+using BridaNia.MetaModel.Expressions;
+using BridaNia.MetaModel.Expressions.Types;
+using BridaNia.MetaModel.ModelFeatures;
+using BridaNia.MetaModel.Types;
+using BridaNia.ObjectKeys;
+using BridaNia.Runtime;
+using BridaNia.Model.V1;
+using BridaNia.Model.V1.Internal;
+using BridaNia.Model.V1.ProtocolFeatures;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.Common;
+using BridaNia.Internal.Db;
+using BridaNia.RuntimeCommon;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Logic;
+using ServiceStudio.Connectors;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.V1;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.V1.Database;
+using BridaNia.Model.V1.Internal;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.ProcessWatcher;
+using BridaNia.Model.V1.AutoUpgrade;
+using ServiceStudio.Intermediate.Details;
+using ServiceStudio.Services;
+using BridaNia.MetaModel.AbstractBaseTypes;
+using BridaNia.MetaModel.Types.NullableTypes;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.V1.AutoUpgrade;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.ShortcutKeys;
+using BridaNia.Model.V1.Internal;
+using ServiceStudio.Undo.Trackers;
+using BridaNia.Internal.Db;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Telemetry;
+using BridaNia.MetaModel.Types;
+
+
+namespace ServiceStudio.Model
+{
+    public static partial class Variables
+    {
+        public sealed partial class ActivityOutput : AbstractActivityOutput
+        {
+            #region Constructors
+
+            /// <summary>
+            /// Describes this element to the model framework: its tag, display name, help and doc
+            /// identifiers, the properties shown for it, and the child collections it exposes. The
+            /// model calls it to create instances.
+            /// </summary>
+            public class Kind : AbstractActivityOutputKind<Variables.ActivityOutput.Kind>
+            {
+                public override string TagName
+                {
+                    // The tag name identifies this kind, so changing it affects any stored model
+                    // that uses the old value.
+                    get { return "Variables.ActivityOutput"; }
+                }
+
+                public override string DisplayName
+                {
+                    get
+                    {
+                        return "Activity Output";
+                    }
+                }
+
+                /// <summary>
+                /// Loading and merging both build an empty instance from the key alone, so the
+                /// loader or merge fills in every field afterwards.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new Variables.ActivityOutput(key);
+                }
+
+
+
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new Variables.ActivityOutput(key);
+                }
+
+                /// <summary>
+                /// There are no checks of its own here, so any parent kind the base accepts can
+                /// hold an activity output.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    return BaseIsAllowedInKind(parentKind);
+                }
+
+                public override int HelpId
+                {
+                    get { return 9063; }
+                }
+
+		        public override string DocName 
+		        { 
+			        get { return "ActivityOutput"; } 
+		        }
+                
+                public override bool CountReferers
+                {
+                    get { return true; }
+                }
+
+                // SoftwareUnitClass
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                  get { return BridaNia.Model.Implementation.SoftwareUnitClass.SyntheticOutput; }
+                }
+
+                #region Properties
+
+                /// <summary>
+                /// The order of these pairs sets the order in which properties are listed. Name
+                /// comes from AbstractVariable and the rest from AbstractOutputParameter, so a
+                /// shared descriptor changes every kind that lists it.
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.DescriptionPropertyDescriptor, AbstractOutputParameter.DescriptionPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.TypePropertyDescriptor, AbstractOutputParameter.TypePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.TestValuePropertyDescriptor, AbstractOutputParameter.TestValuePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.CreatedByPropertyDescriptor, AbstractOutputParameter.CreatedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastModifiedByPropertyDescriptor, AbstractOutputParameter.LastModifiedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastModifiedDatePropertyDescriptor, AbstractOutputParameter.LastModifiedDatePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastMergedByPropertyDescriptor, AbstractOutputParameter.LastMergedByPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastMergedDatePropertyDescriptor, AbstractOutputParameter.LastMergedDatePropertyMetadata);
+                    }
+                }
+
+                #endregion
+
+                // RuntimeProperties
+                #region RuntimeProperties
+
+                public override System.Collections.Generic.IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                      // This kind has no runtime properties, so callers get an empty sequence and
+                      // never null.
+                      return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+#endregion
+// RuntimeProperties
+
+#region Children
+
+public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children                               
+                {
+                    // These are the child collections offered for browsing. GetNonEmptyCollections
+                    // yields the same three in a different order, so a collection added here
+                    // should be added there too.
+                    get
+                    {
+                        yield return Variables.ActivityOutput.MetadataCollectionMetadata;
+                        yield return AbstractObject.TextResourcesCollectionMetadata;
+                        yield return Variables.AbstractScopedVariableWithDefaultValue.DefaultValueCollectionMetadata;
+                    }
+                }
+
+#endregion
+            }
+            #endregion
+
+            #region Fields
+
+            private string _createdBy;            
+            private string _lastModifiedBy;            
+            private System.DateTime _lastModifiedDate;            
+            private string _lastMergedBy;            
+            private System.DateTime _lastMergedDate;            
+
+            /// <summary>
+            /// This is null until a metadata sequence exists. Clone keeps a null here as null
+            /// rather than creating an empty sequence.
+            /// </summary>
+            private ISSSequence<AbstractMetadata> _metadata;
+
+            #endregion Fields
+
+            #region Properties
+
+            public string CreatedBy
+            {
+                get
+                {
+                    return _createdBy;
+                }
+                set
+                {
+                    _createdBy = value;
+                }
+            }
+
+            public string LastModifiedBy
+            {
+                get
+                {
+                    return _lastModifiedBy;
+                }
+                set
+                {
+                    _lastModifiedBy = value;
+                }
+            }
+
+            public System.DateTime LastModifiedDate
+            {
+                get
+                {
+                    return _lastModifiedDate;
+                }
+                set
+                {
+                    _lastModifiedDate = value;
+                }
+            }
+
+            public string LastMergedBy
+            {
+                get
+                {
+                    return _lastMergedBy;
+                }
+                set
+                {
+                    _lastMergedBy = value;
+                }
+            }
+
+            public System.DateTime LastMergedDate
+            {
+                get
+                {
+                    return _lastMergedDate;
+                }
+                set
+                {
+                    _lastMergedDate = value;
+                }
+            }
+            
+   #endregion Properties
+            /// <summary>
+            /// Copies this element. The base copies the inherited state, and this method adds the
+            /// audit fields and a separate metadata sequence.
+            /// </summary>
+            public override object Clone()
+            {
+                Variables.ActivityOutput obj = (Variables.ActivityOutput)base.Clone();
+                	            // Strings are immutable and DateTime is a value type, so assigning
+                	            // these fields gives the copy its own values.
+                	            obj._createdBy = _createdBy;
+	            obj._lastModifiedBy = _lastModifiedBy;
+	            obj._lastModifiedDate = _lastModifiedDate;
+	            obj._lastMergedBy = _lastMergedBy;
+	            obj._lastMergedDate = _lastMergedDate;
+	            
+                if (_metadata == null)
+                {
+                    obj._metadata = null;
+                }
+                else
+                {
+                    // The sequence is cloned and then re-parented to the copy. Without the next
+                    // two lines, the copy's metadata would still report this object and its
+                    // collection as its owner.
+                    obj._metadata = (ISSSequence<AbstractMetadata>)_metadata.Clone();
+                    obj._metadata.Parent = obj;
+                    obj._metadata.ParentCollectionMetadata = MetadataCollectionMetadata;
+                }
+
+                // This runs after every field is copied, so the copy does not start from
+                // enumeration state left over from this object.
+                obj.ClearEnumState();
+
+                return obj;
+            }
+
+            #region Metadata
+
+            /// <summary>
+            /// All three collections are yielded without checking their contents, so callers may
+            /// receive a collection that is empty and must handle that case.
+            /// </summary>
+            public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetNonEmptyCollections()
+            {
+                yield return AbstractObject.TextResourcesCollectionMetadata;
+                yield return Variables.ActivityOutput.MetadataCollectionMetadata;
+                yield return Variables.AbstractScopedVariableWithDefaultValue.DefaultValueCollectionMetadata;
+            }
+
+            /// <summary>
+            /// Only IIntermediateObject selects the metadata collection. Any other type yields
+            /// nothing and is passed to the type check instead.
+            /// </summary>
+            public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetNonEmptyCollections<Type>()
+            {
+                if (typeof(Type) == typeof(IIntermediateObject)) 
+                {
+                    yield return Variables.ActivityOutput.MetadataCollectionMetadata;
+                }
+                else
+                {
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                }
+            }
+            #endregion
+        #region ScopeSensitiveElement
+                /// <summary>
+                /// The scope cache adds no entries beyond the ones the output parameter base
+                /// provides.
+                /// </summary>
+                private class ActivityOutputScopeCache : AbstractOutputParameterScopeCache
+                {
+                                        
+                    /// <summary>
+                    /// The cast holds because the constructor only takes an ActivityOutput.
+                    /// </summary>
+                    private ActivityOutput Owner
+                    {
+                        get
+                        {
+                            return (ActivityOutput)owner;
+                        }
+                    }
+
+                    public ActivityOutputScopeCache(ActivityOutput owner): base(owner)
+                    {
+                    }
+
+                    protected override void AddEntries()
+                    {
+                        base.AddEntries();
+                    }
+                }
+
+                /// <summary>
+                /// The scope entry adds nothing to the base entry except a typed view of its owner.
+                /// </summary>
+                private class ActivityOutputScopeEntry : AbstractOutputParameterScopeEntry
+                {
+                    private ActivityOutput Owner
+                    {
+                        get
+                        {
+                            // The cast holds because the constructor only takes an ActivityOutput
+                            // as the owner.
+                            return (ActivityOutput)OwnerObject;
+                        }
+                    }
+
+                    public ActivityOutputScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ActivityOutput owner) : base(parent, context, owner)
+                    {
+                    }
+                }
+
+        #endregion ScopeSensitiveElement
+        }
+    }
+}

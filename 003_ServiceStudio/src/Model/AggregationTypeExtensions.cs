@@ -1,0 +1,77 @@
+using BridaNia.Common.Messages;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.Model.Implementation.Expressions;
+using BridaNia.Model.Implementation.Features;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Formatting;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Scanner;
+using ServiceStudio.Model.TypeSystem;
+using ServiceStudio.Model.Visitor;
+using ServiceStudio.Model.Visitor.Base;
+using ServiceStudio.Resources;
+using ServiceStudio.Tools.BaseTypes;
+using ServiceStudio.Text;
+using ServiceStudio.Utils;
+using System;
+using System.Linq;
+using BridaNia.RuntimeCommon.SimpleTaskList;
+
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Extension methods for aggregation types.
+    /// </summary>
+    public static partial class AggregationTypeExtensions
+    {
+        // Interpret function result type from aggregation and argument types.
+        // Return null when aggregation type is not supported for given argument type.
+        public static AbstractType TryGetOutputType(this AggregationType aggrType, AbstractType argType)
+        {
+            // Unsupported combinations return null here, so the switch below only sees pairs that
+            // passed this check.
+            if (!SupportsArgumentType(aggrType, argType))
+            {
+                return null;
+            }
+
+            switch (aggrType)
+            {
+                case AggregationType.COUNT:
+                    // COUNT yields a long integer whatever the argument type is.
+                    return BasicTypes.GetLongIntegerType(argType.OwnerESpace);
+                case AggregationType.SUM:
+                {
+                    // Integer and Boolean sums are widened to long integer; for example, summing
+                    // three Integer values of 2,000,000,000 gives 6,000,000,000, which fits only
+                    // in a long. Other types, such as Decimal, keep their own type.
+                    if (argType.UnderlyingType.IsOneOf(TypeKind.Integer, TypeKind.Boolean))
+                    {
+                        // Cast is needed to prevent overflow
+                        return BasicTypes.GetLongIntegerType(argType.OwnerESpace);
+                    }
+                    else
+                    {
+                        return argType;
+                    }
+                }
+                case AggregationType.AVG:
+                    // AVG always yields Decimal, so the average of the integers 1 and 2 comes out
+                    // as 1.5.
+                    return BasicTypes.GetDecimalType(argType.OwnerESpace);
+                case AggregationType.MIN:
+                case AggregationType.MAX:
+                    return argType;
+                // NONE is not an aggregation and yields no type.
+                case AggregationType.NONE:
+                    return null;
+                default:
+                    // Reached only for an enum value that has no case here.
+                    throw new InvalidOperationException($"Missing case for: {aggrType}");
+            }
+        }
+    }
+}

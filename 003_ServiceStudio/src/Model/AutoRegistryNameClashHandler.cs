@@ -1,0 +1,20 @@
+using System;
+
+namespace ServiceStudio.Model
+{
+    public abstract class AutoRegistryNameClashHandler<ConcreteNameclashHandler> : AutoRegistryType<ConcreteNameclashHandler> , INameClashHandler
+        where ConcreteNameclashHandler : AutoRegistryNameClashHandler<ConcreteNameclashHandler>, new()
+    {
+        public abstract Type Type { get; }
+        public abstract Type ParentType { get; }
+
+        protected AutoRegistryNameClashHandler()
+        {
+            // Each new handler registers itself, so merely creating an instance adds it to the
+            // name clash handlers.
+            NameClashHandler.Register(this);
+        }
+
+        public virtual bool IsSingleHandler { get { return false; } }
+    }
+}

@@ -1,0 +1,22 @@
+#pragma warning disable IDE0030
+
+using Newtonsoft.Json.Linq;
+using BridaNia.RuntimeCommon;
+using static ServiceStudio.Model.DataSetOrderByAttributeCategoryConverter;
+using static ServiceStudio.PropertyGrid.StringCollectionEditor;
+using static ServiceStudio.PropertyGrid.StringCollectionEditorProvider;
+
+namespace ServiceStudio.Model
+{
+    public static partial class NRFlows
+    {
+        /// <summary>
+        /// Sealed and adds no members, so it only inherits AbstractClientActionFlow's behaviour,
+        /// and the shared client action rules stay in the base class.
+        /// </summary>
+        public sealed class ClientActionFlow : AbstractClientActionFlow
+        {
+        }
+    }
+}
+#pragma warning restore IDE0030

@@ -1,0 +1,43 @@
+using BridaNia.Model.Implementation;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Interfaces;
+using System;
+using ServiceStudio.Framework.Merge;
+using ServiceStudio.ARR;
+using ServiceStudio.Persistency;
+using ServiceStudio.Model.ActionImplementation;
+using ServiceStudio.Factories;
+using ServiceStudio.Clone;
+using ServiceStudio.Model.Interfaces.SourceTracking;
+using ReservedWordsQuestioningModel = ServiceStudio.Actions.Types.Instances.Structure.ReservedWordsQuestioningModel;
+
+namespace ServiceStudio.Model
+{
+	public static partial class Collections
+	{
+		#region Private Classes
+
+		/// <summary>
+		/// Keyed collection of model objects, exposed through the ISSCollection interface.
+		/// </summary>
+		private class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type> where Type : IObject
+		{
+		}
+
+		/// <summary>
+		/// Ordered keyed sequence of model objects, exposed through the ISSSequence interface.
+		/// </summary>
+		private class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type> where Type : IObject
+		{
+		}
+
+		#region SingletonToReadOnlyReadOnlyCollectionAdapter
+
+		private partial class SingletonToReadOnlySSSequenceAdapter<Type> : ISSSequence<Type> where Type : IObject
+		{
+		}
+
+		#endregion
+		#endregion
+	}
+}

@@ -1,0 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Actions;
+using ServiceStudio.Model.API;
+using ServiceStudio.Model.DescriptorModel;
+using ServiceStudio.Model.Extensions;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Verify;
+using ServiceStudio.Ide.Settings;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Crash;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.DM_ServiceStudio_Framework.Widgets.Commands;
+using ServiceStudio.Ide.Legacy;
+using ServiceStudio.Ide.Legacy.Localization;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.Enumerations;
+using ServiceStudio.Model.Interfaces.IHtmlTags;
+using ServiceStudio.Model.Interfaces.IMarkAsDuplicatedAction;
+using ServiceStudio.Model.Interfaces.WidgetInterfaces;
+using ServiceStudio.PluginAPI.Descriptors.DefaultContainers;
+using ServiceStudio.Model.Helpers;
+
+namespace ServiceStudio.Model
+{
+	public static partial class WebWidgets
+	{
+		public sealed partial class Comment : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget, ICommentWidget, IWidgetWithEditableText,
+			IObjectWithChangeTracking, IWidgetWithDesignMode, IExpandableWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComment
+		{
+			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => Metadata, (AbstractMetadata c) => c);
+			T BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
+
+			IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
+			void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) =>
+				CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
+			void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) =>
+				CreateOrUpdateTranslationBehavior(id, behavior);
+
+			public sealed override WebWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => WebWidgets.AbstractTopLevelWidgetKind<Kind>.Instance;
+
+			private void SetText(string value, SetReason reason)
+			{
+				// Normalize before comparing, so input that differs only in newline style or empty
+				// form counts as unchanged and records no undo step.
+				value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndNormalizeNewLines(value);
+				if (_text == value)
+				{
+					return;
+				}
+				// Every setter records the undo entry, writes the field and raises the update
+				// inside one write lock, so readers never see the new value without its undo
+				// record.
+				EnterWriteLock();
+				try
+				{
+					// The undo entry captures the old value through the getter before the field is
+					// overwritten; swapping these two lines would record the new value as the one
+					// to restore.
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, string>(this, _textGetter, _textSetter, TextPropertyDescriptor.PropertyCSharpType);
+					_text = value;
+					OnPropertyUpdate(TextPropertyMetadata);
+				}
+				finally
+				{
+					// Released in finally so a throwing undo call or property-update handler
+					// cannot leave the widget locked.
+					ExitWriteLock();
+				}
+			}
+
+			private void SetIsReminder(bool value, SetReason reason)
+			{
+				// Setting the current value returns before taking the lock, so it adds no undo
+				// step and raises no update.
+				if (_isReminder == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, bool>(this, _isReminderGetter, _isReminderSetter, IsReminderPropertyDescriptor.PropertyCSharpType);
+					_isReminder = value;
+					OnPropertyUpdate(IsReminderPropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetDesignMode(BridaNia.Model.Implementation.Enumerations.DesignMode value, SetReason reason)
+			{
+				if (_designMode == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, BridaNia.Model.Implementation.Enumerations.DesignMode>(this, _designModeGetter, _designModeSetter, DesignModePropertyDescriptor.PropertyCSharpType);
+					_designMode = value;
+					OnPropertyUpdate(DesignModePropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetCreatedBy(string value, SetReason reason)
+			{
+				// Author names are kept on one line: newlines are removed, not just normalized as
+				// in Text.
+				value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
+				if (_createdBy == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, string>(this, _createdByGetter, _createdBySetter, CreatedByPropertyDescriptor.PropertyCSharpType);
+					_createdBy = value;
+					OnPropertyUpdate(CreatedByPropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetLastModifiedBy(string value, SetReason reason)
+			{
+				value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
+				if (_lastModifiedBy == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, string>(this, _lastModifiedByGetter, _lastModifiedBySetter, LastModifiedByPropertyDescriptor.PropertyCSharpType);
+					_lastModifiedBy = value;
+					OnPropertyUpdate(LastModifiedByPropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetLastModifiedDate(DateTime value, SetReason reason)
+			{
+				// DateTime equality compares ticks only, so the same instant with a different Kind
+				// still counts as a change.
+				if (_lastModifiedDate == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, DateTime>(this, _lastModifiedDateGetter, _lastModifiedDateSetter, LastModifiedDatePropertyDescriptor.PropertyCSharpType);
+					_lastModifiedDate = value;
+					OnPropertyUpdate(LastModifiedDatePropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetLastMergedBy(string value, SetReason reason)
+			{
+				value = BridaNia.RuntimeCommon.StringUtils.FixEmptyStringAndRemoveNewLines(value);
+				if (_lastMergedBy == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, string>(this, _lastMergedByGetter, _lastMergedBySetter, LastMergedByPropertyDescriptor.PropertyCSharpType);
+					_lastMergedBy = value;
+					OnPropertyUpdate(LastMergedByPropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			private void SetLastMergedDate(DateTime value, SetReason reason)
+			{
+				if (_lastMergedDate == value)
+				{
+					return;
+				}
+				EnterWriteLock();
+				try
+				{
+					ServiceStudio.Undo.Operations.CreateChangeField<Comment, DateTime>(this, _lastMergedDateGetter, _lastMergedDateSetter, LastMergedDatePropertyDescriptor.PropertyCSharpType);
+					_lastMergedDate = value;
+					OnPropertyUpdate(LastMergedDatePropertyMetadata);
+				}
+				finally
+				{
+					ExitWriteLock();
+				}
+			}
+
+			public string Text
+			{
+				get => _text;
+				// All public setters pass SetReason.PropertyChanged; the setters shown never read
+				// the reason.
+				set => SetText(value, SetReason.PropertyChanged);
+			}
+
+			public bool IsReminder
+			{
+				get => _isReminder;
+				set => SetIsReminder(value, SetReason.PropertyChanged);
+			}
+
+			public BridaNia.Model.Implementation.Enumerations.DesignMode DesignMode
+			{
+				get => _designMode;
+				set => SetDesignMode(value, SetReason.PropertyChanged);
+			}
+
+			public string CreatedBy
+			{
+				get => _createdBy;
+				set => SetCreatedBy(value, SetReason.PropertyChanged);
+			}
+
+			public string LastModifiedBy
+			{
+				get => _lastModifiedBy;
+				set => SetLastModifiedBy(value, SetReason.PropertyChanged);
+			}
+
+			public DateTime LastModifiedDate
+			{
+				get => _lastModifiedDate;
+				set => SetLastModifiedDate(value, SetReason.PropertyChanged);
+			}
+
+			public string LastMergedBy
+			{
+				get => _lastMergedBy;
+				set => SetLastMergedBy(value, SetReason.PropertyChanged);
+			}
+
+			public DateTime LastMergedDate
+			{
+				get => _lastMergedDate;
+				set => SetLastMergedDate(value, SetReason.PropertyChanged);
+			}
+
+			[System.Diagnostics.DebuggerNonUserCode]
+			public sealed override void Accept(Visitor visitor) => visitor.Visit(this);
+
+			[System.Diagnostics.DebuggerNonUserCode]
+			protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor) => visitor.OnEnter(this);
+
+			[System.Diagnostics.DebuggerNonUserCode]
+			protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) => visitor.OnExit(this);
+
+			public override IEnumerable<PropertyDescriptor> Properties
+			{
+				get
+				{
+					// Built once and cached; the base properties come first, then the eight own
+					// ones, so descriptor order is base then Text through LastMergedDate.
+					if (properties == null)
+					{
+						var ownProperties = new PropertyDescriptor[]
+						{
+							TextPropertyDescriptor,
+							IsReminderPropertyDescriptor,
+							DesignModePropertyDescriptor,
+							CreatedByPropertyDescriptor,
+							LastModifiedByPropertyDescriptor,
+							LastModifiedDatePropertyDescriptor,
+							LastMergedByPropertyDescriptor,
+							LastMergedDatePropertyDescriptor
+						};
+						// ToArray fixes the list, so later changes to base.Properties are not seen
+						// by this cached copy.
+						properties = base.Properties.Concat(ownProperties).ToArray();
+					}
+					return properties;
+				}
+			}
+
+			public override PropertyDescriptor GetPropertyByName(string name)
+			{
+				// Own descriptors are checked before the base, so an own property wins over a base
+				// property with the same name; an unknown name falls through to the base lookup.
+				var ownProperties = new PropertyDescriptor[]
+				{
+					TextPropertyDescriptor,
+					IsReminderPropertyDescriptor,
+					DesignModePropertyDescriptor,
+					CreatedByPropertyDescriptor,
+					LastModifiedByPropertyDescriptor,
+					LastModifiedDatePropertyDescriptor,
+					LastMergedByPropertyDescriptor,
+					LastMergedDatePropertyDescriptor
+				};
+				foreach (var property in ownProperties)
+				{
+					if (name == property.Name)
+					{
+						return property;
+					}
+				}
+				return base.GetPropertyByName(name);
+			}
+
+			protected override void ValidateProperties(Action<VerifyMessage> addMessage)
+			{
+				base.ValidateProperties(addMessage);
+			}
+
+			[System.Diagnostics.DebuggerNonUserCode]
+			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+			{
+				// Only IIntermediateObject children are reported, and only in the metadata
+				// collection; any other type is passed to the type check and yields nothing here.
+				if (typeof(Type) == typeof(IIntermediateObject))
+				{
+					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					yield break;
+				}
+				// Runs only when the caller enumerates the iterator, since this method is an
+				// iterator block.
+				AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+			}
+
+			[System.Diagnostics.DebuggerNonUserCode]
+			public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+			{
+				if (typeof(Type) == typeof(IIntermediateObject))
+				{
+					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					yield break;
+				}
+				AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+			}
+
+			public sealed override IEnumerable<CollectionMetadata> ChildCollections
+			{
+				get
+				{
+					// Text resources are listed before metadata, which sets the order in which
+					// child collections are walked.
+					yield return AbstractObject.TextResourcesCollectionMetadata;
+					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+				}
+			}
+
+			/// <summary>
+			/// Default text shown for a new comment; it is a fixed English string, not a localized
+			/// one.
+			/// </summary>
+			public string TextDefaultValue => "Write your comment here";
+
+			/// <summary>
+			/// The default design mode is the enum's zero value.
+			/// </summary>
+			public BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue => default;
+		}
+	}
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.RuntimeCommon;
+
+using ServiceStudio.Serialization;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Serialization.EAttributes;
+using ServiceStudio.Undo;
+using ServiceStudio.Language;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Descriptors;
+using BridaNia.Model.Common.IAP;
+using ServiceStudio.Model.HtmlModel;
+using BridaNia.Model.UI;
+using ServiceStudio.PluginAPI.Model.UI;
+using BridaNia.RuntimeCommon.Constants;
+using ServiceStudio.Import;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Descriptors.BuiltinPluginDescriptors;
+using ServiceStudio.Resources.ALM;
+using ServiceStudio.PluginAPI.DragDrop;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        [SerializeEntity(ModelRule.CONTENT)]
+        [EAttribute("{9f7898fa-24b8-4227-8817-B6124FE1DF2C}", EntityPersistence.EEntityPersistence.InPlaceMerge)]
+        public sealed partial class Container : WebWidgets.AbstractContainer, IWidgetThatCanSubmit, Interfaces.IContainerWidget
+        {
+            internal new static class Validation
+            {
+                
+            }
+
+            [Kind(typeof(Kind), true)]
+            public sealed class Kind : WebWidgets.AbstractContainerKind<Kind>
+            {
+                private Kind (Guid extensionID, Guid ID) : base(extensionID, ID) {}
+
+                private IEnumerable<PropertyDescriptor> allPropertyDescriptors = null;
+                /// <summary>
+                /// Built once on first read. Because the query is deferred, each enumeration
+                /// rereads both descriptor lists rather than a stored copy.
+                /// </summary>
+                private IEnumerable<PropertyDescriptor> AllPropertyDescriptors
+                {
+                    get
+                    {
+                        if (allPropertyDescriptors == null)
+                        {
+                            // Published descriptors come first and unpublished ones follow. Only
+                            // the descriptor half of each pair is kept.
+                            allPropertyDescriptors = (from i in PropertyDescriptors.Published
+                                                        select i.First).Concat((from i in PropertyDescriptors.Unpublished
+                                                                                select i.First));
+                        }
+
+                        return allPropertyDescriptors;
+                    }
+                }
+
+                protected override IEnumerable<PropertyDescriptor> GetAllPropertyDescriptors()
+                {
+                    return AllPropertyDescriptors;
+                }
+
+                /// <summary>
+                /// Every layout and style property here is hidden from the designer. Effective
+                /// width and effective margin left are listed next to their plain counterparts.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetUnpublishedPropertyMetadatas()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.NamePropertyDescriptor, WebWidgets.AbstractContainer.NamePropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.WidthPropertyDescriptor, WebWidgets.AbstractContainer.WidthPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.HeightPropertyDescriptor, WebWidgets.AbstractContainer.HeightPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.MarginLeftPropertyDescriptor, WebWidgets.AbstractContainer.MarginLeftPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.MarginTopPropertyDescriptor, WebWidgets.AbstractContainer.MarginTopPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.AlignPropertyDescriptor, WebWidgets.AbstractContainer.AlignPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.StylePropertyDescriptor, WebWidgets.AbstractContainer.StylePropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.DisplayPropertyDescriptor, WebWidgets.AbstractContainer.DisplayPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractContainer.EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create(WebWidgets.AbstractContainer.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractContainer.EffectiveMarginLeftPropertyMetadata);
+                }
+
+                /// <summary>
+                /// Pairs with no descriptor are dropped before taking names, so a null First never
+                /// causes a dereference.
+                /// </summary>
+                protected override IEnumerable<string> GetUnpublishedPropertyKeys()
+                {
+                    return PropertyDescriptors.Unpublished.Select(pair => pair.First).Where(it => it != null).Select(descriptor => descriptor.Name);
+                }
+
+                /// <summary>
+                /// The Id key is the only published key listed, with the flag set to true and the
+                /// description "Text".
+                /// </summary>
+                protected override IEnumerable<Triplet<string,bool,string>> GetOrderedPublishedPropertyKeysAndDescriptions()
+                {
+                    yield return Triplet.Create("Id", true, "Text");
+                }
+
+                /// <summary>
+                /// The order of these collections is the order the kind exposes them: metadata,
+                /// child widgets, extended properties, then OnClick.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata; 
+                    yield return WebWidgets.AbstractContainer.ExtendedPropertiesCollectionMetadata; 
+                    yield return OnClickCollectionMetadata;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.ESpaceStructure;
+using ServiceStudio.Model.Links;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Undo;
+using ScriptNodes = ServiceStudio.Model.TutorialNodes;
+using ServiceStudio.Scope;
+using ServiceStudio.Commands;
+using ServiceStudio.Flows;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Verify;
+using ServiceStudio.TutorialWindows;
+using BridaNia.ObjectKeys;
+using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
+using ServiceStudio.CopyPaste;
+using BridaNia.ObjectKeys.CopyPaste.TypeHeuristics;
+
+namespace ServiceStudio.Model
+{
+	public static partial class ScriptFlows
+	{
+		/// <summary>
+		/// This sealed class represents the ContextualTutorial Flow.
+		/// </summary>
+		public sealed partial class ContextualTutorial : AbstractTutorial
+		{
+			/// <summary>
+			/// The list is built once per type under a type-wide lock, so every instance shares the
+			/// same ordered descriptors and concurrent first reads cannot build it twice.
+			/// </summary>
+			protected override List<IPropertyDescriptor> PropertyCollection
+			{
+				get
+				{
+					//Thread safety for inheritedProperties initialization 
+					lock (typeof(ContextualTutorial))
+					{
+						if (inheritedProperties == null)
+						{
+							inheritedProperties = new List<IPropertyDescriptor>()
+							{
+								NamePropertyDescriptor,
+								DescriptionPropertyDescriptor,
+								TutorialWindowPositionPropertyDescriptor,
+								UsesMultipleESpacesPropertyDescriptor,
+								WindowTitlePropertyDescriptor,
+							};
+						}
+						// Inherited properties come first, then the specific ones;
+						// CustomizePropertiesOrder may then reorder the combined list, so its
+						// result, not the add order, is what callers see.
+						if (propertyCollection == null)
+						{
+							propertyCollection = new List<IPropertyDescriptor>();
+							propertyCollection.AddRange(inheritedProperties);
+							propertyCollection.AddRange(SpecificPropertyCollection);
+
+							CustomizePropertiesOrder(propertyCollection);
+						}
+						return propertyCollection;
+					}
+				}
+			}
+
+			/// <summary>
+			/// Only passes through the base class's referred objects; this type adds none of its
+			/// own.
+			/// </summary>
+			private IEnumerable<AbstractObject> ReferedObjects
+			{
+				get 
+				{
+					foreach (AbstractObject obj in base.ReferedObjects)
+					{
+						yield return obj;
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using ServiceStudio.Commands;
+using ServiceStudio.Common;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Dynamics;
+using ServiceStudio.Expressions;
+using ServiceStudio.Extensibility.CommandHandlers;
+using ServiceStudio.ExtensionInterfaces;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Serialization;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model {
+    public static partial class EntityActions {
+        /// <summary>
+        /// Class that represents an entity action - in this case, a create entity action.
+        /// </summary>
+        [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
+        public sealed class CreateEntity : AbstractCreateEntity, IEntityAction {
+            /// <summary>
+            /// Kind for the create action. Its sequence always yields inputs, outputs and metadata,
+            /// in that order, with no dependence on the picked element type.
+            /// </summary>
+            new public sealed class Kind : AbstractCreateEntityKind<Kind> {
+                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
+                    get {
+                        // The order here matches UpdateEntity.CollectionsMetadata. Keep the
+                        // actions aligned so that callers relying on positions see the same
+                        // layout.
+                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
+                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
+                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
+                    }
+                }
+            }
+
+        } // Class CreateEntity
+
+    } // Class EntityActions
+}

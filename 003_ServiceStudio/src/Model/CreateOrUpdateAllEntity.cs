@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using ServiceStudio.Commands;
+using ServiceStudio.Common;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Dynamics;
+using ServiceStudio.Extensibility.CommandHandlers;
+using ServiceStudio.ExtensionInterfaces;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Serialization;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model {
+    public static partial class EntityActions {
+        /// <summary>
+        /// Class that represents an entity action - in this case, a create or update all entity action.
+        /// </summary>
+        [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
+        public sealed class CreateOrUpdateAllEntity : AbstractCreateEntity, IEntityActionUpdate {
+            /// <summary>
+            /// Kind for the create-or-update-all action. It derives from the create kind, yet it
+            /// exposes its collection list explicitly rather than relying on the base.
+            /// </summary>
+            new public sealed class Kind : AbstractCreateEntityKind<Kind> {
+                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
+                    get {
+                        // Yields inputs, outputs and metadata in the same order as the other
+                        // entity action kinds. Reordering this would break position-based
+                        // consumers.
+                        yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
+                        yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
+                        yield return AbstractElementActionSignature.MetadataCollectionMetadata;
+                    }
+                }
+            }
+        }
+    }
+}

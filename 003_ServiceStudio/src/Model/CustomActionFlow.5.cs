@@ -1,0 +1,451 @@
+#region
+
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using System.Xml.Linq;
+using BridaNia.Model;
+using BridaNia.Model.Logic;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using PropMetadata = BridaNia.Model.PropertyMetadata;
+using BridaNia.MetaModel;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Danger;
+using ServiceStudio.DocumentationGeneration;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Elements;
+using ServiceStudio.Extensions;
+using ServiceStudio.Finders;
+using ServiceStudio.Identifiers;
+using ServiceStudio.Image;
+using ServiceStudio.Import;
+using ServiceStudio.Interfaces;
+using ServiceStudio.Interfaces.QualityAssurance;
+using ServiceStudio.Interfaces.QualityAssurance.Elements;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Nodes.Validators.Assign;
+using ServiceStudio.Model.QualityAssurance.Elements;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.Widgets;
+using ServiceStudio.Search.Clauses;
+using ServiceStudio.Search.Interfaces;
+using ServiceStudio.Search.Operators;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Json;
+using ServiceStudio.Serialization.Json.Dto;
+using ServiceStudio.ServerCommunications;
+using ServiceStudio.Undo;
+using ServiceStudio.Validation;
+using ServiceStudio.Validation.Interface;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Widget.Import;
+using ServiceStudio.WireIns.Sources;
+using ServiceStudio.WireIns.Targets;
+using ServiceStudio.WireIns.Targets.TemplateAttributes;
+using ServiceStudio.WireIns.Targets.TemplateTags;
+using ServiceStudio.WireIns.ToolbarActions;
+using ServiceStudio.Serialization.Json.Utils;
+using Utils = ServiceStudio.Extensions.Utils;
+using ServiceStudio.Emails;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Screens;
+using ServiceStudio.Model.Actions;
+using EventHandler = ServiceStudio.Model.Nodes.EventHandler;
+using BridaNia.Model.Simulation;
+using ServiceStudio.Model.Screens;
+using ServiceStudio.Model.Services;
+using BridaNia.Model.HttpRequest;
+using ServiceStudio.Model.Flows.Nodes.ProcessHub;
+using ServiceStudio.Widget;
+using ServiceStudio.Properties;
+using ServiceStudio.Identifiers.IdentifiersFinders;
+using ServiceStudio.Extensions.QualityAssurance;
+using ServiceStudio.Model.QualityAssurance.ImpactedElements;
+using ServiceStudio.Interfaces.User_Experience.SearchResults;
+using ServiceStudio.User_Experience.Search.SearchResults;
+using ServiceStudio.Interfaces.Theme;
+using ServiceStudio.Interfaces.User_Experience.Visual_Search;
+using ServiceStudio.Widget_Filters;
+using BridaNia.ObjectKeys.LayoutAndTheme;
+using BridaNia.ObjectKeys.User_Experience;
+using ServiceStudio.User_Experience.Style;
+using ServiceStudio.User_Experience.Theme;
+using ServiceStudio.User_Experience;
+using ServiceStudio.SingleDaoVariables;
+using BridaNia.Model.Analytics.Simple;
+using ServiceStudio.Model.Interfaces.Analytics;
+using BridaNia.Model.Logic.Integrations;
+using ServiceStudio.ContentWidget;
+using BridaNia.ServiceStudio.Migrations.RemoveActiveScreens;
+using ServiceStudio.Model.Services.API;
+using ServiceStudio.Tabs;
+using ServiceStudio.Model.Logic.Integrations.REST;
+using BridaNia.Model.Database;
+using ServiceStudio.Model.Database;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Widget.Properties;
+#endregion
+
+namespace ServiceStudio.Model
+{
+    #region Class CustomActionFlow
+    public static partial class Flows
+    {
+        /// <summary>
+        /// Represents a custom action flow</summary>
+        public partial class CustomActionFlow : Model.Flows.AbstractCustomActionFlow, ICallable, IExposedAction, IImportTarget, IDropTarget
+        {
+            #region IElement<CollectionMetadata>
+
+            /// <summary>
+            /// Get a list of collections metadata for the class custom action flow</summary>
+            /// <typeparam name="Type">What element type to get the collections (can be an abstraction group)</typeparam>
+            public override IEnumerable<CollectionMetadata> GetCollectionMetadata<Type>()
+            {
+                // The type argument is matched by exact equality, not by assignability: a subtype
+                // or interface not listed here gets nothing from its base's branch and falls
+                // through to the final check. Adding a new element kind that can live in this flow
+                // means adding its own branch.
+                if (typeof(Type) == typeof(AbstractNode))
+                {
+                    // Flow nodes are split across two collections, one for nodes shown in the
+                    // eSpace tree and one for nodes that are not. A request for all nodes must
+                    // yield both, or a search sees only half of the flow.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(AbstractVariable))
+                {
+                    // Every variable kind is covered: locals first, then input and output
+                    // parameters. The order is the order in which callers receive the collections.
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(CustomProperty))
+                {
+                    yield return CustomPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(ExtendedProperty))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(ICustomObject))
+                {
+                    // Only the parameter collections are yielded for this kind; local variables
+                    // are not searched for it.
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IDestination))
+                {
+                    // Only the collection of nodes not shown in the tree is yielded, so nodes
+                    // listed in the tree are never searched for this kind.
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IDownloadAndOpenTarget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IInputOrOutputParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IInputParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IInputParametersConsumer))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IInputParametersProvider))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    // This is the only branch that yields the metadata collection, so a request
+                    // for any other type never reaches elements held there.
+                    yield return MetadataCollectionMetadata;
+                    yield return CustomPropertiesCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(INodeWithFlowInNameUsedInReference))
+                {
+                    // Only the collection of nodes shown in the tree is yielded for this kind.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectThatMayContainJavaScript))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithCalculatedName))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithChangeTracking))
+                {
+                    // Nodes of both collections and all variable collections are yielded, but
+                    // custom and extended properties are not.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithDefaultValue))
+                {
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithDestinationProperty))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithLicensedCache))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithMetadata))
+                {
+                    // This is the widest branch: all collections but metadata are yielded,
+                    // including custom and extended properties.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return CustomPropertiesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    // Like the branch above, but extended properties are left out.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return CustomPropertiesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithTypeProperty))
+                {
+                    // Nodes shown in the tree are left out here, while all variable collections
+                    // are still yielded.
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithWritableLabel))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IReferenceableElement))
+                {
+                    // Only the two property collections are yielded; nodes and variables are not
+                    // searched for this kind.
+                    yield return CustomPropertiesCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IRefreshQueryTarget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(ITestableObject))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(ITreeElementWithTypeHierarchyRoot))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(ITypeSuggestionsProvider))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    yield return InputParametersCollectionMetadata;
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractContentNode))
+                {
+                    // From here on, concrete node types are each mapped to a single collection or
+                    // to both, according to where that kind of node is kept. A node type mapped to
+                    // only one collection will never be found in the other.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractDataSet))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractExecuteAction))
+                {
+                    // Only the collection of nodes not shown in the tree is yielded for this node
+                    // type.
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractGoToDestinationNode))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractQuery))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractSMSContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractWebContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.AdvancedQuery))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.Assign))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.Comment))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.DataSet))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.End))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.ErrorHandler))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.ExcelToRecordList))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.ForEach))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.If))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.JSONDeserialize))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.JSONSerialize))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.QueueBulkSMS))
+                {
+                    // This node type is looked for among nodes shown in the tree, while the
+                    // interactive variant below is looked for only among those not shown.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.QueueInteractiveSMS))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.RaiseError))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.RecordListToExcel))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.SimpleQuery))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.Start))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Nodes.Switch))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Variables.AbstractInputParameter))
+                {
+                    // An abstract input parameter yields only the input collection, and an
+                    // abstract output parameter yields only the output collection. A request for
+                    // both kinds must use one of the shared parameter interfaces above instead.
+                    yield return InputParametersCollectionMetadata;
+                }
+                else if (typeof(Type) == typeof(Variables.AbstractOutputParameter))
+                {
+                    yield return OutputParametersCollectionMetadata;
+                }
+                else
+                {
+                    // Reached when no branch matches, so the enumeration yields no collections.
+                    // The unmatched type is still handed to the check, and because this is an
+                    // iterator, the check only runs once a caller starts enumerating, not when the
+                    // method is called.
+                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                }
+            }
+            #endregion
+        }
+    }
+    #endregion
+}

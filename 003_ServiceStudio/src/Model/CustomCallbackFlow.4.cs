@@ -1,0 +1,14 @@
+using BridaNia.Model.Logic.Integrations;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Flows
+    {
+        /// <summary>
+        /// Adds no members; all behavior comes from AbstractCustomActionFlow.
+        /// </summary>
+        public class CustomCallbackFlow : AbstractCustomActionFlow, IPluginCallback
+        {
+        }
+    }
+}

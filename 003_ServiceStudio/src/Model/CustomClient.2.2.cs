@@ -1,0 +1,62 @@
+using BridaNia.C5;
+using BridaNia.RuntimeCommon;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Expression;
+using ServiceStudio.Expression.Analysis;
+using ServiceStudio.Expression.Parser;
+using ServiceStudio.Hashes;
+using ServiceStudio.Metrics;
+using ServiceStudio.Import;
+using ServiceStudio.Serialization;
+using ServiceStudio.Utils;
+using ServiceStudio.Model.Verification;
+using ServiceStudio.Model.Runtime;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Attributes;
+using ServiceStudio.Plugin;
+using ServiceStudio.Metadata;
+using ServiceStudio.Compilation;
+using ServiceStudio.Documentation;
+using ServiceStudio.ProductAnalytics;
+using ServiceStudio.Providers;
+using ServiceStudio.TechPreview.Interfaces;
+using ServiceStudio.Utils.Xml;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.Integration;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Descriptors;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Scope;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Represents a client as defined in the ESpace
+    /// </summary>
+    public partial class CustomClient : AbstractObject, BridaNia.Model.Logic.Integrations.IIntegration, BridaNia.Model.Logic.Integrations.IClient, ICustomClient
+    {
+        /// <summary>
+        /// Clears the cached checks of each custom property and of that property's own nested
+        /// properties. Properties compute their hashes through the owning client, so those hashes
+        /// must be dropped whenever the client's cache is.
+        /// </summary>
+        private void InvalidatePropertiesHash()
+        {
+            CustomProperties.Apply(child =>
+                {
+                    child.AsAbstractObject.InvalidateSelfVerifyCache();
+                    // Only two levels are cleared here, so deeper nested properties are not
+                    // reached.
+                    child.GetCustomProperties().Apply(property => property.AsAbstractObject.InvalidateSelfVerifyCache());
+                }
+            );
+        }
+    } // class CustomClient
+} // namespace ServiceStudio.Model

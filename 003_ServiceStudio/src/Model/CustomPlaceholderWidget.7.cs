@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.Common.IAP;
+
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.EAttributes;
+
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Descriptors;
+
+using ServiceStudio.Undo;
+using ServiceStudio.Services;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Extensions;
+
+using ServiceStudio.Language;
+using ServiceStudio.EnvironmentSettings;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.PluginAPI.Descriptors.BuiltinPluginDescriptors;
+using ServiceStudio.Model.UI.Platforms.Phone.Widgets;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Expressions.Parser.AbstractSyntaxTree;
+using BridaNia.C5;
+using ServiceStudio.Expressions.Common;
+using ServiceStudio.Expressions.Common.AbstractSyntaxTree;
+using ServiceStudio.Expressions.Common.Diagnostics;
+using ServiceStudio.Expressions.Common.Lexer;
+using ServiceStudio.Expressions.Common.Parser;
+using ServiceStudio.Expressions.Common.Parser.CustomErrors;
+using ServiceStudio.Expressions.Common.Semantic;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Resources.ALM;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        [SerializeEntity(ModelRule.ALLSCOPES)]
+        [EAttribute("{500c65be-489a-4ead-861a-f369314527fd}", EntityPersistence.EEntityPersistence.Overridden)]
+        public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, ITopLevelWebWidgetParent, IWebCustomPlaceholderWidget
+        {
+            /// <summary>
+            /// This kind adds no validators of its own.
+            /// </summary>
+            internal new static class PropertyValidation {}
+
+            [Kind(typeof(Kind), true)]
+            public sealed class Kind : AbstractServerWebWidgetKind<Kind>
+            {
+                private Kind(Guid extensionID, Guid ID) : base(extensionID, ID)
+                {
+                }
+
+                /// <summary>
+                /// The kind holds only the metadata and child widget collections, which are the
+                /// widgets placed into the placeholder.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                }
+
+                /// <summary>
+                /// The template name is hidden alongside the custom style property.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetUnpublishedPropertyMetadatas()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(WebWidgets.CustomPlaceholderWidget.TemplateNamePropertyDescriptor, WebWidgets.CustomPlaceholderWidget.TemplateNamePropertyMetadata);
+                }
+                
+                /// <summary>
+                /// Unpublished pairs with a null descriptor are skipped before their names are
+                /// taken.
+                /// </summary>
+                protected override IEnumerable<string> GetUnpublishedPropertyKeys()
+                {
+                    return PropertyDescriptors.Unpublished.Select(pair => pair.First).Where(it => it != null).Select(descriptor => descriptor.Name);
+                }
+            }
+        }
+    }
+}

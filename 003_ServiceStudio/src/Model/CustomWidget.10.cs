@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using ServiceStudio.DragDrop;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Commands;
+using ServiceStudio.Import;
+using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using ServiceStudio.Serialization;
+using ServiceStudio.Properties;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+using CustomWidgetCommonBehaviors;
+using Concrete_CustomWidgetWithEearConverter = ServiceStudio.Model.Concrete_CustomWidgetWithEearConverter;
+using PaletteEntry = ServiceStudio.UserSettings.PaletteEntry;
+using ServiceStudio.Model.WebExtendedProperties;
+using ServiceStudio.Model.Signatures;
+using AbstractStaticEntity = ServiceStudio.Model.AbstractStaticEntity;
+using BasicTypes = ServiceStudio.Model.BasicTypes;
+using ConstantTypeSignature = ServiceStudio.Model.Signatures.ConstantTypeSignature;
+using ICustomObjectFactory = ServiceStudio.Model.Interfaces.ICustomObjectFactory;
+using Label = Resources.Resources;
+using LogicalFlow = ServiceStudio.Model.LogicalFlow;
+using LogicalFlowStart = ServiceStudio.Model.LogicalFlowStart;
+using ReferencableLocalTypeSignature = ServiceStudio.Model.ReferencableLocalTypeSignature;
+using Resources = Resources.Resources;
+using TypeOccurrence = ServiceStudio.Model.TypeOccurrence;
+using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
+using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
+using ServiceStudio.DragDrop.DraggableTypes;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+
+namespace ServiceStudio.Model {
+    public static partial class WebWidgets {
+
+        public partial class CustomWidget : AbstractTopLevelWidget<CustomWidget, CustomWidget.Kind, ICustomWidget, ICustomWidgetSignature>, ICustomWidget, ICustomWidgetCommon, ILegacyWidgetWithFormatting
+        {
+            public class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
+
+                /// <summary>
+                /// Yields the collections a custom widget owns; extended properties come last.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> CollectionsMetadata {
+                    get {
+                        yield return MetadataCollectionMetadata;
+                        yield return CustomPropertiesCollectionMetadata;
+                        yield return ChildPlaceholdersCollectionMetadata;
+                        yield return EventHandlersCollectionMetadata;
+                        yield return ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// The two conversions are inverses, letting a widget turn into its reference kind
+                /// and back.
+                /// </summary>
+                public override IEnumerable<IKindConversion> Conversions {
+                    get {
+                        yield return new Concrete_FromCustomWidgetToReferenceCustomWidgetConversion(this, ReferenceObjectKind);
+                        yield return new Concrete_FromReferenceCustomWidgetToCustomWidgetConversion(ReferenceObjectKind, this);
+                    }
+                }
+
+		/// <summary>
+		/// Pairs each editable property with its metadata; the custom style pair comes from the
+		/// shared widget base rather than this kind.
+		/// </summary>
+		public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors
+		{
+		    get
+		    {
+                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+
+				yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
+				yield return Pair.Create((PropertyDescriptor)CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
+				yield return Pair.Create((PropertyDescriptor)WidthPropertyDescriptor, WidthPropertyMetadata);
+				yield return Pair.Create((PropertyDescriptor)MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+				yield return Pair.Create((PropertyDescriptor)MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+				// The effective width and margin entries are listed alongside the plain ones they
+				// derive from.
+				yield return Pair.Create((PropertyDescriptor)EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+				yield return Pair.Create((PropertyDescriptor)EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+			}
+		}
+
+		public override IEnumerable<Triplet<string, bool, string>> PropertiesReferedByName
+		{
+			get
+			{
+				// Exposes "Id" as referable by name; the flag and "Text" type mirror the read-only
+				// Text entry that GetIdScope produces.
+				yield return Triplet.Create<string, bool, string>("Id", true, "Text");
+			}
+		}
+            }
+
+            private class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                /// <summary>
+                /// The resolved type of each runtime property is listed in declaration order, one
+                /// entry per property; read-only flags pass through unchanged.
+                /// </summary>
+                public override IEnumerable<ScopeEntry> GetScope()
+                {
+                    // The owner is always cast to CustomWidget, so this entry must only be
+                    // attached to custom widgets.
+                    var customWidget = (CustomWidget)GetOwnerObject();
+                    foreach (var runtimeProperty in customWidget.RuntimeProperties)
+                    {
+                        AbstractType type = null;
+                        // A property whose type depends on another property (or its override)
+                        // needs the widget to resolve it; otherwise the declared type kind is
+                        // resolved as a constant in the owning module.
+                        if (runtimeProperty.DependsOnPropertyOverride != null || runtimeProperty.DependsOnProperty != null)
+                            type = customWidget.GetRuntimePropertyType(runtimeProperty);
+                        else
+                            type = ConstantTypeSignature.Resolve(runtimeProperty.Type.AsTypeKind(), customWidget.OwnerESpace);
+
+                        // Falls back to Text when neither path yields a type, so every runtime
+                        // property still gets a scope entry and expressions can reference it.
+                        if (type == null)
+                            type = BasicTypes.GetTextType(customWidget.OwnerESpace);
+
+                        yield return new RuntimeProperty(this, context, runtimeProperty.Name, runtimeProperty.IsReadOnly, type);
+                    }
+                }
+
+                /// <summary>
+                /// Offered separately from GetScope, so the Id entry is not part of the runtime
+                /// property list; it is always read-only Text.
+                /// </summary>
+                public IEnumerable<ScopeEntry> GetIdScope()
+                {
+                    yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+                }
+            }
+
+            private class ActionTemplates
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,296 @@
+using Commands = ServiceStudio.Commands;
+using CopyPaste = ServiceStudio.CopyPaste;
+using DragDrop = ServiceStudio.DragDrop;
+using DragDrop11 = ServiceStudio.PluginAPI.DragDrop;
+using Import = ServiceStudio.Import;
+using Serialization = ServiceStudio.Serialization;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Disposables;
+
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Expressions;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Validators;
+using ServiceStudio.Properties;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Tagging;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Model;
+using BridaNia.Metadata;
+
+namespace ServiceStudio.Model
+{
+    public static partial class TestNodes
+    {
+        public sealed partial class DataAssert
+            : AbstractAssert, IObject, ITrackableObject, Serialization.ISSSerializable, IObjectWithIdentifier, Serialization.IXmlSerializable,
+              Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject,
+              DragDrop11.IDraggableType, ICustomCommandTarget, BridaNia.Model.IObjectSignature, IReferer
+        {
+            #region Kind
+
+            public sealed class Kind : AbstractAssertKind<Kind>
+            {
+                static Kind()
+                {
+                    // The icon is loaded once per type in the static constructor and shared by
+                    // every instance.
+                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/DataAssert.ico");
+                }
+
+                public override string TagName { get { return typeof(DataAssert).ToTagName(); } }
+
+                public override string DisplayName { get { return "Data Assert"; } }
+                public override Icon Icon { get { return _icon; } }
+                public override bool ExcludeFromAutoDoc { get { return true; } }
+
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) { return new DataAssert(key); }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) { return new DataAssert(key); }
+
+                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent)
+                {
+                    return new DataAssert(parent);
+                }
+
+                public override string DocName { get { return "Assert"; } }
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.AbstractAssertAndCountClass; } }
+
+                /// <summary>
+                /// The order here is the order the editor receives the properties in; keep X and Y
+                /// first and append new entries at the end.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)ObtainedPropertyDescriptor, ObtainedPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)RecordDefinitionPropertyDescriptor, RecordDefinitionPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)IgnoreExtraRecordsPropertyDescriptor, IgnoreExtraRecordsPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // This node exposes no runtime properties, so the sequence is always
+                        // empty.
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                /// <summary>
+                /// ExpectedRecords comes last, after the links and metadata collections shared with
+                /// other assert nodes.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return LinksCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return ExpectedRecordsCollectionMetadata;
+                    }
+                }
+            }
+
+            #endregion
+
+            #region Scope
+
+            private class DataAssertScopeCache : AbstractAssertScopeCache
+            {
+                private DataAssert Owner { get { return (DataAssert)this.owner; } }
+
+                public DataAssertScopeCache(DataAssert owner)
+                    : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            private class DataAssertScopeEntry : AbstractAssertScopeEntry
+            {
+                private DataAssert Owner { get { return (DataAssert)OwnerObject; } }
+
+                public DataAssertScopeEntry(ScopeEntry parent, AbstractObject context, DataAssert owner)
+                    : base(parent, context, owner)
+                {
+                }
+            }
+
+            #endregion
+
+            #region Cloning
+
+            public new TestNodes.DataAssert Clone()
+            {
+                // Clones under the same parent key as this node, so the copy starts out as a
+                // sibling of the original.
+                return (TestNodes.DataAssert)CloneImpl(new AbstractObject.CloneState(GetKey().GetParent()));
+            }
+
+            public override object Clone(AbstractObject.CloneState state)
+            {
+                // The double cast goes through IObject because CloneImpl's declared result does
+                // not convert directly to DataAssert.
+                return (TestNodes.DataAssert)(IObject)CloneImpl(state);
+            }
+
+            #endregion
+
+            public override IEnumerable<AbstractObject> GetEnumerator()
+            {
+                foreach (AbstractObject child in base.GetEnumerator())
+                {
+                    yield return child;
+                }
+
+                // The record definition is yielded after the base children and only when one is
+                // set, so walkers see it as a child without meeting a null.
+                if (_recordDefinition != null)
+                {
+                    yield return _recordDefinition;
+                }
+            }
+
+            #region Persistence
+
+            #region Loading
+
+            protected override void LoadProperties(ILoader loader)
+            {
+                // Only Obtained is read here; the other listed properties are loaded elsewhere, so
+                // adding a persisted property may need code in this method.
+                SetObtained(loader.GetString(ObtainedPropertyMetadata));
+            }
+
+            #endregion
+
+            #endregion
+
+            #region Properties
+
+            #region Set
+
+            #region RecordDefinition
+
+            [AppearsInDeltaLog("RecordDefinition", null)]
+            public AbstractRecord RecordDefinition
+            {
+                get { return _recordDefinition; }
+                set
+                {
+                    AbstractRecord oldValue = _recordDefinition;
+                    _recordDefinition = value;
+
+                    // The old value is passed along so the change can be undone and logged; set
+                    // the field before notifying so listeners read the new value.
+                    NotifyChanged(RecordDefinitionPropertyName, oldValue);
+                }
+            }
+
+            #endregion
+
+            #region IgnoreExtraRecords
+
+            [AppearsInDeltaLog("IgnoreExtraRecords")]
+            public bool IgnoreExtraRecords
+            {
+                get { return _ignoreExtraRecords; }
+                set
+                {
+                    bool oldValue = _ignoreExtraRecords;
+                    _ignoreExtraRecords = value;
+
+                    // Notifies even when the value is unchanged, so setting the same value still
+                    // produces a change entry.
+                    NotifyChanged(IgnoreExtraRecordsPropertyName, oldValue);
+                }
+            }
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+
+            #region Collections
+
+            #region ExpectedRecords
+
+            public ISSReadableSequence<ExpectedRecord> ExpectedRecords
+            {
+                get
+                {
+                    if (_expectedRecords == null)
+                    {
+                        // Created lazily on first read, so a node with no expected records holds
+                        // no collection until something asks for it.
+                        _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
+                    }
+
+                    return _expectedRecords;
+                }
+                set
+                {
+                    if (value == null)
+                    {
+                        // Assigning null drops the whole collection instead of leaving an empty
+                        // one, so ExpectedRecordsCount goes back to 0.
+                        RemoveCollection(ref _expectedRecords, ExpectedRecordsCollectionMetadata);
+                    }
+                    else
+                    {
+                        // The collection is made sure to exist before Assign, because
+                        // _expectedRecords may still be null on a fresh node.
+                        _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
+                        _expectedRecords.Assign(value);
+                    }
+                }
+            }
+
+            public void AddExpectedRecord(AbstractRecord record, IEnumerable<Pair<AbstractAttribute, int>> possibleAttributes, bool isNew)
+            {
+                // The collection must exist before ExpectedRecords.Count is read on the next line,
+                // or the new record's index would be computed against a null field.
+                _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
+
+                // The new record's index is the current count, so records are numbered 0, 1, 2 in
+                // the order they are added; with three records already present the next one gets
+                // index 3.
+                var child = new ExpectedRecord(this, this.ExpectedRecords.Count, record, possibleAttributes, isNew);
+                _expectedRecords.Add(child).AndCheckResult();
+            }
+
+            /// <summary>
+            /// Reads the field rather than the ExpectedRecords getter, so asking for the count
+            /// never creates the collection as a side effect.
+            /// </summary>
+            public int ExpectedRecordsCount { get { return _expectedRecords is null ? 0 : _expectedRecords.Count; } }
+
+            #endregion
+
+            #endregion
+        }
+    }
+}

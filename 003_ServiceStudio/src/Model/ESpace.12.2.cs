@@ -1,0 +1,451 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Serialization;
+using ServiceStudio.PluginAPI;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Undo;
+using ServiceStudio.Common;
+using ServiceStudio.Expressions.ExpressionElements;
+using ServiceStudio.Expressions.Visitors;
+using System.Diagnostics.CodeAnalysis;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using BridaNia.Model.Implementation.Oml.Referers;
+using ServiceStudio.Commands;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Framework.Model.CommonVersionServices;
+using ServiceStudio.Hashes;
+using ServiceStudio.Scope;
+using BridaNia.FrameworkExtensions;
+
+namespace ServiceStudio.Model
+{
+    [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0010:Don't inherit from non-abstract classes.", Justification = "existing code")]
+    public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, System.IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController, ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithServerSideController, ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
+    {
+
+        #region StaticData
+
+        static class Upgrader
+        {
+        }
+        #endregion
+
+        private static class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        {
+            /// <summary>
+            /// Visitor that generates the expression text, writing the GetUserId function in place of an unresolved Session.UserId.
+            /// </summary>
+            internal class ReplaceUserIdVisitor : GenerateTextVisitor
+            {
+                /// <summary>
+                /// The two trailing false arguments are passed to the base text generator
+                /// unchanged.
+                /// </summary>
+                public ReplaceUserIdVisitor(ScopeEntryRoot scope, bool trimFormatting)
+                    : base(scope, trimFormatting, false, false)
+                {
+                }
+
+                public override VisitorResult OnEnter(CompoundIdentifier element)
+                {
+                    // Matches only a two-part Session.UserId whose reference no longer resolves; a
+                    // resolved Session.UserId is written unchanged by the base visitor.
+                    if (element.Reference != null && element.Reference.DisplayValue == "Session"
+                        && element.Rest.Reference != null && element.Rest.Reference.DisplayValue == "UserId"
+                        && element.ReferedObject == null)
+                    {
+                        // Records the position before writing, so the replacement text maps back
+                        // to the original element.
+                        AddElementPosition(element);
+                        // Looks up GetUserId in the module scope; the result is used without a
+                        // null check, so the lookup is expected to succeed during this upgrade.
+                        ScopeEntry getUserIdEntry = element.OwnerExpression.OwnerESpace.Scope.Lookup("GetUserId", true);
+                        Append(getUserIdEntry.DisplayName);
+                        // Skipping children keeps the base visitor from also writing Session and
+                        // UserId after the replacement name.
+                        return VisitorResult.SkipChildren;
+                    }
+                    return base.OnEnter(element);
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// Class that keeps track of the version history within the eSpace.
+        /// </summary>
+        internal sealed partial class VersionsManager
+        {
+            /// <summary>
+            /// Undo class that removes a new version from the stack of versions.
+            /// </summary>
+            private partial class VersionOperation : Operation
+            {
+                /// <summary>
+                /// Receives as parameters the new version being added in the stack. Since this is an undo class it can undo the insertion of the new version.
+                /// </summary>
+                /// <param name="versionsManager">The stack of versions</param>
+                /// <param name="version">The new version</param>
+                private VersionOperation(VersionsManager versionsManager, Version version)
+                {
+                    this.version = version;
+                    this.versionsManager = versionsManager;
+                    // Captures the base as it was before this push, for Undo to restore.
+                    basedOnHash = versionsManager.basedOnHash;
+                    basedOnDate = versionsManager.basedOnLastModifiedDate;
+                }
+                /// <summary>
+                /// Creates the operation and adds it to the operation group of the eSpace 
+                /// </summary>
+                /// <param name="versionsManager">The stack of versions</param>
+                /// <param name="version">The new version</param>
+                public static void Push(VersionsManager versionsManager, Version version)
+                {
+                    // The operation is registered before the version is pushed; its constructor
+                    // copies the current base hash and date, which Undo restores.
+                    Operation.CreateAndAdd(
+                        versionsManager.eSpace.InstanceId,
+                        () => new VersionOperation(versionsManager, version)
+                    );
+                    versionsManager.Versions.Push(version);
+                }
+                /// <summary>
+                /// Removes the new version from the stack of versions and updates the base on the last known version.
+                /// </summary>
+                public override void Undo()
+                {
+                    // Peek below throws if the stack is empty, so this path assumes at least one
+                    // version is present whenever an upload hash exists.
+                    if (versionsManager.eSpace.LastUploadVersionHash != null)
+                    {
+                        // When the recorded base is the last uploaded version, undo re-adds that
+                        // base as a version instead of popping, then invalidates the base; the
+                        // pushed entry is not removed on this path.
+                        if (versionsManager.basedOnHash == versionsManager.eSpace.LastUploadVersionHash)
+                        {
+                            versionsManager.AddBasedOnVersion(versionsManager.basedOnHash,
+                                                                versionsManager.basedOnLastModifiedDate,
+                                                                true);
+                            versionsManager.basedOnHash = Hash.InvalidHash;
+                            versionsManager.basedOnLastModifiedDate = default;
+                            return;
+                        }
+
+                        // With no matching base, the top of the stack is checked against the last
+                        // uploaded hash; when it matches, the entry is left in place and only the
+                        // base is cleared, so the uploaded version stays in history.
+                        if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
+                        {
+                            versionsManager.basedOnHash = Hash.InvalidHash;
+                            versionsManager.basedOnLastModifiedDate = default;
+                            return;
+                        }
+                    }
+                    // Restores the base captured when the operation was created, so undoing
+                    // returns the manager to its state before the push.
+                    versionsManager.basedOnHash = basedOnHash;
+                    versionsManager.basedOnLastModifiedDate = basedOnDate;
+                    versionsManager.Versions.Pop();
+                }
+                /// <summary>
+                /// Adds the new version in the stack of versions and sets the base on the last known version as invalid.
+                /// </summary>
+                public override void Redo()
+                {
+                    // The base is invalidated before the check, so it is cleared on every redo,
+                    // whether or not a version is pushed.
+                    versionsManager.basedOnHash = Hash.InvalidHash;
+                    versionsManager.basedOnLastModifiedDate = default;
+                    // Mirrors the Undo path that kept the top entry: when the top already equals
+                    // the last uploaded hash, pushing again would duplicate it.
+                    if (versionsManager.eSpace.LastUploadVersionHash != null && versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
+                        return;
+
+                    versionsManager.Versions.Push(version);
+                }
+                /// <summary>
+                /// Disposes the operation.
+                /// </summary>
+                public override void Dispose() { }
+            }
+
+            /// <summary>
+            /// Represents a save point of a eSpace.
+            /// </summary>
+            internal sealed partial class Version : IVersion, IXmlSerializable
+            {
+                /// <summary>
+                /// Constructor for Version of a module. Creates a version of a module and adds it to the stack of versions.
+                /// </summary>
+                /// <param name="versions">The stack the version is added to</param>
+                public Version(Stack<IVersion> versions)
+                {
+                    // The constructor pushes itself onto the given stack, so the version is in the
+                    // stack before its properties are loaded.
+                    versions.Push(this);
+                }
+
+                /// <summary>
+                /// Constructor for Version of a module.
+                /// </summary>
+                /// <param name="generalHash">Hash of the version</param>
+                /// <param name="date">Date of the version</param>
+                public Version(Hash generalHash, DateTime? date = null)
+                {
+                    DateTime now = DateTime.UtcNow;
+
+                    // Drops sub-second ticks, e.g. 12:00:05.730 becomes 12:00:05.000, so dates
+                    // compare at whole-second precision. The Kind of the source date is kept.
+                    ModifiedDate        = Truncate(date ?? now, TimeSpan.TicksPerSecond);
+                    // The save time always uses the current UTC time, even when a modified date is
+                    // supplied.
+                    SaveDate            = now;
+                    GeneralHash         = generalHash.Value;
+                }
+             
+                #region IVersion properties
+                /// <summary>
+                /// A version loaded without a modified date keeps the DateTime default and is
+                /// reported as invalid here.
+                /// </summary>
+                public bool IsModifiedDateValid => ModifiedDate != default;
+                #endregion
+
+                #region IXmlSerializable interface
+
+                void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader)
+                {
+                    ModifiedDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsModifiedDate);
+                    SaveDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsSaveDate);
+                    GeneralHash  = loader.GetGuid(FrameworkConstants.Properties.VersionsHash);
+                }
+
+
+                void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader)
+                { }
+                void IXmlSerializable.LoadChildren(IXmlDeserializer loader)
+                { }
+                 
+                void IXmlSerializable.SavePropertyAttributes(IXmlSerializer saver)
+                {
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsModifiedDate, ModifiedDate);
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsSaveDate, SaveDate);
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsHash, GeneralHash);
+                }
+                void IXmlSerializable.SavePropertyElements(IXmlSerializer saver)
+                { }
+
+                void IXmlSerializable.SaveChildren(IXmlSerializer saver)
+                { }
+
+                string IXmlSerializable.TagName => "Version";
+
+                #endregion
+                private static DateTime Truncate(DateTime dateTime, long resolution)
+                {
+                    // Subtracts the remainder to round down to a multiple of the resolution; with
+                    // TicksPerSecond (10,000,000) a value of 25,300,000 ticks becomes 20,000,000.
+                    return new DateTime(dateTime.Ticks - (dateTime.Ticks % resolution), dateTime.Kind);
+                }
+            }
+ 
+            ///<summary>
+            ///Generates a list with all the common version between the two modules.
+            /// </summary>
+            public IEnumerable<Guid> GetCommonVersions(ESpace foreignESpace)
+            {
+                List<IVersion> def;
+                {
+                    // Stack enumeration runs from most recent to oldest, so index 0 after the
+                    // insert is the newest entry.
+                    var ownVersions = Versions.ToList();
+                    // The current state of this module goes first, as a version made from its live
+                    // general hash and last modified time, so an unsaved state can also match.
+                    ownVersions.Insert(0, new Version(eSpace.GetHash(HashType.General), eSpace.Oml.Header.LastModifiedUTC));
+                    def = ownVersions;
+                }
+                List<IVersion> foreign;
+                {
+                    var foreignVersions = foreignESpace.versionsManager.Versions.ToList();
+                    // The foreign module's current state is taken from its header hash rather than
+                    // a recomputed one, unlike the own module above.
+                    foreignVersions.Insert(0, new Version(foreignESpace.oml.Header.GeneralHash, foreignESpace.oml.Header.LastModifiedUTC));
+                    foreign = foreignVersions;
+                }
+
+                // Stays empty when date matching is off, so every version from the second pass is
+                // yielded.
+                var versions = Enumerable.Empty<Guid>();
+
+                // When date matching is on, its results are streamed first; the hash-only service
+                // still runs afterwards and adds only versions not yet returned.
+                if (FeaturesProvider.Values.Merge_CalculateCommonVersionsConsideringDates)
+                {
+                    var commonVersionWithDatesService = new CommonVersionWithDatesService();
+                    versions = commonVersionWithDatesService.GetCommonVersions(def, foreign);
+
+                    foreach (var version in versions)
+                        yield return version;
+                }
+
+                ICommonVersionService commonVersionService;
+
+                // The flag picks the hash-only service; both receive the same two lists, newest
+                // first.
+                if (!FeaturesProvider.Values.Merge_FixWrongBaseVersionCalculatedAfterReverts)
+                    commonVersionService = new BasicCommonVersionService();
+                else
+                    commonVersionService = new LowestForeignCommonVersionService();
+
+                // ToDictionary throws on duplicate keys, so this relies on the date-aware service
+                // never returning the same version twice.
+                var commonVersionsWithDatesDictionary = versions.ToDictionary(version => version, version => version);
+
+                IEnumerable<Guid> commonVersions = commonVersionService.GetCommonVersions(def, foreign);
+
+                // Only yields versions the date-aware pass did not already yield, so each common
+                // version appears once across both passes.
+                foreach (var version in commonVersions)
+                    if (!commonVersionsWithDatesDictionary.ContainsKey(version))
+                        yield return version;
+
+            }
+        }
+
+        #region Compilation Units In Use
+        /// <summary>
+        /// Class that takes care of the compilation units used in the eSpace. 
+        /// </summary>
+        [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0002:Avoid constructors that invoke virtual members.", Justification = "existing code")]
+        private sealed class CompilationUnitsManager
+        {
+            /// <summary>
+            /// Undo class that adds a compilation unit to the list of used compilation units.
+            /// </summary>
+            private class AddCompilationUnitOperation : Operation
+            {
+
+            }
+
+            /// <summary>
+            /// Undo class that removes a compilation unit from the list of the used compilation units.
+            /// </summary>
+            private class RemoveCompilationUnitOperation : Operation
+            {
+
+            }
+        }
+        #endregion
+
+        #region Licensed Features In Use
+        /// <summary>
+        /// Class that takes care of the licensed features used by objects in the eSpace.
+        /// </summary>
+        public sealed class LicensedFeaturesManager
+        {
+            /// <summary>
+            /// Undo class that adds a licensed feature to the list of used licensed features.
+            /// </summary>
+            private class AddLicensedFeatureOperation : Operation
+            {
+
+            }
+            /// <summary>
+            /// Undo class that removes a licensed feature from the list of the used licensed features.
+            /// </summary>
+            private class RemoveLicensedFeatureOperation : Operation
+            {
+            }
+        }
+        #endregion
+
+        #region Lost Translations
+        /// <summary>
+        /// Class that manages the lost translations target keys of the eSpace.
+        /// </summary>
+        private sealed class LostTranslationsManager
+        {
+            /// <summary>
+            /// Undo class that adds a translation target key to the list of lost translations target keys.
+            /// </summary>
+            private class RegisterOperation : Operation
+            {
+
+            }
+
+            /// <summary>
+            /// Undo class that removes a translation target key from the list of lost translations target keys.
+            /// </summary>
+            private class UnregisterOperation : Operation
+            {
+
+            }
+
+            /// <summary>
+            /// Class used when loading lost translations objects from an Oml document.
+            /// </summary>
+            private class TranslatedResource : IXmlSerializable
+            {
+                
+            }
+        }
+        #endregion
+
+        #region Rebind manager
+
+        /// <summary>
+        /// Class that manages info to rebind references of elements that refer to other elements that have been soft-deleted.
+        /// </summary>
+        private sealed class RebindManager
+        {
+            /// <summary>
+            /// Undo class that adds an object to the list of wanted references to rebind.
+            /// </summary>
+            [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0104:Unused or empty undo class.", Justification = "Unused until we leverage it in Service Studio")]
+            private class AddListenerOperation : Operation
+            {
+
+            }
+
+            /// <summary>
+            /// Undo class that removes an object from the list of wanted references to rebind.
+            /// </summary>
+            [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0104:Unused or empty undo class.", Justification = "Unused until we leverage it in Service Studio")]
+            private class RemoveListenerOperation : Operation
+            {
+            }
+
+            /// <summary>
+            /// Undo class that removes objects from the list of wanted references to rebind.
+            /// </summary>
+            private class RemoveListenersOperation : Operation
+            {
+               
+            }
+        }
+        #endregion
+
+        #region Referers Manager
+
+        [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0071:Remove explicit default value assignment", Justification = "Generated")]
+        private sealed class ReferersManager<RefererType, ReferredType> : BridaNia.Model.Implementation.Oml.Referers.ReferersManager
+            where RefererType : ServiceStudio.Model.Interfaces.IObject
+            where ReferredType : ServiceStudio.Model.Interfaces.IObject
+        {
+
+            private class AddRefererOperation : Operation
+            {
+
+            }
+            private class RemoveRefererOperation : Operation
+            {
+            }
+        }
+
+        #endregion
+    }
+}

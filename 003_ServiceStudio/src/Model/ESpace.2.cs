@@ -1,0 +1,255 @@
+using BridaNia.FrameworkExtensions;
+using BridaNia.Model;
+using BridaNia.Model.Enumerations;
+using BridaNia.Model.Ide;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Load;
+using ServiceStudio.Model.Activities;
+using ServiceStudio.Model.API;
+using ServiceStudio.Model.Data;
+using ServiceStudio.Model.Data.WebServicesv2;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Load;
+using ServiceStudio.Model.NewRuntime;
+using ServiceStudio.Model.UI.Mobile;
+using ServiceStudio.Model.UI.Web;
+using ServiceStudio.Model.Widgets;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.WriteGrammar;
+using ServiceStudio.Services;
+using ServiceStudio.Services.API;
+using ServiceStudio.Services.Integration;
+using ServiceStudio.Services.Loader;
+using ServiceStudio.Services.Logging;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Xml.XPath;
+using BridaNia.Model.Security;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Web;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Common.Extensions;
+using ServiceStudio.Common;
+using ServiceStudio.Common.Concurrency;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Model.Common;
+using ServiceStudio.Model.Data.V2;
+using ServiceStudio.Parsers.V1;
+using ServiceStudio.Trimming.V2;
+using ServiceStudio.Services.Trimming;
+using ServiceStudio.Undo.Commands;
+using ServiceStudio.Trimming.V1;
+using ServiceStudio.ModelFeatures;
+using BridaNia.Model.Data;
+using ServiceStudio.Helpers;
+using ServiceStudio.Exceptions.Errors;
+using System.Collections;
+using ServiceStudio.Saving;
+using ServiceStudio.Model.Entity;
+using BridaNia.Model.Concurrency;
+using BridaNia.Model.Types;
+using ServiceStudio.Model.CompoundDataType;
+using ServiceStudio.Model.Template;
+using ServiceStudio.Model.Processes;
+using ServiceStudio.Compilation;
+using BridaNia.Model.Search;
+using ServiceStudio.Services.History;
+using BridaNia.Model.UI.Widget;
+using BridaNia.RuntimeCommon.Content.Internal;
+
+using ServiceStudio.Prelude.API;
+using Enumerable = System.Linq.Enumerable;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Represents an entire Service Studio module (eSpace).
+    /// </summary>
+    [DebuggerDisplay("Module: {" + Constants.KeyProperty + "}")]
+    public sealed partial class ESpace : AbstractObject, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName,
+        IObjectWithDescription,
+        IObjectWithInvisibleWebStyleSheet, IReferer, IObjectWithCustomizableIcon,
+        IObjectWithTopLevelJsController,
+        IObjectWithJsController,
+        IObjectWithJsModule,
+        IObjectWithTopLevelJsModel,
+        IObjectWithJsModel, IObjectWithServerSideController, BridaNia.Model.Applications.IModule, IObjectWithScriptDependencies,
+        IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
+    {
+        internal GlobalHasRecordCycleVisitor HasRecordCycleVisitor
+        {
+            // Lazily built on first access and then reused for the life of the module; the
+            // null-coalescing assignment is not synchronized.
+            get { return this.hasRecordCycleVisitor ?? (this.hasRecordCycleVisitor = new GlobalHasRecordCycleVisitor(this)); }
+        }
+
+        AbstractStyleSheet IObjectWithInvisibleWebStyleSheet.InvisibleStyleSheet
+        {
+            get { return InvisibleStyleSheet; }
+        }
+
+        IEnumerable<AbstractScriptDependency> IObjectWithScriptDependencies.ScriptDependencies
+        {
+            get { return ScriptDependencies.Cast<AbstractScriptDependency>(); }
+        }
+
+        bool IObjectWithScriptDependencies.CanHaveNewDependencies
+        {
+            // Only new-runtime modules accept additional script dependencies.
+            get { return IsNewRuntime; }
+        }
+
+
+        public IEnumerable<AbstractNamedRecord> AllNamedRecords
+        {
+            // Walks the whole child tree on every enumeration; cache the result if it is iterated
+            // more than once.
+            get { return this.GetAllChildrenOfType<AbstractNamedRecord>(); }
+        }
+
+        /// <summary>
+        /// Enable tracing for the serialziation process. This is a static method, and so it applies to all modules that will be loaded.
+        /// Warning: performance will be negatively affected.
+        /// </summary>
+        public static void EnableSerializationTraceSwitches()
+        {
+            // Static switches, so raising them affects every module loaded afterwards, not only
+            // this one.
+            loaderTraceSwitch.Level = TraceLevel.Verbose;
+            saverTraceSwitch.Level = TraceLevel.Verbose;
+        }
+
+        internal Hash HashBeforeUpgrades
+        {
+            // Reads and writes the OML header directly, so the value is stored and saved with the
+            // module header.
+            get { return this.oml.Header.DirectUpgradeFrom; }
+            set
+            {
+                this.oml.Header.DirectUpgradeFrom = value;
+            }
+        }
+
+        internal ModelFeatures.IModelFeaturesManager ModelFeaturesManager
+        {
+            // Same lazy, unsynchronized creation as the cycle visitor; the manager is bound to
+            // this module.
+            get { return this.modelFeaturesManager ?? (this.modelFeaturesManager = new ModelFeatures.ModelFeaturesManager(this)); }
+        }
+
+        public Hash ContentHash
+        {
+            get { return oml.Header.ContentHash; }
+        }
+
+        internal VersionsManager VersionManager
+        {
+            get { return this.versionsManager; }
+        }
+
+        public IEnumerable<Guid> CommonVersion(ESpace foreign)
+        {
+            return this.versionsManager.CommonVersion(foreign);
+        }
+
+        public bool ContainsVersion(Guid hash)
+        {
+            return this.versionsManager.ContainsVersion(hash);
+        }
+        
+        internal IModelLock VerifyCachesReaderWriterLock
+        {
+            get {
+                // Under the new mechanism this wraps verifyCacheLock with its own tracking label,
+                // unlike the end-command and signature locks, which share modelLock.
+                return GetOrCreateLock(ref _verifyCachesReaderWriterLock, FeaturesProvider.Values.ThreadSafeVerifyCaches,
+                    "ThreadSafeVerifyCaches", verifyCacheLock.WithTracking($"VerifyCaches:{this.Key}"));
+            }
+        }
+        
+        private IModelLock EndCommandCleanupReaderWriterLock
+        {
+            get
+            {
+                // Shares this.modelLock under the new mechanism, so end-of-command cleanup and
+                // signature management contend on the same lock.
+                return GetOrCreateLock(ref _endCommandCleanupReaderWriterLock, FeaturesProvider.Values.ThreadSafeEndCommandCleanup,
+                    "ThreadSafeEndCommandCleanup", this.modelLock); 
+            }
+        }
+
+        private IModelLock SignatureManagerReaderWriterLock
+        {
+            get
+            {
+                return GetOrCreateLock(ref _signatureManagerWriterLock, FeaturesProvider.Values.ThreadSafeSignaturesManager,
+                    "ThreadSafeSignaturesManager", this.modelLock);
+            }
+        }
+
+        public IModelLock CommandReaderWriterLock
+        {
+            get
+            {
+                // Passing null means the new mechanism yields no command lock at all; callers must
+                // tolerate a null IModelLock here.
+                return GetOrCreateLock(ref this._commmandReaderWriterLock, FeaturesProvider.Values.ThreadSafeCommand,
+                    "ThreadSafeCommand", null);
+            }
+        }
+        
+        internal IModelLock ScopeModelCollectionIterationLock
+        {
+            get
+            {
+                // Created lazily without regard to feature toggles, so this lock exists whichever
+                // concurrency mechanism is active.
+                this._scopeModelCollectionIterationLock = this._scopeModelCollectionIterationLock
+                                                            ?? scopeModelCollectionIterationLock.WithTracking($"ScopeModelCollectionIteration:{this.Key}");
+                
+                return this._scopeModelCollectionIterationLock;
+            }
+        }
+
+        /// <summary>
+        /// Returns the lock cached in the given field, creating it on first use only; later calls
+        /// return the cached lock even if feature toggles have changed since.
+        /// </summary>
+        private IModelLock GetOrCreateLock(ref IModelLock readerWriterLock, bool enabled,  string featureToggleName, IModelLock actualModelLock)
+        {
+            // The null check and assignment are not atomic, so two threads reading a lock property
+            // for the first time may each create one; the last write wins.
+            if (readerWriterLock == null)
+            {
+                // Under the new concurrency mechanism the caller's lock is reused as is, so
+                // CommandReaderWriterLock, which passes null, caches null and keeps retrying
+                // creation on every read.
+                if (FeaturesProvider.Values.NewModelConcurrencyMechanism)
+                {
+                    readerWriterLock = actualModelLock;
+                }
+                else
+                {
+                    // Otherwise the manager supplies a lock keyed by the toggle name and enabled
+                    // flag, wrapped with a tracking label such as "ThreadSafeCommand:" followed by
+                    // the module key.
+                    readerWriterLock = readerWriterLockManager.GetLock(enabled, featureToggleName).WithTracking($"{featureToggleName}:{this.Key}");    
+                }
+            }
+            
+            return readerWriterLock;
+        }
+    }
+}

@@ -1,0 +1,556 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using ServiceStudio.Common.Concurrency;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.ServerCommunications.API;
+using BridaNia.MetaModel.CompoundKeys;
+using BridaNia.Model.Applications;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Oml;
+using BridaNia.Model.Implementation.Oml.Signatures;
+using BridaNia.Model.Implementation.Signatures;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace : AbstractObject, IModule, IEspace, IObjectWithEntities
+    {
+        private partial class SignatureDeserializer : Loader<GlobalCompoundKey>
+        {
+            #region Private Methods
+
+            private void DeserializeSignature(ReferenceInfo referenceInfo, Reference reference, Dictionary<ITopLevelReferenceElement, (bool hidden, Guid compatibilityHash, Guid fullHash)> valuesToSetAfterDeserialization, out bool loadSystem)
+            {
+                using var signatureReader = Oml.GetSignatureReader(referenceInfo.SignatureBinary);
+                loadSystem = false;
+                var createdByToolAttr = signatureReader.Attribute("CreatedByTool");
+                if (createdByToolAttr != null && Enum.TryParse(createdByToolAttr.Value, out Enumerations.CreatedByTool createdByTool))
+                {
+                    reference.CreatedByTool = createdByTool;
+                }
+                var elementSignatures = signatureReader.Element("ElementSignatures");
+                if (elementSignatures != null)
+                {
+                    foreach (var elementSignature in elementSignatures.Elements("ElementSignature"))
+                    {
+                        // The original key is used both to match the already-present anonymous
+                        // type by UniqueId and to locate the deserialized top-level element
+                        // afterwards.
+                        var originalKey = elementSignature.GetAttribute("OriginalKey").GetKey();
+                        AbstractObject parent = reference;
+                        var parentKey = elementSignature.GetAttribute("ParentOriginalKey").GetKey();
+                        if (parentKey != null)
+                        {
+                            // Without ParentOriginalKey the element hangs directly off the
+                            // reference; otherwise its parent must be a single direct child with
+                            // that key, and none found leaves parent null, which throws below for
+                            // known kinds.
+                            parent = parent.GetDirectChildrenOfType<ITopLevelReferenceElementParent>().Where(p => p.AsAbstractObject.Key == parentKey).Select(p => p.AsAbstractObject).SingleOrDefault();
+                        }
+
+                        var hidden = elementSignature.GetAttribute("Hidden").GetBoolean();
+                        var compatibilityHash = elementSignature.GetAttribute("CompatibilitySignatureHash").GetGuid();
+                        var fullHash = elementSignature.GetAttribute("FullSignatureHash").GetGuid();
+
+                        var fullElementSignature = elementSignature.GetFullSignature();
+                        var isAnonymousType = AbstractType.IsAnonymousType(fullElementSignature.Name.LocalName);
+                        // Anonymous types are shared structurally across modules, so they are
+                        // always attached to the owning module instead of to the reference.
+                        if (isAnonymousType)
+                        {
+                            parent = ownerESpace;
+                        }
+
+                        if (AbstractObjectKind.TryGetWithTagName(fullElementSignature.Name.LocalName, out var kind))
+                        {
+                            if (parent == null)
+                            {
+                                throw new InvalidOperationException("Failed to find parent of " + kind.BaseTagName + " in reference to " + reference.Name);
+                            }
+                            var collectionIndex = parent.GetChildCollectionMetadataForKind(kind).Index;
+                            if (collectionIndex.IsOneOf(CollectionIndex.Actions, CollectionIndex.ServerActions))
+                            {
+                                // Loading an action or server action from a signature tells the
+                                // caller, via loadSystem, that the system reference must also be
+                                // loaded.
+                                loadSystem = true;
+                            }
+                            if (isAnonymousType)
+                            {
+                                var anonymousTypes = parent.GetChildCollection(collectionIndex).AsAbstractObjectEnumerable.Cast<IAnonymousType>();
+                                var uniqueId = originalKey.AsGuid;
+                                // An anonymous type with the same UniqueId may already exist from
+                                // another reference; deserializing it again would create a
+                                // duplicate, so the element is skipped.
+                                if (anonymousTypes.Any(type => type.UniqueId == uniqueId))
+                                {
+                                    continue;
+                                }
+                            }
+
+                            // The owner module is passed as context for the load; the element is
+                            // then found in the parent collection, where Single requires exactly
+                            // one match for the original key.
+                            Execute(collectionIndex, fullElementSignature, () => ownerESpace);
+
+                            if (!isAnonymousType)
+                            {
+                                var topLevelReferenceableElement = parent.GetChildCollection(collectionIndex).AsAbstractObjectEnumerable.Cast<ITopLevelReferenceElement>().Single(o => o.Id.CompoundKey == originalKey.ToOriginalKey());
+                                // Hidden flag and hashes are only collected here and applied after
+                                // the whole signature is read; Add throws if the same element
+                                // appears twice.
+                                valuesToSetAfterDeserialization.Add(topLevelReferenceableElement, (hidden, compatibilityHash, fullHash));
+                            }
+                        }
+                    }
+                }
+            }
+
+            private void HandleUnavailableObjects()
+            {
+                // Breadth-first walk over (affected object, unavailable reference key) pairs. Each
+                // pair is processed at most once, so cycles among referers terminate; the same
+                // object can still be visited again with a different key.
+                var objectsToCheck = new Queue<(AbstractObject AffectedObject, ObjectKey UnavailableReferenceKey)>(unavailableObjects);
+                var visitedObjects = new HashSet<(AbstractObject AffectedObject, ObjectKey UnavailableReferenceKey)>();
+                while (!objectsToCheck.IsEmpty())
+                {
+                    var currentPair = objectsToCheck.Dequeue();
+                    if (visitedObjects.Contains(currentPair))
+                        continue;
+                    visitedObjects.Add(currentPair);
+                    var (affectedObject, unavailableReferenceKey) = currentPair;
+                    AbstractObject invalidReference;
+                    // The unavailable key is recorded on the nearest top-level reference element;
+                    // when there is none, the affected object must sit inside an anonymous type,
+                    // which then becomes the unit whose referers are walked.
+                    var topLevelReferenceElement = affectedObject.FindParentOrSelf<ITopLevelReferenceElement>();
+                    if (topLevelReferenceElement != null)
+                    {
+                        if (topLevelReferenceElement.UnavailableReferences == null)
+                        {
+                            topLevelReferenceElement.UnavailableReferences = new List<ObjectKey>();
+                        }
+                        // Duplicate keys are skipped so UnavailableReferences stays a set even
+                        // when several paths reach the same element.
+                        if (!topLevelReferenceElement.UnavailableReferences.Contains(unavailableReferenceKey))
+                        {
+                            topLevelReferenceElement.UnavailableReferences.Add(unavailableReferenceKey);
+                        }
+                        invalidReference = topLevelReferenceElement.AsAbstractObject;
+                    }
+                    else
+                    {
+                        invalidReference = affectedObject.FindParentOrSelf<IAnonymousType>().AndCheckNotNull().AsAbstractObject;
+                    }
+                    // Referers of the element and of every descendant are enqueued with the same
+                    // key, so unavailability spreads transitively to everything that depends on
+                    // it.
+                    invalidReference.DoForSelfAndAllChildren(obj =>
+                    {
+                        if (obj.HasReferers)
+                        {
+                            // We need to explicitly iterate through every referer here because of nested references.
+                            foreach (AbstractObject referer in obj.Referers)
+                            {
+                                // We need to use the below type check to identify the references to AnonymousTypes.
+                                IObject owner = referer.FindParentOrSelf<IAnonymousType>()
+                                            ?? (IObject)referer.FindParentOrSelf<ITopLevelReferenceElement>();
+
+                                if (owner != null)
+                                {
+                                    objectsToCheck.Enqueue((owner.AsAbstractObject, unavailableReferenceKey));
+                                }
+                            }
+                        }
+                    });
+                }
+            }
+
+            private void LoadReferedButNotLoadedObjects(Dictionary<ITopLevelReferenceElement, (bool hidden, Guid compatibilityHash, Guid fullHash)> valuesToSetAfterDeserialization)
+            {
+                var loadedObjectCount = 0;
+                var totalObjectCountToLoad = referedButNotLoadedObjects.Values.Count;
+                // Resolves objects that were referenced but never loaded, either attaching them to
+                // a parent or marking them unavailable.
+                foreach (var (obj, compoundKey, referers) in referedButNotLoadedObjects.Values)
+                {
+                    AbstractObject parent = null;
+                    if (obj is IAnonymousType)
+                    {
+                        parent = ownerESpace;
+                        var uniqueId = compoundKey.GetObjectKey().AsGuid.AndCheckNotEmpty();
+                        // A referenced anonymous type must have a non-empty id and must not
+                        // already exist in the module, otherwise it would be loaded twice.
+                        ownerESpace.TryGetAnonymousStructure(uniqueId).MustBeEqualTo(null);
+                    }
+                    else
+                    {
+                        try
+                        {
+                            // Only stateless kinds can be resolved through the parent of their
+                            // compound key; any other kind is marked unavailable at once.
+                            if (!obj.AbstractObjectKind.IsStatelessObject)
+                            {
+                                MarkAsUnavailable((obj, compoundKey, referers), compoundKey.GetObjectKey(), null);
+                                continue;
+                            }
+                            parent = compoundKey.Parent.GetObject(ownerESpace);
+                        }
+                        catch
+                        {
+                            MarkAsUnavailable((obj, compoundKey, referers), compoundKey.GetObjectKey(), null);
+                            continue;
+                        }
+
+                        if (parent is ITopLevelReferenceElement parentElement)
+                        {
+                            var parentHidden = false;
+                            // Hidden values gathered during this deserialization take precedence
+                            // over the element's current Hidden property, which has not been
+                            // updated yet.
+                            if (valuesToSetAfterDeserialization.ContainsKey(parentElement))
+                            {
+                                parentHidden = valuesToSetAfterDeserialization[parentElement].hidden;
+                            }
+                            else
+                            {
+                                parentHidden = parentElement.Hidden;
+                            }
+                            if (parentHidden)
+                            {
+                                // For a hidden parent the root key is reported and the owning
+                                // Reference is passed, which keeps the referers' links intact
+                                // instead of cleaning them up.
+                                MarkAsUnavailable((obj, compoundKey, referers), compoundKey.Root.GetObjectKey(), parent.FindParentOrSelf<Reference>());
+                            }
+                        }
+                    }
+
+                    // The parent is only set when the object has none yet and one was resolved.
+                    if (parent != null && obj.GetParent() == null)
+                    {
+                        obj.LoadParent(parent);
+                    }
+                    loadedObjects.Add(obj).AndCheckResult();
+                    recentlyLoadedObject.Add(obj).AndCheckResult();
+                    obj.IsZombie.MustBeFalse();
+                    // The counter is post-incremented, so progress is reported as 0 through
+                    // total-1.
+                    progressReporter?.Invoke(loadedObjectCount++, totalObjectCountToLoad);
+                }
+            }
+
+            private void MarkAsUnavailable((AbstractObject Obj, GlobalCompoundKey CompoundKey, Queue<IReferer> Referers) item, ObjectKey unavailableReferenceKey, Reference hiddenObjectOwnerESpace)
+            {
+                MarkAsUnavailable(item.Obj, item.Referers, unavailableReferenceKey, hiddenObjectOwnerESpace);
+            }
+
+            private void MarkAsUnavailable(AbstractObject obj, Reference unavailableReference)
+            {
+                MarkAsUnavailable(obj, obj.Referers.Cast<IReferer>(), unavailableReference.ReferenceKey, unavailableReference);
+            }
+
+            /// <summary>
+            /// With a hidden owner, referers keep their references; otherwise each referer is
+            /// queued for HandleUnavailableObjects and then has its references to obj cleaned up.
+            /// </summary>
+            private void MarkAsUnavailable(AbstractObject obj, IEnumerable<IReferer> referers, ObjectKey unavailableReferenceKey, Reference hiddenObjectOwnerESpace)
+            {
+                var markUnavailable = true;
+
+                // The referers are enumerated twice here, so the sequence must be re-enumerable.
+                referers.Apply(referer =>
+                {
+                    if (hiddenObjectOwnerESpace != null)
+                    {
+                        markUnavailable = false;
+                    }
+                    else
+                    {
+                        var pair = (referer as AbstractObject, unavailableReferenceKey);
+                        unavailableObjects.Add(pair);
+                    }
+                });
+
+                if (markUnavailable)
+                {
+                    referers.Apply(referer => referer.CleanupReferences(obj));
+                }
+            }
+
+            private ObjectKey TryGetKey(GlobalObjectKey originalKey, AbstractObject parent, string objectTagName, CollectionIndex collectionIndex)
+            {
+                ObjectKey key;
+                var parentKey = parent?.Key;
+
+                // Keys with an original key are memoized, so every occurrence of the same global
+                // key maps to one local key.
+                if (originalKey.Key != null)
+                {
+                    if (!originalKeysToKeysMappings.TryGetValue(originalKey, out key))
+                    {
+                        // Keys that need a parent take the mapped parent key; with no parent
+                        // object, the owner's key must itself be parentless, and a fresh key is
+                        // minted and remembered for it.
+                        if (originalKey.Key.NeedsParent)
+                        {
+                            key = originalKey.Key.Duplicate();
+                            var originalOwnerKey = new GlobalObjectKey(originalKey.OwnerKey, originalKey.Key.Parent);
+                            if (parentKey == null)
+                            {
+                                originalKey.Key.Parent.NeedsParent.MustBeFalse();
+                                if (!originalKeysToKeysMappings.TryGetValue(originalOwnerKey, out parentKey))
+                                {
+                                    parentKey = ObjectKey.NewKey();
+                                    originalKeysToKeysMappings.Add(originalOwnerKey, parentKey);
+                                }
+                                key.Parent = parentKey;
+                            }
+                            else
+                            {
+                                // When a parent object is given, it must agree with the key
+                                // already mapped for the owner.
+                                originalKeysToKeysMappings[originalOwnerKey].MustBeEqualTo(parentKey);
+                                key.Parent = parentKey;
+                            }
+                        }
+                        else
+                        {
+                            key = AbstractObjectKind.WithTagName(objectTagName).NewKey(parent, collectionIndex);
+                            key.NeedsParent.MustBeFalse();
+                        }
+                        originalKeysToKeysMappings.Add(originalKey, key);
+                    }
+                }
+                else
+                {
+                    // Without an original key a new key is always minted, which requires a real
+                    // collection.
+                    collectionIndex.MustNotBeEqualTo(CollectionIndex.Null);
+                    key = AbstractObjectKind.WithTagName(objectTagName).NewKey(parent, collectionIndex);
+                    if (key.NeedsParent)
+                    {
+                        key.Parent = parentKey;
+                    }
+                }
+
+                return key;
+            }
+
+            #endregion Private Methods
+
+            #region Overriden Methods
+
+            public override void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex)
+            {
+                // Only collections that belong in a signature are loaded; others are silently
+                // skipped.
+                if (SignatureManager.IsPresentInSignature(collectionIndex))
+                {
+                    base.LoadChildren(parent, collectionIndex);
+                }
+            }
+
+            public override bool LoadCacheableChildren(AbstractObject parent, CollectionIndex collectionIndex)
+            {
+                // Cacheable children are never loaded from a signature.
+                throw new InvalidOperationException();
+            }
+
+            protected override ObjectKey GetOwnKey(string objectTagName, AbstractObject parent)
+            {
+                GlobalObjectKey originalOwnerKey;
+                if (AbstractType.IsAnonymousType(objectTagName))
+                {
+                    var uniqueId = GetKey(FrameworkConstants.Properties.UniqueId);
+                    // Anonymous types are keyed by their UniqueId alone, so the same type from
+                    // different references maps to the same key.
+                    originalOwnerKey = new GlobalObjectKey(uniqueId, uniqueId);
+                }
+                else
+                {
+                    var originalKey = GetKey(FrameworkConstants.Properties.OriginalKey);
+                    // Other elements are scoped by the reference key, so identical original keys
+                    // from different modules stay distinct.
+                    originalOwnerKey = new GlobalObjectKey(referenceBeingLoaded.ReferenceKey, originalKey);
+                }
+
+                var key = TryGetKey(originalOwnerKey, parent, objectTagName, CurrentCollectionIndex);
+
+                if (key.NeedsParent)
+                {
+                    key.Parent.MustBeSet();
+                }
+
+                return key;
+            }
+
+            protected override ObjectKey GetReferenceKey(IReferer referer, string referenceKeyString, out GlobalCompoundKey compoundKey, out string objectTagName)
+            {
+                compoundKey = Oml.OmlAttrParser.ParseReferenceKey<GlobalCompoundKey>(
+                    referenceKeyString,
+                    GlobalCompoundKey.Parse,
+                    systemCompoundKey => GlobalCompoundKey.Create((SystemCompoundKey)systemCompoundKey),
+                    out objectTagName).AndCheckNotNull();
+
+                // An empty tag name means no kind is known to mint a key, so the key is taken
+                // directly from the compound key.
+                if (objectTagName.IsEmpty())
+                {
+                    return compoundKey.GetObjectKey();
+                }
+
+                var key = TryGetKey(compoundKey.GetGlobalObjectKey(), null, objectTagName, CollectionIndex.Null);
+                return key;
+            }
+
+            protected override bool TryGetReferedButNotLoadedObject(ObjectKey key, out AbstractObject obj)
+            {
+                if (referedButNotLoadedObjects.TryGetValue(key, out var tuple))
+                {
+                    obj = tuple.Item1;
+                    return true;
+                }
+
+                obj = null;
+                return false;
+            }
+
+            protected override bool TryGetAlreadyLoadedObject(GlobalCompoundKey compoundKey, IReferer referer, out AbstractObject reference)
+            {
+                reference = compoundKey.TryGetObject(ownerESpace);
+                return reference != null;
+            }
+
+            protected override void AcknowledgeFullLoadOfPartiallyLoadedObject(AbstractObject obj)
+            {
+                // The object must have been tracked as partially loaded; AndCheckResult fails
+                // otherwise.
+                referedButNotLoadedObjects.Remove(obj.Key).AndCheckResult();
+            }
+
+            protected override void AcknowledgeReferedButNotLoadedObject(AbstractObject reference, GlobalCompoundKey compoundKey, IReferer referer)
+            {
+                var referersQueue = new Queue<IReferer>();
+                referersQueue.Enqueue(referer);
+                // Add throws if the key is already tracked; later referers go through
+                // AcknowledgeNewRefererToReferedButNotLoadedObject.
+                referedButNotLoadedObjects.Add(reference.Key, (reference, compoundKey, referersQueue));
+            }
+
+            protected override void AcknowledgeNewRefererToReferedButNotLoadedObject(AbstractObject reference, IReferer referer)
+            {
+                referedButNotLoadedObjects[reference.Key].Referers.Enqueue(referer);
+            }
+
+            protected override void ForceLoadOfReferedButNotLoadedObjects()
+            {
+                // Nothing to do. We just end the method execution here, otherwise the Espace would fully load its child references
+            }
+
+            protected override string FilterPropertyName(string elementName, string propertyName)
+            {
+                var pair = Pair.Create(elementName, propertyName);
+                return !ModelConstants.OriginalPropertyNames.ContainsKey(pair) ? propertyName : ModelConstants.OriginalPropertyNames[pair];
+            }
+
+            protected override void InnerLoadObject(AbstractObject obj, AbstractObject parent, bool isLazyLoading = false)
+            {
+                base.InnerLoadObject(obj, parent, isLazyLoading);
+                loadedObjects.Add(obj).AndCheckResult();
+                recentlyLoadedObject.Add(obj).AndCheckResult();
+            }
+
+            public override bool ShouldLoad(CollectionMetadata collection)
+            {
+                return SignatureManager.IsPresentInSignature(collection.Index) && !collection.ExcludeFromSignature;
+            }
+            #endregion Overriden Methods
+        }
+
+        private sealed partial class SignatureManager
+        {
+            public SignatureManager(ESpace owner, IModelLock modelLock)
+            {
+                this.owner = owner;
+                this.modelLock = modelLock;
+
+                // All three collections share one map, so an element's key can be in only one
+                // state at a time.
+                var keyMap = new Dictionary<ObjectKey, SignatureWrapper>();
+                invalidSignaturesCompoundKeys = new InvalidSignaturesCollection(keyMap);
+                notNeededSignaturesCompoundKeys = new NotNeededSignaturesCollection(keyMap);
+                validSignatures = new ValidSignaturesCollection(keyMap);
+            }
+
+            private IEnumerable<IAnonymousType> AnonymousTypes
+            {
+                get
+                {
+                    // Distinct keeps a type referenced by several signatures from being yielded
+                    // twice.
+                    var referedTypeKeys = ValidSignatureValues.SelectMany(sig => sig.ReferedAnonymousTypes).Distinct();
+
+                    foreach (var typeReference in referedTypeKeys)
+                    {
+                        var uniqueId = typeReference.Second;
+                        switch (typeReference.First)
+                        {
+                            case CompoundTypeKind.AnonymousStructType:
+                                var structure = owner.AnonymousStructures.SingleOrDefault(s => s.UniqueId == uniqueId);
+                                if (structure != null)
+                                    yield return structure;
+                                break;
+                            case CompoundTypeKind.AnonymousListType:
+                                var listType = owner.ListTypes.SingleOrDefault(l => l.UniqueId == uniqueId);
+                                if (listType != null)
+                                    yield return listType;
+                                break;
+                            default:
+                                // Only struct and list anonymous kinds are expected; any other
+                                // kind throws.
+                                throw new InvalidOperationException("There's a case missing in this switch");
+                        }
+                    }
+                }
+            }
+
+            #region Public Methods
+
+            public void OnNewTopLevelReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                owner.SetModified();
+                AddSignature(topLevelReferenceableElement);
+            }
+
+            public void OnTopLevelReferenceableElementRemoved(ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                owner.SetModified();
+                RemoveSignature(topLevelReferenceableElement);
+            }
+
+            public void AddSignature(ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                // The operation is recorded before the write so it runs outside the model lock.
+                AddSignatureOperation.Create(owner, topLevelReferenceableElement);
+
+                modelLock.DoWriteOperation(() =>
+                {
+                    var elementName = topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName;
+                    // New elements always start invalid; their signature is computed later, and
+                    // adding a key already present fails the check.
+                    invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey))
+                        .AndCheckResult($"Could not add top referenceable element '{elementName}' to invalid signatures collection.");
+                    validSignatures.Contains(topLevelReferenceableElement.AsAbstractObject.Key)
+                        .MustBeFalse($"Top referenceable element '{elementName}' was not properly added to the valida signatures collection.");
+                });
+            }
+            #endregion Public Methods
+        }
+    }
+}

@@ -1,0 +1,596 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.Internal.Common;
+using BridaNia.Model.Applications;
+using PluginApplication = BridaNia.Model.Applications.Application;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Presentation;
+using BridaNia.RuntimeCommon;
+using BridaNia.MetaModel.CompoundKeys;
+using WeakReferences = ServiceStudio.WeakReferences;
+using BridaNia.Model.Implementation.Oml.Upgrader;
+using BridaNia.Model.Signatures;
+using IEspace = BridaNia.Model.IEspace;
+using Resources = ServiceStudio.Framework.Properties.Resources;
+using System.Threading;
+using BridaNia.Model.Implementation.Oml;
+using ServiceStudio.Common;
+using ServiceStudio.ExpressionParser;
+using ServiceStudio.ExpressionParser.Identifiers;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Undo;
+using TelemetryHelper = BridaNia.Internal.Common.TelemetryHelper;
+using Versioning = ServiceStudio.Common.Versioning;
+using ServiceStudio.ExpressionParser.AST;
+using ServiceStudio.Serialization;
+using System.IO;
+using BridaNia.Model.Implementation.EspaceManagement;
+using Model = BridaNia.Model.Implementation;
+using Oml = BridaNia.Model.Implementation.Oml.Oml;
+using ServiceStudio.ServerCommunications.API;
+using PluginAPI = ServiceStudio.PluginAPI;
+
+using MetaModel = BridaNia.MetaModel;
+
+namespace ServiceStudio.Model
+{
+	using Expressions = List<Expression>;
+    using ObjectKeys = BridaNia.ObjectKeys;
+    using Concurrency = BridaNia.Model.Implementation.Concurrency;
+
+    public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, PluginAPI.Commands.ICustomCommandTarget,
+                                 ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
+                                 ServiceStudio.Model.Interfaces.IReferer, ICompoundDataTypeProvider
+    {
+        #region Loader
+
+        private partial class OmlLoader : Loader<CompoundKey>
+        {
+            public OmlLoader()
+            {
+                referedButNotLoadedObjects = new Dictionary<ObjectKeys.ObjectKey, ReferedButNotLoadedObject>();
+            }
+
+            protected override void ForceLoadOfReferedButNotLoadedObjects()
+            {
+                // Each pass must take the entry it resolves out of the map, or this loop never
+                // ends. In normal mode the removal is a side effect of resolving the reference,
+                // and the check below asserts it happened; in recover mode it is removed
+                // explicitly.
+                while (!referedButNotLoadedObjects.IsEmpty())
+                {
+                    var refObj = referedButNotLoadedObjects.First().Value;
+                    CompoundKey referredCompoundKey = refObj.CompoundKey;
+                    AbstractObject referer = refObj.Referer;
+                    loaderTraceSwitch.StartOperation("Loading refered object " + referredCompoundKey + " because of reference from " + referer.Id);
+                    AbstractObject reference = null;
+                    if (recoverMode)
+                    {
+                        // In recover mode a failing lookup is swallowed and treated as "not
+                        // found", so one broken reference does not abort the whole load.
+                        try { reference = WeakReferences.CompoundKeyResolver.TryGetObject(referredCompoundKey, referer); }
+                        catch { }
+                    } else reference = WeakReferences.CompoundKeyResolver.TryGetObject(referredCompoundKey, referer);
+                    
+                    // Only recover mode tolerates an unresolved reference: the entry is dropped,
+                    // the referer's placeholder for it is fetched, and the referer is deleted so
+                    // no dangling reference survives the load. Single throws if the referer holds
+                    // no placeholder, or more than one, for that key.
+                    if (recoverMode && (reference == null))
+                    {
+                        ObjectKeys.ObjectKey objKey = WeakReferences.CompoundKeyResolver.GetObjectKey(referredCompoundKey, referer.OwnerESpace);
+                        referedButNotLoadedObjects.Remove(objKey).AndCheckResult();
+                        reference = referer.As<ServiceStudio.Model.Interfaces.IReferer>().ReferedObjects.Single(referedObject => referedObject.Key == objKey);
+                        referer.Delete();
+                    } else {
+                        // Outside recover mode a missing or mismatched target is a hard failure.
+                        // After resolution the key must no longer be pending, which guarantees
+                        // progress of the enclosing loop.
+                        reference.MustBeSet("Could not find object at {0}", referredCompoundKey);
+                        reference.MustBe(refObj.Reference);
+                        referedButNotLoadedObjects.ContainsKey(reference.Key).MustBeFalse();
+					}
+                    loaderTraceSwitch.EndOperation("Loading refered object " + referredCompoundKey + " because of reference from " + referer.Id);
+                }
+            }
+        }
+
+        #endregion
+
+        #region RebindManager
+
+        private sealed partial class RebindManager
+        {
+            public RebindManager(ESpace ownerESpace)
+            {
+                // Reference names are matched case-insensitively, so "Foo" and "foo" share one
+                // listener list.
+                objectsByReferenceName = new Dictionary<string, List<CompoundKey>>(StringComparer.OrdinalIgnoreCase);
+                OwnerESpace = ownerESpace;
+            }
+
+            public void Load(OmlLoader loader)
+            {
+                loader.LoadChildrenInSeparateFragment("RebindData", () => new RebindData(loader, objectsByReferenceName));
+            }
+
+            public void Save(Saver saver)
+            {
+                saver.SaveChildrenInSeparateFragment("RebindData", objectsByReferenceName.Select(pair => new RebindData(pair.Key, pair.Value)));
+            }
+
+            public void Register(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj, string referenceName)
+            {
+                AddListener(obj.AsAbstractObject.Id.CompoundKey, referenceName);
+            }
+
+            public void UnregisterAll(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj)
+            {
+                foreach (var propertyName in obj.UnboundReferencesNames)
+                    RemoveListener(obj.AsAbstractObject.Id.CompoundKey, propertyName);
+            }
+
+            public void Unregister(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj, string referenceName)
+            {
+                obj.UnboundReferencesNames.Contains(referenceName).MustBeTrue();
+                RemoveListener(obj.AsAbstractObject.Id.CompoundKey, referenceName);
+            }
+
+            /// <summary>
+            /// Rebinds every listener waiting on the object's current name, and, for scoped
+            /// objects, on its scope name too. Returns how many listeners were rebound or dropped.
+            /// For example, two listeners on the old name and one on a differing scope name give 3.
+            /// </summary>
+            public int OnNameChange(ServiceStudio.Model.Interfaces.IReferedByName renamedObj)
+            {
+                renamedObj.AsAbstractObject.IsZombie.MustBeFalse();
+
+                int rebindedReferences = 0;
+                var oldName = renamedObj.AsAbstractObject.Name;
+                // With an empty name no identifier in scope can be matched to it, so nothing is
+                // rebound and 0 is returned.
+                if (oldName.IsEmpty()) return rebindedReferences;
+
+                List<CompoundKey> objectsToRemoveListener = null;
+
+                // if the name is empty no identifier of the scope can be converted to the new name
+                foreach (CompoundKey objCompundKey in GetListeners(oldName).ToArray())
+                {
+                    var objByName = WeakReferences.CompoundKeyResolver.TryGetObject(objCompundKey, OwnerESpace) as ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName;
+                    // A listener whose object no longer resolves is stale and is removed as well
+                    // as one that rebinds successfully; one that refuses to rebind stays
+                    // registered.
+                    bool shouldUpgrade = (objByName == null) || (objByName.Rebind(renamedObj));
+                    if (shouldUpgrade)
+                    {
+                        if (objectsToRemoveListener == null) objectsToRemoveListener = new List<CompoundKey>();
+                        if (objByName != null) UndoManager.RegisterHealedObject(objByName.AsAbstractObject);
+                        objectsToRemoveListener.Add(objCompundKey);
+                    }
+                }
+                // Removal is batched after iteration so the list is not modified while enumerated.
+                // A null list is ignored.
+                RemoveListeners(objectsToRemoveListener, oldName);
+                if (objectsToRemoveListener != null) rebindedReferences += objectsToRemoveListener.Count;
+
+                // Only objects referred in scope have a second name to match. When it equals the
+                // old name it was already handled above, so counting it again is avoided.
+                string newName = (renamedObj is ServiceStudio.Model.Interfaces.IReferedInScope) ? renamedObj.AsAbstractObject.NameForScope : null;
+                if ((newName != null) && (newName != oldName))
+                {
+                    // The list is reused for the second batch, so it is cleared to keep old-name
+                    // keys from being removed or counted again.
+                    if (objectsToRemoveListener != null) objectsToRemoveListener.Clear();
+                    foreach (CompoundKey objCompundKey in GetListeners(newName).ToArray())
+                    {
+                        var objByName = WeakReferences.CompoundKeyResolver.TryGetObject(objCompundKey, OwnerESpace) as ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName;
+                        bool shouldUpgrade = (objByName == null) || (objByName.Rebind(renamedObj));
+                        if (shouldUpgrade)
+                        {
+                            if (objectsToRemoveListener == null) objectsToRemoveListener = new List<CompoundKey>();
+                            if (objByName != null) UndoManager.RegisterHealedObject(objByName.AsAbstractObject);
+                            objectsToRemoveListener.Add(objCompundKey);
+                        }
+                    }
+                    RemoveListeners(objectsToRemoveListener, newName);
+                    if (objectsToRemoveListener != null) rebindedReferences += objectsToRemoveListener.Count;
+                }
+
+                return rebindedReferences;
+            }
+
+            public IEnumerable<BridaNia.RuntimeCommon.Pair<string, IEnumerable<CompoundKey>>> ObjectsByReferenceName
+            {
+                get
+                {
+                    foreach (var pair in objectsByReferenceName)
+                        yield return new BridaNia.RuntimeCommon.Pair<string, IEnumerable<CompoundKey>>(pair.Key, pair.Value.AsEnumerable());
+                }
+            }
+
+            public void Clear()
+            {
+                objectsByReferenceName.Clear();
+            }
+
+            private IEnumerable<CompoundKey> GetListeners(String referenceName)
+            {
+                List<CompoundKey> objKeys;
+                return objectsByReferenceName.TryGetValue(referenceName, out objKeys) ? objKeys : Enumerable.Empty<CompoundKey>();
+            }
+
+            #region Operations
+
+            /// <summary>
+            /// The undo operation is recorded before the dictionary changes so the step can be
+            /// reverted. Duplicates are not filtered, so registering the same key twice adds it
+            /// twice.
+            /// </summary>
+            private void AddListener(CompoundKey objKey, string referenceName)
+            {
+                RebindManager.AddListenerOperation.Create(OwnerESpace, this, objKey, referenceName);
+
+                List<CompoundKey> objsKeys;
+                if (!objectsByReferenceName.TryGetValue(referenceName, out objsKeys))
+                {
+                    objsKeys = new List<CompoundKey>();
+                    objectsByReferenceName.Add(referenceName, objsKeys);
+                }
+                objsKeys.Add(objKey);
+            }
+
+            /// <summary>
+            /// Removes one occurrence of the key. Empty lists are dropped so GetListeners and the
+            /// saved data never hold names without listeners.
+            /// </summary>
+            private void RemoveListener(CompoundKey objKey, string referenceName)
+            {
+                RebindManager.RemoveListenerOperation.Create(OwnerESpace, this, objKey, referenceName);
+
+                List<CompoundKey> objsKeys;
+                if (objectsByReferenceName.TryGetValue(referenceName, out objsKeys))
+                {
+                    objsKeys.Remove(objKey);
+                    if (objsKeys.Count == 0) objectsByReferenceName.Remove(referenceName);
+                }
+            }
+
+            private void RemoveListeners(List<CompoundKey> objsKeys, string referenceName)
+            {
+                List<CompoundKey> objKeys;
+                // No undo operation is recorded when there is nothing to remove or the name has no
+                // listeners.
+                if (objsKeys != null && objectsByReferenceName.TryGetValue(referenceName, out objKeys))
+                {
+                    RebindManager.RemoveListenersOperation.Create(OwnerESpace, this, objsKeys, referenceName);
+
+                    foreach (CompoundKey objKey in objsKeys)
+                    {
+                        objKeys.Remove(objKey);
+                    }
+                    if (objKeys.Count == 0) objectsByReferenceName.Remove(referenceName);
+                }
+            }
+
+            #endregion
+        }
+
+        #endregion
+
+        #region ReferersManager
+
+        private sealed partial class ReferersManager<RefererType, ReferredType> : BridaNia.Model.Implementation.Oml.Referers.ReferersManager
+            where RefererType : ServiceStudio.Model.Interfaces.IObject
+            where ReferredType : ServiceStudio.Model.Interfaces.IObject
+        {
+            /// <summary>
+            /// ignoreRefererType is accepted but not stored here.
+            /// </summary>
+            public ReferersManager(ESpace ownerESpace, bool ignoreRefererType)
+            {
+                OwnerESpace = ownerESpace;
+            }
+
+            #region Client API
+
+            public IEnumerable<CompoundKey> GetReferers(ReferredType referedObj)
+            {
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                return GetReferers(referedAbstractObj.CollectionMetadata.Index, referedAbstractObj.Key);
+            }
+
+            public IEnumerable<CompoundKey> GetReferers<ObjectType>(ReferredType referedObj) where ObjectType : ServiceStudio.Model.Interfaces.IObject
+            {
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                return GetReferers<ObjectType>(referedAbstractObj.CollectionMetadata.Index, referedAbstractObj.Key);
+            }
+
+            public void AddReferer(ReferredType referedObj, RefererType referer)
+            {
+                // References to the module itself are not tracked, so add, remove and delete all
+                // return early for an ESpace target.
+                if (referedObj is ESpace) return;
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                AddReferer(referer.GetType(), new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), WeakReferences.CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj));
+            }
+
+            public void RemoveReferer(ReferredType referedObj, RefererType referer)
+            {
+                if (referedObj is ESpace) return;
+
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                // Removal goes through CallSafe, unlike AddReferer.
+                CallSafe(() => RemoveReferer(referer.GetType(),
+                                                new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key),
+                                                WeakReferences.CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj)));
+            }
+
+            public void OnDelete(ReferredType referedObj)
+            {
+                if (referedObj is ESpace) return;
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                OnDelete(new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key));
+            }
+
+            public override void Clear()
+            {
+                // Clearing is only allowed while change tracking is off, since it records no undo
+                // operations.
+                OwnerESpace.TrackChanges.MustBeFalse();
+                base.Clear();
+            }
+
+            #endregion
+
+            #region Operations
+
+            protected override void CreateAddRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
+            {
+                AddRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
+            }
+
+            protected override void CreateRemoveRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
+            {
+                RemoveRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
+            }
+
+            #endregion
+        }
+
+        #endregion
+
+        #region ESpaceRuntimeProperties
+
+        public partial class ESpaceRuntimeProperties
+        {
+            public ESpaceRuntimeProperties(Func<ServiceStudio.ServerCommunications.IServerCommunicationsProvider> communicationsProviderGetter, Func<AbstractObject> objectInEditionGetter)
+            {
+                CommunicationsProviderGetter = communicationsProviderGetter;
+                ObjectInEditionGetter = objectInEditionGetter;
+            }
+        }
+
+        #endregion
+
+        #region Saver
+
+        private sealed partial class Saver : BaseXmlSerializer
+        {
+            public Oml.Writer Writer { get { return currentWriter; } }
+            private Oml Oml { get { return oml; } }
+
+            /// <summary>
+            /// A query instance switches the saver to a fresh, separate Oml instead of the module's
+            /// own, and skips the auxiliary data in Save.
+            /// </summary>
+            private Saver(ESpace eSpace, ServiceStudio.Model.Interfaces.IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave, bool isForClone)
+            {
+                this.eSpace = eSpace;
+                this.objsToSave = objsToSave;
+                if (query != null) 
+                { 
+                    oml = new Oml(); 
+                    isForTestQuery = true; 
+                } else {
+                    oml = eSpace.Oml;
+                }
+                this.isForClone = isForClone;
+            }
+
+            public static void WriteTo(ESpace eSpace, System.IO.Stream stream, Oml.FileFilter fileFilter, bool isForClone = false, TimeSpan? eSpaceLockingTimeout = null)
+            {
+                WriteTo(eSpace, stream, fileFilter, null, null, isForClone, eSpaceLockingTimeout);
+            }
+
+            /// <summary>
+            /// Serializes concurrent saves of the same module. Writers share one lock object per
+            /// module hash code, reference-counted so the entry is removed when the last writer
+            /// leaves. A null timeout waits forever (-1 ms); on timeout nothing is written and no
+            /// exception is raised.
+            /// </summary>
+            public static void WriteTo(ESpace eSpace, System.IO.Stream stream, Oml.FileFilter fileFilter, ServiceStudio.Model.Interfaces.IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave, bool isForClone = false, TimeSpan? eSpaceLockingTimeout = null)
+            {
+                if (Runtime.Instance.SubmittingFeedback)
+                {
+                    // While feedback is being submitted, the written file is flagged to load in
+                    // recover mode. The flag is reset in finally even if saving fails.
+                    eSpace.oml.ForceRecoverModeOnNextLoad();
+                }
+                Pair<object, int> writerLock = null;
+
+                string operationDesc = "Save eSpace: " + eSpace.Name;
+                bool isLocked = false;
+                try
+                {
+                    // The dictionary itself is guarded by its own lock. Only the count changes
+                    // here; the per-module monitor is taken outside it so a long save does not
+                    // block other modules.
+                    lock (LockedWriters)
+                    {
+                        writerLock = LockedWriters.GetValueOrDefault(eSpace.GetHashCode());
+                        if (writerLock == null)
+                        {
+                            writerLock = Pair.Create(new object(), 1);
+                            LockedWriters.Add(eSpace.GetHashCode(), writerLock);
+                        }
+                        else
+                        {
+                            writerLock.Second++;
+                        }
+                    }
+                    TimeSpan timeout = eSpaceLockingTimeout.HasValue ? eSpaceLockingTimeout.Value : TimeSpan.FromMilliseconds(-1);
+                    // isLocked records whether the monitor was really taken, so finally exits it
+                    // only in that case.
+                    if (isLocked = Monitor.TryEnter(writerLock.First, timeout))
+                    {
+                        saverTraceSwitch.StartOperation(operationDesc);
+
+                        if (query == null)
+                        {
+                            eSpace.OnSave();
+                        }
+
+                        SaveToStream(eSpace, stream, fileFilter, query, objsToSave, isForClone);
+                    }
+                }
+                finally
+                {
+                    if (Runtime.Instance.SubmittingFeedback)
+                    {
+                        eSpace.oml.ResetForceRecoverModeOnNextLoad();
+                    }
+                    // The count is decremented even when TryEnter timed out, because it was
+                    // incremented before. This keeps the entry's lifetime tied to the writers
+                    // present.
+                    lock (LockedWriters)
+                    {
+                        writerLock.Second--;
+                        if (writerLock.Second == 0)
+                            LockedWriters.Remove(eSpace.GetHashCode()).AndCheckResult("lock not present");
+                    }
+                    saverTraceSwitch.EndOperation(operationDesc);
+                    if (isLocked)
+                        Monitor.Exit(writerLock.First);
+                }
+            }
+
+            /// <summary>
+            /// The content is saved first and the header filled afterwards, so the hashes and
+            /// validity reflect the state just written.
+            /// </summary>
+            private static void SaveToStream(ESpace eSpace, System.IO.Stream stream, Oml.FileFilter fileFilter, ServiceStudio.Model.Interfaces.IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave, bool isForClone)
+            {
+                var saver = new Saver(eSpace, query, objsToSave, isForClone);
+                saver.Save();
+
+                BridaNia.Model.Implementation.Oml.OmlHeader omlHeader = saver.Oml.Header;
+
+                omlHeader.LastUpgradeVersion = BridaNia.MetaModel.LastUpgradeVersion.Value;
+                omlHeader.Version = Versioning.Version;
+                omlHeader.HashAlgorithmVersion = BridaNia.Model.Implementation.ModelConstants.HashAlgorithmVersion;
+                omlHeader.SUVersion = BridaNia.Model.Implementation.ModelConstants.SUVersion;
+                // A file written during feedback submission is never marked valid.
+                omlHeader.Valid = !Runtime.Instance.SubmittingFeedback && eSpace.IsValid;
+                omlHeader.Name = eSpace.Name;
+                omlHeader.Description = eSpace.Description;
+                omlHeader.ElementsOrderVersion = BridaNia.Model.Implementation.ModelConstants.CurrentElementsOrderVersion;
+                omlHeader.CompilationUnitsListVersion = BridaNia.Model.Implementation.ModelConstants.CurrentCompilationUnitsListVersion;
+                
+                if (query == null)
+                {
+                    // With a partial object set, the saver's own hash code is written instead of
+                    // the module compilation hash. That value differs between saves, so such files
+                    // never match a stored compilation hash.
+                    omlHeader.CompilationHash = (objsToSave == null || objsToSave.IsNullOrEmpty()) ? eSpace.GetHash(Hashes.HashType.Compilation).ToString() : saver.GetHashCode().ToString();
+                    omlHeader.GeneralHash = eSpace.GetHash(Hashes.HashType.General);
+                } else {
+                    // Query saves get a timestamp instead of the module hashes.
+                    omlHeader.LastModifiedUTC = DateTime.UtcNow;
+                }
+
+                omlHeader.MetaObjectsVersion = BridaNia.Model.Implementation.ModelConstants.MetaObjectsVersion;
+                omlHeader.DefaultThemeIsMobile = eSpace.DefaultTheme != null && eSpace.DefaultTheme.Mobile;
+
+                // Feature lists name every current feature except those also listed as obsolete.
+                // An enum name present in both is omitted.
+                omlHeader.LuvLyFeatures = new HashSet<string>(Enum.GetNames(typeof(LuvlyFeatures)).Except(Enum.GetNames(typeof(ObsoleteFeatures))));
+                omlHeader.UpgraderFeatures = new HashSet<string>(Enum.GetNames(typeof(UpgraderFeatures)).Except(Enum.GetNames(typeof(ObsoleteFeatures))));
+                omlHeader.PluginsVersionHashes = ESpace.ExistingPluginHashes;
+                omlHeader.PluginsNames = ESpace.BuildPluginsNames(omlHeader.PluginsNames);
+
+                omlHeader.SystemReferenceDefinitionHash = Signatures.References.SystemReferenceDefinitionHash;
+                omlHeader.ESpaceType = eSpace.ESpaceType;
+                eSpace.ModelFeaturesManager.Store(omlHeader);
+
+                saver.Oml.WriteTo(stream, fileFilter);
+            }
+
+            public void SaveESpaceContent()
+            {
+                using (saverTraceSwitch.TraceOperation("Save eSpace content"))
+                {
+                    // currentWriter is only valid inside this using block; Writer returns a
+                    // disposed writer afterwards.
+                    using (currentWriter = oml.GetESpaceXmlWriter())
+                    {
+                        InnerSaveObject(eSpace);
+                    }
+                }
+            }
+
+            public void Save()
+            {
+                // Auxiliary data is written before the module content, in this fixed order. Test
+                // query saves write only the content.
+                if (!isForTestQuery)
+                {
+                    using (saverTraceSwitch.TraceOperation("Save referers"))
+                    {
+                        eSpace.SaveReferers();
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save verify caches"))
+                    {
+                        eSpace.SaveVerifyCaches(this);
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save rebind data"))
+                    {
+                        eSpace.SaveRebindData(this);
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save lost translations"))
+                    {
+                        eSpace.SaveLostTranslations(this);
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save versions"))
+                    {
+                        eSpace.SaveVersions(this);
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save signature"))
+                    {
+                        eSpace.SaveSignature();
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save compilation units"))
+                    {
+                        eSpace.SaveCompilationUnits();
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save software units/application objects"))
+                    {
+                        eSpace.SaveSoftwareUnits();
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save licensed features"))
+                    {
+                        eSpace.SaveLicensedFeatures();
+                    }
+                    using (saverTraceSwitch.TraceOperation("Save model features usages"))
+                    {
+                        eSpace.ModelFeaturesManager.Save(this);
+                    }
+                }
+                SaveESpaceContent();
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,439 @@
+using ServiceStudio.Model;
+using ServiceStudio.Common.FeatureManagement;
+using BridaNia.RuntimeCommon;
+using System.Collections.Generic;
+using System.Xml.Schema;
+using System.Security.Cryptography.X509Certificates;
+using ServiceStudio.Expressions;
+using ServiceStudio.Expressions.ExpressionElements;
+using ServiceStudio.Scope;
+using ServiceStudio.Verify;
+using BridaNia.ObjectKeys;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Serialization;
+using ServiceStudio.Import;
+using ServiceStudio.DragDrop;
+using BridaNia.Model;
+using System.Linq;
+using BridaNia.FrameworkExtensions;
+using BridaNia.Model.Applications;
+using System.Linq.Expressions;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Internal;
+using BridaNia.Model.UI;
+using ODC.Encryption;
+using ServiceStudio.Framework.Model.CommonVersionServices;
+using ServiceStudio.Framework.Net;
+using ServiceStudio.BulkEdit;
+using ServiceStudio.CrashReport;
+using ServiceStudio.Interface;
+using ServiceStudio.Logging;
+using ServiceStudio.Undo;
+using H = ServiceStudio.Hashes;
+using HashTypeStudio = ServiceStudio.Hashes.HashType;
+using Newtonsoft.Json;
+using System.Reactive.Linq;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Metadata;
+using static ServiceStudio.Framework.Net.UrlUtils;
+
+
+#pragma warning disable 660,661
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Provides the capability to version and deploy User Interface elements that compose the interface of an App with its background logic. An eSpace can include the following types of objects: Forms, Blocks, Entities, Structures, Actions, Web Services. Additionally, an eSpace can hold other elements such as Site and Form Properties, Roles, and Images.
+    /// </summary>
+    public sealed partial class ESpace : AbstractObject, IModule, ServiceStudio.PluginAPI.Model.IEspace
+    {
+        private class ESpaceScopeEntry : AbstractObjectScopeEntry
+        {
+            private ESpace Owner { get => (ESpace)OwnerObject; }
+            public ESpaceScopeEntry(ScopeEntry parent, AbstractObject context, ESpace owner)
+                : base(parent, context, owner) { }
+            protected override IEnumerable<ScopeEntry> GetChildren()
+            {
+                // Both custom and system roles are added as scope children so they can be found by
+                // name.
+                return base.GetChildren()
+                    .Concat(Owner.Roles.VisibleScopeEntries(this, context))
+                    .Concat(Owner.SystemRoles.VisibleScopeEntries(this, context));
+            }
+        }
+
+        #region Versions Manager
+        internal sealed partial class VersionsManager
+        {
+            public VersionsManager(ESpace eSpace)
+            {
+                this.isNew = true;
+                this.basedOnHash = Hash.InvalidHash;
+                this.versions = new Stack<IVersion>();
+                this.eSpace = eSpace;
+            }
+
+            /// <summary>
+            /// The setter rebuilds the stack from the reversed sequence, because enumerating a
+            /// stack yields top first; pushing in reverse keeps the same top. For example, a stack
+            /// enumerating A, B, C is rebuilt with A on top again.
+            /// </summary>
+            internal Stack<IVersion> Versions { get => versions; set => versions = new Stack<IVersion>(value.Reverse()); }
+
+
+            public void Load(IXmlDeserializer loader)
+            {
+                Stack<IVersion> versions = new Stack<IVersion>();
+                loader.LoadChildrenInSeparateFragment("Versions", () => new Version(versions));
+
+                // The temporary stack is passed through the Versions setter, which reverses it
+                // again, so the order left by the loader is kept.
+                Versions = new Stack<IVersion>(versions);
+                this.isNew = false;
+            }
+
+            public void AddBasedOnVersion(Hash generalHash, DateTime modifiedDate, bool isUpgrade)
+            {
+                // If the newest version already has this hash, nothing is added, so the same hash
+                // never sits twice in a row on top.
+                if (!Versions.IsEmpty() && Versions.First().GeneralHash == generalHash.Value)
+                {
+                    return;
+                }
+
+                Version version = new Version(generalHash, modifiedDate);
+                // Upgrades push straight onto the stack; other changes go through
+                // VersionOperation.
+                if (isUpgrade)
+                {
+                    Versions.Push(version);
+                }
+                else
+                {
+                    VersionOperation.Push(this, version);
+                }
+            }
+
+            public void Save(IXmlSerializer saver)
+            {
+                saver.SaveChildrenInSeparateFragment("Versions", Versions);
+            }
+
+            public void OnSaveOrUpload()
+            {
+                // The hash and date of the state just saved are held back, and a version is pushed
+                // only once the module changes after this.
+                this.basedOnHash = eSpace.GetHash(HashTypeStudio.General);
+                this.basedOnLastModifiedDate = eSpace.Oml.Header.LastModifiedUTC;
+                this.isNew = false;
+            }
+
+            public bool IsNewEspace
+            {
+                get { return isNew; }
+            }
+
+            public void OnUpgrade(Hash fromHash, DateTime fromModifiedDate)
+            {
+                AddBasedOnVersion(fromHash, fromModifiedDate, true);
+            }
+
+            public Hash GetLastVersionHash()
+            {
+                // An empty history gives Hash.InvalidHash, never an exception.
+                if (Versions.IsEmpty<IVersion>())
+                {
+                    return Hash.InvalidHash;
+                }
+                else
+                {
+                    return new Hash(Versions.First<IVersion>().GeneralHash);
+                }
+            }
+
+            public bool ContainsVersion(Guid generalHash)
+            {
+                return Versions.Any(version => version.GeneralHash == generalHash);
+            }
+
+            public void OnEspaceChanged()
+            {
+                // No version is recorded while SkipCreateVersions is set, and the pending
+                // basedOnHash stays in place for a later change.
+                if (eSpace.SkipCreateVersions)
+                {
+                    return;
+                }
+
+                // The saved or uploaded state is recorded as a version only on the first change
+                // after OnSaveOrUpload; clearing basedOnHash afterwards stops later edits from
+                // pushing it again.
+                if (basedOnHash != Hash.InvalidHash)
+                {
+                    AddBasedOnVersion(basedOnHash, basedOnLastModifiedDate, false);
+
+                    basedOnHash = Hash.InvalidHash;
+                    basedOnLastModifiedDate = default(DateTime);
+                }
+            }
+
+            public IEnumerable<Hash> GetVersionHashes()
+            {
+                return Versions.Select(v => new Hash(v.GeneralHash));
+            }
+
+            internal void ResetVersions()
+            {
+                // With no history, the module counts as new again, the same as a freshly built
+                // manager.
+                this.Versions.Clear();
+                this.isNew = true;
+            }
+
+            internal IEnumerable<Guid> CommonVersion(ESpace foreignESpace)
+            {
+                ESpace localESpace = this.eSpace;
+                if (localESpace == null || foreignESpace == null)
+                {
+                    yield break;
+                }
+
+                // Common versions are looked for only when both copies have the same Version value
+                // and neither has warnings; otherwise nothing is yielded.
+                if (localESpace.Version != foreignESpace.Version || localESpace.WarningCount != 0 || foreignESpace.WarningCount != 0)
+                {
+                    yield break;
+                }
+
+                // Local versions go into a set keyed by VersionComparerByOrder, so a version
+                // matches by that comparer's rule and not by reference.
+                HashSet<IVersion> localESpaceVersions = new HashSet<IVersion>(this.Versions, new VersionComparerByOrder());
+                // The foreign stack is walked from its top, and the walk stops at the first
+                // version the local history lacks, so only an unbroken run of shared versions is
+                // yielded.
+                foreach (IVersion version in foreignESpace.versionsManager.Versions)
+                {
+                    if (localESpaceVersions.Contains(version))
+                    {
+                        yield return version.GeneralHash;
+                    }
+                    else
+                    {
+                        yield break;
+                    }
+                }
+            }
+
+            private Stack<IVersion> versions;
+            private Hash basedOnHash;
+            private DateTime basedOnLastModifiedDate;
+            private bool isNew;
+            private ESpace eSpace;
+
+            private static ServiceStudio.Common.Observability.Logger Logger = new ServiceStudio.Common.Observability.Logger("1a206a46-12e0-5ad0-8fbe-34b0a9a5766f", Runtime.Instance, null, null);
+        }
+        #endregion
+
+        #region Upgrade Session.UserId to get_UserId
+        private static partial class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        {
+            private static string GetExpressionElementText(ScopeEntryRoot ownerScope, ExpressionElement element, bool trimFormatting)
+            {
+                // A missing element gives null text, not an empty string.
+                if (element == null)
+                {
+                    return null;
+                }
+
+                ReplaceUserIdVisitor visitor = new ReplaceUserIdVisitor(ownerScope, trimFormatting);
+                element.Accept(visitor);
+
+                return visitor.Text;
+            }
+
+            public static void Upgrade(ESpace espace)
+            {
+                // SingleOrDefault throws if more than one session variable has the Session_UserId
+                // key.
+                Variables.SessionVariable sessionUserIdVariable = espace.SessionVariables.SingleOrDefault(sv => sv.Key == FixedKeys.Session_UserId);
+
+                if (sessionUserIdVariable != null)
+                {
+                    // Referers are copied into an array first, because rewriting each expression
+                    // changes the variable's referers while the loop runs.
+                    foreach (AbstractExpression expression in sessionUserIdVariable.Referers.OfType<AbstractExpression>().ToArray())
+                    {
+                        // Zombie expressions are skipped and left as they are.
+                        if (!expression.IsZombie)
+                        {
+                            string newExpressionText = ReplaceUserIdReferences(expression);
+                            AbstractExpression.SetExpression(expression.GetParent(), expression.AssociatedProperty, newExpressionText);
+                        }
+                    }
+
+                    // The variable is deleted only after every live reference has been rewritten.
+                    sessionUserIdVariable.Delete();
+                }
+            }
+        }
+        #endregion
+
+        #region GlobalHasRecordCycleVisitor class
+        /// <summary>
+        /// Visitor to check whether records have a cyclic relation
+        /// </summary>
+        internal sealed class GlobalHasRecordCycleVisitor : RecursiveVisitor
+        {
+            public GlobalHasRecordCycleVisitor(ESpace espace)
+            {
+                OwnerESpace = espace;
+            }
+
+            /// <summary>
+            /// Reset current traversed elems
+            /// </summary>
+            public void OnVisitComplete()
+            {
+                // This clears only the path of the walk; known and recursive results stay until
+                // Reset.
+                currentVisited.Clear();
+            }
+
+            /// <summary>
+            /// Checks if by visiting the given entity, we are reaching a previously visited structure
+            /// </summary>
+            /// <param name="recordObject">Structure being visited</param>
+            /// <returns>continue if we havent visited a structure before, else abort</returns>
+            public override VisitorResult OnEnter(AbstractRecord recordObject)
+            {
+                // A record already on the current path closes a cycle, so the structure being
+                // checked is marked recursive and the walk is aborted.
+                if (currentVisited.Contains(recordObject.Key))
+                {
+                    recursiveStructures.Add(CurrentStructure.Key);
+                    return VisitorResult.Abort;
+                }
+                else
+                {
+                    currentVisited.Add(recordObject.Key);
+                    return VisitorResult.Continue;
+                }
+            }
+
+            /// <summary>
+            /// When exitting, removed the entity exitted form the number of visited entities
+            /// </summary>    
+            public override void OnExit(AbstractRecord recordObject)
+            {
+                // Removing the key on exit keeps currentVisited holding only the records on the
+                // current path, so the same record reached by two separate branches is not taken
+                // for a cycle.
+                currentVisited.Remove(recordObject.Key);
+            }
+
+            /// <summary>
+            /// Visit specific attribute that refers to a structure
+            /// </summary>
+            /// <param name="attribute">Attribute to be visited</param>
+            /// <returns>Whether to visit children or not</returns>
+            public override VisitorResult OnEnter(AbstractAttribute attribute)
+            {
+                // The attribute is remembered only while no cycle is known yet for the current
+                // structure, and never for anonymous structure attributes.
+                if (!IsStructureRecursive(CurrentStructure) && !(attribute is AnonymousStructureAttribute))
+                    currentAttribute = attribute;
+
+                AbstractRecord str = attribute.AttributeType as AbstractRecord;
+                ListType listType = attribute.AttributeType as ListType;
+                if (listType != null)
+                {
+                    // For a list attribute, the list's element record is followed.
+                    str = listType.ElementType as AbstractRecord;
+                }
+
+                if (str != null)
+                {
+                    // When the feature is on, a structure that was already checked is not walked
+                    // again; its recursive status is passed on to the current structure instead.
+                    if (knownStructures.Contains(str.Key) && !(str.Key == CurrentStructure.Key)
+                        && FeaturesProvider.Values.HasCyclicRecordVisitor_skipVerifiedSTructures)
+                    {
+                        if (recursiveStructures.Contains(str.Key))
+                        {
+                            recursiveStructures.Add(CurrentStructure.Key);
+                        }
+                        return VisitorResult.SkipChildrenAndSelf;
+                    }
+                    else
+                    {
+                        str.Accept(this);
+                    }
+                }
+                // Children are skipped here because the referenced record has already been walked
+                // through its own Accept call.
+                return VisitorResult.SkipChildren;
+            }
+
+            /// <summary>
+            /// Reset saved structures' status
+            /// </summary>
+            public void Reset()
+            {
+                knownStructures.Clear();
+                recursiveStructures.Clear();
+            }
+
+            /// <summary>
+            /// Gets whether the given structure contains a record attribute cycle
+            /// </summary>
+            /// <param name="str">Structure to consider</param>
+            /// <returns>True if the structure has a record attribute cycle otherwise false</returns>
+            public bool IsStructureRecursive(AbstractStructure str)
+            {
+                return recursiveStructures.Contains(str.Key);
+            }
+
+            /// <summary>
+            /// Gets whether the visitor knows if the structure has a record attribute cycle
+            /// </summary>
+            /// <param name="str">Structure</param>
+            /// <returns>True if the structure is known</returns>
+            public bool KnowsStructure(AbstractStructure str)
+            {
+                return knownStructures.Contains(str.Key);
+            }
+
+            /// <summary>
+            /// Current structure being visited
+            /// </summary>
+            public AbstractStructure CurrentStructure
+            {
+                get { return currentStructure; }
+                set
+                {
+                    // Setting the current structure also marks it as known, so later attributes
+                    // that refer to it can be skipped.
+                    currentStructure = value;
+                    knownStructures.Add(value.Key);
+                }
+            }
+
+            public AbstractAttribute Attribute
+            {
+                get
+                {
+                    return currentAttribute;
+                }
+            }
+
+            private readonly HashSet<ObjectKey> currentVisited = new HashSet<ObjectKey>();
+            private readonly HashSet<ObjectKey> knownStructures = new HashSet<ObjectKey>();
+            private readonly HashSet<ObjectKey> recursiveStructures = new HashSet<ObjectKey>();
+            private AbstractStructure currentStructure;
+            private AbstractAttribute currentAttribute;
+        }
+        #endregion
+    }
+}

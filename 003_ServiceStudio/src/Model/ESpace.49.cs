@@ -1,0 +1,701 @@
+#region Using Directives
+using C5;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+using BridaNia.Internal.Db;
+using BridaNia.Internal.DbNew;
+
+using BridaNia.Model;
+using BridaNia.Model.Compatibility;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Concurrency;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Implementation.ObjectDumping;
+using BridaNia.Model.Implementation.Oml;
+using BridaNia.Model.Implementation.Oml.Plugin;
+using BridaNia.Model.Implementation.Plugins.Dispatcher;
+using BridaNia.Model.Implementation.Plugins.Runtime;
+using BridaNia.Model.Plugins;
+using BridaNia.Model.Applications;
+using BridaNia.Model.V1;
+using BridaNia.Model.V1.Internal;
+using BridaNia.MetaModel.Properties;
+
+using BridaNia.ObjectKeys;
+
+using BridaNia.RuntimeCommon;
+
+using BridaNia.SOAP.Introspection;
+
+using BridaNia.ServiceStudio.Encryption;
+using BridaNia.ServiceStudio.FileDownload;
+using BridaNia.ServiceStudio.CrashAPI;
+using BridaNia.ServiceStudio.FeatureManagement;
+using BridaNia.ServiceStudio.ShortcutKeys;
+using BridaNia.ServiceStudio.Undo;
+
+using ServiceStudio.Commands;
+using ServiceStudio.Common;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Connectors;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Serialization;
+using ServiceStudio.UserSettings;
+using ServiceStudio.Verify;
+using ServiceStudio.Verify.Resolution;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.SOAP;
+using System.Threading;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Reactive.Disposables;
+using System.Reactive.Subjects;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Xml;
+
+using DisplayNames = BridaNia.Model.Implementation.Enumerations.DisplayNames;
+
+using ESpaceProvideApiParameterData = ServiceStudio.PluginAPI.GlobalData.IGlobalDataEventArgs<
+    ServiceStudio.PluginAPI.GlobalData.ProvideApiParameterData>;
+using ESpaceProvideApiParameterDataCallback = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallback<
+    ServiceStudio.PluginAPI.GlobalData.ProvideApiParameterData>;
+using ESpaceProvideApiParameterDataCallbackDelegate = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallbackDelegate<
+    ServiceStudio.PluginAPI.GlobalData.ProvideApiParameterData>;
+using ESpaceGetAttributeHandlerSelectorCallback = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallback<
+    ServiceStudio.PluginAPI.GlobalData.GetAttributeHandlerSelectorData>;
+using ESpaceGetAttributeHandlerSelectorCallbackDelegate = ServiceStudio.PluginAPI.GlobalData.IGlobalDataCallbackDelegate<
+    ServiceStudio.PluginAPI.GlobalData.GetAttributeHandlerSelectorData>;
+using ServiceStudio.Model.NewRuntime;
+using ScriptFlows;
+using static ServiceStudio.ProcessWatcher.ProcessesWatching;
+using AbstractAggregateColumn = BridaNia.Model.AbstractAggregateColumn;
+using AbstractOrderByColumn = BridaNia.Model.AbstractOrderByColumn;
+using Process = BridaNia.Model.Implementation.Process;
+using ServiceStudio.Connectors.Scripting;
+using TestFlows;
+using Screen = ServiceStudio.Model.Nodes.Screen;
+using ServiceStudio.Framework.Model.CommonVersionServices;
+using ServiceStudio.Framework.Model;
+#endregion
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICompoundDataTypeProvider, IObjectWithWritableName, IObjectWithDestinationProperty, IObjectWithEntities, IObjectWithClientEntities, ITopLevelReferenceableElementParent, IObjectWithScriptDependencies, IObjectWithPropertiesReferedByName, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithJsModule, IObjectWithClientVariables, IObjectWithServerSideController, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon
+    {
+        public void AddContextualTutorials(ScriptFlows.ContextualTutorial child)
+        {
+            // The collection is created on first use. With the feature switch on, it is also
+            // marked loaded, so a later lazy load does not overwrite children added here.
+            // AndCheckResult checks what Add returned.
+            this.ContextualTutorials = BridaNia.Model.Collections.Initialize<ScriptFlows.ContextualTutorial>(this.ContextualTutorials, this, ESpace.ContextualTutorialsCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._contextualTutorialsIsLoaded = true;
+            }
+            this.ContextualTutorials.Add(child).AndCheckResult();
+        }
+        /// <summary>
+        /// The index is ignored, and the child is added the same way as through
+        /// AddContextualTutorials.
+        /// </summary>
+        public override void InsertContextualTutorials(ScriptFlows.ContextualTutorial child, int indexInParent)
+        {
+            this.AddContextualTutorials(child);
+        }
+        public override void RemoveContextualTutorials(ScriptFlows.ContextualTutorial child, int indexInParent)
+        {
+            // This removes by position, not by identity, so the index must be the child's current
+            // position in the collection.
+            this.ContextualTutorials.RemoveAt(indexInParent);
+        }
+        public void AddThemes(Theme child)
+        {
+            this.Themes = BridaNia.Model.Collections.Initialize<Theme>(this.Themes, this, ESpace.ThemesCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._themesIsLoaded = true;
+            }
+            this.Themes.Add(child).AndCheckResult();
+        }
+        public override void RemoveThemes(Theme child, int indexInParent)
+        {
+            this.Themes.Remove(child).AndCheckResult();
+        }
+        public void AddNRThemes(ServiceStudio.Model.NewRuntime.Theme child)
+        {
+            this.NRThemes = BridaNia.Model.Collections.Initialize<ServiceStudio.Model.NewRuntime.Theme>(this.NRThemes, this, ESpace.NRThemesCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._nrThemesIsLoaded = true;
+            }
+            this.NRThemes.Add(child).AndCheckResult();
+        }
+        public override void RemoveNRThemes(ServiceStudio.Model.NewRuntime.Theme child, int indexInParent)
+        {
+            this.NRThemes.Remove(child).AndCheckResult();
+        }
+        public void AddTestCases(TestFlows.TestCase child)
+        {
+            this.TestCases = BridaNia.Model.Collections.Initialize<TestFlows.TestCase>(this.TestCases, this, ESpace.TestCasesCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._testCasesIsLoaded = true;
+            }
+            this.TestCases.Add(child).AndCheckResult();
+        }
+        public override void RemoveTestCases(TestFlows.TestCase child, int indexInParent)
+        {
+            this.TestCases.Remove(child).AndCheckResult();
+        }
+        /// <summary>
+        /// Unlike most collections here, this one does not set its loaded flag on add.
+        /// </summary>
+        public void AddTestCaseFolders(TestCaseFolder child)
+        {
+            this.TestCaseFolders = BridaNia.Model.Collections.Initialize<TestCaseFolder>(this.TestCaseFolders, this, ESpace.TestCaseFoldersCollectionMetadata);
+            this.TestCaseFolders.Add(child).AndCheckResult();
+        }
+        public override void RemoveTestCaseFolders(TestCaseFolder child, int indexInParent)
+        {
+            this.TestCaseFolders.Remove(child).AndCheckResult();
+        }
+        public void AddTestStubs(TestFlows.TestStub child)
+        {
+            this.TestStubs = BridaNia.Model.Collections.Initialize<TestFlows.TestStub>(this.TestStubs, this, ESpace.TestStubsCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._testStubsIsLoaded = true;
+            }
+            this.TestStubs.Add(child).AndCheckResult();
+        }
+        public override void RemoveTestStubs(TestFlows.TestStub child, int indexInParent)
+        {
+            this.TestStubs.Remove(child).AndCheckResult();
+        }
+        public void AddCustomClients(CustomClient child)
+        {
+            this.CustomClients = BridaNia.Model.Collections.Initialize<CustomClient>(this.CustomClients, this, ESpace.CustomClientsCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._customClientsIsLoaded = true;
+            }
+            this.CustomClients.Add(child).AndCheckResult();
+        }
+        public override void RemoveCustomClients(CustomClient child, int indexInParent)
+        {
+            this.CustomClients.Remove(child).AndCheckResult();
+        }
+        public void AddCustomServices(CustomService child)
+        {
+            this.CustomServices = BridaNia.Model.Collections.Initialize<CustomService>(this.CustomServices, this, ESpace.CustomServicesCollectionMetadata);
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+            {
+                this._customServicesIsLoaded = true;
+            }
+            this.CustomServices.Add(child).AndCheckResult();
+        }
+        public override void RemoveCustomServices(CustomService child, int indexInParent)
+        {
+            this.CustomServices.Remove(child).AndCheckResult();
+        }
+        public void AddSentinel(Screen child)
+        {
+            // This may only be called while the target is unset. A second call breaks the
+            // MustNotBeSet check.
+            DebugExtensions.MustNotBeSet(this.PreviousScreen);
+            this.PreviousScreen = child;
+        }
+        public void AddScreens(Screen child)
+        {
+            DebugExtensions.MustNotBeSet(this.Sentinel);
+            this.Sentinel = child;
+        }
+        public void AddScriptDependencies(ScriptDependency child)
+        {
+            this.ScriptDependencies = BridaNia.Model.Collections.Initialize<ScriptDependency>(this.ScriptDependencies, this, ESpace.ScriptDependenciesCollectionMetadata);
+            this.ScriptDependencies.Add(child).AndCheckResult();
+        }
+        public override void InsertScriptDependencies(ScriptDependency child, int indexInParent)
+        {
+            this.AddScriptDependencies(child);
+        }
+        public override void RemoveScriptDependencies(ScriptDependency child, int indexInParent)
+        {
+            // This removes by position, so the index must match where the child currently sits.
+            this.ScriptDependencies.RemoveAt(indexInParent);
+        }
+        public void AddEspaceConfigurations(PluginAPI.Model.IEspaceConfiguration child)
+        {
+            // There is only one configuration object, so it may only be set once.
+            DebugExtensions.MustNotBeSet(this.EspaceConfigurations);
+            this.EspaceConfigurations = child;
+        }
+        public void AddFolders(ModelFolder child)
+        {
+            this.Folders = BridaNia.Model.Collections.Initialize<ModelFolder>(this.Folders, this, ESpace.FoldersCollectionMetadata);
+            this.Folders.Add(child).AndCheckResult();
+        }
+        public override void RemoveFolders(ModelFolder child, int indexInParent)
+        {
+            this.Folders.Remove(child).AndCheckResult();
+        }
+        public void AddDatabaseViews(AbstractReferenceableDatabaseView child)
+        {
+            this.DatabaseViews = BridaNia.Model.Collections.Initialize<AbstractReferenceableDatabaseView>(this.DatabaseViews, this, ESpace.DatabaseViewsCollectionMetadata);
+            this.DatabaseViews.Add(child).AndCheckResult();
+        }
+        public override void RemoveDatabaseViews(AbstractReferenceableDatabaseView child, int indexInParent)
+        {
+            this.DatabaseViews.Remove(child).AndCheckResult();
+        }
+        public void AddInitialMetadata(InitialMetadata child)
+        {
+            this.InitialMetadata = BridaNia.Model.Collections.Initialize<InitialMetadata>(this.InitialMetadata, this, ESpace.InitialMetadataCollectionMetadata);
+            this.InitialMetadata.Add(child).AndCheckResult();
+        }
+        public override void InsertInitialMetadata(InitialMetadata child, int indexInParent)
+        {
+            this.AddInitialMetadata(child);
+        }
+        public override void RemoveInitialMetadata(InitialMetadata child, int indexInParent)
+        {
+            this.InitialMetadata.RemoveAt(indexInParent);
+        }
+        public void AddMetadata(AbstractMetadata child)
+        {
+            this.Metadata = BridaNia.Model.Collections.Initialize<AbstractMetadata>(this.Metadata, this, ESpace.MetadataCollectionMetadata);
+            this.Metadata.Add(child).AndCheckResult();
+        }
+        public override void InsertMetadata(AbstractMetadata child, int indexInParent)
+        {
+            this.AddMetadata(child);
+        }
+        public override void RemoveMetadata(AbstractMetadata child, int indexInParent)
+        {
+            this.Metadata.RemoveAt(indexInParent);
+        }
+
+        public override ServiceStudio.Telemetry.Data.TelemetryParameters GetSaveTelemetryParameters()
+        {
+            // Only the first 15 entries of Versions are serialized, which bounds the size of the
+            // telemetry value.
+            return new ServiceStudio.Telemetry.Data.TelemetryParameters
+{
+    { 
+        "versions",
+        System.Text.Json.JsonSerializer.Serialize(Versions.Values.Take(15))}};
+        }
+
+        public override ServiceStudio.Telemetry.Data.TelemetryParameters GetRunTelemetryParameters()
+        {
+            return new ServiceStudio.Telemetry.Data.TelemetryParameters
+{
+    { 
+        "versionHash",
+        version.ToString()},
+    { 
+        "versionUUID",
+        version.Value.ToString()},
+    { 
+        "modifiedDate",
+        modifiedDate.ToString(CultureInfo.InvariantCulture)}};
+        }
+
+        private static void InitializeCreatedESpace(ESpace eSpace, string moduleName, string moduleDescription, Action<ESpace> afterCreateAction)
+        {
+            eSpace.SetName(moduleName);
+            eSpace.Description = moduleDescription;
+            // The callback runs after the name and description are set, so it sees both.
+            afterCreateAction?.Invoke(eSpace);
+        }
+
+        private static void RegisterInstance(AbstractObject obj, bool isUnregisteredESpace)
+        {
+            // The cast assumes the object is an ESpace, and throws otherwise.
+            ESpaceInstances.AddEspace((ESpace)obj, isUnregisteredESpace);
+        }
+
+        private void LoadCollectionLazily(AbstractObject parent, int collectionIndex)
+        {
+            // Lazy loading runs without change tracking, so filling a collection on demand does
+            // not count as a user edit.
+            this.DoWithoutTrackingChanges(() => this.loader.LazyLoadCollection(parent, collectionIndex));
+        }
+
+        private static void AcknowledgeSignaturesAfterLoad(ESpace eSpace)
+        {
+            // If loading already flagged the module for signature regeneration, the signatures
+            // read from the file are reverted first. The top-level elements are acknowledged
+            // afterwards, so they are always acknowledged against the reverted state.
+            if (eSpace.oml.NeedsSignatureRegenerationWasSetAfterLoadingSignatures)
+            {
+                eSpace.signatureManager.RevertLoad();
+            }
+            eSpace.signatureManager.AcknowledgeAllTopLevelReferenceableElements();
+        }
+
+        private static void ReparseAllExpressions(ESpace eSpace, CancellationToken cancellationToken)
+        {
+            // Reparsing can be cancelled. The last argument is what is called once it has
+            // finished.
+            ServiceStudio.Framework.Model.ESpaceUtils.RunCancellableOperation(
+                "Reparsing all expressions",
+                () => eSpace.Accept(ExpressionsReparserVisitor.Instance),
+                cancellationToken,
+                ESpace.loaderTraceSwitch,
+                eSpace.oml.ExpressionsReparseDone);
+        }
+
+        private static void RefreshWebBlocks(ESpace eSpace)
+        {
+            eSpace.GetAllChildrenOfType<Nodes.WebBlock>().Apply(webBlock =>
+            {
+                // The notify-widget state is invalidated before the cached properties are
+                // refreshed, so the refresh sees the new state.
+                webBlock.InvalidateCallsNotifyWidget();
+                webBlock.RefreshCacheProperties();
+            });
+        }
+
+        private static void DeleteUnusedArguments(ESpace eSpace)
+        {
+            // The arguments are copied to an array before deleting, because Delete changes the
+            // children being enumerated. An argument is removed only if it is unused and has no
+            // previous parameter value to keep.
+            eSpace.GetAllChildrenOfType<Argument>().ToArray().Apply(arg =>
+            {
+                if (arg.IsUnused && arg.PreviousParameterValue == null)
+                {
+                    arg.Delete();
+                }
+            });
+        }
+
+        private static void FinishGlobalNameClashing(ESpace eSpace)
+        {
+            // The oml is marked done before pending rebinds run. Parsed expressions are then fixed
+            // using the clashed-name map. The map is set to null only at the end, because every
+            // expression in the tree still needs it.
+            eSpace.oml.GlobalNameClashingDone();
+            eSpace.RunPendingRebinds(null);
+            eSpace.DoForSelfAndAllChildren(obj =>
+            {
+                if (obj is ParsedExpression parsedExpression)
+                {
+                    parsedExpression.FixNameClashedElements(eSpace.clashedNames);
+                }
+            });
+            // After this point the clashed-name map is gone, so any later rename is no longer
+            // recorded for expression fixing.
+            eSpace.clashedNames = null;
+        }
+
+        private static void SynchronizeAllCustomProperties(ESpace eSpace, bool force)
+        {
+            eSpace.GetAllChildrenOfType<ICustomObject>().Apply(obj => CustomObjectExtensions.SynchronizeCustomProperties(obj, force));
+        }
+
+        private static void RefreshAllTypeConversions(ESpace eSpace)
+        {
+            foreach (IObjectWithTypeConversions objectWithTypeConversions in eSpace.GetAllChildrenOfType<IObjectWithTypeConversions>())
+            {
+                objectWithTypeConversions.RefreshTypeConversions(true);
+            }
+        }
+
+        private static void FinishTypeConversionRefresh(ESpace eSpace)
+        {
+            eSpace.oml.TypeConversionRefreshDone();
+            // Each finish step marks its oml phase as done and then marks the module modified, so
+            // the upgraded state gets saved.
+            eSpace.SetModified();
+        }
+
+        private static void FinishSignatureRegeneration(ESpace eSpace)
+        {
+            eSpace.oml.SignatureRegenerationDone();
+            eSpace.SetModified();
+        }
+
+        private static void FinishFullVerify(ESpace eSpace)
+        {
+            eSpace.oml.FullVerifyDone();
+            eSpace.SetModified();
+        }
+
+        private static ESpace CreateLoadingESpace(
+            ESpace.OmlLoader loader,
+            BridaNia.Model.Implementation.Oml.Oml oml,
+            ObjectKey key,
+            bool isUnregisteredESpace,
+            bool isAvailable,
+            bool needsDeterministicKeys,
+            string initialLastSavePath,
+            out bool isUpgrade
+        )
+        {
+            ESpace eSpace = new ESpace(oml, key, isUnregisteredESpace, isAvailable, needsDeterministicKeys, default(BridaNia.MetaModel.Enumerations.PlatformServerVersion));
+            // The module counts as an upgrade when any one of four header checks differs from the
+            // running tool: missing features (with flexible upgraders possibly disabled), the file
+            // format version, the last upgrade version, or the hash algorithm version. Any single
+            // mismatch is enough to set IsUpgrading.
+            isUpgrade = oml.Header.HasMissingFeatures(FlexibleUpgraders.IsDisabled)
+                || eSpace.oml.Header.Version != ServiceStudio.Common.Versioning.Version
+                || !LUVUtils.IsEqualToLUV(eSpace.oml.Header.LastUpgradeVersion)
+                || !(eSpace.oml.Header.HashAlgorithmVersion == ModelConstants.HashAlgorithmVersion);
+            // These flags are set after construction and before the instance is returned, so
+            // everything the loader does later sees the module as loading and, where it applies,
+            // upgrading.
+            eSpace.IsLoading = true;
+            eSpace.loader = loader;
+            eSpace.IsUpgrading = isUpgrade;
+            eSpace.LastSavePath = initialLastSavePath;
+            return eSpace;
+        }
+
+        private static byte[] ReadAllBytes(Stream s)
+        {
+            // The buffer is sized from the stream length. This needs a seekable stream positioned
+            // at the start, and ReadExactly throws if fewer bytes arrive.
+            byte[] lastFullSaveBytes = new byte[s.Length];
+            s.ReadExactly(lastFullSaveBytes);
+            return lastFullSaveBytes;
+        }
+
+        private static void WriteBytes(Stream s, byte[] file)
+        {
+            s.Write(file, 0, file.Length);
+        }
+
+        private static bool IsFileInServer(System.Collections.Generic.ICollection<Guid> filesInServer, Guid guid)
+        {
+            // A null collection means nothing is known to be on the server, so the answer is
+            // false.
+            return filesInServer != null && filesInServer.Contains(guid);
+        }
+
+        private static bool IsFileToSkip(System.Collections.Generic.ICollection<Guid> filesInServer, ESpace.SaveMode saveMode, string filename, Guid guid)
+        {
+            // A file is skipped when the server already has its guid. In Run mode it is also
+            // skipped when its name is in either skip list. Unlike IsFileInServer, this method
+            // does not accept a null set of server files.
+            return filesInServer.Contains(guid)
+                || saveMode == ESpace.SaveMode.Run && (ESpace.filesToSkipForRun.Contains(filename) || ESpace.additionalFilesToSkipForRun.Contains(filename));
+        }
+
+        private static bool IsNonGenericTypeOfKind(AbstractType type, TypeKind typeKind)
+        {
+            // Generic types are excluded even when their underlying kind matches.
+            return type.UnderlyingType == typeKind && !(type is AbstractGenericType);
+        }
+
+        private VerifyCache CreateVerifyCache(IObjectAttributeReader loader)
+        {
+            VerifyCache verifyCache = new VerifyCache(loader, this.VerifyCachesReaderWriterLock);
+            // The cache is registered only when no full verify is pending. Otherwise it is handed
+            // back to the caller without being stored, and a full verify rebuilds the data anyway.
+            // Adding goes through the module lock, and a duplicate object key fails on Add.
+            if (!this.Oml.NeedsFullVerify)
+            {
+                this.EnterLockESpace();
+                try
+                {
+                    this.verifyCaches.Add(verifyCache.ObjectKey, verifyCache);
+                }
+                finally
+                {
+                    this.ExitLockESpace();
+                }
+            }
+            return verifyCache;
+        }
+
+        private static bool IsListTypeOfElementType(ListType lt, AbstractType elementType)
+        {
+            // A list type whose element type is still null never matches. Matching uses the
+            // element type's key, not reference equality.
+            return lt.ElementType != null && lt.ElementType.Key == elementType.Key;
+        }
+
+        private static bool IsCompleteAnonymousStructure(AnonymousStructure anonStruct, string anonStructUniqueId)
+        {
+            // A structure whose attributes still have an unresolved type (null) never counts as
+            // complete, even if its unique id matches.
+            return !anonStruct.Attributes.Any(attr => attr.AttributeType == null) && anonStruct.UniqueId == anonStructUniqueId;
+        }
+
+        private static bool IsSameListType(ListType lt, ListType listT)
+        {
+            return lt == listT;
+        }
+
+        private static bool IsSameAnonymousStructure(AnonymousStructure anonStruct, AnonymousStructure rec)
+        {
+            return anonStruct == rec;
+        }
+
+        private static bool IsMatchingAnonymousType<T>(T anonType, Func<T, bool> excludeFromSearch, string uniqueId)
+            where T : class, IAnonymousType
+        {
+            // A candidate matches only if the caller does not exclude it, it is not being
+            // replaced, its unique id is equal, and the object behind it is not a zombie. This
+            // keeps types that are being discarded from being reused.
+            return !excludeFromSearch(anonType)
+                && !anonType.IsBeingReplaced
+                && anonType.UniqueId == uniqueId
+                && !((IImportTarget)anonType).Object.IsZombie;
+        }
+
+        private void NameClashReferenceEntity(ReferenceEntity refEnt, bool forFirstTimeInUpgrader)
+        {
+            string oldName = refEnt.Name;
+            // The old name is captured before the rename. During the first upgrader pass the
+            // old-to-new pair is added to the name list so references can follow the new name.
+            string newName = AbstractObject.NameClash(refEnt, refEnt.Name);
+            refEnt.SetName(newName);
+            if (forFirstTimeInUpgrader)
+            {
+                this.AddNameToList(oldName, newName);
+            }
+        }
+
+        private void RefreshPendingNameClash(AbstractObject obj, bool forFirstTimeInUpgrader)
+        {
+            // Only objects with a pending clash that are not zombies are refreshed. The refresh
+            // re-evaluates only the name property.
+            if (obj.NameClashPending && !obj.IsZombie)
+            {
+                string oldName = obj.Name;
+                obj.RefreshState(RefreshReason.ChangedProperty, prop => prop.IsNameProperty, _ => null);
+                string newName = obj.Name;
+                // An empty old name is not recorded, because there is nothing for a reference to
+                // map from.
+                if (forFirstTimeInUpgrader && !StringUtils.IsEmpty(oldName))
+                {
+                    this.AddNameToList(oldName, newName);
+                }
+            }
+        }
+
+        private static void InvalidateAggregatorScopeEntry(ESpace obj, string aggregatorScopeEntryName)
+        {
+            obj.InvalidateAggregatorScopeEntryChildrenGeneration(aggregatorScopeEntryName);
+        }
+
+        private static bool HasCulture(Locale l, CultureInfo culture)
+        {
+            // Culture is compared with Equals, not by reference.
+            return l.Culture.Equals(culture);
+        }
+
+        private static void FinishClone(ESpace eSpace, Action<ESpace> extraAction, bool forceModifiedFlag)
+        {
+            // The extra action runs first, so anything it changes is still covered by the
+            // modified-flag choice and by the cleanup that follows. Change tracking is removed
+            // last, after all of these edits.
+            extraAction?.Invoke(eSpace);
+            if (forceModifiedFlag)
+            {
+                eSpace.SetModified();
+            }
+            else
+            {
+                // When the modified flag is not forced, the clone starts as unmodified since its
+                // last save.
+                eSpace.WasModifiedSinceLastSave = false;
+            }
+            eSpace.CleanClonedESpace();
+            eSpace.LastChangedBy = string.Empty;
+            eSpace.RemoveChangeTracking();
+        }
+
+        private static void AfterCloneFrom(ESpace eSpace, ESpace source, Action<ESpace> extraAction, bool transformSystemESpaceIntoUserESpace)
+        {
+            // The extra action is called without a null check, unlike in FinishClone, so callers
+            // must pass one. The system-to-user transform uses the source module's key.
+            extraAction(eSpace);
+            if (transformSystemESpaceIntoUserESpace)
+            {
+                eSpace.TransformSystemESpaceIntoUserESpace(source.Key);
+            }
+        }
+
+        private static void NotifyBeforeEspaceNameChange(CustomClient obj, string oldName, string newName)
+        {
+            obj.OnBeforeEspaceNamePropertyChange(oldName, newName);
+        }
+
+        private static void NotifyBeforeEspaceNameChange(CustomService obj, string oldName, string newName)
+        {
+            obj.OnBeforeEspaceNamePropertyChange(oldName, newName);
+        }
+
+        private static bool HasSuffixedOldName<T>(T ed, string oldName, string suffix)
+            where T : AbstractObject, IObjectWithWritableName
+        {
+            // The match is exact: the old name followed directly by the suffix, compared ordinally
+            // with ==.
+            return ed.Name == string.Concat(oldName, suffix);
+        }
+
+        /// <summary>
+        /// This always returns false, so the action runs as a side effect inside a predicate and
+        /// the search keeps going.
+        /// </summary>
+        private static bool RunAndContinue(Action action)
+        {
+            action();
+            return false;
+        }
+
+        private static bool IsSystemExceptionWithKey(AbstractSystemException e, ObjectKey key)
+        {
+            return e.Key == key;
+        }
+
+        private void RemoveDuplicateAnonymousTypes(bool duringCloneOrImport)
+        {
+            // Each kind is ordered by serial number before duplicates are removed, so the result
+            // does not depend on collection order. Structures are handled before list types.
+            this.RemoveDuplicateTypes(this.AnonymousStructures.OrderBy(s => s.SerialNumber).Cast<IAnonymousType>(), duringCloneOrImport);
+            this.RemoveDuplicateTypes(this.ListTypes.OrderBy(l => l.SerialNumber).Cast<IAnonymousType>(), duringCloneOrImport);
+        }
+
+        private static bool IsFolderNamed(ModelFolder f, string folderName)
+        {
+            // The folder is found by its displayed name, not by key.
+            return DisplayNames.DisplayName(f.ESpaceTreeFolder) == folderName;
+        }
+
+        private static bool IsEntityOfKindWithoutFolder(Entity e, bool isForClientEntities)
+        {
+            // Both the client-entity kind and a null folder are required. The order of the checks
+            // does not change the result.
+            return e.IsClientEntity == isForClientEntities && e.Folder == null;
+        }
+
+        private static bool IsEntityWithoutFolderOfKind(Entity e, bool isForClientEntities)
+        {
+            return e.Folder == null && e.IsClientEntity == isForClientEntities;
+        }
+    }
+}

@@ -1,0 +1,985 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BridaNia.ObjectKeys;
+
+using BridaNia.C5;
+using ServiceStudio.ExpressionParser;
+using BridaNia.Transactions;
+using BridaNia.FrameworkExtensions;
+using BridaNia.Model.Applications;
+using BridaNia.Model.Preview;
+using BridaNia.Model.Presenter;
+using BridaNia.RuntimeCommon;
+using BridaNia.SOAP.Introspection;
+using ServiceStudio.Common.Observability;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Editors;
+using ServiceStudio.Model.Expressions;
+using ServiceStudio.Model.Expressions.Literals;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Serialization;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Telemetry.Data;
+using ServiceStudio.Undo;
+using BridaNia.Model.Autopsies;
+using BridaNia.Model.DependenciesProviders;
+using BridaNia.Model.Facilitators;
+using BridaNia.Model.ObjectNames;
+using BridaNia.Model.Persistency;
+using BridaNia.Model.Scripting;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Unused;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.Compilation;
+using ServiceStudio.Verify;
+using ServiceStudio.WeakReferences;
+using ConcurrentCollections;
+using Oml = BridaNia.Model.Implementation.Oml.Oml;
+using Autopsy = BridaNia.Model.Autopsies.Autopsy;
+using PropertyTopicManager = BridaNia.Model.Persistency.PropertyTopicManager;
+using PropertyTopic = BridaNia.Model.Persistency.PropertyTopic;
+using CopyPaste = ServiceStudio.CopyPaste;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.Expressions;
+using ServiceStudio.Model.Compilation;
+using ServiceStudio.Model.DataModels.Syncing;
+using ServiceStudio.Model.Feedback;
+using ServiceStudio.Model.Modules.Compilation;
+using ServiceStudio.Model.Modules.Data;
+using ServiceStudio.Model.Modules.Data.Compilation;
+using ServiceStudio.Model.Concurrency;
+using BridaNia.Communication;
+using ServiceStudio.Server;
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace : AbstractObject, IModule, IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICompoundDataTypeProvider, ITopLevelReferenceableElementParent, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies, IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
+    {
+
+        /// <summary>
+        /// Leaves one save cache-invalidation deferral scope.
+        /// When the last scope exits, the deferredSaveCacheInvalidations queue is
+        /// captured under saveCacheInvalidationDeferralLock, reset to null, and then
+        /// each deferred (AbstractObject, CollectionIndex) pair is invalidated on the
+        /// owner object.
+        /// </summary>
+        internal void ExitSaveCacheInvalidationDeferralScopeAndReplay()
+        {
+            // Scopes can nest. Only the outermost exit replays, so inner exits just decrement the
+            // depth and return. The queue is taken and set to null while the lock is held, and the
+            // replay runs outside the lock. Any invalidation raised during the replay therefore
+            // sees a null queue instead of being added to the set being enumerated.
+            HashSet<ValueTuple<AbstractObject, CollectionIndex>> toReplay;
+            lock (saveCacheInvalidationDeferralLock)
+            {
+                saveCacheInvalidationDeferralDepth--;
+                if (saveCacheInvalidationDeferralDepth > 0)
+                {
+                    return;
+                }
+                toReplay = deferredSaveCacheInvalidations;
+                deferredSaveCacheInvalidations = null;
+            }
+
+            if (toReplay.Count > 0)
+            {
+                this.GetGeneralLogger().Log(LogLevel.Debug,
+                    $"[SaveCacheDeferral]({Key}) {toReplay.Count} mid-save save-cache invalidation(s) deferred and " +
+                    $"replayed during save of '{this.Name}' (edit-vs-save race handled): " +
+                    $"{toReplay.Select(entry => $"{entry.Item2}#{entry.Item1.Key}").StrCat(", ")}");
+            }
+
+            // Replay runs after the depth has reached zero, so each owner applies its invalidation
+            // immediately rather than deferring it again.
+            foreach ((AbstractObject owner, CollectionIndex idx) in toReplay)
+            {
+                owner.ApplyDeferredSaveCacheInvalidation(idx);
+            }
+        }
+
+        /// <summary>
+        /// Gets the bytes of the model, for a given query/screen that is being tested.
+        /// </summary>
+        /// <returns>The model bytes.</returns>
+        public byte[] GetBytesForTestQuery(IQueryInstanceProvider query, out HashSet<AbstractObject> savedObjects)
+        {
+            // The current thread is registered before serializing, so objects skip updating their
+            // save caches while test-query bytes are produced. The finally block unregisters it
+            // even if the write throws, so later saves on this thread are not silently affected.
+            try
+            {
+                // The set is shared between threads, so every add and remove takes its lock.
+                lock (ThreadsThatSkipSaveCachesUpdate)
+                {
+                    ThreadsThatSkipSaveCachesUpdate.Add(Thread.CurrentThread);
+                }
+
+                using (var mem = new MemoryStream())
+                {
+                    // The objects to save are computed from the query, and the same set is passed
+                    // to WriteTo and returned to the caller. This keeps both views consistent.
+                    savedObjects = GetObjectsToSave(query);
+                    WriteTo(mem, query, savedObjects);
+                    return mem.ToArray();
+                }
+            }
+            finally
+            {
+                lock (ThreadsThatSkipSaveCachesUpdate)
+                {
+                    ThreadsThatSkipSaveCachesUpdate.Remove(Thread.CurrentThread);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Get the bytes of the current model. This method might fail if any fragment fails to serialize.<br />
+        /// Requires access to the caches of the nested VerifyCaches in case they already exist (read-only)
+        /// </summary>
+        /// <param name="filesInServer">The hashes of the files that the server has.</param>
+        /// <param name="saveMode">The type of model to request bytes of.</param>
+        /// <param name="skipSaveCachesUpdate">True to skip the update of objects' save caches.  WARNING: Only do this if you really know what you're doing.</param>
+        /// <returns>The bytes of the whole model of the given type.</returns>
+        public byte[] TryGetBytes(HashSet<Guid>? filesInServer = null, SaveMode saveMode = SaveMode.Full,
+            bool skipSaveCachesUpdate = false)
+        {
+            // Unlike GetBytes, this waits at most 15 seconds for the model lock. The returned
+            // success flag is discarded here.
+            return InnerTryGetBytes(out var _, filesInServer, saveMode, skipSaveCachesUpdate,
+                TimeSpan.FromSeconds(15));
+        }
+
+        public byte[] GetBytes(HashSet<Guid>? filesInServer = null, SaveMode saveMode = SaveMode.Full,
+            bool skipSaveCachesUpdate = false, bool skipUpdateSignatures = false)
+        {
+            // A null timeout means WriteTo waits for the model lock without a limit.
+            return InnerTryGetBytes(out var _, filesInServer, saveMode, skipSaveCachesUpdate, lockingTimeout: null,
+                skipUpdateSignatures);
+        }
+
+        public byte[] GetBytes(out bool success, HashSet<Guid>? filesInServer = null, SaveMode saveMode = SaveMode.Full, bool skipSaveCachesUpdate = false, bool skipUpdateSignatures = false)
+        {
+            // When signature updates are skipped but the stored signature is outdated, no bytes
+            // are produced. This returns null with success false rather than serializing a stale
+            // signature.
+            if (skipUpdateSignatures && signatureManager.NeedsSignatureUpdate)
+            {
+                success = false;
+                return null;
+            }
+
+            return InnerTryGetBytes(out success, filesInServer, saveMode, skipSaveCachesUpdate, lockingTimeout: null, skipUpdateSignatures);
+        }
+
+        private byte[] InnerTryGetBytes(out bool success, HashSet<Guid>? filesInServer = null,
+            SaveMode saveMode = SaveMode.Full,
+            bool skipSaveCachesUpdate = false, TimeSpan? lockingTimeout = null, bool skipUpdateSignatures = false)
+        {
+            // The out value must be assigned before the try block, so it stays false if WriteTo
+            // throws.
+            success = false;
+
+            // Registration is conditional, and the finally block checks the same flag. Removal
+            // therefore only undoes an add made by this call.
+            if (skipSaveCachesUpdate)
+            {
+                lock (ThreadsThatSkipSaveCachesUpdate)
+                {
+                    ThreadsThatSkipSaveCachesUpdate.Add(Thread.CurrentThread);
+                }
+            }
+
+            try
+            {
+                using (var mem = new MemoryStream())
+                {
+                    // The bytes are returned even when WriteTo reports failure. Callers must check
+                    // success before trusting them.
+                    success = WriteTo(mem, filesInServer, saveMode, false, lockingTimeout, skipUpdateSignatures);
+                    return mem.ToArray();
+                }
+            }
+            finally
+            {
+                if (skipSaveCachesUpdate)
+                {
+                    lock (ThreadsThatSkipSaveCachesUpdate)
+                    {
+                        ThreadsThatSkipSaveCachesUpdate.Remove(Thread.CurrentThread);
+                    }
+                }
+            }
+        }
+
+        public void MarkAsSaved(byte[] eSpaceBytes)
+        {
+            // Asserts that no local file path is recorded, so this path only applies to saves that
+            // do not go to a file.
+            LastSavePath.MustBeEmpty();
+            WasModifiedSinceLastSave = false;
+            LastSaveDateTime = DateTime.Now;
+            // The given bytes become the reference for the last full save. They should be exactly
+            // what was persisted.
+            SetLastFullSave(eSpaceBytes);
+            SimulateUploadedAndNotModifed = false;
+        }
+
+        public IEnumerable<Hash> GetVersionHashes()
+        {
+            return versionsManager.GetVersionHashes();
+        }
+        /// <summary>
+        /// Gets the collection containing the saved caches from each object with one ore more messages
+        /// </summary>
+        internal IEnumerable<VerifyCache> AllVerifyCaches
+        {
+            get
+            {
+                // Returns a snapshot copied under the lock. Callers can enumerate it without
+                // holding the lock while caches are added or removed concurrently.
+                EnterLockESpace();
+                try
+                {
+                    return verifyCaches.Values.ToArray();
+                }
+                finally
+                {
+                    ExitLockESpace();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns <c>true</c> if the ESpace contains a <see cref="VerifyCache"/> for the object with the given key.
+        /// </summary>
+        public bool ContainsVerifyCache(ObjectKey objectKey)
+        {
+            EnterLockESpace();
+            try
+            {
+                return verifyCaches.ContainsKey(objectKey);
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        /// <summary>
+        /// Returns the <see cref="VerifyCache"/> of the object with the given key.
+        /// </summary>
+        internal VerifyCache GetVerifyCache(ObjectKey objectKey)
+        {
+            EnterLockESpace();
+            try
+            {
+                // The dictionary indexer throws when no cache exists for the key. Use
+                // TryGetVerifyCache when absence is possible.
+                return verifyCaches[objectKey];
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        internal VerifyCache TryGetVerifyCache(ObjectKey objectKey)
+        {
+            EnterLockESpace();
+            try
+            {
+                // Returns null when the object has no verify cache.
+                return verifyCaches.GetValueOrDefault(objectKey);
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+
+        internal void AddVerifyCache(VerifyCache verifyCache)
+        {
+            EnterLockESpace();
+            try
+            {
+                // Dictionary.Add throws if a cache is already registered for the same object key.
+                verifyCaches.Add(verifyCache.ObjectKey, verifyCache);
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        internal void AddPendingHiddenWarning(ObjectKey objectKey, VerifyMessage msg)
+        {
+            EnterLockESpace();
+            try
+            {
+                if (!pendingHiddenWarnings.TryGetValue(objectKey, out var msgs))
+                {
+                    msgs = new HashSet<VerifyMessage>();
+                    pendingHiddenWarnings.Add(objectKey, msgs);
+                }
+                // Asserts that the same message was not already pending for this object.
+                msgs.Add(msg).MustBeTrue();
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        internal IEnumerable<VerifyMessage> TryPopPendingHiddenWarnings(ObjectKey objectKey)
+        {
+            EnterLockESpace();
+            try
+            {
+                if (pendingHiddenWarnings.TryGetValue(objectKey, out var msgs))
+                {
+                    // The entry is removed, so pending warnings are handed out only once. A second
+                    // call for the same key returns an empty sequence.
+                    pendingHiddenWarnings.Remove(objectKey);
+                    return msgs;
+                }
+                return Enumerable.Empty<VerifyMessage>();
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        internal void RemoveVerifyCache(VerifyCache verifyCache)
+        {
+            EnterLockESpace();
+            try
+            {
+                // The cache must be registered, and the removal result is checked. Removal from
+                // the invalid set is unconditional because the cache may not be there.
+                verifyCaches.Remove(verifyCache.ObjectKey).AndCheckResult();
+                invalidVerifyCaches.Remove(verifyCache.ObjectKey);
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+        }
+
+        /// <summary>
+        /// Gets the collection of objects with outdated cache properties.
+        /// </summary>
+        internal IEnumerable<AbstractObject> ObjectsWithOutdatedCacheProperties
+        {
+            get
+            {
+                // This is the live set, not a copy. Do not enumerate it while cache properties are
+                // being refreshed.
+                return objectsWithOutdatedCacheProperties;
+            }
+        }
+
+        /// <summary>
+        /// Signals that an object with outdated cache properties exists in the model.
+        /// </summary>
+        internal void OnCachePropertyInvalidation(AbstractObject obj)
+        {
+            objectsWithOutdatedCacheProperties.Add(obj);
+        }
+
+        /// <summary>
+        /// Gets whether there are objects with outdated cache properties present in the model.
+        /// </summary>
+        internal bool HasOutdatedCacheProperties
+        {
+            get
+            {
+                return (!objectsWithOutdatedCacheProperties.IsEmpty());
+            }
+        }
+
+        /// <summary>
+        /// Recalculates the cached properties of all objects that have requested to be refreshed.
+        /// </summary>
+        internal void RefreshAllOutdatedCacheProperties()
+        {
+            // First() is re-read on every pass instead of enumerating the set, because refreshing
+            // can invalidate and add further objects. The object is removed before its refresh, so
+            // an invalidation raised during the refresh re-queues it and the loop handles it
+            // again.
+            while (!objectsWithOutdatedCacheProperties.IsEmpty())
+            {
+                AbstractObject obj = objectsWithOutdatedCacheProperties.First();
+                objectsWithOutdatedCacheProperties.Remove(obj);
+
+                // Zombie objects are dropped from the set without being refreshed.
+                if (!obj.IsZombie)
+                {
+                    obj.RefreshCacheProperties();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Invalidates the verify cache of an object or property if it contained messages
+        /// </summary>
+        internal void InvalidateVerifyCacheIfContainsMessages(ObjectKey objectKey)
+        {
+            var cache = TryGetVerifyCache(objectKey);
+            if (cache == null)
+            {
+                return;
+            }
+
+            if (!cache.Messages.IsEmpty())
+            {
+                cache.Invalidate(this);
+            }
+
+            // A property's messages are also shown through its parent object's cache, so that
+            // cache is invalidated too when it holds messages.
+            if (cache.BelongsToPropertyObject)
+            {
+                var parent = cache.ParentCache;
+                if (!parent.Messages.IsEmpty())
+                {
+                    parent.Invalidate(this);
+                }
+            }
+        }
+
+        public AbstractType GetBasicTypeForUnderlyingType(TypeKind underlyingType)
+        {
+            // The table is built lazily once and indexed by the enum's numeric value. For example,
+            // the entry for a kind with value 3 sits in slot 3.
+            if (basicTypeForUnderlyingType == null)
+            {
+                var typeKinds = Enum.GetValues(typeof(TypeKind));
+                basicTypeForUnderlyingType = new AbstractType[typeKinds.Length];
+                for (int i = 0; i < typeKinds.Length; i++)
+                {
+                    var typeKind = (TypeKind)typeKinds.GetValue(i);
+                    if (typeKind != TypeKind.ExtendedProperty)
+                    {
+                        ((int)typeKind == i).MustBeTrue();
+                        // Undefined maps to null. Single throws unless exactly one non-generic
+                        // basic type has the given underlying type.
+                        basicTypeForUnderlyingType[i] = (typeKind == TypeKind.Undefined) ? null : BasicTypes.Single((type => type.UnderlyingType == typeKind && !(type is AbstractGenericType)));
+                    }
+                }
+            }
+            return basicTypeForUnderlyingType[(int)underlyingType];
+        }
+
+        /// <summary>
+        /// Gets whether the ESpace model has been closed and thus all resources have been disposed and it is invalid to call methods on this object.
+        /// </summary>
+        internal bool Closed
+        {
+            get
+            {
+                return closed;
+            }
+        }
+
+        public void Close()
+        {
+            // Closing twice is a no-op. The flag is set first so that code reached during teardown
+            // sees the model as closed.
+            if (closed)
+            {
+                return;
+            }
+
+            closed = true;
+            IsPreviewModeActive = false;
+            ESpaceInstances.RemoveEspace(this);
+
+            Oml.Dispose();
+            ServiceStudio.Common.Storage.Cleanup(InstanceId);
+
+            // The locks are disposed last, after the OML and storage have been released.
+            modelLock.Dispose();
+            scopeModelCollectionIterationLock.Dispose();
+        }
+
+        private void LoadVerifyCaches(OmlLoader loader)
+        {
+            try
+            {
+                loader.LoadChildrenInSeparateFragment("VerifyCaches", () =>
+                {
+                    var verifyCache = new VerifyCache(loader, VerifyCachesReaderWriterLock);
+                    // During a full verify, caches are still read from the fragment so the load
+                    // stays consistent, but they are not registered. The full verify will recreate
+                    // them.
+                    if (!Oml.NeedsFullVerify)
+                    {
+                        // do not need to add to verifyCaches during a FullVerify
+                        EnterLockESpace();
+                        try
+                        {
+                            verifyCaches.Add(verifyCache.ObjectKey, verifyCache);
+                        }
+                        finally
+                        {
+                            ExitLockESpace();
+                        }
+                    }
+                    return verifyCache;
+                });
+            }
+            catch
+            {
+                // On load error, only throw if no full verify is needed
+                if (!oml.NeedsFullVerify)
+                {
+                    throw;
+                }
+            }
+
+            if (Oml.NeedsFullVerify)
+            {
+                // if we are doing a full verify then verifyCaches from OML cannot be used
+                EnterLockESpace();
+                try
+                {
+                    // This also drops anything registered before the flag was set, since OML
+                    // caches are unusable during a full verify.
+                    verifyCaches.Clear();
+                }
+                finally
+                {
+                    ExitLockESpace();
+                }
+            }
+            else
+            {
+                // call OnAfterLoad
+                foreach (var message in AllVerifyCaches)
+                {
+                    message.OnAfterLoad(this);
+                }
+            }
+        }
+
+        private void LoadReferers()
+        {
+            // A load failure is logged and flagged on the OML instead of failing the open. The
+            // flag is presumably what makes the referers be rebuilt. The same pattern applies to
+            // rebind data, compilation units and licensed features below.
+            if (!oml.NeedsReferersRebuild)
+            {
+                try
+                {
+                    using (var xml = oml.GetFragmentXmlReader("ReferersData"))
+                        referersManager.Load(xml);
+                    using (var xml = oml.GetFragmentXmlReader("ReferersForCompilerData"))
+                        referersForCompilerManager.Load(xml);
+                }
+                catch (Exception exception)
+                {
+                    this.GetGeneralLogger().LogException(exception);
+                    oml.SetErrorOccurredDuringReferersLoad();
+                }
+            }
+        }
+
+        private void LoadRebindData(OmlLoader loader)
+        {
+            if (!oml.NeedsRebindDataRebuild)
+            {
+                try
+                {
+                    rebindManager.Load(loader);
+                }
+                catch (Exception exception)
+                {
+                    this.GetGeneralLogger().LogException(exception);
+                    oml.SetErrorOccurredDuringRebindDataLoad();
+                }
+            }
+        }
+
+        private void LoadCompilationUnits()
+        {
+            if (!oml.NeedsCompilationUnitsListRebuild)
+            {
+                try
+                {
+                    using (var xml = oml.GetFragmentXmlReader("CompilationUnits"))
+                        compilationUnitsManager.Load(xml);
+                }
+                catch (Exception exception)
+                {
+                    this.GetGeneralLogger().LogException(exception);
+                    oml.SetErrorOccurredDuringCompilationUnitsListLoad();
+                }
+            }
+        }
+
+        private void LoadLicensedFeatures()
+        {
+            if (!oml.NeedsLicensedFeaturesListRebuild)
+            {
+                try
+                {
+                    using (var xml = oml.GetFragmentXmlReader("LicensedFeatures"))
+                        licensedFeaturesManager.Load(xml);
+                }
+                catch (Exception exception)
+                {
+                    this.GetGeneralLogger().LogException(exception);
+                    oml.SetErrorOccurredDuringLicensedFeaturesListLoad();
+                }
+            }
+        }
+
+        public void RebuildReferers()
+        {
+            DoWithoutTrackingChanges(() =>
+            {
+                referersManager.Clear();
+                referersForCompilerManager.Clear();
+                this.DoForSelfAndAllChildren((obj) =>
+                {
+                    if (obj is IReferer referer)
+                    {
+                        foreach (var referedObj in referer.ReferedObjects)
+                        {
+                            // References to system objects are not indexed, neither for referers
+                            // nor between compilation units.
+                            if (!referedObj.AbstractObjectKind.IsSystemObject)
+                            {
+                                referersManager.AddReferer(referedObj, referer);
+                                // The compiler index records dependencies between owning
+                                // compilation units rather than between individual objects.
+                                referersForCompilerManager.AddReferer(referedObj.OwnerCompilationUnit,
+                                    referer.AsAbstractObject.OwnerCompilationUnit);
+                            }
+                        }
+                    }
+                });
+            });
+            // The rebuild itself is not tracked as a change. The model is still marked modified,
+            // so the rebuilt index gets saved.
+            SetModified();
+        }
+
+        public void RebuildRebindData()
+        {
+            DoWithoutTrackingChanges(() =>
+            {
+                rebindManager.Clear();
+                this.DoForSelfAndAllChildren((obj) =>
+                {
+                    if (obj is IObjectWithPropertiesReferedByName objectWithNamedReferences)
+                    {
+                        foreach (var unboundReferenceName in objectWithNamedReferences.UnboundReferencesNames)
+                        {
+                            // Only names that are still unbound are registered. Resolved
+                            // references need no rebind entry.
+                            RegisterNamedReference(objectWithNamedReferences, unboundReferenceName);
+                        }
+                    }
+                });
+            });
+            SetModified();
+        }
+
+        public void RebuildVerifyCaches()
+        {
+            EnterLockESpace();
+            try
+            {
+                // Hidden messages for elements that previously existed in ESpace,
+                // may have been manually added to the VerifyCache by the user.
+                // Record them, to be copied into the cache when the object will be analysed (at a later stage in ILM).
+                pendingHiddenWarnings.Clear();
+                foreach (var cache in verifyCaches)
+                {
+                    // The hidden messages are captured before the caches are cleared. They are
+                    // keyed by object so they can be re-applied when each object's new cache is
+                    // created.
+                    pendingHiddenWarnings.Add(cache.Key, cache.Value.OwnHiddenMessages.LegacyToHashSet());
+                }
+                verifyCaches.Clear();
+            }
+            finally
+            {
+                ExitLockESpace();
+            }
+
+            // Caches are recreated outside the model lock, since InitVerifyCache may register them
+            // through AddVerifyCache, which takes the lock itself.
+            this.DoForSelfAndAllChildren((obj) =>
+            {
+                if (obj.NeedsVerifyCache)
+                {
+                    obj.InitVerifyCache(false);
+                }
+            });
+            // No need to save the model because verifyCachesManager is not saved in the model
+        }
+
+        public void RebuildCompilationUnitsList()
+        {
+            DoWithoutTrackingChanges(() =>
+            {
+                compilationUnitsManager.Clear();
+                this.DoForSelfAndAllChildren((obj) =>
+                {
+                    if (obj.AbstractObjectKind.IsCompilationUnit)
+                        compilationUnitsManager.Add(obj);
+                });
+            });
+            SetModified();
+        }
+
+        internal void InvalidateAllTypesUniqueIds()
+        {
+            this.GetAllChildrenOfType<AbstractType>().Apply((type) =>
+            {
+                type.InvalidateUniqueId();
+            });
+        }
+
+        private void InvalidateAllTypesUndefinedUniqueIds()
+        {
+            AnonymousStructures.Apply((s) =>
+            {
+                s.InvalidateUniqueIdIfUndefined();
+            });
+
+            ListTypes.Apply((l) =>
+            {
+                l.InvalidateUniqueIdIfUndefined();
+            });
+        }
+
+        private void LoadSignature()
+        {
+            using (var xml = oml.GetFragmentXmlReader("Signature"))
+                signatureManager.Load(xml);
+        }
+
+        private void LoadVersions(OmlLoader loader)
+        {
+            versionsManager.Load(loader);
+        }
+
+        private void SaveVerifyCaches(Saver saver)
+        {
+            // Only verified caches that contain messages are persisted. Ordering by object key
+            // keeps the fragment's content stable between saves of an unchanged model.
+            saver.SaveChildrenInSeparateFragment("VerifyCaches", AllVerifyCaches.Where(c => c.IsVerified && c.HasMessages).OrderBy(c => c.ObjectKey));
+        }
+
+        private void SaveReferers()
+        {
+            using (var xml = oml.GetFragmentXmlWriter("ReferersData"))
+                referersManager.Save(xml);
+            using (var xml = oml.GetFragmentXmlWriter("ReferersForCompilerData"))
+                referersForCompilerManager.Save(xml);
+        }
+
+        private void SaveCompilationUnits()
+        {
+            using (var xml = oml.GetFragmentXmlWriter("CompilationUnits"))
+                compilationUnitsManager.Save(xml);
+        }
+
+        private void SaveSoftwareUnits()
+        {
+            using (var xml = oml.GetFragmentXmlWriter("SoftwareUnits"))
+                softwareUnitsManager.Save(xml);
+        }
+
+        private void SaveLicensedFeatures()
+        {
+            using (var xml = oml.GetFragmentXmlWriter("LicensedFeatures"))
+                licensedFeaturesManager.Save(xml);
+        }
+
+        private void SaveUnusedDependencies()
+        {
+            // The manager is created on first save if it does not exist yet.
+            if (unusedDependenciesManager == null)
+            {
+                unusedDependenciesManager = new UnusedDependenciesManager(this);
+            }
+            using (var xml = oml.GetFragmentXmlWriter("UnusedDependencies"))
+                unusedDependenciesManager.Save(xml);
+        }
+
+        private void SaveSignature(bool skipUpdateSignatures = false)
+        {
+            try
+            {
+                using (var xml = oml.GetFragmentXmlWriter("Signature"))
+                {
+                    signatureManager.Save(xml, skipUpdateSignatures);
+                }
+            }
+            catch (Exception e)
+            {
+                // ignore exceptions when submitting feedback to avoid blocking users that are waiting on modal dialog
+                if (Runtime.Instance.SubmittingFeedback)
+                {
+                    this.GetGeneralLogger().LogException(e);
+                }
+                else
+                {
+                    throw;
+                }
+            }
+        }
+
+        internal System.Xml.Linq.XElement GetSignature()
+        {
+            // signature is updated only when asked because it is expensive
+            SaveSignature();
+            return oml.GetSignature();
+        }
+
+        private void CopySignatureFromOML(Oml copyFrom)
+        {
+            // Copy the signature binary data directly, for efficiency;
+            // Getting the signature serializing backwards it is unnecessary performance loss.
+            try
+            {
+                oml.SetFragmentBinary("Signature",copyFrom.GetFragmentBinary("Signature"));
+            }
+            catch (Exception e)
+            {
+                // ignore exceptions when submitting feedback to avoid blocking users that are waiting on modal dialog
+                if (Runtime.Instance.SubmittingFeedback)
+                {
+                    this.GetGeneralLogger().LogException(e);
+                }
+                else
+                {
+                    throw;
+                }
+            }
+        }
+
+        private void SaveRebindData(Saver saver)
+        {
+            rebindManager.Save(saver);
+        }
+
+        private void SaveLostTranslations(Saver saver)
+        {
+        }
+
+        private void SaveVersions(Saver saver)
+        {
+            versionsManager.Save(saver);
+        }
+
+        public void OnSave()
+        {
+            this.versionsManager.OnSaveOrUpload();
+        }
+
+        public void OnUpload()
+        {
+            this.versionsManager.OnSaveOrUpload();
+        }
+
+        public void OnUpgrade(Hash fromHash, DateTime fromModifiedDate)
+        {
+            this.versionsManager.OnUpgrade(fromHash, fromModifiedDate);
+        }
+
+        public void OnEspaceChanged()
+        {
+            this.versionsManager.OnEspaceChanged();
+        }
+
+        public bool IsNewEspace { get => versionsManager.IsNewEspace; }
+
+        /// <summary>
+        /// Gets the collection of expressions whose rebind is pending.
+        /// </summary>
+        internal IEnumerable<AbstractObject> ExpressionsPendingRebind
+        {
+            get
+            {
+                return expressionsPendingRebind;
+            }
+        }
+
+        /// <summary>
+        /// Marks/unmarks an expression as having a pending rebind.<br />
+        /// This occurs, for instance, when the expression becomes invalid due to a record added, removed or its name changed,
+        /// so the rebind of the expression has to be deferred later.
+        /// </summary>
+        internal void SetRebindIsPending(ParsedExpression expr, bool value)
+        {
+            if (value)
+            {
+                // The result is checked: marking an expression that is already pending, or
+                // unmarking one that is not, fails the check.
+                expressionsPendingRebind.Add(expr).AndCheckResult();
+            }
+            else
+            {
+                expressionsPendingRebind.Remove(expr).AndCheckResult();
+            }
+        }
+
+        /// <summary>
+        /// Clears the rebind-is-pending flag of all the expressions in the collection.
+        /// </summary>
+        internal void ClearPendingExpressionRebinds()
+        {
+            if (expressionsPendingRebind.Any())
+            {
+                // Iterates over a copy, since clearing the flag is expected to remove the
+                // expression from this set. The next line asserts that it did.
+                expressionsPendingRebind.ToArray().Apply((expr) => expr.ClearRebindIsPendingFlag());
+                expressionsPendingRebind.IsEmpty().MustBeTrue("Expected expressionsPendingRebind to be empty after calling ClearPendingExpressionRebinds()");
+            }
+        }
+
+        /// <summary>
+        /// Gets whether there are expressions whose rebind is pending.
+        /// </summary>
+        internal bool HasExpressionsWithPendingRebind
+        {
+            get
+            {
+                return !expressionsPendingRebind.IsEmpty();
+            }
+        }
+
+        /// <summary>
+        /// Gets whether there are non-UserState expressions whose rebind is pending
+        /// </summary>
+        internal bool HasNonUserStateExpressionsWithPendingRebind
+        {
+            get
+            {
+                // UserState expressions are ignored here. Pending rebinds that consist only of
+                // those report false.
+                return expressionsPendingRebind.Any(e => !e.IsUserStateExpression);
+            }
+        }
+
+        public int OnReferedByNameNameChange(IReferedByName obj)
+        {
+               // Delegates to the rebind manager and returns its count unchanged.
+               return this.rebindManager.OnNameChange(obj);
+
+        }
+
+    }
+}

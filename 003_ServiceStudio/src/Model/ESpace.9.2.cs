@@ -1,0 +1,495 @@
+using BridaNia.MetaModel;
+using BridaNia.MetaModel.CompoundKeys;
+using BridaNia.Model.Applications;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Oml.Signatures;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Common;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using S = ServiceStudio.PluginAPI.Model;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace ServiceStudio.Model {
+    public sealed partial class ESpace : 
+        AbstractObject, 
+        IModule, 
+        IDisposable, 
+        BridaNia.Model.IObject, 
+        BridaNia.Model.IObjectSignature, 
+        S.IEspace, 
+        ICustomCommandTarget, 
+        IObjectWithDestinationProperty, 
+        IObjectWithPropertiesReferedByName, 
+        IReferer, 
+        ServiceStudio.Model.Interfaces.IObject, 
+        ITrackableObject, 
+        ISSSerializable, 
+        IObjectWithIdentifier, 
+        ServiceStudio.Serialization.IXmlSerializable, 
+        ServiceStudio.Commands.ICommandTarget, 
+        IImportTarget, 
+        IPasteTarget, 
+        ServiceStudio.DragDrop.IDropTarget, 
+        ServiceStudio.DragDrop.IDraggableObject, 
+        ServiceStudio.PluginAPI.DragDrop.IDraggableType, 
+        ICompoundDataTypeProvider, 
+        ITopLevelReferenceableElementParent, 
+        IObjectWithDescription, 
+        IObjectWithInvisibleWebStyleSheet, 
+        IObjectWithCustomizableIcon, 
+        IObjectWithTopLevelJsController, 
+        IObjectWithJsController, 
+        IObjectWithJsModule, 
+        IObjectWithTopLevelJsModel, 
+        IObjectWithJsModel, 
+        IObjectWithServerSideController, 
+        IObjectWithScriptDependencies, 
+        IObjectWithClientEntities, 
+        IObjectWithClientVariables, 
+        IObjectWithWritableName, 
+        IObjectWithEntities
+
+    {
+        #region Signature Manager
+
+        private sealed partial class SignatureManager {
+            private sealed partial class SignatureSerializer : BaseXmlSerializer {
+
+                #region Override
+
+                void InnerAddAttribute(IPropertyMetadata property, string fullSigValue, string compatibilitySigValue) {
+                    AddProperty(property, elem => elem.Add(new XAttribute(property.Name, fullSigValue)), elem => elem.Add(new XAttribute(property.Name, compatibilitySigValue)));
+                }
+
+                protected override void InnerAddAttribute(IPropertyMetadata property, string value) {
+                    AddProperty(property, elem => elem.Add(new XAttribute(property.Name, value)));
+                }
+
+                public override bool ShouldSerializeHash(ServiceStudio.Hashes.HashType hash, AbstractObject owner) {
+                    return false;
+                }
+
+                /// <summary>
+                /// References are written with two keys: the global reference key goes to the full
+                /// signature and the compatible reference key to the compatibility signature. A
+                /// null reference writes no attribute and adds no dependency.
+                /// </summary>
+                public override void SaveReference(IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject) {
+                    referenceProperty.ExcludeFromSignature.MustBeFalse();
+
+                    if (referedObject == null) {
+                        return;
+                    }
+
+                    string globalReferenceKey = referedObject.GetGlobalReferenceKey();
+                    string compatibleReferenceKey = referedObject.GetCompatibleReferenceKey();
+
+                    InnerAddAttribute(referenceProperty, globalReferenceKey, compatibleReferenceKey);
+
+                    //We also need to add the dependency to the anonymous type
+                    AnonymousStructure anonStructure = referedObject.FindParentOrSelf<AnonymousStructure>();
+                    if (anonStructure != null && !anonStructure.FromSystemStructure) {
+                        anonStructure.Attributes.Apply(field => AddToDependencies(field.Type));
+                        RecursivelyAddAnonymousTypes(anonStructure);
+                    }
+
+                    // For a non-system list the element type becomes a dependency as well, because
+                    // the list type is anonymous and has no owner of its own to depend on.
+                    ListType list = referedObject as ListType;
+                    if (list != null && !list.FromSystemStructure) {
+                        RecursivelyAddAnonymousTypes(list);
+
+                        if (list.ElementType != null) {
+                            AddToDependencies(list.ElementType);
+                        }
+                    }
+
+                    // Only non-system objects become dependencies. Such an object must be, or sit
+                    // inside, a referenceable or reference element, or be an anonymous type
+                    // itself; anything else fails the assertion.
+                    if (!referedObject.AbstractObjectKind.IsSystemObject && !referedObject.FromSystemStructure) {
+                        (referedObject.IsOrIsInside<IReferenceableElement>() ||
+                            referedObject.IsOrIsInside<IReferenceElement>() ||
+                            referedObject is IAnonymousType).MustBeTrue();
+
+                        AddToDependencies(referedObject);
+                    }
+                }
+
+                /// <summary>
+                /// Dependencies are recorded at the top-level element, so a reference to any nested
+                /// object counts as a dependency on the element that contains it. A reference
+                /// element parent is preferred over a referenceable element parent.
+                /// </summary>
+                private void AddToDependencies(AbstractObject referedObject) {
+                    if (referedObject == null) {
+                        return;
+                    }
+
+                    ITopLevelReferenceElement parent = referedObject.FindParentOrSelf<ITopLevelReferenceElement>();
+                    if (parent != null) {
+                        referedObject = parent.AsAbstractObject;
+                    }
+                    else {
+                        var topReferenceableElementF = referedObject.FindParentOrSelf<ITopLevelReferenceableElement>();
+                        if (topReferenceableElementF != null) {
+                            referedObject = topReferenceableElementF.AsAbstractObject;
+                        }
+                    }
+
+                    // Don't add internal references
+                    if (referedObject.IsChildOf(referenceElementBeingSerialized.AsAbstractObject)) {
+                        return;
+                    }
+
+                    // An object whose key has the unknown module as owner cannot be recorded as an
+                    // outside dependency, so it is left out.
+                    GlobalObjectKey objectKey = referedObject.GetGlobalObjectKey();
+                    if (objectKey.OwnerKey == BridaNia.RuntimeCommon.Constants.UnknownESpaceKey) {
+                        return;
+                    }
+                    externalDependencies.Add(objectKey);
+                }
+
+                /// <summary>
+                /// A named collection that is not present in the signature is dropped with all its
+                /// children. Whether the aggregator goes to the compatibility signature comes from
+                /// IncludeInCompatibilitySignature. An unnamed collection, or a name that is not a
+                /// CollectionIndex, is never included there.
+                /// </summary>
+                protected override void InnerSaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children, int count) {
+                    bool included;
+                    if (!aggregatorTagName.IsEmpty() && Enum.IsDefined(typeof(CollectionIndex), aggregatorTagName)) {
+                        var index = (CollectionIndex)Enum.Parse(typeof(CollectionIndex), aggregatorTagName);
+                        if (!SignatureManager.IsPresentInSignature(index)) {
+                            return;
+                        }
+                        included = ModelConstants.IncludeInCompatibilitySignature[index];
+                    }
+                    else {
+                        included = false;
+                    }
+
+                    // currentElement is a copy saved before the aggregator and its children are
+                    // appended, and it is put back afterwards even when a child throws, so later
+                    // siblings are added at the right level.
+                    var lastElement = currentElement.Clone();
+                    try {
+                        if (!aggregatorTagName.IsEmpty()) {
+                            AddElement(included, aggregatorTagName);
+                        }
+
+                        // The filtered children are copied to an array before the loop, so changes
+                        // to the child collection while saving do not affect this enumeration.
+                        children
+                            .Where(child => !ExcludeFromSignature(child))
+                            .ToArray()
+                            .AsEnumerable()
+                            .Apply(child => {
+                                InnerSaveObject(child);
+                            });
+                    }
+                    finally {
+                        currentElement = lastElement;
+                    }
+                }
+
+                public override bool ShouldSave(AbstractObject parent, CollectionMetadata collection) {
+                    return SignatureManager.IsPresentInSignature(collection.Index) &&
+                           !collection.ExcludeFromSignature;
+                }
+
+                public override bool ShouldSave(AbstractObject obj, IPropertyMetadata property) {
+                    return !property.ExcludeFromSignature;
+                }
+
+                /// <summary>
+                /// Nested top-level reference elements get signatures of their own, so they are
+                /// never inlined into the parent's signature.
+                /// </summary>
+                private bool ExcludeFromSignature(IXmlSerializable obj) {
+                    if (obj is ITopLevelReferenceElement) {
+                        return true;
+                    }
+
+                    AbstractObject o = obj as AbstractObject;
+                    return o != null && o.ExcludeFromSignature;
+                }
+
+                /// <summary>
+                /// Each object becomes one element. It goes to the compatibility signature unless
+                /// it is an AbstractObject marked ExcludeFromCompatibilitySignature. Attributes are
+                /// saved first, then property elements, then children, all below that element.
+                /// </summary>
+                private void InnerSaveObject(IXmlSerializable obj) {
+                    var oldElement = currentElement.Clone();
+                    try {
+                        AbstractObject aObj = obj as AbstractObject;
+                        bool compatible = aObj == null || !aObj.ExcludeFromCompatibilitySignature;
+                        AddElement(compatible, obj.TagName);
+
+                        obj.SavePropertyAttributes(this);
+                        obj.SavePropertyElements(this);
+                        obj.SaveChildren(this);
+                    }
+                    finally {
+                        currentElement = oldElement;
+                    }
+                }
+
+                public override void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) {
+                    throw new InvalidOperationException();
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, string value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, int value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, int? value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, long value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, long? value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+                public override void AddAttribute(IPropertyMetadata property, bool value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, Enum value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, Guid value) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                public override void AddAttribute(IPropertyMetadata property, ObjectKey value, bool fullFormat) {
+                    attributeSerializer.AddAttribute(property, value);
+                }
+
+                /// <summary>
+                /// A previous value may reach this point only when it is null, when its property is
+                /// excluded from the signature, or while reference element signatures are being
+                /// regenerated. Any other case throws.
+                /// </summary>
+                public override void AddAttribute(IPropertyMetadata property, PreviousValue value) {
+                    // Ignore Previous Value information in signature
+                    if (value != null && !property.ExcludeFromSignature && !isForRegeneratingReferenceElementsSignature) {
+                        throw new InvalidOperationException("Previous Values can not go to signatures");
+                    }
+                }
+
+                #endregion
+
+                public IEnumerable<GlobalObjectKey> ExternalDependencies {
+                    get {
+                        return externalDependencies;
+                    }
+                }
+
+                public SignatureElements SignatureElements {
+                    get {
+                        return currentElement;
+                    }
+                }
+
+                /// <summary>
+                /// Each read builds a new SignatureInfo from the current state. The top parent key
+                /// is set only when the direct parent is a top-level reference element, and is null
+                /// otherwise.
+                /// </summary>
+                public SignatureInfo SignatureInfo {
+                    get {
+                        var topParent = referenceElementBeingSerialized.AsAbstractObject.GetParent() as ITopLevelReferenceElement;
+                        return new SignatureInfo(
+                            new FullElementSignature(
+                                referenceElementBeingSerialized.OriginalKey,
+                                SignatureElements.CompatibilitySignature,
+                                externalDependencies,
+                                SignatureElements.FullSignature,
+                                referenceElementBeingSerializedIsHidden,
+                                topParent == null ? null : topParent.OriginalKey),
+                            anonTypes.Select(t => Pair.Create(t.Kind, t.UniqueId)));
+
+                    }
+                }
+
+                public FullElementSignature FullElementSignature {
+                    get {
+                        return SignatureInfo.FullElementSignature;
+                    }
+                }
+
+                /// <summary>
+                /// Add returns false for a type already in the set. This stops the recursion on
+                /// types that are shared or that refer back to each other, and each type's cache
+                /// properties are refreshed only once.
+                /// </summary>
+                void RecursivelyAddAnonymousTypes(IAnonymousType anonType) {
+                    if (anonType == null || !anonTypes.Add(anonType)) {
+                        return;
+                    }
+
+                    anonType.AsAbstractType.RefreshCacheProperties();
+
+                    AnonymousStructure anonStructure = anonType as AnonymousStructure;
+                    if (anonStructure != null) {
+                        anonStructure.Attributes.Apply(attr => RecursivelyAddAnonymousTypes(attr.Type as IAnonymousType));
+                        RecursivelyAddAnonymousTypes(anonStructure.ListType);
+                    }
+
+                    ListType list = anonType as ListType;
+                    if (list != null) {
+                        RecursivelyAddAnonymousTypes(list.ElementType as IAnonymousType);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// A new element always starts as invalid, so its signature is built on first demand.
+            /// Adding it twice fails the check, and it must not already be among the valid
+            /// signatures.
+            /// </summary>
+            public void AddReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
+                invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)
+                    .AndCheckResult("Could not add top referenceable element '" + topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName + "' to invalid signatures collection.");
+                validSignatures.ContainsKey(topLevelReferenceableElement.AsAbstractObject.Key)
+                    .MustBeFalse("Top referenceable element '" + topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName + "' was not properly added to the valida signatures collection.");
+            }
+
+            /// <summary>
+            /// An element is in exactly one of three states: valid, invalid or not needed. The
+            /// assertions check that removing it from one state leaves it in neither of the others.
+            /// If it is in none of the three, the final check fails.
+            /// </summary>
+            public void UpdateReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
+                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                }
+                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                }
+                else {
+                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                }
+            }
+
+            /// <summary>
+            /// Takes the element out of whichever of the three states holds it, with the same
+            /// checks as the update above.
+            /// </summary>
+            public void RemoveReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement) {
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
+                    invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                }
+                else if (invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                }
+                else {
+                    notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                }
+            }
+
+            /// <summary>
+            /// A stale signature is rebuilt first, so the lookup below can find it. It throws when
+            /// the element is marked not needed or cannot be referenced, because then nothing is
+            /// added to validSignatures.
+            /// </summary>
+            public FullElementSignature GetSignature(CompoundKey compoundKey, ITopLevelReferenceableElement topLevelReferenceableElement) {
+                if (invalidSignaturesCompoundKeys.Contains(compoundKey)) {
+                    UpdateSignatures(compoundKey.ToEnumerable());
+                }
+                SignatureInfo elementSignatureInfo = validSignatures[topLevelReferenceableElement.AsAbstractObject.Key];
+                return elementSignatureInfo.FullElementSignature;
+            }
+
+            /// <summary>
+            /// Moves the element to the invalid state from either other state. If it was not among
+            /// the valid keys and not already invalid, it is expected to come from the not needed
+            /// state. When it does not, a recoverable error is raised, and its recovery rebuilds
+            /// all signatures.
+            /// </summary>
+            public void MarkDirty(ITopLevelReferenceableElement topLevelReferenceableElement) {
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key)) {
+                    invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)
+                        .AndCheckResult();
+                }
+                else if (invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)) {
+                    ExecutionExtensions.ExecuteWithSilentErrorHandling(Safe.Action(() => {
+                        try {
+                            notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).AndCheckResult();
+                        }
+                        catch (InvalidOperationException e) {
+                            throw new RecoverableException("Object with compound key " + topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey + " was not saved as an element that doesn't require a signature", e, () => {
+                                UpdateSignatures();
+                            });
+                        }
+                    }), "Object with compound key " + topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey + " was not saved as an element that doesn't require a signature", ExceptionType.InvalidOperation, null);
+                }
+                else {
+                    notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
+                }
+            }
+
+            /// <summary>
+            /// Pass one sorts the keys. Elements that need no signature go to the not needed state,
+            /// and only those that can be referenced are collected. Elements that need a signature
+            /// but cannot be referenced stay invalid.
+            /// </summary>
+            private void UpdateSignatures(IEnumerable<CompoundKey> keys) {
+                // The count shown in the trace is of every invalid key, which can be larger than
+                // the keys passed in.
+                string operationName = string.Format("Analyzing {0} objects", invalidSignaturesCompoundKeys.Count);
+                TraceExtensions.StartOperation(traceSwitch, operationName);
+                var referencesToAdd = new List<ReferenceElementInfo>();
+                // The keys are copied first because this loop removes entries from
+                // invalidSignaturesCompoundKeys, which may be the very collection passed in.
+                foreach (CompoundKey compoundKey in keys.ToArray()) {
+                    ITopLevelReferenceableElement reference = (ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(compoundKey, owner);
+
+                    if (!reference.NeedsSignature()) {
+                        notNeededSignaturesCompoundKeys.Add(compoundKey);
+                        invalidSignaturesCompoundKeys.Remove(compoundKey).AndCheckResult();
+                    }
+                    else if (reference.CanBeReferenced()) {
+                        referencesToAdd.Add(new ReferenceElementInfo(reference, compoundKey));
+                    }
+                }
+
+                // The collected elements are sorted by ReferenceElementInfo's own ordering before
+                // their signatures are rebuilt.
+                referencesToAdd.Sort();
+                TraceExtensions.EndOperation(traceSwitch, operationName);
+
+                operationName = string.Format("Updating the signatures of {0} objects", referencesToAdd.Count());
+                TraceExtensions.StartOperation(traceSwitch, operationName);
+                UpdateSignatures(referencesToAdd);
+                TraceExtensions.EndOperation(traceSwitch, operationName);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace
+    {
+        /// <summary>
+        /// XML serializer used to save the module document.
+        /// </summary>
+        sealed class DocSaver : Serialization.BaseXmlSerializer
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace ServiceStudio.Model
+{
+    using ServiceStudio.Scope;
+
+    /*---------------------------
+     * BEGIN ABSTRACT OBJECT SCOPE CACHE
+     *--------------------------*/
+    public sealed partial class ESpace
+    {
+        #region ESpaceScope
+
+        /// <summary>
+        /// Scope cache for the module; it adds nothing to the inherited cache.
+        /// </summary>
+        private class ESpaceScopeCache : AbstractObjectScopeCache
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace
+    {
+        /// <summary>
+        /// XML serializer used for the query transitive closure.
+        /// </summary>
+        class QueryTransitiveClosureSerializer: Serialization.BaseXmlSerializer
+        {
+        }
+    }
+}

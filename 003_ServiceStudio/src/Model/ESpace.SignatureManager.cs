@@ -1,0 +1,217 @@
+using System;
+using System.Linq;
+using System.Diagnostics;
+using System.Collections;
+using System.Collections.Generic;
+
+using ServiceStudio.Commands;
+using ServiceStudio.Common;
+using ServiceStudio.Common.Utils;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Serialization;
+using ServiceStudio.UserSettings;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Import;
+
+using BridaNia.Micro;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.Common;
+using BridaNia.Model.Implementation.IO;
+using BridaNia.Model.Implementation.Applications;
+using BridaNia.Model.Implementation.Builders;
+using BridaNia.Model.Implementation.Canonical;
+using BridaNia.Model.Implementation.Logic;
+using BridaNia.Model.Implementation.Queries;
+using BridaNia.Model.Implementation.Oml.Signatures;
+using BridaNia.Model.Implementation.Signatures;
+using BridaNia.Model.Implementation.Widgets;
+
+using BridaNia.Model.Applications;
+using BridaNia.Model.Builders;
+using BridaNia.Model.Canonical;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Properties;
+using BridaNia.Model.Queries;
+using BridaNia.Model.Widgets;
+
+using BridaNia.MetaModel;
+using BridaNia.MetaModel.CompoundKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.RuntimeCommon.Exceptions;
+using BridaNia.RuntimeCommon.ConcurrencyUtils;
+using BridaNia.ObjectKeys;
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace
+    {
+        private sealed partial class SignatureManager
+        {
+            #region Constants
+
+            public static TraceSwitch traceSwitch = new TraceSwitch("Signature Manager", "Information about the status of signature recalculation.", Switch.Category.Signature, SwitchLevel.Disabled);
+
+            #endregion
+
+            #region Constructor
+            /// <summary>
+            /// validSignatures wraps signaturesCache itself, so every state view reads and writes
+            /// one dictionary and an element holds only one state at a time.
+            /// </summary>
+            public SignatureManager(ESpace eSpace)
+            {
+                this.eSpace = eSpace;
+                owner = eSpace;
+
+                validSignatures = new ValidSignaturesCollection(signaturesCache);
+            }
+            #endregion
+
+            #region CompoundKey events
+            /// <summary>
+            /// A newly added element always starts invalid; AndCheckResult reports the case where
+            /// it was already in the invalid collection.
+            /// </summary>
+            public void Add(CompoundKey compoundKey, ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                this.invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).AndCheckResult(
+                   $"Could not add top referenceable element '{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' to invalid signatures collection.");
+
+                Debug.Assert(validSignatures.Contains(topLevelReferenceableElement.AsAbstractObject.Key) == false, $"Top referenceable element '{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was not properly added to the valida signatures collection.");
+            }
+
+            /// <summary>
+            /// The element is removed from whichever state holds it, trying valid first, then
+            /// invalid, then not needed; the asserts check it was in only one.
+            /// </summary>
+            public void Remove(CompoundKey compoundKey, ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key))
+                {
+                    Debug.Assert(!invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)), $"'{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was present in both valid and invalid signatures");
+                    Debug.Assert(!notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)), $"'{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was present in both valid and not needed signatures");
+                }
+                else
+                {
+                    // The signature is either invalid or a not needed signature
+                    bool signatureInvalidated = invalidSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true);
+                    if (signatureInvalidated)
+                    {
+                        Debug.Assert(! notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)), $"'{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was present in both invalid and not needed signatures");
+                    }
+                    else
+                    {
+                        notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), false);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// A valid signature moves to invalid, and a not-needed one also becomes invalid,
+            /// because its need may have changed; an element already invalid is left as it is.
+            /// </summary>
+            public void Invalidate(CompoundKey compoundKey, ITopLevelReferenceableElement topLevelReferenceableElement)
+            {
+                if (validSignatures.Remove(topLevelReferenceableElement.AsAbstractObject.Key, null, true))
+                {
+                    this.invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)).AndCheckResult(
+                        $"'{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was present in both valid and invalid signatures");
+                }
+                else
+                {
+                    // Add to invalid or move a not needed signature to an invalid signature
+                    if (this.invalidSignaturesCompoundKeys.Add(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)))
+                    {
+                        this.notNeededSignaturesCompoundKeys.Remove(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey), true);
+                    }
+                    else
+                    {
+                        Debug.Assert(! this.notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey)), $"'{topLevelReferenceableElement.AsAbstractObject.AbstractObjectKind.DisplayName}' was present in both invalid and not needed signatures");
+                    }
+                }
+            }
+            #endregion
+
+            #region Update Signatures
+            /// <summary>
+            /// The keys are copied with ToArray because the loop changes the state collections,
+            /// which may back the keys sequence being passed in.
+            /// </summary>
+            public void UpdateSignatures(IEnumerable<CompoundKey> keys)
+            {
+                var signatureStatusText = $"Analyzing {InvalidSignatureCompoundKeys.Count()} objects";
+                TraceExtensions.StartOperation(SignatureManager.traceSwitch, signatureStatusText);
+
+                var referenceableElementsToCheck = new List<ReferenceElementInfo>();
+                foreach (var compoundKey in keys.ToArray())
+                {
+                    var referenceableElement = (ITopLevelReferenceableElement) CompoundKeyResolver.GetObject(compoundKey, (AbstractObject) owner);
+                    // Elements that need no signature are moved from invalid to not needed;
+                    // elements that cannot be referenced stay invalid and are not rebuilt.
+                    if (!ImportExtensions.NeedsSignature(referenceableElement))
+                    {
+                        notNeededSignaturesCompoundKeys.Add(referenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, compoundKey));
+                        invalidSignaturesCompoundKeys.Remove(referenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, compoundKey));
+
+                    }
+                    else if (ImportExtensions.CanBeReferenced(referenceableElement))
+                    {
+                        referenceableElementsToCheck.Add(new ReferenceElementInfo(referenceableElement, compoundKey));
+                    }
+                }
+                // The sort follows ReferenceElementInfo's own order, which fixes the order in
+                // which the signatures are rebuilt.
+                referenceableElementsToCheck.Sort();
+                TraceExtensions.EndOperation(SignatureManager.traceSwitch, signatureStatusText);
+
+                signatureStatusText = $"Updating the signatures of {referenceableElementsToCheck.Count()} objects";
+                TraceExtensions.StartOperation(SignatureManager.traceSwitch, signatureStatusText);
+                UpdateSignatures(referenceableElementsToCheck);
+                TraceExtensions.EndOperation(SignatureManager.traceSwitch, signatureStatusText);
+            }
+
+            /// <summary>
+            /// Every reference element is created before any root is registered, and root updates
+            /// stay blocked during registration so that no partial set is ever seen.
+            /// </summary>
+            private void UpdateSignatures(IEnumerable<ReferenceElementInfo> referenceableElements)
+            {
+                var topLevelReferenceableElements = referenceableElements;
+
+                foreach (var info in topLevelReferenceableElements)
+                    info.ReferenceElement = CreateTopLevelReferenceElement(eSpace, info.ReferenceableElement);
+
+                this.eSpace.PreventRootReferenceElementUpdates(true);
+
+                // Registration happens in a non-trackable block, so rebuilding signatures does not
+                // add steps to undo history.
+                using (this.eSpace.UndoManager.BeginNonTrackableBlock())
+                {
+                    foreach (var info in topLevelReferenceableElements)
+                        RegistReferenceElementRoot(info);
+
+                    this.eSpace.PreventRootReferenceElementUpdates(false);
+                }
+            }
+
+            /// <summary>
+            /// The signature of an invalid element is rebuilt first; the indexer then throws
+            /// KeyNotFoundException if the element is still not valid, for example when it needs no
+            /// signature or cannot be referenced.
+            /// </summary>
+            public FullElementSignature FullSignature(ITopLevelReferenceableElement topLevelReferenceableElement, out SignatureInfo elementSignatureInfo)
+            {
+                var compoundKey = topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey;
+
+                if (invalidSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, compoundKey)))
+                    this.UpdateSignatures(compoundKey.ToEnumerable());
+
+                elementSignatureInfo = validSignatures.GetAllWithSignatureInfos()[topLevelReferenceableElement.AsAbstractObject.Key];
+                
+                return elementSignatureInfo.FullElementSignature;
+            }
+            #endregion
+        }
+    }
+}

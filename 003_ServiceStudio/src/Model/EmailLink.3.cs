@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.IO;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Instrumentation;
+using ServiceStudio.InterfaceGeneration.Renderers;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.ModelWarnings;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Undo;
+using ServiceStudio.UserSettings;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Common.Helpers;
+using ServiceStudio.Diagnostics;
+using ServiceStudio.ExtensionMethods;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Widgets;
+using HtmlNode = ServiceStudio.Model.HtmlModel.HtmlNode;
+using IFrameworkModel = BridaNia.Model.IFrameworkModel;
+using IWidget = BridaNia.Model.UI.IWidget;
+using IWidgetKind = ServiceStudio.PluginAPI.Model.UI.IWidgetKind;
+using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
+using IWebWidget = BridaNia.Model.UI.Web.Widgets.IWebWidget;
+using IWebWidgetSignature = BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        /// <summary>
+        /// Link widget used inside e-mails; its kind lists everything the editor offers for it.
+        /// </summary>
+        public sealed class EmailLink : AbstractTopLevelWidget
+        {
+            public new sealed class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
+            {
+                /// <summary>
+                /// The yield order here is the order in which the collections are handed to the
+                /// framework, so reordering it may change how they are listed or processed.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> Collections()
+                {
+                    // Metadata is taken explicitly from the non-reference widget base, so the
+                    // collection comes from that base rather than from this hierarchy.
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                    // OnClick sits next to the child widgets, so the link carries both its content
+                    // and its click target.
+                    yield return OnClickCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+                /// <summary>
+                /// Overrides the base property list completely: only custom style, name, style and
+                /// visible are offered, and anything else the base kind declares is left out.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
+                    yield return Pair.Create(VisiblePropertyDescriptor, VisiblePropertyMetadata);
+                }
+            }
+        }
+    }
+}

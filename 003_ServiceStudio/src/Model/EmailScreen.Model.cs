@@ -1,0 +1,36 @@
+#nullable enable
+using System.Collections.Generic;
+
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.ExternalLibraries.SaaS;
+using BridaNia.Model.Forms.Roles;
+using BridaNia.RuntimeCommon;
+using BridaNia.Exceptions;
+using BridaNia.Forms.Roles;
+using ServiceStudio.Model.Metadata;
+
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web;
+
+namespace ServiceStudio.Model
+{
+	public static partial class Nodes
+	{
+		
+		public sealed partial class EmailScreen : AbstractWebContentNode, IWebEmail
+		{
+			public override IEnumerable<CollectionMetadata> Children
+			{
+				get
+				{
+					// The subject is the only child collection an e-mail node exposes to the
+					// designer; collections not yielded here are not listed as children.
+					yield return SubjectCollectionMetadata	;
+				}
+			}
+
+			
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using ServiceStudio.Import;
+using ServiceStudio.Instrumentation;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.ModelWarnings;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Extensions;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.ServiceStudio.Extensions;
+using ServiceStudio.Commands;
+using ServiceStudio.DataTypes;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Widgets;
+using HtmlNode = ServiceStudio.Model.HtmlModel.HtmlNode;
+using IFrameworkModel = BridaNia.Model.IFrameworkModel;
+using IWidget = BridaNia.Model.UI.IWidget;
+using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
+using IWebWidget = BridaNia.Model.UI.Web.Widgets.IWebWidget;
+using IWebWidgetSignature = BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        /// <summary>
+        /// Instance of a web block placed inside an e-mail.
+        /// </summary>
+        public sealed class EmailWebBlockInstance : AbstractWebBlockInstance
+        {
+            public new sealed class Kind : AbstractWebBlockInstanceKind<EmailWebBlockInstance.Kind>
+            {
+                /// <summary>
+                /// The three argument collections keep the block's plain arguments, placeholder
+                /// contents and reference parameters apart; dropping one removes that collection
+                /// from the widget's definition.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> Collections()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ArgumentsCollectionMetadata;
+                    yield return PlaceholderArgumentsCollectionMetadata;
+                    yield return ReferenceParameterArgumentsCollectionMetadata;
+                }
+                /// <summary>
+                /// Replaces the base property list; the source web block and design mode sit
+                /// between the name and the custom-name pair.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
+                    yield return Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+                    yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+                    // This flag decides whether the custom name counts as a suffix; it is listed
+                    // right after the custom name it qualifies.
+                    yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+                }
+                /// <summary>
+                /// Same single extended property as the e-mail container: "Id", flag true, type
+                /// "Text".
+                /// </summary>
+                protected override IEnumerable<Triplet<string, bool, string>> ExtendedProperties() { yield return Triplet.Create("Id", true, "Text"); }
+            }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.ResourcesInfo;
+using BridaNia.Model.Common;
+using BridaNia.Model.Common.Implementation;
+using BridaNia.Model.Exceptions;
+using BridaNia.Model.Common.ResourcesInfo;
+using BridaNia.Model.Processes.Nodes.Implementation;
+using BridaNia.Model.Processes.Nodes.ResourcesInfo;
+using BridaNia.Model.Processes.ResourcesInfo;
+using BridaNia.Model.V1.Parameters.Implementation;
+using BridaNia.Model.Attributes.ResourcesInfo;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Attributes;
+using BridaNia.Model.Implementation.Actions;
+using BridaNia.Model.Implementation.Expressions;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Processes.Nodes.Implementation.Keys;
+using BridaNia.Model.Processes.Nodes.Implementation.Exceptions;
+using BridaNia.Model.Processes.Nodes.Implementation.Actions;
+using BridaNia.Model.Security;
+using BridaNia.Model.V1.Parameters.Implementation.Exceptions;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Serialization;
+using ServiceStudio.Model.Filtering;
+using ServiceStudio;
+using ServiceStudio.Model.Reading;
+using ServiceStudio.Localization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.UserSettings;
+using ServiceStudio.Properties;
+using ServiceStudio.Resources.FindResults;
+using ServiceStudio.Model.Implementation;
+using ServiceStudio.Model.Implementation.Model;
+using ServiceStudio.Model.Implementation.ResourcesInfo;
+using ServiceStudio.Model.Reading.ResourcesInfo;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization.Linking;
+using ServiceStudio.Import;
+using ServiceStudio.Compatibility;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Undo;
+using ServiceStudioCommon.Scripting;
+
+namespace ServiceStudio.Model
+{
+	partial class ProcessNodes
+	{
+
+		partial class End
+		{
+
+			public sealed partial class Kind : AbstractProcessActivityKind<Kind>
+			{
+
+				/// <summary>
+				/// The end node derives from the plain process-activity kind, not the named one, so
+				/// it has no Description, Label or Name entries. It lists only position, the
+				/// disabled flag, the shared authoring fields and TerminateProcess.
+				/// </summary>
+				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
+				{
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+					// These five authoring fields come from AbstractProcessActivity and appear in
+					// the same order in the execute-process kind.
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.AbstractProcessActivity.CreatedByPropertyDescriptor, ProcessNodes.AbstractProcessActivity.CreatedByPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.AbstractProcessActivity.LastModifiedByPropertyDescriptor, ProcessNodes.AbstractProcessActivity.LastModifiedByPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.AbstractProcessActivity.LastModifiedDatePropertyDescriptor, ProcessNodes.AbstractProcessActivity.LastModifiedDatePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.AbstractProcessActivity.LastMergedByPropertyDescriptor, ProcessNodes.AbstractProcessActivity.LastMergedByPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.AbstractProcessActivity.LastMergedDatePropertyDescriptor, ProcessNodes.AbstractProcessActivity.LastMergedDatePropertyMetadata);
+					// TerminateProcess is the only property that belongs to the end node itself.
+					// The end kind declares no run-time attributes, so expressions read none here.
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ProcessNodes.End.TerminateProcessPropertyDescriptor, ProcessNodes.End.TerminateProcessPropertyMetadata);
+				}
+			}
+		}
+	}
+}

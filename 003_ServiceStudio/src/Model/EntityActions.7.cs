@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.RuntimePattern;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Commands;
+using ServiceStudio.ExceptionHandling;
+using ServiceStudio.DragDrop;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Import.Pre_Import;
+using ServiceStudio.Import.Post_Import;
+using ServiceStudio.Scope;
+using ServiceStudio.Import;
+using ServiceStudio.Undo;
+using ServiceStudio.Conversion;
+using BridaNia.ObjectKeys;
+using ServiceStudio.ActionLogging;
+using static ServiceStudio.Model.EntityActions.ConsistencyCheckerHelper;
+using BridaNia.MetaModel;
+using BridaNia.Model.Implementation;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Application;
+using BridaNia.MetaModel.ToBeReplaced;
+using BridaNia.MetaModel.Undo;
+using ServiceStudio.ObjectProperty;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Serialization.Exceptions;
+using ServiceStudio.Helpers;
+using ServiceStudio.WidgetLifecycleMessages;
+using ServiceStudio.AccessibilityTags;
+using ServiceStudio.Documentation;
+using ServiceStudio.InputDialog;
+using ServiceStudio.Documentation.AiDocumentation;
+using ServiceStudio.Documentation.AiDocumentation.Model;
+using ServiceStudio.ModelIteration;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Hashing;
+
+namespace ServiceStudio.Model
+{
+	public static partial class EntityActions
+	{	
+		public sealed partial class CreateOrUpdateEntity : AbstractCreateEntity
+		{
+			public sealed class Kind : AbstractCreateEntityKind<Kind>
+			{
+				public override string TagName
+				{
+					get { return "EntityActions.CreateOrUpdateEntity"; }
+				}
+
+				public override string DisplayName => "Create Or Update Entity";
+
+				/// <summary>
+				/// Kept out of generated documentation even though a DocName is supplied below.
+				/// </summary>
+				public override bool ExcludeFromAutoDoc => true;
+
+				/// <summary>
+				/// Loading and merging both build a bare instance from the key alone, so any state
+				/// must come from the serialized data afterwards rather than from either path.
+				/// </summary>
+				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+				{
+					return new CreateOrUpdateEntity(key);
+				}
+
+				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+				{
+					return new CreateOrUpdateEntity(key);
+				}
+
+				/// <summary>
+				/// The enum value is cast to the local key type, so it must stay within the range
+				/// that key type accepts.
+				/// </summary>
+				public override LocalKeyValue SignatureElementIndex => (LocalKeyValue)SignatureIndex.CreateOrUpdateEntity;
+				
+				public override string DocName => "CreateOrUpdateEntity";
+
+				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.CreateOrUpdateEntity;
+
+				/// <summary>
+				/// No own properties or runtime properties are declared; both lists are empty
+				/// rather than null, so callers can enumerate them without checks.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties => Enumerable.Empty<Pair<PropertyDescriptor, PropertyMetadata>>();
+
+				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties => Enumerable.Empty<Triplet<string, bool, string>>();
+
+				public override IEnumerable<CollectionMetadata> Children
+				{
+					get
+					{
+						// The three collections are yielded lazily in this fixed order, so callers
+						// that match children by position rely on inputs, outputs, then metadata.
+						yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
+						yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
+						yield return AbstractElementActionSignature.MetadataCollectionMetadata;
+					}
+				}
+			}
+
+			#region ScopeEntry
+			private class CreateOrUpdateEntityScopeCache : AbstractCreateEntityScopeCache
+			{
+				/// <summary>
+				/// The cast throws if the cache was built for anything other than this type; the
+				/// constructor only accepts this type.
+				/// </summary>
+				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)owner;
+
+				public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner)
+					: base(owner)
+				{
+				}
+
+				/// <summary>
+				/// Adds no entries of its own beyond the base class, so its scope matches the
+				/// inherited create-entity scope.
+				/// </summary>
+				protected override void AddEntries()
+				{
+					base.AddEntries();
+				}
+			}
+
+			private class CreateOrUpdateEntityScopeEntry : AbstractCreateEntityScopeEntry
+			{
+				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)this.OwnerObject;
+
+				public CreateOrUpdateEntityScopeEntry(ScopeEntry parent, AbstractObject context, CreateOrUpdateEntity owner) : base(parent,context, owner) { }
+			}
+			#endregion
+		}
+
+		public sealed partial class CreateOrUpdateAllEntity : AbstractCreateEntity
+		{
+		}
+	}
+}

@@ -1,0 +1,262 @@
+using ServiceStudio.Collections;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DataTypes;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Enumerations.Browsers;
+using ServiceStudio.Enumerations.Scope;
+using ServiceStudio.Extensions.DataTypes;
+using ServiceStudio.Filter;
+using ServiceStudio.Hashes;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Diagrams;
+using ServiceStudio.Model.ExpressionEditor;
+using ServiceStudio.Model.IconOverlays;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.ModelProviders;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.XmlResources;
+using NRNodes = ServiceStudio.Model.Nodes.NonReactive;
+using BridaNia.ExternalLibraries.SdkApi;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Declarations;
+using ServiceStudio.ExpressionParser.Ast;
+using ServiceStudio.ExpressionParser.AutoComplete;
+using ServiceStudio.ExpressionParser.BindParser;
+using ServiceStudio.Statistics;
+using SkiaSharp;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.ComponentModel;
+using System.Linq;
+using WK = ServiceStudio.TagNames.WebKeys;
+using AstNodes = BridaNia.ExpressionParser.Ast;
+
+namespace ServiceStudio.Model
+{
+	public static partial class Flows
+	{
+		public sealed partial class EntityDiagram : AbstractFlow
+		{
+			/// <summary>
+			/// Scope cache for the diagram. It adds no entries beyond those of the base flow.
+			/// </summary>
+			private sealed class EntityDiagramScopeCache : AbstractFlowScopeCache
+			{
+				private EntityDiagram Owner => ((EntityDiagram) owner);
+
+				public EntityDiagramScopeCache(EntityDiagram owner) : base(owner)
+				{}
+
+				protected override void AddEntries()
+				{
+					base.AddEntries();
+				}
+			}
+
+			private sealed class EntityDiagramScopeEntry : AbstractFlowScopeEntry
+			{
+				private EntityDiagram Owner => ((EntityDiagram) OwnerObject);
+
+				public EntityDiagramScopeEntry(ScopeEntry parent, AbstractObject context, EntityDiagram owner)
+					: base(parent, context, owner)
+				{ }
+			}
+
+			/// <summary>
+			/// Describes the element to the model: its editable properties, runtime properties,
+			/// child collections and icon.
+			/// </summary>
+			public sealed class Kind : AbstractFlowKind<Kind>
+			{
+				/// <summary>
+				/// The order yielded here is the order the properties are listed in; the folder
+				/// comes last.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+				{
+					get
+					{
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
+					}
+				}
+
+				/// <summary>
+				/// The diagram exposes no runtime properties, so an empty sequence is returned
+				/// rather than null.
+				/// </summary>
+				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+				{
+					get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+				}
+
+				/// <summary>
+				/// Any collection offered by the element picker below must also appear here, or the
+				/// picker would point at a collection the element does not declare.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> Children
+				{
+					get
+					{
+						yield return NodesShownInESpaceTreeCollectionMetadata;
+
+						yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+						yield return MetadataCollectionMetadata;
+					}
+				}
+
+				public Kind()
+				{}
+
+				/// <summary>
+				/// The icon is loaded once per type in the static constructor, not per instance.
+				/// </summary>
+				static Kind()
+				{
+					_icon = ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/EntityDiagram.ico");
+				}
+			}
+
+			#region ESpace Tree Selector
+
+			/// <summary>
+			/// Returns the child collections the element-picker tree should descend into when
+			/// looking for elements of the requested type. Each type is matched by exact equality,
+			/// not assignability, so a subtype not listed here falls through to the final check
+			/// even when its base type is listed.
+			/// </summary>
+			public override IEnumerable<CollectionMetadata> GetAllCollectionsForESpaceElementSelector<Type>(ESpaceElementSelectorFilter filter)
+			{
+				// Node types can live in either node collection, so both are offered,
+				// shown-in-tree nodes first.
+				if (typeof(Type) == typeof(AbstractNode))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IDestination))
+				{
+					// Destination targets are searched only among nodes not shown in the tree;
+					// diagram entities and relationships sit there.
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IDownloadAndOpenTarget))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IInputParametersProvider))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IIntermediateObject))
+				{
+					// Intermediate objects are looked up in the metadata collection before the
+					// hidden nodes, so metadata entries come first in the picker.
+					yield return MetadataCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(INodeWithFlowInNameUsedInReference))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithChangeTracking))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithDestinationProperty))
+				{
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithMetadata))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+				{
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithWritableLabel))
+				{
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IObjectWithWritableName))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(IReferedByName))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Links.Relationship))
+				{
+					// Relationships are searched only among the hidden nodes; they are never
+					// looked for in the tree-visible collection.
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.AbstractContentNode))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.AbstractGoToDestinationNode))
+				{
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.AbstractSMSContentNode))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.AbstractWebContentNode))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.AbstractWebInteractiveContentNode))
+				{
+					yield return NodesShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.Comment))
+				{
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else if (typeof(Type) == typeof(Nodes.DiagramEntity))
+				{
+					// Diagram entities count as hidden nodes, so the tree-visible collection is
+					// skipped for them.
+					yield return NodesNotShownInESpaceTreeCollectionMetadata;
+				}
+				else
+					CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+			}
+
+			#endregion
+		}
+	}
+}

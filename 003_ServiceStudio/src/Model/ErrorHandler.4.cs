@@ -1,0 +1,81 @@
+namespace ServiceStudio.Model {
+	using System;
+	using System.Collections.Generic;
+	using System.Linq.Expressions;
+	using System.Xml.Linq;
+	using ServiceStudio;
+	using ServiceStudio.Serialization;
+	using ServiceStudio.DataTypes;
+	using ServiceStudio.Undo;
+	using ServiceStudio.Actions;
+	using ServiceStudio.Model.PropertyDescriptors;
+	using ServiceStudio.DragDrop;
+	using ServiceStudio.DragDrop.Drawing;
+	using ServiceStudio.WeakReferences;
+	using ServiceStudio.Scope;
+	using ServiceStudio.PluginAPI.DragDrop;
+	using ServiceStudio.Exceptions;
+	using RuntimeCommon = global::BridaNia.RuntimeCommon;
+	using RuntimeInternal = global::BridaNia.Internal.Db;
+	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
+	using BridaNia.RuntimeCommon;
+	using Osmm = global::BridaNia.Model;
+	using OsmmC5 = global::BridaNia.Model.C5;
+	using OsmmL = global::BridaNia.Model.Logic;
+	using OsmmIde = global::BridaNia.Model.Logic.IDE;
+	using OsmmO11 = global::BridaNia.Model.Operations;
+	using OsmmExtensions = global::BridaNia.Model.Extensions;
+
+	partial class Nodes {
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
+		public sealed partial class ErrorHandler : AbstractNode, OsmmL::Nodes.IExceptionHandlerNode {
+			public sealed partial class Kind: AbstractNodeKind<Kind> {
+				
+				/// <summary>
+				/// The tag identifies this node kind and must stay stable, since other code can
+				/// match on it; renaming it makes existing nodes of this kind unrecognizable.
+				/// </summary>
+				public override string KindTag { get { return "ERROR_HANDLER"; }}
+				
+				public override string FriendlyName { get { return "Error Handler Block"; }}
+				
+				public override bool IsTypeNode { get { return true; }}
+				public override bool IsActionNode { get { return true; }}
+				public override bool IsFlowNode { get { return true; }}
+				public override bool IsExceptionHandlerNode { get { return true; }}
+				/// <summary>
+				/// An error handler allows one outgoing link by default, so the flow leaves the
+				/// handler along a single path.
+				/// </summary>
+				public override int DefaultLimitForOutgoingLinks { get { return 1; }}
+				
+				public override IEnumerable<Triplet<String,Boolean,String>> MetadataReferedPropertyRuntimeNameTypes { get {
+					// Exposes ExceptionMessage as a Text value that other elements can refer to by
+					// this name; the name and type must match the runtime property declared in the
+					// scope entry below.
+					yield return Triplet.Create("ExceptionMessage", true, "Text");
+				}}
+			}
+
+			[ScopeOwner(true)]
+			private class ErrorHandlerScopeEntry : AbstractNodeScopeEntry {
+
+				public override IEnumerable< ScopeEntry > RuntimeScopeChildren {
+					get {
+						// Declares ExceptionMessage as a Text value in the scope of the handler,
+						// so expressions inside it can read the caught message.
+						yield return new RuntimeProperty(this, this.context, "ExceptionMessage", true, TypeKind.Text);
+					}
+				}
+			}
+
+			public static Kind ErrorHandlerKind = new Kind();
+
+			/// Return TRUE if it can be a default label (e.g. "&lt;Expression&gt;");  otherwise, returns FALSE.
+			protected override bool ShouldTreatDefaultLabelAsDefault(string label) {
+				return (
+					label == Osmm.Constants.MetadataDefaultLabels.ExceptionHandler);
+			}
+		}
+	}
+}

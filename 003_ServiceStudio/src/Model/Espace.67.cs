@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using BridaNia.FrameworkExtensions;
+using BridaNia.Model.Applications;
+using ServiceStudio.Expressions;
+using ServiceStudio.Expressions.ExpressionElements;
+using ServiceStudio.Expressions.Visitors;
+using ServiceStudio.Framework.Model.CommonVersionServices;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using Observability = ServiceStudio.Common.Observability;
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class ESpace : AbstractObject,
+        IModule,
+        IEspace,
+        IObjectWithClientEntities,
+        IObjectWithClientVariables,
+        IObjectWithDestinationProperty,
+        IObjectWithJsController,
+        IObjectWithJsModule,
+        IObjectWithJsModel,
+        IObjectWithPropertiesReferedByName,
+        IObjectWithScriptDependencies,
+        IObjectWithServerSideController,
+        IObjectWithTopLevelJsController,
+        IObjectWithTopLevelJsModel,
+        IObjectWithWritableName,
+        IXmlSerializable,
+        ICompoundDataTypeProvider,
+        ITopLevelReferenceableElementParent,
+        IObjectWithDescription,
+        IObjectWithInvisibleWebStyleSheet,
+        IObjectWithCustomizableIcon,
+        IObjectWithEntities
+    {
+
+        #region Data Model usage
+
+        #region static methods and classes
+
+        static class Upgrader
+        {
+        }
+
+        static class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        {
+            internal class ReplaceUserIdVisitor : GenerateTextVisitor
+            {
+                public ReplaceUserIdVisitor(ScopeEntryRoot scope, bool trimFormatting)
+                    : base(scope, trimFormatting)
+
+                {
+                }
+                public override VisitorResult OnEnter(CompoundIdentifier element)
+                {
+                    // Matches only an unresolved Session.UserId (ReferedObject is null), so a
+                    // reference that resolved elsewhere is left as it is.
+                    if (element.Reference != null && (element.Reference.DisplayValue == "Session" && (element.Rest.Reference != null && element.Rest.Reference.DisplayValue == "UserId" && element.ReferedObject == null)))
+                    {
+                        AddElementPosition(element);
+                        // The second argument to Lookup is true. Its result is used without a null
+                        // check, so GetUserId is assumed to be in scope.
+                        var getUserIdScopeEntry = element.OwnerExpression.OwnerESpace.Scope.Lookup("GetUserId", true);
+                        Append(getUserIdScopeEntry.DisplayName);
+                        // The whole compound identifier is replaced by the function name, so its
+                        // children must not be emitted as well.
+                        return VisitorResult.SkipChildren;
+                    }
+                    else
+                        return base.OnEnter(element);
+                }
+            }
+        }
+
+        internal sealed partial class VersionsManager
+        {
+            private partial class VersionOperation : Undo.Operation
+            {
+
+                private VersionOperation(VersionsManager versionsManager, Version version)
+                {
+                    this.version = version;
+                    this.versionsManager = versionsManager;
+                    // Captures the manager's base before the version is pushed, so Undo can
+                    // restore it later. Peek in Undo and Redo throws on an empty stack, so these
+                    // paths assume at least one version exists.
+                    basedOnHash = versionsManager.basedOnHash;
+                    basedOnDate = versionsManager.basedOnLastModifiedDate;
+                }
+
+
+                public static void Push(VersionsManager versionsManager, Version version)
+                {
+                    // The undo operation is registered before the push, so the recorded base still
+                    // reflects the state before this version.
+                    CreateAndAdd(versionsManager.eSpace.InstanceId, () => new VersionOperation(versionsManager, version));
+                    versionsManager.Versions.Push(version);
+                }
+
+                public override void Undo()
+                {
+                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] Start");
+
+                    if (versionsManager.eSpace.LastUploadVersionHash != null)
+                    {
+                        Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Start");
+                        // If the base captured before this save is the published version, it is
+                        // kept as a based-on version before the base is cleared, and the stack is
+                        // left unpopped, so undoing a save that follows a publish never drops
+                        // history that matches the server.
+                        if (versionsManager.basedOnHash == versionsManager.eSpace.LastUploadVersionHash)
+                        {
+                            Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Version being undone was published");
+                            versionsManager.AddBasedOnVersion(versionsManager.basedOnHash, versionsManager.basedOnLastModifiedDate, true);
+                            versionsManager.basedOnHash = Hash.InvalidHash;
+                            versionsManager.basedOnLastModifiedDate = default;
+                            return;
+                        }
+                        else if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
+                        {
+                            Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Published version is the topmost one");
+                            versionsManager.basedOnHash = Hash.InvalidHash;
+                            versionsManager.basedOnLastModifiedDate = default;
+                            return;
+                        }
+                    }
+                    // Normal path: restore the base captured when this operation was created, then
+                    // drop the version it pushed. The restore must come first, because the pop
+                    // makes the stack top the prior version.
+                    versionsManager.basedOnHash = basedOnHash;
+                    versionsManager.basedOnLastModifiedDate = basedOnDate;
+                    versionsManager.Versions.Pop();
+
+                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Undo] End");
+                }
+
+                public override void Redo()
+                {
+                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] Start");
+
+                    // The base is always cleared on redo, even when the push below is skipped; the
+                    // saved base values are used only by Undo.
+                    versionsManager.basedOnHash = Hash.InvalidHash;
+                    versionsManager.basedOnLastModifiedDate = default;
+
+                    if (versionsManager.eSpace.LastUploadVersionHash != null)
+                    {
+                        Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] FixConflictsWithSelf");
+                        // If the top of the stack is already the published version, redo does not
+                        // push again, which avoids a duplicate entry above the published hash.
+                        if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
+                        {
+                            return;
+                        }
+                    }
+                    versionsManager.Versions.Push(version);
+                    Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] End");
+                }
+
+                public override void Dispose()
+                {
+                }
+            }
+
+            internal sealed partial class Version : IVersion, IXmlSerializable
+            {
+
+                /// <summary>
+                /// Used during loading: the instance adds itself to the stack and its fields are
+                /// filled afterwards by LoadPropertyAttributes, so the stack order is the order of
+                /// the XML elements.
+                /// </summary>
+                public Version(Stack<IVersion> versions)
+                {
+                    versions.Push(this);
+                }
+
+                public Version(Hash generalHash, DateTime? date = null)
+                {
+                    var now = DateTime.UtcNow;
+                    // Drops sub-second ticks so the value matches what the XML holds at one-second
+                    // resolution. For example, 12:00:05.7 becomes 12:00:05, with the Kind kept.
+                    ModifiedDate = Truncate(date ?? now, TimeSpan.TicksPerSecond);
+                    // SaveDate keeps full precision and is always the construction time, even when
+                    // a modified date is given.
+                    SaveDate = now;
+                    GeneralHash = generalHash.Value;
+                }
+
+                /// <summary>
+                /// A default ModifiedDate means no valid date was recorded, for example when the
+                /// attribute was missing on load.
+                /// </summary>
+                public bool IsModifiedDateValid => ModifiedDate != default;
+
+                #region IXmlSerializable Members
+
+                void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader)
+                {
+                    ModifiedDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsModifiedDate);
+                    SaveDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsSaveDate);
+                    GeneralHash = loader.GetGuid(FrameworkConstants.Properties.VersionsHash);
+                }
+
+                void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader)
+                {
+                }
+
+                void IXmlSerializable.LoadChildren(IXmlDeserializer loader)
+                {
+                }
+
+                void IXmlSerializable.SavePropertyAttributes(IXmlSerializer saver)
+                {
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsModifiedDate, ModifiedDate);
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsSaveDate, SaveDate);
+                    saver.AddAttribute(FrameworkConstants.Properties.VersionsHash, GeneralHash);
+                }
+
+                void IXmlSerializable.SavePropertyElements(IXmlSerializer saver)
+                {
+                }
+
+                void IXmlSerializable.SaveChildren(IXmlSerializer saver)
+                {
+                }
+
+                string IXmlSerializable.TagName
+                {
+                    get
+                    {
+                        return "Version";
+                    }
+                }
+
+                private static DateTime Truncate(DateTime dateTime, long resolution)
+                {
+                    // Subtracts the remainder: with 10,000,000 ticks per second, 123,456,789 ticks
+                    // become 120,000,000.
+                    return new DateTime(dateTime.Ticks - dateTime.Ticks % resolution, dateTime.Kind);
+                }
+                #endregion
+
+            }
+        }
+
+        private sealed class CompilationUnitsManager
+        {
+            private class AddCompilationUnitOperation : Undo.Operation
+            {
+            }
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

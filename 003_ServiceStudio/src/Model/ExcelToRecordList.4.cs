@@ -1,0 +1,77 @@
+namespace ServiceStudio.Model {
+	using System.Collections.Generic;
+	using System.Linq.Expressions;
+	using System.Xml.Linq;
+	using ServiceStudio;
+	using ServiceStudio.Serialization;
+	using ServiceStudio.DataTypes;
+	using ServiceStudio.Undo;
+	using ServiceStudio.Actions;
+	using ServiceStudio.Model.PropertyDescriptors;
+	using ServiceStudio.DragDrop;
+	using ServiceStudio.DragDrop.Drawing;
+	using ServiceStudio.WeakReferences;
+	using ServiceStudio.Scope;
+	using ServiceStudio.PluginAPI.DragDrop;
+	using ServiceStudio.Exceptions;
+	using RuntimeCommon = global::BridaNia.RuntimeCommon;
+	using RuntimeInternal = global::BridaNia.Internal.Db;
+	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
+	using BridaNia.RuntimeCommon;
+	using Osmm = global::BridaNia.Model;
+	using OsmmC5 = global::BridaNia.Model.C5;
+	using OsmmL = global::BridaNia.Model.Logic;
+	using OsmmIde = global::BridaNia.Model.Logic.IDE;
+	using OsmmO11 = global::BridaNia.Model.Operations;
+	using OsmmExtensions = global::BridaNia.Model.Extensions;
+
+	partial class Nodes {
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
+		public sealed partial class ExcelToRecordList : AbstractNode, IObjectWithTypeDependentOnRecordDefinition, IObjectWithTypeProperty, IObjectWithDescription, IObjectWithPropertiesReferedByName, OsmmL::Nodes.IExcelToRecordListNode {
+
+			public sealed partial class Kind: AbstractNodeKind<Kind> {
+				/// <summary>
+				/// The tag identifies this node kind and must stay stable, since nodes of this kind
+				/// are matched on it.
+				/// </summary>
+				public override string KindTag { get { return "EXCEL_TO_RECORDLIST"; }}
+				public override string FriendlyName { get { return "Excel To Record List"; }}
+				/// <summary>
+				/// The description is looked up from resources by key, so it follows the UI
+				/// language; a missing key yields no text, not an error.
+				/// </summary>
+				public override string Description { get { return MetadataResources.ResourceManager.GetString("NodeDescription_ActionExcelToRecordList"); }}
+				/// <summary>
+				/// The order of these pairs is the order in which the editable properties are
+				/// listed; position and disabled state come first, shared with every node.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor,PropertyMetadata>> PropertiesMetadata { get {
+					yield return Pair.Create((PropertyDescriptor)AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.NamePropertyDescriptor, Nodes.ExcelToRecordList.NamePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.DescriptionPropertyDescriptor, Nodes.ExcelToRecordList.DescriptionPropertyMetadata);
+					// The type is edited through a record definition descriptor but uses the plain
+					// type metadata, which ties the list's type to a record definition.
+					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.TypeRecordDefinitionPropertyDescriptor, Nodes.ExcelToRecordList.TypePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.FilePropertyDescriptor, Nodes.ExcelToRecordList.FilePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor)Nodes.ExcelToRecordList.SheetNamePropertyDescriptor, Nodes.ExcelToRecordList.SheetNamePropertyMetadata);
+				}}
+				/// <summary>
+				/// Lists the child collections: outgoing links shared by all nodes, then this
+				/// kind's own metadata entries.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> CollectionsMetadata { get {
+					yield return AbstractNode.LinksCollectionMetadata;
+					yield return Nodes.ExcelToRecordList.MetadataCollectionMetadata;
+				}}
+			}
+
+			/// <summary>
+			/// A single shared instance describes every node of this kind, so it must hold no
+			/// per-node state.
+			/// </summary>
+			public static Kind ExcelToRecordListKind = new Kind();
+		}
+	}
+}

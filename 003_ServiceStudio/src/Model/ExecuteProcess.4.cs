@@ -1,0 +1,97 @@
+using Flows;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.Processes;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Checks;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Import;
+using ServiceStudio.Model.BaseTypes;
+using ServiceStudio.Model.API.V1;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Environment;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.UtilityClasses;
+using ServiceStudio.WeakReferences;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Variables;
+
+namespace ServiceStudio.Model
+{
+	public static partial class ProcessNodes
+	{
+
+		/// <summary>
+		/// An execute process is a node to execute a sub-process
+		/// </summary>
+		public sealed partial class ExecuteProcess: AbstractNamedProcessActivity, IExecuteProcessNode
+		{
+			/* Classes ==========================================================================================*/
+			/// <summary>
+			/// Entry for execute process
+			/// </summary>
+			private class ExecuteProcessScopeEntry: AbstractNamedProcessActivityScopeEntry
+			{
+				/* Properties ===============================================================================*/
+				private new ProcessNodes.ExecuteProcess Owner => (ProcessNodes.ExecuteProcess)this.OwnerObject;
+
+				/* Constructors =============================================================================*/
+				public ExecuteProcessScopeEntry(ScopeEntry parent, AbstractObject context, ProcessNodes.ExecuteProcess owner):
+					base(parent, context, owner)
+				{
+				}
+
+				/* Methods ==================================================================================*/
+				protected override IEnumerable<ScopeEntry> GetChildren()
+				{
+					// Children are the inherited entries followed by the runtime properties, so
+					// inherited names come first in the scope.
+					return base.GetChildren().Concat(GetRuntimeProperties());
+				}
+
+				private IEnumerable<ScopeEntry> GetRuntimeProperties()
+				{
+					// Exposes the moment the sub-process closed as a DateTime that expressions can
+					// read; the true flag is passed as given to RuntimeProperty.
+					yield return new RuntimeProperty(this, this.context, "ClosedInstant", true, TypeKind.DateTime);
+				}
+
+				protected override IEnumerable<ScopeEntry> GetExtraChildren()
+				{
+					// With no sub-process assigned there are no outputs to show, so the node adds
+					// no extra entries instead of failing on a null process.
+					if (Owner.Process != null)
+					{
+						// Only the sub-process's output parameters that are visible become
+						// entries, and they are scoped to this node and its context.
+						return Owner.Process.OutputParameters.
+							VisibleScopeEntries(this, context);
+					}
+					return Enumerable.Empty<ScopeEntry>();
+			}
+		}
+
+			/// <summary>
+			/// Cache for execute process
+			/// </summary>
+			private class ExecuteProcessScopeCache: AbstractNamedProcessActivityScopeCache
+			{
+				/* Methods ==================================================================================*/
+				protected override void AddEntries()
+				{
+					// Adds no entries beyond those of the named activity cache; the runtime
+					// property and outputs come from the scope entry instead.
+					base.AddEntries();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Implementation;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Widgets;
+using ServiceStudio.Interfaces;
+using BridaNia.Internal.Db;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.Services;
+using ServiceStudio.Services.i18n;
+using ServiceStudio.Export;
+using BridaNia.Generics;
+using ServiceStudio.Model;
+using BridaNia.Extensibility;
+using BridaNia.JavaWS;
+using BridaNia.Internal.Illuminate;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Telemetry;
+using BridaNia.ExternalLibraries.SDK;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Plugins;
+using ServiceStudio.Import.Elements;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.DBQueryTester;
+using BridaNia.SearchFilters;
+using BridaNia.Internal.Filters;
+using BridaNia.Utilities;
+using BridaNia.Diff;
+using ServiceStudio.AutoDocumentation;
+using ServiceStudio.CrashAPI;
+using RolesIntf = BridaNia.Internal.Roles;
+using ServiceStudio.Import;
+using ServiceStudio.Import.Interfaces;
+using ServiceStudio.Import.Compare;
+using BridaNia.Internal.ScreenOptionsProvider;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.WidgetsAPIv3;
+using BridaNia.Internal.Db.UpgradeScriptInfo;
+using ServiceStudio.Analytics;
+using ServiceStudio.AutoCompleteProvider;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Widgets;
+using ServiceStudio.PropertiesExporter;
+using ServiceStudio.DevOps;
+using BridaNia.Internal.Exceptions;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.Services.Extensibility;
+using BridaNia.Internal.Logging;
+using JetBrains.Annotations;
+using ServiceStudio.Files;
+using ServiceStudio.Commands;
+using ServiceStudio.Coverage;
+using BridaNia.Diagnostics.Static;
+using BridaNia.Internal.Db.Language;
+using ServiceStudio.CopyPaste.TextFormats;
+using BridaNia.ExternalLibraries.SDK.Extensibility;
+using ServiceStudio.Dialogs.RenameGlobalDependency;
+using BridaNia.RuntimeCommon.Threading;
+using ServiceStudio.Common;
+using ServiceStudio.UserSettings;
+using ServiceStudio.Services.i18n.Catalog.AutoDocumentation;
+using ServiceStudio.ExpressionParser;
+using BridaNia.SOAP.Introspection;
+using ServiceStudio.Utilities;
+using BridaNia.C5;
+using static ServiceStudio.Dialogs.RenameGlobalDependency.PersistentObjectAnalyzer;
+using Type = BridaNia.Internal.Db.Type;
+using PrimitiveDataType = BridaNia.Internal.Db.PrimitiveDataType;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Dependencies.DependencyGroups;
+using BridaNia.Model.Implementation.Keys;
+using ServiceStudio.PluginEvents;
+using ServiceStudio.AutoDocumentationAI;
+using BridaNia.Internal.Db.FetchData;
+using JetBrains.Annotations;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Serialization;
+using BridaNia.Diagnostics.Static;
+using BridaNia.Utilities;
+using BridaNia.Internal.ScreenOptionsProvider;
+using ServiceStudio.ExpressionParser;
+
+using BridaNia.Internal.ScreenOptionsProvider.DataProviderLookupCommon;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Undo;
+using BridaNia.ExtensibilityPluginSdk;
+using BridaNia.RuntimeCommon.Exceptions;
+using BridaNia.Model.Plugins.WindowCommon;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Utilities;
+using ServiceStudio.Import.Comparers;
+using ServiceStudio.Import.Comparers.Actions;
+using BridaNia.Model.Plugins.NetworkCommons;
+using ServiceStudio.Common.OptimizingMassPropertyVisits.CodePattern;
+using ServiceStudio.Model.PluginsAPI_Events;
+using BridaNia.Model.Plugins;
+using BridaNia.Model.Plugins.ConfigServerCommunicationCommon;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginEvents;
+using ServiceStudio.Plugins.ConfigPluginCommunications;
+using BridaNia.Internal.Filters;
+using ServiceStudio.Serialization;
+using BridaNia.Internal.Filters;
+using ServiceStudio.ExpressionParser;
+using BridaNia.Internal.Db.FetchData;
+using ServiceStudio.Undo;
+using ServiceStudio.ProcessWatcher;
+using ServiceStudio.ExpressionParser.Flows;
+using ServiceStudio.ExpressionParser.Tokenizer;
+using ServiceStudio.ExpressionParser.Utils;
+using ServiceStudio.ModelFeatures;
+
+
+namespace ServiceStudio.Model {
+    public static partial class ScriptNodes {
+        public sealed partial class ExecuteScriptAction : AbstractNode, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName
+        {
+            /// <summary>
+            ///    Gets all the collection metadata for model types of <typeparamref name="Type"/>
+            ///    contained in <see cref="ExecuteScriptAction"/>, or any of its descendants. 
+            /// </summary>
+            public System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsOfTypeInDescendants<Type>() {
+                // Branches compare the type argument for exact equality, not assignability, so a
+                // base or derived type of these matches none of them. The first match yields and
+                // stops, and the branches never combine. For Argument, the callback collection is
+                // listed as well as the arguments, because arguments can sit below callback
+                // children and not only directly under this node.
+                if (typeof(Type) == typeof(Argument)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // Only callbacks can hold input-parameter consumers anywhere below this node;
+                // arguments and metadata are not searched for this type.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersConsumer)) {
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // Unlike the direct-children version, this list adds the inherited links
+                // collection, since intermediate objects can be reached through links further down
+                // the tree. Keep it a superset of the direct list.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield return MetadataCollectionMetadata;
+                    yield return AbstractNode.LinksCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObjectWithCommands)) {
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // Links come first here, and in the direct version too, so callers that depend on
+                // order see the same sequence in both methods.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
+                    yield return AbstractNode.LinksCollectionMetadata;
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // The callback collection is listed here but not in the direct version, so
+                // type-convertible objects reached through callbacks are found only when
+                // descendants are searched.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeConversions)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // As with type conversions, the descendant search adds callbacks to the arguments
+                // that the direct list returns.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceableElement)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // This is reached only when no branch matched. Nothing has been yielded by then,
+                // so a caller gets an empty sequence apart from whatever this check does. The body
+                // is an iterator, so the check runs only when the sequence is enumerated, not when
+                // the method is called.
+                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            /// <summary>
+            ///    Gets all the collection metadata for model types of <typeparamref name="Type"/>
+            ///    contained directly in <see cref="ExecuteScriptAction"/>. 
+            /// </summary>
+            public System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsOfType<Type>() {
+                // This lists only collections owned directly by the node. Each branch must stay a
+                // subset of the matching branch in the descendant method, or the two searches
+                // disagree.
+                if (typeof(Type) == typeof(Argument)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersConsumer)) {
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield return MetadataCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObjectWithCommands)) {
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata)) {
+                    yield return AbstractNode.LinksCollectionMetadata;
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield return CallbackCollectionMetadata;
+                    yield break;
+                }
+                // Only the arguments are listed for direct children. The descendant method adds
+                // callbacks for this type.
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeConversions)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceableElement)) {
+                    yield return ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            /// <summary>
+            ///    Gets all the collection metadata contained in <see cref="ExecuteScriptAction"/>. 
+            /// </summary>
+            public System.Collections.Generic.IEnumerable<CollectionMetadata> GetAllCollections() {
+                // The order is arguments, callback, metadata, then the inherited links. Callers
+                // that enumerate every collection see this order.
+                yield return ArgumentsCollectionMetadata;
+                yield return CallbackCollectionMetadata;
+                yield return MetadataCollectionMetadata;
+                yield return AbstractNode.LinksCollectionMetadata;
+            }
+
+            /// <summary>
+            /// This yields at most one name. A null previous value yields nothing; a non-null value
+            /// yields its PreviousName even when that name is null or empty.
+            /// </summary>
+            internal override System.Collections.Generic.IEnumerable<string> GetCustomPreviousNames() {
+                if (PreviousScriptActionValue != null) {
+                    yield return PreviousScriptActionValue.PreviousName;
+                }
+            }
+
+            /// <summary>
+            /// The base referrers come first and the script action last. When no script action is
+            /// set, only the base referrers are returned.
+            /// </summary>
+            internal override System.Collections.Generic.IEnumerable<AbstractObject> GetObjectsThatCanReferenceThis() {
+                foreach (var obj in base.GetObjectsThatCanReferenceThis()) {
+                    yield return obj;
+                }
+                // The field is read directly, so no accessor logic runs while referrers are
+                // gathered.
+                if (_scriptAction != null) {
+                    yield return _scriptAction.AsAbstractObject;
+                }
+            }
+        }
+        public sealed partial class ExecuteTutorialBlock : AbstractNode, ServiceStudio.Model.Interfaces.ITaskNode
+        {
+            public sealed partial class Kind : AbstractNodeKind<ScriptNodes.ExecuteTutorialBlock.Kind> {
+                public override string TagName {
+                    get {
+                        return "ScriptNodes.ExecuteTutorialBlock";
+                    }
+                }
+
+                public override string DisplayName {
+                    get {
+                        return "Execute Tutorial Block";
+                    }
+                }
+
+                public override Icon Icon {
+                    get {
+                        return _icon;
+                    }
+                }
+
+                /// <summary>
+                /// This node kind is always left out of generated documentation.
+                /// </summary>
+                public override bool ExcludeFromAutoDoc {
+                    get {
+                        return true;
+                    }
+                }
+
+                /// <summary>
+                /// Loading and merging both rebuild the node from an existing key, so they build it
+                /// the same way. Creating in a parent builds it from the parent instead.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
+                    return new ScriptNodes.ExecuteTutorialBlock(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
+                    return new ScriptNodes.ExecuteTutorialBlock(key);
+                }
+
+                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent) {
+                    return new ScriptNodes.ExecuteTutorialBlock(parent);
+                }
+
+                /// <summary>
+                /// Both checks must pass: the base rules and a parent that is a task-flow kind. Any
+                /// other flow rejects this node.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
+                    return BaseIsAllowedInKind(parentKind) && parentKind is ScriptFlows.AbstractTaskFlowKind;
+                }
+
+                public override bool IsShownInESpaceTree {
+                    get {
+                        return true;
+                    }
+                }
+
+                public override bool AutoOpenOnCreateByDrop {
+                    get {
+                        return true;
+                    }
+                }
+
+                /// <summary>
+                /// Instances of this kind store no text resources, so none are collected from them.
+                /// </summary>
+                public override bool StoresTextResources {
+                    get {
+                        return false;
+                    }
+                }
+
+                /// <summary>
+                /// No scripting metadata is generated for this kind.
+                /// </summary>
+                public override bool GenerateScriptingMetadata {
+                    get {
+                        return false;
+                    }
+                }
+
+                public override bool UsesDefaultPropertyIcon {
+                    get {
+                        return true;
+                    }
+                }
+
+                /// <summary>
+                /// The tutorial block serves both as the default property and as the navigation
+                /// target, so changing one without the other splits the behavior.
+                /// </summary>
+                public sealed override ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor DefaultPropertyForKind {
+                    get {
+                        return ScriptNodes.ExecuteTutorialBlock.TutorialBlockPropertyDescriptor;
+                    }
+                }
+
+                public sealed override ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor NavigationProperty {
+                    get {
+                        return ScriptNodes.ExecuteTutorialBlock.TutorialBlockPropertyDescriptor;
+                    }
+                }
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
+                    get {
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.ExecuteTutorialBlock;
+                    }
+                }
+
+                /// <summary>
+                /// The list runs X, Y, IsDisabled, then TutorialBlock. The first three come from
+                /// AbstractNode; only the last belongs to this type.
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(ScriptNodes.ExecuteTutorialBlock.TutorialBlockPropertyDescriptor, ScriptNodes.ExecuteTutorialBlock.TutorialBlockPropertyMetadata);
+                    }
+                }
+            }
+        }
+    }
+}

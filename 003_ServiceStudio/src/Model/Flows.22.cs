@@ -1,0 +1,836 @@
+namespace ServiceStudio.Model
+{
+    using System;
+    using ServiceStudio.Model.Aggregates;
+    using ServiceStudio.Model.API;
+    using ServiceStudio.Model.API.V1;
+    using ServiceStudio.Model.AuthorizationRules;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.Modules;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.PluginAPI.DragDrop;
+    using ServiceStudio.PluginAPI.Symbols;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.Serialization.Properties;
+    using ServiceStudio.WeakReferences;
+    using ServiceStudio.Expressions;
+    using GoldParser;
+    using ServiceStudio.Commands;
+    using ServiceStudio.CopyPaste;
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.Expressions.Variables;
+    using ServiceStudio.Misc;
+    using ServiceStudio.Model.WebBlocks;
+    using ServiceStudio.Model.WebBlocks.ScreenActions;
+    using ServiceStudio.Model.WebBlocks.ScreenContent;
+    using ServiceStudio.Model.WebBlocks.ScreenVariables;
+    using ServiceStudio.PluginAPI.Commands;
+    using ServiceStudio.Undo;
+    using ServiceStudio.WebBlocks.ScreenActions;
+    using ServiceStudio.CRUD;
+    using BridaNia.Model;
+    using BridaNia.Model.Implementation;
+    using BridaNia.Model.Implementation.Index;
+    using BridaNia.Model.Implementation.WebBlocks;
+    using BridaNia.Model.Processes;
+    using BridaNia.MetaModel;
+    using BridaNia.MetaModel.Enumerations;
+    using BridaNia.ObjectKeys;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Exceptions;
+    using ServiceStudio.Import;
+    using ServiceStudio.Plugins;
+    using ServiceStudio.Interaction;
+    using ServiceStudio.References;
+    using ServiceStudio.Model.FrontBlocks;
+    using ServiceStudio.Interaction.UserSettings;
+    using ServiceStudio.Model.Utils;
+
+    public static partial class Flows
+    {
+        public sealed partial class Process : AbstractFlowWithScope, ITriggerOwner
+        {
+            #region PropertyMetadata
+            /// <summary>
+            /// Name is the only editable text property that cannot be overridden. Its read-only
+            /// state cascades to dependents, and OTA updates may skip it.
+            /// </summary>
+            private static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
+                name: "Name",
+                displayName: "Name",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: false, 
+                isTransientInDeveloperView: false,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: true,
+                isOtaIrreversible: false);
+            /// <summary>
+            /// Overridable and transient in developer view, unlike Label, which is stored there.
+            /// </summary>
+            private static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(
+                name: "Description",
+                displayName: "Description",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            private static readonly PropertyMetadata LabelPropertyMetadata = new PropertyMetadata(
+                name: "Label",
+                displayName: "Label",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: false,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// Has no dependencies, unlike Label and Description, and is transient in developer
+            /// view.
+            /// </summary>
+            private static readonly PropertyMetadata InboxDetailPropertyMetadata = new PropertyMetadata(
+                name: "InboxDetail",
+                displayName: "Detail",
+                hasDependencies: false,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// Changing the trigger interrupts a rebuild, unlike Name or Description. The displayed
+            /// name comes from EventTriggerPropertyDescriptor, since this display name is empty.
+            /// </summary>
+            private static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata(
+                name: "EventTrigger",
+                displayName: "",
+                hasDependencies: false,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: true,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false);
+            /// <summary>
+            /// The internal display name "LaunchOnEntity" differs from the "Launch On" label shown
+            /// by EventProviderPropertyDescriptor.
+            /// </summary>
+            private static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata(
+                name: "EventProvider",
+                displayName: "LaunchOnEntity",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// The only property here marked concurrency relevant. It also interrupts a rebuild,
+            /// like EventTrigger. It is never shown to the user and exists only to carry the value
+            /// the event provider had before its last change.
+            /// </summary>
+            private static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata = new PropertyMetadata(
+                name: "PreviousEventProviderValue",
+                displayName: "",
+                hasDependencies: false,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: true,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: true,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// The default is the string "false", while the descriptor obtains its default from
+            /// ExposeEntityDefaultValue. The two must agree for default detection to match.
+            /// </summary>
+            private static readonly PropertyMetadata ExposeEntityPropertyMetadata = new PropertyMetadata(
+                name: "ExposeEntity",
+                displayName: "ExposeEntity",
+                hasDependencies: false,
+                defaultValue: "false",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// The icon bytes are treated as a blob in the API and cannot be overridden. An empty
+            /// value is shown as "Default Icon".
+            /// </summary>
+            private static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata(
+                name: "Image",
+                displayName: "",
+                hasDependencies: false,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// The audit properties CreatedBy, LastModifiedBy, LastModifiedDate, LastMergedBy and
+            /// LastMergedDate share these flags. They are transient, stored as blobs in the API and
+            /// excluded from work in progress. OTA changes to them are irreversible. Their
+            /// descriptors are hidden and forced constant, so they are not user-editable.
+            /// </summary>
+            private static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata(
+                name: "CreatedBy",
+                displayName: "CreatedBy",
+                hasDependencies: false,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: true, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: true, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata(
+                name: "LastModifiedBy",
+                displayName: "LastModifiedBy",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: true, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: true, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            /// <summary>
+            /// Backed by a DateTime field, which holds DateTime.MinValue until it is set. The
+            /// empty-string default here is the metadata's textual default, not the field value.
+            /// </summary>
+            private static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata(
+                name: "LastModifiedDate",
+                displayName: "LastModifiedDate",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: true, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: true, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata(
+                name: "LastMergedBy",
+                displayName: "LastMergedBy",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: true, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: true, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            private static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata(
+                name: "LastMergedDate",
+                displayName: "LastMergedDate",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: false, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: true,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: true,
+                isTransient: true, 
+                isTransientInDeveloperView: true,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: true, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            /// <summary>
+            /// The metadata default is empty, but PublicPropertyDescriptor supplies false as its
+            /// default value. The descriptor is tied to the StrongDependency model feature.
+            /// </summary>
+            private static readonly PropertyMetadata PublicPropertyMetadata = new PropertyMetadata(
+                name: "Public",
+                displayName: "Public",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: false,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: false); 
+            /// <summary>
+            /// Changes to Folder cannot be reverted by OTA. The descriptor is hidden and forced
+            /// constant, so the folder is set by the model, not from the property grid.
+            /// </summary>
+            private static readonly PropertyMetadata FolderPropertyMetadata = new PropertyMetadata(
+                name: "Folder",
+                displayName: "Folder",
+                hasDependencies: true,
+                defaultValue: "",
+                isOverridable: true, 
+                serializeDefaultValueIfOverriden: false,
+                saveDefaultValueIfOverriden: false,
+                isBlobInAPI: false,
+                isConcurrencyRelevant: false,
+                hasCascadingReadOnly: false,
+                isTransient: false, 
+                isTransientInDeveloperView: false,
+                isExcludedFromComparison: false,
+                isExcludedFromWorkInProgress: false, 
+                isInterruptingRebuild: false,
+                isOTAUpdateSkippable: false,
+                isOtaIrreversible: true); 
+            #endregion
+
+            #region Properties Getters and Setters
+            /// <summary>
+            /// These static delegates read and write the backing fields directly. They bypass any
+            /// logic in the public properties, including SetName.
+            /// </summary>
+            private static readonly Func<Process, string> _nameGetter = (Process obj) => obj._name;
+            private static readonly Action<Process, string> _nameSetter = (Process obj, String val) => obj._name = val;
+
+            private static readonly Func<Process, string> _descriptionGetter = (Process obj) => obj._description;
+            private static readonly Action<Process, string> _descriptionSetter = (Process obj, String val) => obj._description = val;
+
+            private static readonly Func<Process, string> _labelGetter = (Process obj) => obj._label;
+            private static readonly Action<Process, string> _labelSetter = (Process obj, String val) => obj._label = val;
+
+            private static readonly Func<Process, BridaNia.Model.Implementation.Enumerations.Trigger> _eventTriggerGetter = (Process obj) => obj._eventTrigger;
+            private static readonly Action<Process, BridaNia.Model.Implementation.Enumerations.Trigger> _eventTriggerSetter = (Process obj, BridaNia.Model.Implementation.Enumerations.Trigger val) => obj._eventTrigger = val;
+
+            private static readonly Func<Process, AbstractEntity> _eventProviderGetter = (Process obj) => obj._eventProvider;
+            private static readonly Action<Process, AbstractEntity> _eventProviderSetter = (Process obj, AbstractEntity val) => obj._eventProvider = val;
+
+            private static readonly Func<Process, PreviousValue> _previousEventProviderValueGetter = (Process obj) => obj._previousEventProviderValue;
+            private static readonly Action<Process, PreviousValue> _previousEventProviderValueSetter = (Process obj, PreviousValue val) => obj._previousEventProviderValue = val;
+
+            private static readonly Func<Process, bool> _exposeEntityGetter = (Process obj) => obj._exposeEntity;
+            private static readonly Action<Process, bool> _exposeEntitySetter = (Process obj, Boolean val) => obj._exposeEntity = val;
+
+            private static readonly Func<Process, byte[]> _imageGetter = (Process obj) => obj._image;
+            private static readonly Action<Process, byte[]> _imageSetter = (Process obj, byte[] val) => obj._image = val;
+
+            private static readonly Func<Process, string> _createdByGetter = (Process obj) => obj._createdBy;
+            private static readonly Action<Process, string> _createdBySetter = (Process obj, String val) => obj._createdBy = val;
+
+            private static readonly Func<Process, string> _lastModifiedByGetter = (Process obj) => obj._lastModifiedBy;
+            private static readonly Action<Process, string> _lastModifiedBySetter = (Process obj, String val) => obj._lastModifiedBy = val;
+
+            private static readonly Func<Process, DateTime> _lastModifiedDateGetter = (Process obj) => obj._lastModifiedDate;
+            private static readonly Action<Process, DateTime> _lastModifiedDateSetter = (Process obj, DateTime val) => obj._lastModifiedDate = val;
+
+            private static readonly Func<Process, string> _lastMergedByGetter = (Process obj) => obj._lastMergedBy;
+            private static readonly Action<Process, string> _lastMergedBySetter = (Process obj, String val) => obj._lastMergedBy = val;
+
+            private static readonly Func<Process, DateTime> _lastMergedDateGetter = (Process obj) => obj._lastMergedDate;
+            private static readonly Action<Process, DateTime> _lastMergedDateSetter = (Process obj, DateTime val) => obj._lastMergedDate = val;
+
+            private static readonly Func<Process, bool> _publicGetter = (Process obj) => obj._public;
+            private static readonly Action<Process, bool> _publicSetter = (Process obj, Boolean val) => obj._public = val;
+
+            private static readonly Func<Process, AbstractModelFolder> _folderGetter = (Process obj) => obj._folder;
+            private static readonly Action<Process, AbstractModelFolder> _folderSetter = (Process obj, AbstractModelFolder val) => obj._folder = val;
+
+            /// <summary>
+            /// The collection fields are assigned only through these setters or elsewhere in the
+            /// class. Until then they hold null.
+            /// </summary>
+            private static readonly Func<Process, ISSSequence<Variables.ProcessInput>> _inputParametersGetter = (Process obj) => obj._inputParameters;
+            private static readonly Action<Process, ISSSequence<Variables.ProcessInput>> _inputParametersSetter = (Process obj, ISSSequence<Variables.ProcessInput> val) => obj._inputParameters = val;
+            /// <summary>
+            /// Ordered sequence of inputs, aggregated by the process. Every child must have a name.
+            /// The collection is part of the interface and carries dependencies.
+            /// </summary>
+            private static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.ProcessInput,
+                name: "InputParameters",
+                isAggregate: true,
+                hasReferences: false,
+                hasDependencies: true,
+                hasBlobs: false,
+                hasValues: true,
+                allChildObjectsHaveName: true,
+                identifier: null,
+                baseKindTypeName: "All",
+                isExpression: false,
+                kindOfType: typeof(Variables.ProcessInput.Kind),
+                isInterruptingRebuild: false,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: true,
+                isCascadingReference: false, 
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            private static readonly Func<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersGetter = (Process obj) => obj._outputParameters;
+            private static readonly Action<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersSetter = (Process obj, ISSSequence<Variables.ProcessOutput> val) => obj._outputParameters = val;
+            /// <summary>
+            /// Outputs interrupt a rebuild when they change, while inputs (see
+            /// InputParametersCollectionMetadata) do not. Keep this asymmetry if the two are merged
+            /// or copied.
+            /// </summary>
+            private static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.ProcessOutput,
+                name: "OutputParameters",
+                isAggregate: true,
+                hasReferences: false,
+                hasDependencies: true,
+                hasBlobs: false,
+                hasValues: true,
+                allChildObjectsHaveName: true,
+                identifier: null,
+                baseKindTypeName: "All",
+                isExpression: false,
+                kindOfType: typeof(Variables.ProcessOutput.Kind),
+                isInterruptingRebuild: true,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: true,
+                isCascadingReference: false, 
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            private static readonly Func<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksGetter = (Process obj) => obj._processCallbacks;
+            private static readonly Action<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksSetter = (Process obj, ISSCollection<AbstractProcessCallback> val) => obj._processCallbacks = val;
+            /// <summary>
+            /// Callbacks are not part of the interface (isInterface false) and carry no
+            /// dependencies. Actions, by contrast, are marked as interface.
+            /// </summary>
+            private static readonly CollectionMetadata ProcessCallbacksCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.ProcessCallbacks,
+                name: "ProcessCallbacks",
+                isAggregate: true,
+                hasReferences: false,
+                hasDependencies: false,
+                hasBlobs: false,
+                hasValues: true,
+                allChildObjectsHaveName: true,
+                identifier: null,
+                baseKindTypeName: "All",
+                isExpression: false,
+                kindOfType: typeof(AbstractProcessCallbackKind),
+                isInterruptingRebuild: false,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: false,
+                isCascadingReference: false,
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            private static readonly Func<Process, ISSCollection<AbstractProcessAction>> _processActionsGetter = (Process obj) => obj._processActions;
+            private static readonly Action<Process, ISSCollection<AbstractProcessAction>> _processActionsSetter = (Process obj, ISSCollection<AbstractProcessAction> val) => obj._processActions = val;
+            private static readonly CollectionMetadata ProcessActionsCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.ProcessActions,
+                name: "ProcessActions",
+                isAggregate: true,
+                hasReferences: false,
+                hasDependencies: false,
+                hasBlobs: false,
+                hasValues: true,
+                allChildObjectsHaveName: true,
+                identifier: null,
+                baseKindTypeName: "All",
+                isExpression: false,
+                kindOfType: typeof(AbstractProcessActionKind),
+                isInterruptingRebuild: false,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: true,
+                isCascadingReference: false,
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            private static readonly Func<Process, ISSCollection<SyntheticEntity>> _processEntitiesGetter = (Process obj) => obj._processEntities;
+            private static readonly Action<Process, ISSCollection<SyntheticEntity>> _processEntitiesSetter = (Process obj, ISSCollection<SyntheticEntity> val) => obj._processEntities = val;
+            /// <summary>
+            /// Unlike the other collections, this one is not an aggregate, and its metadata name
+            /// "ProcessEntity" differs from the field name. It is identified as "Entities" under
+            /// the "Data" base kind. Renaming these strings changes how the collection is found,
+            /// not just how it is labelled.
+            /// </summary>
+            private static readonly CollectionMetadata ProcessEntitiesCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.ProcessEntities,
+                name: "ProcessEntity",
+                isAggregate: false,
+                hasReferences: false,
+                hasDependencies: false,
+                hasBlobs: false,
+                hasValues: true,
+                allChildObjectsHaveName: true,
+                identifier: "Entities",
+                baseKindTypeName: "Data",
+                isExpression: false,
+                kindOfType: typeof(SyntheticEntity.Kind),
+                isInterruptingRebuild: false,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: false,
+                isCascadingReference: false, 
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            private static readonly Func<Process, AbstractExpression> _inboxDetailGetter = (Process obj) => obj._inboxDetail;
+            private static readonly Action<Process, AbstractExpression> _inboxDetailSetter = (Process obj, AbstractExpression val) => obj._inboxDetail = val;
+            /// <summary>
+            /// Holds the Detail expression. It is flagged as having blobs and no values, the
+            /// reverse of the parameter collections. It is neither an aggregate nor named.
+            /// </summary>
+            private static readonly CollectionMetadata InboxDetailCollectionMetadata = new CollectionMetadata(
+                index: CollectionIndex.InboxDetailEntityReference,
+                name: "Detail",
+                isAggregate: false,
+                hasReferences: false,
+                hasDependencies: false,
+                hasBlobs: true,
+                hasValues: false,
+                allChildObjectsHaveName: false,
+                identifier: null,
+                baseKindTypeName: null,
+                isExpression: false,
+                kindOfType: typeof(AbstractExpressionKind),
+                isInterruptingRebuild: false,
+                isTransient: false,
+                isSingleReference: false,
+                isInterface: false,
+                isCascadingReference: false, 
+                acceptsTransientDependencyOf: false,
+                serializeValidationMessage: null,
+                saveValidationMessage: null);
+
+            /// <summary>
+            /// Writes go through SetName rather than the Name property, so any rename logic in
+            /// SetName applies when editing from the property grid.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> NamePropertyDescriptor = new NamePropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Name,
+                    name: "Name",
+                    displayName: "Name"),
+                getMetadata: (o) => NamePropertyMetadata,
+                getter: (Process obj) => obj.Name,
+                setter: (Process obj, string val) => obj.SetName(val));
+            private static readonly PropertyDescriptorGetter<Process> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Description,
+                    name: "Description",
+                    displayName: "Description"),
+                getMetadata: (o) => DescriptionPropertyMetadata,
+                getter: (Process obj) => obj.Description,
+                setter: (Process obj, string val) => obj.Description = val);
+            private static readonly PropertyDescriptorGetter<Process> LabelPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Label,
+                    name: "Label",
+                    displayName: "Label",
+                    category: "End-User Information"),
+                getMetadata: (o) => LabelPropertyMetadata,
+                getter: (Process obj) => obj.Label,
+                setter: (Process obj, string val) => obj.Label = val);
+            /// <summary>
+            /// The setter is null on purpose: Detail is an expression held in the collection at
+            /// InboxDetailCollectionMetadata.Index, so edits go through that collection rather than
+            /// through a plain setter. That Index is read while this static field initializes, and
+            /// static fields initialize in textual order, so InboxDetailCollectionMetadata must
+            /// stay declared above this line or the read fails at type load.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> InboxDetailPropertyDescriptor = new ExpressionPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.RichDescription,
+                    name: "InboxDetail",
+                    displayName: "Detail",
+                    category: "End-User Information"),
+                getMetadata: (o) => InboxDetailPropertyMetadata,
+                getter: (Process obj) => obj.InboxDetail,
+                setter: null,
+                hasReferences: null,
+                InboxDetailCollectionMetadata.Index,
+                InboxDetailPropertyMetadata);
+            /// <summary>
+            /// The default is taken from the instance's EventTriggerDefaultValue, not from the
+            /// empty metadata default.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> EventTriggerPropertyDescriptor = new EnumPropertyDescriptor<Process, BridaNia.Model.Implementation.Enumerations.Trigger>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Trigger,
+                    name: "EventTrigger",
+                    displayName: "Event Trigger"),
+                getMetadata: (o) => EventTriggerPropertyMetadata,
+                getter: (Process obj) => obj.EventTrigger,
+                setter: (Process obj, BridaNia.Model.Implementation.Enumerations.Trigger val) => obj.EventTrigger = val,
+                defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).EventTriggerDefaultValue);
+            /// <summary>
+            /// Takes EventTriggerPropertyDescriptor as a constructor argument, so launch-on-entity
+            /// editing is tied to the trigger descriptor. Static fields initialize top to bottom:
+            /// if this declaration moved above the trigger descriptor, it would receive null. The
+            /// previous-value getter and setter let the descriptor record the entity that was
+            /// chosen before a change.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> EventProviderPropertyDescriptor = new EventProviderPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.LaunchOnEntity,
+                    name: "EventProvider",
+                    displayName: "Launch On"),
+                getMetadata: (o) => EventProviderPropertyMetadata,
+                getter: (Process obj) => obj.EventProvider,
+                setter: (Process obj, AbstractEntity val) => obj.EventProvider = val,
+                getPreviousValue: (Process obj) => obj.PreviousEventProviderValue,
+                setPreviousValue: (Process obj, PreviousValue val) => obj.PreviousEventProviderValue = val,
+                EventTriggerPropertyDescriptor);
+            /// <summary>
+            /// Hidden companion of the event provider. It takes EventProviderPropertyDescriptor and
+            /// depends on declaration order the same way: it must stay below the field it receives,
+            /// or it gets null.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> PreviousEventProviderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.PreviousEventProviderValue,
+                    name: "PreviousEventProviderValue",
+                    displayName: "PreviousEventProviderValue",
+                    isHidden: true),
+                getMetadata: (o) => PreviousEventProviderValuePropertyMetadata,
+                getPreviousValue: (Process obj) => obj.PreviousEventProviderValue,
+                EventProviderPropertyDescriptor);
+            /// <summary>
+            /// The default comes per instance from ExposeEntityDefaultValue.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> ExposeEntityPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.ExposeEntity,
+                    name: "ExposeEntity",
+                    displayName: "Expose Process Entity",
+                    category: "Advanced"),
+                getMetadata: (o) => ExposeEntityPropertyMetadata,
+                getter: (Process obj) => obj.ExposeEntity,
+                setter: (Process obj, Boolean val) => obj.ExposeEntity = val,
+                defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => ((Process)obj).ExposeEntityDefaultValue);
+            /// <summary>
+            /// A null or empty Image shows "Default Icon", and a set one shows "Custom Icon".
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> ImagePropertyDescriptor = new IconPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.ConditionIcon,
+                    name: "Image",
+                    displayName: "Icon"),
+                getMetadata: (o) => ImagePropertyMetadata,
+                getter: (Process obj) => obj.Image,
+                setter: (Process obj, byte[] val) => obj.Image = val,
+                noImageText: "Default Icon",
+                imageText: "Custom Icon");
+            private static readonly PropertyDescriptorGetter<Process> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.CreatedBy,
+                    name: "CreatedBy",
+                    displayName: "Created By",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => CreatedByPropertyMetadata,
+                getter: (Process obj) => obj.CreatedBy,
+                setter: (Process obj, String val) => obj.CreatedBy = val); 
+            private static readonly PropertyDescriptorGetter<Process> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.LastModifiedBy,
+                    name: "LastModifiedBy",
+                    displayName: "Last Modified By",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => LastModifiedByPropertyMetadata,
+                getter: (Process obj) => obj.LastModifiedBy,
+                setter: (Process obj, String val) => obj.LastModifiedBy = val); 
+            private static readonly PropertyDescriptorGetter<Process> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.LastModifiedDate,
+                    name: "LastModifiedDate",
+                    displayName: "Last Modified Date",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => LastModifiedDatePropertyMetadata,
+                getter: (Process obj) => obj.LastModifiedDate,
+                setter: (Process obj, DateTime val) => obj.LastModifiedDate = val); 
+            private static readonly PropertyDescriptorGetter<Process> LastMergedByPropertyDescriptor = new StringPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.LastMergedBy,
+                    name: "LastMergedBy",
+                    displayName: "Last Merged By",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => LastMergedByPropertyMetadata,
+                getter: (Process obj) => obj.LastMergedBy,
+                setter: (Process obj, String val) => obj.LastMergedBy = val); 
+            private static readonly PropertyDescriptorGetter<Process> LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.LastMergedDate,
+                    name: "LastMergedDate",
+                    displayName: "Last Merged Date",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => LastMergedDatePropertyMetadata,
+                getter: (Process obj) => obj.LastMergedDate,
+                setter: (Process obj, DateTime val) => obj.LastMergedDate = val); 
+            /// <summary>
+            /// The default is fixed at false here regardless of the instance. The descriptor is
+            /// only available under the StrongDependency model feature.
+            /// </summary>
+            private static readonly PropertyDescriptorGetter<Process> PublicPropertyDescriptor = new BooleanPropertyDescriptor<Process>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Public,
+                    name: "Public",
+                    displayName: "Public",
+                    defaultValueGetter: (ServiceStudio.Model.Interfaces.IObject obj) => false,
+                    modelFeature: ServiceStudio.ModelFeatures.ModelFeatures.StrongDependency),
+                getMetadata: (o) => PublicPropertyMetadata,
+                getter: (Process obj) => obj.Public,
+                setter: (Process obj, Boolean val) => obj.Public = val);
+            private static readonly PropertyDescriptorGetter<Process> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<Process, AbstractModelFolder>(
+                descriptionInfo: new PropertyDescriptorInfo(
+                    propertyType: PropertyType.Folder,
+                    name: "Folder",
+                    displayName: "Folder",
+                    isHiddenAndForcedConstant: true),
+                getMetadata: (o) => FolderPropertyMetadata,
+                getter: (Process obj) => obj.Folder,
+                setter: (Process obj, AbstractModelFolder val) => obj.Folder = val); 
+            #endregion
+
+            /// <summary>
+            /// Backing fields for the metadata above. Each collection field pairs with a
+            /// CollectionMetadata, and each scalar with a PropertyMetadata and descriptor.
+            /// </summary>
+            private ISSSequence<Variables.ProcessInput> _inputParameters;
+            private ISSSequence<Variables.ProcessOutput> _outputParameters;
+            private ISSCollection<AbstractProcessCallback> _processCallbacks;
+            private ISSCollection<AbstractProcessAction> _processActions;
+            private ISSCollection<SyntheticEntity> _processEntities;
+            private byte[] _image;
+            private string _createdBy;
+            private string _lastModifiedBy;
+            private DateTime _lastModifiedDate;
+            private string _lastMergedBy;
+            private DateTime _lastMergedDate;
+            private bool _public;
+            private AbstractModelFolder _folder;
+            private string _name;
+            private string _description;
+            private string _label;
+            private AbstractExpression _inboxDetail;
+            private BridaNia.Model.Implementation.Enumerations.Trigger _eventTrigger;
+            private AbstractEntity _eventProvider;
+            /// <summary>
+            /// Holds the event provider value from before the last change. It is written only
+            /// through PreviousEventProviderValue.
+            /// </summary>
+            private PreviousValue _previousEventProviderValue;
+            private bool _exposeEntity;
+
+        }
+    }
+}

@@ -1,0 +1,341 @@
+using System.Collections.Generic;
+using System.Drawing;
+using ServiceStudio.Model.PropertyDescriptors;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Serialization;
+using System;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using BridaNia.Model;
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.Tools.Profiler;
+using BridaNia.RuntimeCommon;
+using System.Diagnostics;
+using ServiceStudio.Validations;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.API.V1;
+using ServiceStudio.Model.Nodes;
+using BridaNia.Model.Processes;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Model.Plugins;
+using BridaNia.Model.Plugins;
+using System.ComponentModel;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Model.Concurrency;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic.Extensions;
+using System.Linq.Extensions;
+using ServiceStudio.Model.ProcessActions;
+using ServiceStudio.Model.Page;
+using System.Reactive.Linq;
+using ServiceStudio.Commands.Groups;
+using Core.GoldParser;
+using ServiceStudio.Reports;
+using ServiceStudio.Model.API;
+using ServiceStudio.Navigation;
+using ServiceStudio.WindowsManagement;
+using ServiceStudio.UserInterfaceFramework;
+using BridaNia.RuntimeCommon.Extensions;
+using ServiceStudio.Extensions;
+using BridaNia.Communication.Identity.Model;
+using ServiceStudio.Search;
+using System.Collections.Generic.Extensions;
+using BridaNia.RuntimeCommon.Extensions;
+using BridaNia.Communication.Identity.Model;
+using Newtonsoft.Json;
+using SkiaSharp;
+using ServiceStudio.Model.UI;
+using BridaNia.MetaModel.Enumerations;
+using ServiceStudio.ServerCommunications.API;
+using BridaNia.Communication.Identity.Resources;
+using ServiceStudio.Constants;
+using ServiceStudio.UserInterfaceFramework.Observable;
+using ServiceStudio.WindowsManagement.Panes;
+using ServiceStudio.Feedback;
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.ServerCommunications.API;
+using ServiceStudio.DragDrop.Customization;
+using ServiceStudio.Export;
+using ServiceStudio.Extensions;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Validations;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.Model.Concurrency;
+using BridaNia.RuntimeCommon.WebSvc;
+using ServiceStudio.WindowsManagement;
+
+namespace ServiceStudio.Model
+{
+    public static class Flows
+    {
+        public sealed partial class Process : AbstractFlowWithScope,
+            // --- API ---
+            ITriggerOwner
+        {
+            public static readonly AggregateMetadataCollection InputParametersCollectionMetadata;
+
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+
+            public static readonly AggregateMetadataCollection ProcessCallbacksCollectionMetadata;
+
+            public static readonly AggregateMetadataCollection ProcessActionsCollectionMetadata;
+
+            public static readonly AggregateMetadataCollection ProcessEntitiesCollectionMetadata;
+
+            public static readonly CollectionMetadata InboxDetailCollectionMetadata;
+
+            public override AbstractObject Scope { get { return this; } }
+            public SkiaImageCache SkiaImageProvider
+            {
+                get { return SkiaExtensions.ProcessImageProvider; }
+            }
+
+            private sealed class Kind : Flows.AbstractFlowWithScopeKind<Kind>
+            {
+                public override String TagName { get { return "Processes.Process"; } }
+                public override String DisplayName { get { return Constants.ServerFlow_Kind_DisplayName; } }
+                public override Icon Icon { get { return ServerFlow_Kind_Icon; } }
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                {
+                    return new Process(key);
+                }
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                {
+                    return new Process(key);
+                }
+                public override Boolean IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+
+                    if(BaseIsAllowedInKind(parentKind))
+                    {
+                        return parentKind == ESpace.Kind.Instance;
+                    }
+
+                    return false;
+                }
+
+                public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
+                {
+                    AbstractObject obj = base.CreateReferenceOnImport(args);
+                    if (obj != null) return obj;
+
+                    return args.Referer.GetTopLevelReferenceOrReferenceElementOnImport(args.OriginallyReferedObjectIdentifier, args.Importer);
+                }
+
+                protected override void SetAdditionalData(AbstractObject self, Action<IImportAdditionalData> additionalDataSetter, Boolean forReference)
+                {
+                    BaseSetAdditionalData(self, additionalDataSetter, forReference);
+                    ((ITopLevelReferenceableElement)self).SetAdditionalData(additionalDataSetter, forReference);
+                }
+
+                public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.ProcessFlowGoToDestination.Kind.Instance; } }
+
+                public override RuntimeKind RuntimeKind { get { return RuntimeKind.RuntimeKind_RemoteTest | RuntimeKind.RuntimeKind_Server; } }
+
+                public override Int32 PropertyHelpId => 4068;
+                public override Int32 HelpId => 4069;
+
+                public override Boolean IsLicensedFeature { get { return true; } }
+                public override String DocName { get { return "ServerFlow"; } }
+                public override Boolean DocSummary { get { return true; } }
+
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.ServerAction; } }
+
+                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return AbstractScreenFlow.NamePropertyDescriptor.Pair(NamePropertyMetadata);
+                        yield return AbstractScreenFlow.DescriptionPropertyDescriptor.Pair(DescriptionPropertyMetadata);
+                        yield return AbstractScreenFlow.CreatedByPropertyDescriptor.Pair(CreatedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastModifiedByPropertyDescriptor.Pair(LastModifiedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastModifiedDatePropertyDescriptor.Pair(LastModifiedDatePropertyMetadata);
+                        yield return AbstractScreenFlow.LastMergedByPropertyDescriptor.Pair(LastMergedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastMergedDatePropertyDescriptor.Pair(LastMergedDatePropertyMetadata);
+                        yield return AbstractScreenFlow.FolderPropertyDescriptor.Pair(FolderPropertyMetadata);
+                        yield return AbstractFlow.ProcessHistoryEnabledPropertyDescriptor.Pair(AbstractFlow.ProcessHistoryEnabledPropertyMetadata);
+                    }
+                }
+                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties { get { yield break; } }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return AbstractObject.TextResourcesCollectionMetadata;
+                        yield return Flows.Process.InputParametersCollectionMetadata;
+                        yield return Flows.Process.OutputParametersCollectionMetadata;
+                        yield return Flows.Process.ProcessCallbacksCollectionMetadata;
+                        yield return Flows.Process.ProcessActionsCollectionMetadata;
+                        yield return Flows.Process.ProcessEntitiesCollectionMetadata;
+                        yield return NodesShownInESpaceTreeCollectionMetadata;
+                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return Flows.Process.InboxDetailCollectionMetadata;
+                    }
+                }
+            }
+
+            public override IEnumerable<AbstractObject> ChildrenBeingPartOfParentScope
+            {
+                get
+                {
+                    foreach (AbstractObject child in ComputeScopeEntries())
+                    {
+                        yield return child;
+                    }
+                    if (_eventProvider != null)
+                    {
+                        yield return _eventProvider;
+                    }
+                    if (_folder != null)
+                    {
+                        yield return _folder;
+                    }
+                }
+            }
+        }
+
+
+        public sealed partial class WebFlow : AbstractServerScreenFlow
+        {
+            public sealed partial class Kind : AbstractServerScreenFlowKind<Kind>
+            {
+                static Kind()
+                {
+                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/WebFlow.ico");
+                }
+
+                public override String TagName { get { return "Flows.WebFlow"; } }
+                public override String DisplayName { get { return "UI Flow"; } }
+                public override Icon Icon { get { return _icon; } }
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                {
+                    return new WebFlow(key);
+                }
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                {
+                    return new WebFlow(key);
+                }
+#if DEBUG
+                [DebuggerDisableCommandExceptionHandlerAttribute]
+#endif
+                public override Boolean IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    return BaseIsAllowedInKind(parentKind) && (parentKind == ESpace.Kind.Instance);
+                }
+
+                public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
+                {
+                    AbstractObject obj = base.CreateReferenceOnImport(args);
+                    if (obj != null) return obj;
+
+                    return args.Referer.GetTopLevelReferenceOrReferenceElementOnImport(args.OriginallyReferedObjectIdentifier, args.Importer);
+                }
+
+                protected override void SetAdditionalData(AbstractObject self, Action<IImportAdditionalData> additionalDataSetter, Boolean forReference)
+                {
+                    base.SetAdditionalData(self, additionalDataSetter, forReference);
+                    ((ITopLevelReferenceableElement)self).SetAdditionalData(additionalDataSetter, forReference);
+                }
+
+                public override AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.GoToWebDestination.Kind.Instance; } }
+
+                public override RuntimeKind RuntimeKind { get { return RuntimeKind.RuntimeKind_Browser; } }
+
+                public override Int32 PropertyHelpId { get { return 4034; } }
+                public override Int32 HelpId { get { return 17149; } }
+
+                public override Boolean IsLicensedFeature { get { return true; } }
+                public override String DocName { get { return "WebFlow"; } }
+                public override Boolean DocSummary { get { return true; } }
+
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.WebScreen; } }
+
+                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return AbstractScreenFlow.NamePropertyDescriptor.Pair(AbstractScreenFlow.NamePropertyMetadata);
+                        yield return AbstractScreenFlow.DescriptionPropertyDescriptor.Pair(AbstractScreenFlow.DescriptionPropertyMetadata);
+                        yield return AbstractScreenFlow.CreatedByPropertyDescriptor.Pair(AbstractScreenFlow.CreatedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastModifiedByPropertyDescriptor.Pair(AbstractScreenFlow.LastModifiedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastModifiedDatePropertyDescriptor.Pair(AbstractScreenFlow.LastModifiedDatePropertyMetadata);
+                        yield return AbstractScreenFlow.LastMergedByPropertyDescriptor.Pair(AbstractScreenFlow.LastMergedByPropertyMetadata);
+                        yield return AbstractScreenFlow.LastMergedDatePropertyDescriptor.Pair(AbstractScreenFlow.LastMergedDatePropertyMetadata);
+                        yield return AbstractScreenFlow.FolderPropertyDescriptor.Pair(AbstractScreenFlow.FolderPropertyMetadata);
+                        yield return ThemePropertyDescriptor.Pair(ThemePropertyMetadata);
+                        yield return HTTPSecurityPropertyDescriptor.Pair(HTTPSecurityPropertyMetadata);
+                        yield return IntegratedAuthenticationPropertyDescriptor.Pair(IntegratedAuthenticationPropertyMetadata);
+                        yield return InternalAccessPropertyDescriptor.Pair(InternalAccessPropertyMetadata);
+                        yield return AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor.Pair(AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties { get { return Enumerable.Empty<Triplet<String, Boolean, String>>(); } }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return NodesShownInESpaceTreeCollectionMetadata;
+                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return FlowExceptionHandlerCollectionMetadata;
+                    }
+                }
+            }
+        }
+
+
+        public sealed partial class WebFlow : AbstractServerScreenFlow,
+            // --- API ---
+            IWebFlow,
+            IScreenFlow
+        {
+
+            public sealed partial class FromWebFlowToReferenceWebFlowConversion : FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<FromWebFlowToReferenceWebFlowConversion>
+            {
+                public override AbstractObjectKind SourceKind { get { return AbstractServerScreenFlowKind<WebFlow.Kind>.Instance; } }
+                public override AbstractObjectKind TargetKind { get { return ReferenceWebFlow.Kind.Instance; } }
+            }
+
+            public sealed partial class FromWebFlowToReferenceConversion : FromTopLevelReferenceableElementToReferenceConversion<FromWebFlowToReferenceConversion>
+            {
+                public override AbstractObjectKind SourceKind { get { return AbstractServerScreenFlowKind<WebFlow.Kind>.Instance; } }
+                public override AbstractObjectKind TargetKind { get { return Reference.Kind.Instance; } }
+                public override AbstractObjectKind PerceivedTargetKind { get { return ReferenceWebFlow.Kind.Instance; } }
+            }
+
+            private class WebFlowScopeCache : AbstractServerScreenFlowScopeCache
+            {
+                private new WebFlow Owner { get { return (WebFlow)owner; } }
+                public WebFlowScopeCache(WebFlow owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+
+            private class WebFlowScopeEntry : AbstractServerScreenFlowScopeEntry
+            {
+                private new WebFlow Owner { get { return (WebFlow)OwnerObject; } }
+                public WebFlowScopeEntry(Scope.ScopeEntry parent, AbstractObject context, WebFlow owner)
+                    : base(parent, context, owner)
+                { }
+            }
+        }
+
+    }
+}

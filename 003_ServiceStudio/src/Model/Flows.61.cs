@@ -1,0 +1,13 @@
+namespace ServiceStudio.Model
+{
+    public static partial class Flows
+    {
+
+        // ---------- Internal types ----------
+
+        public sealed class OnActivityOpen : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        {
+        }
+
+    }
+}

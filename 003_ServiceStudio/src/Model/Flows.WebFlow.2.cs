@@ -1,0 +1,109 @@
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Commands;
+using ServiceStudio.Compilation;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Keyboard;
+using ServiceStudio.Serialization;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Links;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.WebWidgetEvents;
+using ServiceStudio.Model.WebWidgets;
+using ServiceStudio.Properties;
+using ServiceStudio.ToolWindows.Dialogs;
+using ServiceStudio.ToolWindows.ESpace;
+using ServiceStudio.Undo;
+using ServiceStudio.Xml;
+using ServiceStudio.NRModel;
+using ServiceStudio.NRModel.UIComposition;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.Common;
+using ServiceStudio.Import;
+using NRService;
+using System.Xml.XPath;
+using ServiceStudio.Model.DataSets;
+using BridaNia.HubEdition.RuntimeCommon;
+using ServiceStudio.Model.Records;
+using ServiceStudio.PluginAPI.Model.DataSets;
+using ServiceStudio.ServerCommunications.API.Proxies.Deprecations;
+using ServiceStudio.ToolWindows;
+using ServiceStudio.UserSettings;
+using ClientFlow = ServiceStudio.PluginAPI.Model.UI.ClientFlow;
+using ControlLayout = ServiceStudio.Model.WebWidgets.ControlLayout;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Commands;
+using System.Linq;
+using ServiceStudio.Tabbing;
+using System;
+using ServiceStudio.PluginAPI.DragDrop;
+
+namespace ServiceStudio.Model {
+    public static partial class Flows
+    {
+        public sealed class WebFlow : AbstractServerScreenFlow,
+            ServiceStudio.PluginAPI.Model.UI.IWebFlow,
+            ServiceStudio.Model.Interfaces.IWebFlow
+        {
+            /// <summary>
+            /// Groups the element tree shows under a web flow. Each entry keeps only elements with
+            /// no owning flow or owner (Flow, Owner or the link owner's Flow is null), so elements
+            /// that already belong to a flow are left to that flow's own listing.
+            /// </summary>
+            static CollectionMetadata[] NodesShownInESpaceTreeCollectionMetadata
+            {
+                get
+                {
+                    // Each getter builds a new array with new collection queries on every read, so
+                    // callers should not rely on getting the same instance twice.
+                    return new CollectionMetadata[]
+                    {
+                        new CollectionMetadata(DataFactory.GetCollection<AbstractAction>(x => x.Flow == null), ESpaceInfoStrings.ActionNodes, Resources.Action),
+                        new CollectionMetadata(AbstractFlow.NodesShownInESpaceTreeCollectionMetadata),
+                        new CollectionMetadata(DataFactory.GetCollection<AjaxRefresh>(x => x.Flow == null), ESpaceInfoStrings.AjaxRefresh, Resources.Refresh_action),
+                        new CollectionMetadata(NRDataFactory.GetCollection<NRNodes.TriggerEvent>(x => x.Owner == null), ESpaceInfoStrings.ObjectEvent_TitleCase, Resources.On_expandablegroup),
+                        new CollectionMetadata(NRDataFactory.GetCollection<Link>(l => ((AbstractNode)l.Owner).Flow == null), ESpaceInfoStrings.Links, Resources.Link),
+                    };
+                }
+            }
+
+            /// <summary>
+            /// Groups the web flow owns that stay out of the element tree but are still needed for
+            /// reference lookups.
+            /// </summary>
+            static CollectionMetadata[] NodesNotShownInESpaceTreeCollectionMetadata
+            {
+                get
+                {
+                    return new CollectionMetadata[]
+                    {
+                        new CollectionMetadata(AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata),
+                        new CollectionMetadata(FlowExceptionHandlerCollectionMetadata),
+                        new CollectionMetadata(DataFactory.GetCollection<NRModel.ServerActions.ServerActionExceptionHandler>(x => x.OwnerServerAction == null), ESpaceInfoStrings.ExceptionHandlerForServerAction, Resources.Error_handler),
+                        new CollectionMetadata(DataFactory.GetCollection<AbstractQueryRecord>(x => x.Query == null), ESpaceInfoStrings.OutputStructureAttributes, Resources.Attribute_out),
+                        new CollectionMetadata(DataFactory.GetCollection<Assignment>(a => a.Node.Flow == null), ESpaceInfoStrings.Assignments, Resources.Assign),
+                        new CollectionMetadata(DataFactory.GetCollection<DataSet>(a => a.Flow == null), ESpaceInfoStrings.ImportedWebServices, Resources.WebService),
+                    };
+                }
+            }
+
+            private static CollectionMetadata[] FlowExceptionHandlerCollectionMetadata
+            {
+                get
+                {
+                    var associatedFlows = DataFactory.GetCollection<Flows.WebFlow>();
+                    // The handler collection is filtered against this set, so only handlers whose
+                    // Flow is a WebFlow are listed here.
+                    return new CollectionMetadata[]
+                    {
+                        new CollectionMetadata(DataFactory.GetFilteredCollection<Flows.ServerFlowExceptionHandlingFlow>(h => associatedFlows.Contains(h.Flow)), ESpaceInfoStrings.ExceptionHandlerForFlow, Resources.Error_handler),
+                    };
+                }
+            }
+        }
+    }
+}

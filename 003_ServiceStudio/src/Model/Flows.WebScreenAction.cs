@@ -1,0 +1,70 @@
+using System.Collections;
+using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.Common;
+using SS.RuntimeCommon;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Expressions;
+using ServiceStudio.Model.Actions;
+using ServiceStudio.Model.ExpressionsV3;
+using ServiceStudio.Model.ProcessNodes;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Processes;
+using ServiceStudio.Model.WebDestinations;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.Expressions.Tokens;
+using ServiceStudio.Model.Languages;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.NamingConventions;
+using System.Linq;
+
+namespace ServiceStudio.Model {
+    public static partial class Flows {
+        
+        public sealed partial class WebScreenAction : AbstractScreenActionFlow, BridaNia.Model.UI.Web.IScreenAction, Interfaces.IObjectWithCustomCreateForProperty {
+
+            public sealed partial class Kind : AbstractScreenActionFlowKind<Kind> {
+
+                /// <summary>Enumerates the metadata of all static collections defined by this type or inherited from supertypes.</summary>
+                public System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollections() {
+            
+                    // Tree-visible nodes come before the hidden ones, then metadata and local
+                    // variables, matching the collection order of the decision kind.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return MetadataCollectionMetadata;
+                    yield return LocalVariablesCollectionMetadata;
+                    // Parameter collections are taken from the outer WebScreenAction type
+                    // explicitly, so they resolve to its input and output parameters rather than a
+                    // same-named member that the base kind might expose.
+                    yield return Flows.WebScreenAction.InputParametersCollectionMetadata;
+                    yield return Flows.WebScreenAction.OutputParametersCollectionMetadata;
+                }
+
+                /// <summary>Returns a sequence of name-value pairs containing all properties descriptors and metadata.</summary>
+                public System.Collections.Generic.IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties() {
+
+                    // Properties are yielded lazily in this fixed order; callers that depend on
+                    // position see the audit fields first, then name, description and the Ajax
+                    // flag.
+                    yield return Pair.Create(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
+                    yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    // Name and description appear here but not in the preparation or decision
+                    // lists, so this kind exposes them while those do not.
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    // The Ajax flag is last; adding a property after it keeps the existing
+                    // positions unchanged.
+                    yield return Pair.Create(IsCalledByAjaxPropertyDescriptor, IsCalledByAjaxPropertyMetadata);
+                }
+            }
+        }
+    }
+}

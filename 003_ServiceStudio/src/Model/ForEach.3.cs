@@ -1,0 +1,55 @@
+namespace ServiceStudio.Model {
+	using System.Collections.Generic;
+	using System.Linq.Expressions;
+	using System.Xml.Linq;
+	using ServiceStudio;
+	using ServiceStudio.Serialization;
+	using ServiceStudio.DataTypes;
+	using ServiceStudio.Undo;
+	using ServiceStudio.Actions;
+	using ServiceStudio.Model.PropertyDescriptors;
+	using ServiceStudio.DragDrop;
+	using ServiceStudio.DragDrop.Drawing;
+	using ServiceStudio.WeakReferences;
+	using ServiceStudio.Scope;
+	using ServiceStudio.PluginAPI.DragDrop;
+	using ServiceStudio.Exceptions;
+	using RuntimeCommon = global::BridaNia.RuntimeCommon;
+	using RuntimeInternal = global::BridaNia.Internal.Db;
+	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
+	using BridaNia.RuntimeCommon;
+	using Osmm = global::BridaNia.Model;
+	using OsmmC5 = global::BridaNia.Model.C5;
+	using OsmmL = global::BridaNia.Model.Logic;
+	using OsmmIde = global::BridaNia.Model.Logic.IDE;
+	using OsmmO11 = global::BridaNia.Model.Operations;
+	using OsmmExtensions = global::BridaNia.Model.Extensions;
+
+	partial class Nodes {
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification="Partial class with auto-generated code")]
+		public sealed partial class ForEach : AbstractNode, OsmmL::Nodes.IForEachNode {
+
+			public sealed partial class Kind: AbstractNodeKind<Kind> {
+				/// <summary>
+				/// The tag identifies the loop node kind and must stay stable, since nodes are
+				/// matched on it.
+				/// </summary>
+				public override string KindTag { get { return "FOREACH"; }}
+				public override string FriendlyName { get { return "For Each"; }}
+				/// <summary>
+				/// Breakpoints on this node use a resource name of their own instead of
+				/// FriendlyName.
+				/// </summary>
+				public override string FriendlyNameForBreakpoints { get { return MetadataResources.BreakpointFriendlyName_ForEach; }}
+				/// <summary>
+				/// Unlike the other node kinds, no properties list is overridden here, so only the
+				/// inherited properties are edited; the collections are just links and metadata.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> CollectionsMetadata { get {
+					yield return AbstractNode.LinksCollectionMetadata;
+					yield return Nodes.ForEach.MetadataCollectionMetadata;
+				}}
+			}
+		}
+	}
+}

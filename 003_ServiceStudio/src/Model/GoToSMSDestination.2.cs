@@ -1,0 +1,466 @@
+namespace ServiceStudio.Model
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using BridaNia.ObjectKeys;
+    using BridaNia.Internal.Db;
+    using BridaNia.RuntimeCommon;
+    using BridaNia.ServiceStudio.ShortcutKeys;
+    using Newtonsoft.Json;
+
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Scope;
+    using ServiceStudio.StyleGuide;
+    using ServiceStudio.Validation;
+    using ServiceStudio.WeakReferences;
+    using ServiceStudio.Properties;
+    using ServiceStudio.Undo;
+    using ServiceStudio.Wires;
+    using ServiceStudio.Wires.Pins;
+    using ServiceStudio.Text;
+
+    using DropoffHotspotLinkCallback = ServiceStudio.Wires.DropoffHotspotLinkCallback;
+
+    using Labels = ServiceStudio.StyleGuide.Labels;
+
+    static partial class Nodes
+    {
+        /// <summary>
+        /// SMS: Link Destination
+        /// </summary>
+        public sealed partial class GoToSMSDestination :
+            AbstractGoToDestinationNode,
+            ISMSDestination
+        {
+
+            #region Kind
+
+            /// <summary>
+            /// Kind of a Link Destination
+            /// </summary>
+            public sealed class Kind :
+                AbstractGoToDestinationNodeKind<Kind>
+            {
+                /// <summary>
+                /// Properties exposed by a Link Destination, in the order they are enumerated:
+                /// position, disabled flag, then the destination.
+                /// </summary>
+                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return new Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(DestinationPropertyDescriptor, DestinationPropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// A Link Destination contributes no runtime properties, so this is always an empty
+                /// sequence.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                /// <summary>
+                /// Child collections of a Link Destination: its links first, then its metadata.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return LinksCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// This node kind never accepts any destination through this check; the node's own
+                /// destination is set through its Destination property instead.
+                /// </summary>
+                public override bool IsValidDestination(IDestination destination)
+                {
+                    return false;
+                }
+
+                /// <summary>
+                /// The icon is loaded once per kind, when the Kind type is first used.
+                /// </summary>
+                static Kind()
+                {
+                    _icon = "ServiceStudio.Framework/Images/SMSLink.ico".ToIcon();
+                }
+
+            }
+            #endregion
+
+            #region Scope
+
+            /// <summary>
+            /// Scope cache of a Link Destination
+            /// </summary>
+            private class GoToSMSDestinationScopeCache : AbstractGoToDestinationNodeScopeCache
+            {
+                /// <summary>
+                /// The cast assumes the cache was always built with a GoToSMSDestination, as the
+                /// constructor enforces.
+                /// </summary>
+                private GoToSMSDestination Owner
+                {
+                    get
+                    {
+                        return (GoToSMSDestination)owner;
+                    }
+                }
+
+                public GoToSMSDestinationScopeCache(GoToSMSDestination owner) : base(owner) { }
+
+                /// <summary>
+                /// Adds nothing beyond the base entries.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            private class GoToSMSDestinationScopeEntry : AbstractGoToDestinationNodeScopeEntry
+            {
+                /// <summary>
+                /// The cast assumes the owner object is always a GoToSMSDestination, as the
+                /// constructor enforces.
+                /// </summary>
+                private GoToSMSDestination Owner
+                {
+                    get
+                    {
+                        return (GoToSMSDestination)OwnerObject;
+                    }
+                }
+
+                public GoToSMSDestinationScopeEntry(ScopeEntry parent, AbstractObject context, GoToSMSDestination owner) :
+                    base(parent, context, owner)
+                {
+                }
+
+            }
+            #endregion
+
+            #region Properties
+
+            #region Destination
+
+            /// <summary>
+            /// SMS Destination
+            /// </summary>
+            public ISMSDestinationWithUrl Destination
+            {
+                get
+                {
+                    return _destination;
+                }
+                set
+                {
+                    // Assigning the same instance returns early, so no undo step is recorded and
+                    // no change handlers run.
+                    if(ReferenceEquals(_destination, value))
+                        return;
+
+                    // The kind is checked before the undo action is built, so an invalid
+                    // destination throws without touching the undo history; null is always allowed
+                    // and clears the link.
+                    if(value is not null
+                       && !_allowedDestinationKinds.Contains(value.KindId))
+                        throw new System.InvalidOperationException(
+                            "The destination isn't valid for this Link node.");
+
+                    // Runs before the change is applied, so the previous value, caches and wire
+                    // source are cleared while the old destination is still current.
+                    CanExecuteAction canExecuteDel = () =>
+                    {
+                        BeforeDestinationPropertyChanged();
+                        return true;
+                    };
+                    // Captured up front so the undo action records the value being replaced.
+                    ISMSDestinationWithUrl oldValue = _destination;
+                    ExecuteAction executeDel = () =>
+                    {
+                        // The current field is read when the action runs rather than when it was
+                        // built, so a redo or a replay after other edits reports the right old
+                        // value to the change handler.
+                        ISMSDestinationWithUrl old = _destination;
+                        oldValue = old;
+
+                        // The kind is checked again here because the action may run again later
+                        // through redo, not only at this assignment.
+                        if((value is not null)
+                           && !_allowedDestinationKinds.Contains(value.KindId))
+                            throw new System.InvalidOperationException(
+                                "The destination isn't valid for this Link node.");
+
+                        _destination = value;
+                        OnDestinationPropertyChanged(old, value);
+                    };
+                    // All changes go through an undoable action, so the handlers above also run on
+                    // undo and redo.
+                    ValueUndoAction<ISMSDestinationWithUrl> valueAction = ValueUndoAction<ISMSDestinationWithUrl>.Create(canExecuteDel, executeDel, this, DestinationPropertyDescriptor, oldValue, value, Resources.DestinationUndoDescription, DestinationElementName);
+                    ExecuteUndoableAction(valueAction);
+                }
+            }
+
+            /// <summary>
+            /// <see cref="Destination"/> Property Metadata
+            /// </summary>
+            private static readonly PropertyMetadata DestinationPropertyMetadata =
+                new PropertyMetadata<GoToSMSDestination, ISMSDestinationWithUrl>(false,
+                                     markAsPersistent: false,
+                                     getterMethod: obj => obj.Destination,
+                                     setterMethod: (obj, val) => obj.Destination = val,
+                                     defaultValue: default(ISMSDestinationWithUrl),
+                                     optionalWetherInstanceIsNeeded: true,
+                                     customExportValue: (obj) => null);
+
+            /// <summary>
+            /// The display name and internal name are both "Destination"; DestinationPropertyName
+            /// returns this descriptor's Name.
+            /// </summary>
+            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor DestinationPropertyDescriptor =
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor("Destination",
+                                                        typeof(ISMSDestinationWithUrl),
+                                                        typeof(GoToSMSDestination),
+                                                        "Destination",
+                                                        "Destination",
+                                                        Descriptions.GoToDestinationPropertyDescription);
+
+            /// <summary>
+            /// <see cref="Destination"/> PropertyCollection
+            /// </summary>
+            public PropertyCollection DestinationProperties
+            {
+                get
+                {
+                    // Builds a new collection on every call, so callers do not share one instance.
+                    return new PropertyCollection(new PropertyMapping(DestinationPropertyDescriptor, this.GetProperty(DestinationPropertyMetadata)));
+                }
+            }
+
+            /// <summary>
+            /// <see cref="Destination"/> Property Name
+            /// </summary>
+            public static string DestinationPropertyName
+            {
+                get
+                {
+                    return DestinationPropertyDescriptor.Name;
+                }
+            }
+
+            #endregion Destination
+
+            #region PreviousDestinationValue
+
+            /// <summary>
+            /// Previous value of the SMS Destination
+            /// </summary>
+            internal PreviousValue PreviousDestinationValue
+            {
+                get
+                {
+                    return _previousDestinationValue;
+                }
+                set
+                {
+                    _previousDestinationValue = value;
+                }
+            }
+
+            /// <summary>
+            /// No description is given, so this property has no help text.
+            /// </summary>
+            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor PreviousDestinationValuePropertyDescriptor =
+                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor("PreviousDestinationValue",
+                                                        typeof(PreviousValue),
+                                                        typeof(GoToSMSDestination),
+                                                        "PreviousDestinationValue",
+                                                        "PreviousDestinationValue",
+                                                        null);
+
+            /// <summary>
+            /// <see cref="PreviousDestinationValue"/> PropertyCollection
+            /// </summary>
+            public PropertyCollection PreviousDestinationValueProperties
+            {
+                get
+                {
+                    return new PropertyCollection(new PropertyMapping(PreviousDestinationValuePropertyDescriptor, this.GetProperty(PreviousDestinationValuePropertyMetadata)));
+                }
+            }
+
+            /// <summary>
+            /// <see cref="PreviousDestinationValue"/> Property Name
+            /// </summary>
+            public static string PreviousDestinationValuePropertyName
+            {
+                get
+                {
+                    return PreviousDestinationValuePropertyDescriptor.Name;
+                }
+            }
+
+            /// <summary>
+            /// <see cref="PreviousDestinationValue"/> Property Metadata
+            /// </summary>
+            private static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata =
+                new PropertyMetadata<GoToSMSDestination, PreviousValue>(false,
+                                     markAsPersistent: false,
+                                     getterMethod: obj => obj.PreviousDestinationValue,
+                                     setterMethod: (obj, val) => obj.PreviousDestinationValue = val,
+                                     defaultValue: default(PreviousValue),
+                                     customExportValue: (obj) => null);
+
+            #endregion PreviousDestinationValue
+
+            #endregion
+
+            #region Methods
+
+            #region Reference Methods
+
+            /// <summary>
+            /// List of references of the object, including the destination
+            /// </summary>
+            /// <returns>Enumerator with nodes references</returns>
+            public override IEnumerable<AbstractObject> GetReferences()
+            {
+                // Base references come first; the destination is added last and only when it is
+                // set.
+                foreach(var reference in base.GetReferences())
+                    yield return reference;
+                if(Destination is not null)
+                    yield return Destination.AsAbstractObject;
+            }
+
+            #endregion
+
+            #region Handlers
+
+            /// <summary>
+            /// Invalidates the verify cache of a handler.
+            /// </summary>
+            /// <param name="o">Handler whose verify cache is invalidated.</param>
+            private static void InvalidateSelfVerifyCache(CustomEventHandler o)
+            {
+                o.InvalidateSelfVerifyCache();
+            }
+
+            /// <summary>
+            /// Called when Destination Property Changed is about to happen
+            /// </summary>
+            private void BeforeDestinationPropertyChanged()
+            {
+                // Drops the stored previous name and its references so the old destination is no
+                // longer kept reachable through this node.
+                if (PreviousDestinationValue is not null) {
+                    PreviousDestinationValue.ClearReferences();
+                    PreviousDestinationValue = null;
+                }
+                if (_stringTypedParametersCache is not null) {
+                    _stringTypedParametersCache = null;
+                }
+                // Each content's handler verify caches are invalidated, because their validity
+                // depended on the old destination.
+                foreach(GoToSMSDestinationContent content in Contents)
+                    content.HandlersVerifyCache.ForEach(InvalidateSelfVerifyCache);
+
+                // The wire's source is cleared here and rebuilt from the new destination in
+                // OnDestinationPropertyChanged.
+                Wire.ClearSource();
+
+                // Pin label caches on both ends of every navigation link are cleared, since their
+                // labels may show the old destination.
+                for (int i = 0; i < NavigationLinks.Count; i++)
+                {
+                    var link = NavigationLinks.ElementAt(i);
+                    link.SourceImage.Pin.ClearLabelCache();
+                    link.DestinationImage.Pin.ClearLabelCache();
+                }
+            }
+
+            /// <summary>
+            /// Called when Destination Property Changed has happened
+            /// </summary>
+            /// <param name="oldDestination">Old SMS Destination</param>
+            /// <param name="newDestination">New SMS Destination</param>
+            private void OnDestinationPropertyChanged(ISMSDestinationWithUrl oldDestination, ISMSDestinationWithUrl newDestination)
+            {
+                // With a null destination no source dependency is added and the previous value
+                // stays null, so PreviousNames yields nothing.
+                if(newDestination is not null) {
+                    Wire.AddSourceDependency(newDestination);
+                    // Records the new destination so its name can still be matched if it is
+                    // renamed later.
+                    PreviousDestinationValue = new PreviousValue(newDestination);
+                }
+                ForEachContents(content => content.HandlersVerifyCache.ForEach(InvalidateSelfVerifyCache));
+                if(Parameters is not null) {
+                    Parameters.InvalidateSelfVerifyCache();
+                }
+
+                // Runs after the new dependency is added, so the wire is rebuilt from the new
+                // destination, with the old one passed for comparison.
+                Wire.UpdateSourceFromDestination(oldDestination);
+
+                // update all labels
+                var labels = NavigationLinks.Select(p => p.SourceImage.Pin);
+                labels.ForEach(l => l.UpdateFromContext());
+            }
+
+            #endregion
+
+            #region IGoToHelper
+
+            /// <summary>
+            /// Previous names
+            /// </summary>
+            public override IEnumerable<string> PreviousNames
+            {
+                // Yields at most one name, the one recorded when the destination was last set.
+                get
+                {
+                    if(PreviousDestinationValue is not null)
+                        yield return PreviousDestinationValue.PreviousName;
+                }
+            }
+
+            #endregion
+
+            #region ISMSDestination
+
+            /// <summary>
+            /// SMS Destination
+            /// </summary>
+            ISMSDestination ISMSDestination.Destination
+            {
+                // Explicit interface member, so callers using ISMSDestination get the typed
+                // Destination.
+                get
+                {
+                    return Destination;
+                }
+            }
+            #endregion
+
+            #endregion
+
+        }
+
+    }
+}

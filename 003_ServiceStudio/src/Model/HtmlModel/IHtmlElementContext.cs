@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.HtmlModel
+{
+    /// <summary>
+    /// An element context carries its HTML id and the provider used to resolve its CSS.
+    /// </summary>
+    public interface IHtmlElementContext : IContext
+    {
+        string HtmlId { get; }
+        IHtmlContextProvider Provider { get; }
+    }
+}

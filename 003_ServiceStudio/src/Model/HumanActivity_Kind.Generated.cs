@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.ResourcesInfo;
+using BridaNia.Model.Common;
+using BridaNia.Model.Common.Implementation;
+using BridaNia.Model.Exceptions;
+using BridaNia.Model.Common.ResourcesInfo;
+using BridaNia.Model.Processes.Nodes.Implementation;
+using BridaNia.Model.Processes.Nodes.ResourcesInfo;
+using BridaNia.Model.Processes.ResourcesInfo;
+using BridaNia.Model.V1.Parameters.Implementation;
+using BridaNia.Model.Attributes.ResourcesInfo;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Attributes;
+using BridaNia.Model.Implementation.Actions;
+using BridaNia.Model.Implementation.Expressions;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Processes.Nodes.Implementation.Keys;
+using BridaNia.Model.Processes.Nodes.Implementation.Exceptions;
+using BridaNia.Model.Processes.Nodes.Implementation.Actions;
+using BridaNia.Model.Security;
+using BridaNia.Model.V1.Parameters.Implementation.Exceptions;
+using ServiceStudio.Model;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Serialization;
+using ServiceStudio.Model.Filtering;
+using ServiceStudio;
+using ServiceStudio.Model.Reading;
+using ServiceStudio.Localization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.UserSettings;
+using ServiceStudio.Properties;
+using ServiceStudio.Resources.FindResults;
+using ServiceStudio.Model.Implementation;
+using ServiceStudio.Model.Implementation.Model;
+using ServiceStudio.Model.Implementation.ResourcesInfo;
+using ServiceStudio.Model.Reading.ResourcesInfo;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization.Linking;
+using ServiceStudio.Import;
+using ServiceStudio.Compatibility;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Undo;
+using ServiceStudioCommon.Scripting;
+
+namespace ServiceStudio.Model
+{
+	partial class ProcessNodes
+	{
+
+		partial class HumanActivity
+		{
+
+			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind>
+			{
+
+				/// <summary>
+				/// A human activity carries the most child collections of the three nodes: output
+				/// parameters, callbacks, actions, permissions, event filters and arguments, on top
+				/// of the links and metadata every activity has. Only collections are overridden
+				/// here, so its property list comes from the base kind.
+				/// </summary>
+				protected override IEnumerable<CollectionMetadata> GetCollections()
+				{
+					// Links and metadata come first, in the same order as in the other node kinds.
+					yield return AbstractNode.LinksCollectionMetadata;
+					yield return AbstractProcessActivity.MetadataCollectionMetadata;
+					yield return ProcessNodes.HumanActivity.ActivityOutputParametersCollectionMetadata;
+					yield return ProcessNodes.HumanActivity.ActivityCallbacksCollectionMetadata;
+					yield return ProcessNodes.HumanActivity.ActivityActionsCollectionMetadata;
+					yield return ProcessNodes.HumanActivity.PermissionsCollectionMetadata;
+					yield return ProcessNodes.HumanActivity.EventFiltersCollectionMetadata;
+					// Arguments comes last here, as it does in the execute-process kind.
+					yield return ProcessNodes.HumanActivity.ArgumentsCollectionMetadata;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using ServiceStudio.DragDrop;
+using ServiceStudio.Presenter;
+using ServiceStudio.Recorder.Implementations;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Object kind that can be dragged into parents of kinds it allows.
+    /// </summary>
+    public interface IDraggableKind : IDraggableObject
+    {
+        AbstractObjectKind AsAbstractObjectKind { get; }
+        bool IsAllowedInKind(AbstractObjectKind parentKind);
+        string DisplayName { get; }
+        InteractionItemOrder Order { get; }
+    }
+}

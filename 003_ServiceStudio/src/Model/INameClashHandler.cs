@@ -1,0 +1,14 @@
+using System;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Handles name clashes for Type under ParentType.
+    /// </summary>
+    interface INameClashHandler
+    {
+        Type Type { get; }
+        Type ParentType { get; }
+        bool IsSingleHandler { get; }
+    }
+}

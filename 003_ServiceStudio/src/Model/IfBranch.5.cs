@@ -1,0 +1,51 @@
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Merge;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.BindingsMap;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Verify;
+using ServiceStudio.WeakReferences;
+using OSE = BridaNia.ObjectKeys;
+using BridaNia.Model;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.TextResources;
+using BridaNia.Model.PropertyDescriptors;
+using BridaNia.MetaModel;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.PropertyDescriptors;
+
+namespace ServiceStudio.Model
+{
+    public static partial class SMSWidgets
+    {
+    
+        public sealed partial class IfBranch : AbstractSMSWidget, IIfBranchWidget, IExpandableWidget
+        {
+
+#             region Parent Stuff
+
+            /// <summary>
+            /// The branch's parent is exposed as the If widget that owns it.
+            /// </summary>
+            IIfWidget IIfBranchWidget.Parent => Parent;
+
+#             endregion
+
+            /// <summary>
+            /// The branch always reports itself as empty through this interface, whatever it
+            /// contains.
+            /// </summary>
+            bool IIfBranchWidget.IsEmpty => true;
+            /// <summary>
+            /// The branch is never shown expanded; its expansion is governed by the parent If.
+            /// </summary>
+            bool IExpandableWidget.IsExpanded => false;
+            IWidgetWithDesignMode IExpandableWidget.ExpandingOwner => Parent;
+        }
+    }
+}

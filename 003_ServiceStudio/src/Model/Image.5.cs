@@ -1,0 +1,493 @@
+#region Auto Generated Code
+
+using ServiceStudio.Analytics;
+using ServiceStudio.Communication.BPTypes;
+using ServiceStudio.Communication.ExpressionEditor;
+using ServiceStudio.PluginAPI.Backend;
+using ServiceStudio.ProviderServices.Backend;
+using ServiceStudio.Telemetry;
+using ServiceStudio.UserSettings;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Runtime.Versioning;
+
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Utils;
+using ServiceStudio.Undo;
+using ServiceStudio.ApplicationController;
+using ServiceStudio.BrowserIntegration;
+using ServiceStudio.Diagnostics;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.DiskIO;
+using ServiceStudio.Factories;
+using ServiceStudio.Communication.Backend;
+using ServiceStudio.Evaluation.Backend;
+using ServiceStudio.Expiration.Backend;
+using ServiceStudio.Expressions.Backend;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Aspects;
+using ServiceStudio.Model.ClientContracts;
+using ServiceStudio.Model.Experience;
+using ServiceStudio.Model.Expressions;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Plugins;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.PropertyTypeEditors;
+using ServiceStudio.Model.PropertyValidator;
+using ServiceStudio.Model.Utils;
+using ServiceStudio.Model.UI;
+using ServiceStudio.Renamer;
+using ServiceStudio.Renamer.Backend;
+using ServiceStudio.Model.Filtering;
+using ServiceStudio.ModuleDependency.Backend;
+using ServiceStudio.Palette;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Properties;
+using ServiceStudio.Retargeting;
+using ServiceStudio.Retargeting.Backend;
+using ServiceStudio.Rollout.Backend;
+using ServiceStudio.References.Backend;
+using ServiceStudio.SolutionExplorer;
+using ServiceStudio.StateMachine;
+using ServiceStudio.Tasks;
+using ServiceStudio.ToolBoxWindow.Controls;
+using ServiceStudio.ToolElementVisibility;
+using ServiceStudio.ToolElementVisibility.Backend;
+using ServiceStudio.Model;
+using ServiceStudio.UIFilters;
+using ServiceStudio.Serialization;
+using ServiceStudio;
+using BridaNia.RuntimeCommon;
+
+using RuntimeCommon = BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Holds the widget classes of tutorial pages. Each widget pairs with a nested Kind, and that
+    /// Kind lazily builds and caches the sequences of property descriptors, property metadata and
+    /// collection metadata the editor uses.
+    /// </summary>
+    public static class TutorialWidgets
+    {
+        /// <summary>
+        /// An image.
+        /// </summary>
+        public sealed class Image : TutorialWidgets.AbstractTopLevelWidget, IImageWidget
+        {
+            #region Constructors Definition
+            /// <summary>
+            /// Custom Constructor. Used by Import/Factories.
+            /// </summary>
+            /// <param name="kind">
+            /// Object with information about the widget kind.
+            /// </param>
+            /// <param name="tag">
+            /// [Optional] Widget's HTML tag.
+            /// </param>
+            public Image(TutorialWidgets.Image.Kind kind, HTMLTags? tag)
+                : 
+                base(kind, tag)
+            {
+            }
+            #endregion
+            #region Widget information
+            /// <summary>
+            /// Describes the Image widget to the editor. It adds ActualImage, Width and Height to
+            /// the inherited properties and keeps the collections of its base.
+            /// </summary>
+            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.Image.Kind>
+            {
+                #region Fields Definition
+                private IEnumerable<PropertyDescriptor> _propertyDescriptors;
+                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> _properties;
+                #endregion
+                #region IWidgetKind Implementation
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")] 
+                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get
+                    {
+                        // Built on first read and cached for the life of this Kind, so later reads
+                        // return the same sequence. The base descriptors come first and the Image
+                        // ones follow in the order shown, and the editor lists them in that order.
+                        // Without the cache a new concatenation would be built on every read.
+                        return this._propertyDescriptors ?? (this._propertyDescriptors = CollectionUtils.Concat(
+                            base.PropertyDescriptors,
+                            new PropertyDescriptor[] 
+                            {
+                                TutorialWidgets.Image.ActualImagePropertyDescriptor,
+                                TutorialWidgets.Image.WidthPropertyDescriptor,
+                                TutorialWidgets.Image.HeightPropertyDescriptor
+                            }
+                        ));
+                    }
+                }
+                /// <summary>
+                /// Information about the widget's properties.
+                /// </summary>
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get 
+                    {
+                        // The check and the assignment are not locked. Two threads reading at once
+                        // may each build the sequence, and the last assignment wins. Both results
+                        // hold the same items, so readers see equal content either way.
+                        if (this._properties == null) 
+                        {
+                            // Built only while the cache is null, then reused on every later read.
+                            // Every descriptor added here must also appear in PropertyDescriptors,
+                            // or the editor will know a property's metadata but not list it, or
+                            // the reverse. Image adds three pairs, so this has the base count plus
+                            // 3.
+                            this._properties = CollectionUtils.Concat(
+                                base.Properties,
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.ActualImagePropertyDescriptor, TutorialWidgets.Image.ActualImagePropertyMetadata),
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.WidthPropertyDescriptor, TutorialWidgets.Image.WidthPropertyMetadata),
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.HeightPropertyDescriptor, TutorialWidgets.Image.HeightPropertyMetadata)
+                            );
+                        } 
+                        return this._properties;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// An inline expression (a value containing an expression).
+        /// </summary>
+        public sealed class InlineExpression : TutorialWidgets.AbstractTopLevelWidget, IInlineExpressionWidget
+        {
+            #region Constructors Definition
+            /// <summary>
+            /// Custom Constructor. Used by Import/Factories.
+            /// </summary>
+            /// <param name="kind">
+            /// Object with information about the widget kind.
+            /// </param>
+            /// <param name="tag">
+            /// [Optional] Widget's HTML tag.
+            /// </param>
+            public InlineExpression(TutorialWidgets.InlineExpression.Kind kind, HTMLTags? tag)
+                : 
+                base(kind, tag)
+            {
+            }
+            #endregion
+            #region Widget information
+            /// <summary>
+            /// Describes the InlineExpression widget. It adds Value, Style and Example to the
+            /// inherited properties and the metadata collection to the inherited collections.
+            /// </summary>
+            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.InlineExpression.Kind>
+            {
+                #region Fields Definition
+                private IEnumerable<PropertyDescriptor> _propertyDescriptors;
+                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> _properties;
+                private IEnumerable<CollectionMetadata> _collections;
+                #endregion
+                #region IWidgetKind Implementation
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")] 
+                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get
+                    {
+                        // Cached on first read like the other Kinds. The three InlineExpression
+                        // descriptors follow the base ones in this order, and each has a matching
+                        // pair in Properties.
+                        return this._propertyDescriptors ?? (this._propertyDescriptors = CollectionUtils.Concat(
+                            base.PropertyDescriptors,
+                            new PropertyDescriptor[] 
+                            {
+                                TutorialWidgets.InlineExpression.ValuePropertyDescriptor,
+                                TutorialWidgets.InlineExpression.StylePropertyDescriptor,
+                                TutorialWidgets.InlineExpression.ExamplePropertyDescriptor
+                            }
+                        ));
+                    }
+                }
+                /// <summary>
+                /// Information about the widget's properties.
+                /// </summary>
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get 
+                    {
+                        if (this._properties == null) 
+                        {
+                            // Pairs each descriptor with its own metadata. The order matches
+                            // PropertyDescriptors, base first and then Value, Style and Example,
+                            // so the two sequences line up item by item.
+                            this._properties = CollectionUtils.Concat(
+                                base.Properties,
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.ValuePropertyDescriptor, TutorialWidgets.InlineExpression.ValuePropertyMetadata),
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.StylePropertyDescriptor, TutorialWidgets.InlineExpression.StylePropertyMetadata),
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.ExamplePropertyDescriptor, TutorialWidgets.InlineExpression.ExamplePropertyMetadata)
+                            );
+                        } 
+                        return this._properties;
+                    }
+                }
+                /// <summary>
+                /// Information about the widget's collections.
+                /// </summary>        
+                public override IEnumerable<CollectionMetadata> Collections 
+                {
+                    get 
+                    {
+                        if (this._collections == null) 
+                        {
+                            // Adds only the metadata collection to the base collections, so an
+                            // inline expression holds no child widgets of its own. Cached on first
+                            // read.
+                            this._collections = CollectionUtils.Concat(
+                                base.Collections,
+                                AbstractNonReferenceWidget.MetadataCollectionMetadata
+                            );
+                        } 
+                        return this._collections;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// A link.
+        /// </summary>
+        public sealed class Link : TutorialWidgets.AbstractLink
+        {
+            #region Constructors Definition
+            /// <summary>
+            /// Custom Constructor. Used by Import/Factories.
+            /// </summary>
+            /// <param name="kind">
+            /// Object with information about the widget kind.
+            /// </param>
+            /// <param name="tag">
+            /// [Optional] Widget's HTML tag.
+            /// </param>
+            public Link(TutorialWidgets.Link.Kind kind, HTMLTags? tag)
+                : 
+                base(kind, tag)
+            {
+            }
+            #endregion
+            #region Widget information
+            /// <summary>
+            /// Describes the Link widget. It inherits from AbstractLinkKind and adds Value and URL
+            /// to the inherited properties and the metadata collection to the inherited
+            /// collections.
+            /// </summary>
+            public sealed class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
+            {
+                #region Fields Definition
+                private IEnumerable<PropertyDescriptor> _propertyDescriptors;
+                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> _properties;
+                private IEnumerable<CollectionMetadata> _collections;
+                #endregion
+                #region IWidgetKind Implementation
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")] 
+                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get
+                    {
+                        // Value is declared on AbstractLink, not on Link, but it is listed here
+                        // because this Kind chooses which properties it shows. URL is specific to
+                        // Link. Removing Value here would hide it for Link even though the base
+                        // widget still defines it.
+                        return this._propertyDescriptors ?? (this._propertyDescriptors = CollectionUtils.Concat(
+                            base.PropertyDescriptors,
+                            new PropertyDescriptor[] 
+                            {
+                                TutorialWidgets.AbstractLink.ValuePropertyDescriptor,
+                                TutorialWidgets.Link.URLPropertyDescriptor
+                            }
+                        ));
+                    }
+                }
+                /// <summary>
+                /// Information about the widget's properties.
+                /// </summary>
+                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
+                {
+                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
+                    get 
+                    {
+                        if (this._properties == null) 
+                        {
+                            // Pairs Value with the AbstractLink metadata and URL with the Link
+                            // metadata. This keeps the same order and count as
+                            // PropertyDescriptors, which is the base count plus 2.
+                            this._properties = CollectionUtils.Concat(
+                                base.Properties,
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.AbstractLink.ValuePropertyDescriptor, TutorialWidgets.AbstractLink.ValuePropertyMetadata),
+                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Link.URLPropertyDescriptor, TutorialWidgets.Link.URLPropertyMetadata)
+                            );
+                        } 
+                        return this._properties;
+                    }
+                }
+                /// <summary>
+                /// Information about the widget's collections.
+                /// </summary>        
+                public override IEnumerable<CollectionMetadata> Collections 
+                {
+                    get 
+                    {
+                        if (this._collections == null) 
+                        {
+                            // Same pattern as InlineExpression: only the metadata collection is
+                            // added, so a link has no child widget collection.
+                            this._collections = CollectionUtils.Concat(
+                                base.Collections,
+                                AbstractNonReferenceWidget.MetadataCollectionMetadata
+                            );
+                        } 
+                        return this._collections;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// An unordered list (&lt;ul>).
+        /// </summary>
+        public sealed class List : TutorialWidgets.AbstractTopLevelWidget
+        {
+            #region Constructors Definition
+            /// <summary>
+            /// Custom Constructor. Used by Import/Factories.
+            /// </summary>
+            /// <param name="kind">
+            /// Object with information about the widget kind.
+            /// </param>
+            /// <param name="tag">
+            /// [Optional] Widget's HTML tag.
+            /// </param>
+            public List(TutorialWidgets.List.Kind kind, HTMLTags? tag)
+                : 
+                base(kind, tag)
+            {
+            }
+            #endregion
+            #region Widget information
+            /// <summary>
+            /// Describes the List widget. Only its collections differ from those of its base.
+            /// </summary>
+            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
+            {
+                #region Fields Definition
+                /// <summary>
+                /// Null until Collections is first read.
+                /// </summary>
+                private IEnumerable<CollectionMetadata> _collections;
+                #endregion
+                #region IWidgetKind Implementation
+                /// <summary>
+                /// Information about the widget's collections.
+                /// </summary>        
+                public override IEnumerable<CollectionMetadata> Collections 
+                {
+                    get 
+                    {
+                        if (this._collections == null) 
+                        {
+                            // List adds no properties and overrides only Collections. The metadata
+                            // collection is followed by Items, which is where the list's entries
+                            // are held. The order is base, then metadata, then items, and it is
+                            // cached after the first read.
+                            this._collections = CollectionUtils.Concat(
+                                base.Collections,
+                                AbstractNonReferenceWidget.MetadataCollectionMetadata,
+                                TutorialWidgets.List.ItemsCollectionMetadata
+                            );
+                        } 
+                        return this._collections;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// A list item (&lt;li>).
+        /// </summary>
+        public sealed class ListItem : AbstractTutorialWidget, ITopLevelTutorialWidgetParent
+        {
+            #region Constructors Definition
+            /// <summary>
+            /// Custom Constructor. Used by Import/Factories.
+            /// </summary>
+            /// <param name="kind">
+            /// Object with information about the widget kind.
+            /// </param>
+            /// <param name="tag">
+            /// [Optional] Widget's HTML tag.
+            /// </param>
+            public ListItem(TutorialWidgets.ListItem.Kind kind, HTMLTags? tag)
+                : 
+                base(kind, tag)
+            {
+            }
+            #endregion
+            #region Widget information
+            /// <summary>
+            /// Describes the ListItem widget. Only its collections differ from those of its base.
+            /// </summary>
+            public sealed class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
+            {
+                #region Fields Definition
+                /// <summary>
+                /// Null until Collections is first read.
+                /// </summary>
+                private IEnumerable<CollectionMetadata> _collections;
+                #endregion
+                #region IWidgetKind Implementation
+                /// <summary>
+                /// Information about the widget's collections.
+                /// </summary>        
+                public override IEnumerable<CollectionMetadata> Collections 
+                {
+                    get 
+                    {
+                        if (this._collections == null) 
+                        {
+                            // ListItem derives from AbstractTutorialWidget rather than the
+                            // top-level base, so the base collections here may differ from those
+                            // of the other widgets. Its own ChildWidgetsCollectionMetadata holds
+                            // the widgets nested inside the item, which matches the
+                            // ITopLevelTutorialWidgetParent role this class declares.
+                            this._collections = CollectionUtils.Concat(
+                                base.Collections,
+                                AbstractNonReferenceWidget.MetadataCollectionMetadata,
+                                TutorialWidgets.ListItem.ChildWidgetsCollectionMetadata
+                            );
+                        } 
+                        return this._collections;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+        }
+    }
+}
+#endregion

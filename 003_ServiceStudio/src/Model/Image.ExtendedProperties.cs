@@ -1,0 +1,58 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.Web.WidgetInterfaces;
+using ServiceStudio.PluginAPI.CrashAPI;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.MobileUIWidgets;
+using BridaNia.Internal.RIENamespace;
+using BridaNia.Internal.Screens;
+using BridaNia.Internal.Themes;
+using BridaNia.Internal.WebPageWidgets;
+using BridaNia.Internal.WebSkinWidgets;
+using BridaNia.Internal.WebWidgets;
+using BridaNia.Model;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.UI.Widgets;
+using BridaNia.R17;
+using BridaNia.Romp.Common;
+using BridaNia.RuntimeCommon;
+using BridaNia.WebExpressions;
+using ServiceStudio.Model;
+using ServiceStudio.Model.ReferenceHelpers;
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class Image : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IImageWebWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.Legacy.IImage, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget
+        {
+            /// <summary>
+            /// Child collection of extended properties. It is owned by this widget, and the clone
+            /// constructor rebuilds it item by item rather than sharing the sequence.
+            /// </summary>
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            /// <summary>
+            /// The setter replaces the whole sequence through UpdateProperty. Adding to the
+            /// existing sequence instead goes through the collection itself, not this setter.
+            /// </summary>
+            public override ISSSequence<ExtendedProperty> ExtendedProperties
+            {
+                get
+                {
+                    return _extendedProperties;
+                }
+                set
+                {
+                    UpdateProperty(ref _extendedProperties, value);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.Web.WidgetInterfaces;
+using ServiceStudio.Properties;
+using ServiceStudio.PluginAPI.CrashAPI;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Verification;
+using GoldParser;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.MobileUIWidgets;
+using BridaNia.Internal.RIENamespace;
+using BridaNia.Internal.Screens;
+using BridaNia.Internal.Themes;
+using BridaNia.Internal.WebPageWidgets;
+using BridaNia.Internal.WebSkinWidgets;
+using BridaNia.Internal.WebWidgets;
+using BridaNia.Model;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.Model.Implementation.WebExpressions;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.UI.Widgets;
+using BridaNia.Romp.Common;
+using BridaNia.RuntimeCommon;
+using BridaNia.WebExpressions;
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class Image : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IImageWebWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.Legacy.IImage, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget
+        {
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+            {
+                /// <summary>
+                /// Order of the pairs is the order in which the property editor lists them. Custom
+                /// style comes first, and Effective* properties come last.
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create(ActualImagePropertyDescriptor, ActualImagePropertyMetadata);
+                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create(URLPropertyDescriptor, URLPropertyMetadata);
+                        yield return Pair.Create(FilenamePropertyDescriptor, FilenamePropertyMetadata);
+                        yield return Pair.Create(CachePropertyDescriptor, CachePropertyMetadata);
+                        yield return Pair.Create(AttributePropertyDescriptor, AttributePropertyMetadata);
+                        yield return Pair.Create(EntityIdentifierPropertyDescriptor, EntityIdentifierPropertyMetadata);
+                        yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return Pair.Create(HeightPropertyDescriptor, HeightPropertyMetadata);
+                        yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
+                        yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                    }
+                }
+                /// <summary>
+                /// Kept in step with ImageScopeEntry.GetRuntimeProperties: the name "Id", the flag
+                /// true, and type "Text".
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        yield return Triplet.Create("Id", true, "Text");
+                    }
+                }
+                /// <summary>
+                /// Child collections are the widget metadata and the extended properties. The
+                /// second one is rebuilt in the clone constructor.
+                /// </summary>
+                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,189 @@
+namespace ServiceStudio.Model {
+    using System;
+    using System.Collections.Generic;
+    using ServiceStudio.PluginAPI.Commands;
+    using ServiceStudio.PluginAPI.Model.UI.Legacy;
+    using ServiceStudio.PluginAPI.Model.UI;
+    using ServiceStudio.PluginAPI;
+    using System.IO;
+    using NamedType = ServiceStudio.Scope.NamedType;
+    using ScopeEntry = ServiceStudio.Scope.ScopeEntry;
+    using ServiceStudio.Undo;
+    using ServiceStudio.Commands;
+    using ServiceStudio.Properties;
+    using ServiceStudio.Forms.MessageEditor;
+    using Action = System.Action;
+    using ServiceStudio.BrowserActivity;
+    using ServiceStudio.BrowserActivity.DataManaged;
+    using ServiceStudio.BrowserActivity.DataManaged.Commands;
+    using ServiceStudio.BrowserActivity.DataManaged.Events;
+    using ServiceStudio.BrowserActivity.Hints;
+    using ServiceStudio.Forms.ModalDialogs.PropertyEditors;
+    using ServiceClientInfoParameters = ServiceStudio.Forms.DataDiagram.ServiceParameterEditors.ServiceClientInfoParameters;
+    using ScopedValue = ServiceStudio.Scope.ScopedValue;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Expressions;
+    using ServiceStudio.Expressions.Targets;
+    using ServiceStudio.Metadata;
+    using ServiceStudio.WeakReferences;
+    using ServiceStudio.Commands.ActionHandlers;
+    using ServiceStudio.CodeNavigation;
+    using Type = System.Type;
+    using ServiceStudio.DataModel;
+    using ServiceStudio.Model.Interfaces;
+    using CoreWebWidgetsResources = Resources;
+    using LegacyResources = LegacyResources;
+    using ServiceStudio.Usage;
+    using ServiceStudio.Availability;
+    using ServiceStudio.Notification;
+    using ServiceStudio.Forms.I18n;
+    using System.CodeDom.Compiler;
+    using ServiceStudio.DesignerMessages;
+    using ServiceStudio.Interfaces;
+    using ServiceStudio.Exceptions;
+    using ServiceStudio.HtmlExtendedProperties;
+    using BridaNia.Model.UI.Web.Widgets;
+    using BridaNia.Model.UI;
+    using BridaNia.Model.UI.Web.Widgets.ExtendedProperties;
+    using BridaNia.Model.PropertyValue;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Forms.RefactorDialog;
+    using ServiceStudio.AccessibilityAnalyzer;
+    using ServiceStudio.Accessibility;
+    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using ServiceStudio.Plugins.ImplementationAPI;
+    using ServiceStudio.Hover;
+    using ServiceStudio.Model.HtmlModel.DependentObjects;
+    using ServiceStudio.Style.Utils;
+    using ServiceStudio.Style;
+    using ServiceStudio.Dialogs;
+    using BridaNia.RuntimeCommon.Validations;
+
+    public static partial class WebWidgets {
+		public sealed partial class InlineExpression : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, WebWidgetInterfaces.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.Legacy.IInlineExpression, INonReferenceInlineExpressionWidget, IObjectThatMayContainJavaScript, IObjectWithWritableName {
+                /// <summary>
+                /// Scope entry for an inline expression. It yields only the runtime Id property.
+                /// </summary>
+                private class InlineExpressionScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+                    public override IEnumerable<ScopeEntry> AllEntries {
+                        get {
+                            // Id is created with motionProperty set to true, the same as
+                            // TypedValue on the input.
+                            yield return new RuntimeProperty(this, context, "Id", motionProperty: true);
+                        }
+                    }
+
+                }
+        }
+
+		public sealed partial class Input : AbstractInput, IInputWidget, IInputWidgetSignature, WebWidgetInterfaces.IInput, ILegacyWidgetWithFormatting {
+                /// <summary>
+                /// Designer metadata for the Input widget: its metadata collections, its editable
+                /// atom properties in display order, and its output variables.
+                /// </summary>
+                public sealed class Kind : AbstractInputKind<Input.Kind> {
+                        /// <summary>
+                        /// Input has three collections: generic metadata, extended properties, and
+                        /// OnChange. InputFilename yields only the first two, so it has no OnChange
+                        /// collection.
+                        /// </summary>
+                        public override IEnumerable<CollectionMetadata> Collections {
+                            get {
+                                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                                // The OnChange collection comes from
+                                // AbstractTopLevelWidgetWithParentEditRecordAndValidation. Input's
+                                // Kind derives from AbstractInputKind, not from that class, so the
+                                // entry has to be yielded here explicitly.
+                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
+                            }
+                        }
+
+                        /// <summary>
+                        /// The yield order is the order these properties are listed in, so moving a
+                        /// line reorders the designer's property list. New properties go where they
+                        /// should appear, not at the end.
+                        /// </summary>
+                        public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AtomProperties {
+                            get {
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.NamePropertyDescriptor, WebWidgets.AbstractInput.NamePropertyMetadata);
+                                // The effective width and effective left margin are listed near
+                                // the top. The raw Width and MarginLeft come later, next to
+                                // MarginTop.
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractInput.EffectiveWidthPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractInput.EffectiveMarginLeftPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.VariablePropertyDescriptor, WebWidgets.AbstractInput.VariablePropertyMetadata);
+                                // ParentEditRecord comes right after Variable and before
+                                // Mandatory, so the record binding is shown beside the variable it
+                                // fills.
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MandatoryPropertyDescriptor, WebWidgets.AbstractInput.MandatoryPropertyMetadata);
+                                // NullValue, MaxLength, Height, Type and Prompt are the only
+                                // descriptors defined on Input itself. The rest are shared with
+                                // AbstractInput or with the parent-edit-record base classes.
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.NullValuePropertyDescriptor, WebWidgets.Input.NullValuePropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.MaxLengthPropertyDescriptor, WebWidgets.Input.MaxLengthPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.WidthPropertyDescriptor, WebWidgets.AbstractInput.WidthPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.HeightPropertyDescriptor, WebWidgets.Input.HeightPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MarginLeftPropertyDescriptor, WebWidgets.AbstractInput.MarginLeftPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractInput.MarginTopPropertyDescriptor, WebWidgets.AbstractInput.MarginTopPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.TypePropertyDescriptor, WebWidgets.Input.TypePropertyMetadata);
+                                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.Input.PromptPropertyDescriptor, WebWidgets.Input.PromptPropertyMetadata);
+                            }
+
+                        }
+
+                        /// <summary>
+                        /// Each triplet is (name, flag, type name). TypedValue and Id are flagged
+                        /// true, while Valid and ValidationMessage are flagged false.
+                        /// </summary>
+                        public override IEnumerable<Triplet<string, bool, string>> Variables {
+                            get {
+                                yield return Triplet.Create("TypedValue", true, "Text");
+                                yield return Triplet.Create("Valid", false, "Boolean");
+                                yield return Triplet.Create("ValidationMessage", false, "Text");
+                                yield return Triplet.Create("Id", true, "Text");
+                            }
+
+                        }
+
+                }
+                /// <summary>
+                /// Scope entry for a text input. It adds TypedValue as a runtime property on top of
+                /// whatever AbstractInputScopeEntry supplies.
+                /// </summary>
+                private class InputScopeEntry : AbstractInput.AbstractInputScopeEntry {
+                        public override IEnumerable<ScopeEntry> AllEntries {
+                            get {
+                                // TypedValue is created with motionProperty set to true, the same
+                                // as Id on the inline expression.
+                                yield return new RuntimeProperty(this, context, "TypedValue", motionProperty: true);
+                            }
+
+                        }
+
+                }
+        }
+
+		public sealed partial class InputFilename : AbstractTopLevelWidgetWithParentEditRecord, IInputFilenameWidget, IInputFilenameWidgetSignature, ISubmittableWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, WebWidgetInterfaces.IInputFilename, IObjectWithWritableName {
+                /// <summary>
+                /// Designer metadata for the file upload widget. Only Collections is overridden, so
+                /// every other member of the Kind uses what
+                /// AbstractTopLevelWidgetWithParentEditRecordKind provides.
+                /// </summary>
+                public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<InputFilename.Kind> {
+                        public override IEnumerable<CollectionMetadata> Collections {
+                            get {
+                                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                                yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                            }
+                        }
+                }
+        }
+}
+}

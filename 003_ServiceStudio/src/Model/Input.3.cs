@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Analytics.Exceptions;
+using ServiceStudio.DragDrop;
+using ServiceStudio.DragDrop.Helpers;
+using ServiceStudio.Import;
+using ServiceStudio.Model;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using ServiceStudio.Properties;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Compatibility;
+using ServiceStudio.ShortcutKeys;
+using ServiceStudio.Undo;
+
+using GoldParser;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.UserSettings;
+using ServiceStudio.Telemetry;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using static ServiceStudio.Styles.StylesExtensions;
+using ServiceStudio.Services;
+using BridaNia.Model.UI;
+
+namespace ServiceStudio.Model
+{
+  public static partial class WebWidgets
+  {
+  #region InputFilename
+
+  public sealed partial class InputFilename : WebWidgets.AbstractTopLevelWidgetWithParentEditRecord,
+    BridaNia.Model.UI.IWidget,
+    BridaNia.Model.IObject,
+    BridaNia.Model.IObjectSignature,
+    BridaNia.Model.UI.IWidgetSignature,
+    BridaNia.Model.UI.Web.Widgets.IWebWidget,
+    BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature,
+    BridaNia.Model.UI.Web.Widgets.IInputFilenameWidget,
+    BridaNia.Model.UI.Web.Widgets.IInputFilenameWidgetSignature,
+    ServiceStudio.Model.Interfaces.ISubmittableWidget,
+    ServiceStudio.Model.Interfaces.IHtmlElementWidget,
+    ServiceStudio.Model.Interfaces.IWidget,
+    ServiceStudio.Model.Interfaces.IContentObject,
+    ServiceStudio.Model.Interfaces.IObject,
+    ServiceStudio.Undo.ITrackableObject,
+    ServiceStudio.Serialization.ISSSerializable,
+    ServiceStudio.WeakReferences.IObjectWithIdentifier,
+    ServiceStudio.Serialization.IXmlSerializable,
+    ServiceStudio.Commands.ICommandTarget,
+    ServiceStudio.Import.IImportTarget,
+    ServiceStudio.CopyPaste.IPasteTarget,
+    ServiceStudio.DragDrop.IDropTarget,
+    ServiceStudio.DragDrop.IDraggableObject,
+    ServiceStudio.PluginAPI.DragDrop.IDraggableType,
+    ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
+    ServiceStudio.Model.HtmlModel.IHtmlElement,
+    ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting,
+    ServiceStudio.Model.Interfaces.IGridChildWidget,
+    ServiceStudio.Model.Interfaces.IObjectWithSizeProperties,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInputFilename,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord,
+    ServiceStudio.Model.Interfaces.IWidgetWithVisibility,
+    ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties,
+    ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
+    ServiceStudio.Model.Interfaces.IAbstractServerWebWidget,
+    ServiceStudio.Model.Interfaces.IServerWidget,
+    ServiceStudio.Model.Interfaces.IAbstractWebWidget,
+    ServiceStudio.Model.Interfaces.IObjectWithWritableName
+  {
+
+    #region class InputFilenameScopeEntry
+    // Scope entry that offers the uploaded file's Content, Type and Filename to expressions. Each
+    // of the three is yielded on its own, so a screen can hide any one of them without hiding the
+    // others.
+    private class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry
+    {
+      public InputFilenameScopeEntry(InputFilename owner, Context context) : base(owner, context) { }
+
+      override public IEnumerable<ScopeEntry> Children(ActionContext actionContext)
+      {
+        // Each check asks the owning widget whether the current context leaves that value out.
+        // When all three checks exclude, the entry has no children at all.
+        if (!Owner.ExcludeContentFromScope(context))
+          yield return new RuntimeProperty(this, context, "Content", false, TypeKind.BinaryData);
+        if (!Owner.ExcludeTypeFromScope(context))
+          yield return new RuntimeProperty(this, context, "Type", false, TypeKind.Text);
+        if (!Owner.ExcludeFilenameFromScope(context))
+          yield return new RuntimeProperty(this, context, "Filename", false, TypeKind.Text);
+      }
+    }
+    #endregion
+
+    // Kind metadata for InputFilename. It lists the editable properties, the owned collections and
+    // the serialized runtime fields in the order they are yielded.
+    new public sealed class Kind : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordKind<WebWidgets.InputFilename.Kind>
+    {
+      /// <summary>
+      /// Pairs each property descriptor with its metadata. Name, Width, the two margins and the two
+      /// effective values come from InputFilename. The rest come from AbstractWidget or
+      /// AbstractTopLevelWidgetWithParentEditRecord.
+      /// </summary>
+      override public IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> MetadataCollectionMetadata
+      {
+        get
+        {
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.NamePropertyDescriptor, WebWidgets.InputFilename.NamePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.WidthPropertyDescriptor, WebWidgets.InputFilename.WidthPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.MarginLeftPropertyDescriptor, WebWidgets.InputFilename.MarginLeftPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.MarginTopPropertyDescriptor, WebWidgets.InputFilename.MarginTopPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
+          // EffectiveWidth and EffectiveMarginLeft are listed next to the Width and MarginLeft
+          // entries they share a name with. MarginTop has no effective counterpart in this list.
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.EffectiveWidthPropertyDescriptor, WebWidgets.InputFilename.EffectiveWidthPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.InputFilename.EffectiveMarginLeftPropertyDescriptor, WebWidgets.InputFilename.EffectiveMarginLeftPropertyMetadata);
+        }
+      }
+
+      /// <summary>
+      /// These are the collections the widget owns: metadata, extended properties and the OnChange
+      /// handlers.
+      /// </summary>
+      override public IEnumerable<CollectionMetadata> CollectionMetadataList
+      {
+        get
+        {
+          yield return AbstractWidget.MetadataCollectionMetadata;
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+          // OnChange is taken from AbstractTopLevelWidgetWithParentEditRecord, because
+          // InputFilename derives from that class. InputPassword takes its OnChange from the
+          // validation variant.
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.OnChangeCollectionMetadata;
+        }
+      }
+
+      /// <summary>
+      /// Each triplet is a field name, a flag and a type name. The flag is true only for Id, which
+      /// sets Id apart from the three file values.
+      /// </summary>
+      override public IEnumerable<Triplet<string, bool, string>> SerializableMetadataList
+      {
+        get
+        {
+          // The type names are spelled out as strings, and they match the TypeKind used for the
+          // same field in the scope entry. For example, Content is "BinaryData" here and
+          // TypeKind.BinaryData there, so the two must be kept in step.
+          yield return Triplet.Create("Content", false, "BinaryData");
+          yield return Triplet.Create("Type", false, "Text");
+          yield return Triplet.Create("Filename", false, "Text");
+          yield return Triplet.Create("Id", true, "Text");
+        }
+      }
+    }
+  }
+  #endregion
+
+
+  #region InputPassword
+
+  public sealed partial class InputPassword : WebWidgets.AbstractInput,
+    BridaNia.Model.UI.IWidget,
+    BridaNia.Model.IObject,
+    BridaNia.Model.IObjectSignature,
+    BridaNia.Model.UI.IWidgetSignature,
+    BridaNia.Model.UI.Web.Widgets.IWebWidget,
+    BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature,
+    BridaNia.Model.UI.Web.Widgets.IInputPasswordWidget,
+    BridaNia.Model.UI.Web.Widgets.IInputPasswordWidgetSignature,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInputPassword,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractInput,
+    ServiceStudio.Model.Interfaces.ISubmittableWidget,
+    ServiceStudio.Model.Interfaces.IHtmlElementWidget,
+    ServiceStudio.Model.Interfaces.IWidget,
+    ServiceStudio.Model.Interfaces.IContentObject,
+    ServiceStudio.Model.Interfaces.IObject,
+    ServiceStudio.Undo.ITrackableObject,
+    ServiceStudio.Serialization.ISSSerializable,
+    ServiceStudio.WeakReferences.IObjectWithIdentifier,
+    ServiceStudio.Serialization.IXmlSerializable,
+    ServiceStudio.Commands.ICommandTarget,
+    ServiceStudio.Import.IImportTarget,
+    ServiceStudio.CopyPaste.IPasteTarget,
+    ServiceStudio.DragDrop.IDropTarget,
+    ServiceStudio.DragDrop.IDraggableObject,
+    ServiceStudio.PluginAPI.DragDrop.IDraggableType,
+    ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
+    ServiceStudio.Model.HtmlModel.IHtmlElement,
+    ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting,
+    ServiceStudio.Model.Interfaces.IGridChildWidget,
+    ServiceStudio.Model.Interfaces.IObjectWithSizeProperties,
+    ServiceStudio.Model.Interfaces.IWidgetWithMandatory,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecordAndValidation,
+    ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecordAndValidation,
+    ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidgetWithParentEditRecord,
+    ServiceStudio.Model.Interfaces.IWidgetWithVisibility,
+    ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties,
+    ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
+    ServiceStudio.Model.Interfaces.IAbstractServerWebWidget,
+    ServiceStudio.Model.Interfaces.IServerWidget,
+    ServiceStudio.Model.Interfaces.IAbstractWebWidget,
+    ServiceStudio.PluginAPI.Model.UI.Legacy.IGenericInput,
+    ServiceStudio.PluginAPI.Model.IReferenceableObject,
+    ServiceStudio.PluginAPI.Model.IModelObjectWithName
+  {
+
+    // Kind metadata for InputPassword. It only overrides the collection list. Properties and
+    // serialized fields come unchanged from AbstractInputKind.
+    new public sealed class Kind : WebWidgets.AbstractInputKind<WebWidgets.InputPassword.Kind>
+    {
+      /// <summary>
+      /// The same three collections as InputFilename, but two of the owners differ, as noted on the
+      /// lines below.
+      /// </summary>
+      override public IEnumerable<CollectionMetadata> CollectionMetadataList
+      {
+        get
+        {
+          // The metadata collection comes from AbstractNonReferenceWidget here, where
+          // InputFilename uses AbstractWidget.
+          yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+          // OnChange is taken from the validation variant of the top-level base class, matching
+          // the AbstractInput base of this widget.
+          yield return WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
+        }
+      }
+    }
+  }
+  #endregion
+  }
+}

@@ -1,0 +1,295 @@
+#pragma warning disable 108 // Escondendo ReferenceEquals, IsInsideScope, etc...  Obviamente, queremos esconder esses métodos.
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using ServiceStudio.Communications.API;
+using ServiceStudio.Extensions;
+using ServiceStudio.Filters;
+using ServiceStudio.Merge;
+using ServiceStudio.Model.Aspects;
+using ServiceStudio.Model.API;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Scope;
+using ServiceStudio.Undo;
+using ServiceStudio.Utils;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.WeakReferences.API;
+using BridaNia.Communication;
+using BridaNia.Communication.API;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using Constants = BridaNia.Model.Constants;
+using BridaNia.Model.Types;
+using BridaNia.Model.Common.Debug;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Messages;
+
+namespace ServiceStudio.Model
+{
+    public static partial class BasicTypes
+    {
+
+        /// <summary>
+        /// Type Integer. Name in Code: Integer
+        /// </summary>
+        public sealed partial class Integer : AbstractConstantDBType, BridaNia.Model.Types.IType
+        {
+            /// <summary>
+            /// Key-only constructor for creating the instance without a parent module; it skips the
+            /// write lock and OnAfterInit.
+            /// </summary>
+            private Integer(ObjectKey key) : base (key) { }
+
+            /// <summary>
+            /// Creates the type under its owning module. The write lock is taken before OnAfterInit
+            /// so initialization runs while no other writer can touch the object.
+            /// </summary>
+            internal Integer (ESpace parent, ObjectKey key) : base (parent, key)
+            {
+                EnterWriteLock();
+                try
+                {
+                    OnAfterInit();
+                }
+                finally
+                {
+                    // Released in finally so an exception thrown by OnAfterInit never leaves the
+                    // object write-locked.
+                    ExitWriteLock();
+                }
+            }
+
+            /// <summary>
+            /// Used by the persistence factory to deserialize objects
+            /// </summary>
+            public Integer(IUndoDeserializer reader) : base(reader)
+            {
+            }
+
+            #region Overrides
+
+            /// <summary>
+            /// The name of the Type. Do not use this name for logic.
+            /// </summary>
+            public sealed override String Name { get { return "Integer"; } }
+
+            #endregion
+
+            #region Implementation of ISSSerializable
+
+            #region Overrides
+
+            /// <summary>
+            /// Kind descriptor shared across all instances through the generic Instance singleton,
+            /// keyed by the nested Kind type.
+            /// </summary>
+            public sealed override AbstractConstantDBTypeKind AbstractConstantDBTypeKind { get { return AbstractConstantDBTypeKind<Kind>.Instance; } }
+
+            #endregion
+
+            #endregion
+
+            #region Implementation of ITypeSignature
+
+            #region Properties
+
+            #region Properties of IType
+
+            #region Properties of IObject
+
+            #region Properties of IObjectSignature
+
+            #region Properties of ITypeSignature
+
+
+            /// <summary>
+            /// Tells callers this is the Integer kind; logic should branch on this value rather
+            /// than on Name.
+            /// </summary>
+            public override TypeKind UnderlyingType { get { return TypeKind.Integer; } }
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+            /// <summary>
+            /// The module that owns this type. Never is <c>null</c>.
+            /// </summary>
+            public ESpace Parent { get { return (ESpace)GetParent(); } }
+            #endregion
+
+            #endregion
+
+            #region Execution of commands
+
+            /// <summary>
+            /// Execs a Parent dependent action.
+            /// </summary>
+            /// <param name="action">A parent dependent deferred action (see <see cref="ParentDependentAction"/>).</param>
+            /// <exception cref="System.InvalidOperationException">Always, since system objects do not support parent dependent actions.</exception>
+            public sealed override void Execute (ParentDependentAction action)
+            {
+                // This type is a system object, so every parent dependent action is rejected,
+                // whatever the argument.
+                throw new System.InvalidOperationException("Parent dependent actions can not be used on system objects");
+            }
+
+            #endregion
+
+            #region Implementation of IVisitable
+
+            /// <summary>
+            /// Accepts a visitor (used in the Visitor Pattern, see Wikipedia)
+            /// </summary>
+            /// <param name="visitor"></param>
+            [DebuggerNonUserCode]
+            public sealed override void Accept(Visitor visitor)
+            {
+                visitor.Visit(this);
+            }
+
+            /// <summary>
+            /// Double dispatch: the static type of this selects the OnEnter overload for Integer,
+            /// so it cannot move to the base class.
+            /// </summary>
+            [DebuggerNonUserCode]
+            protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
+            {
+                return visitor.OnEnter(this);
+            }
+
+            [DebuggerNonUserCode]
+            protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
+            {
+                visitor.OnExit(this);
+            }
+
+            #endregion
+
+            #region Implementation of IParent
+
+            /// <summary>
+            /// Returns the collections for the specified type
+            /// </summary>
+            /// <typeparam name="Type"></typeparam>
+            /// <returns></returns>
+            [DebuggerNonUserCode]
+            public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+            {
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    // Metadata children are the only children this type holds, and they are asked
+                    // for as IIntermediateObject.
+                    yield return MetadataCollectionMetadata;
+                }
+                else
+                {
+                    // Any other requested type yields an empty sequence; the call only checks the
+                    // type. It is deferred and runs only when the result is enumerated.
+                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                }
+            }
+
+            /// <summary>
+            /// Returns the collections for the specified type
+            /// </summary>
+            /// <typeparam name="Type"></typeparam>
+            /// <returns></returns>
+            [DebuggerNonUserCode]
+            public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+            {
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return MetadataCollectionMetadata;
+                }
+                else
+                {
+                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+                }
+            }
+
+            /// <summary>
+            /// All (or none) partial child collections that belong to the current ModelObject
+            /// </summary>
+            public sealed override IEnumerable<CollectionMetadata> ChildCollections
+            {
+                get
+                {
+                    // The metadata collection is the only child collection, so traversals see
+                    // exactly one entry.
+                    yield return MetadataCollectionMetadata;
+                }
+            }
+
+            #endregion
+
+            #region ScopeEntry
+
+            /// <summary>
+            /// Each call builds a new scope entry bound to the given parent and context; entries
+            /// are not shared.
+            /// </summary>
+            public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
+            {
+                return new IntegerScopeEntry(parent, context, this);
+            }
+
+            protected override ScopeCache CreateTopLevelScopeEntriesCache()
+            {
+                return new IntegerScopeCache(this);
+            }
+
+            #endregion
+
+            #region Implementation of ITypeSignature
+
+            #region Properties
+
+            #region Properties of IType
+
+            #region Properties of IObject
+
+            #region Properties of IObjectSignature
+
+            #region Properties of ITypeSignature
+            /// <summary>
+            /// Exposes metadata to the API as a wrapper that reads this.Metadata each time it is
+            /// enumerated, so later changes to the collection show through.
+            /// </summary>
+            BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.Types.IType.Metadata
+            {
+                get { return new SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => this.Metadata, c => c); }
+            }
+
+
+            /// <summary>
+            /// see ITypeSignature.CreateMetadata
+            /// Not available in API
+            /// </summary>
+            T BridaNia.Model.Types.IType.CreateMetadata<T>(string name, string managedBy)
+            {
+                // The second argument is passed as null; the new metadata item is created with
+                // this type as its owner.
+                return ModelFactory.Create<T>(this, null, name, managedBy);
+            }
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+            #endregion
+
+            #endregion
+        }
+    }
+}

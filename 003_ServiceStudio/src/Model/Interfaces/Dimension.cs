@@ -1,0 +1,17 @@
+using System;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Flags: values are powers of two so they combine, e.g. Width | MarginTop is 5; None is 0 and
+    /// means no dimension.
+    /// </summary>
+    [Flags]
+    public enum Dimension
+    {
+        None = 0,
+        Width = 1,
+        MarginLeft = 2,
+        MarginTop = 4
+    }
+}

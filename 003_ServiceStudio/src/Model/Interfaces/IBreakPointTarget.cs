@@ -1,0 +1,5 @@
+using ServiceStudio.DebuggerInterface;
+
+namespace ServiceStudio.Model.Interfaces
+{
+}

@@ -1,0 +1,14 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Custom event declared by a provider; IsMandatory is the only settable member.
+    /// </summary>
+    public interface ICustomEvent : IEvent
+    {
+        public bool IsMandatory { get; set; }
+
+        public string Name { get; }
+
+        public string Description { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using ServiceStudio.EventHandling.SourceModel.Targets;
+using ServiceStudio.Model.Containers;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.AmbientContext;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Executable web destination that also has output parameters and can be an event handler
+    /// target.
+    /// </summary>
+    public interface IExecutableWebDestination : IExecutableWebDestinationWithNoOutputs, IEventHandlerTarget
+    {
+        CollectionMetadata OutputParametersCollectionMetadata { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using ServiceStudio.AmbientContext;
+using ServiceStudio.Model.Containers;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Script action target whose callback predicate is named by name, input name and output name.
+    /// </summary>
+    public interface IExecuteScriptActionTarget : IAction
+    {
+        public bool IsVisibleOnReferer(IReferer referer);
+
+        public string CallbackPredicateName { get; }
+        public string CallbackPredicateInputName { get; }
+        public string CallbackPredicateOutputName { get; }
+
+        /// <summary>
+        /// True when the action performs validations.
+        /// </summary>
+        public bool HasValidations { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using ServiceStudio.EventHandling.SourceModel.Targets;
+using System;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Parameter of an extension reference, located by its position Index.
+    /// </summary>
+    public interface IExtensionReferenceParameter : IObject
+    {
+        int Index { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using BridaNia.Model.Implementation.Enumerations;
+using ServiceStudio.Model.Containers;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Grid child that also has a height, possibly resizable vertically with the mouse.
+    /// </summary>
+    public interface IGridChildWidgetWithHeight : IGridChildWidget
+    {
+        public string Height { get; set; }
+
+        public bool IsVerticallyResizableWithMouse { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using ServiceStudio.Model.HtmlModel;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Image widget exposing its style as a string.
+    /// </summary>
+    public interface IImageWidget : IHtmlElementWidget
+    {
+        string Style { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using ServiceStudio.Model.PropertyDescriptors;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// An input argument is also an intermediate object, so it can contribute properties of its
+    /// own.
+    /// </summary>
+    public interface IInputArgument : IArgumentWithoutParameter, IIntermediateObject
+    {
+        PropertyDescriptor ParameterPropertyDescriptor { get; }
+    }
+}

@@ -1,0 +1,343 @@
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+
+using BridaNia.ObjectKeys;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.Implementation;
+
+namespace ServiceStudio.Model.Interfaces {
+    /// <summary>
+    /// Root contract for model objects, combining tracking, serialization, identity, XML, command,
+    /// import, paste, drag and drop support so any model element can take part in all of them.
+    /// </summary>
+    public interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget {
+    }
+
+    public interface IIntermediateObject : IObject {
+        void SetIntermediateParent(IParent<AbstractObject> newParent);
+    }
+
+    public interface IObjectWithBoundsAndExtendedProperties : IObject {
+        IListenableSequence<Annotation> ExtendedPropertyChildren {
+            get;
+        }
+
+        Rect Bounds {
+            get;
+            set;
+        }
+
+        IEnumerable<CollectionMetadata> InheritedChildren {
+            get;
+        }
+    }
+
+    public interface IObjectWithObjectKind {
+        AbstractObjectKind AbstractObjectKind {
+            get;
+        }
+    }
+
+    public interface IObjectWithMetadata : IObject {
+        ChildMetadataSequence Metadata {
+            get;
+            set;
+        }
+
+        /*
+         * There are implementors of this interface that are also IObjectWithObjectKind objects.
+         * If an object implements both IObjectWithMetadata and IObjectWithObjectKind but not IObjectWithInternalModel,
+         * then both the ChildFeatureMetadata and AbstractObjectFeatureMetadata will not be null.
+         * On the other hand, if it implements all three interfaces, the ChildFeatureMetadata should be null,
+         * and the AbstractObjectFeatureMetadata should be retrieved from the AbstractInternalModelKind.
+         */
+        ModelFeature? ChildFeatureMetadata {
+            get;
+        }
+
+        ChildMetadataWrapper AddMetadata(AbstractMetadata metadata);
+
+        bool IsMetadataApplicable(AbstractMetadata metadata);
+    }
+
+    public interface IObjectWithMetadataDialogAction {
+        DialogActionMetadata DialogAction {
+            get;
+            set;
+        }
+    }
+
+    public interface IObjectWithMetadataWindow {
+        WindowMetadata Window {
+            get;
+            set;
+        }
+    }
+
+    public interface IObjectWithNoMetadata : IObject {
+        /*
+         * This is for objects that are inside canonical objects and therefore don't have metadata.
+         */
+    }
+
+    /// <summary>
+    /// Description is redeclared with new so that it is a separate member from any Description
+    /// inherited from other interfaces; an implementor serving both contracts must keep them in
+    /// agreement.
+    /// </summary>
+    public interface IObjectWithName : IObject {
+        string Name {
+            get;
+            set;
+        }
+
+        new string Description {
+            get;
+            set;
+        }
+    }
+
+    public interface IObjectWithInternalModel : IObject, IObjectWithObjectKind {
+        InternalModel InternalModel {
+            get; // if InternalModel is null, then InternalModel = AbstractObjectKind.CreateInternalModel();
+        }
+    }
+
+    public interface IObjectWithExternalModel : IObject {
+        ExternalModel ExternalModel {
+            get;
+        }
+    }
+
+    /// <summary>
+    /// Used as a nullable property, so null is distinct from NotApplicable and means no scope was
+    /// given.
+    /// </summary>
+    public enum DocumentationScope {
+        NotApplicable, //objects which documentation is not done within the summary object.
+        Inner,
+        Outer
+    }
+
+    public interface IObjectWithDocumentation : IObject {
+        PropertyDescriptor NamePropertyDescriptor {
+            get;
+        }
+
+        string Documentation {
+            get;
+        }
+
+        /// <summary>
+        /// Nullable, so null must be handled apart from every DocumentationScope value.
+        /// </summary>
+        DocumentationScope? DocumentationScope {
+            get;
+        }
+
+        string SummaryTableEntryCaption {
+            get;
+        }
+    }
+
+    public interface IObjectWithInternalName : IObject {
+        string InternalName {
+            get;
+            set;
+        }
+    }
+
+    /// <summary>
+    /// Name is redeclared with new, so a caller holding this interface and one holding
+    /// IObjectWithName reach distinct members unless the implementor maps both to the same
+    /// property.
+    /// </summary>
+    public interface IObjectWithWritableName : IObjectWithName {
+        new string Name {
+            get;
+            set;
+        }
+    }
+
+    /// <summary>
+    /// The result may be null when no property of that name exists, so callers must check before
+    /// use.
+    /// </summary>
+    public interface IObjectWithPropertiesReferedByName : IObject {
+        // NOTE: there are some special build-in nodes that do not have an imediate
+        // instance for them, but have also the IHasPropertiesWithName features
+        [return:MaybeNull]
+        AbstractObject FindPropertyByName(string name);
+    }
+
+    public interface IReferedByName : IObject {
+        string ReferedByName {
+            get;
+        }
+    }
+
+    /// <summary>
+    /// VisibilityLevel is redeclared with new, hiding any member of the same name reached through
+    /// IObject.
+    /// </summary>
+    public interface IHasVisibilityLevel : IObject {
+        new VisibilityLevel VisibilityLevel {
+            get;
+            set;
+        }
+
+        /*
+         * This is for objects whose Visibility Level is invariant to the object that is hosting such object.
+         * For example when an element is dragged and dropped into another element on the ESpace
+         * its visibility level does not change
+         */
+        bool AllowsVisibilityLevelIncrease => true;
+
+        /*
+        * This is for the Toolbox, prevent users from changing the allowed visibility level for an object
+        */
+        bool AllowsVisibilityLevelChange => true;
+
+        /*
+        * If all objects of the current ObjectKind have the same visibility level, return it.
+        * If they are not, return null.
+        */
+        VisibilityLevel? SingleAllowedVisibilityLevel {
+            get;
+        }
+
+        /*
+        * Returns whether the new set is consistent with the current kind, or inconsistent.
+        * This is for kinds that can have all objects of the same visibility level
+        * or different visibility levels. (Like Outcome that can be Public or Private).
+        * Return whether the new set is consistent or not with the current one.
+        */
+        bool IsAllowedVisibilityLevelSetConformant(VisibilityLevelSet newVisibilityLevelSet);
+
+        /*
+        * This is for when a kind can only have a subset of the visibility level types.
+        * (Like WebBlock that is always Private or Public).
+        * Return the set of allowed visibility levels.
+        */
+        Set<VisibilityLevel> AllowedVisibilityLevelSet {
+            get;
+        }
+    }
+    
+    public interface IObjectWithXpath: IObject
+    {
+        /*
+        * Defines the xpath expression to be used for the given parent
+        */
+        string GetXPathForParent(IParent<AbstractObject> parent);
+    }
+
+    /// <summary>
+    /// Outcome of matching one imported visual settings reference; written back through the ref
+    /// parameter of ImportVisualSettingsReference.
+    /// </summary>
+    public enum ReferenceImportResult {
+        Matched,
+        Mismatched,
+        Unmatched,
+        MatchedButNotSeen
+    }
+
+    /*
+     * Objects that can be visually defined implement this interface to do element and text parameter mapping.
+     */
+    public interface IObjectWithVisualSettings : IObject {
+
+
+        void SetVisualSettingsForValidElements(IEnumerable<UIElement> newElements, IEnumerable<UIText> newTexts);
+
+        /// <summary>
+        /// importResult is passed by ref so the caller receives the match outcome alongside the
+        /// returned flag.
+        /// </summary>
+        bool ImportVisualSettingsReference(ObjectKeyReferenceKey reference, ref ReferenceImportResult importResult);
+    }
+
+    /*
+     * Classes that have to print their aliases in the toString implement this interface
+     */
+    public interface IObjectWithQueryAlias {
+        string Alias {
+            get;
+            set;
+        }
+    }
+
+    public interface IObjectWithDescription {
+        string Description {
+            get;
+            set;
+        }
+    }
+
+    /*
+    * When an IBaseConvertible becomes another ObjectKind, this interface provides the way to
+    * merge the relevant content in the old back-end node into the new one.
+    */
+    public interface IObjectWithContentReusableOnConversion {
+        void CopyContentToConvertedObject(IBaseConvertible convertedObject);
+    }
+
+    /// <summary>
+    /// Both base interfaces declare a Description; an implementor must keep the two in agreement.
+    /// </summary>
+    public interface IObjectWithExtendedData : IObjectWithName, IObjectWithDescription {
+        IListenableSequence<Annotation> ExtendedPropertyChildren {
+            get;
+        }
+
+        /*
+         * Returns all the child objects of this type whose Kind is AnnotationKind.CustomProperty
+         */
+        IEnumerable<Annotation> ExtendedProperties {
+            get;
+        }
+
+        /*
+         * Returns the child object of this type whose Kind is AnnotationKind.CustomProperty and whose name is the given name.
+         */
+        Annotation FindExtendedPropertyByName(string itemName);
+    }
+
+    public interface IObjectWithUnitTestInformation : IObjectWithExtendedData, IBreakpointable, IWatchable {
+    }
+
+    public interface ITagableObject {
+        AbstractObject Tag {
+            get;
+            set;
+        }
+    }
+
+    public interface IExportable {
+        bool Shared {
+            get;
+        }
+        // Allow objects to define how their extra data (NOTE: no references) to the export file 
+        string ExportFileName {
+            get;
+        }
+    }
+
+    /// <summary>
+    /// Null means the object carries no version number, which is not the same as version zero.
+    /// </summary>
+    public interface IVersionable {
+        int? VersionNumber {
+            get;
+        }
+    }
+
+    public interface IObjectWithResultExpression : IObject {
+        Expression Result {
+            get;
+        }
+    }
+}

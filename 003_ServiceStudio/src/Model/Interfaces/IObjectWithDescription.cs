@@ -1,0 +1,10 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// The full description text of the element.
+    /// </summary>
+    public interface IObjectWithDescription : IObject
+    {
+        string CompleteDescription { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using ServiceStudio.PluginAPI.Model.UI;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Suggests extended event names; when allEvents is true, the list is not filtered.
+    /// </summary>
+    public interface IObjectWithExtendedEvents : IObject
+    {
+        IEnumerable<ISuggestion> GetExtendedEventNameSuggestions(bool allEvents = false);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Gives the metadata for extended properties and basic predefined values to choose from.
+    /// </summary>
+    public interface IObjectWithExtendedProperties : IObject
+    {
+        CollectionMetadata ExtendedPropertiesCollectionMetadata { get; }
+        IEnumerable<string> GetBasicExtendedPropertiesPredefinedValues();
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Element that groups script dependencies under a name and may refuse new ones.
+    /// </summary>
+    public interface IObjectWithScriptDependencies : IObject
+    {
+        string ScriptDependenciesGroupName { get; }
+        bool CanHaveNewDependencies { get; }
+    }
+}

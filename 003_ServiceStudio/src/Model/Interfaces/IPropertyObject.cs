@@ -1,0 +1,14 @@
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Model.PropertyDescriptors;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// A model object that is linked to the property descriptor it belongs to.
+    /// </summary>
+    public interface IPropertyObject : IObject
+    {
+        IPropertyModelObjectPropertyDescriptor AssociatedProperty { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model.UI;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// A composite widget bound to a single source record, which is set as a string.
+    /// </summary>
+    public interface IRecordCompositeWidget : ICompositeWidget, IWidgetWithDataSource
+    {
+        PropertyDescriptor SourceRecordPropertyDescriptor { get; }
+        void SetSourceRecord(string value);
+    }
+}

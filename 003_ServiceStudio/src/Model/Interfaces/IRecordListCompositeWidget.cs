@@ -1,0 +1,16 @@
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model.UI;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// A composite widget that iterates a source record list, with a descriptor for the start
+    /// index.
+    /// </summary>
+    public interface IRecordListCompositeWidget : ICompositeWidget, IWidgetWithDataSource, IWidgetWithIterator
+    {
+        PropertyDescriptor SourceRecordListPropertyDescriptor { get; }
+        void SetSourceRecordList(string value);
+        PropertyDescriptor StartIndexPropertyDescriptor { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// A compound record type that can be referenced by name and in scope.
+    /// </summary>
+    public interface IRecordType: ICompoundType, IReferedInScope, IReferedByName
+    {
+        string ShortDisplayName { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// IsUnused reports whether the reference element is unused within its top-level parent.
+    /// </summary>
+    public interface IReferenceElementWithUsage: IObject
+    {
+        bool IsUnused { get; }
+        ITopLevelReferenceElement Parent { get; }
+    }
+}

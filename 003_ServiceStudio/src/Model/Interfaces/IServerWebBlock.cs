@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// A server web block; these flags describe what it contains and what it needs at runtime.
+    /// </summary>
+    public interface IServerWebBlock : IServerScreenFlowNode, IServerPlaceholdersProvider
+    {
+        bool CallsNotifyWidget { get; }
+        bool ContainsInvalidEmailWidgets { get; }
+        IEnumerable<IInputOrReferenceParameter> Parameters { get; }
+        bool HasValidationBehavior { get; }
+        bool IncludeRuntimeJavascript { get; }
+    }
+}

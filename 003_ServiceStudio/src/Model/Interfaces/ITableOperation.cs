@@ -1,0 +1,45 @@
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using ServiceStudio.Scope;
+using ServiceStudio.Expressions;
+using ServiceStudio.Undo;
+using ServiceStudio.Import;
+using ServiceStudio.Base.Expression;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.Expression;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Model;
+namespace ServiceStudio.Model.Interfaces
+{
+	/// <summary>
+	/// A data source operation, such as an aggregate, whose output attributes other model elements
+	/// can reference.
+	/// </summary>
+	public interface ITableOperation:IAttributeReferenceProvider
+	{
+		/// <summary>
+		/// Name under which this operation's dataset is exposed to its consumers.
+		/// </summary>
+		string NameForDataSet{ get; }
+
+		/// <summary>
+		/// Returns the operation that roots the local scope this operation belongs to, which may be
+		/// the operation itself.
+		/// </summary>
+		ITableOperation GetLocalScopeRootOperation();
+
+		/// Used by the Service Studio to show previes of the data is aggregates displayed in their parents
+
+		QueryResult PreviewData{get;set;}
+
+		/// <summary>
+		/// 	Notifies operation consumers (Aggregates and Operations) that the view changed (e.g. the datasets structure or the attribute nullability)
+		/// </summary>
+		/// <param name="childCollectionsChanged">indicates if this change affects child collections</param>
+		void NotifyConsumerOfViewUpdate(bool childCollectionsChanged);
+	}	
+}

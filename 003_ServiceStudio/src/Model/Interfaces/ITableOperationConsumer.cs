@@ -1,0 +1,41 @@
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.Base.Expression;
+using ServiceStudio.Model.Expression;
+using ServiceStudio.Scope;
+using ServiceStudio.Expressions;
+using ServiceStudio.Base;
+using ServiceStudio.Model;
+using ServiceStudio.Deployment.Expression;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Model.DragDrop;
+using ServiceStudio.ExtensionMethods;
+using ServiceStudio.Model.Expression.TypeDescriptors;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.EntityModel;
+using ServiceStudio.Undo;
+using BridaNia.Model;
+
+namespace ServiceStudio.Model.Interfaces
+{
+	/// <summary>
+	/// Anything that reads from a table operation and must follow changes to that operation's view.
+	/// </summary>
+	public interface ITableOperationConsumer:IObject
+	{
+		/// <summary>
+		/// The operation this consumer reads from.
+		/// </summary>
+		ITableOperation SourceOperation { get; }
+
+		/// <summary>
+		/// Called by the source operation through NotifyConsumerOfViewUpdate; the flag says whether
+		/// child collections are affected too.
+		/// </summary>
+		void OnSourceOperationViewUpdate(bool childCollectionsChanged);
+	}
+}

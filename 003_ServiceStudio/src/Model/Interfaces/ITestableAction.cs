@@ -1,0 +1,39 @@
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using ServiceStudio.Expressions;
+using ServiceStudio.Base.Expression;
+using ServiceStudio.Validation;
+using ServiceStudio.Scope;
+using ServiceStudio.Model.Expression;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Undo;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Deployment.Expression;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Model.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Model;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// An action that can be run with test values and has user actions and test cases that depend
+    /// on it.
+    /// </summary>
+    public interface ITestableAction : IAction, ITestableObject
+    {
+        /// <summary>
+        /// Marks the user actions that depend on this action as out of date, for example after its
+        /// signature changes.
+        /// </summary>
+        void InvalidateDependentUserActions();
+
+        /// <summary>
+        /// Marks the test cases built on this action as out of date so they are validated again.
+        /// </summary>
+        void InvalidateDependentTestCases();
+    }
+}

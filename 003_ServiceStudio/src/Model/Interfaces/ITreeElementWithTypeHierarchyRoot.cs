@@ -1,0 +1,41 @@
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.Wires;
+using ServiceStudio.Entities.ExtensionMethods;
+using ServiceStudio.Model.Commands;
+using ServiceStudio.Model.Commands.Validate;
+using ServiceStudio.RuntimeCommon;
+using ServiceStudio.Model.Expression;
+using ServiceStudio.Model.Expression.TypeDescriptors;
+using ServiceStudio.Model.Generation;
+using ServiceStudio.Expressions;
+using ServiceStudio.TypeEditor.Model;
+using ServiceStudio.Entities.DataModel;
+using ServiceStudio.Model.DataModel;
+using ServiceStudio.Model.Browser;
+using ServiceStudio.Refactoring;
+using ServiceStudio.Entities.Commands;
+using ServiceStudio.Validation;
+using ServiceStudio.Model.DragDrop;
+using ServiceStudio.Framework.Commands;
+using ServiceStudio.Undo;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+
+namespace ServiceStudio.Model.Interfaces
+{
+	/// <summary>
+	/// The root node of a type hierarchy tree, which can also be the target of object commands.
+	/// </summary>
+	public interface ITreeElementWithTypeHierarchyRoot:ITreeElementWithTypeHierarchy, IObjectCommandTarget
+	{
+		/// <summary>
+		/// True when the tree represents the data of a screen.
+		/// </summary>
+		bool IsScreenData { get; }
+	}
+}

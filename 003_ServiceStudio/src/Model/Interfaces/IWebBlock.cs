@@ -1,0 +1,43 @@
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.Expressions;
+using System.Collections.Generic;
+using ServiceStudio.Base.Expression;
+using ServiceStudio.Validation;
+using ServiceStudio.Model.Expression;
+using ServiceStudio.Base;
+using ServiceStudio.Generation;
+using ServiceStudio.Model.Format;
+using ServiceStudio.Model;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Undo;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Model.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Validation.Errors;
+using BridaNia.Model;
+using ServiceStudio.Model.Interfaces;
+
+namespace ServiceStudio.Model.Interfaces
+{
+	/// <summary>
+	/// A reusable block of widgets with input parameters and placeholders, which other screens and
+	/// blocks place as instances.
+	/// </summary>
+	public interface IWebBlock:IInputParametersProvider, IPlaceholdersProvider, IWebWidgetOwner, ITopLevelWebWidgetParent, IScreenFlowNode
+	{
+		string Name { get; }
+		
+		IEnumerable<IPlaceholderWidget> Placeholders { get; }
+		IEnumerable<IInputOrReferenceParameter> Parameters { get; }
+		/// <summary>
+		/// Brings the arguments of the block's instances back in line with its current
+		/// placeholders, so call it after placeholders change.
+		/// </summary>
+		void SynchronizePlaceholderProviderArguments();
+		bool HasDesigntimeJavascript { get; }
+	}
+}

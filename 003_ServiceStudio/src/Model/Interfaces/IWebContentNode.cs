@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.Interfaces {
+    /// <summary>
+    /// Denotes something that has a content kind. Right now, widgets, themes and emails.
+    /// </summary>
+    public interface IWebContentNode {
+        /// <summary>
+        /// The content kind used to decide what may be placed inside this node.
+        /// </summary>
+        ICommonWebContentNodeKind CommonWebContentNodeKind { get; }
+    }
+}

@@ -1,0 +1,19 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Commands;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    /// <summary>
+    /// Widget that may receive dropped items in addition to being dragged itself.
+    /// </summary>
+    public interface IWidgetThatCanHandleDrop : IWidget, ICommandTarget, IImportTarget, IPasteTarget, ITrackableObject, IDropTarget, IDraggableObject
+    {
+        /// <summary>
+        /// False means drops must be rejected on this widget's interior.
+        /// </summary>
+        bool CanDropInside();
+    }
+}

@@ -1,0 +1,315 @@
+namespace ServiceStudio.Model {
+  using ServiceStudio.Serialization;
+  using ServiceStudio.Undo;
+  using System;
+  using System.Xml;
+  using ServiceStudio.PluginAPI.Commands;
+  using ServiceStudio.Nls;
+  
+  using ServiceStudio.PluginAPI.DragDrop;
+  using BridaNia.RuntimeCommon;
+  using System.Diagnostics;
+  using System.Collections.Generic;
+  using System.Collections;
+  using BridaNia.Model.Logic.Nodes;
+  using ServiceStudio.Scope;
+
+  using ServiceStudio.Model.Interfaces;
+  using System.Collections.Concurrent;
+  using System.Linq;
+public static partial class Nodes {
+/// <summary>
+/// <para>
+/// Represents a deserialization node
+/// </para>
+/// </summary>
+public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDeserializeNode, IReferedByName, IObjectWithPropertiesReferedByName, IReferer, IObjectWithTypeDependentOnRecordDefinition, IObjectWithTypeProperty {
+  /// <summary>
+  /// Kind for a specific object.
+  /// Encapsulates some general information about the object, such as its display name, icon, and tag name
+  /// as well as information about its serialization properties, serializable properties, sequences and links
+  /// </summary>
+  public sealed class Kind : AbstractNodeKind<JSONDeserialize.Kind> {
+    static Kind() {
+      _icon = ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSON.ico");
+    }
+
+    /// <summary>
+    /// The order of these pairs is the order the properties are listed in. PreviousTypeValue is
+    /// left out, so it is never shown or edited through this list.
+    /// </summary>
+    public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties { 
+      get {
+        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
+        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
+        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+        yield return Pair.Create(JSONPropertyDescriptor, JSONPropertyMetadata);
+        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+        yield return Pair.Create(DateFormatPropertyDescriptor, DateFormatPropertyMetadata);
+      }
+    }
+
+      
+    public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties { get {
+      // Data is not editable and is limited to the Record and RecordList type families, which
+      // matches a JSON object or array being parsed into a typed result.
+      yield return Triplet.Create("Data", false, "Record,RecordList");
+    }}
+
+    
+    public override IEnumerable<CollectionMetadata> Children { get {
+      yield return LinksCollectionMetadata;
+      yield return MetadataCollectionMetadata;
+    }}
+
+    public override Icon GetIconForObject(AbstractObject sourceObject, bool isForObjectKind = false) {
+      // Nodes inside client-side logic get a separate icon. In every other case the base icon is
+      // used, and isForObjectKind is always passed on as false.
+      return (sourceObject.IsInsideClientSide)? ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSONclient.ico"): base.GetIconForObject(sourceObject, false);
+    }
+  }
+
+  private class JSONDeserializeScopeCache: AbstractNodeScopeCache {
+    private JSONDeserialize Owner { get { return (JSONDeserialize) this.owner; } }
+    public JSONDeserializeScopeCache(JSONDeserialize owner): base(owner) { }
+    
+    protected override void AddEntries() {
+      base.AddEntries();
+    }
+    
+  }
+  private class JSONDeserializeScopeEntry: AbstractNodeScopeEntry {
+    private JSONDeserialize Owner { get { return (JSONDeserialize) this.OwnerObject; } }
+    public JSONDeserializeScopeEntry(ScopeEntry parent, AbstractObject context, JSONDeserialize owner):
+      base (parent, context, owner) {}
+    
+    // The tree folder to which this scope entry is shown.
+    public override string ScopeTreeFolder { get { return "Locals"; } }
+
+    protected override IEnumerable<ScopeEntry> GetChildren() {
+      // Runtime properties are appended after the base children, so Data always comes last under
+      // this node in the scope tree.
+      return base.GetChildren().Concat(GetRuntimeProperties());
+    }
+
+    private IEnumerable<ScopeEntry> GetRuntimeProperties() {
+      // The Data output takes its type lazily from Owner.Type, so changing the node's target type
+      // changes the type later steps see without rebuilding this entry.
+      yield return new RuntimeProperty(this, context, "Data", isEditable: false, getType: () => Owner.Type);
+    }
+  }
+#region Original Properties
+    
+  // The JSONDeserialize can be named
+  public override string Name { get { return _name; } }
+  private string _name;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
+      name: "Node Name",
+      getValue: (obj) => obj.Name,
+      setValue: (obj, val) => obj.SetName(val),
+      isEditable: true,
+      isEditableForGeneratedProvider: (AbstractObject obj) => false);
+  public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.NamePropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => null,
+      compilationValueGetter:         (IObject obj) => null,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.NamePropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
+      
+
+  
+  // Internal definition of the Description property
+  public override string Description { get { return _description; } }
+  private string _description;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
+      name: LanguageUtils.GetString("PropertyDescriptorDescription"),
+      getValue: (obj) => obj.Description,
+      setValue: (obj, val) => obj.Description = val);
+  public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.DescriptionPropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => null,
+      compilationValueGetter:         (IObject obj) => null,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.DescriptionPropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
+      
+
+  
+  // Internal definition of the JSON property
+  public ServiceStudio.Expressions.AbstractExpression JSON { get { return _json; } }
+  private ServiceStudio.Expressions.AbstractExpression _json;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> JSONPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression>(
+      name: LanguageUtils.GetString("PropertyDescriptorJSON"),
+      getValue: (obj) => obj.JSON,
+      setValue: (obj, val) => obj.SetJSON(val));
+  public static readonly PropertyMetadata JSONPropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.JSONPropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => null,
+      compilationValueGetter:         (IObject obj) => null,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.JSONPropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.EvaluateExpression);
+      
+
+  
+  // Internal definition of the Type property
+  public AbstractType Type { get { return _type; } set { _type = value; } }
+  private AbstractType _type;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType> TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType>(
+      name: LanguageUtils.GetString("PropertyDescriptorType"),
+      getValue: (obj) => obj.Type,
+      setValue: (obj, val) => obj.Type = val);
+  public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.TypePropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => null,
+      compilationValueGetter:         (IObject obj) => null,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.TypePropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
+      
+
+  /// <summary>
+  /// The previous type value has a descriptor and metadata but is neither listed in Properties nor
+  /// serialized.
+  /// </summary>
+  public PreviousValue PreviousTypeValue { get { return _previousTypeValue; } set { _previousTypeValue = value; } }
+  private PreviousValue _previousTypeValue;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue> PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue>(
+      getValue: (obj) => obj.PreviousTypeValue,
+      setValue: (obj, val) => obj.PreviousTypeValue = val);
+  public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.PreviousTypeValuePropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => null,
+      compilationValueGetter:         (IObject obj) => null,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.PreviousTypeValuePropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
+      
+
+  
+  // Internal definition of the DateFormat property
+  public BridaNia.Model.Implementation.Enumerations.JSONDateFormat DateFormat { get { return _dateFormat; } set { _dateFormat = value; } }
+  private BridaNia.Model.Implementation.Enumerations.JSONDateFormat _dateFormat;
+  /// <summary>
+  /// Local is used as both the default and the compilation value for DateFormat whenever the
+  /// property is not set explicitly.
+  /// </summary>
+  public readonly BridaNia.Model.Implementation.Enumerations.JSONDateFormat DateFormatDefaultValue = BridaNia.Model.Implementation.Enumerations.JSONDateFormat.Local;
+  protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> DateFormatPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat>(
+      name: LanguageUtils.GetString("PropertyDescriptorDateFormat"),
+      getValue: (obj) => obj.DateFormat,
+      setValue: (obj, val) => obj.DateFormat = val);
+  public static readonly PropertyMetadata DateFormatPropertyMetadata = new PropertyMetadata(
+      objectKind:                     Kinds.JSONDeserializeNode,
+      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.DateFormatPropertyDescriptor,
+      isFromSystemStructure:          false,
+      defaultValueGetter:             (IObject obj) => ((JSONDeserialize) obj).DateFormatDefaultValue,
+      compilationValueGetter:         (IObject obj) => ((JSONDeserialize) obj).DateFormatDefaultValue,
+      isDefaultValueOverridden:       false,
+      supportsVersioning:             false,
+      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.DateFormatPropertyDescriptor.GetValue(o),
+      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
+      
+
+#region Backing Fields
+  
+  // Backing property container for Metadata
+  protected ISSSequence<AbstractMetadata> _metadata = new ServiceStudio.Serialization.ModelComposition<AbstractMetadata>();
+  
+#endregion
+#endregion
+  protected static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
+      objectKind:                k => k.ModelFeature != ModelFeatures.ModelFeatures.ElementsMetadata,
+      hierarchyPath:             "Metadata",
+      isOrdered:                 true,
+      defaultValueGetter:        (IObject obj) => null,
+      compilationValueGetter:    (IObject obj) => null,
+      valueGetter:               (IObject obj) => ((JSONDeserialize) obj)._metadata,
+      valueSetter:               (IObject obj, ISSSequence<AbstractMetadata> val) => ((JSONDeserialize) obj)._metadata = val,
+      previousGetter:            obj => null,
+      addEntry:                  (JSONDeserialize p, AbstractMetadata child) => { p.Metadata = Collections.Initialize(p.Metadata, p, MetadataCollectionMetadata); p.Metadata.Add(child).AndCheckResult(); },
+      removeEntry:               (JSONDeserialize p, AbstractMetadata child, int indexInParent) => { p.Metadata.RemoveAt(indexInParent); },
+      isFromSystemStructure: x => x.FromSystemStructure,
+      isEditable:                true,
+      supportsVersioning:        true);
+    
+#region Serialization
+  
+  // Deserialization Process
+  private void DeserializeProperties(SerializationContext context, IProgress progress) {
+    // Attributes are read back in the order they are declared. The name goes through SetName, but
+    // the description is assigned straight to the field.
+    XmlElement loader = context.CurrentElement;
+  
+    // Deserialization of the Name property
+    SetName(LoadStringAttribute(loader, "Name", name: null));
+
+    // Deserialization of the Description property
+    _description = LoadStringAttribute(loader, "Description", name: null);
+
+    // Deserialization of the JSON property
+    load_JSON(loader);
+
+    // Deserialization of the Type property
+    load_Type(loader);
+
+    // Deserialization of the DateFormat property
+    DateFormat = (BridaNia.Model.Implementation.Enumerations.JSONDateFormat) loader.LoadEnumAttribute<BridaNia.Model.Implementation.Enumerations.JSONDateFormat>("DateFormat").AndCheckProperty("DateFormat");
+
+
+  }
+  
+  // Parent Serialization Data
+  private static void InitializeExternalStreamChecksum() { _externalStreamChecksum = 2463805853U; }
+  
+  // Defines where the current object can be deserialized as a child
+  public override bool CanBeChild(XmlNode xml, out System.Type type) {
+    // A Metadata element is claimed here as an AbstractMetadata child. Any other element name
+    // falls through to the base node rules.
+    if(xml.Name == "Metadata") { type = typeof(AbstractMetadata); return true; }
+    return base.CanBeChild(xml, out type);
+  }
+  
+  // Serialization Process
+  protected override void SerializeProperties(XmlWriter writer) {
+    // The JSON expression is not written here, while load_JSON reads it on load, so it must be
+    // saved by other code for a round trip to work.
+    writer.SaveAttribute("Name", Name);
+    writer.SaveAttribute("Description", Description);
+    writer.SaveAttribute("Type", Type);
+    writer.SaveEnum("DateFormat", DateFormat);
+  }
+
+  internal override IEnumerable<AbstractObject> Children { 
+    get {
+      foreach (var child in base.Children) {
+        yield return child;
+      }
+      if (_type != null) {
+        yield return _type; 
+      }
+    } 
+  }
+  
+#endregion
+}
+}
+}

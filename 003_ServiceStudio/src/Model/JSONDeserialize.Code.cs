@@ -1,0 +1,128 @@
+#region Auto-generated classes for JSONDeserialize
+
+// This code is automatically generated.
+// You should not modify this code as your changes will be lost when
+// the code is regenerated.
+
+using System.Drawing;
+
+using BridaNia.C5;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.Concurrency;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Common;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.UI;
+using BridaNia.Model.Db;
+using BridaNia.Model.Services;
+using BridaNia.MetaModel.Commands;
+using BridaNia.MetaModel.Export;
+using BridaNia.Internal.Db;
+using BridaNia.Exceptions;
+using BridaNia.HubEdition.RuntimeCommon;
+
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Exceptions.Localization;
+using ServiceStudio.Expressions;
+using ServiceStudio.Expressions.Actions;
+using ServiceStudio.Expressions.Parser;
+using ServiceStudio.Expressions.Text;
+using ServiceStudio.Functions;
+using ServiceStudio.Import;
+using ServiceStudio.Layout;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Tracing;
+using ServiceStudio.UserSettings.SettingKeys;
+using ServiceStudio.Undo;
+using ServiceStudio.Repository;
+using ServiceStudio.ModelFeatures;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.Utilities;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.ErrorReporting;
+using ServiceStudio.Common;
+using ServiceStudio.RegularExpressions;
+using ServiceStudio.Exceptions.BL;
+using ServiceStudio.Tracing;
+// We add references to interfaces that are going be used for loading old model versions
+using IReferer30 = ServiceStudio.Model.V30.Interfaces.IReferer;
+using AbstractNode27 = ServiceStudio.Model.V27.AbstractNode;
+using IReferer26 = ServiceStudio.Model.V26.Interfaces.IReferer;
+using AbstractNode18 = ServiceStudio.Model.V18.AbstractNode;
+using AbstractNode14 = ServiceStudio.Model.V14.AbstractNode;
+using AbstractNode9 = ServiceStudio.Model.V9.AbstractNode;
+using ServiceStudio.DataTypes;
+
+namespace ServiceStudio.Model {
+        public static partial class Nodes 
+        {
+            
+
+            public sealed partial class JSONDeserialize
+            {
+
+            /// <summary>
+            /// Catalogue metadata for the JSON Deserialize node, which is marked as an advanced
+            /// element.
+            /// </summary>
+            public sealed class Kind : ServiceStudio.Model.AbstractNodeKind<ServiceStudio.Model.Nodes.JSONDeserialize.Kind>
+            {
+                public override string TagName { get { return "Nodes.JSONDeserialize"; } }
+                public override string DisplayName { get { return "JSON Deserialize"; } }
+                public override ServiceStudio.Model.Icon Icon { get { return _icon; } }
+                public override bool IsAdvanced { get { return true; } }
+                /// <summary>
+                /// Both loading and merging build the node from the key alone.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) { return new Nodes.JSONDeserialize(key); }
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) { return new Nodes.JSONDeserialize(key); }
+
+                /// <summary>
+                /// The second argument is passed as null when the node is created from the editor,
+                /// so a new node starts without that value.
+                /// </summary>
+                public override AbstractNode CreateInstanceInParent(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent)
+                {
+                    return new ServiceStudio.Model.Nodes.JSONDeserialize(parent, null);
+                }
+
+                /// <summary>
+                /// Allowed only under action flows, unlike If, which also accepts script action
+                /// flows. Any kind that passes this type test is accepted here.
+                /// </summary>
+                public override bool IsAllowedInKind(ServiceStudio.Model.AbstractObjectKind parentKind)
+                {
+                    return base.BaseIsAllowedInKind(parentKind) && parentKind is Flows.AbstractActionFlowKind;
+                }
+                /// <summary>
+                /// The node cannot be created by dragging a value onto its default property.
+                /// </summary>
+                public override bool AllowDropFromDefaultPropertyDrag { get { return false; } }
+                /// <summary>
+                /// The property help and the node help use separate IDs.
+                /// </summary>
+                public override int PropertyHelpId { get { return 30004; } }
+                public override int HelpId { get { return 30003; } }
+                public override bool IsSoftwareUnit { get { return true; } }
+                public override string DocName { get { return "JSONDeserialize"; } }
+                /// <summary>
+                /// The node's scope entry sits at the top level and is not nested under another
+                /// entry.
+                /// </summary>
+                public override bool IsTopLevelScopeEntry { get { return true; } }
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.JsonDeserializeNode; } }
+            }
+            } // class JSONDeserialize
+        } // Nodes
+} // ServiceStudio.Model
+#endregion

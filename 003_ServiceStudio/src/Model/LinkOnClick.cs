@@ -1,0 +1,35 @@
+using System.Runtime.CompilerServices;
+using BridaNia.ObjectKeys;
+using BridaNia.Model;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Properties;
+using BridaNia.Model.UI.Web.Events;
+using SR = BridaNia.Internal.Db.ObjectMeta.SoftwareResources;
+
+using BridaNia.Model.UI.Web.Constants;
+using BridaNia.Model.UI.Web.WidgetInputTags;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using ServiceStudio.Caching;
+using ServiceStudio.Comparer;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.UI.Web;
+using ServiceStudio.PropertyEditors;
+using ServiceStudio.Doc;
+using ServiceStudio.Scope;
+using BridaNia.SOAP.Introspection;
+using ServiceStudio.Properties;
+
+using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
+
+namespace ServiceStudio.Model
+{
+	public static partial class WebWidgetEvents
+	{
+		
+		public sealed partial class LinkOnClick : WebWidgetEvents.AbstractSubmitWidgetOnClickEvent, ILinkOnClick
+		{
+		}
+	}
+}

@@ -1,0 +1,229 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Interfaces;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Model;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Processes;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.RuntimeCommon;
+using System.Collections.Generic;
+using ServiceStudio.PluginAPI.DragDrop;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Links
+    {
+        #region Classes
+
+        #region Link
+
+        #region Navigation
+        public sealed class Navigation : AbstractLink, IActionConnector, IProcessConnector
+        {
+
+            #region Kind
+
+            /// <summary>
+            /// Lists what the editor draws for a navigation link: the shared metadata collection,
+            /// the target node, then the status.
+            /// </summary>
+            public sealed class Kind : AbstractLinkKind<Navigation.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    // Every kind in this file yields the same single metadata collection from
+                    // AbstractLink.
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+
+                public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
+                get {                    
+                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    // Navigation is the only non-named link kind here that also exposes its status
+                    // graphically, after the target node.
+                    yield return Pair.Create(StatusPropertyDescriptor, StatusPropertyMetadata);
+                }
+                }
+                
+            }
+            #endregion Kind            
+            
+            #region Properties
+            /// <summary>
+            /// The same identifier string feeds both the descriptor and the metadata, so the two
+            /// stay paired as one property; changing one without the other splits them.
+            /// </summary>
+            public static readonly PropertyDescriptors.PropertyDescriptor StatusPropertyDescriptor = new ModelPropertyDescriptor(new PropertyIdentifier( XmlExtensions.ConvertFromString("54d7fde7-d0e2-461c-8750-ac154bbabcfa", XmlExtensions.ModelObjectIdentifier)),true);
+            public static readonly PropertyMetadata StatusPropertyMetadata = new ModelPropertyMetadata(new PropertyIdentifier( XmlExtensions.ConvertFromString("54d7fde7-d0e2-461c-8750-ac154bbabcfa", XmlExtensions.ModelObjectIdentifier)),true);
+
+        #endregion
+        }
+        #endregion
+
+        #region Named
+        public sealed class Named : AbstractLink, IActionConnector, IProcessConnector, IDecisionConnector, ServiceStudio.Model.Interfaces.IReferedByName, IObjectWithWritableName
+        {
+
+            #region Kind
+
+            public sealed class Kind : AbstractLinkKind<Named.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+
+                public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
+                get {                    
+                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    // The name follows the target node, so a named link shows both where it goes
+                    // and what it is called.
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                }
+                }
+                
+            }
+            #endregion Kind            
+            
+            #region Properties
+            /// <summary>
+            /// Uses the shared Name identifier rather than a per-kind one, so this name matches
+            /// other objects that are referred to by name.
+            /// </summary>
+            public static readonly PropertyDescriptors.ModelPropertyDescriptor NamePropertyDescriptor = new ModelPropertyDescriptor(ModelPropertyDescriptor.PropertyId.Name,true);
+            public static readonly PropertyMetadata NamePropertyMetadata = new ModelPropertyMetadata(ModelPropertyMetadata.PropertyId.Name,true);
+
+        #endregion
+        }
+        #endregion
+
+        #region Cycle
+        public sealed class Cycle : AbstractLink, IActionConnector, IProcessConnector
+        {
+
+            #region Kind
+
+            /// <summary>
+            /// A cycle link shows only its target node; it declares no properties of its own.
+            /// </summary>
+            public sealed class Kind : AbstractLinkKind<Cycle.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+
+                public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
+                get {                    
+                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                }
+                }
+                
+            }
+            #endregion Kind            
+            
+            #region Properties
+            #endregion
+        }
+        #endregion
+
+        #region False
+        public sealed class False : AbstractLink, IActionConnector, IProcessConnector
+        {
+
+            #region Kind
+
+            /// <summary>
+            /// Like Cycle, a false link shows only its target node and the shared metadata
+            /// collection.
+            /// </summary>
+            public sealed class Kind : AbstractLinkKind<False.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+
+                public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
+                get {                    
+                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                }
+                }
+                
+            }
+            #endregion Kind            
+            
+            #region Properties
+
+            #endregion
+        }
+        #endregion
+        #endregion Link
+
+        #region SwitchLink
+
+        #region Condition
+        public sealed partial class Condition : AbstractSwitchLink, IActionConnector, IProcessConnector, IObjectWithWritableLabel
+        {
+
+            #region Kind
+
+            public sealed class Kind : AbstractSwitchLinkKind<Condition.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+
+                /// <summary>
+                /// Order is target node, index, then label; the index and label descriptors come
+                /// from the switch-link base rather than this class.
+                /// </summary>
+                public IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GraphicalProperties {
+                get {                    
+                    yield return Pair.Create(AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata); 
+                    yield return Pair.Create(IndexPropertyDescriptor, IndexPropertyMetadata); 
+                    yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
+                }
+                }
+                
+            }
+            #endregion Kind            
+           }
+        #endregion
+
+        #region Otherwise
+        public sealed class Otherwise : AbstractSwitchLink, IActionConnector, IProcessConnector
+        {
+
+            #region Kind
+
+            /// <summary>
+            /// Declares no graphical properties, unlike Condition, so an otherwise link has no
+            /// index, label or target node listed here.
+            /// </summary>
+            public sealed class Kind : AbstractSwitchLinkKind<Otherwise.Kind> {
+                public IEnumerable<CollectionMetadata> GraphicalCollections {
+                get {                    
+                    yield return AbstractLink.MetadataCollectionMetadata; 
+                }
+                }
+                
+            }
+            #endregion Kind            
+            
+            #region Properties
+
+            #endregion
+        }
+        #endregion
+        #endregion SwitchLink
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,98 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Facilitators;
+using ServiceStudio.Graph;
+using ServiceStudio.Import;
+using ServiceStudio.Import.Runtime;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Tracking;
+using ServiceStudio.Properties;
+using ServiceStudio.References;
+using ServiceStudio.Serialization;
+using ServiceStudio.Services;
+using ServiceStudio.Undo;
+using ServiceStudio.Undo.Operations;
+using ServiceStudio.Utility;
+using ServiceStudio.WeakReferences;
+using System.Collections.Generic;
+using System.Xml.Schema;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.Model;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Processes;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Tracking.ImportExport;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import.EntityOptimizer;
+
+namespace ServiceStudio.Model {
+    public static partial class Links {
+
+        /// <summary>
+        /// Otherwise derives from AbstractSwitchLink rather than AbstractLink, so its Kind builds
+        /// on AbstractSwitchLinkKind.
+        /// </summary>
+        public sealed class Otherwise : AbstractSwitchLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed class Kind : AbstractSwitchLinkKind<Kind> {
+                /// <summary>
+                /// Casting to PropertyDescriptor lets every pair share the element type
+                /// Pair&lt;PropertyDescriptor, PropertyMetadata&gt;.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
+                    get {
+                        // Yields only the target node; unlike the other link kinds, this one does
+                        // not override LinkCollectionMetadata, so it adds no metadata collection
+                        // here.
+                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
+                    } 
+                }
+            }
+        }
+
+        public sealed partial class Relationship : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
+            public sealed class Kind : AbstractLinkKind<Kind> {
+                /// <summary>
+                /// Each enumeration yields exactly one collection, the metadata collection; the
+                /// iterator is lazy, so it is rebuilt on every read.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
+
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
+                    get {
+                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
+                        // Relationship is the only kind here that also carries an attribute,
+                        // yielded after the target node, so consumers iterating this sequence see
+                        // the target first.
+                        yield return Pair.Create((PropertyDescriptor) AttributePropertyDescriptor   , AttributePropertyMetadata);
+                    } 
+                }
+            }
+        }
+
+        public sealed class Sequence : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed class Kind : AbstractLinkKind<Kind> {
+                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
+
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
+                    get {
+                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
+                    } 
+                }
+            }
+        }
+
+        /// <summary>
+        /// True keeps the same metadata as Sequence: one metadata collection and the target node.
+        /// </summary>
+        public sealed class True : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed class Kind : AbstractLinkKind<Kind> {
+                public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
+
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
+                    get {
+                        yield return Pair.Create((PropertyDescriptor) TargetNodePropertyDescriptor, TargetNodePropertyMetadata);
+                    } 
+                }
+            }
+        }
+    }
+}

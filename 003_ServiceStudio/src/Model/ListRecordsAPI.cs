@@ -1,0 +1,41 @@
+using System.Xml.Serialization;
+using BridaNia.Model.Common;
+using BridaNia.Model.Expressions;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Model.Workflows;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Connectors;
+using ServiceStudio.DataSources;
+using ServiceStudio.Documentation.Tooltips;
+using ServiceStudio.EnvironmentInfo;
+using ServiceStudio.Events;
+using ServiceStudio.Force.Connectors;
+using ServiceStudio.Localization;
+using ServiceStudio.Model.Analysis;
+using ServiceStudio.Model.Analysis.ISAnalyses;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.ProjectValidation;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+
+
+namespace ServiceStudio.Model{
+public static partial class WebWidgets {
+
+public sealed partial class ListRecords : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidget , ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget {
+
+    
+    
+    public sealed partial class Kind : AbstractTopLevelWidgetKind<ListRecords.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind {
+    }
+
+}
+
+}
+}

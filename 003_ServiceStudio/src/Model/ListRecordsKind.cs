@@ -1,0 +1,64 @@
+using ScriptCoreUI = BridaNia.ScriptCoreModel.UI;
+using BridaNia.Model.Expressions;
+using BridaNia.Model.UI;
+using BridaNia.Model.MultiServer;
+using BridaNia.Model.UI.Web.Client;
+using BridaNia.Model.UI.JQueryMobile;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Connectors;
+using ServiceStudio.DataSources;
+using ServiceStudio.Documentation.Tooltips;
+using ServiceStudio.EnvironmentInfo;
+using ServiceStudio.Events;
+using ServiceStudio.Force.Connectors;
+using ServiceStudio.Localization;
+using ServiceStudio.Model.Analysis;
+using ServiceStudio.Model.Analysis.ISAnalyses;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Workflows;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.ProjectValidation;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using BridaNia.Model.Common;
+
+
+namespace ServiceStudio.Model{
+public static partial class WebWidgets {
+
+public sealed partial class ListRecords : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidget , ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget {
+
+    
+    
+    public sealed partial class Kind : AbstractTopLevelWidgetKind<ListRecords.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind {
+
+        /// <summary>
+        /// Child collections of the record list widget, in yield order: widget metadata, the child
+        /// widgets it contains, then extended properties. Unlike the list box, there is no OnChange
+        /// collection here. Consumers walking these collections see them in this sequence, so
+        /// moving an entry changes that order.
+        /// </summary>
+        internal static IEnumerable<CollectionMetadata> ChildRelatedWidgetsCollectionMetadata {
+            get {
+                yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                yield return ListRecords.ChildWidgetsCollectionMetadata;
+                yield return ListRecords.ExtendedPropertiesCollectionMetadata;
+            }
+        }
+
+    }
+
+}
+
+}
+}

@@ -1,0 +1,134 @@
+namespace ServiceStudio.Model {
+	public static partial class ModelFrameworkConstants {
+		public static class LinkLabels {
+			public const string True = "True";
+			public const string False = "False";
+			public const string Cycle = "Cycle";
+			public const string Otherwise = "Otherwise";
+		}
+
+		public static class MenuGroups {
+			public const string Advanced = "Advanced";
+			public const string Add = "Add";
+		}
+
+		public static class Names {
+
+			/// <summary>
+			/// Leading space is part of the suffix, so callers append it directly without adding a
+			/// separator.
+			/// </summary>
+			public const string AnonymousStructureSuffix = " Record";
+
+			// Role Exceptions
+			public const string RoleException_prefix = "Not ";
+
+			// Role Actions
+			public const string RoleActions_RevokeRole_prefix = "Revoke";
+			/// <summary>
+			/// Revoke, Grant and Check share the same suffix; each prefix alone tells these role
+			/// actions apart.
+			/// </summary>
+			public const string RoleActions_RevokeRole_suffix = "Role";
+
+			public const string RoleActions_GrantRole_prefix = "Grant";
+			public const string RoleActions_GrantRole_suffix = "Role";
+
+			public const string RoleActions_CheckRole_prefix = "Check";
+			public const string RoleActions_CheckRole_suffix = "Role";
+
+			// Timer Actions
+			public const string TimerActions_WakeTimer_prefix = "Wake";
+
+			// Entity Actions
+			public const string EntityActions_CreateEntity_prefix = "Create";
+			/// <summary>
+			/// CreateOrUpdate starts with Create, so any match by prefix must try the longer
+			/// prefixes before the shorter ones.
+			/// </summary>
+			public const string EntityActions_CreateOrUpdateEntity_prefix = "CreateOrUpdate";
+			public const string EntityActions_CreateOrUpdateAllEntity_prefix = "CreateOrUpdateSome";
+			public const string EntityActions_UpdateEntity_prefix = "Update";
+			public const string EntityActions_GetEntity_prefix = "Get";
+			/// <summary>
+			/// Shares its prefix with GetEntity, so the suffix alone tells the two generated names
+			/// apart.
+			/// </summary>
+			public const string EntityActions_GetEntityForUpdate_prefix = "Get";
+			public const string EntityActions_GetEntityForUpdate_suffix = "ForUpdate";
+			public const string EntityActions_DeleteEntity_prefix = "Delete";
+			public const string EntityActions_DeleteAllEntity_prefix = "DeleteAll";
+
+			// Process Actions
+			public const string ProcessActions_LaunchProcess_prefix = "Launch";
+
+			// Activity Element Actions
+			public const string ActivityElementActions_StartActivity_prefix = "Start ";
+			public const string ActivityElementActions_CloseActivity_prefix = "Close ";
+
+			// List Types
+			public const string ListType_suffix = " List";
+
+			// EntityId type has to be different that LongInteger. Otherwise it can lead to a compiler fatal error when using generic types.
+			public const string EntityIdentifierType_suffix = " Identifier";
+
+			// Generic Types
+			public const string GenericTypes_GenericType_prefix = "Generic Type (";
+			/// <summary>
+			/// Every generic type name is its prefix, the type name, then this closing parenthesis.
+			/// </summary>
+			public const string GenericTypes_GenericType_suffix = ")";
+
+			public const string GenericTypes_RecordGenericType_prefix = "Generic Record (";
+			public const string GenericTypes_RecordGenericType_suffix = ")";
+
+			public const string GenericTypes_RecordListGenericType_prefix = "Generic Record List (";
+			public const string GenericTypes_RecordListGenericType_suffix = ")";
+
+			public const string GenericTypes_LongIntegerEntityIdentifierGenericType_prefix = "Long Integer Identifier (";
+			public const string GenericTypes_LongIntegerEntityIdentifierGenericType_suffix = ")";
+
+			/// <summary>
+			/// Unlike the other generic type prefixes, this one starts in lower case.
+			/// </summary>
+			public const string GenericTypes_EntityIdentifierGenericType_prefix = "integer Identifier (";
+			public const string GenericTypes_EntityIdentifierGenericType_suffix = ")";
+
+			public const string GenericTypes_TextEntityIdentifierGenericType_prefix = "Text Identifier (";
+			public const string GenericTypes_TextEntityIdentifierGenericType_suffix = ")";
+		}
+
+		public static class Naming {
+			public const string EntityIdentifierVariableSuffix = "Id";
+			public const string ActivityEntityIdentifierVariablePreffix = "Activity";
+		}
+
+		public static class NodePositions {
+			/// <summary>
+			/// Start and end nodes share the same X, so a new flow's start and end line up in one
+			/// vertical column; only Y differs.
+			/// </summary>
+			public const int StartPositionX = 3196;
+			public const int StartPositionY = 800;
+			public const int NodeDisplacement = 2660;
+			public const int EndPositionX = 3196;
+			/// <summary>
+			/// The vertical gap 5120 - 800 = 4320 is wider than on screen flows, where 2960 - 800 =
+			/// 2160.
+			/// </summary>
+			public const int EndPositionY = 5120;
+
+			public const int ScreenFlowStartPositionX = 3196;
+			public const int ScreenFlowStartPositionY = 800;
+			public const int ScreenFlowEndPositionX = 3196;
+			public const int ScreenFlowEndPositionY = 2960;
+
+			/// <summary>
+			/// Only the screen flow gap of 2160 is an exact multiple of this interval (9 × 228 =
+			/// 2052 falls short, 2160 / 228 is not whole), so neither gap is grid-aligned; check
+			/// both if nodes must snap.
+			/// </summary>
+			public const int GridInterval = 228;
+		}
+	}
+}

@@ -1,0 +1,754 @@
+#region Imports
+
+using System;
+using BridaNia.MetaModel;
+using BridaNia.Model;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Concurrency;
+using System.Collections.Generic;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Diagnostic;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Brave.NR.Nodes;
+using ServiceStudio.Model.Brave.NR.Variables;
+using ServiceStudio.Model.Threading;
+using ServiceStudio.ShortcutKeys;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using NRQuery = ServiceStudio.Model.Brave.NR.Nodes.AbstractQuery;
+using NRQueryRecord = ServiceStudio.Model.Brave.NR.Variables.AbstractQueryRecord;
+using ServiceStudio.Common.Bus;
+using ServiceStudio.Analytics;
+using ServiceStudio.Shared.EventLog;
+using ServiceStudio.Model.FileSystem;
+using static ServiceStudio.SourceControl.BridaniaSourceControl;
+using ServiceStudio.Model.Brave.NR;
+using ServiceStudio.Framework.EventLogs.V2;
+using ServiceStudio.Model.Brave.NR.Nodes.Refactorings;
+using ServiceStudio.Model.ModelTraversal;
+using ServiceStudio.Model.NodeCategories;
+using ServiceStudio.Brave.Private.Archiving;
+using ServiceStudio.Model.Refactorings;
+using ServiceStudio.RegularExpressions;
+using ServiceStudio.Model.ChangesTracking;
+using ServiceStudio.Model.Brave.NR.Nodes.SamplingHelper;
+using ServiceStudio.Session;
+using ServiceStudio.Undo.UndoActions;
+using ServiceStudio.XRef;
+using ScopedXRefKey = ServiceStudio.Model.Brave.NR.Nodes.ScopedXRefKey;
+
+#endregion
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Holds the flow model types; the partial class below supplies the per-type collection lookup.
+    /// </summary>
+    public static class NRFlows
+    {
+        public sealed partial class ClientActionFlow : AbstractClientActionFlow
+        {
+            // These methods return the collections that may possibly contain elements of the requested type
+            [System.Diagnostics.DebuggerNonUserCode]
+            public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+            {
+                // Every branch compares typeof(Type) for exact equality, so asking for a subclass
+                // of AbstractNode does not take this branch. Each supported type needs its own
+                // entry, and adding a new element type means adding a branch or it falls through
+                // to the check at the end.
+                if (typeof(Type) == typeof(AbstractNode))
+                {
+                    // Yield order is the order callers visit the collections. Some types list the
+                    // shown-node collection first and others list the hidden one first; a search
+                    // that stops at its first match can depend on that order.
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractQueryRecord))
+                {
+                    // Query records are offered from both node collections but never from the
+                    // variable or parameter collections.
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractVariable))
+                {
+                    // Variables can sit in the locals and in either parameter collection, and also
+                    // inside nodes of either kind, so all five collections are returned. Leaving
+                    // one out would make searches and pickers silently miss variables held there.
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Widgets are only looked for among the nodes shown in the tree. The hidden-node
+                // and variable collections are never searched for them.
+                if (typeof(Type) == typeof(AbstractWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Argument))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Assignment))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AttributeReference))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AttributeSort))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(DataSetOperations.AddSource))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(DataSource))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Filter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Preparation flows are only offered from the shown-node collection.
+                if (typeof(Type) == typeof(AbstractPreparationFlow))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IAction))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ICompositeWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IDestination))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IDownloadAndOpenTarget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IHtmlElementWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIfWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInlineExpressionWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Because the interface covers both directions, both parameter collections are
+                // returned ahead of the node collections. The local variable collection is not
+                // included.
+                if (typeof(Type) == typeof(IInputOrOutputParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Only the input collection is returned among the parameter collections. A match
+                // in the output collection is not expected for this interface.
+                if (typeof(Type) == typeof(IInputParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInputParametersConsumer))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInputParametersProvider))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // This is the only type that also returns the metadata collection. It is listed
+                // first, so it is visited before the five other collections.
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return MetadataCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(INodeWithFlowInNameUsedInReference))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Only the hidden-node collection is returned here, so script-bearing objects are
+                // never looked for among shown nodes, variables or parameters.
+                if (typeof(Type) == typeof(IObjectThatMayContainJavaScript))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithCalculatedName))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // The same five collections are returned as for AbstractVariable, but with the
+                // node collections first. Only the metadata collection is left out.
+                if (typeof(Type) == typeof(IObjectWithChangeTracking))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithDefaultValue))
+                {
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithDestinationProperty))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithLicensedCache))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithMetadata))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // The hidden-node collection comes first here and the shown-node collection comes
+                // last, with the variable and parameter collections in between.
+                if (typeof(Type) == typeof(IObjectWithTypeProperty))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableLabel))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IRecordCompositeWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IRecordListCompositeWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                // Referenceable elements are looked for in the parameter collections and both node
+                // collections, but not in the local variables.
+                if (typeof(Type) == typeof(IReferenceableElement))
+                {
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IRefreshQueryTarget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ITableOperation))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ITestableObject))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ITreeElementWithTypeHierarchyRoot))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ITypeSuggestionsProvider))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return LocalVariablesCollectionMetadata;
+
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return OutputParametersCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWidget))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(JoinCondition))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Condition))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractDataSet))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractExecuteAction))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractGoToDestinationNode))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractQuery))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractSMSContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractWebContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractWebInteractiveContentNode))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AdvancedQuery))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Assign))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Comment))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(DataSet))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(End))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ErrorHandler))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ExcelToRecordList))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ForEach))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(If))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(JSONDeserialize))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(JSONSerialize))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Only the shown-node collection is returned, while the interactive variant below
+                // also returns the hidden one.
+                if (typeof(Type) == typeof(QueueBulkSMS))
+                {
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(QueueInteractiveSMS))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(RaiseError))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(RecordListToExcel))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(SimpleQuery))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Start))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(Switch))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // As with the script-related interface above, script nodes are only searched among
+                // the nodes not shown in the tree.
+                if (typeof(Type) == typeof(NRNodes.JavascriptNode))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(SimpleQueryRecord))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Input parameters come from the input collection first and then from both node
+                // collections. The output parameter collection is never searched for them.
+                if (typeof(Type) == typeof(AbstractInputParameter))
+                {
+                    yield return InputParametersCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Output parameters come from the output collection and then only from the
+                // hidden-node collection. Unlike the input parameter branch above, the shown-node
+                // collection is not returned for this type.
+                if (typeof(Type) == typeof(AbstractOutputParameter))
+                {
+                    yield return OutputParametersCollectionMetadata;
+
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractQueryParameter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AdvancedQueryParameter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Script input and output parameters are only searched among the hidden nodes.
+                // They are not looked for in the flow's own input or output parameter collections.
+                if (typeof(Type) == typeof(JSInputParameter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(JSOutputParameter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(SimpleQueryParameter))
+                {
+                    yield return NodesNotShownInESpaceTreeCollectionMetadata;
+
+                    yield return NodesShownInESpaceTreeCollectionMetadata;
+                    yield break;
+                }
+                // Only reached when the requested type matched none of the exact comparisons
+                // above. The comparisons test type identity, not assignability, so a derived or
+                // implementing type that is not listed here lands on this line even if its base
+                // type is listed. After the check the iterator ends without yielding, so the
+                // caller sees an empty sequence and searches no collection for that type.
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+
+        }
+    }
+}

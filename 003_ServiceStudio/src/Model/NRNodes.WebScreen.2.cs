@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+
+using BridaNia.Model.UI;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+
+using BridaNia.Model.Implementation;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.AttributeConstraints;
+using ServiceStudio.Model.Infrastructure.CommandTargets;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Commands;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Model;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model
+{
+	public static partial class NRNodes
+	{
+		/// <summary>
+		/// This element contains the properties needed to create a
+		/// web screen element.
+		/// </summary>
+		public sealed partial class WebScreen : AbstractWebInteractiveContentNode
+		{
+			#region SubType :: Kind
+			/// <summary>
+			/// Describes a web screen node kind, merging members inherited from the node, content,
+			/// web content and interactive content bases with the screen's own.
+			/// </summary>
+			public sealed class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
+			{
+				/// <summary>
+				/// Child collections run from the most general base kind to the most specific,
+				/// ending with the screen's own permissions.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> GetCollections()
+				{
+					// Links is the only collection taken from the generic node base.
+					yield return AbstractNode.LinksCollectionMetadata;
+					yield return NRNodes.AbstractContentNode.LocalVariablesCollectionMetadata;
+					yield return NRNodes.AbstractContentNode.MetadataCollectionMetadata;
+					yield return NRNodes.AbstractWebContentNode.StyleSheetCollectionMetadata;
+					yield return NRNodes.AbstractWebContentNode.WidgetsCollectionMetadata;
+					// The four lifecycle event collections are listed together in initialize,
+					// ready, render, destroy order.
+					yield return NRNodes.AbstractWebInteractiveContentNode.OnInitializeCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.OnReadyCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.OnRenderCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.OnDestroyCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.InputParametersCollectionMetadata;
+					// Each child in this collection is described by the WebScreenDataSet kind
+					// below.
+					yield return NRNodes.AbstractWebInteractiveContentNode.ScreenDataSetsCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.DataActionsCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.ClientActionsCollectionMetadata;
+					yield return NRNodes.AbstractWebInteractiveContentNode.ScriptDependenciesCollectionMetadata;
+					yield return NRNodes.WebScreen.PermissionsCollectionMetadata;
+				}
+
+				/// <summary>
+				/// Properties follow the same base-to-specific order as the collections.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor,PropertyMetadata>> GetProperties()
+				{
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.XPropertyDescriptor, NRNodes.AbstractNode.XPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.YPropertyDescriptor, NRNodes.AbstractNode.YPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractNode.IsDisabledPropertyDescriptor, NRNodes.AbstractNode.IsDisabledPropertyMetadata);
+					// Name comes from the content node base here, while the external site kind
+					// declares its own Name descriptor.
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractContentNode.NamePropertyDescriptor, NRNodes.AbstractContentNode.NamePropertyMetadata);
+					// Created by, last modified and last merged values come from the web content
+					// base; screen-specific fields follow from Description onward.
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.CreatedByPropertyDescriptor, NRNodes.AbstractWebContentNode.CreatedByPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastModifiedByPropertyDescriptor, NRNodes.AbstractWebContentNode.LastModifiedByPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastModifiedDatePropertyDescriptor, NRNodes.AbstractWebContentNode.LastModifiedDatePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastMergedByPropertyDescriptor, NRNodes.AbstractWebContentNode.LastMergedByPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.AbstractWebContentNode.LastMergedDatePropertyDescriptor, NRNodes.AbstractWebContentNode.LastMergedDatePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.DescriptionPropertyDescriptor, NRNodes.WebScreen.DescriptionPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.TitlePropertyDescriptor, NRNodes.WebScreen.TitlePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.TitleExpressionPropertyDescriptor, NRNodes.WebScreen.TitleExpressionPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.ImagePropertyDescriptor, NRNodes.WebScreen.ImagePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.PublicPropertyDescriptor, NRNodes.WebScreen.PublicPropertyMetadata);
+					// Custom URL, page name and URL structure are kept next to each other at the
+					// end of the list.
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.CustomURLPropertyDescriptor, NRNodes.WebScreen.CustomURLPropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.PageNamePropertyDescriptor, NRNodes.WebScreen.PageNamePropertyMetadata);
+					yield return Pair.Create((PropertyDescriptor) NRNodes.WebScreen.URLStructurePropertyDescriptor, NRNodes.WebScreen.URLStructurePropertyMetadata);
+				}
+			}
+			#endregion
+		}
+
+		/// <summary>
+		/// This element contains the properties required for a web screen
+		/// data set.
+		/// </summary>
+		public sealed partial class WebScreenDataSet : Nodes.AbstractDataSet
+		{
+			#region SubType :: Kind
+			/// <summary>
+			/// Describes a data set fetched for a web screen; its settings live in child
+			/// collections rather than simple properties.
+			/// </summary>
+			public sealed class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
+			{
+				/// <summary>
+				/// Links comes from the node base, the next three from the shared query and data
+				/// set bases, and the last two from this kind.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> GetCollections()
+				{
+					yield return AbstractNode.LinksCollectionMetadata;
+					yield return Nodes.AbstractQuery.MetadataCollectionMetadata;
+					yield return Nodes.AbstractDataSet.TableCollectionMetadata;
+					yield return Nodes.AbstractDataSet.ImplicitParametersCollectionMetadata;
+					yield return NRNodes.WebScreenDataSet.OnAfterFetchCollectionMetadata;
+					yield return NRNodes.WebScreenDataSet.ViewDataDependenciesCollectionMetadata;
+				}
+
+				/// <summary>
+				/// Yields an empty sequence, so callers get no properties rather than null and this
+				/// kind has nothing to show as editable properties.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor,PropertyMetadata>> GetProperties()
+				{
+					yield break;
+				}
+			}
+			#endregion
+		}
+	}
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+
+using ServiceStudio.Commands.Menu;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Model.CrashableObjects;
+using ServiceStudio.Model.Helpers;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model.Implementation;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Serialization.XmlNodes;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.OutsideProcessServices;
+using ServiceStudio.Model.PropertyDescriptors.MiscPropertyDescriptors;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Model.Exceptions;
+using ServiceStudio.PluginAPI.Model;
+
+namespace ServiceStudio.Model
+{
+    public static partial class NRWebWidgets
+    {
+        public sealed class PlaceholderArgument : AbstractNRWebWidget, IClientPlaceholderArgumentWidget
+        {
+            /// <summary>
+            /// Each attribute names an element kind that the child widgets collection is declared
+            /// to hold.
+            /// </summary>
+            [IObject.Type(typeof(AbstractVariable))]
+            [IObject.Type(typeof(AbstractWidget))]
+            [IObject.Type(typeof(Argument))]
+            [IObject.Type(typeof(CustomEventHandler))]
+            [IObject.Type(typeof(CustomProperty))]
+            [IObject.Type(typeof(ExtendedEvent))]
+            [IObject.Type(typeof(ExtendedProperty))]
+            [IObject.Type(typeof(NRWebWidgets.PlaceholderArgument))]
+            [IObject.Type(typeof(IClientPlaceholderWidget))]
+            [IObject.Type(typeof(ICustomEventsConsumer))]
+            [IObject.Type(typeof(ICustomObject))]
+            [IObject.Type(typeof(IHtmlElementWidget))]
+            [IObject.Type(typeof(IIfWidget))]
+            [IObject.Type(typeof(IInputOrOutputParameter))]
+            [IObject.Type(typeof(IInputParameter))]
+            [IObject.Type(typeof(IInputParametersConsumer))]
+            [IObject.Type(typeof(IInputParametersProvider))]
+            [IObject.Type(typeof(IIntermediateObject))]
+            [IObject.Type(typeof(IIntermediateObjectWithCommands))]
+            [IObject.Type(typeof(IObjectThatMayContainJavaScript))]
+            [IObject.Type(typeof(IObjectWithCalculatedName))]
+            [IObject.Type(typeof(IObjectWithChangeTracking))]
+            [IObject.Type(typeof(IObjectWithDefaultValue))]
+            [IObject.Type(typeof(IObjectWithDestinationProperty))]
+            [IObject.Type(typeof(IObjectWithMetadata))]
+            [IObject.Type(typeof(IObjectWithPropertiesReferedByName))]
+            [IObject.Type(typeof(IObjectWithTypeConversions))]
+            [IObject.Type(typeof(IObjectWithTypeProperty))]
+            [IObject.Type(typeof(IObjectWithWritableName))]
+            [IObject.Type(typeof(IParameter))]
+            [IObject.Type(typeof(IPlaceholderWidget))]
+            [IObject.Type(typeof(IReferableWidget))]
+            [IObject.Type(typeof(IReferedByName))]
+            [IObject.Type(typeof(IReferenceableElement))]
+            [IObject.Type(typeof(ITreeElementWithTypeHierarchyRoot))]
+            [IObject.Type(typeof(IWatchable))]
+            [IObject.Type(typeof(IWebBlockInstanceWidget))]
+            [IObject.Type(typeof(IWidget))]
+            [IObject.Type(typeof(NREvents.AbstractClientSideEvent))]
+            [IObject.Type(typeof(CustomWidget))]
+            [IObject.Type(typeof(Variables.AbstractInputParameter))]
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata("ChildWidgets", _ => _.ChildWidgets);
+
+            public override IEnumerable<CollectionMetadata> GetChildObjectsCollectionsWithMetadata<Type>()
+            {
+                // Types are matched by exact equality, not by assignability, so a subtype of a
+                // listed type that is not itself listed falls through to the final check and
+                // yields no collection.
+                if( typeof(Type) == typeof(AbstractVariable)
+                 || typeof(Type) == typeof(AbstractWidget)
+                 || typeof(Type) == typeof(Argument)
+                 || typeof(Type) == typeof(CustomEventHandler)
+                 || typeof(Type) == typeof(CustomProperty)
+                 || typeof(Type) == typeof(ExtendedEvent)
+                 || typeof(Type) == typeof(ExtendedProperty)
+                 || typeof(Type) == typeof(IClientPlaceholderWidget)
+                 || typeof(Type) == typeof(ICustomEventsConsumer)
+                 || typeof(Type) == typeof(ICustomObject)
+                 || typeof(Type) == typeof(IHtmlElementWidget)
+                 || typeof(Type) == typeof(IIfWidget)
+                 || typeof(Type) == typeof(IInputOrOutputParameter)
+                 || typeof(Type) == typeof(IInputParameter)
+                 || typeof(Type) == typeof(IInputParametersConsumer)
+                 || typeof(Type) == typeof(IInputParametersProvider) )
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    // Stops enumeration so the type check at the end of the method is never
+                    // reached for a matched type.
+                    yield break;
+                }
+                // An intermediate object can sit in the metadata as well as among child widgets,
+                // so both collections are returned, metadata first.
+                if( typeof(Type) == typeof(IIntermediateObject) )
+                {
+                    yield return MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if( typeof(Type) == typeof(IIntermediateObjectWithCommands)
+                 || typeof(Type) == typeof(IObjectThatMayContainJavaScript)
+                 || typeof(Type) == typeof(IObjectWithCalculatedName)
+                 || typeof(Type) == typeof(IObjectWithChangeTracking)
+                 || typeof(Type) == typeof(IObjectWithDefaultValue)
+                 || typeof(Type) == typeof(IObjectWithDestinationProperty)
+                 || typeof(Type) == typeof(IObjectWithMetadata)
+                 || typeof(Type) == typeof(IObjectWithPropertiesReferedByName)
+                 || typeof(Type) == typeof(IObjectWithTypeConversions)
+                 || typeof(Type) == typeof(IObjectWithTypeProperty)
+                 || typeof(Type) == typeof(IObjectWithWritableName)
+                 || typeof(Type) == typeof(IParameter)
+                 || typeof(Type) == typeof(IPlaceholderWidget)
+                 || typeof(Type) == typeof(IReferableWidget)
+                 || typeof(Type) == typeof(IReferedByName)
+                 || typeof(Type) == typeof(IReferenceableElement)
+                 || typeof(Type) == typeof(ITreeElementWithTypeHierarchyRoot)
+                 || typeof(Type) == typeof(IWatchable)
+                 || typeof(Type) == typeof(IWebBlockInstanceWidget)
+                 || typeof(Type) == typeof(IWidget)
+                 || typeof(Type) == typeof(NREvents.AbstractClientSideEvent)
+                 || typeof(Type) == typeof(CustomWidget)
+                 || typeof(Type) == typeof(Variables.AbstractInputParameter) )
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // Reached only for a type none of the checks above matched; this method then
+                // yields nothing for it. Being inside an iterator, the call runs only when the
+                // result is enumerated, not when the method is called.
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            /// <summary>
+            /// Narrower than the recursive variant: only types that can be an immediate member of a
+            /// collection of this element are listed, and the rest fall through to the final check.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetDirectChildObjectsCollectionsWithMetadata<Type>()
+            {
+                if( typeof(Type) == typeof(AbstractWidget)
+                 || typeof(Type) == typeof(IClientPlaceholderWidget)
+                 || typeof(Type) == typeof(ICustomEventsConsumer)
+                 || typeof(Type) == typeof(ICustomObject)
+                 || typeof(Type) == typeof(IHtmlElementWidget)
+                 || typeof(Type) == typeof(IIfWidget)
+                 || typeof(Type) == typeof(IInputParametersConsumer) )
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // Unlike the recursive variant, only the metadata collection holds intermediate
+                // objects directly, so child widgets are not returned here.
+                if( typeof(Type) == typeof(IIntermediateObject) )
+                {
+                    yield return MetadataCollectionMetadata;
+                    yield break;
+                }
+                if( typeof(Type) == typeof(IObjectWithCalculatedName)
+                 || typeof(Type) == typeof(IObjectWithMetadata)
+                 || typeof(Type) == typeof(IObjectWithPropertiesReferedByName)
+                 || typeof(Type) == typeof(IObjectWithWritableName)
+                 || typeof(Type) == typeof(IPlaceholderWidget)
+                 || typeof(Type) == typeof(IReferableWidget)
+                 || typeof(Type) == typeof(IReferedByName)
+                 || typeof(Type) == typeof(IReferenceableElement)
+                 || typeof(Type) == typeof(IWatchable)
+                 || typeof(Type) == typeof(IWebBlockInstanceWidget)
+                 || typeof(Type) == typeof(IWidget)
+                 || typeof(Type) == typeof(CustomWidget) )
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            /// <summary>
+            /// The placeholder is stored as a client placeholder widget reference, so this property
+            /// points at a placeholder of the web block rather than holding a copy of it.
+            /// </summary>
+            public static readonly PropertyDescriptor PlaceholderPropertyDescriptor = IPlaceholderArgumentWidget.PlaceholderDescriptor.CreateReferenceW<ClientPlaceholderWidgetReference>(_ => _.Placeholder);
+
+            /// <summary>
+            /// Placeholder is the only property descriptor this element exposes.
+            /// </summary>
+            public override IEnumerable<PropertyDescriptor> GetPropertyDescriptors()
+            {
+                yield return PlaceholderPropertyDescriptor;
+            }
+
+            /// <summary>
+            /// This element has no properties referred to by name, so the sequence is always empty.
+            /// </summary>
+            public override IEnumerable<string> GetNamesOfPropertiesReferedByName()
+            {
+                yield break;
+            }
+
+            /// <summary>
+            /// The full list of collections, in the order text resources, child widgets, metadata,
+            /// regardless of the element kind asked for by the generic overloads.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetChildObjectsCollectionsWithMetadata()
+            {
+                yield return TextResourcesCollectionMetadata;
+                yield return ChildWidgetsCollectionMetadata;
+                yield return MetadataCollectionMetadata;
+            }
+        }
+    }
+}

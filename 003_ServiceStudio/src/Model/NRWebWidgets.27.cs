@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using System.Collections;
+using System;
+using System.IO;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.CollectionUtils;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.UserSettingsUtils;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.PluginAPI.Model.Messages;
+using WebWidgetCommon;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using CollectionSignature = BridaNia.Model.CollectionSignature;
+using CustomWidgetMetadata = ServiceStudio.Model.CollectionUtils.CustomWidgetMetadata;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Commands.Platform;
+using BridaNia.Enumerator;
+using BridaNia.Model.Wrappers;
+using BridaNia.Model.Wrappers.Implementation;
+using ServiceStudio.PluginAPI.History;
+using ServiceStudio.Model.Changes;
+using BridaNia.ObjectKeys;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.PluginAPI.Native;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.IDEExtension.Enumerators;
+using ServiceStudio.Model.Rename;
+using ServiceStudio.PluginAPI.Model.Interfaces;
+using ServiceStudio.Model.Interfaces;
+using BridaNia.ObjectKeys.Implementation;
+using ServiceStudio.Commands;
+using ServiceStudio.Model.Signatures;
+using ServiceStudio.DAL.Interfaces;
+using ServiceStudio.PluginAPI.Model.WebUIRuntimeEvents;
+using ServiceStudio.PluginAPI.Model.RIASnippets;
+using ServiceStudio.Model.IntegrityCheck;
+using ServiceStudio.Model.Interfaces.ModelTrees;
+using ServiceStudio.Import;
+
+namespace ServiceStudio.Model
+{
+    public static partial class NRWebWidgets
+    {
+        public partial class CustomWidget : NRWebWidgets.AbstractTopLevelWidget, Interfaces.NRWebWidgetInterfaces.ICustomWidget
+        {
+            private class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                /// <summary>
+                /// Scope entries for a custom widget: one per runtime property, with its resolved
+                /// type and whether expressions may assign it.
+                /// </summary>
+                public override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetEnumerator()
+                {
+                    // Each runtime property yields one scope entry, so an expression sees exactly
+                    // the properties the widget declares, in their declared order; an empty list
+                    // yields nothing from this method.
+                    var runtimeProperties = ((CustomWidget)owner).RuntimeProperties;
+                    foreach (var runtimeProperty in runtimeProperties)
+                    {
+                        // The type comes from the widget's property value when an override or a
+                        // dependency is set; otherwise it comes from the declared type kind,
+                        // resolved against the owning eSpace.
+                        AbstractType type = null;
+                        //check if the runtime property type depends on a property value and try to replace it
+                        if (runtimeProperty.DependsOnPropertyOverride != null || runtimeProperty.DependsOnProperty != null)
+                            type = ((CustomWidget)owner).GetRuntimePropertyType(runtimeProperty);
+                        else
+                            type = ConstantTypeSignature.Resolve(runtimeProperty.Type.AsTypeKind(), ((CustomWidget)owner).OwnerESpace);
+
+                        //if the type is not defined, we assume its text type
+                        if (type == null)
+                            type = BasicTypes.GetTextType(((CustomWidget)owner).OwnerESpace);
+
+                        // The flag passed here marks the property as not assignable: read-only
+                        // properties always are, and "Valid" and "ValidationMessage" also are when
+                        // the expression sits in a web widget or inside a DataScreenActionFlow, so
+                        // those system values can't be overwritten there.
+                        yield return new Scope.RuntimeProperty(this, context, runtimeProperty.Name,
+                            // Cannot override/change the value of system runtime properties nor when the property is readonly
+                            runtimeProperty.IsReadOnly
+                                || (runtimeProperty.Name.IsOneOf("Valid", "ValidationMessage")
+                                    && (context.IsOrIsInside<AbstractWebWidget>() || context.IsInside<NRFlows.DataScreenActionFlow>()))
+                            , type);
+                    }
+                }
+
+                public override IEnumerable<ServiceStudio.Scope.ScopeEntry> GetEnumeratorImpl()
+                {
+                    // The "Id" entry is always yielded and always read-only, whatever runtime
+                    // properties the widget declares.
+                    yield return new Scope.RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+                }
+            }
+
+            /// <summary>
+            /// Kind of CustomWidget.
+            /// </summary>
+            public partial class Kind : NRWebWidgets.AbstractTopLevelWidgetKind<CustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+            {
+                /// <summary>
+                /// Editable properties shown for a custom widget. Each descriptor is paired with
+                /// its own metadata, so adding a property needs both halves here.
+                /// </summary>
+                private static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesForKind()
+                {
+                    yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)VisiblePropertyDescriptor, VisiblePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)WidthPropertyDescriptor, WidthPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                }
+
+                /// <summary>
+                /// Child collections a custom widget owns beyond the base kind: metadata, custom
+                /// properties, placeholders, event handlers and extended events and properties.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> AdditionalCollections
+                {
+                    get
+                    {
+                        yield return Widget.MetadataCollectionMetadata;
+                        yield return CustomPropertiesCollectionMetadata;
+                        yield return ChildPlaceholdersCollectionMetadata;
+                        yield return EventHandlersCollectionMetadata;
+                        yield return ExtendedEventsCollectionMetadata;
+                        yield return ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Autonaming target: the "Id" property, passed with the flag true and "Text", is
+                /// the one whose value autonaming derives names from.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> StringManipulationAutonamingRegexTargets
+                {
+                    get
+                    {
+                        yield return Triplet.Create("Id", true, "Text");
+                    }
+                }
+
+                /// <summary>
+                /// Conversions come in a pair, to the reference kind and back, so a widget can
+                /// switch either way; dropping one leaves the change one-way.
+                /// </summary>
+                public override IEnumerable<IKindConversion> Conversions
+                {
+                    get
+                    {
+                        yield return new Concrete_FromCustomWidgetToReferenceCustomWidgetConversion(this, ReferenceObjectKind);
+                        yield return new Concrete_FromReferenceCustomWidgetToCustomWidgetConversion(ReferenceObjectKind, this);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Represents a widget that implements a simple conditional statement. This widget enables the rendering of its
+        /// content when a given condition evaluates to "true".
+        /// </summary>
+        public sealed partial class If : NRWebWidgets.AbstractTopLevelWidget, Interfaces.NRWebWidgetInterfaces.IIf
+        {
+            /// <summary>
+            /// Kind of If.
+            /// </summary>
+            public sealed partial class Kind : NRWebWidgets.AbstractTopLevelWidgetKind<If.Kind>, IBuiltinWidgetKind
+            {
+                /// <summary>
+                /// Metadata fot the collections' properties.
+                /// </summary>
+                /// <value>The collection's metadata for the widget kind.</value>
+                public override IEnumerable<CollectionMetadata> AdditionalCollections
+                {
+                    // An If owns its branches as a collection; the branches hold the content that
+                    // renders when the condition is true.
+                    get
+                    {
+                        yield return Widget.MetadataCollectionMetadata;
+                        yield return BranchesCollectionMetadata;
+                    }
+                }
+            }
+        }
+    }
+
+}

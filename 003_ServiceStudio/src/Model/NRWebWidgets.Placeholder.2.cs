@@ -1,0 +1,49 @@
+using System.Linq;
+using BridaNia.Internal.Db;
+using BridaNia.RuntimeCommon;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Scope;
+using BridaNia.Model;
+using BridaNia.Model.IDE;
+using BridaNia.Conversion;
+using BridaNia.ContentModel;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.Model.UI.Mobile.Widgets;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.UI.Mobile;
+using ServiceStudio.Scope.Provider;
+using ServiceStudio.PluginAPI.Model;
+using BridaNia.Metadata.Messages;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Commands;
+using ServiceStudio.MetadataMessages;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Logging;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.ExpressionParser.MobileModel;
+using ServiceStudio.Rebind;
+using BridaNia.Model.UI;
+
+namespace ServiceStudio.Model
+{
+	public static partial class NRWebWidgets
+	{
+		/// <summary>
+		/// Represents a placeholder of an InlineBlock.
+		/// The placeholder is content from the client.
+		/// This is associated with a [ServiceStudio.Model.NRWebWidgets.PlaceholderArgument]
+		/// The InlineBlock will have one [ServiceStudio.Model.NRWebWidgets.PlaceholderArgument] for
+		/// each [ServiceStudio.Model.NRWebWidgets.NRWebWidgets.Placeholder] inside
+		/// </summary>
+		public sealed partial class Placeholder : AbstractTopLevelWidget, IPlaceholder
+		{
+		}
+	}
+}

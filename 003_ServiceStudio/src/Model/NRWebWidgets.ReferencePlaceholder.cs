@@ -1,0 +1,429 @@
+#pragma warning disable CS8981
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using ServiceStudio.Model.PropertyDescriptors;
+using Conditions = ServiceStudio.Diagnostics.Conditions;
+using Debug    = ServiceStudio.Diagnostics.Debug;
+using Execution = ServiceStudio.Diagnostics.Execution;
+using Graphics = ServiceStudio.Framework.Graphics;
+using Iterate = ServiceStudio.Util.Iterate;
+using OSEnvironment = ServiceStudio.Configuration.Environment;
+using OSPath    = ServiceStudio.Util.Path;
+using TVPerformance = ServiceStudio.Util.Performance;
+using ServiceStudio.Model.Extent.NodeCache;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model;
+using ServiceStudio.Serialization.Attributes;
+using ServiceStudio.Model.Attributes;
+using ServiceStudio.Serialization.Support;
+using ServiceStudio.Serialization.Implementation;
+using BridaNia.ObjectKeys;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.WeakReferences;
+using ServiceStudio;
+using ServiceStudio.Model.NewRuntime;
+using ServiceStudio.Model.RequestMessages.EvaluateExpressionRequests;
+using ServiceStudio.Model.RequestMessages.GetReferenceWidgetAttributesRequests;
+using ServiceStudio.Model.RequestMessages.GetReferenceWidgetStyleAttributesRequests;
+using ServiceStudio.Model.RequestMessages.TypeCheckRequests;
+using ServiceStudio.Model.ResponseMessages.EvaluateExpressionResponses;
+using ServiceStudio.Model.ResponseMessages.GetReferenceWidgetAttributesResponses;
+using ServiceStudio.Model.ResponseMessages.GetReferenceWidgetStyleClassesResponses;
+using ServiceStudio.Model.ResponseMessages.TypeCheckResponses;
+using ServiceStudio.Expressions;
+
+namespace ServiceStudio.Model
+{
+    partial class NRWebWidgets
+    {
+        [GenerateComponent]
+        [StableIdentifier("0fcbc1be-9b2a-4f2a-ba28-b427416fa5dd")]
+        [BindingWithImplementationComponent(CollectionImplOptions.Never, "System.Collections.Generic.IList<ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget>", "System.Collections.Generic.List<ServiceStudio.Model.NRWebWidgets.AbstractReferenceTopLevelWidget>", true, true)]
+        [BindingWithImplementationComponent(CollectionImplOptions.Never, "System.Collections.Generic.IList<ReferenceExtendedProperty>", "System.Collections.Generic.List<ReferenceExtendedProperty>", true, true)]
+        [AllowUndoChangesComponent(true)]
+        [DuplicatableComponent]
+        [DuplicationOriginKeyComponent]
+        [XmlSerializableComponent]
+        [Description("This is the element to be placed in the additional templates when they have placeholders.", false)]
+        [GenerateRawUIMetadata]
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IReferencePlaceholder
+        {
+            /// <summary>
+            /// Builds the static accessors, metadata and property descriptors once per type.
+            /// Descriptors refer to the metadata fields through lambdas, and the Style descriptor
+            /// receives StylePropertyMetadata directly, so the metadata assignments must stay ahead
+            /// of the descriptor assignments.
+            /// </summary>
+            static ReferencePlaceholder()
+            {
+                // Getter and setter delegates give the generated framework direct field access,
+                // bypassing the public property setters and whatever those do.
+                _nameGetter = (obj) => obj._name;
+                _nameSetter = (obj, val) => obj._name = val;
+                _descriptionGetter = (obj) => obj._description;
+                _descriptionSetter = (obj, val) => obj._description = val;
+                _alignGetter = (obj) => obj._align;
+                _alignSetter = (obj, val) => obj._align = val;
+                _widthGetter = (obj) => obj._width;
+                _widthSetter = (obj, val) => obj._width = val;
+                _marginLeftGetter = (obj) => obj._marginLeft;
+                _marginLeftSetter = (obj, val) => obj._marginLeft = val;
+                _marginTopGetter = (obj) => obj._marginTop;
+                _marginTopSetter = (obj, val) => obj._marginTop = val;
+                _effectiveWidthGetter = (obj) => obj._effectiveWidth;
+                _effectiveWidthSetter = (obj, val) => obj._effectiveWidth = val;
+                _effectiveMarginLeftGetter = (obj) => obj._effectiveMarginLeft;
+                _effectiveMarginLeftSetter = (obj, val) => obj._effectiveMarginLeft = val;
+                _heightGetter = (obj) => obj._height;
+                _heightSetter = (obj, val) => obj._height = val;
+                _originalKeyGetter = (obj) => obj._originalKey;
+                _originalKeySetter = (obj, val) => obj._originalKey = val;
+                // Name is the only property here that is marked requiredForLookup and useInCode;
+                // the property has canChangeDuringSync set to false.
+                NamePropertyMetadata = new PropertyMetadata(name: "Name", label: "Name", isPublic: true, defaultValue: string.Empty, supportsInfoFlows: false, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: true, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: true, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                DescriptionPropertyMetadata = new PropertyMetadata(name: "Description", label: "Description", isPublic: true, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: true, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                AlignPropertyMetadata = new PropertyMetadata(name: "Align", label: "Align", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: false, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                StylePropertyMetadata = new PropertyMetadata(name: "Style", label: "Style", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                WidthPropertyMetadata = new PropertyMetadata(name: "Width", label: "Width", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                MarginLeftPropertyMetadata = new PropertyMetadata(name: "MarginLeft", label: "MarginLeft", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                MarginTopPropertyMetadata = new PropertyMetadata(name: "MarginTop", label: "MarginTop", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                // EffectiveWidth and EffectiveMarginLeft have no label and are marked
+                // doNotLocalize, so they carry no user-facing text.
+                EffectiveWidthPropertyMetadata = new PropertyMetadata(name: "EffectiveWidth", label: null, isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: true, additionalMetadata: null);
+                EffectiveMarginLeftPropertyMetadata = new PropertyMetadata(name: "EffectiveMarginLeft", label: null, isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: true, additionalMetadata: null);
+                HeightPropertyMetadata = new PropertyMetadata(name: "Height", label: "Height", isPublic: false, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: false, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: false, additionalMetadata: null);
+                // OriginalKey is flagged isNId and doNotLocalize: it holds an object identifier,
+                // not text.
+                OriginalKeyPropertyMetadata = new PropertyMetadata(name: "OriginalKey", label: "OriginalKey", isPublic: true, defaultValue: string.Empty, supportsInfoFlows: true, fireWebWidgetChangedOnChange: false, fireGridWidgetChangedOnChange: false, fireExpressionOfWidgetChanged: false, canChangeDuringSync: false, useInCode: false, triggersCodeGeneration: false, isNId: true, blockModelUsagesUpdate: false, filteredNIdContainer: false, excludeFromDocumentation: false, requiredForLookup: false, hasSideEffects: false, doNotLocalize: true, additionalMetadata: null);
+                _childWidgetsGetter = (obj) => obj._childWidgets;
+                _childWidgetsSetter = (obj, val) => obj._childWidgets = val;
+                _extendedPropertiesGetter = (obj) => obj._extendedProperties;
+                _extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
+                // Child widgets are typed by AbstractReferenceTopLevelWidgetKind with every kind
+                // allowed ("All"), and changes to this collection set blockModelUsagesUpdate.
+                ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__ChildWidgets, "Widgets", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: true, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractReferenceTopLevelWidgetKind), useInCode: false, blockModelUsagesUpdate: true, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__ExtendedProperties, "ExtendedProperties", isObjectID: false, isOptional: false, isPublic: true, canSerializeFull: false, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: "All", isDefaultHierarchyCollection: false, itemKindType: typeof(ReferenceExtendedProperty.Kind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                _styleGetter = (obj) => obj._style;
+                _styleSetter = (obj, val) => obj._style = val;
+                // Style is stored as a collection of expressions rather than a plain string, which
+                // is why it has a CollectionMetadata entry and its descriptor below is built
+                // around the Style collection index.
+                StyleCollectionMetadata = new CollectionMetadata(CollectionIndex.NRWebWidgets__ReferencePlaceholder__Style, "Style", isObjectID: false, isOptional: false, isPublic: false, canSerializeFull: true, canSerializePartial: false, isValueType: false, hasHierarchy: false, itemKindColumn: null, itemKindEnumeration: null, isDefaultHierarchyCollection: false, itemKindType: typeof(AbstractExpressionKind), useInCode: false, blockModelUsagesUpdate: false, noDiff: false, noRepairIdCheck: false, customUpdaterForContent: false, customStructureIdUpdater: false, innerContainerForReferences: false, filteredNIdContainer: false, doNotReferenceItemStructureId: false, textContainer: false);
+                // The Name descriptor writes through SetName, not a plain setter, so the editor
+                // uses the same path as the constructor.
+                NamePropertyDescriptor = new NamePropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Name,
+                    name: "Name",
+                    label: "Name",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: true,
+                    useInCode: false,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => NamePropertyMetadata,
+                    obj => obj.Name,
+                    (obj, val) => obj.SetName(val));
+                DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Description,
+                    name: "Description",
+                    label: "Description",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: true,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => DescriptionPropertyMetadata,
+                    obj => obj.Description,
+                    (obj, val) => obj.Description = val);
+                // The editor's reference default for Align comes from the instance's
+                // AlignDefaultValue, the same value InitializeDefaultValues applies when the field
+                // is zero.
+                AlignPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.Align>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.EnumElemProperty,
+                    name: "Align",
+                    label: "Align",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: false,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => ((ReferencePlaceholder)o).AlignDefaultValue,
+                    modelFeature: null),
+                    o => AlignPropertyMetadata,
+                    obj => obj.Align,
+                    (obj, val) => obj.Align = val);
+                // Both setter slots are null; the style is edited through the expression
+                // collection identified by the Style collection index instead of a direct setter.
+                StylePropertyDescriptor = new ExpressionStylePropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.StyleClasses,
+                    name: "Style",
+                    label: "Style Classes",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => StylePropertyMetadata,
+                    obj => obj.Style,
+                    null,
+                    null,
+                    CollectionIndex.NRWebWidgets__ReferencePlaceholder__Style,
+                    StylePropertyMetadata);
+                WidthPropertyDescriptor = new WidthPropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Width,
+                    name: "Width",
+                    label: "Width",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => WidthPropertyMetadata,
+                    obj => obj.Width,
+                    (obj, val) => obj.Width = val);
+                MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft,
+                    name: "MarginLeft",
+                    label: "Margin Left",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => MarginLeftPropertyMetadata,
+                    obj => obj.MarginLeft,
+                    (obj, val) => obj.MarginLeft = val);
+                MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.MarginTop,
+                    name: "MarginTop",
+                    label: "Margin Top",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => MarginTopPropertyMetadata,
+                    obj => obj.MarginTop,
+                    (obj, val) => obj.MarginTop = val);
+                // EffectiveWidth and EffectiveMarginLeft descriptors are not public and their
+                // reference defaults come from the instance, matching the values
+                // InitializeDefaultValues applies.
+                EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.EnumElemProperty,
+                    name: "EffectiveWidth",
+                    label: "EffectiveWidth",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: false,
+                    required: false,
+                    useInCode: false,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => ((ReferencePlaceholder)o).EffectiveWidthDefaultValue,
+                    modelFeature: null),
+                    o => EffectiveWidthPropertyMetadata,
+                    obj => obj.EffectiveWidth,
+                    (obj, val) => obj.EffectiveWidth = val);
+                EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.EnumElemProperty,
+                    name: "EffectiveMarginLeft",
+                    label: "EffectiveMarginLeft",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: false,
+                    required: false,
+                    useInCode: false,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => ((ReferencePlaceholder)o).EffectiveMarginLeftDefaultValue,
+                    modelFeature: null),
+                    o => EffectiveMarginLeftPropertyMetadata,
+                    obj => obj.EffectiveMarginLeft,
+                    (obj, val) => obj.EffectiveMarginLeft = val);
+                HeightPropertyDescriptor = new NonGridSizePropertyDescriptor<ReferencePlaceholder>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.Height,
+                    name: "Height",
+                    label: "Height",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: true,
+                    required: false,
+                    useInCode: true,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => HeightPropertyMetadata,
+                    obj => obj.Height,
+                    (obj, val) => obj.Height = val);
+                // OriginalKey is exposed as an ObjectID-typed, non-public descriptor, so it can be
+                // read and written by the framework but is not offered as a public property.
+                OriginalKeyPropertyDescriptor = new PropertyDescriptor<ReferencePlaceholder, ObjectKey>(
+                    new PropertyDescriptorInfo(
+                    propertyType: BridaNia.MetaModel.Enumerations.PropertyType.ObjectID,
+                    name: "OriginalKey",
+                    label: "OriginalKey",
+                    defaultValue: null,
+                    tooltip: null,
+                    exposesLoggableInfo: false,
+                    exposesOperationalInfo: false,
+                    supportsInfoFlows: false,
+                    isPublic: false,
+                    required: false,
+                    useInCode: false,
+                    nonTriggerCodeGenerating: false,
+                    getReferenceDefaultValue: o => null,
+                    modelFeature: null),
+                    o => OriginalKeyPropertyMetadata,
+                    obj => obj.OriginalKey,
+                    (obj, val) => obj.OriginalKey = val);
+            }
+            /// <summary>
+            /// Replaces an enum field still at its zero value with the type's declared default. A
+            /// value that was deliberately set to the enum's zero member is indistinguishable from
+            /// "unset" and is also overwritten here.
+            /// </summary>
+            private void InitializeDefaultValues()
+            {
+                // Only the zero value is replaced; any other Align value already on the object is
+                // kept as is.
+                if (Align == default(BridaNia.Model.Implementation.Enumerations.Align))
+                {
+                    Align = AlignDefaultValue;
+                }
+                if (EffectiveWidth == default(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType))
+                {
+                    EffectiveWidth = EffectiveWidthDefaultValue;
+                }
+                if (EffectiveMarginLeft == default(BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType))
+                {
+                    EffectiveMarginLeft = EffectiveMarginLeftDefaultValue;
+                }
+            }
+            /// <summary>
+            /// Each typed overload only casts its parent to IParent of
+            /// AbstractReferenceTopLevelWidget and forwards, so every kind of container goes
+            /// through the same initialisation path.
+            /// </summary>
+            public ReferencePlaceholder(ServiceStudio.Model.NewRuntime.ReferenceWebBlock parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+            {
+            }
+            public ReferencePlaceholder(ReferenceCustomPlaceholderWidget parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+            {
+            }
+            public ReferencePlaceholder(ReferencePlaceholder parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+            {
+            }
+            public ReferencePlaceholder(ReferencePlaceholderArgument parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+            {
+            }
+            public ReferencePlaceholder(ReferenceIfBranch parent, string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : this((IParent<AbstractReferenceTopLevelWidget>)parent, name, originalKey)
+            {
+            }
+            /// <summary>
+            /// Common constructor that all the typed overloads above forward to. The parent is
+            /// passed to the base first, then name, key and defaults are applied under the write
+            /// lock.
+            /// </summary>
+            [ModelAPIConstructor]
+            public ReferencePlaceholder(
+                IParent<AbstractReferenceTopLevelWidget> parent,
+                string name, BridaNia.ObjectKeys.ObjectKey originalKey)
+                : base(parent)
+            {
+                // The collections start as empty sequences before any lock or setter runs, so code
+                // reached from SetName or OnAfterInit never sees a null child or extended-property
+                // collection.
+                _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+                _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
+                // All field and property assignments below run under the write lock, and the
+                // finally block releases it even if SetName, InitializeDefaultValues or
+                // OnAfterInit throws, so a failed construction never leaves the lock held.
+                EnterWriteLock();
+                try
+                {
+                    // OriginalKey is assigned before the name and the defaults, so anything
+                    // triggered by SetName or OnAfterInit can already read the key of the element
+                    // this placeholder comes from.
+                    this.OriginalKey = originalKey;
+                    this.SetName(name);
+                    // Defaults are filled in only after the explicit values are set and before
+                    // OnAfterInit, so the init hook always sees Align, EffectiveWidth and
+                    // EffectiveMarginLeft with their resolved values rather than the enum zero.
+                    InitializeDefaultValues();
+                    // OnAfterInit is the last step inside the lock, so it runs on a fully
+                    // initialised object and its own changes are made under the same write lock.
+                    OnAfterInit();
+                }
+                finally
+                {
+                    ExitWriteLock();
+                }
+            }
+        }
+    }
+}
+#pragma warning restore CS8981

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using ServiceStudio.Model.Interfaces;
+using System.Linq;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model.NameClashing
+{
+    /// <summary>
+    /// Base for screen action flows, unique among flows of the same type under the node, and never
+    /// equal to the preparation name.
+    /// </summary>
+    public abstract class AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType> : AutoRegistryNameClashHandler<ConcreteType, ScreenActionFlowType, Nodes.AbstractNode>
+        where ConcreteType : AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType>, new()
+        where ScreenActionFlowType : Flows.AbstractScreenActionFlow
+    {
+        public override IEnumerable<string> GetNamesToNameClash(ScreenActionFlowType clashAgainst, Nodes.AbstractNode parent)
+        {
+            IEnumerable<string> names = NameClashHandler.GetAllNamesInsideObjOfType<ScreenActionFlowType>(parent, clashAgainst);
+            // PreparationName can be null, in which case nothing extra is reserved.
+            if (PreparationName != null)
+            {
+                names = names.Concat(new [] { PreparationName });
+            }
+            return names;
+        }
+    }
+}

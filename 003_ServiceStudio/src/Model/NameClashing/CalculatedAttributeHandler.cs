@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.NameClashing
+{
+	/// <summary>
+	/// Description of CalculatedAttributeHandler.     
+	/// </summary>
+	/// <date>5/16/2013 3:20:15 PM</date>
+    /// <process>Global</process>
+    public sealed class CalculatedAttributeHandler
+        : AbstractDataTableAttributeHandler<CalculatedAttributeHandler, CalculatedAttribute> {
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.Model.NameClashing
+{
+	/// <summary>
+	/// Description of DetailsAttributeHandler.     
+	/// </summary>
+	/// <date>5/16/2013 3:20:15 PM</date>
+    /// <process>Global</process>
+	public sealed class DetailsAttributeHandler
+        : AbstractDataTableAttributeHandler<DetailsAttributeHandler, DetailsAttribute> {
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
+using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
+using ServiceStudio.Model.Flows;
+using ServiceStudio.Model.NewRuntime;
+
+namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    public class ReferenceFlowOnExceptionFlowHandler : AutoRegistryNameClashHandler<ReferenceFlowOnExceptionFlowHandler, ReferenceFlowExceptionHandlingFlow, ReferenceWebFlow> {
+        public override IEnumerable<string> GetNamesToNameClash(ReferenceFlowExceptionHandlingFlow clashAgainst, ReferenceWebFlow parent) {
+            // The empty list means any name is accepted for a reference flow exception handler.
+            return Enumerable.Empty<string>();
+        }
+    }
+}

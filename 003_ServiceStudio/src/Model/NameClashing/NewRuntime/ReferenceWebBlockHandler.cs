@@ -1,0 +1,9 @@
+using ServiceStudio.Model.NewRuntime;
+
+namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    /// <summary>
+    /// Reference blocks only clash with sibling reference blocks of the same type.
+    /// </summary>
+    public sealed class ReferenceWebBlockHandler : UniqueObjectNameOfSameTypeInParentAbstractHandler<ReferenceWebBlockHandler, ReferenceWebBlock> {
+    }
+}

@@ -1,0 +1,9 @@
+using ServiceStudio.Model.NewRuntime;
+
+namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    /// <summary>
+    /// Reference screens only clash with sibling reference screens.
+    /// </summary>
+    public sealed class ReferenceWebScreenHandler : UniqueObjectNameOfSameTypeInParentAbstractHandler<ReferenceWebScreenHandler, ReferenceWebScreen> {
+    }
+}

@@ -1,0 +1,8 @@
+using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
+
+namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    /// <summary>
+    /// Uses the module-wide screen flow rule.
+    /// </summary>
+    public sealed class WebFlowHandler : ScreenFlowAbstractHandler<WebFlowHandler, NRFlows.WebFlow> { }
+}

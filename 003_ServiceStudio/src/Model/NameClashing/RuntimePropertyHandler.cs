@@ -1,0 +1,19 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Variables;
+using System.Collections.Generic;
+
+namespace ServiceStudio.Model.NameClashing {
+    /// <summary>
+    /// Reserves fixed names for custom runtime properties of a block, regardless of which block or
+    /// property is being named.
+    /// </summary>
+    public sealed class RuntimePropertyHandler : AutoRegistryNameClashHandler<RuntimePropertyHandler, CustomRuntimeProperty, WebBlock> {
+        public override IEnumerable<string> GetNamesToNameClash(CustomRuntimeProperty clashAgainst, WebBlock parent) {
+            // These three are returned on every call, so a property can never be named Id,
+            // RuntimeId or Valid.
+            yield return "Id";
+            yield return "RuntimeId";
+            yield return "Valid";
+        }
+    }
+}

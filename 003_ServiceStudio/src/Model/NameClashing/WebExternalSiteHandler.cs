@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.NameClashing {
+    /// <summary>
+    /// External sites use the flow-wide node name rule.
+    /// </summary>
+    public sealed class WebExternalSiteHandler : UniqueNodeNameAbstractHandler<WebExternalSiteHandler, WebExternalSite> {
+    }
+}

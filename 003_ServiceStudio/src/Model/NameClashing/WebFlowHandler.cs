@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.NameClashing {
+    /// <summary>
+    /// Web flows follow the module-wide screen flow rule.
+    /// </summary>
+    public sealed class WebFlowHandler : ScreenFlowAbstractHandler<WebFlowHandler, WebFlow> {
+    }
+}

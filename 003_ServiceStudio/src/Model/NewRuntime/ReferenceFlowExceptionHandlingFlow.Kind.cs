@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+using ServiceStudio.ErrorHandling;
+using ServiceStudio.Model.Analyzer;
+using ServiceStudio.Model.PropertyDescriptors;
+
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.ObjectKeys;
+using ServiceStudio.WeakReferences;
+using BridaNia.MemoryReferences;
+using ServiceStudio.Serialization;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.UI;
+using ServiceStudio.Model.Varia;
+using BridaNia.MetaModel.ModelFeatures;
+using BridaNia.MetaModel.ModelFeatures.Features.UI;
+
+namespace ServiceStudio.Model.NewRuntime
+{
+    [SuppressMessage("ReSharper", "CollectionNeverUpdated.Local")]
+    [SuppressMessage("ReSharper", "ObjectCreationAsStatement")]
+    public sealed partial class ReferenceFlowExceptionHandlingFlow
+    {
+        static ReferenceFlowExceptionHandlingFlow()
+        {
+            // The default value is false, which matches the field default, the metadata default
+            // and the undo-free load path. All of these should change together.
+            IsAsyncPropertyDescriptor = new BooleanPropertyDescriptor<ReferenceFlowExceptionHandlingFlow>
+            (propertyDescriptorInfo: new PropertyDescriptorInfo(type: PropertyType.Boolean, 
+            name: "IsAsync", 
+            englishName: "Is Async", 
+            whatItDoes: null, 
+            description: null, 
+            readOnly: false, 
+            deprecated: false, 
+            excludeFromVersionControl: false, 
+            defaultValueSemanticsDefined: true, 
+            isIndexed: false, 
+            mustPersist: false, 
+            isMetadataProperty: false, 
+            defaultValueGetter: (_) => false, 
+            isProxyPropertyFor: null),
+            metadataGetter: (o) => IsAsyncPropertyMetadata,
+            getter: (self) => self.IsAsync,
+            setter: (self,value) => self.IsAsync = value);
+            
+        
+ 
+        }
+    }
+        #region FromReferenceFlowExceptionHandlingFlow
+    public sealed partial class ReferenceFlowExceptionHandlingFlow
+    {
+        /// <summary>
+        /// A conversion from this kind to a ReferenceWebFlow, whose perceived target is still this
+        /// kind.
+        /// </summary>
+        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion : FromTopLevelReferenceElementToTopLevelReferenceElementParentConversion<FromReferenceFlowExceptionHandlingFlowToReferenceWebFlowConversion>
+        {
+            public override AbstractObjectKind SourceKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
+            public override AbstractObjectKind TargetKind { get { return ReferenceWebFlow.Kind.Instance; } }
+            public override AbstractObjectKind PerceivedTargetKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
+        }
+    }
+    #endregion
+
+    #region FromReferenceFlowExceptionHandlingFlow
+
+    public sealed partial class ReferenceFlowExceptionHandlingFlow
+    {
+        /// <summary>
+        /// A conversion from this kind to a generic Reference, whose perceived target is still this
+        /// kind.
+        /// </summary>
+        public sealed class FromReferenceFlowExceptionHandlingFlowToReferenceConversion : FromTopLevelReferenceElementToReferenceConversion<FromReferenceFlowExceptionHandlingFlowToReferenceConversion>
+        {
+            public override AbstractObjectKind SourceKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
+            public override AbstractObjectKind TargetKind { get { return Reference.Kind.Instance; } }
+            public override AbstractObjectKind PerceivedTargetKind { get { return AbstractReferenceFlowExceptionHandlingFlowKind<Kind>.Instance; } }
+        }
+    }
+    #endregion
+}

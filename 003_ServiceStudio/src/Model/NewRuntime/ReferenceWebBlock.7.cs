@@ -1,0 +1,1351 @@
+namespace ServiceStudio.Model.NewRuntime
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Model.Interfaces;
+    using Import;
+    using WeakReferences;
+    using Undo;
+    using Scope;
+    using Hashes;
+    using Model;
+
+    public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock
+    {
+        #region Kind
+
+        /// <summary>
+        /// The kind which, beyond having the same properties as the model, tells
+        /// how to create another one.
+        /// </summary>
+        public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+        {
+            #region Constructors
+
+            /// <summary>
+            /// The icon is loaded once per process, when the kind type is first used.
+            /// </summary>
+            static Kind()
+            {
+                _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/WebBlock.ico");
+            }
+
+            #endregion
+
+            #region Members
+
+            /// <inheritdoc/>
+            public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+            {
+                get
+                {
+                    // The order here is the order of the properties as this kind describes them;
+                    // keep it in step with the field declarations and with DeserializeValues.
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)ImagePropertyDescriptor, ImagePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)HiddenPropertyDescriptor, HiddenPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)HasScreenDestinationPropertyDescriptor, HasScreenDestinationPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                }
+            }
+
+            /// <inheritdoc/>
+            public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+            {
+                // This kind declares no runtime properties, so callers always get an empty
+                // sequence.
+                get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+            }
+
+            /// <inheritdoc/>
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    // The child collection order matches the order DeserializeSpecificChildNodes
+                    // reads them in; reordering one without the other misaligns stored children.
+                    yield return InputParametersCollectionMetadata;
+                    yield return StyleSheetCollectionMetadata;
+                    yield return ReferenceWidgetsCollectionMetadata;
+                    yield return JavaScriptCollectionMetadata;
+                    yield return OnRenderJavascriptCollectionMetadata;
+                    yield return CustomEventsCollectionMetadata;
+                }
+            }
+
+            /// <inheritdoc/>
+            public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
+            {
+                // The base import conversion wins when it yields an object; only a null result
+                // falls back to resolving a top-level reference, or a reference element, from the
+                // referer by the original identifier.
+                return base.CreateReferenceOnImport(args) ?? args.Referer.GetTopLevelReferenceOrReferenceElementOnImport(args.OriginallyReferedObjectIdentifier, args.Importer);
+            }
+
+            /// <inheritdoc/>
+            protected override void SetAdditionalData(AbstractObject self, Action<IImportAdditionalData> additionalDataSetter, bool forReference)
+            {
+                // Base data is set first, then the top-level reference element adds its own
+                // through the same setter; the cast assumes every object of this kind implements
+                // that interface.
+                base.SetAdditionalData(self, additionalDataSetter, forReference);
+                ((ITopLevelReferenceElement)self).SetAdditionalData(additionalDataSetter, forReference);
+            }
+
+            #endregion
+        }
+
+        #endregion
+
+        #region Conversions
+
+        /// <summary>
+        /// The implicit conversion from <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> to <see cref="NRWebFlows.ReferenceWebFlow"/>.
+        /// </summary>
+        public sealed class FromReferenceWebBlockToReferenceWebFlowConversion : FromTopLevelReferenceElementToTopLevelReferenceElementParentConversion<FromReferenceWebBlockToReferenceWebFlowConversion>
+        {
+            #region Members
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind SourceKind
+            {
+                // The perceived target kind stays this block kind, so after conversion to the
+                // parent flow the object is still seen as a block reference.
+                get { return AbstractReferenceWebBlockKind<Kind>.Instance; }
+            }
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind TargetKind
+            {
+                get { return AbstractObjectKind<ReferenceWebFlow.Kind>.Instance; }
+            }
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind PerceivedTargetKind
+            {
+                get { return AbstractReferenceWebBlockKind<Kind>.Instance; }
+            }
+
+            #endregion
+        }
+
+        /// <summary>
+        /// The implicit conversion from <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> to <see cref="Reference"/>.
+        /// </summary>
+        public sealed class FromReferenceWebBlockToReferenceConversion : FromTopLevelReferenceElementToReferenceConversion<FromReferenceWebBlockToReferenceConversion>
+        {
+            #region Members
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind SourceKind
+            {
+                get { return AbstractReferenceWebBlockKind<Kind>.Instance; }
+            }
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind TargetKind
+            {
+                // Converts to the generic reference kind while the perceived kind remains this
+                // block kind.
+                get { return AbstractObjectKind<ServiceStudio.Model.Reference.Kind>.Instance; }
+            }
+
+            /// <inheritdoc/>
+            public override AbstractObjectKind PerceivedTargetKind
+            {
+                get { return AbstractReferenceWebBlockKind<Kind>.Instance; }
+            }
+
+            #endregion
+        }
+
+        #endregion
+
+        #region ScopeCache / ScopeEntry
+
+        /// <summary>
+        /// Scope cache that adds this block's input parameters to what the base cache already
+        /// holds.
+        /// </summary>
+        private class ReferenceWebBlockScopeCache : AbstractReferenceWebBlockScopeCache
+        {
+            #region Attributes
+
+            private new ReferenceWebBlock Owner
+            {
+                get
+                {
+                    return (ReferenceWebBlock)owner;
+                }
+            }
+
+            #endregion
+
+            #region Contructors
+
+            public ReferenceWebBlockScopeCache(ReferenceWebBlock owner)
+                : base(owner)
+            {
+            }
+
+            #endregion
+
+            #region Methods
+
+            protected override void AddEntries()
+            {
+                base.AddEntries();
+
+                #region InputParameters
+                
+                // Input parameters are skipped when the cache is told to avoid that collection;
+                // otherwise every parameter becomes a scope entry.
+                if (!AvoidEntry(InputParametersCollectionMetadata))
+                {
+                    // InputParameters stays null until the first append or deserialization, so
+                    // this assumes the collection has been initialized by then.
+                    Owner.InputParameters.Apply(obj =>
+                    {
+                        Add(obj);
+                    });
+                }
+                
+                #endregion
+            }
+
+            #endregion
+        }
+
+        /// <summary>
+        /// Scope entry for this block; it adds no entries of its own beyond the base entry.
+        /// </summary>
+        private class ReferenceWebBlockScopeEntry : AbstractReferenceWebBlockScopeEntry
+        {
+            #region Attributes
+
+            private new ReferenceWebBlock Owner
+            {
+                get
+                {
+                    return (ReferenceWebBlock)OwnerObject;
+                }
+            }
+
+            #endregion
+            #region Constructors
+
+            public ReferenceWebBlockScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceWebBlock owner)
+                : base(parent, context, owner)
+            {
+            }
+
+            #endregion
+        }
+
+        #endregion
+
+        #region Intrinsic properties
+
+        #region Name
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="Name"/> property.
+        /// </summary>
+        private string _name = NamePropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read-only</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.NamePropertyDescriptor">Name</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="NamePropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string Name
+        {
+            get
+            {
+                return _name;
+            }
+        }
+
+        #endregion
+
+        #region Description
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="Description"/> property.
+        /// </summary>
+        private string _description = DescriptionPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.DescriptionPropertyDescriptor">Description</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="DescriptionPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string Description
+        {
+            get
+            {
+                return _description;
+            }
+            set
+            {
+                property__set(DescriptionPropertyMetadata, ref _description, value);
+            }
+        }
+
+        #endregion
+
+        #region Image
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="Image"/> property.
+        /// </summary>
+        private byte[] _image = ImagePropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.ImagePropertyDescriptor">Image</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="ImagePropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public byte[] Image
+        {
+            get
+            {
+                return _image;
+            }
+            set
+            {
+                property__set(ImagePropertyMetadata, ref _image, value);
+            }
+        }
+
+        #endregion
+
+        #region Hidden
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="Hidden"/> property.
+        /// </summary>
+        private bool _hidden = HiddenPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.HiddenPropertyDescriptor">Hidden</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="HiddenPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public bool Hidden
+        {
+            get
+            {
+                return _hidden;
+            }
+            set
+            {
+                property__set(HiddenPropertyMetadata, ref _hidden, value);
+            }
+        }
+
+        #endregion
+
+        #region HasScreenDestination
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="HasScreenDestination"/> property.
+        /// </summary>
+        private bool _hasScreenDestination = HasScreenDestinationPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.HasScreenDestinationPropertyDescriptor">HasScreenDestination</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="HasScreenDestinationPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public bool HasScreenDestination
+        {
+            get
+            {
+                return _hasScreenDestination;
+            }
+            set
+            {
+                property__set(HasScreenDestinationPropertyMetadata, ref _hasScreenDestination, value);
+            }
+        }
+
+        #endregion
+
+        #region CreatedBy
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="CreatedBy"/> property.
+        /// </summary>
+        private string _createdBy = CreatedByPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.CreatedByPropertyDescriptor">CreatedBy</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="CreatedByPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string CreatedBy
+        {
+            get
+            {
+                return _createdBy;
+            }
+            set
+            {
+                property__set(CreatedByPropertyMetadata, ref _createdBy, value);
+            }
+        }
+
+        #endregion
+
+        #region LastModifiedBy
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="LastModifiedBy"/> property.
+        /// </summary>
+        private string _lastModifiedBy = LastModifiedByPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.LastModifiedByPropertyDescriptor">LastModifiedBy</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="LastModifiedByPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string LastModifiedBy
+        {
+            get
+            {
+                return _lastModifiedBy;
+            }
+            set
+            {
+                property__set(LastModifiedByPropertyMetadata, ref _lastModifiedBy, value);
+            }
+        }
+
+        #endregion
+
+        #region LastModifiedDate
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="LastModifiedDate"/> property.
+        /// </summary>
+        private DateTime _lastModifiedDate = LastModifiedDatePropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.LastModifiedDatePropertyDescriptor">LastModifiedDate</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="LastModifiedDatePropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public DateTime LastModifiedDate
+        {
+            get
+            {
+                return _lastModifiedDate;
+            }
+            set
+            {
+                property__set(LastModifiedDatePropertyMetadata, ref _lastModifiedDate, value);
+            }
+        }
+
+        #endregion
+
+        #region LastMergedBy
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="LastMergedBy"/> property.
+        /// </summary>
+        private string _lastMergedBy = LastMergedByPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.LastMergedByPropertyDescriptor">LastMergedBy</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="LastMergedByPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string LastMergedBy
+        {
+            get
+            {
+                return _lastMergedBy;
+            }
+            set
+            {
+                property__set(LastMergedByPropertyMetadata, ref _lastMergedBy, value);
+            }
+        }
+
+        #endregion
+
+        #region LastMergedDate
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="LastMergedDate"/> property.
+        /// </summary>
+        private DateTime _lastMergedDate = LastMergedDatePropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.LastMergedDatePropertyDescriptor">LastMergedDate</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="LastMergedDatePropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public DateTime LastMergedDate
+        {
+            get
+            {
+                return _lastMergedDate;
+            }
+            set
+            {
+                property__set(LastMergedDatePropertyMetadata, ref _lastMergedDate, value);
+            }
+        }
+
+        #endregion
+
+        #region OriginalKey
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="OriginalKey"/> property.
+        /// </summary>
+        private BridaNia.ObjectKeys.ObjectKey _originalKey = OriginalKeyPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.OriginalKeyPropertyDescriptor">OriginalKey</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="OriginalKeyPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public BridaNia.ObjectKeys.ObjectKey OriginalKey
+        {
+            get
+            {
+                return _originalKey;
+            }
+            set
+            {
+                property__set(OriginalKeyPropertyMetadata, ref _originalKey, value);
+            }
+        }
+
+        #endregion
+
+        #region OriginalName
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="OriginalName"/> property.
+        /// </summary>
+        private string _originalName = OriginalNamePropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.OriginalNamePropertyDescriptor">OriginalName</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="OriginalNamePropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public string OriginalName
+        {
+            get
+            {
+                return _originalName;
+            }
+            set
+            {
+                property__set(OriginalNamePropertyMetadata, ref _originalName, value);
+            }
+        }
+
+        #endregion
+
+        #region FullSignatureHash
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="FullSignatureHash"/> property.
+        /// </summary>
+        private Guid _fullSignatureHash = FullSignatureHashPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.FullSignatureHashPropertyDescriptor">FullSignatureHash</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="FullSignatureHashPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public Guid FullSignatureHash
+        {
+            get
+            {
+                return _fullSignatureHash;
+            }
+            set
+            {
+                property__set(FullSignatureHashPropertyMetadata, ref _fullSignatureHash, value);
+            }
+        }
+
+        #endregion
+
+        #region CompatibilitySignatureHash
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="CompatibilitySignatureHash"/> property.
+        /// </summary>
+        private Guid _compatibilitySignatureHash = CompatibilitySignatureHashPropertyDescriptor.DefaultValue;
+
+        /// <summary>
+        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <term>read/write</term> <term>reference</term>
+        /// <see cref="PropertyDescriptors.CompatibilitySignatureHashPropertyDescriptor">CompatibilitySignatureHash</see>
+        /// <term>reference</term> property.
+        /// </summary>
+        /// <value>
+        /// <see cref="CompatibilitySignatureHashPropertyDescriptor"/>.
+        /// </value>
+        /// <term>reference</term>
+        public Guid CompatibilitySignatureHash
+        {
+            get
+            {
+                return _compatibilitySignatureHash;
+            }
+            set
+            {
+                property__set(CompatibilitySignatureHashPropertyMetadata, ref _compatibilitySignatureHash, value);
+            }
+        }
+
+        #endregion
+
+        #endregion
+
+        #region Children
+
+        #region InputParameters
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="InputParameters"/> list.
+        /// </summary>
+        private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters = null;
+
+        #endregion
+
+        #region StyleSheet
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="StyleSheet"/> node.
+        /// </summary>
+        private ReferenceWebStyleSheet _styleSheet = null;
+
+        #endregion
+
+        #region ReferenceWidgets
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="ReferenceWidgets"/> list.
+        /// </summary>
+        private ISSSequence<ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget> _referenceWidgets = null;
+
+        #endregion
+
+        #region JavaScript
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="JavaScript"/> node.
+        /// </summary>
+        private JavaScript _javaScript = null;
+
+        #endregion
+
+        #region OnRenderJavascript
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="OnRenderJavascript"/> node.
+        /// </summary>
+        private RichJavaScript _onRenderJavascript = null;
+
+        #endregion
+
+        #region CustomEvents
+
+        /// <summary>
+        /// The backing field for the <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
+        /// <term>reference</term> <see cref="CustomEvents"/> list.
+        /// </summary>
+        private ISSCollection<ReferenceWebBlockCustomEvent> _customEvents = null;
+
+        #endregion
+
+        #endregion
+
+        #region Interface Collections
+        
+        /// <summary>
+        /// The interface collections expose the typed lists as views of the widget and placeholder
+        /// element types the interfaces expect.
+        /// </summary>
+        ISSCollection<ToolboxWidget> IWebBlock.TopLevelWidgetsWithContent
+        {
+            get
+            {
+                return TopLevelWidgetsWithContent.AsTypedSSCollection<ToolboxWidget>();
+            }
+        }
+        
+        ISSCollection<IClientPlaceholderWidget> IPlaceholdersProvider.Placeholders
+        {
+            get
+            {
+                return Placeholders.AsTypedSSCollection<IClientPlaceholderWidget>();
+            }
+        }
+        
+        ISSCollection<IPlaceholderWidget> IPlaceholdersProvider.PlaceholderReferences
+        {
+            get
+            {
+                return PlaceholderReferences.AsTypedSSCollection<IPlaceholderWidget>();
+            }
+        }
+
+        #endregion
+
+        #region Overrided Properties
+
+        /// <summary>
+        /// See <see cref="IWeakReferenceableObject.WeakReferenceIdentifier"/>.
+        /// </summary>
+        /// <value>
+        /// The name.
+        /// </value>
+        public override string WeakReferenceIdentifier
+        {
+            get
+            {
+                // Weak references find this block by its Name, so renaming it changes the
+                // identifier they resolve against.
+                return Name;
+            }
+        }
+
+        /// <inheritdoc/>
+        public override string OriginalNameInUserFriendlyFormat
+        {
+            get
+            {
+                // The user-facing original name and key are the stored OriginalName and
+                // OriginalKey as they are, with no formatting.
+                return OriginalName;
+            }
+        }
+
+        /// <inheritdoc/>
+        public override BridaNia.ObjectKeys.ObjectKey KeyInUserFriendlyFormat
+        {
+            get
+            {
+                return OriginalKey;
+            }
+        }
+        /// <summary>
+        /// See <see cref="WebFlow.ScopeRefererName"/>.
+        /// </summary>
+        public override string ScopeRefererName
+        {
+            get
+            {
+                // Scope referrer name and scope identifier both use Name, so lookups by either
+                // follow renames.
+                return Name;
+            }
+        }
+
+        /// <summary>
+        /// See <see cref="WebFlow.ScopeIdentifier"/>.
+        /// </summary>
+        public override string ScopeIdentifier
+        {
+            get
+            {
+                return Name;
+            }
+        }
+
+        #endregion
+
+        #region Methods
+
+        #region Scope Related
+
+        /// <inheritdoc/>
+        public override IScopeEntry CreateScopeCache(ScopeEntry parent)
+        {
+            // The parent is set after construction through the initializer, so the cache has no
+            // parent during its own constructor.
+            return IScopeEntryWrapper.Create(new ReferenceWebBlockScopeCache(this)
+            {
+                ParentScopeEntry = parent
+            });
+        }
+
+        /// <inheritdoc/>
+        public override IScopeEntry CreateScopeEntry(ScopeEntry parent)
+        {
+            // The block is passed as both context and owner of its entry.
+            return IScopeEntryWrapper.Create(new ReferenceWebBlockScopeEntry(parent, this, this));
+        }
+
+        #endregion
+
+        #region Actions
+
+        #region Deserialization
+
+        /// <inheritdoc/>
+        protected override void DeserializeValues(Undo.IDataSource stream)
+        {
+            // Base values are read first, then each property in the same order as the kind's
+            // Properties list; a setter lambda writes the field directly, bypassing property__set
+            // and its change tracking.
+            base.DeserializeValues(stream);
+            property__deserialize(stream, NamePropertyMetadata, _name, val => _name = val);
+            property__deserialize(stream, DescriptionPropertyMetadata, _description, val => _description = val);
+            property__deserialize(stream, ImagePropertyMetadata, _image, val => _image = val);
+            property__deserialize(stream, HiddenPropertyMetadata, _hidden, val => _hidden = val);
+            property__deserialize(stream, HasScreenDestinationPropertyMetadata, _hasScreenDestination, val => _hasScreenDestination = val);
+            property__deserialize(stream, CreatedByPropertyMetadata, _createdBy, val => _createdBy = val);
+            property__deserialize(stream, LastModifiedByPropertyMetadata, _lastModifiedBy, val => _lastModifiedBy = val);
+            property__deserialize(stream, LastModifiedDatePropertyMetadata, _lastModifiedDate, val => _lastModifiedDate = val);
+            property__deserialize(stream, LastMergedByPropertyMetadata, _lastMergedBy, val => _lastMergedBy = val);
+            property__deserialize(stream, LastMergedDatePropertyMetadata, _lastMergedDate, val => _lastMergedDate = val);
+            property__deserialize(stream, OriginalKeyPropertyMetadata, _originalKey, val => _originalKey = val);
+            property__deserialize(stream, OriginalNamePropertyMetadata, _originalName, val => _originalName = val);
+            property__deserialize(stream, FullSignatureHashPropertyMetadata, _fullSignatureHash, val => _fullSignatureHash = val);
+            property__deserialize(stream, CompatibilitySignatureHashPropertyMetadata, _compatibilitySignatureHash, val => _compatibilitySignatureHash = val);
+        }
+
+        #endregion
+        #region Child nodes and children lists related
+
+        #region InputParameters
+
+        #region GetChild
+
+        /// <summary>
+        /// Gets a <term>reference</term> child from <see cref="InputParameters"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.InputParameters"/>.
+        /// </value>
+        /// <term>reference</term>
+        public ISSSequence<Variables.ReferenceSerializableInputParameter> InputParameters
+        {
+            get
+            {
+                return _inputParameters;
+            }
+            private set
+            {
+                _inputParameters = value;
+            }
+        }
+
+        #endregion
+        #region AppendChild
+
+        /// <summary>
+        /// Appends a <term>reference</term> child to <see cref="InputParameters"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.InputParameters"/>.
+        /// </value>
+        /// <term>reference</term>
+        private Variables.ReferenceSerializableInputParameter InputParameters_Append(Variables.ReferenceSerializableInputParameter child)
+        {
+            // The collection is created on first append, so an empty block keeps a null list until
+            // a child is added.
+            InputParameters = Collections.Initialize(InputParameters, this, InputParametersCollectionMetadata);
+            // Add must report success; a false result is caught only by the debug check.
+            DebugExtensions.AndCheckResult(InputParameters.Add(child));
+            return child;
+        }
+
+        #endregion
+        #region RemoveChild
+
+        /// <summary>
+        /// Removes a <term>reference</term> child from <see cref="InputParameters"/>
+        /// <term>reference</term> collection.<term>reference</term>
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.InputParameters"/>.
+        /// </value>
+        /// <term>reference</term>
+        private Variables.ReferenceSerializableInputParameter InputParameters_RemovedAt(int indexInParent)
+        {
+            // The child is read before removal so it can be returned to the caller.
+            var child = InputParameters[indexInParent];
+            InputParameters.RemoveAt(indexInParent);
+            return child;
+        }
+
+        #endregion
+        #endregion
+
+        #region StyleSheet
+
+        #region AttachDefaultChild
+
+        /// <summary>
+        /// Attaches the default <term>reference</term> child to <see cref="StyleSheet"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <returns><term>keyword</term> Default child that was created <term>keyword</term>.</returns>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.StyleSheet"/>.
+        /// </value>
+        /// <term>reference</term>
+        protected override ReferenceWebStyleSheet StyleSheet_AttachDefaultChild()
+        {
+            // The default stylesheet, JavaScript and rich JavaScript children are created fresh
+            // for the owning module.
+            return new ReferenceWebStyleSheet(Module);
+        }
+
+        #endregion
+        #region AttachChild
+
+        /// <summary>
+        /// Attaches a <term>reference</term> child to <see cref="StyleSheet"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.StyleSheet"/>.
+        /// </value>
+        /// <term>reference</term>
+        private void StyleSheet_Attached(ReferenceWebStyleSheet child)
+        {
+            // A node child may be attached only once; a second attach for the same node breaks
+            // this debug rule.
+            DebugExtensions.MustNotBeSet(StyleSheet);
+            StyleSheet = child;
+        }
+
+        #endregion
+        #endregion
+
+        #region ReferenceWidgets
+
+        #region GetChild
+
+        /// <summary>
+        /// Gets a <term>reference</term> child from <see cref="ReferenceWidgets"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
+        /// </value>
+        /// <term>reference</term>
+        public ISSSequence<ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget> ReferenceWidgets
+        {
+            get
+            {
+                return _referenceWidgets;
+            }
+            private set
+            {
+                _referenceWidgets = value;
+            }
+        }
+
+        #endregion
+        #region AppendChild
+
+        /// <summary>
+        /// Appends a <term>reference</term> child to <see cref="ReferenceWidgets"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
+        /// </value>
+        /// <term>reference</term>
+        private ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_Append(ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget child)
+        {
+            // Widgets follow the same lazy creation as input parameters: null until the first
+            // append.
+            ReferenceWidgets = Collections.Initialize(ReferenceWidgets, this, ReferenceWidgetsCollectionMetadata);
+            DebugExtensions.AndCheckResult(ReferenceWidgets.Add(child));
+            return child;
+        }
+
+        #endregion
+        #region RemoveChild
+
+        /// <summary>
+        /// Removes a <term>reference</term> child from <see cref="ReferenceWidgets"/>
+        /// <term>reference</term> collection.<term>reference</term>
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
+        /// </value>
+        /// <term>reference</term>
+        private ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget ReferenceWidgets_RemovedAt(int indexInParent)
+        {
+            var child = ReferenceWidgets[indexInParent];
+            ReferenceWidgets.RemoveAt(indexInParent);
+            return child;
+        }
+
+        #endregion
+        #endregion
+
+        #region JavaScript
+
+        #region AttachDefaultChild
+
+        /// <summary>
+        /// Attaches the default <term>reference</term> child to <see cref="JavaScript"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <returns><term>keyword</term> Default child that was created <term>keyword</term>.</returns>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.JavaScript"/>.
+        /// </value>
+        /// <term>reference</term>
+        protected override JavaScript JavaScript_AttachDefaultChild()
+        {
+            return new JavaScript(Module);
+        }
+
+        #endregion
+        #region AttachChild
+
+        /// <summary>
+        /// Attaches a <term>reference</term> child to <see cref="JavaScript"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.JavaScript"/>.
+        /// </value>
+        /// <term>reference</term>
+        private void JavaScript_Attached(JavaScript child)
+        {
+            DebugExtensions.MustNotBeSet(JavaScript);
+            JavaScript = child;
+        }
+
+        #endregion
+        #endregion
+
+        #region OnRenderJavascript
+
+        #region AttachDefaultChild
+
+        /// <summary>
+        /// Attaches the default <term>reference</term> child to <see cref="OnRenderJavascript"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <returns><term>keyword</term> Default child that was created <term>keyword</term>.</returns>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.OnRenderJavascript"/>.
+        /// </value>
+        /// <term>reference</term>
+        protected override RichJavaScript OnRenderJavascript_AttachDefaultChild()
+        {
+            // Rich JavaScript needs the module as IModule, so the cast assumes Module implements
+            // it.
+            return new RichJavaScript((IModule)Module);
+        }
+
+        #endregion
+        #region AttachChild
+
+        /// <summary>
+        /// Attaches a <term>reference</term> child to <see cref="OnRenderJavascript"/>
+        /// <term>reference</term>node.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.NodeWithIdentifier.OnRenderJavascript"/>.
+        /// </value>
+        /// <term>reference</term>
+        private void OnRenderJavascript_Attached(RichJavaScript child)
+        {
+            DebugExtensions.MustNotBeSet(OnRenderJavascript);
+            OnRenderJavascript = child;
+        }
+
+        #endregion
+        #endregion
+
+        #region CustomEvents
+
+        #region GetChild
+
+        /// <summary>
+        /// Gets a <term>reference</term> child from <see cref="CustomEvents"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.CustomEvents"/>.
+        /// </value>
+        /// <term>reference</term>
+        public ISSCollection<ReferenceWebBlockCustomEvent> CustomEvents
+        {
+            get
+            {
+                return _customEvents;
+            }
+            private set
+            {
+                _customEvents = value;
+            }
+        }
+
+        #endregion
+        #region AppendChild
+
+        /// <summary>
+        /// Appends a <term>reference</term> child to <see cref="CustomEvents"/>
+        /// <term>reference</term> collection.
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.CustomEvents"/>.
+        /// </value>
+        /// <term>reference</term>
+        private ReferenceWebBlockCustomEvent CustomEvents_Append(ReferenceWebBlockCustomEvent child)
+        {
+            // Custom events use an unordered collection, so they are created on first append like
+            // the sequences.
+            CustomEvents = Collections.Initialize(CustomEvents, this, CustomEventsCollectionMetadata);
+            DebugExtensions.AndCheckResult(CustomEvents.Add(child));
+            return child;
+        }
+
+        #endregion
+        #region RemoveChild
+
+        /// <summary>
+        /// Removes a <term>reference</term> child from <see cref="CustomEvents"/>
+        /// <term>reference</term> collection.<term>reference</term>
+        /// </summary>
+        /// <value>
+        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.CustomEvents"/>.
+        /// </value>
+        /// <term>reference</term>
+        private ReferenceWebBlockCustomEvent CustomEvents_RemovedAt(int indexInParent)
+        {
+            // Unlike the sequences, removal goes by the child itself rather than its index, and
+            // the debug check requires the removal to succeed.
+            var child = CustomEvents[indexInParent];
+            DebugExtensions.AndCheckResult(CustomEvents.Remove(child));
+            return child;
+        }
+
+        #endregion
+        #endregion
+
+        #endregion
+
+        protected override PropertyDescriptors.PropertyDescriptor GetUnresolvedElementPropertyDescriptor()
+        {
+            // An unresolved reference of this kind is identified by its Name property.
+            return NamePropertyDescriptor;
+        }
+
+        /// <summary>
+        /// Deserializes specific child nodes.
+        /// </summary>
+        protected override void DeserializeSpecificChildNodes(IDataSource source)
+        {
+            // Children are read after the base children, in the same order as the kind's Children
+            // list; the setter lambdas assign the fields without change tracking.
+            base.DeserializeSpecificChildNodes(source);
+            source
+                .SerializableCollection(InputParametersCollectionMetadata, () => InputParameters, val => _inputParameters = val)
+                .Node(StyleSheetCollectionMetadata, child => StyleSheet_Attached(child.SerializableReference<ReferenceWebStyleSheet>()))
+                .SerializableCollection(ReferenceWidgetsCollectionMetadata, () => ReferenceWidgets, val => _referenceWidgets = val)
+                .Node(JavaScriptCollectionMetadata, child => JavaScript_Attached(child.SerializableReference<JavaScript>()))
+                .Node(OnRenderJavascriptCollectionMetadata, child => OnRenderJavascript_Attached(child.SerializableReference<RichJavaScript>()))
+                .SerializableCollection(CustomEventsCollectionMetadata, () => CustomEvents, val => _customEvents = val)
+                ;
+        }
+
+        #endregion
+
+        #region Refactoring
+
+        /// <inheritdoc/>
+        public override void VisitObjects(Action<IObject> visitor)
+        {
+            // Refactoring visits only the input parameters; the other child collections are not
+            // passed to the visitor.
+            Collections.Visit(visitor, InputParameters);
+        }
+
+        #endregion
+
+        #region Import
+
+        private static IImportAdditionalData Create_ExportOnly_ImportAdditionalData(string tagName)
+        {
+            // This block supplies no export-only additional data for any tag name; the result is
+            // always null.
+            return null;
+        }
+
+        #endregion
+        
+        /// <inheritdoc/>
+        protected override IEnumerable<Variables.ReferenceGenericInputParameter> GetCustomEventsInputParameters(ReferenceWebBlockCustomEvent e)
+        {
+            // The parameters of a custom event are taken directly from the event itself.
+            return e.InputParameters;
+        }
+
+        /// <inheritdoc />
+        public override void InvalidateHashes()
+        {
+            base.InvalidateHashes();
+            // Only the compilation interface hashes of the client and server action aprioris are
+            // invalidated here, after the base invalidation has run.
+            ClientActionApriori.InvalidateHashes(HashType.CompilationInterface);
+            ServerActionApriori.InvalidateHashes(HashType.CompilationInterface);
+            // The same compilation interface invalidation is applied to every signature the
+            // runtime callback apriori resolves.
+            ResolveSignaturesWithRuntimeCallbackApriori(o => o.InvalidateHashes(HashType.CompilationInterface));
+        }
+
+        /// <inheritdoc />
+        protected override void OnInvalidated()
+        {
+            base.OnInvalidated();
+            // Invalidation bumps every derived generation counter so that each cache keyed on
+            // these generations recomputes on next use; dropping one leaves that view stale after
+            // the referenced block changes.
+            IncreaseWidgetCountGeneration();
+            IncreaseLayoutDefinitionGeneration();
+            // Invalidation is always treated as a definition change, whatever property changed,
+            // because the referenced block's whole signature may have moved.
+            IncreasePreviewGeneration(PreviewChangeType.Definition);
+                              // Runs after the generation bumps above, so the stylesheet cache is
+                              // cleared only once widget count, layout and preview generations
+                              // already reflect the invalidated definition.
+                              InvalidateApplicableStyleSheetCache();
+        }
+
+        /// <inheritdoc/>
+        public override void IncreasePreviewGeneration_ForPropertyCore(BridaNia.ObjectModel.IConcreteProperty<int> previewGeneration, PreviewChangeType changeType)
+        {
+            // A library pivot never bumps its own preview generation property; only non-pivot
+            // instances forward the increase to the base handling.
+            if (!this.IsLibraryPivot)
+                base.IncreasePreviewGeneration_ForPropertyCore(previewGeneration, changeType);
+        }
+
+        /// <inheritdoc/>
+        protected override void InnerIncreasePreviewGeneration(PreviewChangeType changeType)
+        {
+            // Base handling runs first, then this block's own generation, then every instance of
+            // the block, so a change to the referenced block reaches each placed instance.
+            base.InnerIncreasePreviewGeneration(changeType);
+            IncreasePreviewGeneration(changeType);
+            // Each instance gets the same change type; with no instances the call does nothing
+            // beyond the block's own bump.
+            WebBlockInstances.Apply(webBlockInstance => webBlockInstance.InnerIncreasePreviewGeneration(changeType));
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,417 @@
+using NRPlatformEngine;
+using NRWebWidgets;
+using ServiceStudio.Interface.Analytics;
+using ServiceStudio.Interface.Multithreading;
+using ServiceStudio.Interface.Parsers;
+using ServiceStudio.Interface.UIVisualizations;
+using ServiceStudio.Interface.VersionControl;
+using ServiceStudio.Interface.Wiki;
+using ServiceStudio.Messaging.Collaboration;
+using ServiceStudio.Messaging.Collaboration.Payloads;
+using ServiceStudio.Model.Configuration;
+using ServiceStudio.Model.Configuration.BuildOptions;
+using ServiceStudio.Model.Configuration.Configurations;
+using ServiceStudio.Model.CopyPaste.PasteHelpers;
+using ServiceStudio.Model.Core;
+using ServiceStudio.Model.Dependencies;
+using ServiceStudio.Model.Element;
+using ServiceStudio.Model.Element.AbstractTreeElements;
+using ServiceStudio.Model.Element.Validators;
+using ServiceStudio.Model.Elements;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Lifecycle;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.ReferenceResolvers;
+using ServiceStudio.Model.ReferencesAnalysis;
+using ServiceStudio.Model.ReferencesAnalysisResults;
+using ServiceStudio.Model.ReferenceWebBlockPrerequisites;
+using ServiceStudio.Model.Shared;
+using ServiceStudio.Model.Shared.SearchAndReplaceTypes;
+using ServiceStudio.Model.Util;
+using ServiceStudio.Model.Util.Integrity;
+using ServiceStudio.Model.Util.Parameters;
+using ServiceStudio.Model.Util.PropertyUpdaters;
+using ServiceStudio.Model.Util.PropertyValidators;
+using ServiceStudio.Model.Util.Xml;
+using ServiceStudio.Model.WebLayout;
+using ServiceStudio.Model.WebLayout.WidgetAbstractions;
+using ServiceStudio.Model.WebScreen;
+using ServiceStudio.Model.WebScreen.Styles;
+using ServiceStudio.Model.WebScreen.Themes;
+using ServiceStudio.PluginAPI.Messaging.Payloads;
+using ServiceStudio.PluginAPI.Types;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Persistence;
+using ServiceStudio.Serialization.Xml;
+using ServiceStudio.ServiceStudioModule.Factories;
+using ServiceStudio.Shared;
+using ServiceStudio.Utility;
+using ServiceStudio.Utility.CollectionExtensions;
+using ServiceStudio.Utility.Commands;
+using ServiceStudio.Utility.Cryptology;
+using ServiceStudio.Utility.Cryptology.Hash;
+using ServiceStudio.Utility.DataStructures;
+using ServiceStudio.Utility.FlowExtractors;
+using ServiceStudio.Utility.Formatting;
+using ServiceStudio.Utility.IO;
+using ServiceStudio.Utility.Reflection;
+using ServiceStudio.Utility.Serialization;
+using ServiceStudio.Utility.Signatures;
+using ServiceStudio.Utility.Threading;
+using ServiceStudio.Utility.Watchers;
+using ServiceStudio.Utility.WebLinting;
+using ServiceStudio.VCWizard;
+using ServiceStudio.VCWizard.Monitor;
+using ServiceStudio.WebScreen.VisualWidgetTree;
+using ServiceStudio.Wizards;
+using ServiceStudio.Wizards.FinalWizards;
+using ServiceStudio.WorkWithEnvironment.Intellisense.AILite;
+using ServiceStudio.WorkWithEnvironment.ServerIntegration;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BridaNia.RuntimeCommon;
+using static ServiceStudio.Model.Interfaces.ICommonOperations;
+using KeyType = BridaNia.Model.Implementation.Keys.KeyType;
+
+namespace ServiceStudio.Model.NewRuntime
+{
+    public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock
+                                            , IClientWebBlock
+                                            , IObjectWithJsModule
+                                            , IObjectWithJsModel
+                                            , IObjectWithCustomizableIcon
+                                            , IObjectWithServerSideController
+                                            , BridaNia.Model.UI.IBlockSignature
+    {
+        /// <summary>
+        /// Type-level metadata for a referenced web block. Its collection list must stay in step
+        /// with the instance-level CollectionsMetadata below, which yields the same six collections
+        /// in the same order.
+        /// </summary>
+        public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+	    {
+            /// <summary>
+            /// Order matters to callers that walk collections in sequence; keep it identical to the
+            /// instance property so both views enumerate children the same way.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> CollectionsMetadata
+            {
+                get
+                {
+                    yield return InputParametersCollectionMetadata;
+                    yield return StyleSheetCollectionMetadata;
+                    yield return ReferenceWidgetsCollectionMetadata;
+                    yield return JavaScriptCollectionMetadata;
+                    yield return OnRenderJavascriptCollectionMetadata;
+                    yield return CustomEventsCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// Each pair binds a property descriptor to its metadata. A property left out here is
+            /// not described for this kind, even if the base class declares the descriptor.
+            /// </summary>
+            public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> PropertyData
+            {
+                get
+                {
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HiddenPropertyDescriptor, HiddenPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(HasScreenDestinationPropertyDescriptor, HasScreenDestinationPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    // OriginalKey and OriginalName are listed alongside Name, so a reference
+                    // carries both its current and its original identity.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalKeyPropertyDescriptor, OriginalKeyPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(OriginalNamePropertyDescriptor, OriginalNamePropertyMetadata);
+                    // Both signature hashes are exposed as properties of the reference; the full
+                    // hash and the compatibility hash are kept as separate entries.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FullSignatureHashPropertyDescriptor, FullSignatureHashPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CompatibilitySignatureHashPropertyDescriptor, CompatibilitySignatureHashPropertyMetadata);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Instance-level list of child collections. It repeats the Kind list item for item; a
+        /// collection added to one and not the other leaves the two views disagreeing.
+        /// </summary>
+        public override IEnumerable<CollectionMetadata> CollectionsMetadata
+        {
+            get
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return StyleSheetCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return JavaScriptCollectionMetadata;
+                yield return OnRenderJavascriptCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+            }
+        }
+
+        /// <summary>
+        /// Maps a requested element type to the collections of this block that can hold elements of
+        /// that type. The type is matched by exact identity with typeof, not by assignability, so a
+        /// subtype of a listed type matches no branch and falls through to the final check. Each
+        /// branch yields its collections and stops, so at most one branch ever contributes.
+        /// </summary>
+        public static IEnumerable<CollectionMetadata> GetCollectionMetadataForCollect<Type>()
+        {
+            // Action signatures live only in the custom events collection.
+            if (typeof(Type) == typeof(AbstractActionSignature))
+            {
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(AbstractStyleSheet))
+            {
+                yield return StyleSheetCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(AbstractVariable))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(AbstractWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            // IAction, ICustomEvent and IInputParametersProvider all resolve to custom events
+            // alone, so asking for parameter providers here returns events, not the input
+            // parameters collection.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IAction))
+            {
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IClientPlaceholderWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICustomEvent))
+            {
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ICustomObject))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IHtmlElementWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIfWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            // Every parameter-like request (IInputOrOutputParameter, IInputParameter, IParameter,
+            // IObjectWithDefaultValue, IObjectWithTypeProperty, ITreeElementWithTypeHierarchyRoot,
+            // and both input parameter classes) resolves to the input parameters collection only.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputOrOutputParameter))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParameter))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IInputParametersProvider))
+            {
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            // IIntermediateObject yields the three script and style collections, style sheets
+            // first, then JavaScript, then on-render JavaScript.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
+            {
+                yield return StyleSheetCollectionMetadata;
+                yield return JavaScriptCollectionMetadata;
+                yield return OnRenderJavascriptCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript))
+            {
+                yield return JavaScriptCollectionMetadata;
+                yield break;
+            }
+
+            // Change tracking is answered with the JavaScript collection alone, although other
+            // collections are not excluded by anything shown here.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithChangeTracking))
+            {
+                yield return JavaScriptCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithDefaultValue))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            // Metadata-bearing objects map to both JavaScript collections but not to style sheets.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
+            {
+                yield return JavaScriptCollectionMetadata;
+                yield return OnRenderJavascriptCollectionMetadata;
+                yield break;
+            }
+
+            // Names are resolved across parameters and widgets, so both collections are returned
+            // for name-referenced properties.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithTypeProperty))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            // Writable names and name references span parameters, widgets and custom events. A
+            // rename search over this block has to visit all three.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithWritableName))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IParameter))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IPlaceholderWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferedByName))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            // IReferenceElement is the widest mapping: every collection except the two JavaScript
+            // ones.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IReferenceElement))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return StyleSheetCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            // The signature-visible and user-visible reference mappings both return parameters,
+            // widgets and events, and leave out style sheets, which IReferenceElement includes.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.ITreeElementWithTypeHierarchyRoot))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield return CustomEventsCollectionMetadata;
+                yield break;
+            }
+
+            // Watchable elements come only from parameters and widgets.
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWatchable))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            // Widget-like requests, interfaces or the concrete ReferenceCustomWidget class, all
+            // resolve to the reference widgets collection.
+            if (typeof(Type) == typeof(NRWebWidgets.ReferenceCustomWidget))
+            {
+                yield return ReferenceWidgetsCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(Variables.AbstractInputParameter))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            if (typeof(Type) == typeof(Variables.ReferenceSerializableInputParameter))
+            {
+                yield return InputParametersCollectionMetadata;
+                yield break;
+            }
+
+            // When no branch matched, the sequence ends empty. The type is passed to
+            // CheckIfTypeIsInTypesForESpaceElementSelector before the sequence ends. Because this
+            // is an iterator, that call and every comparison above run only when the result is
+            // enumerated, not when the method is called.
+            AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.CodeGen;
+
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.Implementation.Extensions;
+
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Reflection;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.Undo.Operations;
+using ServiceStudio.CodeGen;
+using ServiceStudio.Export;
+using ServiceStudio.Common;
+using ServiceStudio.Usage;
+
+using FormReplaceType = ServiceStudio.Common.FormReplaceType;
+using ServiceStudio.Scripting;
+
+namespace ServiceStudio.Model
+{
+	public static partial class Nodes
+	{
+		public abstract partial class AbstractQueueSMSContentNode : AbstractSMSContentNode, IObjectWithPropertiesReferedByName, IReferer
+		{
+			public override sealed AbstractSMSContentNodeKind AbstractSMSContentNodeKind
+			{
+				get
+				{
+					return AbstractQueueSMSContentNodeKind;
+				}
+			}
+
+			/// <summary>
+			/// Switches the referenced phone account, keeping the referer registrations of the old
+			/// and new account in step.
+			/// </summary>
+			void SetLargeAccount(ApplicationPhone value, SetReason reason)
+			{
+				if (!object.ReferenceEquals(_largeAccount, value))
+				{
+					EnterWriteLock();
+					try
+					{
+						var prevValue = _largeAccount;
+						// Records the old value for undo before the field changes.
+						Operations.CreateChangeField(this, _largeAccountGetter, _largeAccountSetter, LargeAccountPropertyDescriptor.PropertyCSharpType);
+						_largeAccount = value;
+						if (_largeAccount != null)
+						{
+							// The new account is registered before the old one is released, and
+							// both happen only when the reference actually changes.
+							_largeAccount.AddReferer(this);
+						}
+
+						if (prevValue != null)
+						{
+							prevValue.RemoveReferer(this);
+						}
+
+						if (value == null)
+						{
+							// The old account is kept by name only when a reference replacement
+							// cleared the value on a live node, so it can be rebound later; any
+							// non-null value clears it.
+							if (reason == SetReason.ReferenceReplaced && !IsZombie)
+							{
+								IReferedByName prevReferedValue = prevValue;
+								PreviousLargeAccountValue = new PreviousValue(this, prevReferedValue);
+							}
+						}
+						else
+						{
+							PreviousLargeAccountValue = null;
+						}
+						OnPropertyUpdate(LargeAccountPropertyMetadata);
+
+					}
+					finally
+					{
+						ExitWriteLock();
+					}
+				}
+			}
+
+			void SetPreviousLargeAccountValue(PreviousValue value, SetReason reason)
+			{
+				if (!object.ReferenceEquals(_previousLargeAccountValue, value))
+				{
+					EnterWriteLock();
+					try
+					{
+						if (_previousLargeAccountValue != null)
+						{
+							// The named-reference registration follows the stored value: the old
+							// one is unregistered and the new one registered.
+							OwnerESpace.UnregisterNamedReference(this, _previousLargeAccountValue);
+						}
+						Operations.CreateChangeField(this, _previousLargeAccountValueGetter, _previousLargeAccountValueSetter, PreviousLargeAccountValuePropertyDescriptor.PropertyCSharpType);
+						_previousLargeAccountValue = value;
+						if (_previousLargeAccountValue != null)
+						{
+							OwnerESpace.RegisterNamedReference(this, _previousLargeAccountValue);
+						}
+						OnPropertyUpdate(PreviousLargeAccountValuePropertyMetadata);
+
+					}
+					finally
+					{
+						ExitWriteLock();
+					}
+				}
+			}
+
+			public ApplicationPhone LargeAccount
+			{
+				get
+				{
+					return _largeAccount;
+				}
+				set
+				{
+					this.SetLargeAccount(value, SetReason.PropertyChanged);
+				}
+			}
+
+
+			public PreviousValue PreviousLargeAccountValue
+			{
+				get
+				{
+					return _previousLargeAccountValue;
+				}
+				protected set
+				{
+					this.SetPreviousLargeAccountValue(value, SetReason.PropertyChanged);
+				}
+			}
+
+			public override IEnumerable<PropertyDescriptor> Properties
+			{
+				get
+				{
+					// Built on first use and cached; descriptors added later in the base class are
+					// not picked up after that.
+					return properties ?? (properties = base.Properties.Concat(new PropertyDescriptor[] { LargeAccountPropertyDescriptor, PreviousLargeAccountValuePropertyDescriptor }).ToArray());
+				}
+			}
+
+			public override PropertyDescriptor GetPropertyByName(string name)
+			{
+				if (name == LargeAccountPropertyDescriptor.Name)
+				{
+					return LargeAccountPropertyDescriptor;
+				}
+				if (name == PreviousLargeAccountValuePropertyDescriptor.Name)
+				{
+					return PreviousLargeAccountValuePropertyDescriptor;
+				}
+				return base.GetPropertyByName(name);
+			}
+
+		}
+	}
+}

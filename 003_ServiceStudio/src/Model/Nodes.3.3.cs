@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Model.Expressions;
+using ServiceStudio.Model.Infrastructure;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Common;
+using ServiceStudio.Preferences;
+using BridaNia.Model.Implementation;
+using BridaNia.ModelAPI.ServiceStudio;
+using BridaNia.RuntimeCommon;
+using BridaNia.ServiceStudio.Encryption;
+using BridaNia.Abstractions;
+using BridaNia.ObjectKeys;
+using BridaNia.Model;
+using ServiceStudio.Model.Taxonomy;
+using ServiceStudio.Model.Infrastructure.Delta;
+using ServiceStudio.Model.Infrastructure.Merge;
+using BridaNia.RuntimeCommon.Crypto;
+using BridaNia.MetaModel.ModelFeatures;
+using ServiceStudio.PatternSearch;
+using ServiceStudio.PluginAPI.Controls;
+using BridaNia.Model.Common;
+using ServiceStudio.Properties;
+using ServiceStudio.Model.Expressions.Taxonomy;
+using BridaNia.ModelAPI;
+using BridaNia.Model.Logic.Enums;
+using ServiceStudio.Scope;
+using ServiceStudio.Expressions.Taxonomy;
+using ServiceStudio.Expressions;
+using BridaNia.Model.Implementation.SSModel;
+using BridaNia.SSException;
+using ServiceStudio.Model.DataType;
+using BridaNia.Internal.Db;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Nodes;
+namespace ServiceStudio.Model
+	{
+		public static partial class Nodes
+			{
+					// IRecordListToExcelNode methods
+					partial class RecordListToExcel
+						{
+							/// <summary>
+							/// A column is already listed only when both its attribute and its
+							/// parent field match. The same attribute reached through a different
+							/// parent counts as a separate column.
+							/// </summary>
+							public bool IsAlreadyListed(RecordAttributePath possibleAttribute)
+								{
+									return this.AttributeSelection.Any(attr => ((AbstractAttribute)attr.Attribute == (AbstractAttribute)possibleAttribute.Field && (AbstractObject)attr.AttributeParent == (AbstractObject)possibleAttribute.ParentField));
+								}
+
+							public void AddAttributeSelections(RecordListToExcelAttribute child)
+								{
+									// The collection is initialized before adding, because it may
+									// not exist yet on a node that has never had a column.
+									this.AttributeSelection = Collections.Initialize<RecordListToExcelAttribute>(AttributeSelection, this, Nodes.RecordListToExcel.AttributeSelectionCollectionMetadata);
+									// AndCheckResult checks the outcome of the add.
+									this.AttributeSelection.Add(child).AndCheckResult();
+								}
+
+							public void RemoveAttributeSelections(RecordListToExcelAttribute child)
+								{
+									// No initialization happens here, so removing from a node
+									// whose collection was never created goes straight to a null
+									// collection.
+									this.AttributeSelection.Remove(child).AndCheckResult();
+								}
+
+							public void AddMetadata(AbstractMetadata child)
+								{
+									// Same lazy initialization as the column list.
+									this.Metadata = Collections.Initialize<AbstractMetadata>(Metadata, this, Nodes.RecordListToExcel.MetadataCollectionMetadata);
+									this.Metadata.Add(child).AndCheckResult();
+								}
+
+							/// <summary>
+							/// Removal is by position in the metadata collection, not by object.
+							/// </summary>
+							public void RemoveMetadata(int indexInParent)
+								{
+									this.Metadata.RemoveAt(indexInParent);
+								}
+
+							/// <summary>
+							/// Looks up a column by its display name and returns its attribute's
+							/// Name. If no column matches, the result is null.
+							/// </summary>
+							public string GetAttributeDisplayName(string attribute)
+								{
+									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.DefaultAttribute.Name;
+								}
+
+							/// <summary>
+							/// Same lookup as GetAttributeDisplayName, returning the same value.
+							/// </summary>
+							public string GetAttributeNameByDisplayName(string attribute)
+								{
+									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.DefaultAttribute.Name;
+								}
+						}
+		}
+	}

@@ -1,0 +1,117 @@
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Utils;
+using BridaNia.Model.UI.Web.Events;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Compiler;
+using ServiceStudio.Undo;
+using ServiceStudio.Model;
+using ServiceStudio.Model.API;
+using ServiceStudio.UIGeneration.WidgetsBuiltIn;
+using BridaNia.Model;
+using BridaNia.Model.Enumerations;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Scope;
+using ServiceStudio.Model.API.V1;
+using ServiceStudio.Serialization.PersistenceInformation;
+using ServiceStudio.Model.PropertyDescriptors.V1;
+using ServiceStudio.Model.Provenance;
+using ServiceStudio.PluginAPI.CodeGeneration._AbstractLanguage;
+using ServiceStudio.PluginAPI.Compiler.Lifetime;
+using ServiceStudio.Properties;
+using ServiceStudio.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.PersistenceInformation.Normalized;
+using ServiceStudio.Services.Indexer;
+using ServiceStudio.Verify;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.MetaModel.ValidationRules;
+using ServiceStudio.Model.Definitions;
+using ServiceStudio.Model.Provenance.Actions;
+using ServiceStudio.Model.Provenance.Flows.Actions;
+using ServiceStudio.Utils._EnumExtensions;
+using ServiceStudio.Import;
+using ServiceStudio.Localization;
+using C5;
+using ServiceStudio.PluginAPI.Commands;
+
+
+namespace ServiceStudio.Model {
+	public static partial class WebWidgetEvents {
+
+		/// <summary>
+        /// OnChange buit-in event
+        /// </summary>
+	    public sealed class OnChange : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnChange {
+	        /// <summary>
+	        /// OnChange Scope Entry
+	        /// </summary>
+	        private sealed class OnChangeScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
+	            /// <summary>
+	            /// The cast only holds because the constructors take the owner as an OnChange; it
+	            /// gives nested code typed access to its event.
+	            /// </summary>
+	            private OnChange Owner => (OnChange)OwnerObject;
+	
+	            public OnChangeScopeEntry(ScopeEntry parent, AbstractObject context, OnChange owner) : base(parent, context, owner) { }
+	        }
+
+	        /// <summary>
+	        /// Builds the expression scope for the event; it adds nothing of its own beyond what
+	        /// the base ajax cache supplies.
+	        /// </summary>
+	        private sealed class OnChangeScopeCache : AbstractBuiltinAjaxEventScopeCache {
+	            private OnChange Owner => (OnChange) owner;
+
+	            public OnChangeScopeCache(OnChange owner) : base(owner) { }
+
+	            /// <summary>
+	            /// Calling the base keeps every entry of the base chain; dropping that call would
+	            /// empty the scope seen by expressions.
+	            /// </summary>
+	            protected override void AddEntries() {
+	                base.AddEntries();
+	            }
+	        }
+
+		    /// <summary>
+		    /// Each typed constructor narrows which widgets may own an OnChange; all of them funnel
+		    /// into the IParent overload.
+		    /// </summary>
+		    public OnChange(WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation parent) : this((IParent<OnChange>)parent) { }
+
+			public OnChange(WebWidgets.RadioButton parent) : this((IParent<OnChange>)parent) { }
+			[ModelAPIConstructor]
+			public OnChange(IParent<OnChange> parent) : base(parent.AsAbstractObject) {
+				// OnAfterInit runs under the write lock so that no other thread sees a half-set
+				// event; the finally releases the lock even if initialization throws.
+				EnterWriteLock();
+				try {
+					OnAfterInit();
+				} finally {
+					ExitWriteLock();
+				}
+			}
+
+			/// <summary>
+			/// Key-only construction skips OnAfterInit and the lock, so it builds no initialized
+			/// state.
+			/// </summary>
+			private OnChange(ObjectKey key) : base(key) { }
+
+			/// See <see cref="ISSDeserializable"/>	
+			public OnChange(IUndoDeserializer reader) : base(reader) { }
+
+			/// <summary>
+			/// Each call returns a new entry bound to the given parent and context; nothing is
+			/// cached here.
+			/// </summary>
+			public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context) {
+				return new OnChangeScopeEntry(parent, context, this);
+			}
+
+			protected override ScopeCache CreateTopLevelScopeEntriesCache() {
+	            return new OnChangeScopeCache(this);
+	        }
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.UI.Mobile.Events;
+using System.Collections.Generic;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Model
+{
+    public static partial class NREvents
+    {
+        public sealed partial class OnInitialize : AbstractLifecycleEvent, IUILifeCycleEvent
+        {
+            /// <summary>
+            /// Kind for the initialize event. It lists the same entries, in the same order, as the
+            /// other lifecycle kinds; adding a property only here would make this kind differ from
+            /// them.
+            /// </summary>
+            public sealed class Kind : AbstractLifecycleEventKind<Kind>
+            {
+                /// <summary>
+                /// Each descriptor stays paired with its own metadata. The destination descriptor
+                /// is cast to PropertyDescriptor so both pairs share one element type.
+                /// </summary>
+                public override IEnumerator<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator()
+                {
+                    yield return Pair.Create((PropertyDescriptor)AbstractClientSideEvent.DestinationPropertyDescriptor, AbstractClientSideEvent.DestinationPropertyMetadata);
+                    yield return Pair.Create((PropertyDescriptor)AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
+                }
+
+                public override IEnumerator<CollectionMetadata> GetCollectionEnumerator()
+                {
+                    // Arguments come before metadata; both collections are shared static metadata
+                    // from the client-side event base.
+                    yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
+                    yield return AbstractClientSideEvent.MetadataCollectionMetadata;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,205 @@
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.Model;
+using ServiceStudio.Model.Interfaces;
+using BridaNia.Model.Implementation;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.Common;
+using BridaNia.Model.UI.Mobile.Events;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+
+namespace ServiceStudio.Model {
+	public static partial class NREvents {
+		/// <summary>
+		/// Lifecycle event that may only sit under a web block, not a screen. It carries a
+		/// destination and a scalability warning and owns text resources, arguments and metadata.
+		/// </summary>
+		public sealed class OnInitialize: AbstractLifecycleEvent, IUILifeCycleEvent {
+			new 
+			public  sealed class Kind: AbstractLifecycleEventKind<OnInitialize.Kind> {
+
+				public override string TagName { 
+					get {
+						return "NREvents.OnInitialize";
+					}
+				}
+
+				public override string DisplayName { 
+					get {
+						return "On Initialize";
+					}
+				}
+
+				
+				
+				
+				public override bool ExcludeFromAutoDoc { 
+					get {
+						return true;
+					}
+				}
+				 
+
+
+				#region "Structure info"
+				/// <summary>
+				/// The loader and merge paths both build the event from its key alone. The
+				/// collections are then set up by the same constructor helper.
+				/// </summary>
+				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
+					return new OnInitialize(key);
+				}
+
+				 
+				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
+					return new OnInitialize(key);
+				}
+				#endregion
+			
+				//Kind Specific
+				
+				public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
+					// Both checks must hold. Only the exact web block kind instance is accepted,
+					// so screens and other interactive content kinds are rejected even if the base
+					// check passes.
+					return BaseIsAllowedInKind(parentKind) && 
+					(parentKind == NRNodes.AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>.Instance);  
+				}
+				
+				public override string DocName { 
+					get {
+						return "OnInitialize";
+					}
+				}
+				
+				
+				
+				
+				public override SoftwareUnitClass SoftwareUnitClass {
+					get {
+						return SoftwareUnitClass.NodeReactDownstreamEvent;
+					}
+				}
+
+				
+				#region Scope Cache
+				
+				#endregion
+				
+				
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties { 
+					get {
+						// The order here is the order the destination and scalability warning
+						// properties are exposed in.
+						yield return Pair.Create(DestinationPropertyDescriptor as PropertyDescriptor, (PropertyMetadata)DestinationPropertyMetadata);
+						yield return Pair.Create(ScalabilityWarningPropertyDescriptor as PropertyDescriptor, (PropertyMetadata)ScalabilityWarningPropertyMetadata);		
+					}
+				}
+
+				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+					get {
+						return Enumerable.Empty<Triplet<string, bool, string>>();
+					}
+				}
+
+				
+				/// <summary>
+				/// Text resources are left out here, although the instance collections include
+				/// them.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> Children {
+					get {
+						yield return ArgumentsCollectionMetadata;
+						yield return MetadataCollectionMetadata;
+						
+					}
+				}
+			
+			 
+				
+			}
+
+					
+			#region Instance
+
+			/// <summary>
+			/// Lists the instance collections, starting with text resources, which the kind's
+			/// children list leaves out.
+			/// </summary>
+			[Dependencies]
+			new public static IEnumerable<CollectionMetadata> Collections {
+				get {
+					yield return TextResourcesCollectionMetadata;
+					yield return ArgumentsCollectionMetadata;
+					yield return MetadataCollectionMetadata;
+				}
+			}
+
+
+			
+			#endregion
+			
+			#region "Constructors"
+
+			/// <summary>
+			/// Called by both public constructors, so every instance gets all three collections
+			/// whichever way it is created.
+			/// </summary>
+			private void Constructor() {
+				ConstructorForTextResources();
+				ConstructorForArguments();
+				ConstructorForMetadata();
+			} 
+			
+			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "key", Justification = "Generated names.")]
+			public OnInitialize(ObjectKey key) : base(key) {
+				Constructor();
+			}
+			
+			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "context", Justification = "Generated names.")]
+			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "modelObject", Justification = "Generated names.")]
+			public OnInitialize(AbstractObject context, AbstractObject modelObject) :base(context, modelObject) {
+				Constructor();
+			}
+			#endregion
+
+
+			#region "Scope Cache"
+
+			/// <summary>
+			/// Adds nothing to the base scope entries. Override AddEntries and keep the base call
+			/// first to extend it.
+			/// </summary>
+			private class OnInitializeScopeCache: AbstractLifecycleEventScopeCache {
+				new private OnInitialize Owner {
+					get {
+						return (OnInitialize)owner;
+					}
+				}
+				public OnInitializeScopeCache(OnInitialize owner): base(owner) {
+					
+				}
+
+				protected override void AddEntries() {
+					base.AddEntries();
+					
+				}
+			}
+			/// <summary>
+			/// Exposes the owner as this event type. The cast fails if the owning object is of
+			/// another type.
+			/// </summary>
+			private class OnInitializeScopeEntry : AbstractLifecycleEventScopeEntry {
+				new private OnInitialize Owner {
+					get {
+						return (OnInitialize) OwnerObject;
+					}
+				}
+				public OnInitializeScopeEntry(ScopeEntry parent, AbstractObject context, OnInitialize owner) : base(parent, context, owner) { }	
+			}
+			#endregion
+		}
+	}
+}

@@ -1,0 +1,175 @@
+#region Auto generated
+
+namespace ServiceStudio.Model {
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Xml.Linq;
+    using GoldParser;
+    using BridaNia.Internal.Db;
+    using BridaNia.RuntimeCommon;
+    using BridaNia.Model;
+    using BridaNia.Model.Implementation;
+    using ServiceStudio.Undo;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Properties;
+    using ServiceStudio.WeakReferences;
+    using BridaNia.Model.Common;
+    using ServiceStudio.Serialization;
+    using WD = ServiceStudio.Model.Plugins.Web.Definition;
+    using ServiceStudio.Expressions;
+    using ServiceStudio.Import;
+    using ServiceStudio.CopyPaste;
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.Parsing;
+    using BridaNia.ObjectKeys;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Commands;
+    using ServiceStudio.PluginAPI.DragDrop;
+    using ServiceStudio.PluginAPI.Commands;
+    using RuntimeNodes = BridaNia.Model.Logic.Nodes;
+    using ServiceStudio.Expressions.Serialization;
+    using RuntimeDataTypes = BridaNia.Model.DataType;
+
+    public static partial class Nodes {
+        public sealed partial class Outcome : AbstractTerminalNode, RuntimeNodes.IDecisionOutcomeNode, IObjectWithPropertiesReferedByName,
+            IReferer {
+
+            #region LINK OUTCOME
+
+            /// <summary>
+            /// Setting a new link runs four steps in order: disconnect the old link, record its
+            /// name as the previous value, swap and fire the change, then connect the new link.
+            /// Zombie links are neither disconnected nor recorded.
+            /// </summary>
+            public Links.Named LinkOutcome {
+                get { return _linkOutcome; }
+                set {
+                    if (value != _linkOutcome) {
+                        try {
+                            if (_linkOutcome != null && !_linkOutcome.IsZombie)
+                                _linkOutcome.Disconnect<Outcome>(this, LinkOutcomePropertyMetadata);
+
+                            // The previous name is captured before the field is overwritten, so it
+                            // is the name of the link being replaced. A null or zombie old link
+                            // records a PreviousValue holding null rather than leaving the earlier
+                            // record in place.
+                            PreviousLinkOutcomeValue = new PreviousValue(_linkOutcome != null && !_linkOutcome.IsZombie ? _linkOutcome.Name : null);
+                            Links.Named old = _linkOutcome;
+
+                            _linkOutcome = value;
+                            // FireProperty runs after the field is assigned but before Connect, so
+                            // listeners see the new value while it is not yet connected.
+                            FireProperty(LinkOutcomePropertyMetadata, old, value);
+
+                            if (_linkOutcome != null && !_linkOutcome.IsZombie)
+                                _linkOutcome.Connect(this, LinkOutcomePropertyDescriptor);
+                        } finally {
+                            // Needed for the link vs referer sync and properties pane Locked state.
+                            // Even if this is an assert error, it should still be reset.
+                            Links.Named linkOutcome = _linkOutcome;
+                            if (linkOutcome != null && !linkOutcome.IsZombie)
+                                linkOutcome.InvalidateSelfVerifyCache();
+                        }
+                    }
+                }
+            }
+
+            public static readonly PropertyGenerator<Nodes.Outcome, AbstractObject, Links.Named> LinkOutcomeDescriptorRef =
+                PropertyGenerator.Create(delegate (Nodes.Outcome o) { return LinkOutcomePropertyMetadata; });
+            #endregion
+
+
+            #region PREVIOUS OUTCOME VALUE
+
+            /// <summary>
+            /// This only changes when the value differs by reference, so assigning the same
+            /// PreviousValue again fires no notification.
+            /// </summary>
+            public PreviousValue PreviousLinkOutcomeValue {
+                get { return _previousLinkOutcomeValue; }
+                set {
+                    if (value != _previousLinkOutcomeValue) {
+                        PreviousValue old = _previousLinkOutcomeValue;
+                        _previousLinkOutcomeValue = value;
+                        FireProperty(PreviousLinkOutcomeValuePropertyMetadata, old, value);
+                    }
+                }
+            }
+
+            public static readonly PropertyGenerator<Nodes.Outcome, AbstractObject, PreviousValue> PreviousLinkOutcomeValueDescriptorRef =
+                PropertyGenerator.Create(delegate (Nodes.Outcome o) { return PreviousLinkOutcomeValuePropertyMetadata; });
+            #endregion
+
+            /// <summary>
+            /// This enumerator goes through the previously used names
+            /// </summary>
+            private IEnumerable<string> PrevNames {
+                // This yields at most one name, and none when no previous value has been recorded.
+                get {
+                    if (PreviousLinkOutcomeValue != null)
+                        yield return PreviousLinkOutcomeValue.PreviousName;
+                }
+            }
+
+            /// <summary>
+            /// The link comes after the base children and is included even when it is a zombie.
+            /// Only null skips it.
+            /// </summary>
+            public override IEnumerable<AbstractObject> DirectChildren {
+                get {
+                    foreach (AbstractObject obj in base.DirectChildren) {
+                        yield return obj;
+                    }
+                    if (_linkOutcome != null)
+                        yield return _linkOutcome;
+                }
+            }
+
+            #region RUNTIME TYPE
+            public override void ParseProperty(ParserSession session, PropertyMetadata metadata, String value, FileVersions fileVersion, TKeyedCollection<String, AbstractObject> AllTargetObjects) {
+                PropertyMetadata p = metadata;
+                if (p == LinkOutcomePropertyMetadata) {
+                    // A loaded name becomes a new link object. Because this goes through the
+                    // setter, the previous-name record is overwritten with the name of whatever
+                    // link was set before.
+                    LinkOutcome = new Links.Named(value);
+                } else if (p == PreviousLinkOutcomeValuePropertyMetadata) {
+                    PreviousLinkOutcomeValue = new PreviousValue(value);
+                } else 
+                    base.ParseProperty(session, metadata, value, fileVersion, AllTargetObjects);
+            }
+            #endregion
+
+            #region CLEANUP
+            public override void Cleanup(ref Dictionary<string, Tuple<PropertyDescriptor, Referer>> refsNotFound, RemoveForcedType removeType = RemoveForcedType.None) {
+                // An outcome without a link is removed from its parent instead of being cleaned,
+                // so base cleanup never runs for it. With no parent it is simply left in place.
+                if (LinkOutcome == null) {
+                    IObject parent = Parent;
+                    if (parent != null)
+                        parent.Remove((IIntermediateObject)this);
+                } else {
+                    base.Cleanup(ref refsNotFound, removeType);
+                }
+            }
+            #endregion
+
+            #region METADATA COLLECTIONS
+            /// <summary>
+            /// The order is text resources, terminal-node metadata, then links. The static new
+            /// hides the base list instead of extending it.
+            /// </summary>
+            public static new IEnumerable<CollectionMetadata> MetadataCollections {
+                get {
+                    yield return TextResourcesCollectionMetadata;
+                    yield return AbstractTerminalNode.MetadataCollectionMetadata;
+                    yield return LinksCollectionMetadata;
+                }
+            }
+            #endregion
+        }
+    }
+}
+#endregion

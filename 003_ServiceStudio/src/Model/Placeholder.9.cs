@@ -1,0 +1,65 @@
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using BridaNia.Model;
+using BridaNia.Model.CodeAnnotations;
+using BridaNia.Model.Reactive;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Values;
+using BridaNia.Model.UI.Web.Styles;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.V1;
+using BridaNia.Model.V1.Internal.Legacy.MonitorModel;
+using BridaNia.RuntimeCommon;
+using BridaNia.Scripting;
+using BridaNia.WindowManagement.Screens;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.UI.Legacy;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.ExtensionPoints.UIRendering;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Model.UI.Web;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Scope;
+using ServiceStudio.Scope.Legacy;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using System.Collections.Generic;
+using ILWidgetAdapter = ServiceStudio.Model.UI.ILWidgetAdapter;
+
+namespace ServiceStudio.Model
+{
+	public static partial class WebWidgets
+	{
+		public sealed partial class Placeholder : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IServerPlaceholderWidget
+		{
+			public sealed new partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Placeholder.Kind>
+			{
+				/// <summary>
+				/// Declares a single text child named "Id". Each triplet holds a name, a flag and a
+				/// type name, matching the runtime property that the scope entry exposes.
+				/// </summary>
+				protected override global::System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> GetTextChildren(WebWidgets.Placeholder placeholder) {
+					yield return BridaNia.RuntimeCommon.Triplet.Create<string, bool, string>("Id", true, "Text");
+				}
+			}
+
+			/// <summary>
+			/// Scope entry that puts the placeholder's runtime values into expression scope.
+			/// </summary>
+			private class PlaceholderScopeEntry : WebWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+				public PlaceholderScopeEntry(IScopeContext context, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent widgetParent) : base(context, widgetParent) { }
+
+				/// <summary>
+				/// Only "Id" is exposed, as Text. Its name and flag must stay in step with the text
+				/// child declared in the Kind, or expressions and text children would disagree.
+				/// </summary>
+				public override global::System.Collections.Generic.IEnumerable<ScopeEntry> GetChildren() {
+					yield return new RuntimeProperty(this, this.context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Text);
+				}
+			}
+		}
+	}
+}

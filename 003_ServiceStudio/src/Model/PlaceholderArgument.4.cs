@@ -1,0 +1,68 @@
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Model.ModelConvert.Actions;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Model.Properties.Attributes;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Service;
+using ServiceStudio.PluginAPI.UI.Commands;
+using ServiceStudio.References;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using BridaNia.Collections;
+using BridaNia.Model;
+#pragma warning disable 419
+namespace ServiceStudio.Model;
+
+public static partial class NRWebWidgets
+{
+    public sealed partial class PlaceholderArgument : AbstractNRWebWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget, BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidgetSignature, IClientPlaceholderArgumentWidget, IObjectThatCanBeUnused, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IPlaceholderArgumentWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithCustomRebind, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
+    {
+        // The kind object describes what a PlaceholderArgument holds and which properties it
+        // edits. The designer reads these lists, not the widget instance.
+        public sealed class Kind : AbstractNRWebWidgetKind<PlaceholderArgument.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+        {
+            /// <summary>
+            /// These containers are added to the ones the base kind declares. Leaving one out means
+            /// its children are not treated as contents of this widget, for example in copy, import
+            /// or serialization.
+            /// </summary>
+            protected override System.Collections.Generic.IEnumerable<CollectionMetadata> AdditionalContainerMetadata
+            {
+                get
+                {
+                    // The metadata collection is borrowed from AbstractNonReferenceWidget. The
+                    // argument is a concrete widget, not a reference to a custom one, so it keeps
+                    // the same metadata storage as other concrete widgets.
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    // The child widgets are the content placed into the target placeholder.
+                    // Without this entry the argument could not hold any widgets.
+                    yield return PlaceholderArgument.ChildWidgetsCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// The properties are yielded in the order below, so style comes before the placeholder
+            /// choice in the editable list.
+            /// </summary>
+            protected override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> AdditionalProperties
+            {
+                get
+                {
+                    // The cast to the base PropertyDescriptor is needed because Pair.Create is
+                    // given explicit type arguments and the descriptor's own type is more
+                    // specific.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    // This names which placeholder the argument fills. It is the link between the
+                    // content and the placeholder it is shown in.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)PlaceholderArgument.PlaceholderPropertyDescriptor, PlaceholderArgument.PlaceholderPropertyMetadata);
+                }
+            }
+        }
+    }
+}

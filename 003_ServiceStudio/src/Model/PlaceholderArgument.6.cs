@@ -1,0 +1,61 @@
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using BridaNia.Model;
+using BridaNia.Model.CodeAnnotations;
+using BridaNia.Model.Reactive;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Values;
+using BridaNia.Model.UI.Web.Styles;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.V1;
+using BridaNia.Model.V1.Internal.Legacy.MonitorModel;
+using BridaNia.RuntimeCommon;
+using BridaNia.Scripting;
+using BridaNia.WindowManagement.Screens;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.UI.Legacy;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.ExtensionPoints.UIRendering;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Model.UI.Web;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Scope;
+using ServiceStudio.Scope.Legacy;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using System.Collections.Generic;
+using System.ComponentModel;
+using ILWidgetAdapter = ServiceStudio.Model.UI.ILWidgetAdapter;
+
+namespace ServiceStudio.Model
+{
+	public static partial class WebWidgets
+	{
+		public sealed partial class PlaceholderArgument : AbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerPlaceholderArgumentWidget
+		{
+			public sealed new partial class Kind : AbstractServerWebWidgetKind<WebWidgets.PlaceholderArgument.Kind>
+			{
+				/// <summary>
+				/// A placeholder argument shows only the shared custom style and the placeholder it
+				/// fills. Adding a property here makes it appear for every placeholder argument.
+				/// </summary>
+				protected override global::System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> CreatePropertyDescriptors() {
+					yield return BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+					yield return BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgets.PlaceholderArgument.PlaceholderPropertyDescriptor, WebWidgets.PlaceholderArgument.PlaceholderPropertyMetadata);
+				}
+
+				/// <summary>
+				/// Child widgets are the content placed into the target placeholder; without this
+				/// collection the argument could hold no widgets.
+				/// </summary>
+				protected override global::System.Collections.Generic.IEnumerable<CollectionMetadata> CreateCollectionsMetadata() {
+					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					yield return WebWidgets.PlaceholderArgument.ChildWidgetsCollectionMetadata;
+				}
+			}
+		}
+	}
+}

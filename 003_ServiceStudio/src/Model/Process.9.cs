@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using System.IO;
+
+using BridaNia.Internal.Db;
+using BridaNia.ExternalLibraries.SdkBase;
+using BridaNia.Internal.Grids;
+
+using ServiceStudio.Model.Enums;
+using ServiceStudio.Serialization;
+using ServiceStudio.ProcessWatcher.Watcher;
+using ServiceStudio.PluginAPI.Mapping;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Common;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.API.V1;
+using ServiceStudio.ExpressionParser.ExceptionBehavior;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Runtime;
+using System.Net.Http;
+using System.Collections;
+using BridaNia.Model;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Flows
+    {
+        [ContextMenu(typeof(ProcessContextMenu))]
+        [TrackableObject]
+        [LifecyclePipeline("Element Lifecycle")]
+        [LifecyclePipeline("Process Lifecycle")]
+        [LifecyclePipeline("Referenced Roles Lifecycle")]
+        [LifecyclePipeline("Broken References Lifecycle")]
+        public sealed partial class Process : AbstractFlowWithScope<Process.Kind>, ITriggerOwner
+        {
+            #region Kinds
+
+            public new sealed partial class Kind : AbstractFlowWithScopeKind<Kind>
+            {
+                /// <summary>
+                /// A process lists eight child collections. Unlike the web method and web flow, it
+                /// adds parameters, callbacks, actions and entities and leaves out the flow
+                /// exception handler.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Collections
+                {
+                    get
+                    {
+                        yield return NodesShownInESpaceTreeCollectionMetadata;
+                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        // Input and output parameters are yielded next to each other, inputs
+                        // first.
+                        yield return InputParametersCollectionMetadata;
+                        yield return OutputParametersCollectionMetadata;
+                        yield return ProcessCallbacksCollectionMetadata;
+                        yield return ProcessActionsCollectionMetadata;
+                        yield return ProcessEntitiesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Editable properties of a process, each descriptor paired with its metadata.
+                /// Property lists are likely presented in the order yielded here.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors
+                {
+                    get
+                    {
+                        // The read-only sessions property comes from the base flow, qualified
+                        // through AbstractFlow, and is always yielded first.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(PublicPropertyDescriptor, PublicPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(InboxDetailPropertyDescriptor, InboxDetailPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ExposeEntityPropertyDescriptor, ExposeEntityPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
+                        // The created, modified and merged author and date entries are yielded as
+                        // one block after the image property.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        // Folder is the last of the sixteen pairs.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Runtime properties a process exposes for use in expressions. Each triplet holds
+                /// a name, a flag and a string. Here there is only "ProcessId".
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // The name must match the one given in
+                        // ProcessScopeEntry.GetRuntimeProperties, and the flag there is also true.
+                        // Changing one without the other makes the two lists disagree.
+                        yield return Triplet.Create<string, bool, string>("ProcessId", true, "");
+                    }
+                }
+            }
+            #endregion
+
+            /// <summary>
+            /// Scope cache for a process. It only forwards the flow and context to the base cache
+            /// and adds no state.
+            /// </summary>
+            private class ProcessScopeCache : AbstractFlowWithScopeScopeCache
+            {
+                public ProcessScopeCache(Process flow, Scope.Context context): base(flow, context)
+                { }
+            }
+
+            private class ProcessScopeEntry : AbstractFlowWithScopeScopeEntry
+            {
+                /// <summary>
+                /// Gives "ProcessId" to the scope. Its type comes from a lambda, so
+                /// GetProcessIdType is called only when the lambda is invoked, not when the entry
+                /// is built.
+                /// </summary>
+                protected override IEnumerable<Scope.ScopeEntry> GetRuntimeProperties()
+                {
+                    // The lambda captures context, so the type is resolved against the context
+                    // this entry holds when it is asked for.
+                    yield return new Scope.RuntimeProperty(this, context, "ProcessId", true, () => Owner.GetProcessIdType(context));
+                }
+            }
+        }
+    }
+}

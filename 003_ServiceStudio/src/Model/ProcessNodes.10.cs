@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.RichDescriptions;
+using BridaNia.Internal.Common;
+using BridaNia.Internal.Db;
+using ServiceStudio.Undo;
+using Step = BridaNia.Model.TableKind.Step;
+using BridaNia.Model.Processes.Nodes;
+using SSProcessActivity = ServiceStudio.Model.ProcessNodes.AbstractProcessActivity;
+using ServiceStudio.Serialization;
+using ServiceStudio.Scope;
+using ServiceStudio.Importer;
+using OlString = BridaNia.Internal.Db.OlString;
+using ServiceStudio.Properties;
+using BridaNia.Model.Common;
+using BridaNia.Model.Processes;
+using BridaNia.Model.TableKind;
+using ServiceStudio.Model.PropertyDescriptors;
+using AbstractTrigger = ServiceStudio.Model.TriggerNodes.AbstractTrigger;
+using ServiceStudio.ExpressionParser.Expressions;
+using Expression = ServiceStudio.ExpressionParser.Expressions.Expression;
+using ConditionalStart = ServiceStudio.Model.ProcessNodes.ConditionalStart;
+using Gene = BridaNia.Internal.Db.Gene;
+using CoralVisualSettings = ServiceStudio.Model.Visual.CoralVisualSettings;
+using Decision = ServiceStudio.Model.ProcessNodes.Decision;
+using BridaNia.Model.Common.Flows;
+using ServiceStudio.Model.API.V1;
+using SimpleExpression = ServiceStudio.ExpressionParser.Expressions.SimpleExpression;
+using ComplexExpression = ServiceStudio.ExpressionParser.Expressions.ComplexExpression;
+using ConstantExpression = ServiceStudio.ExpressionParser.Expressions.ConstantExpression;
+
+namespace ServiceStudio.Model {
+	public static partial class ProcessNodes {
+
+		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, ITriggerWithFiltersOwner {
+			public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+                    /// <summary>
+                    /// Lists ConditionalStart's editable properties in the order they are
+                    /// enumerated: position, disabled flag, audit fields, then description and
+                    /// label.
+                    /// </summary>
+                    public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
+                    }
+                
+
+				/// <summary>
+				/// Each triplet holds a runtime value's name, a flag that is true for all three
+				/// entries, and a type name; the names must match those used by the scope entry
+				/// class below.
+				/// </summary>
+				public override IEnumerable<Triplet<string, bool, string>> ScopeEntries {
+					get {
+						// An empty type string stands for a type that this table does not state;
+						// StartedInstant is the only entry here typed as DateTime.
+						yield return Triplet.Create("StartedBy", true, string.Empty);
+						yield return Triplet.Create("StartedInstant", true, "DateTime");
+						yield return Triplet.Create("ActivityId", true, string.Empty);
+					}
+				}
+
+			}
+
+			/// <summary>
+			/// Exposes only StartedBy and StartedInstant as scope entries, while the kind declares
+			/// ActivityId as well; a runtime value added to ScopeEntries needs a matching
+			/// RuntimeProperty here to get a concrete type.
+			/// </summary>
+			private class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry {
+				public override IEnumerable<ScopeEntry> Entries {
+					get {
+						// The StartedBy type is worked out lazily from the owner each time it is
+						// asked for, because it depends on the context rather than being a fixed
+						// TypeKind.
+						yield return new RuntimeProperty(this, context, "StartedBy", true, () => Owner.GetStartedByType(context));
+						yield return new RuntimeProperty(this, context, "StartedInstant", true, TypeKind.DateTime);
+					}
+				}
+			}
+		}
+
+		public sealed partial class Decision : AbstractNamedProcessActivity, IDecisionNode, ServiceStudio.Model.Interfaces.INodeWithFlow {
+                public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+                    public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) LabelPropertyDescriptor, LabelPropertyMetadata);
+                        // Name is listed after Label here, while ConditionalStart's list stops at
+                        // Label; the position of each entry sets the order in which properties are
+                        // enumerated.
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) NamePropertyDescriptor, NamePropertyMetadata);
+                    }
+
+
+				/// <summary>
+				/// Decision adds a Flow collection on top of the Links and Metadata collections it
+				/// shares with End; that collection supports INodeWithFlow.
+				/// </summary>
+				internal static IEnumerable<CollectionMetadata> CollectionMetadatas {
+					get {
+						yield return AbstractNode.LinksCollectionMetadata;
+                        yield return AbstractProcessActivity.MetadataCollectionMetadata;
+						yield return FlowCollectionMetadata;
+					}
+				}
+
+				/// <summary>
+				/// A decision reports when it closed rather than who started it, so it has no
+				/// StartedBy or StartedInstant.
+				/// </summary>
+				public override IEnumerable<Triplet<string, bool, string>> ScopeEntries {
+					get {
+						yield return Triplet.Create("ClosedInstant", true, "DateTime");
+						yield return Triplet.Create("ActivityId", true, string.Empty);
+					}
+				}
+
+			}
+
+			/// <summary>
+			/// Only ClosedInstant is produced here; ActivityId from the kind's ScopeEntries has no
+			/// RuntimeProperty in this class.
+			/// </summary>
+			private class DecisionScopeEntry : AbstractNamedProcessActivityScopeEntry {
+				public override IEnumerable<ScopeEntry> Entries {
+					get {
+						yield return new RuntimeProperty(this, context, "ClosedInstant", true, TypeKind.DateTime);
+					}
+				}
+			}
+		}
+
+		public sealed class End : AbstractProcessActivity, IEndNode {
+
+			public sealed class Kind : AbstractProcessActivityKind<Kind> {
+
+				/// <summary>
+				/// End owns only Links and Metadata, with no Flow collection, since nothing follows
+				/// it.
+				/// </summary>
+				internal static IEnumerable<CollectionMetadata> CollectionMetadatas {
+					get {
+						yield return AbstractNode.LinksCollectionMetadata;
+						yield return AbstractProcessActivity.MetadataCollectionMetadata;
+					}
+				}
+
+				public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+					// Yields the base kind's descriptors unchanged and adds none of its own, so
+					// End exposes exactly the base set and no Name, unlike Decision.
+					using (var entries = base.GetEnumerator()) {
+						while (entries.MoveNext())
+							yield return entries.Current;
+					}
+				}
+			}
+		}
+	}
+}

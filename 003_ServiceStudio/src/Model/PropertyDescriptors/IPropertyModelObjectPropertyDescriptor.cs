@@ -1,0 +1,14 @@
+namespace ServiceStudio.Model.PropertyDescriptors
+{
+    /// <summary>
+    /// Implemented by descriptors whose property value is itself a model object, as expressions
+    /// are.
+    /// </summary>
+    public interface IPropertyModelObjectPropertyDescriptor
+    {
+        /// <summary>
+        /// property descriptor that implements this interface.
+        /// </summary>
+        PropertyDescriptor AsPropertyDescriptor { get; }
+    }
+}

@@ -1,0 +1,23 @@
+namespace ServiceStudio.Model.PropertyDescriptors
+{
+    public interface IWrapperPropertyDescriptor
+    {
+        /// <summary>
+        /// WrappedProperty and SecondWrappedProperty are the descriptors this wrapper delegates to.
+        /// </summary>
+        PropertyDescriptor AsPropertyDescriptor { get; }
+        PropertyDescriptor WrappedProperty { get; }
+        PropertyDescriptor SecondWrappedProperty { get; }
+        /// <summary>
+        /// Turns the wrapper into a concrete descriptor.
+        /// </summary>
+        void MakeConcrete();
+        bool AllowsElementSelector { get; }
+        PropertyDescriptor ParentPropertyDescriptor { get; }
+        /// <summary>
+        /// The outermost wrapper when wrappers are nested.
+        /// </summary>
+        IWrapperPropertyDescriptor TopWrapperPropertyDescriptor { get; }
+        bool IsGhostPropertyDescriptor { get; }
+    }
+}

@@ -1,0 +1,49 @@
+using ServiceStudio.Plugins.Shared;
+using System;
+using ServiceStudio.Replace;
+using ServiceStudio.Gluing;
+using ServiceStudio.Reflection;
+using ServiceStudio.Verify;
+using ServiceStudio.Commands;
+using ServiceStudio.Services.DependencyInjection;
+using ServiceStudio.Telemetry.Data;
+using ServiceStudio.Plugins.Shared.Mobile;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Presenter;
+using ServiceStudio.Common.Disposing;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using FlowsSS = ServiceStudio.Flows;
+using NRFlows = ServiceStudio.NR.Flows;
+using NRNodes = ServiceStudio.NR.Nodes;
+
+namespace ServiceStudio.Model.PropertyDescriptors
+{
+    /// <summary>
+    /// Refresh targets are searched two levels above the node, in the parent of its screen action
+    /// flow.
+    /// </summary>
+    public class RefreshQueryTargetPropertyDescriptor : ReferedByNamePropertyDescriptor<Nodes.RefreshQuery, IRefreshQueryTarget>
+    {
+        public RefreshQueryTargetPropertyDescriptor(
+            PropertyDescriptorInfo info,
+            Func<Nodes.RefreshQuery, PropertyMetadata> metadataGetter,
+            Func<Nodes.RefreshQuery, IRefreshQueryTarget> propertyGetter,
+            Action<Nodes.RefreshQuery, IRefreshQueryTarget> propertySetter,
+            Func<Nodes.RefreshQuery, PreviousValue> previousValueGetter,
+            Action<Nodes.RefreshQuery, PreviousValue> previousValueSetter
+
+            )
+            : base(info, metadataGetter, propertyGetter, propertySetter, previousValueGetter, previousValueSetter)
+        {
+        }
+
+        /// <inheritdoc/>
+        public override AbstractObject GetPredefinedValuesRoot(Nodes.RefreshQuery obj) => ((FlowsSS.AbstractScreenActionFlow)obj.GetParent()).GetParent();
+
+        /// <inheritdoc />
+        protected override Boolean InnerIsValid(Nodes.RefreshQuery obj, IRefreshQueryTarget value)
+            => ((IModelObject)value).GetParent() is FlowsSS.WebPreparation || value is NRNodes.WebScreenDataSet ||
+               value is NRFlows.DataScreenActionFlow;
+    }
+}

@@ -1,0 +1,79 @@
+namespace ServiceStudio.Model
+{
+    using System;
+    using BridaNia.MetaModel;
+    using BridaNia.MetaModel.Enumerations;
+    
+    using ServiceStudio.Expressions;
+    
+    public sealed partial class PropertyMetadata : ServiceStudio.Model.Metadata, IPropertyMetadata {
+        
+        /// <summary>
+        /// The base takes the inverse of affectsValidation as its skip flag. AffectsValidation
+        /// undoes that, so passing true gives SkipValidation false.
+        /// </summary>
+        public PropertyMetadata(string name, string docName, bool docSummary, string defaultValue, bool affectsValidation, bool affectsReferersValidation, bool affectsRefererExpressionsTypes, bool affectsScopeChildren, bool isInfoOnly, bool affectsCompilationInterface, bool excludeFromSignature, bool includeInCompatibilitySignature, bool ignoreForDiff, bool ignoreForMerge, bool isUserState, bool ignoreForFP, bool includeForDiff, bool excludeFromAutoDoc, Func<AbstractObject, AbstractObjectKind> kindToCreateForEmptyProperty) : 
+                base(docName, docSummary, isInfoOnly, isUserState, affectsCompilationInterface, excludeFromSignature, includeInCompatibilitySignature, ignoreForDiff, ignoreForMerge, ignoreForFP, excludeFromAutoDoc, (affectsValidation == false)) {
+            this.Name = name;
+            this.DefaultValue = defaultValue;
+            this.AffectsReferersValidation = affectsReferersValidation;
+            this.AffectsRefererExpressionsTypes = affectsRefererExpressionsTypes;
+            this.AffectsScopeChildren = affectsScopeChildren;
+            this.IncludeForDiff = includeForDiff;
+            this.KindToCreateForEmptyProperty = kindToCreateForEmptyProperty;
+        }
+        
+        public bool AffectsValidation {
+            get {
+                return (this.SkipValidation == false);
+            }
+        }
+        
+        /// <summary>
+        /// Matching is by exact, case-sensitive name, so only a property named "Name" counts.
+        /// </summary>
+        public bool IsNameProperty {
+            get {
+                return (this.Name == "Name");
+            }
+        }
+        
+        public bool IsPublicProperty {
+            get {
+                return (this.Name == "Public");
+            }
+        }
+        
+        public override string ToString() {
+            return this.Name;
+        }
+        
+        /// <summary>
+        /// These explicit implementations expose the class's own members through IPropertyMetadata,
+        /// and the values match.
+        /// </summary>
+        string BridaNia.MetaModel.IPropertyMetadata.Name {
+            get {
+                return this.Name;
+            }
+        }
+        
+        bool BridaNia.MetaModel.IPropertyMetadata.ExcludeFromSignature {
+            get {
+                return this.ExcludeFromSignature;
+            }
+        }
+        
+        bool BridaNia.MetaModel.IPropertyMetadata.IncludeInCompatibilitySignature {
+            get {
+                return this.IncludeInCompatibilitySignature;
+            }
+        }
+        
+        bool BridaNia.MetaModel.IPropertyMetadata.IsUserState {
+            get {
+                return this.IsUserState;
+            }
+        }
+    }
+}

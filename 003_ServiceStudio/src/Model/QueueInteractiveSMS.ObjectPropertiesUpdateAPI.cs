@@ -1,0 +1,75 @@
+namespace ServiceStudio.Model
+{
+    using C5;
+    using BridaNia.ObjectKeys;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Common;
+    using ServiceStudio.Common.Resources;
+    using ServiceStudio.Expressions;
+    using ServiceStudio.ModelFeatures;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.Translation;
+    using ServiceStudio.Types;
+    using ServiceStudio.Util.Reader;
+    using ServiceStudio.WeakReferences;
+    using System.Collections.Generic;
+    using System.Linq;
+    using ServiceStudio.Undo;
+    using ServiceStudio.ModelFeatures.Analytics;
+    using BridaNia.Model;
+    using ServiceStudio.Plugins;
+    using ServiceStudio.CodeCoverage;
+    using ServiceStudio.CoverageReports;
+    using BridaNia.Internal.Db;
+
+    public static partial class Nodes
+    {
+        public sealed partial class QueueInteractiveSMS
+        {
+            /// <summary>
+            /// Dependencies are the base ones, then the referenced InteractiveSMS, then text
+            /// resources named by earlier SMS sources, then those referenced from the MSISDN
+            /// expression.
+            /// </summary>
+            public override IEnumerable<IDependable> GetDependencies()
+            {
+                foreach (var subDep in base.GetDependencies()) { yield return subDep; }                
+                // This is yielded even when InteractiveSMS is unset, so callers may receive a null
+                // dependency.
+                yield return this.InteractiveSMS;
+                
+                // The previous-source list may be null, in which case that step is skipped.
+                if (this.AllPreviousSMSSources != null)
+                {
+                    foreach (var subDep in
+                        (from sms in this.AllPreviousSMSSources
+                            from dep in TextResource.FromName(sms, false)
+                            select dep))
+                    {
+                        yield return subDep;
+                    }
+                }
+
+                foreach (var subDep in PropertyDescriptors.EspaceReferencePropertyDescriptor.ComputeDependenciesTextResources(this, this.MSISDN, this))
+                {
+                    yield return subDep;
+                }
+            }
+
+            public void SetName(string val)
+            {
+                _name = val;
+            }
+
+            public void SetMSISDN(string val)
+            {
+                // The text is parsed into an expression in the context of this node before being
+                // stored.
+                Expressions.AbstractExpression msisdn = Expressions.AbstractExpression.FromString(val, this);
+                this.MSISDN = msisdn;
+            }
+        }
+    }
+}

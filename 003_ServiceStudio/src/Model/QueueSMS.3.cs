@@ -1,0 +1,14 @@
+using Root = ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Interfaces;
+namespace ServiceStudio.Model
+{
+    public static partial class Nodes
+    {
+        /// <summary>
+        /// Generated class that represents the QueueSMS node
+        /// </summary>
+        public sealed class QueueSMS : AbstractQueueSMSContentNode
+        {
+        }		
+    }    
+}

@@ -1,0 +1,70 @@
+using System.Collections;
+using System.Collections.Generic;
+using Model.Menu;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.GlobalResources;
+using ServiceStudio.ImageComponents;
+using ServiceStudio.Model.Compilation.WebService;
+using ServiceStudio.Model.Exceptions;
+using ServiceStudio.Model.Extensions;
+using ServiceStudio.Model.ExtractionWizard;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.LowCodeModel;
+using ServiceStudio.Model.LowCodeModel.BackgroundImageLayerTO;
+using ServiceStudio.Model.LowCodeModel.StyleBox;
+using ServiceStudio.Model.LowCodeModel.ThemeSystem;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.PropertyDescriptors.InlineStyleDescriptors;
+using ServiceStudio.Model.RestApi;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using ServiceStudio.Properties.ToolsMenu;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using WidgetItemsEditor;
+
+namespace ServiceStudio.Model;
+
+public static partial class WebWidgets
+{
+    /// <summary>
+    /// Radio button widget; its Kind lists the layout properties and default extended properties
+    /// shown for it on web screens.
+    /// </summary>
+    public sealed class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, IRadioButtonWidget {
+        public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
+            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> SpecificPropertiesAndMetadata {
+                get {
+                    // Unlike the reference widgets, the custom style descriptor is built here, so
+                    // every enumeration of this iterator creates a new PropertyDescriptor
+                    // instance. Callers should not rely on reference equality between passes.
+                    yield return Pair.Create(new PropertyDescriptor(PropertyNames.Layout.CustomStyle, new InlineStylePropertyTypeDescriptor(), PropertyFlags.Custom), AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(WidthPropertyDescriptor, WidthPropertyMetadata);
+                    yield return Pair.Create(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                    yield return Pair.Create(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                    // Effective width and left margin follow the plain width and margin pairs.
+                    // There is no effective top margin and no height entry for this widget.
+                    yield return Pair.Create(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                    yield return Pair.Create(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                }
+            }
+
+            /// <summary>
+            /// Yields exactly one default extended property, keyed "Id", with the flag and the
+            /// "Text" value passed through unchanged.
+            /// </summary>
+            public override IEnumerable<Triplet<string, bool, string>> DefaultExtendedProperties {
+                get {
+                    yield return Triplet.Create("Id", true, "Text");
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,254 @@
+namespace ServiceStudio.Model {
+
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using C5;
+    using BridaNia.Model.Implementation;
+    using BridaNia.ObjectKeys;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Expressions;
+    using ServiceStudio.Model.Entries;
+    using ServiceStudio.Model.Implementation.Loader;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Scope;
+    using ServiceStudio.Undo;
+    using ServiceStudio.WeakReferences;
+
+    using Enumerations = BridaNia.Model.Implementation.Enumerations;
+
+    public static partial class WebWidgets {
+
+        /// <summary>
+        /// Combo box widget placed at top level under an edit record parent, with validation;
+        /// unlike the check box it carries layout properties, a mandatory expression and a list of
+        /// special entries.
+        /// </summary>
+        public sealed class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox {
+
+            public new sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceComboBox.Kind> {
+
+                /// <summary>
+                /// Loads the icon once per type, before the first use of Kind, so every combo box
+                /// shares one icon instance.
+                /// </summary>
+                static Kind() {
+                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ComboBox.ico");
+                }
+
+                public override string TagName {
+                    get { return "WebWidgets.ReferenceComboBox"; }
+                }
+
+                public override string DisplayName {
+                    get { return "Combo Box"; }
+                }
+
+                public override Icon Icon {
+                    get { return _icon; }
+                }
+
+                /// <summary>
+                /// Loading and merging both build the object from an existing key, so the two
+                /// factories must stay in step.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
+                    return new ReferenceComboBox(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
+                    return new ReferenceComboBox(key);
+                }
+
+                public override AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent) {
+                    return new ReferenceComboBox(parent);
+                }
+
+                public override bool EnclosedInAjaxSpan {
+                    get { return true; }
+                }
+
+                public override int PropertyHelpId {
+                    get { return 4027; }
+                }
+
+                public override int HelpId {
+                    get { return 17076; }
+                }
+
+                public override bool IsSoftwareUnit {
+                    get { return true; }
+                }
+
+                public override string DocName {
+                    get { return "ComboBox"; }
+                }
+
+                public override SoftwareUnitClass SoftwareUnitClass {
+                    get { return SoftwareUnitClass.WebWidgets_ReferenceComboBox; }
+                }
+
+                /// <summary>
+                /// Order of this list is the order the designer gets the properties in; each
+                /// descriptor is paired with its own metadata.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)WidthPropertyDescriptor, WidthPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+                        yield break;
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                    get {
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                /// <summary>
+                /// Extended properties first, then the special list; the special list collection
+                /// here backs the SpecialList child below.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children {
+                    get {
+                        yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
+                        yield return SpecialListCollectionMetadata;
+                        yield break;
+                    }
+                }
+
+            }
+
+            /// <summary>
+            /// Scope cache for the combo box; it adds no entries beyond those of its base, so its
+            /// scope matches the base widget's.
+            /// </summary>
+            private class ReferenceComboBoxScopeCache : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeCache {
+
+                private ReferenceComboBox Owner {
+                    get { return (ReferenceComboBox)owner; }
+                }
+
+                public ReferenceComboBoxScopeCache(ReferenceComboBox owner) : base(owner) {
+                }
+
+                protected override void AddEntries() {
+                    base.AddEntries();
+                }
+
+            }
+
+            /// <summary>
+            /// Scope entry that ties a scope parent and context to the owning combo box; it adds no
+            /// behaviour of its own.
+            /// </summary>
+            private class ReferenceComboBoxScopeEntry : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeEntry {
+
+                private ReferenceComboBox Owner {
+                    get { return (ReferenceComboBox)OwnerObject; }
+                }
+
+                public ReferenceComboBoxScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceComboBox owner) : base(parent, context, owner) {
+                }
+
+            }
+
+            #region Model properties
+
+            private string _width;
+            /// <summary>
+            /// Width is kept as free text and persisted; the setter goes through SetProperty so the
+            /// change passes through the model's change handling under property id 4028.
+            /// </summary>
+            public string Width {
+                get { return _width; }
+                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._width, (obj, val) => obj._width = val, value, MetadataStorageType.Persistent, "Width", 4028, () => GetProperty(obj => obj.Width), () => WidthPropertyMetadata); }
+            }
+
+            private string _marginLeft;
+            public string MarginLeft {
+                get { return _marginLeft; }
+                // Same pattern as Width, stored under property id 4029.
+                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._marginLeft, (obj, val) => obj._marginLeft = val, value, MetadataStorageType.Persistent, "MarginLeft", 4029, () => GetProperty(obj => obj.MarginLeft), () => MarginLeftPropertyMetadata); }
+            }
+
+            private string _marginTop;
+            public string MarginTop {
+                get { return _marginTop; }
+                // Same pattern as Width, stored under property id 4032; the ids do not run in
+                // sequence, so take each one from the code rather than counting on.
+                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._marginTop, (obj, val) => obj._marginTop = val, value, MetadataStorageType.Persistent, "MarginTop", 4032, () => GetProperty(obj => obj.MarginTop), () => MarginTopPropertyMetadata); }
+            }
+
+            private Enumerations.EffectiveWidthType _effectiveWidth;
+            public Enumerations.EffectiveWidthType EffectiveWidth {
+                get { return _effectiveWidth; }
+                // Unlike the text layout properties, this one is passed an empty Guid instead of a
+                // numeric property id.
+                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveWidthType, Model.Entries.EffectiveWidthTypeEntry>(obj => obj._effectiveWidth, (obj, val) => obj._effectiveWidth = val, value, MetadataStorageType.Persistent, "EffectiveWidth", default(System.Guid), () => GetProperty(obj => obj.EffectiveWidth), () => EffectiveWidthPropertyMetadata); }
+            }
+
+            private Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+            public Enumerations.EffectiveMarginLeftType EffectiveMarginLeft {
+                get { return _effectiveMarginLeft; }
+                // Passed an empty Guid like EffectiveWidth rather than a numeric id.
+                set { SetProperty<ReferenceComboBox, Enumerations.EffectiveMarginLeftType, Model.Entries.EffectiveMarginLeftTypeEntry>(obj => obj._effectiveMarginLeft, (obj, val) => obj._effectiveMarginLeft = val, value, MetadataStorageType.Persistent, "EffectiveMarginLeft", default(System.Guid), () => GetProperty(obj => obj.EffectiveMarginLeft), () => EffectiveMarginLeftPropertyMetadata); }
+            }
+
+            #endregion
+
+            #region Child References
+
+            #region SpecialList
+
+            private ISSSequence<ReferenceSpecialListEntry> _specialList;
+            public ISSSequence<ReferenceSpecialListEntry> SpecialList {
+                get { return _specialList; }
+                // Set through SetChild, so the sequence is owned by this combo box as child
+                // objects rather than held as a plain reference.
+                set { SetChild(obj => obj._specialList, (obj, val) => obj._specialList = val, value, MetadataStorageType.Persistent, "SpecialList"); }
+            }
+
+            /// <summary>
+            /// Yields only the entries marked FromSystemStructure, so the result can be shorter
+            /// than SpecialList; the query runs when the enumerator is walked, not when it is
+            /// fetched.
+            /// </summary>
+            public IEnumerator<ReferenceSpecialListEntry> AllSpecialList {
+                get { return (from child in SpecialList where child.FromSystemStructure select child).GetEnumerator(); }
+            }
+            #endregion
+
+            #endregion
+
+            #region References
+
+            private AbstractExpression _mandatory;
+            /// <summary>
+            /// Expression that decides whether a value is required; set through SetReference, so it
+            /// is held as a reference rather than owned as a child.
+            /// </summary>
+            public AbstractExpression Mandatory {
+                get { return _mandatory; }
+                set { SetReference(obj => obj._mandatory, (obj, val) => obj._mandatory = val, value, MetadataStorageType.Persistent, "Mandatory"); }
+            }
+
+            #endregion
+
+
+            #region Model properties
+
+            public sealed override AbstractWidget.Kind WidgetKind {
+                get { return ReferenceComboBox.WidgetKindSingleton; }
+            }
+
+            #endregion
+
+        }
+    }
+}

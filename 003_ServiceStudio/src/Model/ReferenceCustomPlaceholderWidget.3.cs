@@ -1,0 +1,65 @@
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Model.ModelConvert.Actions;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Service;
+using ServiceStudio.PluginAPI.UI.Commands;
+using ServiceStudio.References;
+using ServiceStudio.Serialization;
+using ServiceStudio.UserSettings.Service;
+using ServiceStudio.Undo;
+using BridaNia.Collections;
+using BridaNia.Model;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Widgets;
+using BridaNia.RuntimeCommon;
+using SysType = System.Type;
+namespace ServiceStudio.Model;
+
+public static partial class NRWebWidgets
+{
+    public sealed partial class ReferenceCustomPlaceholderWidget : AbstractReferenceNRWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.IContentSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomPlaceholderWidget, IAbstractNRWebWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, IWebCustomPlaceholderWidget
+    {
+        /// <summary>
+        /// The reference kind for a placeholder that belongs to a custom widget. It inherits its
+        /// base behaviour from AbstractReferenceNRWebWidgetKind.
+        /// </summary>
+        public sealed class Kind : AbstractReferenceNRWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
+        {
+            /// <summary>
+            /// Only the child widget collection is added here. Unlike PlaceholderArgument, no
+            /// metadata collection is declared on top of what the base kind gives.
+            /// </summary>
+            protected override System.Collections.Generic.IEnumerable<CollectionMetadata> AdditionalContainerMetadata
+            {
+                get
+                {
+                    // This collection holds the widgets placed inside the custom widget's
+                    // placeholder.
+                    yield return ReferenceCustomPlaceholderWidget.ChildWidgetsCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// Custom style is the only editable property added. There is no placeholder selector,
+            /// because the reference already names its placeholder.
+            /// </summary>
+            protected override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> AdditionalProperties
+            {
+                get
+                {
+                    // The cast to PropertyDescriptor matches the explicit type arguments of
+                    // Pair.Create.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,161 @@
+ using System.Collections.Generic;
+ using ServiceStudio.Model.Interfaces;
+ using ServiceStudio.Model.PropertyDescriptors;
+ using ServiceStudio.PropertyEditors;
+ using ServiceStudio.Serialization;
+ using ServiceStudio.WeakReferences;
+ using Interfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+ using Enumerations = BridaNia.Model.Implementation.Enumerations;
+ using ServiceStudio.DragDrop;
+ using ServiceStudio.Undo;
+ using ServiceStudio.Import;
+ using DesignInstructions = ServiceStudio.Model.DesignInstructions;
+ using UIFramework = BridaNia.Model.UI;
+ using ServiceStudio.CopyPaste;
+ using ServiceStudio.Painting;
+ using ServiceStudio.WebWidgets;
+ using ServiceStudio.Commands;
+ using ServiceStudio.Scope;
+ using ServiceStudio.Exceptions;
+ using ServiceStudio.Painting.Properties;
+ using ServiceStudio.ObjectKeys;
+ using ServiceStudio.Model.PropertyDescriptors.WebWidgets;
+ using ServiceStudio.Graphics;
+ using ServiceStudio.Expressions;
+
+ namespace ServiceStudio.Model
+ {
+     public static partial class WebWidgets
+     {
+         public sealed partial class ReferenceImage : AbstractReferenceTopLevelWidget,
+             BridaNia.Model.UI.IWidgetSignature,
+             BridaNia.Model.IObjectSignature,
+             BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature,
+             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage,
+             ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties,
+             ServiceStudio.Model.Interfaces.IObject,
+             ServiceStudio.Undo.ITrackableObject,
+             ServiceStudio.Serialization.ISSSerializable,
+             ServiceStudio.WeakReferences.IObjectWithIdentifier,
+             ServiceStudio.Serialization.IXmlSerializable,
+             ServiceStudio.Commands.ICommandTarget,
+             ServiceStudio.Import.IImportTarget,
+             ServiceStudio.CopyPaste.IPasteTarget,
+             ServiceStudio.DragDrop.IDropTarget,
+             ServiceStudio.DragDrop.IDraggableObject,
+             ServiceStudio.PluginAPI.DragDrop.IDraggableType,
+             ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
+             ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting,
+             ServiceStudio.Model.Interfaces.IWidget,
+             ServiceStudio.Model.Interfaces.IContentObject,
+             ServiceStudio.Model.Interfaces.IImageWebWidget,
+             ServiceStudio.Model.Interfaces.IImageWidget,
+             ServiceStudio.Model.Interfaces.IHtmlElementWidget,
+             ServiceStudio.Model.HtmlModel.IHtmlElement,
+             ServiceStudio.Model.Interfaces.IGridChildWidget,
+             ServiceStudio.Model.Interfaces.IObjectWithSizeProperties,
+             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget,
+             ServiceStudio.Model.Interfaces.IAbstractServerWebWidget,
+             ServiceStudio.Model.Interfaces.IServerWidget,
+             ServiceStudio.Model.Interfaces.IAbstractWebWidget,
+             ServiceStudio.Model.Interfaces.IReferer
+         {
+             // Lists the collections that hold runtime children of type R. Only intermediate and
+             // reference-element queries get a result, and both yield just the extended properties
+             // collection.
+             public override System.Collections.Generic.IEnumerable<CollectionMetadata> RuntimeChildren<R>()
+             {
+                 if (typeof(R) == typeof(IIntermediateObject))
+                 {
+                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
+                     yield break;
+                 }
+                 // The same collection is returned for both queries, so a change to one branch
+                 // usually belongs in the other as well.
+                 if (typeof(R) == typeof(IReferenceElement))
+                 {
+                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
+                     yield break;
+                 }
+                 // Any other R goes through the e-space element selector type check, and the
+                 // sequence ends empty.
+                 AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(R));
+                 yield break;
+             }
+
+             // These are the collections that can be read from this image: the address, width and
+             // height expressions, in that order.
+             public override IEnumerable<CollectionMetadata> ReadableCollections
+             {
+                 get
+                 {
+                     yield return ReferenceImage.URLCollectionMetadata;
+                     yield return ReferenceImage.WidthCollectionMetadata;
+                     yield return ReferenceImage.HeightCollectionMetadata;
+                     yield break;
+                 }
+             }
+
+             // Text resources and extended properties are writable as well as readable, in
+             // addition to the three expression collections.
+             public override IEnumerable<CollectionMetadata> ReadableAndWritableCollections
+             {
+                 get
+                 {
+                     yield return AbstractObject.TextResourcesCollectionMetadata;
+                     yield return ReferenceImage.ExtendedPropertiesCollectionMetadata;
+                     yield return ReferenceImage.URLCollectionMetadata;
+                     yield return ReferenceImage.WidthCollectionMetadata;
+                     yield return ReferenceImage.HeightCollectionMetadata;
+                     yield break;
+                 }
+             }
+
+             // Base children come first and the actual image comes last, so code that walks
+             // children sees the inner image after everything the base class yields.
+             public override global::System.Collections.Generic.IEnumerable<AbstractObject> Children
+             {
+                 get
+                 {
+                     foreach (AbstractObject child in base.Children)
+                     {
+                         yield return child;
+                     }
+                     // The inner image is optional. When it is null, nothing is yielded for it,
+                     // rather than a null entry.
+                     if (this._actualImage != null)
+                     {
+                         yield return this._actualImage;
+                     }
+                     yield break;
+                 }
+             }
+
+             // This is the image object that Children exposes. It is not listed in any collection
+             // metadata above, so it is reached only through Children.
+             private AbstractImage _actualImage;
+
+             private Enumerations.ImageType _type;
+
+             private string _style;
+
+             private string _marginLeft;
+
+             private string _marginTop;
+
+             private Enumerations.EffectiveWidthType _effectiveWidth;
+
+             private Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
+
+             // This backs the extended properties collection returned by RuntimeChildren and
+             // ReadableAndWritableCollections.
+             private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+
+             private AbstractExpression _url;
+
+             private AbstractExpression _width;
+
+             private AbstractExpression _height;
+         }
+     }
+ }

@@ -1,0 +1,446 @@
+namespace ServiceStudio.Model
+{
+    using C5;
+    using BridaNia.ExternalLibraries.SpanExtensions.C5;
+    using BridaNia.HubEdition.RuntimeCommon;
+    using BridaNia.Internal.Db;
+    using BridaNia.Model.Implementation;
+    using BridaNia.ObjectKeys;
+    using ServiceStudio;
+    using ServiceStudio.ExpressionParser.ExpressionElements;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.ProcessWatcher;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.UserSettings;
+    using ServiceStudio.Utils;
+    using ServiceStudio.WeakReferences;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    public static partial class WebWidgets
+    {
+        public sealed partial class ReferenceInlineExpression : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInlineExpression, ILegacyWidgetWithFormatting, IInlineExpressionWidget
+        {
+            #region Load from source code
+
+            /// <summary>
+            /// It's a expression.
+            ///
+            /// </summary>
+            private ServiceStudio.Expressions.AbstractExpression _value;
+
+            /// <summary>
+            /// It's a string.
+            ///
+            /// </summary>
+            private global::System.String _example;
+
+            /// <summary>
+            /// It's a string.
+            ///
+            /// </summary>
+            private global::System.String _style;
+
+            /// <summary>
+            /// It's a sequence of @ExtendedProperty.
+            ///
+            /// </summary>
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            /// <summary>
+            /// Metadata for @Value.
+            /// </summary>
+            public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata(
+                PropertyType.Expression
+                , typeof(global::ServiceStudio.ExpressionParser.ExpressionElements.StringExpressionElement)
+                , (Func<ReferenceInlineExpression, ServiceStudio.Expressions.AbstractExpression>)(obj => obj._value)
+                , (Action<ReferenceInlineExpression, ServiceStudio.Expressions.AbstractExpression>)((obj, val) => obj._value = val)
+            );
+            /// <summary>
+            /// Metadata for @example.
+            /// </summary>
+            public static readonly PropertyMetadata ExamplePropertyMetadata = new PropertyMetadata(
+                PropertyType.StringResource
+                , (Func<ReferenceInlineExpression, global::System.String>)(obj => obj._example)
+                , (Action<ReferenceInlineExpression, global::System.String>)((obj, val) => obj._example = val)
+            );
+            /// <summary>
+            /// Metadata for @style.
+            /// </summary>
+            public static readonly PropertyMetadata StylePropertyMetadata = new PropertyMetadata(
+                PropertyType.StringResource
+                , (Func<ReferenceInlineExpression, global::System.String>)(obj => obj._style)
+                , (Action<ReferenceInlineExpression, global::System.String>)((obj, val) => obj._style = val)
+            );
+            /// <summary>
+            /// Metadata for @ExtendedProperties.
+            /// </summary>
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(
+                getFromModel: (ReferenceInlineExpression obj) => obj._extendedProperties
+              , setInModel: (ReferenceInlineExpression obj, ISSSequence<ReferenceExtendedProperty> val) => obj._extendedProperties = val
+            );
+
+            #endregion
+
+            #region Generated code (do not change)
+
+            #region get_Example
+
+            /// <summary>
+            /// Gets the value for the @Example property, Example
+            /// </summary>
+            public global::System.String Example
+            {
+                get
+                {
+                    return _example;
+                }
+            }
+
+            #endregion
+            #region HasExample
+
+            /// <summary>
+            /// Indicates if the property @Example is set.
+            /// </summary>
+            public bool HasExample
+            {
+                get { return _example != null; }
+            }
+
+            #endregion
+            #region SetExample
+
+            /// <summary>
+            /// Sets the value for the property @Example, Example
+            /// </summary>
+            /// <param name="value">The value to be assigned.</param>
+            /// <param name="options">The options for setting the value.</param>
+            public void SetExample(global::System.String value, ObjectSetOptions options = default)
+            {
+                // Null is rejected here because null is the unset state that HasExample tests;
+                // clearing the example must go through UnsetExample, so a null passed by mistake
+                // fails loudly instead of silently unsetting.
+                if (value == null)
+                    throw new ArgumentNullException(nameof(value));
+
+                // Goes through SetPropertyValue rather than assigning the field, so the change
+                // passes through the shared setter with the caller's options, like every other
+                // property write on this widget.
+                SetPropertyValue(ref this._example, value, options);
+            }
+
+            #endregion
+            #region UnsetExample
+
+            /// <summary>
+            /// Unsets the value of @Example attribute. If the @Example attribute is not set, this does nothing.
+            /// </summary>
+            /// <param name="options">The options for setting the value.</param>
+            public void UnsetExample(ObjectSetOptions options = default)
+            {
+                // Writing null is what makes HasExample false again; the unset state and the null
+                // field are the same thing.
+                SetPropertyValue(ref this._example, null, options);
+            }
+
+            #endregion
+            #region get_Expression
+
+            /// <summary>
+            /// Gets the expression for the @Value property, a StringExpression
+            /// </summary>
+            public ServiceStudio.Expressions.AbstractExpression Expression
+            {
+                get
+                {
+                    return _value;
+                }
+            }
+
+            #endregion
+            #region get_Style
+
+            /// <summary>
+            /// Gets the value for the @Style property, Style
+            /// </summary>
+            public global::System.String Style
+            {
+                get
+                {
+                    return _style;
+                }
+            }
+
+            #endregion
+            #region HasStyle
+
+            /// <summary>
+            /// Indicates if the property @Style is set.
+            /// </summary>
+            public bool HasStyle
+            {
+                get { return _style != null; }
+            }
+
+            #endregion
+            #region SetStyle
+
+            /// <summary>
+            /// Sets the value for the property @Style, Style
+            /// </summary>
+            /// <param name="value">The value to be assigned.</param>
+            /// <param name="options">The options for setting the value.</param>
+            public void SetStyle(global::System.String value, ObjectSetOptions options = default)
+            {
+                // Same rule as SetExample: null means unset, so it is only reachable through
+                // UnsetStyle and is refused here.
+                if (value == null)
+                    throw new ArgumentNullException(nameof(value));
+
+                // The field is passed by ref so the shared setter both writes it and applies the
+                // options; assigning _style directly would skip that path.
+                SetPropertyValue(ref this._style, value, options);
+            }
+
+            #endregion
+            #region UnsetStyle
+
+            /// <summary>
+            /// Unsets the value of @Style attribute. If the @Style attribute is not set, this does nothing.
+            /// </summary>
+            /// <param name="options">The options for setting the value.</param>
+            public void UnsetStyle(ObjectSetOptions options = default)
+            {
+                // After this, Style returns null and HasStyle is false.
+                SetPropertyValue(ref this._style, null, options);
+            }
+
+            #endregion
+
+            #region get_ExtendedProperties
+
+            /// <summary>
+            /// Gets unmodifiable view of (ReferenceExtendedProperty) items contained in the @ExtendedProperties property.
+            /// </summary>
+            public IReadOnlyList<ReferenceExtendedProperty> ExtendedProperties
+            {
+                get
+                {
+                    // Callers get a read-only view, so the list can only change through the
+                    // Insert, InsertAt and Remove members below.
+                    return _extendedProperties.AsReadOnlyList();
+                }
+            }
+
+            #endregion
+            #region ExtendedPropertiesInsert
+
+            /// <summary>
+            /// Adds the specified (ReferenceExtendedProperty) instance to the end of the @ExtendedProperties property.
+            /// </summary>
+            /// <param name="newItem">The new item to be added.</param>
+            public void ExtendedPropertiesInsert(ReferenceExtendedProperty newItem)
+            {
+                // Collections.Initialize is called and its result stored back before every add, so
+                // the add works on whatever sequence it returns for this owner and metadata.
+                _extendedProperties = Collections.Initialize(_extendedProperties, this, ExtendedPropertiesCollectionMetadata);
+                // AndCheckResult is applied to the result of Add, so an add whose result fails
+                // that check does not pass unnoticed.
+                _extendedProperties.Add(newItem).AndCheckResult();
+            }
+
+            #endregion
+            #region ExtendedPropertiesRemove
+
+            /// <summary>
+            /// The removal interface for @ChildElements members of the @ExtendedProperties property.
+            /// </summary>
+
+            /// <param name="indexInParent">The index in the parent where the child should be removed from.</param>
+            void ExtendedPropertiesRemove(int indexInParent)
+            {
+                // Unlike the insert methods, this does not call Collections.Initialize first and
+                // works directly on the current sequence; the index must be within its range or
+                // RemoveAt throws.
+                _extendedProperties.RemoveAt(indexInParent);
+            }
+
+            #endregion
+            #region ExtendedPropertiesInsertAt
+
+            /// <summary>
+            /// Inserts the specified (ReferenceExtendedProperty) instance to the specified location in the @ChildElements member of the @ExtendedProperties property.
+            /// </summary>
+            /// <param name="newItem">The new item to be added.</param>
+            /// <param name="index">The specified index to insert the value.</param>
+            public void ExtendedPropertiesInsertAt(int index, ReferenceExtendedProperty newItem)
+            {
+                // Same step as in ExtendedPropertiesInsert: the sequence is passed through
+                // Collections.Initialize before it is changed.
+                _extendedProperties = Collections.Initialize(_extendedProperties, this, ExtendedPropertiesCollectionMetadata);
+                // Index is a position in the current sequence; inserting at Count appends, like
+                // ExtendedPropertiesInsert.
+                _extendedProperties.Insert(index, newItem);
+            }
+
+            #endregion
+
+            #region CollectionMetadatas
+
+            /// <summary>
+            /// The metadata collection for this object.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CollectionMetadatas
+            {
+                get
+                {
+                    // Order matters to anything that walks these in turn: text resources first,
+                    // then the extended properties, then the value expression.
+                    yield return AbstractObject.TextResourcesCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield return ValueCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// The metadata collection for the expressions of this object.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> ExpressionCollectionMetadatas
+            {
+                get
+                {
+                    // Value is the only expression-bearing collection listed for this widget.
+                    yield return ValueCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// The metadata collection for the given element type, on load from source.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CollectionMetadatasOnLoadSource<T>()
+            {
+                // Only intermediate objects and reference elements load the extended properties.
+                // Any other T yields nothing and is passed to the type check instead.
+                if (typeof(T) == typeof(IIntermediateObject))
+                    yield return ExtendedPropertiesCollectionMetadata;
+                else if (typeof(T) == typeof(IReferenceElement))
+                    yield return ExtendedPropertiesCollectionMetadata;
+                else
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
+            }
+
+            /// <summary>
+            /// The metadata collection for the given element type, on merge from source.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> CollectionMetadatasOnMergeSource<T>()
+            {
+                // Merge follows the same type rule as load, so the two must be kept in step when
+                // one changes.
+                if (typeof(T) == typeof(IIntermediateObject))
+                    yield return ExtendedPropertiesCollectionMetadata;
+                else if (typeof(T) == typeof(IReferenceElement))
+                    yield return ExtendedPropertiesCollectionMetadata;
+                else
+                    AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
+            }
+
+            #endregion
+
+            public ReferenceInlineExpression(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent)
+            {
+                // Both constructors create the child sequence, so _extendedProperties holds a
+                // ChildSequence as soon as construction completes.
+                this.InitializeCollections();
+            }
+
+            internal ReferenceInlineExpression(BridaNia.ObjectKeys.ObjectKey objectKey) : base(objectKey)
+            {
+                // The key-based constructor is internal and takes an ObjectKey rather than a
+                // parent.
+                this.InitializeCollections();
+            }
+
+            #region Visitor/Transformer/Loader related
+
+            /// <summary>
+            /// Gets the impacted scopes while saving
+            /// </summary>
+            /// <param name="impactAnalyzer">The impact analyzer instance.</param>
+            public override void GetImpactedScopes(ImpactAnalyzer impactAnalyzer)
+            {
+                // Adds nothing to the base analysis; the override only forwards to it.
+                base.GetImpactedScopes(impactAnalyzer);
+            }
+
+            /// <summary>
+            /// Acceptance for an object visitor.
+            /// </summary>
+            /// <typeparam name="ParameterType">The type of parameter to visitor takes.</typeparam>
+            /// <typeparam name="ResultType">The type of result to visitor returns.</typeparam>
+            /// <param name="visitor">The visitor.</param>
+            /// <param name="parameter">The parameter from caller to visitor.</param>
+            /// <returns>An instance of the result type sent by visitor.</returns>
+            public override ResultType Accept<ParameterType, ResultType>(BridaNia.Model.TopLevelViewVisitor<ParameterType, ResultType> visitor, ParameterType parameter)
+            {
+                // Double dispatch: the visitor picks its inline-expression handler from this call,
+                // not from a type test.
+                return visitor.VisitInlineExpression(this, parameter);
+            }
+
+            public override AbstractWidget Transform(Transformer transformer)
+            {
+                return transformer.VisitInlineExpression(this);
+            }
+
+            /// <summary>
+            /// Returns a clone of this object, to be used on new ESpaces.
+            /// </summary>
+            public override IReferenceElement CloneForEspace(CloneCache cloneCache, IParent<IReferenceElement> parent, EntityLoader loader)
+            {
+                // The clone is built from this instance and the shared clone cache under the new
+                // parent; the loader argument is not used here.
+                return new ReferenceInlineExpression(parent, this, cloneCache);
+            }
+            #endregion
+
+            #region Others
+
+            /// <summary>
+            /// Sets the expression for the property @Value, Value
+            /// </summary>
+            /// <param name="value">The expression to be assigned.</param>
+            /// <param name="options">The ObjectSetOptions for setting value in model and notify back for events</param>
+            public void SetValue(ServiceStudio.Expressions.AbstractExpression value, ObjectSetOptions options = default)
+            {
+                // Unlike SetExample and SetStyle, null is not rejected here, so passing null has
+                // the same result as UnsetValue.
+                SetPropertyValue(ref this._value, value, options);
+            }
+
+            /// <summary>
+            /// Unsets the value of @Value attribute. If the @Value attribute is not set, this does nothing.
+            /// </summary>
+            /// <param name="options">The options for setting the value.</param>
+            public void UnsetValue(ObjectSetOptions options = default)
+            {
+                SetPropertyValue(ref this._value, null, options);
+            }
+
+            /// <summary>
+            /// Initializes the collections.
+            /// </summary>
+            private void InitializeCollections()
+            {
+                // The sequence is tied to this owner and to the extended-properties metadata,
+                // whose getter and setter read and write this same field.
+                this._extendedProperties = new ChildSequence<ReferenceExtendedProperty>(this, ExtendedPropertiesCollectionMetadata);
+            }
+
+            #endregion
+
+            #endregion
+
+        }
+    }
+}

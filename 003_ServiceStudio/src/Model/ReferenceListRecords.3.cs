@@ -1,0 +1,37 @@
+using ServiceStudio.Commands;
+using ServiceStudio.Import;
+using ServiceStudio.Model.CodeModel.Reactive;
+using ServiceStudio.Model.Controls;
+using ServiceStudio.Model.EventInfos;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Serialization;
+using ServiceStudio.Model.UndoableActions;
+using ServiceStudio.Model.Utilities;
+using ServiceStudio.Model.Validation;
+using ServiceStudio.Model.WidgetValidations;
+using ServiceStudio.Serialization;
+using ServiceStudio.Tracing;
+using ServiceStudio.WeakReferences;
+using System.Collections.Generic;
+using Strings = global::BridaNia.Internal.Resources.ServiceStudioModel;
+namespace ServiceStudio.Model {
+    public static partial class WebWidgets {
+        public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, IListRecords, ITopLevelWidgetParent {
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceListRecords.Kind>, ITrackableType {
+                /// <summary>
+                /// The record list declares tracked collections only and yields no tracked
+                /// properties in this part of the class. Child widgets and extended properties both
+                /// use metadata taken from ReferenceListRecords itself.
+                /// </summary>
+                IEnumerable<CollectionMetadata> ITrackableType.TrackableCollections {
+                    get {
+                        yield return WebWidgets.ReferenceListRecords.ChildWidgetsCollectionMetadata;
+                        yield return WebWidgets.ReferenceListRecords.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+            }
+        }
+    }
+} // ServiceStudio.Model

@@ -1,0 +1,50 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.Children;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Serialization;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using System.Collections.Generic;
+using ServiceStudio.Compilers;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces.ReferedByName;
+using ServiceStudio.Model.Interfaces.ReferedByName.Internal;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceServerWebWidget, IPlaceholderContentWidgetSignature, Interfaces.WebWidgetInterfaces.IPlaceholderArgument, IServerPlaceholderArgumentWidget, IObjectWithPropertiesReferedByName, IReferer
+        {
+            /// <summary>
+            /// Kind for the reference placeholder content widget, which derives from the server web
+            /// widget kind and not from the top-level one.
+            /// </summary>
+            public sealed class Kind : AbstractReferenceServerWebWidgetKind<Kind>
+            {
+                /// <summary>
+                /// A public property, not an interface implementation, holding only the child
+                /// widgets collection and no extended properties.
+                /// </summary>
+                public IEnumerable<CollectionMetadata> CollectionsMetadata
+                {
+                    get
+                    {
+                        yield return ChildWidgetsCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Custom style is the only editable property.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyDescriptorsAndMetadata()
+                {
+                    yield return Pair.Create<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+                }
+            }
+        }
+    }
+}

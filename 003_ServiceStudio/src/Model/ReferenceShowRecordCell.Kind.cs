@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.PropertyDescriptors;
+
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class ReferenceShowRecordCell
+        {
+            public sealed partial class Kind : AbstractReferenceSingleRecordCellKind<WebWidgets.ReferenceShowRecordCell.Kind>
+            {
+                /// <summary>
+                /// A cell exposes two collections: its child widgets and its extended properties,
+                /// both declared on AbstractReferenceCell.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> Collections
+                {
+                    get
+                    {
+                        yield return AbstractReferenceCell.ChildWidgetsCollectionMetadata;
+                        yield return AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Custom style is the only property a cell exposes, so it has no size or margin
+                /// properties of its own.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return AbstractWidget.CustomStylePropertyDescriptor.WithMetadata(AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using BridaNia.MetaModel.CompoundKeys;
+using BridaNia.Model.Implementation;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.WeakReferences;
+
+namespace ServiceStudio.Model
+{
+    partial class ESpace
+    {
+        private sealed partial class ReferersManager<RefererType, ReferredType> : BridaNia.Model.Implementation.Oml.Referers.ReferersManager
+            where RefererType : IObject
+            where ReferredType : IObject
+        {
+            #region Constructors
+            /// <summary>
+            /// The ignoreRefererType argument is not used here.
+            /// </summary>
+            public ReferersManager(ESpace ownerESpace, bool ignoreRefererType)
+            {
+                OwnerESpace = ownerESpace;
+            }
+            #endregion //Constructors
+
+            #region Public Methods
+            public IEnumerable<CompoundKey> GetReferers(ReferredType referedObj)
+            {
+                var abstractReferedObj = referedObj.AsAbstractObject;
+                return GetReferers(abstractReferedObj.CollectionMetadata.Index, abstractReferedObj.Key);
+            }
+
+            public IEnumerable<CompoundKey> GetReferers<ObjectType>(ReferredType referedObj) where ObjectType : IObject
+            {
+                var abstractReferedObj = referedObj.AsAbstractObject;
+                var enumerable = GetReferers<ObjectType>(abstractReferedObj.CollectionMetadata.Index, abstractReferedObj.Key);
+                return enumerable;
+            }
+
+            public void AddReferer(ReferredType referedObj, RefererType referer)
+            {
+                // The module itself is never tracked as a referred object.
+                if (referedObj is ESpace) {
+                    return;
+                }
+
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                base.AddReferer(referer.GetType(), new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj));
+            }
+
+            public void RemoveReferer(ReferredType referedObj, RefererType referer)
+            {
+                if (referedObj is ESpace) {
+                    return;
+                }
+
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                // A failure while removing is logged and swallowed, so deleting a referer does not
+                // abort the surrounding edit.
+                ExecutionExtensions
+                    .OnError(Safe.Action(() => base.RemoveReferer(referer.GetType(), new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj))), ex => { CreateRemoveRefererErrorLog(referedAbstractObj, referer, ex); })
+                    .ExecuteWithSilentErrorHandling("Remove Referer - ESpace.ReferersManager");
+            }
+
+            public void OnDelete(ReferredType referedObj)
+            {
+                if (referedObj is ESpace) {
+                    return;
+                }
+
+                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
+                base.OnDelete(new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key));
+            }
+
+            public override void Clear()
+            {
+                // Clearing bypasses the undo operations, so it is only allowed while change
+                // tracking is off.
+                OwnerESpace.TrackChanges.MustBeFalse();
+                base.Clear();
+            }
+            #endregion //Public Methods
+
+            #region Overriden Methods
+            protected override void CreateAddRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
+            {
+                AddRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
+            }
+
+            protected override void CreateRemoveRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
+            {
+                RemoveRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
+            }
+            #endregion //Overriden Methods
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using BridaNia.Model;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using ServiceStudio.Serialization;
+using ServiceStudio.RuntimeCommon;
+using BridaNia.Model.Implementation;
+using ServiceStudio.PluginAPI.Scope;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using C5;
+using BridaNia.Compiler.CompilationInterface;
+using ServiceStudio.Model.Diagnostics;
+using ServiceStudio.Model.DynamicWidgets.Actions;
+using ServiceStudio.Model.Validations;
+using ServiceStudio.UserSettings;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Nodes
+    {
+        public sealed partial class SMSDestination : AbstractDestinationNode, IObjectWithPropertiesReferedByName
+        {
+            /// <summary>
+            /// Yields at most one name, and nothing when no previous destination value is set, so
+            /// callers may get an empty sequence.
+            /// </summary>
+            internal override IEnumerable<string> GetPreviousNames()
+            {
+                if  (PreviousDestinationValue != null)
+                {
+                    //	Previous Destination Expandable Property
+                    yield return PreviousDestinationValue.PreviousName;
+                }
+
+            }
+            
+            /// <summary>
+            /// Base dependents come first, then the destination object if one is set; a null
+            /// destination adds nothing.
+            /// </summary>
+            internal override IEnumerable<AbstractObject> DependentObjects()
+            {
+            foreach (AbstractObject __ret in base.DependentObjects())
+            { yield return __ret; }
+            //	Destination Expandable Property
+                if  (_destination != null) yield return ((IObject)_destination).AsAbstractObject;
+            }
+
+            public partial class Kind
+            {
+                /// <summary>
+                /// Child collection metadata for a destination: text resources, arguments, metadata
+                /// and links, in that order.
+                /// </summary>
+                public override IEnumerable<PropertyMetadata> PropertiesMetadata
+                {
+                    get
+                    { 
+
+                        yield return AbstractObject.TextResourcesCollectionMetadata;
+                        yield return SMSDestination.ArgumentsCollectionMetadata;
+                        yield return AbstractTerminalNode.MetadataCollectionMetadata;
+                        yield return AbstractNode.LinksCollectionMetadata;
+
+                    }
+                }
+
+                /// <summary>
+                /// The destination reference is the only property descriptor this kind lists.
+                /// </summary>
+                public override IEnumerable<PropertyDescriptor> PropertyDescriptors
+                {
+                    get
+                    {
+                        yield return DestinationPropertyDescriptor;
+                    }
+                }
+            }
+        }
+    }
+}

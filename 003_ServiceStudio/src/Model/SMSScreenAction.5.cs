@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.PropertyDescriptors.Attributes;
+using ServiceStudio.Model.PropertyDescriptors.Interfaces;
+using ServiceStudio.Model.UI;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ForkOptions = BridaNia.Model.Concurrency.ForkOptions;
+
+namespace ServiceStudio.Model {
+	public static partial class Flows {
+		/// <summary>
+		/// Represents a SMS screen action flow in BridaNia
+		/// </summary>
+		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination {
+
+			/// <summary>
+			/// Kind of a SMS screen action flow node
+			/// </summary>
+			new public sealed class Kind : AbstractScreenActionFlowKind<Kind> {
+
+				/// <summary>
+				/// Describes SMS screen action flow properties which can be assigned.
+				/// </summary>
+				/// <remarks>
+				/// Includes all properties from <see cref="AbstractScreenActionFlow.GetAssignablePropertyDescriptors"/>
+				/// plus all properties from <see cref="AbstractFlow.GetAssignablePropertyDescriptors"/>
+				/// </remarks>
+				/// <value>Enumerable of assignable property descriptors.</value>
+				protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyDescriptors {
+					// The getter is an iterator, so the three base sources are read again on every
+					// enumeration and nothing is cached. Items come in a fixed order, AbstractFlow
+					// first, then AbstractActionFlow, then AbstractScreenActionFlow; nothing here
+					// removes a descriptor that two sources both yield.
+					get {
+						//ADD properties from AbstractFlow
+						foreach(var item in AbstractFlow.GetAssignablePropertyDescriptors())
+							yield return item;
+						//ADD properties from AbstractActionFlow
+						foreach(var item in Flows.AbstractActionFlow.GetAssignablePropertyDescriptors())
+							yield return item;
+						//ADD properties from AbstractScreenActionFlow
+						foreach(var item in Flows.AbstractScreenActionFlow.GetAssignablePropertyDescriptors())
+							yield return item;
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,333 @@
+using System.Diagnostics.CodeAnalysis;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.PropertyDescriptors.Constraints;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Helpers;
+
+namespace ServiceStudio.Model
+{
+    public static partial class SMSWidgets
+    {
+        /// <summary>
+        /// Defines a record list.
+        /// </summary>
+        public sealed class ListRecords : AbstractTopLevelWidget, IRecordListCompositeWidget
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// The HTML tag that wraps the record list.
+            /// </summary>
+            public static PropertyDescriptor WrapTagPropertyDescriptor
+                = new ShadowPropertyDescriptor(AbstractWidget.HtmlTagPropertyDescriptor, x => x["WrapTag"] is not null, x => x["WrapTag"]);
+            /// <summary>
+            /// The shadow descriptor reads the "WrapTag" attribute and reports it as present only
+            /// when that attribute is not null. Otherwise it falls back to the general HTML tag
+            /// property.
+            /// </summary>
+            public static PropertyMetadata WrapTagPropertyMetadata = PropertyMetadata.CreateFromDescriptor(WrapTagPropertyDescriptor);
+            #endregion
+
+            /// <summary>
+            /// Custom style on a record list uses the browser-only metadata, so this property
+            /// applies only on browser targets.
+            /// </summary>
+            protected override PropertyMetadata CustomStylePropertyMetadataPlatformDependent { get { return CustomStylePropertyMetadataBrowserOnly; } }
+
+            /// <summary>
+            /// Supplies the runtime values that expressions can read from a record list while it
+            /// renders each item.
+            /// </summary>
+            private class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                protected override IEnumerable<ScopeEntry> GetDerivedProperties()
+                {
+                    // The four properties below are always exposed, whatever the record definition
+                    // holds. CurrentRecord takes its type from the item type of the list's record
+                    // definition, so it follows any change to that definition.
+                    yield return new RuntimeProperty(this, context, "CurrentRecord", false,
+                                                     delegate { return this.ReferedRecordDefinition.ItemType; });
+                    // The index is typed as a Real value, not as an integer type.
+                    yield return new RuntimeProperty(this, context, "CurrentRecordIndex", false,
+                                                     delegate { return BasicTypes.CreateRealDataType(this.OwnerESpace); });
+                    yield return new RuntimeProperty(this, context, "CurrentRecordIsFirst", false,
+                                                     delegate { return BasicTypes.CreateBooleanDataType(this.OwnerESpace); });
+                    yield return new RuntimeProperty(this, context, "CurrentRecordIsLast", false,
+                                                     delegate { return BasicTypes.CreateBooleanDataType(this.OwnerESpace); });
+                    // SourceRecord is exposed only when the list's record definition has a source
+                    // record and that record is not the unknown placeholder. Expressions therefore
+                    // cannot resolve "SourceRecord" on a list whose source is unset or unresolved.
+                    if (this.ReferedRecordDefinition.SourceRecord is object && !this.ReferedRecordDefinition.SourceRecord.IsUnknown)
+                    {
+                        yield return new RuntimeProperty(this, context, "SourceRecord", false,
+                                                         delegate { return this.ReferedRecordDefinition.SourceRecord; });
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Defines text paragraph container
+        /// </summary>
+        public sealed class Paragraph : AbstractTopLevelWidget
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// The title of the widget
+            ///
+            /// The title is used for accessibility purposes,
+            /// and the title text is displayed in a popup when the mouse hovers over the widget that references this one.
+            /// </summary>
+            public static PropertyDescriptor TitlePropertyDescriptor;
+            public static PropertyMetadata TitlePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TitlePropertyDescriptor);
+            #endregion
+
+            #region Widget Kind
+
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+                /// <summary>
+                /// A paragraph exposes only custom style and name as promoted properties.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                }
+
+                /// <summary>
+                /// The metadata collection comes first, then the child widgets that the paragraph
+                /// contains.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                }
+            }
+
+            #endregion
+        }
+        
+        /// <summary>
+        /// Defines record details
+        /// </summary>
+        public sealed class ShowRecord : AbstractTopLevelWidget, IRecordCompositeWidget, IWidgetWithDataSource
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// See RecordSourcePropertyDescriptor
+            /// </summary>
+            public static PropertyDescriptor SourceRecordPropertyDescriptor
+                = new ShadowPropertyDescriptor(RecordSourcePropertyDescriptor, x => x["SourceRecord"] is not null, x => x["SourceRecord"], StringConstraint.Create(PropertyNames.SourceRecord));
+            /// <summary>
+            /// Saved as "SourceRecord" but shadows the general record source property. Its value is
+            /// constrained as a string under the SourceRecord property name.
+            /// </summary>
+            public static PropertyMetadata SourceRecordPropertyMetadata = PropertyMetadata.CreateFromDescriptor(SourceRecordPropertyDescriptor);
+
+            /// <summary>
+            /// The type of the widget's source record.
+            ///
+            /// For an empty widget in edit mode.
+            /// </summary>
+            public static PropertyDescriptor TypePropertyDescriptor
+                = new ShadowPropertyDescriptor(RecordTypePropertyDescriptor, x => x["Type"] is not null, x => x["Type"]);
+            /// <summary>
+            /// Read from the "Type" attribute when present, otherwise from the general record type
+            /// property.
+            /// </summary>
+            public static PropertyMetadata TypePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TypePropertyDescriptor);
+
+            /// <summary>
+            /// These properties will be explicitly serialized on a ListRecords widget's Master child widget, therefore we
+            /// hide these properties so as to not let the user touch them. This also prevents them from being accidentally serialized on other widgets.
+            /// </summary>
+            public static PropertyDescriptor OfflinePropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.OfflinePropertyDescriptor, "Offline") { Hidden = true };
+            /// <summary>
+            /// Each of these aliases maps an entity source property onto a short saved name such as
+            /// "Offline" or "Entity". All are hidden, so the editor never shows them here.
+            /// </summary>
+            public static PropertyMetadata OfflinePropertyMetadata = PropertyMetadata.CreateFromDescriptor(OfflinePropertyDescriptor);
+
+            public static PropertyDescriptor MasterEntityPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterEntityPropertyDescriptor, "Entity") { Hidden = true };
+            public static PropertyMetadata MasterEntityPropertyMetadata = PropertyMetadata.CreateFromDescriptor(MasterEntityPropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterExtPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterExtPropertyDescriptor, "Ext") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterExtPropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterExtPropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterAggregatePropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterAggregatePropertyDescriptor, "Aggregate") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterAggregatePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterAggregatePropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterStructureIdentifierPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterStructureIdentifierPropertyDescriptor, "StructureIdentifier") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterStructureIdentifierPropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterStructureIdentifierPropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterFilterExpressionPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterFilterExpressionPropertyDescriptor, "FilterExpression") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterFilterExpressionPropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterFilterExpressionPropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterSortOrderPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterSortOrderPropertyDescriptor, "SortOrder") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterSortOrderPropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterSortOrderPropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterPageSizePropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterPageSizePropertyDescriptor, "PageSize") { Hidden = true };
+            public static PropertyMetadata ListRecords_MasterPageSizePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterPageSizePropertyDescriptor);
+
+            public static PropertyDescriptor ListRecords_MasterMaximumRecordPropertyDescriptor
+                = new AliasPropertyDescriptor(EntitySource.MasterMaximumRecordPropertyDescriptor, "Maximumrecord") { Hidden = true };
+            /// <summary>
+            /// The saved name is spelled "Maximumrecord", with a lowercase r. Renaming it would
+            /// change which attribute is read from saved files.
+            /// </summary>
+            public static PropertyMetadata ListRecords_MasterMaximumRecordPropertyMetadata = PropertyMetadata.CreateFromDescriptor(ListRecords_MasterMaximumRecordPropertyDescriptor);
+
+            #endregion
+
+            #region Widget Kind
+
+            /// <summary>
+            /// The nested Kind type must stay public because the widget kind pattern relies on it.
+            /// </summary>
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+                /// <summary>
+                /// Exposes one spoken property named "Record". The false value is passed as given.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> GetSpokenProperties()
+                {
+                    yield return Triplet.Create("Record", false, "Record");
+                }
+
+                #region Promotions
+
+                /// <summary>
+                /// Lists the properties promoted onto this widget kind. Only MasterEntity among the
+                /// hidden master aliases is promoted here; the other aliases are not in this list.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
+                    yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                    yield return Pair.Create(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
+                }
+
+                /// <summary>
+                /// Record details carry metadata and child widgets, just like a paragraph.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                }
+
+                /// <summary>
+                /// Runs when the widget is written to XML. Only the attribute dictionary is
+                /// changed; the collections and save information are left as they are.
+                /// </summary>
+                public override void UpdateXmlSerializationData(IDictionary<string, string> attributes, IDictionary<CollectionMetadata.CollectionKey, PairList<PropertyMetadata, object>> collections, IDictionary<CollectionMetadata.CollectionKey, IList<IObjectWithWritableName>> derivedCollections, ISaveInformation info)
+                {
+                    // An attribute that is absent or holds an empty string is dropped, so a record
+                    // details widget with no source is saved without a "Source" attribute at all.
+                    // Removing a key that is not there does nothing, so the first check only
+                    // avoids reading a missing key.
+                    if (!attributes.ContainsKey("Source") || attributes["Source"] == "")
+                    {
+                        attributes.Remove("Source");
+                    }
+                }
+                #endregion
+            }
+
+            private class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                /// <summary>
+                /// Each runtime property's type is computed by a delegate, so the current Type of
+                /// the owner is read each time it is asked for, not once when the scope entry is
+                /// built.
+                /// </summary>
+                protected override IEnumerable<ScopeEntry> GetDerivedProperties()
+                {
+                    yield return new RuntimeProperty(this, context, "Record", false, delegate {
+                        // When no Type is set, for example on an empty widget in edit mode, the
+                        // unknown record type for the owning eSpace is used instead. This keeps
+                        // "Record" resolvable rather than giving it no type.
+                        AbstractRecord type = Owner.Type ?? BasicTypes.GetUnknownRecordType(OwnerESpace);
+                        return type;
+                    });
+                }
+            }
+
+            #endregion
+        }
+        
+        /// <summary>
+        /// Defines text
+        /// </summary>
+        public sealed class Text : AbstractTopLevelWidget, ITextWidget
+        {
+            #region Serializable Properties
+
+            /// <summary>
+            /// The text to be displayed.
+            /// </summary>
+            public static PropertyDescriptor ValuePropertyDescriptor;
+
+            /// <summary>
+            /// The property metadata for ValuePropertyDescriptor.
+            /// </summary>
+            public static PropertyMetadata ValuePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ValuePropertyDescriptor);
+
+            #endregion
+
+            #region Widget Kind
+
+            [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
+            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+                #region Promotions
+
+                /// <summary>
+                /// Value is promoted alongside custom style and name, so the displayed text is
+                /// edited as a property of the widget itself.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetDerivedProperties()
+                {
+                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(ValuePropertyDescriptor, ValuePropertyMetadata);
+                }
+
+                /// <summary>
+                /// Text has no child widgets collection, only metadata, so it cannot contain other
+                /// widgets.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetDerivedCollections()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                }
+
+                #endregion
+            }
+
+            #endregion
+        }
+    }
+}

@@ -1,0 +1,79 @@
+#region Header
+
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.Interfaces;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Import;
+using ServiceStudio.Import.LegacyModelParser;
+using ServiceStudio.Import.Processors;
+using ServiceStudio.Import.Processors.Legacy;
+using ServiceStudio.ModelLegacy;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.ModelLegacy.UI;
+using ServiceStudio.ModelLegacy.UI.Layout;
+using ServiceStudio.PropertyEditors;
+using ServiceStudio.References;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Sims.Bpt;
+using ServiceStudio.Undo;
+using ServiceStudio.Utils;
+using ServiceStudio.Model.Conditional;
+using ServiceStudio.ExpressionParser.FunctionParsing;
+using ServiceStudio.PluginAPI.Commands;
+
+#endregion
+
+namespace ServiceStudio.Model
+{
+    public static partial class SMSWidgets
+    {
+
+        [ValidateContainment(true)]
+        public sealed partial class If : AbstractTopLevelWidget, IIfWidget
+        {
+            #region Metadata
+
+            /// <summary>
+            /// Designer metadata for the If widget: its editable properties and the collections it
+            /// owns.
+            /// </summary>
+            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            {
+                /// <summary>
+                /// Properties in editor order: custom style, then Condition, then DesignMode.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)If.ConditionPropertyDescriptor  , If.ConditionPropertyMetadata  );
+                        yield return Pair.Create((PropertyDescriptor)If.DesignModePropertyDescriptor , If.DesignModePropertyMetadata );
+                    }
+                }
+
+                /// <summary>
+                /// List of the owned collections' metadata.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    // Owned collections are Metadata and Branches, listed in that order. Branches
+                    // holds the conditional alternatives.
+                    get
+                    {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return If.BranchesCollectionMetadata;
+                    }
+                }
+
+            } // End of Kind
+
+            #endregion Metadata
+
+        }  // End of If
+    }
+}

@@ -1,0 +1,82 @@
+namespace ServiceStudio.Model
+{
+    public static partial class SMSWidgets
+    {
+        public sealed partial class ListRecords : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.ITopLevelSMSWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IRecordListCompositeWidget, ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithDataSource, ServiceStudio.PluginAPI.Model.UI.IWidgetWithIterator, ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IReferer
+        {
+            /// <summary>
+            /// Scope entry that exposes the record list to expressions on the screen as List,
+            /// LineCount and StartIndex.
+            /// </summary>
+            private class ListRecordsScopeEntry : SMSWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            {
+                public override System.Collections.Generic.IEnumerator<ServiceStudio.Scope.ScopeEntry> Properties {
+                    get {
+                        // The List type is computed lazily in a delegate, so it reflects the
+                        // owner's current Type each time it is read rather than the type at entry
+                        // creation.
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "List", false, (System.Func<AbstractType>)(() => {
+                            ListType listType = this.Owner.Type;
+                            // A record list whose Type is not yet set still gets a list type, the
+                            // unknown record list type of the owner's eSpace, so the List property
+                            // never resolves to null.
+                            if (listType == null)
+                            {
+                                listType = BasicTypes.GetUnknownRecordListType(this.OwnerESpace);
+                            }
+                            return listType;
+                        }));
+                        // LineCount and StartIndex pass true where List passes false, and both are
+                        // fixed Integer types, unlike List, whose type depends on the source
+                        // records.
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "LineCount", true, BridaNia.RuntimeCommon.TypeKind.Integer);
+                        yield return new ServiceStudio.Scope.RuntimeProperty((ServiceStudio.Scope.ScopeEntry)this, this.context, "StartIndex", true, BridaNia.RuntimeCommon.TypeKind.Integer);
+                    }
+                }
+            }
+            /// <summary>
+            /// Kind metadata for the record list: the shared metadata collection plus its own child
+            /// widgets, and the editable properties listed below.
+            /// </summary>
+            public sealed class Kind : AbstractTopLevelWidgetKind<SMSWidgets.ListRecords.Kind>
+            {
+                public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
+                    get {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return SMSWidgets.ListRecords.ChildWidgetsCollectionMetadata;
+                    }
+                }
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadata {
+                    get {
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.NamePropertyDescriptor, SMSWidgets.ListRecords.NamePropertyMetadata);
+                        // The source record list and Type are separate properties; the List scope
+                        // entry above reads Type, falling back to the unknown list type when it is
+                        // null.
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.SourceRecordListPropertyDescriptor, SMSWidgets.ListRecords.SourceRecordListPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.TypePropertyDescriptor, SMSWidgets.ListRecords.TypePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.EmptyMessagePropertyDescriptor, SMSWidgets.ListRecords.EmptyMessagePropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.LineSeparatorPropertyDescriptor, SMSWidgets.ListRecords.LineSeparatorPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.LineCountPropertyDescriptor, SMSWidgets.ListRecords.LineCountPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.StartIndexPropertyDescriptor, SMSWidgets.ListRecords.StartIndexPropertyMetadata);
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)SMSWidgets.ListRecords.MasterEntityPropertyDescriptor, SMSWidgets.ListRecords.MasterEntityPropertyMetadata);
+                    }
+                }
+                /// <summary>
+                /// Name, flag and type name of each runtime property; these three entries mirror
+                /// the List, LineCount and StartIndex properties yielded by ListRecordsScopeEntry,
+                /// with the same flags, so a change to one list needs the same change in the other.
+                /// </summary>
+                public static System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> OverridablePropertiesData {
+                    get {
+                        // The flag is false for List and true for the two integers, matching the
+                        // RuntimeProperty arguments in the scope entry.
+                        yield return BridaNia.RuntimeCommon.Triplet.Create<string, bool, string>("List", false, "RecordList");
+                        yield return BridaNia.RuntimeCommon.Triplet.Create<string, bool, string>("LineCount", true, "Integer");
+                        yield return BridaNia.RuntimeCommon.Triplet.Create<string, bool, string>("StartIndex", true, "Integer");
+                    }
+                }
+            }
+        }
+    }
+}

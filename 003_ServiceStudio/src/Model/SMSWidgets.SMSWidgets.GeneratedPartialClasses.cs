@@ -1,0 +1,29 @@
+namespace ServiceStudio.Model
+{
+    public static partial class SMSWidgets
+    {
+        public sealed partial class IfBranch
+        {
+            /// <summary>
+            /// Kind metadata for the conditional branch; it has no Name property, so unlike the
+            /// other two widgets it declares nothing that can be renamed.
+            /// </summary>
+            public sealed class Kind : AbstractSMSWidgetKind<SMSWidgets.IfBranch.Kind>
+            {
+                public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
+                    get {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        // The branch holds child widgets in addition to the shared metadata
+                        // collection that every non-reference widget declares first.
+                        yield return SMSWidgets.IfBranch.ChildWidgetsCollectionMetadata;
+                    }
+                }
+                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadata {
+                    get {
+                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,272 @@
+#region Header
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Drawing;
+using System.Linq;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Import;
+using ServiceStudio.Import.Processors;
+using ServiceStudio.Util.LpsdgConsoleAPI;
+using ServiceStudio.ModelLegacy;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.ModelLegacy.UI;
+using ServiceStudio.ModelLegacy.UI.Layout;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.References;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.Utils;
+using ServiceStudio.WeakReferences;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using ServiceStudio.Widgets.HtmlElement;
+using ServiceStudio.PropertyEditors;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Scope.Parsing;
+
+#endregion
+
+namespace ServiceStudio.Model
+{
+	public static partial class SMSWidgets
+	{
+
+		[ValidateContainment(true)]
+		public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
+		{
+			#region Metadata
+
+			/// <summary>
+			/// Designer metadata for the Text widget. It gives the tag name, display name, icon,
+			/// editable properties and owned collections, and creates instances.
+			/// </summary>
+			public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+			{
+				private static readonly Icon _icon;
+
+				/// <summary>
+				/// The icon is loaded once, in the static constructor, so every access to Icon
+				/// returns the same instance.
+				/// </summary>
+				static Kind()
+				{
+					_icon = ModelExtensions.ToIcon( "ServiceStudio.Framework/Images/Text.ico" );
+				}
+
+				public override string TagName
+				{
+					get { return "SMSWidgets.Text"; }
+				}
+
+				public override string DisplayName
+				{
+					get { return "Text"; }
+				}
+
+				public override Icon Icon { get { return _icon; } }
+
+				/// <summary>
+				/// Loading and merging both build the widget straight from its key. No parent is
+				/// attached at this point.
+				/// </summary>
+				protected override AbstractObject CreateInstanceFromLoader( ObjectKey key )
+				{
+					return new Text( key );
+				}
+
+				protected override AbstractObject CreateInstanceOnMerge( ObjectKey key )
+				{
+					return new Text( key );
+				}
+
+				/// <summary>
+				/// Overrides the AbstractObjectKind.IsAllowedInKind because RB sets speculatively hide = true, when in doubt about
+				/// allowed containments. Semantically, that flag is semantically wrong for e.g. the right panel, becausse all Right
+				/// panels allow it.
+				/// </summary>
+				/// <param name="parentKind"></param>
+				/// <returns></returns>
+				public override bool IsAllowedInKind( AbstractObjectKind parentKind )
+				{
+					// Allowed wherever the base rule allows it, and also directly inside a
+					// Paragraph, even when the base rule says no. The check compares against the
+					// single Paragraph kind instance by reference.
+					return base.IsAllowedInKind( parentKind )
+						   || ReferenceEquals( parentKind, AbstractTopLevelWidgetKind<Paragraph.Kind>.Instance );
+				}
+
+				#region Stuff not to show in the tools
+
+				/// <summary>
+				/// Hidden from the tools, so users never pick it from the toolbox. It can still be
+				/// created through CreateInstanceInParent.
+				/// </summary>
+				public override bool KindIsShownInTools { get { return false; } }
+
+				public override string DocName { get { return "Text"; } }
+
+				#endregion
+
+				#region Specific Kind Metadata
+
+				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+				{
+					get { return BridaNia.Model.Implementation.SoftwareUnitClass.WidgetTag; }
+				}
+
+				/// <summary>
+				/// The properties shown in the editor, in this order: custom style, name, then
+				/// value.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+				{
+					get
+					{
+						yield return Pair.Create( (PropertyDescriptor) AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata );
+						yield return Pair.Create( (PropertyDescriptor) Text.NamePropertyDescriptor, Text.NamePropertyMetadata );
+						yield return Pair.Create( (PropertyDescriptor) Text.ValuePropertyDescriptor, Text.ValuePropertyMetadata );
+					}
+				}
+
+				/// <summary>
+				/// List of properties that can be set as preload variables in the runtime
+				/// </summary>
+				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+				{
+					// An empty sequence, so this widget exposes no property that can be set as a
+					// preload variable at runtime.
+					get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+				}
+
+				/// <summary>
+				/// List of the owned collections' metadata.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> Children
+				{
+					get
+					{
+						// Metadata is the only owned collection.
+						yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					}
+				}
+
+
+				public override AbstractTopLevelWidget CreateInstanceInParent( IParent<AbstractTopLevelWidget> parent )
+				{
+					// A new widget placed under the given parent. The second argument is null.
+					return new Text(parent, null);
+				}
+
+				#endregion Specific Kind Metadata
+			} // End of Kind
+
+			#endregion Metadata
+
+			#region Declarations
+
+			/// <summary>
+			/// Scope cache for Text. It adds no entries beyond the base class.
+			/// </summary>
+			private class TextScopeCache : AbstractTopLevelWidgetScopeCache
+			{
+				#region Constructors
+
+				/// <summary>
+				/// Constructor.
+				/// </summary>
+				/// <param name="owner"></param>
+				public TextScopeCache ( Text owner ) : base ( owner ) { }
+
+				#endregion Constructors
+
+
+				#region Properties
+
+				/// <summary>
+				/// Context owner.
+				/// </summary>
+				private Text Owner
+				{
+					// The double cast through object turns the base owner field into Text. If the
+					// owner is not a Text, this throws InvalidCastException.
+					get { return ( Text ) ( object ) owner; }
+				}
+
+				#endregion Properties
+
+				#region Methods
+
+				/// <summary>
+				/// Only calls the base. Text contributes no scope entries of its own.
+				/// </summary>
+				protected override void AddEntries()
+				{
+					base.AddEntries();
+				}
+
+				#endregion Methods
+			}
+
+			private class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
+			{
+				#region Constructors
+
+				public TextScopeEntry( ScopeEntry parent, AbstractObject context, Text owner )
+					: base ( parent, context, owner )
+				{
+				}
+
+				#endregion Constructors
+
+				#region Properties
+
+				/// <summary>
+				/// Context owner.
+				/// </summary>
+				private Text Owner
+				{
+					// Same cast pattern as TextScopeCache.Owner, here applied to OwnerObject.
+					get { return ( Text ) ( object ) OwnerObject; }
+				}
+				#endregion Properties
+			}
+
+			#endregion Declarations
+
+			#region Implementation
+		
+			#region Model State Interface
+
+			/// <summary>
+			/// List of the owned collections' metadata.
+			/// </summary>
+			public static IEnumerable<CollectionMetadata> CustomRuleCollectionsMetadata<Type>( ) where Type : ESpaceElementSelector, IObject
+			{
+				// Only the intermediate-object selector has a collection here: Metadata. Any other
+				// type is checked and yields nothing.
+				if ( typeof( Type ) == typeof( IIntermediateObject ) )
+				{
+					yield return MetadataCollectionMetadata;
+				}
+				else
+				{
+					// Validates that the requested type is one of the accepted selector types.
+					// Afterwards the sequence ends with no items.
+					AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector( typeof( Type ) );
+					yield break;
+				}
+			}
+
+			#endregion Model State Interface
+				
+			#endregion Implementation
+		} // End of Text
+	}
+}

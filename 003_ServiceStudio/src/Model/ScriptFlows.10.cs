@@ -1,0 +1,657 @@
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DependencyAPI;
+using ServiceStudio.Diagrams;
+using ServiceStudio.Encryption;
+using ServiceStudio.Hashes;
+using ServiceStudio.Import;
+using ServiceStudio.Loader;
+using ServiceStudio.Localization.Exceptions;
+using ServiceStudio.Logging;
+using ServiceStudio.Media;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.ModelExtensions.Exceptions;
+using ServiceStudio.Nodes;
+using ServiceStudio.ObjectSearch;
+using ServiceStudio.Presenter;
+using ServiceStudio.Presenter.DiagramBuilder;
+using ServiceStudio.Presenter.DiagramBuilder.Blocks;
+using ServiceStudio.Presenter.History;
+using ServiceStudio.Presenter.Layouts;
+using ServiceStudio.Presenter.Lookup;
+using ServiceStudio.Presenter.PropertiesBrowser;
+using ServiceStudio.Properties;
+using ServiceStudio.Scope;
+using ServiceStudio.ScriptingSupport;
+using ServiceStudio.Serialization;
+using ServiceStudio.SoftwareUnitTestsSupport;
+using ServiceStudio.TokenAnalyzer;
+using ServiceStudio.Undo;
+using ServiceStudio.UsagesBuilder.TokenAnalyzer;
+using ServiceStudio.WeakReferences;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading.Tasks;
+
+/// <summary>
+/// Contains all Scripting data model objects.
+/// </summary>
+namespace ServiceStudio.Model
+{
+    public static class ScriptFlows
+    {
+        #region Public Types
+
+        #region Tutorial
+
+        /// <summary>
+        /// Scripting Tutorial data model object.
+        /// </summary>
+        public sealed class Tutorial : AbstractTutorial, IObjectWithModelFolder
+        {
+            #region Nested Class Definitions
+
+            #region Kind
+            /// <summary>
+            /// Scripting Tutorial data model object kind.
+            /// </summary>
+            public sealed class Kind : AbstractTutorialKind<Kind>
+            {
+                #region Constructors
+
+                /// <summary>
+                /// Class constructor.
+                /// </summary>
+                public Kind()
+                {
+                }
+                #endregion
+
+                #region Public Properties
+
+                /// <summary>
+                /// Element description, useful to identify the element.
+                /// </summary>
+                public override String TagName { get { return "ScriptFlows.Tutorial"; } }
+
+                /// <summary>
+                /// The data model object kind display name.
+                /// </summary>
+                public override String DisplayName { get { return "Tutorial"; } }
+
+                /// <summary>
+                /// The icon associated with the data model object kind
+                /// </summary>
+                public override Icon Icon { get { return _icon; } }
+
+                /// <summary>
+                /// States if the Kind should not be part of the AutoDoc for the Kind of Model being documented
+                /// </summary>
+                public override Boolean ExcludeFromAutoDoc
+                {
+                    // Tutorials are always left out of generated documentation.
+                    get { return true; }
+                }
+                #endregion
+
+                #region Factory methods
+
+                /// <summary>
+                /// Method invoked when the tool opens a model.
+                /// </summary>
+                /// <param name="key">The element key.</param>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    // Loading and merging both rebuild the object from its existing key, so
+                    // identity is kept across both paths.
+                    return new Tutorial(key);
+                }
+
+                /// <summary>
+                /// Method invoked during a merge operation
+                /// </summary>
+                /// <param name="key">The element key</param>
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new Tutorial(key);
+                }
+
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // Tutorials may only be placed directly under an eSpace, and the base rules
+                    // must also pass; both conditions are required.
+                    return BaseIsAllowedInKind(parentKind) &&
+                        parentKind == AbstractObjectKind<ESpace.Kind>.Instance;
+                }
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                    // Shared with TutorialBlock, which returns the same unit class.
+                    get { return BridaNia.Model.Implementation.SoftwareUnitClass.Tutorial; }
+                }
+                #endregion
+
+                #region Public Methods
+
+                /// <summary>
+                /// The Model Tree node folder name.
+                /// </summary>
+                protected override String ESpaceTreeFolder => "Tutorials";
+
+                #endregion
+
+                #region Public Properties
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        // Only name and folder are exposed; the order here is the order the
+                        // properties are listed.
+                        yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Tutorial.NamePropertyDescriptor, Tutorial.NamePropertyMetadata);
+                        yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Tutorial.FolderPropertyDescriptor, Tutorial.FolderPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // Tutorials have no runtime properties, so callers always get an empty
+                        // sequence rather than null.
+                        return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        // The kind lists only the flow collections; the applies-to collection that
+                        // the instance adds is not part of the kind's children.
+                        yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+
+                        yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+
+                        yield return AbstractFlow.MetadataCollectionMetadata;
+                    }
+                }
+                #endregion
+            }
+            #endregion
+
+            #endregion
+            #region Virtual Methods
+
+            #region IObject Overrides
+            /// <summary>
+            /// Returns the collections that may hold children of the given type.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetChildrenCollectionsOfType<T>()
+            {
+                // Types are matched by exact identity, not by assignability, so a subclass of a
+                // listed node type gets no collections unless it has its own branch. The order of
+                // branches does not matter for that reason.
+                if (typeof(T) == typeof(AbstractNode))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IAction))
+                {
+                    // Actions are reached only through the applies-to collection, never through
+                    // the node collections, so an action search over a tutorial does not walk its
+                    // flow nodes.
+                    yield return AppliesToCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IDestination))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IDownloadAndOpenTarget))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IInputParametersConsumer))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IInputParametersProvider))
+                {
+                    // Types that can appear both as tree nodes and as hidden flow nodes must yield
+                    // both collections, shown first; callers that take the first match rely on
+                    // that order staying the same as ChildrenCollections.
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IIntermediateObject))
+                {
+                    // Intermediate objects live only in the metadata collection, which is the one
+                    // child collection no other branch returns.
+                    yield return AbstractFlow.MetadataCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.INodeWithFlowInNameUsedInReference))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithCalculatedName))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithChangeTracking))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithDestinationProperty))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithMetadata))
+                {
+                    // Metadata holders can sit in both node collections and in the applies-to
+                    // collection; if one of these three is dropped, searches for such objects miss
+                    // part of the tutorial.
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AppliesToCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithPropertiesReferedByName))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithWritableLabel))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IObjectWithWritableName))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Interfaces.IReferedByName))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.AbstractContentNode))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.AbstractGoToDestinationNode))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.AbstractSMSContentNode))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.AbstractWebContentNode))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.AbstractWebInteractiveContentNode))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.Assign))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.Comment))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.End))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.ForEach))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.If))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.Start))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(Nodes.Switch))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(ScriptNodes.ExecuteScriptAction))
+                {
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(ScriptNodes.ExecuteTutorialBlock))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else if (typeof(T) == typeof(ScriptNodes.Task))
+                {
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                }
+                else
+                {
+                    // Any other requested type falls through to this check and yields no
+                    // collection; an empty sequence means the tutorial never holds children of
+                    // that type.
+                    CheckIfTypeIsInTypesForESpaceElementSelector(typeof(T));
+                }
+            }
+
+            /// <summary>
+            /// All the collections holding the children of a tutorial.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> ChildrenCollections
+            {
+                get
+                {
+                    // This list must be a superset of every collection returned by
+                    // GetChildrenCollectionsOfType, or typed lookups point at a collection that is
+                    // never enumerated here. Applies-to comes first, unlike the kind's Children,
+                    // which omits it.
+                    yield return AppliesToCollectionMetadata;
+                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+                    yield return AbstractFlow.MetadataCollectionMetadata;
+                }
+            }
+            #endregion
+
+            #region ITrackableObject Implementation
+            /// <summary>
+            /// Includes the model folder so that change tracking treats a move between folders as a
+            /// change of this tutorial.
+            /// </summary>
+            public override IEnumerable<AbstractObject> ImplementationObjects
+            {
+                get
+                {
+                    // Base objects are yielded before the folder, keeping the folder as the last
+                    // implementation object.
+                    foreach (AbstractObject element in base.ImplementationObjects)
+                    {
+                        yield return element;
+                    }
+
+                    // The folder is optional; a tutorial outside any folder contributes only the
+                    // base implementation objects, so no null is ever yielded.
+                    if (_folder != null)
+                    {
+                        yield return _folder;
+                    }
+                }
+            }
+            #endregion
+
+            #endregion
+        }
+        #endregion
+
+        #region TutorialBlock
+
+        /// <summary>
+        /// Represents the data model of a Tutorial Block.
+        /// </summary>
+        public sealed class TutorialBlock : AbstractTaskFlow, IReferedByName, IObjectWithWritableName, IObjectWithModelFolder
+        {
+            #region Nested Types
+
+            #region TutorialBlockScopeCache
+
+            /// <summary>
+            /// The cache of all scopes of a tutorial block.
+            /// </summary>
+            private class TutorialBlockScopeCache : AbstractTaskFlowScopeCache
+            {
+                #region Properties
+
+                /// <summary>The tutorial block.</summary>
+                private TutorialBlock Owner
+                {
+                    get
+                    {
+                        // The cast holds because the only constructor takes a TutorialBlock as
+                        // owner.
+                        return (TutorialBlock)owner;
+                    }
+                }
+                #endregion
+
+                #region Constructor
+
+                /// <summary>
+                /// Creates a scope cache for a tutorial block.
+                /// </summary>
+                /// <param name="owner">The tutorial block owning this cache.</param>
+                public TutorialBlockScopeCache(TutorialBlock owner)
+                    : base(owner)
+                {
+                }
+                #endregion
+
+                #region Virtual Methods
+
+                /// <summary>
+                /// Adds the flows of a tutorial block to the cache. Also adds all the scope entries for the flow variables.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    // Adds nothing beyond the base task flow entries; tutorial block variables are
+                    // added by the base.
+                    base.AddEntries();
+                }
+                #endregion
+            }
+            #endregion
+
+            #region TutorialBlockScopeEntry
+
+            /// <summary>
+            /// The flow scope entries for a tutorial block.
+            /// Holds references to the owner tutorial block and its variables.
+            /// </summary>
+            private class TutorialBlockScopeEntry : AbstractTaskFlowScopeEntry
+            {
+                #region Properties
+
+                /// <summary>The owner tutorial block.</summary>
+                private TutorialBlock Owner
+                {
+                    get
+                    {
+                        // Valid as long as the entry is constructed with a TutorialBlock owner,
+                        // which the constructor enforces by its parameter type.
+                        return (TutorialBlock)OwnerObject;
+                    }
+                }
+                #endregion
+
+                #region Constructor
+
+                /// <summary>
+                /// Scope entry for a tutorial block.
+                /// </summary>
+                /// <param name="parent">The parent of the scope entry</param>
+                /// <param name="context">The context of the scope entry</param>
+                /// <param name="owner">The tutorial block owner of this entry</param>
+                public TutorialBlockScopeEntry(ScopeEntry parent, AbstractObject context, TutorialBlock owner)
+                    : base(parent, context, owner)
+                {
+                }
+                #endregion
+            }
+            #endregion
+
+            #region Kind
+            /// <summary>
+            /// Scripting TutorialBlock data model object kind.
+            /// </summary>
+            public sealed class Kind : AbstractTaskFlowKind<Kind>
+            {
+                #region Constructors
+
+                /// <summary>
+                /// Class constructor.
+                /// </summary>
+                public Kind()
+                {
+                }
+
+                /// <summary>
+                /// Static constructor, loads the kind icon.
+                /// </summary>
+                static Kind()
+                {
+                    // Loaded once per process when the kind type is first used; the instance Icon
+                    // property returns this shared value.
+                    _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/TutorialBlock.ico");
+                }
+                #endregion
+
+                #region Public Properties
+
+                /// <summary>
+                /// Element description, useful to identify the element.
+                /// </summary>
+                public override String TagName { get { return "ScriptFlows.TutorialBlock"; } }
+
+                /// <summary>
+                /// The data model object kind display name.
+                /// </summary>
+                public override String DisplayName { get { return "Tutorial Block"; } }
+
+                /// <summary>
+                /// The icon associated with the data model object kind
+                /// </summary>
+                public override Icon Icon { get { return _icon; } }
+
+                /// <summary>
+                /// States if the Kind should not be part of the AutoDoc for the Kind of Model being documented
+                /// </summary>
+                public override Boolean ExcludeFromAutoDoc
+                {
+                    // Tutorial blocks are always left out of generated documentation.
+                    get { return true; }
+                }
+                #endregion
+
+                #region Factory methods
+
+                /// <summary>
+                /// Method invoked when the tool opens a model.
+                /// </summary>
+                /// <param name="key">The element key.</param>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    // Same as the merge path: the key is reused, never regenerated.
+                    return new TutorialBlock(key);
+                }
+
+                /// <summary>
+                /// Method invoked during a merge operation
+                /// </summary>
+                /// <param name="key">The element key</param>
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new TutorialBlock(key);
+                }
+
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // Tutorial blocks follow the same placement rule as tutorials: only directly
+                    // under an eSpace, after the base checks pass.
+                    return BaseIsAllowedInKind(parentKind) &&
+                        parentKind == AbstractObjectKind<ESpace.Kind>.Instance;
+                }
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                    // Tutorial blocks report the same software unit class as tutorials, so both
+                    // are handled as one unit class.
+                    get { return BridaNia.Model.Implementation.SoftwareUnitClass.Tutorial; }
+                }
+                #endregion
+
+                #region Public Methods
+
+                /// <summary>
+                /// The Model Tree node folder name.
+                /// </summary>
+                protected override String ESpaceTreeFolder => "Tutorial Blocks";
+
+                #endregion
+
+                #region Public Properties
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        // Unlike Tutorial, a tutorial block also exposes the read-only sessions
+                        // property, listed before name and folder.
+                        yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TutorialBlock.NamePropertyDescriptor, TutorialBlock.NamePropertyMetadata);
+                        yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(TutorialBlock.FolderPropertyDescriptor, TutorialBlock.FolderPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // Always an empty sequence, never null.
+                        return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        // Same three collections, in the same order, as the Tutorial kind.
+                        yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+
+                        yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+
+                        yield return AbstractFlow.MetadataCollectionMetadata;
+                    }
+                }
+                #endregion
+                #region Virtual Methods
+
+                /// <summary>
+                /// Create an instance of the given kind from another AbstractObject which references it
+                /// </summary>
+                /// <param name="referer">The object that is referring the kind of AbstractObject we are going to create</param>
+                /// <param name="targetPresenter">The active presenter</param>
+                /// <returns>An AbstractObject created with no parent</returns>
+                public override AbstractObject CreateInstanceFromReferer(AbstractObject referer, IPresenter targetPresenter)
+                {
+                    // The referer is cast without a check, so this only works when it is an
+                    // ExecuteScriptAction; any other referer throws InvalidCastException. The
+                    // object built is a UserScriptAction, not a TutorialBlock, and is created with
+                    // no parent, placed in the referer's own eSpace.
+                    UserScriptAction actionOfTheTutorial = new UserScriptAction(((ScriptNodes.ExecuteScriptAction)referer).OwnerESpace, null);
+                    // Standard nodes are added before returning so the new action already has a
+                    // usable flow when it is shown.
+                    actionOfTheTutorial.CreateStandardNodes();
+
+                    return actionOfTheTutorial;
+                }
+                #endregion
+            }
+            #endregion
+
+            #endregion
+        }
+        #endregion
+        #endregion
+    }
+}

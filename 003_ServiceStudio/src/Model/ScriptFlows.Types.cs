@@ -1,0 +1,162 @@
+using GoldParser.Semantic;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DataAccess;
+using ServiceStudio.DataAccess.Schemas;
+using ServiceStudio.DragDrop;
+using ServiceStudio.ErrorHandling.Contexts;
+using ServiceStudio.Expressions;
+using ServiceStudio.Expressions.Variables;
+using ServiceStudio.Grammar;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PropertiesWindow;
+using ServiceStudio.Refactoring.Engine;
+using ServiceStudio.Resolution;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Nodes;
+using ServiceStudio.UI;
+using ServiceStudio.UI.ESpace.WaterMark;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Enumerations = BridaNia.Model.Implementation.Enumerations;
+
+namespace ServiceStudio.Model
+{
+    public static partial class ScriptFlows
+	{
+		public sealed partial class Tutorial : AbstractTutorial, IObjectWithModelFolder
+		{
+			#region Schema Declarations
+			
+			/// <summary>
+			/// Schema kind for Tutorial; lists the child collections the schema exposes for this
+			/// node type.
+			/// </summary>
+			public new sealed class Kind : AbstractTutorialKind<Tutorial.Kind>
+			{
+				public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
+				{
+					get
+					{
+						// The flow node collections come first, then metadata, then the AppliesTo
+						// collection specific to tutorials.
+						yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
+						
+						yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
+						
+						yield return AbstractFlow.MetadataCollectionMetadata;
+						
+						// Without this entry the AppliesTo collection is not part of the schema
+						// children of a tutorial.
+						yield return ScriptFlows.Tutorial.AppliesToCollectionMetadata;
+					}
+				}
+			}
+
+			#endregion
+
+			#region Class Fields
+
+			/// <summary>
+			/// Field initial values match the defaults the constructor passes when an attribute is
+			/// absent, so a new and a loaded tutorial agree.
+			/// </summary>
+			private Enumerations.TutorialType _tutorialType = Enumerations.TutorialType.Generic;
+
+			private bool _openInBrowser = false;
+
+			private Enumerations.TutorialColumn _tutorialColumn = Enumerations.TutorialColumn.Column_A;
+
+			private string _category = null;
+
+			private string _keywords = null;
+
+			private bool _isReadOnlyTutorial = false;
+
+			private string _pdfResourceName = null;
+
+			private string _forumTopic = null;
+
+			/// <summary>
+			/// Null means no component id was set; the attribute is read back as null when missing.
+			/// </summary>
+			private System.Nullable<int> _componentId = null;
+
+			private System.Nullable<int> _helpTopicId = null;
+
+			private Enumerations.BaselineType _baselineType = Enumerations.BaselineType.FullTextAndVideo;
+
+			private string _baselineResourceName = null;
+
+			private string _baselineESpaceName = null;
+
+			private string _baselineESpaceInitialObject = null;
+
+			private string _baselineSolutionName = null;
+
+			private string _baselineSolutionResourceName = null;
+
+			/// <summary>
+			/// Null means the tutorial sits in no folder.
+			/// </summary>
+			private AbstractModelFolder _folder = null;
+
+			/// <summary>
+			/// Only read through the AppliesTo property; nothing shown here assigns it, so it stays
+			/// null unless set elsewhere.
+			/// </summary>
+			private AppliesTo _appliesTo = null;
+
+			#endregion
+
+			#region Private Constructors
+
+			/// <summary>
+			/// Initializes a new instance of the <see cref="Tutorial"/> class.
+			/// </summary>
+			/// <param name="application">The owner application.</param>
+			/// <param name="parent">The parent node.</param>
+			/// <param name="fileName">The file name.</param>
+			/// <param name="fileAttributes">The file attributes flags.</param>
+			/// <param name="element">The serialization node.</param>
+			private Tutorial(Application application, ConcreteNode parent, string fileName, FileNode.FileAttributes fileAttributes, XmlReadNode element)
+				: base(application, parent, fileName, fileAttributes, element)
+			{
+				// Each setting goes through its property setter, so enum values are checked by
+				// Verify.IsEnumValid and the change hooks run during load.
+				this.TutorialType = ModelUtils.GetEnumValue(element.Attributes[Serialization.FileSerializer.TutorialTypeAttribute], Enumerations.TutorialType.Generic);
+				this.OpenInBrowser = SerializationUtilities.GetXmlBooleanValue(element.Attributes[Serialization.FileSerializer.OpenInBrowserAttribute], false);
+				this.TutorialColumn = ModelUtils.GetEnumValue(element.Attributes[Serialization.FileSerializer.TutorialColumnAttribute], Enumerations.TutorialColumn.Column_A);
+				this.Category = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.CategoryAttribute], null);
+				this.Keywords = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.KeywordsAttribute], null);
+				this.IsReadOnlyTutorial = SerializationUtilities.GetXmlBooleanValue(element.Attributes[Serialization.FileSerializer.IsReadOnlyTutorialAttribute], false);
+				this.PDFResourceName = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.PDFResourceNameAttribute], null);
+				this.ForumTopic = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.ForumTopicAttribute], null);
+				// Missing or absent id attributes stay null rather than becoming zero.
+				this.ComponentId = SerializationUtilities.GetIntegerValue(element.Attributes[Serialization.FileSerializer.ComponentIdAttribute], null);
+				this.HelpTopicId = SerializationUtilities.GetIntegerValue(element.Attributes[Serialization.FileSerializer.HelpTopicIdAttribute], null);
+				this.BaselineType = ModelUtils.GetEnumValue(element.Attributes[Serialization.FileSerializer.BaselineTypeAttribute], Enumerations.BaselineType.FullTextAndVideo);
+				this.BaselineResourceName = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.BaselineResourceNameAttribute], null);
+				this.BaselineESpaceName = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.BaselineESpaceNameAttribute], null);
+				this.BaselineESpaceInitialObject = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.BaselineESpaceInitialObjectAttribute], null);
+				this.BaselineSolutionName = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.BaselineSolutionNameAttribute], null);
+				// The attribute constant spelled "Resgistry" must match the one used when saving,
+				// or this value is lost on a round trip.
+				this.BaselineSolutionResourceName = SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[Serialization.FileSerializer.BaselineSolutionResgistryAttribute], null);
+				// The folder is stored by key name and resolved against the owning application; a
+				// missing attribute passes null to the lookup.
+				this.Folder = AbstractModelFolder.GetFolderFromKeyName(this.Application, SerializationUtilities.GetStringFromXmlAttribute(element.Attributes[BridaNia.Model.Implementation.ModelSerializeHelper.Constants.XML_ATTRIBUTE_FOLDER], null), BridaNia.ObjectKeys.EspaceObjectType.ESpaceTutorial);
+			}
+
+			#endregion
+		}
+    }
+}

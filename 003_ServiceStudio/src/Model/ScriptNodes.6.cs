@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PropertyDescriptors;
+using ServiceStudio.Compilation;
+using ServiceStudio.Common;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PositionManagement;
+using ServiceStudio.Serialization;
+using ServiceStudio.Utils;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Undo;
+using ServiceStudio.ServerCommunications;
+using ServiceStudio.Properties;
+using System.Xml.Serialization;
+using ServiceStudio.Evaluator;
+using ServiceStudio.Identifiers;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.ObjectKeys;
+
+namespace ServiceStudio.Model {
+    public static partial class ScriptNodes {
+        
+        
+        // Flow Statements
+        public sealed partial class Validate : AbstractNode, IObjectWithWritableLabel {
+
+            #region PropertyDescriptors
+
+                /// <summary>
+                /// Gets the list with the Xml property descriptors.
+                /// </summary>
+                public new static IEnumerable<PropertyDescriptor> PropertyDescriptors {
+                    // Lazy iterator: the descriptor list is rebuilt on each enumeration, so every
+                    // caller sees the same two entries in this fixed order, the condition first
+                    // and the label second.
+                    get { 
+                    yield return ConditionPropertyDescriptor;
+                    yield return LabelPropertyDescriptor;
+                     }
+                }
+            #endregion
+
+            #region Collections
+
+                /// <summary>
+                /// Gets the list wich contains the metadata of all the collections.
+                /// </summary>
+                public new static IEnumerable<CollectionMetadata> CollectionMetadata {
+                    get { 
+                    // Text resources are taken from AbstractObject explicitly. Unlike the entries
+                    // that follow, they are not declared on this node type, so they come first
+                    // from the shared base.
+                    yield return AbstractObject.TextResourcesCollectionMetadata;
+                    yield return MetadataCollectionMetadata;
+                    yield return LinksCollectionMetadata;
+                    // The condition is exposed both as a property descriptor and as a collection.
+                    // Dropping either list entry hides it from whichever consumer reads only that
+                    // list.
+                    yield return ConditionCollectionMetadata;
+                     }
+                }
+            #endregion
+
+        }
+        
+        public sealed partial class ClearPointers : AbstractNode {
+
+            #region Declaration
+
+            /// <summary>
+            /// Represents the kind of a ClearPointers instance.
+            /// </summary>
+            public sealed new class Kind : AbstractNodeKind<Kind> {
+
+                /// <summary>
+                /// Gets the metadata of the properties and actions contained in this class.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        // Only position and the disabled flag are exposed. This step has no label
+                        // or other editable settings, so nothing further is shown, stored or
+                        // copied for it.
+                        yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Gets the metadata of the collections contained in this class.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Collections {
+                    get {
+                        // Links come before metadata here, while Validate lists metadata before
+                        // links. Consumers that rely on order must not assume one shared sequence
+                        // across node types.
+                        yield return LinksCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+            }
+            #endregion
+
+        }
+
+        /// <summary>
+        /// Drag &amp; Drop Pointer script flow statement.
+        /// </summary>
+        public sealed partial class DragDropPointer : AbstractPointer {
+
+            #region Declaration
+
+            /// <summary>
+            /// Represents the kind of a DragDropPointer instance.
+            /// </summary>
+            public sealed new class Kind : AbstractPointerKind<Kind> {
+
+                /// <summary>
+                /// Gets the metadata of the properties and actions contained in this class.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        // The pairs are grouped as shared node settings first (position, disabled,
+                        // label), then the drag source, then the drop target. Keep a new entry
+                        // inside its group so the editor lists related settings together.
+                        yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)LabelPropertyDescriptor, LabelPropertyMetadata);
+                        // Five entries describe the drag source. The drop target repeats target,
+                        // location, text position and folder name, and has no custom object kind
+                        // name of its own.
+                        yield return Pair.Create((PropertyDescriptor)DragSourceTargetPropertyDescriptor, DragSourceTargetPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DragSourceLocationPropertyDescriptor, DragSourceLocationPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DragSourceTextPositionPropertyDescriptor, DragSourceTextPositionPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DragSourceCustomObjectKindNamePropertyDescriptor, DragSourceCustomObjectKindNamePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DragSourceFolderNamePropertyDescriptor, DragSourceFolderNamePropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DropTargetTargetPropertyDescriptor, DropTargetTargetPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DropTargetLocationPropertyDescriptor, DropTargetLocationPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DropTargetTextPositionPropertyDescriptor, DropTargetTextPositionPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DropTargetFolderNamePropertyDescriptor, DropTargetFolderNamePropertyMetadata);
+                        // The drop target carries its own X and Y coordinates, separate from the
+                        // node's X and Y above. Moving one pair never changes the other.
+                        yield return Pair.Create((PropertyDescriptor)DropTargetXPropertyDescriptor, DropTargetXPropertyMetadata);
+                        yield return Pair.Create((PropertyDescriptor)DropTargetYPropertyDescriptor, DropTargetYPropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Gets the metadata of the collections contained in this class.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Collections {
+                    get {
+                        yield return LinksCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+            }
+            #endregion
+
+        }
+
+        /// <summary>
+        /// Represents an execute script action statement.
+        /// </summary>
+        public sealed partial class ExecuteScriptAction : AbstractNode, IReferedInScope, IObjectWithWritableName, IObjectWithCalculatedName, IObjectWithPropertiesReferedByName {
+
+            #region Declaration
+
+            /// <summary>
+            /// Represents the kind of a ExecuteScriptAction instance.
+            /// </summary>
+            public sealed new class Kind : AbstractNodeKind<Kind> {
+
+                /// <summary>
+                /// Gets the metadata of the collections contained in this class.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Collections {
+                    get {
+                        yield return LinksCollectionMetadata;
+                        // Arguments and the callback are child collections. Removing either entry
+                        // leaves the items it holds out of whatever the editor shows, stores or
+                        // copies from this list.
+                        yield return ArgumentsCollectionMetadata;
+                        yield return CallbackCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+            }
+            #endregion
+
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.Ressources;
+using ServiceStudio.PluginAPI.Api.Definition;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Import;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.Nodes;
+using BridaNia.Model.Common;
+using ServiceStudio.Model.Content;
+using ServiceStudio.Model;
+using BridaNia.Model.Concurrency;
+using BridaNia.Model.Plugins;
+using ServiceStudio.Validator;
+using BridaNia.Hub.Common;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.TutorialWidgets;
+
+namespace ServiceStudio.Model
+{
+	public static partial class ScriptNodes
+	{
+		public sealed partial class Task : AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithTaskValidations, ITaskNode, IObjectWithPreparation
+		{
+			public bool ShowInTaskList
+			{
+				get { return ShowInTaskListPropertyMetadata.Get(this); }
+				set { ShowInTaskListPropertyMetadata.Set(this, value); }
+			}
+
+			public bool ShowAsInfoTask
+			{
+				get { return ShowAsInfoTaskPropertyMetadata.Get(this); }
+				set { ShowAsInfoTaskPropertyMetadata.Set(this, value); }
+			}
+
+			/// <summary>
+			/// The title is localizable and has no default value, so an unset title reads as null.
+			/// </summary>
+			private static readonly PropertyMetadata<Task, string, string> TitlePropertyMetadata = new LocalizablePropertyMetadata<Task>(false, false, "Title", (obj) => null, o => (o)._title, (o, val) => (o)._title = val, false);
+			/// <summary>
+			/// Each flag's default comes from a per-instance default property rather than a
+			/// constant.
+			/// </summary>
+			private static readonly PropertyMetadata<Task, bool, bool> AutoAdvancePropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "AutoAdvance", obj => ((Task)obj).AutoAdvanceDefaultValue, o => (o)._autoAdvance, (o, val) => (o)._autoAdvance = val, false);
+			private static readonly PropertyMetadata<Task, bool, bool> ShowInTaskListPropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "ShowInTaskList", obj => ((Task)obj).ShowInTaskListDefaultValue, o => (o)._showInTaskList, (o, val) => (o)._showInTaskList = val, false);
+			private static readonly PropertyMetadata<Task, bool, bool> ShowAsInfoTaskPropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "ShowAsInfoTask", obj => ((Task)obj).ShowAsInfoTaskDefaultValue, o => (o)._showAsInfoTask, (o, val) => (o)._showAsInfoTask = val, false);
+
+			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters = SSSequence<Variables.ScriptTaskOutputParameter>.CreateIsSet(null, false, true);
+			internal ScriptFlows.TaskPreparation _preparation = null;
+			internal ScriptFlows.TaskValidations _taskValidations = null;
+			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets = SSSequence<TutorialWidgets.AbstractTopLevelWidget>.CreateIsSet(null, false, true);
+			internal InteractionScript _interactionScript = null;
+
+			private static readonly CollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget> WidgetsCollectionMetadata = new ObjectCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget>(WidgetsCollection,
+				false, false, "Widgets", Ressources.Model.Task.WidgetsProperty, o => (o)._widgets, (o, val) => (o)._widgets = val, null, null, null);
+			/// <summary>
+			/// Exposed read-only; changes go through the add and remove methods so they pass
+			/// through the collection metadata.
+			/// </summary>
+			public IEnumerable<TutorialWidgets.AbstractTopLevelWidget> Widgets {get {return _widgets;}}
+			internal static readonly ReadOnlyCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget> WidgetsCollection = new ReadOnlyCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget>(false, false, "Widgets", Ressources.Model.Task.WidgetsProperty, o => (o)._widgets);
+			public void AddWidgetInBatch(TutorialWidgets.AbstractTopLevelWidget child)
+			{
+				// The widget sequence is re-initialized through its collection metadata before
+				// every add, binding it to this task so the add is tracked; the bare sequence
+				// created at field initialization is not yet attached.
+				_widgets = Collections.Initialize<TutorialWidgets.AbstractTopLevelWidget>(_widgets, this, WidgetsCollectionMetadata);
+				// When the feature flag is on, adding a widget also marks the widget collection as
+				// loaded, so a later lazy load does not overwrite children added here in batch.
+				if(ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.SetModelFieldIsLoadedOnAdd)
+				{
+					_widgetsIsLoaded = true;
+				}
+				// The add result is only checked in debug builds; a duplicate widget is rejected
+				// by the set-backed sequence rather than added twice.
+				DebugExtensions.AndCheckResult(_widgets.Add(child));
+			}
+			public void RemoveWidgetAt(int indexInParent)
+			{
+				_widgets.RemoveAt(indexInParent);
+			}
+			private static readonly ChildMetadata<Task, InteractionScript, ITopLevelWidgetParent> InteractionScriptChildMetadata = new ChildMetadata<Task, InteractionScript, ITopLevelWidgetParent>(
+				false, false, "InteractionScript", Ressources.Model.Action.InteractionScriptProperty, o => (o)._interactionScript, (o, val) => (o)._interactionScript = val);
+			public InteractionScript InteractionScript
+			{
+				get { return InteractionScriptChildMetadata.Get(this); }
+				set { InteractionScriptChildMetadata.Set(this, value); }
+			}
+			private void InitializeInteractionScript(InteractionScript child)
+			{
+				// Initialization assumes no interaction script is attached yet; replacing an
+				// existing one must go through the property setter instead.
+				DebugExtensions.MustNotBeSet(this.InteractionScript);
+				this.InteractionScript = child;
+			}
+			
+			private static readonly CollectionMetadata<Task, Variables.ScriptTaskOutputParameter> OutputParametersCollectionMetadata = new ObjectCollectionMetadata<Task, Variables.ScriptTaskOutputParameter>(OutputParametersCollection,
+				false, false, "OutputParameters", Ressources.Model.Task.OutputParametersProperty, o => (o)._outputParameters, (o, val) => (o)._outputParameters = val, null, null, null);
+			public IEnumerable<Variables.ScriptTaskOutputParameter> OutputParameters {get {return _outputParameters;}}
+			internal static readonly ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter> OutputParametersCollection = new ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter>(false, false, "OutputParameters", Ressources.Model.Task.OutputParametersProperty, o => (o)._outputParameters);
+			public void AddOutputParameter(Variables.ScriptTaskOutputParameter child)
+			{
+				// The same re-initialization as for widgets, but output parameters never set a
+				// loaded flag on add.
+				_outputParameters = Collections.Initialize<Variables.ScriptTaskOutputParameter>(_outputParameters, this, OutputParametersCollectionMetadata);
+				// The sequence is created as a set, so adding a parameter already present returns
+				// false and leaves the collection unchanged.
+				DebugExtensions.AndCheckResult(_outputParameters.Add(child));
+			}
+			public void RemoveOutputParameterAt(int indexInParent)
+			{
+				// Removal goes straight to the sequence by position; the index must be valid for
+				// the current order of output parameters.
+				_outputParameters.RemoveAt(indexInParent);
+			}
+			private static readonly ChildMetadata<Task, ScriptFlows.TaskPreparation, IObjectWithPreparation> TaskPreparationChildMetadata = new ChildMetadata<Task, ScriptFlows.TaskPreparation, IObjectWithPreparation>(
+				false, false, "Preparation", Ressources.Model.Task.TaskPreparationProperty, o => (o)._preparation, (o, val) => (o)._preparation = val);
+			public ScriptFlows.TaskPreparation Preparation
+			{
+				get { return TaskPreparationChildMetadata.Get(this); }
+				set { TaskPreparationChildMetadata.Set(this, value); }
+			}
+			private void InitializeTaskPreparation(ScriptFlows.TaskPreparation child)
+			{
+				// The preparation flow may be assigned here only once, while it is still unset.
+				DebugExtensions.MustNotBeSet(this.Preparation);
+				this.Preparation = child;
+			}
+			
+			private static readonly ChildMetadata<Task, ScriptFlows.TaskValidations, IObjectWithTaskValidations> TaskValidationsChildMetadata = new ChildMetadata<Task, ScriptFlows.TaskValidations, IObjectWithTaskValidations>(
+				false, false, "TaskValidations", Ressources.Model.Task.TaskValidationsProperty, o => (o)._taskValidations, (o, val) => (o)._taskValidations = val);
+			public ScriptFlows.TaskValidations TaskValidations
+			{
+				get { return TaskValidationsChildMetadata.Get(this); }
+				set { TaskValidationsChildMetadata.Set(this, value); }
+			}
+			private void InitializeTaskValidations(ScriptFlows.TaskValidations child)
+			{
+				// The validations flow may be assigned here only once, while it is still unset.
+				DebugExtensions.MustNotBeSet(this.TaskValidations);
+				this.TaskValidations = child;
+			}
+			
+			private void InvalidateSelfVerifyCache(Pointer pointer)
+			{
+				pointer.InvalidateSelfVerifyCache();
+			}
+			/// <summary>
+			/// Renaming a button only invalidates the cached self-verification of the task's
+			/// interaction behavior, so it is re-verified against the new name; the names
+			/// themselves are not used here.
+			/// </summary>
+			public void ApplyButtonTransition(string oldName, string newName)
+			{
+				InvalidateSelfVerifyCache(HasActionBehaviorPointers.ScriptNodes_Task_Interactions_Behavior);
+			}
+		}
+	}
+}

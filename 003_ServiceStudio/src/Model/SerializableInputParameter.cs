@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Communication;
+using ServiceStudio.Dom;
+using ServiceStudio.Dom.Analysis;
+using ServiceStudio.Dom.Analysis.CSharp;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.Attributes;
+using ServiceStudio.ModelFeatures;
+using ServiceStudio.Plugin;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.References;
+using ServiceStudio.RenameElements;
+using ServiceStudio.Resources;
+using ServiceStudio.Scope;
+using ServiceStudio.Scope.Entries;
+using ServiceStudio.Tools;
+using ServiceStudio.Undo;
+using BridaNia.ObjectKeys.ParsingUtils;
+using ServiceStudio.Model.References;
+using ServiceStudio.Commands;
+using ServiceStudio.Highlight;
+using ServiceStudio.Import;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using ServiceStudio.Model.ScriptingTypeResolvers;
+using ServiceStudio.Model;
+using ServiceStudio.Preferences;
+using ServiceStudio.Tools.Wizards.Wizards2;
+using System.IO;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Variables
+    {
+        [Kind]
+        [SoftwareUnitClassSerialization(Implementation.SoftwareUnitClass.InputParameter)]
+        public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, IObjectWithChangeTracking
+        {
+            #region Scope
+
+            private class SerializableInputParameterScopeCache : AbstractSerializableInputParameterScopeCache
+            {
+                private SerializableInputParameter Owner { get { return (SerializableInputParameter)owner; } }
+
+                public SerializableInputParameterScopeCache(SerializableInputParameter owner) : base(owner) { }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// This class behaves like the base class..
+            /// </summary>
+            private class SerializableInputParameterScopeEntry : AbstractSerializableInputParameterScopeEntry
+            {
+                private SerializableInputParameter Owner { get { return (SerializableInputParameter)OwnerObject; } }
+
+                public SerializableInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, SerializableInputParameter owner) : base(parent, context, owner) { }
+            }
+
+            #endregion
+
+            #region Kind
+
+            /// <summary>
+            /// This serializes as type "InputParameter" instead of "Variables.InputParameter" (just a legacy quirk, the ASD changed and there is no perceived harm in keeping it this way)
+            /// </summary>
+            [Kind("InputParameter")]
+            [DocVisibility(DocMode.ForModelWithDoc)][DocPropertyOrder(0, DocMode.ForModelWithDoc)]
+            public new sealed class Kind : AbstractSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            {
+                public override String TagName { get { return "Variables.SerializableInputParameter"; } }
+
+                public override String DisplayName { get { return "Input Parameter"; } }
+                public AbstractObject CreateSibling(AbstractObject obj) 
+                {
+                    // Siblings can only be made from a parameter of this same kind.
+                    DebugExtensions.MustBe(obj.AbstractObjectKind, this);
+                    // The new sibling goes into the same parent as the given parameter, so that
+                    // parent must take input parameters or the cast fails.
+                    SerializableInputParameter sibling = new SerializableInputParameter((ServiceStudio.Model.Interfaces.IParent<Variables.SerializableInputParameter>)obj.GetParent(), null);
+                    // Hook for any setup on the new sibling before it is returned.
+                    OnAfterCreateSibling(sibling);
+                    return sibling;
+                }
+
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+                {
+                    return new SerializableInputParameter(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+                {
+                    return new SerializableInputParameter(key);
+                }
+
+                public override Boolean IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    // The base rules must hold, and the parent must be a web service method, a
+                    // service API method, a web or SMS content node, a message wait node, or an
+                    // email screen; any other parent kind is refused.
+                    return BaseIsAllowedInKind(parentKind) && (
+                            parentKind == Flows.WebServiceMethod.Kind.Instance ||
+                            parentKind is Flows.AbstractServiceAPIMethodKind ||
+                            parentKind is Nodes.AbstractWebInteractiveContentNodeKind ||
+                            parentKind is Nodes.AbstractSMSContentNodeKind ||
+                            parentKind == Nodes.WaitForMessage.Kind.Instance ||
+                            parentKind is NRNodes.AbstractWebInteractiveContentNodeKind ||
+                            parentKind == NRNodes.EmailScreen.Kind.Instance);
+
+                }
+
+                /// <summary>
+                /// Documentation uses the serialized name, not the tag name.
+                /// </summary>
+                public override String DocName { get { return "InputParameter"; } }
+
+                /// <summary>
+                /// Referers are counted for this kind, unlike for script task output parameters.
+                /// </summary>
+                public override Boolean CountReferers { get { return true; } }
+
+                public override Boolean HasSiblingCreationCommand { get { return true; } }
+
+                public override Implementation.SoftwareUnitClass SoftwareUnitClass { get { return Implementation.SoftwareUnitClass.InputParameter; } }
+
+                /// <summary>
+                /// Besides the common fields this kind exposes the lambda parameter type, whether
+                /// the parameter is mandatory, and who created, last changed and last merged it,
+                /// and when.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
+                        yield return Pair.Create(AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                        yield return Pair.Create(LambdaParameterTypePropertyDescriptor, LambdaParameterTypePropertyMetadata);
+                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                        yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+                        yield return Pair.Create(IsMandatoryPropertyDescriptor, IsMandatoryPropertyMetadata);
+                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Contributes no runtime properties.
+                /// </summary>
+                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties
+                {
+                    get
+                    {
+                        return Enumerable.Empty<Triplet<String, Boolean, String>>(); //No ota properties
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return MetadataCollectionMetadata;
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Turns an input parameter into a reference input parameter; both kinds are looked up
+            /// through the same generic input parameter kind.
+            /// </summary>
+            public sealed class FromSerializableInputParameterToReferenceSerializableInputParameterConversion : FromUserVisibleReferenceableElementToUserVisibleReferenceElementConversion<FromSerializableInputParameterToReferenceSerializableInputParameterConversion>
+            {
+                public override AbstractObjectKind SourceKind { get { return AbstractSerializableInputParameterKind<SerializableInputParameter.Kind>.Instance; } }
+                public override AbstractObjectKind TargetKind { get { return AbstractSerializableInputParameterKind<ReferenceSerializableInputParameter.Kind>.Instance; } }
+            }
+
+            #endregion
+
+            #region CreatedBy
+
+            /// <summary>
+            /// Each tracking descriptor overrides the shared creation-info one so it reads and
+            /// writes this type's own field; each metadata entry goes through its descriptor, so
+            /// both paths reach the same property.
+            /// </summary>
+            public static readonly PropertyDescriptors.PropertyDescriptor<String, SerializableInputParameter> CreatedByPropertyDescriptor = AbstractCreationInfoMixin.CreatedByPropertyDescriptor.Override(o => o.CreatedBy, (o, val) => o.CreatedBy = val);
+            public static readonly PropertyMetadata CreatedByPropertyMetadata = AbstractCreationInfoMixin.CreatedByPropertyMetadata.Override(o => CreatedByPropertyDescriptor.GetValue(o), (o, val) => CreatedByPropertyDescriptor.SetValue(o, val));
+
+            public static readonly PropertyDescriptors.PropertyDescriptor<String, SerializableInputParameter> LastModifiedByPropertyDescriptor = AbstractCreationInfoMixin.LastModifiedByPropertyDescriptor.Override(o => o.LastModifiedBy, (o, val) => o.LastModifiedBy = val);
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata = AbstractCreationInfoMixin.LastModifiedByPropertyMetadata.Override(o => LastModifiedByPropertyDescriptor.GetValue(o), (o, val) => LastModifiedByPropertyDescriptor.SetValue(o, val));
+
+            public static readonly PropertyDescriptors.PropertyDescriptor<DateTime, SerializableInputParameter> LastModifiedDatePropertyDescriptor = AbstractCreationInfoMixin.LastModifiedDatePropertyDescriptor.Override(o => o.LastModifiedDate, (o, val) => o.LastModifiedDate = val);
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = AbstractCreationInfoMixin.LastModifiedDatePropertyMetadata.Override(o => LastModifiedDatePropertyDescriptor.GetValue(o), (o, val) => LastModifiedDatePropertyDescriptor.SetValue(o, val));
+
+            public static readonly PropertyDescriptors.PropertyDescriptor<String, SerializableInputParameter> LastMergedByPropertyDescriptor = AbstractCreationInfoMixin.LastMergedByPropertyDescriptor.Override(o => o.LastMergedBy, (o, val) => o.LastMergedBy = val);
+            public static readonly PropertyMetadata LastMergedByPropertyMetadata = AbstractCreationInfoMixin.LastMergedByPropertyMetadata.Override(o => LastMergedByPropertyDescriptor.GetValue(o), (o, val) => LastMergedByPropertyDescriptor.SetValue(o, val));
+
+            public static readonly PropertyDescriptors.PropertyDescriptor<DateTime, SerializableInputParameter> LastMergedDatePropertyDescriptor = AbstractCreationInfoMixin.LastMergedDatePropertyDescriptor.Override(o => o.LastMergedDate, (o, val) => o.LastMergedDate = val);
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata = AbstractCreationInfoMixin.LastMergedDatePropertyMetadata.Override(o => LastMergedDatePropertyDescriptor.GetValue(o), (o, val) => LastMergedDatePropertyDescriptor.SetValue(o, val));
+
+
+            private String _createdBy;
+
+            public String CreatedBy
+            {
+                // The stored value passes through the shared mixin on read, so the value returned
+                // need not be the stored field.
+                get { return AbstractCreationInfoMixin.OnGet(this, _createdBy); }
+                set
+                {
+                    // The change is raised only when the mixin reports the value was stored, so a
+                    // set it turns down raises no event.
+                    if (AbstractCreationInfoMixin.OnSet(this, ref _createdBy, value))
+                    {
+                        OnPropertyChanged(CreatedByPropertyMetadata, value);
+                    }
+                }
+            }
+
+            private String _lastModifiedBy;
+
+            public String LastModifiedBy
+            {
+                get { return AbstractCreationInfoMixin.OnGet(this, _lastModifiedBy); }
+                set
+                {
+                    if (AbstractCreationInfoMixin.OnSet(this, ref _lastModifiedBy, value))
+                    {
+                        OnPropertyChanged(LastModifiedByPropertyMetadata, value);
+                    }
+                }
+            }
+
+            private DateTime _lastModifiedDate;
+
+            /// <summary>
+            /// Dates follow the same rule as the names: the mixin filters reads and decides whether
+            /// a write counts as a change.
+            /// </summary>
+            public DateTime LastModifiedDate
+            {
+                get { return AbstractCreationInfoMixin.OnGet(this, _lastModifiedDate); }
+                set
+                {
+                    if (AbstractCreationInfoMixin.OnSet(this, ref _lastModifiedDate, value))
+                    {
+                        OnPropertyChanged(LastModifiedDatePropertyMetadata, value);
+                    }
+                }
+            }
+
+
+            private String _lastMergedBy;
+
+            public String LastMergedBy
+            {
+                get { return AbstractCreationInfoMixin.OnGet(this, _lastMergedBy); }
+                set
+                {
+                    if (AbstractCreationInfoMixin.OnSet(this, ref _lastMergedBy, value))
+                    {
+                        OnPropertyChanged(LastMergedByPropertyMetadata, value);
+                    }
+                }
+            }
+
+            private DateTime _lastMergedDate;
+
+            public DateTime LastMergedDate
+            {
+                get { return AbstractCreationInfoMixin.OnGet(this, _lastMergedDate); }
+                set
+                {
+                    if (AbstractCreationInfoMixin.OnSet(this, ref _lastMergedDate, value))
+                    {
+                        OnPropertyChanged(LastMergedDatePropertyMetadata, value);
+                    }
+                }
+            }
+
+            #endregion
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using BridaNia.Internal.Db;
+using BridaNia.Model;
+using BridaNia.Model.Logic.Aggregates;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Configuration;
+using ServiceStudio.Serialization.Configuration.ReferenceCutPoints;
+using ServiceStudio.WeakReferences;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+#nullable disable
+namespace ServiceStudio.Model
+{
+  public static partial class Nodes
+  {
+    public sealed partial class Assign : AbstractNode, 
+    #nullable enable
+    IAssignNode, IActionNode, IBreakpointable, IObjectWithWritableLabel
+    {
+      /// <summary>
+      /// Describes the Assign node type to the editor by listing its child collections and editable
+      /// properties.
+      /// </summary>
+      public sealed class Kind : AbstractNodeKind<Assign.Kind>
+      {
+        /// <summary>
+        /// Collection metadata for an assignment step. The links collection from AbstractNode
+        /// always comes first, then the assignments, then the node's own metadata collection.
+        /// </summary>
+        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+        {
+          yield return AbstractNode.LinksCollectionMetadata;
+          yield return Assign.AssignmentsCollectionMetadata;
+          yield return Assign.MetadataCollectionMetadata;
+        }
+
+        /// <summary>
+        /// Assign contributes only its label after the shared position and disabled-state
+        /// properties.
+        /// </summary>
+        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+        {
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Assign.LabelPropertyDescriptor, Assign.LabelPropertyMetadata);
+        }
+      }
+    }
+
+    public sealed partial class AttachEmailContent : AbstractNode, 
+    #nullable enable
+    IAttachFileNode, IActionNode, IObjectWithWritableName
+    {
+      /// <summary>
+      /// Describes the step that attaches content to an e-mail; it has no child collection beyond
+      /// links and metadata.
+      /// </summary>
+      public sealed class Kind : AbstractNodeKind<AttachEmailContent.Kind>
+      {
+        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+        {
+          yield return AbstractNode.LinksCollectionMetadata;
+          yield return AttachEmailContent.MetadataCollectionMetadata;
+        }
+
+        /// <summary>
+        /// Name, file name, content and MIME type are listed in this sequence after the three
+        /// shared AbstractNode properties.
+        /// </summary>
+        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+        {
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.NamePropertyDescriptor, AttachEmailContent.NamePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.FilenamePropertyDescriptor, AttachEmailContent.FilenamePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.ContentPropertyDescriptor, AttachEmailContent.ContentPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AttachEmailContent.MimeTypePropertyDescriptor, AttachEmailContent.MimeTypePropertyMetadata);
+        }
+      }
+    }
+
+    public sealed partial class Comment : 
+    #nullable enable
+    AbstractNode, BridaNia.Model.Logic.Nodes.ICommentNode, IActionNode, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IComment, BridaNia.Model.UI.Mobile.IMobileFlowNode, BridaNia.Model.UI.Mobile.IComment, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.ICommentNode, IObjectWithChangeTracking
+    {
+      public sealed class Kind : AbstractNodeKind<Comment.Kind>
+      {
+        /// <summary>
+        /// Comment keeps only the shared links collection and its own metadata collection, the same
+        /// shape as AttachEmailContent, so it has no child steps of its own.
+        /// </summary>
+        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+        {
+          yield return AbstractNode.LinksCollectionMetadata;
+          yield return Comment.MetadataCollectionMetadata;
+        }
+
+        /// <summary>
+        /// Properties are yielded in a fixed sequence, and every kind here begins with X, Y and
+        /// IsDisabled from AbstractNode; keep that shared prefix first and append kind-specific
+        /// properties after it so the order stays consistent across kinds.
+        /// </summary>
+        protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
+        {
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.TextPropertyDescriptor, Comment.TextPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.IsReminderPropertyDescriptor, Comment.IsReminderPropertyMetadata);
+          // The authorship and merge properties follow Text and IsReminder; the pairs alternate
+          // between who made a change and when, first for the last modification and then for the
+          // last merge.
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.CreatedByPropertyDescriptor, Comment.CreatedByPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastModifiedByPropertyDescriptor, Comment.LastModifiedByPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastModifiedDatePropertyDescriptor, Comment.LastModifiedDatePropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastMergedByPropertyDescriptor, Comment.LastMergedByPropertyMetadata);
+          yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(Comment.LastMergedDatePropertyDescriptor, Comment.LastMergedDatePropertyMetadata);
+        }
+      }
+    }
+
+    public sealed partial class DataSet : 
+    #nullable enable
+    AbstractDataSet, IAggregateNode, IActionNode, IFlowNode, IFlowNodeSignature, IObjectSignature, IAggregate, IBreakpointable
+    {
+      /// <summary>
+      /// Unlike the other kinds this one derives from AbstractDataSetKind instead of
+      /// AbstractNodeKind.
+      /// </summary>
+      public sealed class Kind : AbstractDataSetKind<DataSet.Kind>
+      {
+        protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+        {
+          // Only the collections are overridden here, so the properties come from
+          // AbstractDataSetKind; the three collections after links are inherited from
+          // AbstractQuery and AbstractDataSet rather than declared on DataSet.
+          yield return AbstractNode.LinksCollectionMetadata;
+          yield return AbstractQuery.MetadataCollectionMetadata;
+          yield return AbstractDataSet.TableCollectionMetadata;
+          yield return AbstractDataSet.ImplicitParametersCollectionMetadata;
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,215 @@
+using ServiceStudio.Commands.LegacyIntelliWarp;
+using ServiceStudio.Expressions.ExpressionElements;
+using System;
+using System.Linq;
+using ServiceStudio.Data;
+using System.Collections.Generic;
+using ServiceStudio.Modules;
+using BridaNia.Symbols;
+using BridaNia.Model.Native;
+using ServiceStudio.Model.Native;
+using ServiceStudio.Model.Expressions.Statements;
+using ServiceStudio.ServiceStudioIcons;
+using ServiceStudio.Processes.Compare.ProcessLogic;
+using ServiceStudio.Processes.Compare;
+using ServiceStudio.Generators.Common;
+using ServiceStudio.Generators;
+using ServiceStudio.Generators.Traits;
+using DataTypeElement= ServiceStudio.Model.Structures.DataTypeElement;
+using System.Security.Policy;
+using ServiceStudio.Model.Entities.States.StatesManager;
+using System.Security.Principal;
+using BridaNia.Internal.Db;
+using ServiceStudio.Model.Entities;
+using ServiceStudio.Model.Entities.Dependency.EntityDependencies;
+using System.Xml.XPath;
+using System.Security.Cryptography;
+using ServiceStudio.Model.Queries.Search;
+using BridaNia.Model.Forms.Internal;
+using ServiceStudio.Model.Entities.Relationships;
+using ServiceStudio.Model.Entities.Traits;
+using ServiceStudio.Widgets.Common;
+
+using BridaNia.Symbols;
+using ServiceStudio.Model.Provider;
+using ServiceStudio.Settings;
+
+using Ste=BridaNia.MetaModel.Enumerations.SqlTypeEnum;
+using Cp = BridaNia.Model.Implementation.CoreProperty;
+using BridaNia.Symbols;
+using ServiceStudio.Modules;
+using ServiceStudio.Modules.Cli;
+using ServiceStudio.Expressions.ExpressionElements;
+using NumericExpression = ServiceStudio.Expressions.ExpressionElements.NumericLiteral;
+using StringExpression = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
+using SymbolArgList = System.Collections.Generic.List<BridaNia.Symbols.Symbol>;
+using VariableType = ServiceStudio.Model.Signatures.RuleTypeSignature;
+
+using SymbolMap = System.Collections.Generic.Dictionary<BridaNia.Symbols.Symbol, BridaNia.Symbols.Symbol>;
+using MobileChunkSet = System.Collections.Generic.HashSet<ServiceStudio.Modules.Cli.IMobileChunk>;
+using ServiceStudio.Expressions.Trees.Windows;
+using ServiceStudio.Data.Interface;
+using ServiceStudio.Expressions;
+using ServiceStudio.Expressions.ExpressionElements;
+using ServiceStudio.Generators;
+using ServiceStudio.Localization;
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.Model.Abstractions;
+using BridaNia.Model.Applications;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Expressions;
+using System.Linq;
+using ServiceStudio.Model.Entities.Traits;
+using ServiceStudio.Model.Entities.Dependency.EntityDependencies;
+using ServiceStudio.Model.Expressions.OrderElements;
+using ServiceStudio.Model.Expressions.BlockStatements;
+using ServiceStudio.Model.Expressions.Statements;
+using ServiceStudio.Model.Queries;
+using ServiceStudio.Model.Queries.Search;
+using ServiceStudio.Model.Entities;
+using ServiceStudio.Model.Entities.States.StatesManager;
+using ServiceStudio.Model.Structures;
+using StructureElement=ServiceStudio.Model.Structures.DataTypeElement;
+using ServiceStudio.Model.Native;
+using ServiceStudio.Model.AuxClasses;
+using ServiceStudio.Model.Processes;
+using ServiceStudio.Model.Signatures;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.Traits;
+using ServiceStudio.Model.Forms;
+using ServiceStudio.Model.Processes.LoopControlFlows;
+using ServiceStudio.Model.Processes.Nodes;
+using BridaNia.RuntimeCommon;
+using BridaNia.Symbols;
+using ServiceStudio.Model.Authorization;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using EntityAttribute = ServiceStudio.Model.Entities.EntityPhysicalAttribute;
+
+namespace ServiceStudio.Model
+{
+	public sealed partial class ESpace
+	{
+
+		private static partial class Upgrader
+		{
+			private static class SessionVariableExceptionMessage
+			{
+				/// <summary>
+				/// Only the old runtime has the session ExceptionMessage variable to migrate;
+				/// new-runtime modules return right away.
+				/// </summary>
+				public static void Upgrade(ESpace eSpace)
+				{
+					if (eSpace.IsNewRuntime)
+					{
+						return;
+					}
+
+					InnerUpgrade(eSpace);
+				}
+
+				/// <summary>
+				/// Points each read of Session.ExceptionMessage that sits in an action flow at the
+				/// nearest upstream error handler, referenced by that handler's name. Reads with no
+				/// reachable handler keep the session reference.
+				/// </summary>
+				private static void InnerUpgrade(ESpace eSpace)
+				{
+					bool changedStuff = false;
+					Variables.SessionVariable sessionExceptionMessage = eSpace
+						.SessionVariables
+						.FirstIfSingleOrDefault(sessionVar => sessionVar.Key == BridaNia.Model.Implementation.FixedKeys.Session_ExceptionMessage);
+
+					if (sessionExceptionMessage == null)
+						return;
+
+					var tuple =
+						from referer in sessionExceptionMessage.Referers
+							let errorHandlerCandidate = referer.FindParentOrSelf<AbstractNode>()
+							where errorHandlerCandidate != null && errorHandlerCandidate.FindParent<Flows.AbstractActionFlow>() != null
+							select new
+							{
+								Referer = referer,
+								errorHandler = GetErrorHandlerAncestor(errorHandlerCandidate, new HashSet<AbstractNode>())
+							};
+
+					// To avoid a foreach with side-effects below.
+					var pairs = tuple.Where(pair => pair.errorHandler != null).ToArray();
+
+					// Replace the write "Session.ExceptionMessage" by the new "ExceptionMessage" variable
+					foreach (var pair in pairs)
+					{
+						if (pair.Referer is ParsedExpression exp)
+						{
+							exp.ExpressionElements
+								.Where(elem => elem is CompoundIdentifier ci && 
+										ci.Reference.DisplayValue == "Session" &&
+										ci.Rest.Reference.DisplayValue == "ExceptionMessage")
+								.Cast<CompoundIdentifier>()
+								.Apply(compoundId => compoundId.Reference = new ExpressionElementReferenceByName(pair.errorHandler.Name));
+							exp.Rebind();
+							changedStuff = true;
+						}
+					}
+
+					if (changedStuff)
+					{
+						// RefreshAllOutdatedCacheProperties is required by Verify()
+						// Note: This also calculates signature for parameters inside expressions
+						//		(because RegenerateSignatureHash() recursively calls RefreshAllOutdatedCacheProperties)
+						eSpace.RefreshAllOutdatedCacheProperties();
+						eSpace.RebuildReferers();
+					}
+
+					// since the error handlers at a specific point might have changed their name,
+					// we need to invalidate the verify cache for everyone who was still referring to
+					// "Session.ExceptionMessage", so that they are revalidated in the verification procedure of the espace
+					// and receive an error
+					sessionExceptionMessage.Referers.ToArray().Apply(referer => referer.InvalidateSelfVerifyCache());
+
+					// The variable is always deleted. When referers remain, a fresh variable with
+					// the same fixed key and name is created so those referers still resolve, and
+					// Verify can flag them.
+					if (sessionExceptionMessage.Referers.IsEmpty())
+					{
+						sessionExceptionMessage.Delete();
+					}
+					else
+					{
+						sessionExceptionMessage.Delete();
+						sessionExceptionMessage = new Variables.SessionVariable(eSpace, FixedKeys.Session_ExceptionMessage, "ExceptionMessage");
+					}
+				}
+
+				/// <summary>
+				/// Breadth-first search backwards along in-links; the closest error handler by link
+				/// count wins. The visited set stops cycles in the flow from looping forever. The
+				/// start node is never tested itself, and null means no handler can reach it.
+				/// </summary>
+				private static AbstractNode GetErrorHandlerAncestor(AbstractNode startNode, ISet<AbstractNode> visited)
+				{
+					var queue = new Queue<AbstractNode>(startNode.InLinks.Select(link => link.SourceNode));
+
+					while (!queue.IsEmpty())
+					{
+						AbstractNode node = queue.Dequeue();
+						if(!visited.Contains(node))
+						{
+							if (node is Nodes.ErrorHandler)
+							{
+								return node;
+							}
+							visited.Add(node);
+							node.InLinks.Apply(n => queue.Enqueue(n.SourceNode));
+						}
+
+					}
+
+					return null;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System;
+using BridaNia.RuntimeCommon;
+using BridaNia.Serialization;
+using ServiceStudio.Dependencies;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        #region Child Class
+
+        public sealed partial class ShowRecord : global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IShowRecord
+        {
+            protected override void AddConcreteChild(AbstractObject child)
+            {
+                // Model events are suppressed so that adding a child during load or merge raises
+                // no change notifications.
+                ExecuteWithSuppressModelEvents(delegate()
+                {
+                    // This makes sure the Rows collection exists and is bound to this owner before
+                    // the add.
+                    Rows = Collections.Initialize(Rows, this, ShowRecord.RowsCollectionMetadata, null);
+                    // The cast throws if the child is not a ShowRecordRow. The result of Add is
+                    // checked in debug only.
+                    DebugExtensions.AndCheckResult(Rows.Add((ShowRecordRow)child));
+                });
+            }
+
+            #region Collection Properties
+
+            #region Row
+            /// <summary>
+            /// Created lazily on first access to Rows; it stays null until then.
+            /// </summary>
+            private ISSSequence<ShowRecordRow> _rows = null;
+            public ISSSequence<ShowRecordRow> Rows
+            {
+                get
+                {
+                    if (_rows == null)
+                    {
+                        _rows = CreateNewSsSequense<ShowRecordRow>();
+                        // The handlers are attached through AddChildCollection's callback, so they
+                        // hook up only when the collection is registered.
+                        AddChildCollection(_rows, RowsCollectionMetadata,
+                            delegate
+                            {
+                                _rows.OnInsertItem += delegate(int index, ShowRecordRow item)
+                                {
+                                    // Any insert or remove marks the owner dirty so the change is
+                                    // saved.
+                                    MakeOwnerDirty();
+                                };
+                                _rows.OnRemoveItem += delegate(int index, ShowRecordRow item)
+                                {
+                                    MakeOwnerDirty();
+                                };
+                                // Changing the rows clears the widget cache up to the minimum-cell
+                                // level, since cached layout depends on the rows.
+                                _rows.OnInsertItem += ClearCacheUpTo(_widgetCache_MinimumCell);
+                                _rows.OnRemoveItem += ClearCacheUpTo(_widgetCache_MinimumCell);
+                            });
+                    }
+                    return _rows;
+                }
+                set
+                {
+                    // Assigns into the existing collection rather than replacing it, so the hooked
+                    // handlers survive. Each row's Index is renumbered to match its position, e.g.
+                    // rows 0, 1, 2.
+                    this.Rows.Assign(value, delegate(int index, ShowRecordRow item)
+                    {
+                        item.Index = index;
+                    });
+                }
+            }
+            #endregion
+
+            #endregion
+
+            #region Description
+            public override string Description
+            {
+                get { return "Show Record"; }
+            }
+            #endregion
+        }
+        #endregion
+    }
+
+    #region Serialization
+    public static partial class WebWidgets
+    {
+        public sealed partial class ShowRecord : global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IShowRecord
+        {
+            #region RemoveChild
+            protected override void RemoveChild(AbstractObject child, int indexInParent)
+            {
+                ExecuteWithSuppressModelEvents(delegate()
+                {
+                    // indexInParent is taken as the index within Rows; Rows is the only child
+                    // collection handled here.
+                    Rows.RemoveAt(indexInParent);
+                });
+            }
+            #endregion
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Serialization;
+using ServiceStudio.Repositories;
+using BridaNia.Model.Implementation;
+using ServiceStudio.Model.ContextActions;
+using ServiceStudio.Model.HelpContextSensitive;
+using ServiceStudio.Model.ToltipTip;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Forms;
+using ServiceStudio.DynamicsTags.Expressions;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        /// <summary>
+        /// The row that can be used to render a screen form for a single element. 
+        /// Has its own Submit button that handles Enter for the form.
+        /// Renders its children within an &lt;fieldset&gt; tag.
+        /// 
+        /// Place one or more controls in it, plus one item to show the form's validation 
+        /// output, and  another one to show the form's submit button. Then switch to 
+        /// "content" (property) mode to reference data and select actions depending 
+        /// on your form.
+        /// </summary>
+        public sealed class ShowRecordRow : AbstractSingleRecordRow, IShowRecordRow, IWebWidget
+        {
+            /// <summary>
+            /// Lists the child collections a ShowRecordRow holds, so each is metadata from the
+            /// IRowWidget set and nothing else.
+            /// </summary>
+            private static IEnumerable<CollectionMetadata> GetRowCollectionsMetadata()
+            {
+                // The yield order is the order callers enumerate the collections in; reordering
+                // these lines changes that order for every consumer.
+                yield return IRowWidget.ExtendedPropertiesCollectionMetadata;
+                yield return IRowWidget.WidgetsCollectionMetadata;
+                yield return IRowWidget.MetadataCollectionMetadata;
+            }
+        }
+    }
+}

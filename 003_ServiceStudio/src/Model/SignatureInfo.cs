@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using BridaNia.MetaModel.CompoundKeys;
+using BridaNia.Model.Implementation.Oml.Signatures;
+using BridaNia.Model.Implementation.Signatures;
+using BridaNia.Model.Implementation;
+using BridaNia.RuntimeCommon;
+using BridaNia.HubEdition.RuntimeCommon;
+
+using XName = System.Xml.Linq.XName;
+using XNamespace = System.Xml.Linq.XNamespace;
+
+namespace ServiceStudio.Model
+{
+	/// <summary>
+	/// Encapsulates the signature info, plus the list of anonymous types that are referred by this type
+	/// </summary>
+	public class SignatureInfo
+	{
+		public FullElementSignature FullElementSignature;
+		public IEnumerable<Pair<CompoundTypeKind, Guid>> ReferedAnonymousTypes;
+				
+		public SignatureInfo( FullElementSignature fullElementSignature, IEnumerable<Pair<CompoundTypeKind, Guid>> anonymousTypes )
+		{
+			FullElementSignature = fullElementSignature;
+			// Copied into a list so that a deferred source sequence is evaluated once and later
+			// changes to it are not seen.
+			ReferedAnonymousTypes = anonymousTypes.ToList();
+		}
+		public SignatureInfo( XElementReader reader )
+		{
+			FullElementSignature = new FullElementSignature( reader );
+			// A signature read from XML carries no anonymous-type references.
+			ReferedAnonymousTypes = Enumerable.Empty<Pair<CompoundTypeKind, Guid>>();
+		}
+		
+		public ObjectKey OriginalKey { get { return FullElementSignature.OriginalKey; } }
+	}
+
+	/// <summary>
+	/// Groups a signature's state, its info and its compound key.
+	/// </summary>
+	public class SignatureWrapper
+	{
+		public SignatureWrapper( SignatureState state, SignatureInfo signatureInfo, CompoundKey compoundKey )
+		{
+			State = state;
+			Info = signatureInfo;
+			CompoundKey = compoundKey;
+		}
+
+		public SignatureState State { get; }
+		public SignatureInfo Info { get; }
+		public CompoundKey CompoundKey { get; }
+	}
+}

@@ -1,0 +1,17 @@
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using Variables = BridaNia.Model.Operation.Variable;
+using Exceptions = BridaNia.Model.Operation.Expression.ExceptionRef;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using ServiceStudio.Interfaces.DependencyInjection;
+
+namespace ServiceStudio.Model.Signatures
+{
+    /// <summary>
+    /// Provides objects representing the platform built-in APIs that were introduced in Platform version 12
+    /// </summary>
+    public static partial class ReferencesV12
+    {
+    }
+}

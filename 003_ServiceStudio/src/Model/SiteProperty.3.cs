@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Commands;
+using ServiceStudio.CrashAPICustomInformation;
+using ServiceStudio.Model.DataTypeParsers;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Serializable;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.References;
+using ServiceStudio.Serialization;
+using ServiceStudio.Utils;
+using ServiceStudio.WeakReferences;
+using Properties = ServiceStudio.Application.Properties;
+using ServiceStudio.FolderDependencyChecker;
+using ServiceStudio.Model.SearchStrategies;
+using ServiceStudio.Model.CrashAPICustomInformation;
+using BridaNia.RuntimeCommon;
+using BridaNia.Internal.Db;
+using ServiceStudio.Scope;
+using ServiceStudio.Tooltip;
+using ServiceStudio.Application;
+using ServiceStudio.Build;
+using ServiceStudio.Exceptions;
+using BridaNia.ExternalLibraries.SDK;
+using ServiceStudio.Project;
+using ServiceStudio.Services;
+using ServiceStudio.Services.EnvironmentDependency;
+using ServiceStudio.Services.Strategies;
+using ServiceStudio.Services.Strategies.Naming;
+using ServiceStudio.Services.Strategies.References;
+using System.Windows;
+using NRFlows;
+
+namespace ServiceStudio.Model
+{
+  public static partial class Variables
+  {
+    /// <summary>
+    /// Represents a Site Property variable.
+    /// </summary>
+    public sealed partial class SiteProperty
+    : AbstractGlobalVariable
+    , ISiteProperty
+    {
+      public sealed class Kind : AbstractGlobalVariableKind<Kind>
+        {
+          /// <summary>
+          /// The icon is loaded once, when the Kind type is first initialized, and shared by all
+          /// site properties.
+          /// </summary>
+          static Kind()
+          {
+            _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/SiteProperty.ico");
+          }
+
+          /// <summary>
+          /// Yield order fixes the order properties are listed: identity and audit fields first,
+          /// then type, secret flag, default value, multitenant flag and folder.
+          /// </summary>
+          public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties { get {
+            yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadataDefault);
+            yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+            yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
+            yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
+            yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
+            yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
+            yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
+            yield return Pair.Create(IsReadOnlySitePropertyPropertyDescriptor, IsReadOnlySitePropertyPropertyMetadata);
+            yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+            yield return Pair.Create(IsSecretPropertyDescriptor, IsSecretPropertyMetadata);
+            yield return Pair.Create(DefaultValuePropertyDescriptor, DefaultValuePropertyMetadata);
+            yield return Pair.Create(IsMultitenantPropertyDescriptor, IsMultitenantPropertyMetadata);
+            yield return Pair.Create(FolderPropertyDescriptor, FolderPropertyMetadata);
+          } }
+
+          /// <summary>
+          /// Always empty: no runtime properties are declared for this kind.
+          /// </summary>
+          public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties { get { return Enumerable.Empty<Triplet<string, bool, string>>(); } }
+
+          public override IEnumerable<CollectionMetadata> Children { get {
+            yield return MetadataCollectionMetadata;
+          } }
+        }
+
+        /// <summary>
+        /// Scope cache adds only the entries of the base global variable cache.
+        /// </summary>
+        private class SitePropertyScopeCache : AbstractGlobalVariableScopeCache
+        {
+          private SiteProperty Owner { get { return (SiteProperty)owner; } }
+
+          public SitePropertyScopeCache(SiteProperty owner) : base(owner) { }
+
+          protected override void AddEntries()
+          {
+            base.AddEntries();
+          }
+        }
+
+        /// <summary>
+        /// Scope entry through which a site property is seen from a given context; it narrows write
+        /// access depending on where the reference occurs.
+        /// </summary>
+        private class SitePropertyScopeEntry : AbstractGlobalVariableScopeEntry
+        {
+          private SiteProperty Owner { get { return (SiteProperty)OwnerObject; } }
+          public SitePropertyScopeEntry(ScopeEntry parent, AbstractObject context, SiteProperty owner):base(parent, context, owner) {}
+
+          /// <summary>
+          /// Read-only if any one holds: the property itself is marked read-only, the referencing
+          /// context lies inside a DataScreenActionFlow, or the owning eSpace is a library.
+          /// Removing a clause would allow assignments from that place; for example the same
+          /// property is writable from an ordinary action but not from a data action of that
+          /// module.
+          /// </summary>
+          public override bool IsReadOnly { get {
+            return Owner.IsReadOnly // Read-only property
+              || Context.IsInside<DataScreenActionFlow>() // Cannot edit from data actions
+              || Owner.OwnerESpace.IsLibraryEspace; // Cannot edit from library espace
+          } }
+        }
+    }
+  }
+}

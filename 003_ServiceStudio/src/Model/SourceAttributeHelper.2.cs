@@ -1,0 +1,19 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Tracker;
+using ServiceStudio.Model.Range;
+using BridaNia.Internal.Db;
+using ServiceStudio.Common;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// This class handles all the logic related with Source Atts.
+    /// Mainly:
+    /// - Creating source att
+    /// - Getting information about source atts
+    /// </summary>
+    internal static class SourceAttributeHelper
+    {
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+
+using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
+using BridaNia.ObjectKeys;
+
+using BridaNia.Model.Implementation;
+using ServiceStudio.Serialization;
+using ServiceStudio.Properties;
+using ServiceStudio.Expressions;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Undo.Impl;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Hashes;
+
+namespace ServiceStudio.Model {
+    public static partial class Variables {
+
+        /// <summary>
+        /// Stands in for a concrete input parameter, which it exposes as a root node, and owns its
+        /// own metadata children.
+        /// </summary>
+        public sealed class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject {
+
+            private class SyntheticInputParameterScopeEntry : AbstractInputParameterScopeEntry {
+                private SyntheticInputParameter Owner {
+                    get { return (SyntheticInputParameter)OwnerObject; }
+                }
+
+                public SyntheticInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, SyntheticInputParameter owner) :
+                    base(parent, context, owner) {
+                }
+            }
+
+            // Concrete Input Parameter to which this object delegates (most) things to.
+            public readonly static PropertyMetadata ConcreteInputParameterPropertyMetadata = PropertyMetadata.CreateGetMember<SyntheticInputParameter, IInputParameter>(obj => obj.ConcreteInputParameter, (obj, val) => obj.ConcreteInputParameter = val, obj => null, o => ConcreteInputParameterPropertyMetadata, obj => obj._concreteInputParameter, (obj, val) => obj._concreteInputParameter = val, w => { w.InvalidateHashes(HashType.CompilationInterface); });
+            private IInputParameter _concreteInputParameter;
+
+            public IInputParameter ConcreteInputParameter
+            {
+                get { return _concreteInputParameter; }
+                set { _concreteInputParameter = value; }
+            }
+            
+            /// <summary>
+            /// Returns this same object typed as ISyntheticObject, so callers can reach the
+            /// explicit interface members.
+            /// </summary>
+            public ISyntheticObject AsSyntheticInputParameter
+            {
+                get { return this; }
+            }
+
+            IInputParameter ISyntheticObject.ConcreteInputParameter
+            {
+                get { return ConcreteInputParameter; }
+                set { ConcreteInputParameter = value; }
+            }
+
+            /// <summary>
+            /// Starts as a shared empty sequence and is only replaced by a real collection on the
+            /// first add in InitializeMetadataWithElement.
+            /// </summary>
+            private ISSSequence<AbstractMetadata> _metadata = Collections.Empty<AbstractMetadata>();
+
+            public static readonly CollectionMetadata MetadataCollectionMetadata =
+                new ModelMetadata((SyntheticInputParameter obj) => obj._metadata,
+                                  (SyntheticInputParameter obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val);
+            
+            public ISSSequence<AbstractMetadata> Metadata
+            {
+                get { return _metadata; }
+                set { _metadata = value; }
+            }
+
+            public void InitializeMetadataWithElement(AbstractMetadata child) {
+                // Must run before Add, because the empty sequence is not an owned, tracked
+                // collection of this object.
+                Metadata = Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
+                Metadata.Add(child).AndCheckResult();
+            }
+
+            /// <summary>
+            /// Only the index is used to undo an initialization, so it must still point at the
+            /// child that was added.
+            /// </summary>
+            public void AbortMetadataInitialization(AbstractMetadata child, int indexInParent) {
+                Metadata.RemoveAt(indexInParent);
+            }
+
+            /// <summary>
+            /// Only IIntermediateObject requests yield the metadata collection. Any other type is
+            /// passed to the element selector check and nothing is yielded.
+            /// </summary>
+            public IEnumerable<CollectionMetadata> EnumerateChildCollectionMetadata<Type>() {
+                if (typeof(Type) == typeof(IIntermediateObject)) {
+                    yield return MetadataCollectionMetadata;
+                    yield break;
+                }
+                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            protected override IEnumerable<AbstractObject> GetRootNodes() {
+                foreach (var child in base.GetRootNodes())
+                    yield return child;
+                // The concrete parameter is optional. When it is set, it is walked as an extra
+                // root after the base roots.
+                if (_concreteInputParameter != null)
+                    yield return _concreteInputParameter.AsAbstractObject;
+            }
+        }       
+    }
+}

@@ -1,0 +1,55 @@
+namespace ServiceStudio.Model
+{
+    using BridaNia.Model.UI.Web.Widgets;
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using System.Collections.Generic;
+    using ServiceStudio.Model.Interfaces;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Modeling.Expressions;
+    using ServiceStudio.Model.Modeling.Expressions;
+    using ServiceStudio.Metadata;
+    using ServiceStudio.Undo;
+    using ServiceStudio.Modeling;
+    using ServiceStudio.Model.Interfaces.Complex;
+    using ServiceStudio.PluginAPI.Descriptors.Builtin;
+    using ServiceStudio.PluginAPI.Model;
+
+    public static partial class WebWidgets
+    {
+        /// <summary>
+        /// Data cell of a records table; unlike the table, it exposes child collections and
+        /// declares no properties of its own.
+        /// </summary>
+        public sealed class TableRecordsDataCell : AbstractTableRecordsCell, ITableRecordsDataCell {
+
+            #region Kind
+
+            public sealed new class Kind : AbstractTableRecordsCellKind<Kind>
+            {
+                /// <summary>
+                /// Order of collections yielded here: metadata, child widgets, then extended
+                /// properties; the metadata collection is taken from AbstractNonReferenceWidget.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetCollectionMetadata()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                }
+
+                /// <summary>
+                /// No properties are declared by this kind; it yields an empty sequence.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyMetadata()
+                {
+                    yield break;
+                }
+            }
+
+            #endregion
+
+        }
+
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Undo;
+using ServiceStudio.Common;
+using ServiceStudio.Serialization;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.Undo;
+using ServiceStudio.Compiler;
+using ServiceStudio.Resources;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Flows;
+using ServiceStudio.OptionalReferences;
+using ServiceStudio.Models;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.Model.Implementation;
+using NotNull = BridaNia.RuntimeCommon.NotNullParameterAttribute;
+using ObjectKeys = BridaNia.ObjectKeys;
+using BridaNia.Abstractions;
+
+namespace ServiceStudio.Model
+{
+    public static partial class TestFlows
+    {
+        /// <summary>
+        /// Standalone test case; unlike the folder variant it also owns a screen template, which
+        /// must be reachable through the subtree.
+        /// </summary>
+        public sealed class TestCase : AbstractTestCase, IObjectWithModelFolder
+        {
+            #region Children
+            public override IEnumerable<AbstractObject> Subtree
+            {
+                get
+                {
+                    foreach (AbstractObject child in base.Subtree)
+                    {
+                        yield return child;
+                    }
+                    // Appended after the inherited children, so code walking the subtree sees the
+                    // screen template last.
+                    yield return ScreenTemplate;
+                }
+            }
+            #endregion
+        }
+    }
+}

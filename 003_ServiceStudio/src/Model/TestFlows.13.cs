@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model{
+    public static partial class TestFlows {
+
+        #region TestStub
+
+        public sealed partial class TestStub : AbstractTestFlow, ITestableAction, IObjectWithModelFolder, IReferer
+        {
+            /// <summary>
+            /// Iterator that yields nothing, so a test stub adds no test-specific property names of
+            /// its own; callers get an empty sequence, never null.
+            /// </summary>
+            IEnumerable<string> GetTestSpecificPropertyNames()
+            {
+                yield break;
+            }
+
+            /// <summary>
+            /// Collections stored on a test stub. Besides the node and metadata collections that
+            /// Setup and TearDown also list, it carries text resources and input and output
+            /// parameters.
+            /// </summary>
+            private static IEnumerable<CollectionMetadata> GetCollectionMetadataEnumerable()
+            {
+                yield return TextResourcesCollectionMetadata;
+                yield return InputParametersCollectionMetadata;
+                yield return OutputParametersCollectionMetadata;
+                // Local variables reuse the metadata defined on the standalone action flow, so a
+                // stub's locals are described exactly as an action's locals are.
+                yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
+                yield return NodesShownInESpaceTreeCollectionMetadata;
+                yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                yield return MetadataCollectionMetadata;
+            }
+
+            /// <summary>
+            /// The stub exposes one extra descriptor, the action it stands in for.
+            /// </summary>
+            private static IEnumerable<PropertyDescriptor> GetActionPropertyDescriptors()
+            {
+                yield return ActionPropertyDescriptor;
+            }
+
+            /// <summary>
+            /// Lists what a stub refers to, so references can be tracked. Inherited references come
+            /// first; the stubbed action and the model folder are appended only when set, so a stub
+            /// with neither yields just the base set.
+            /// </summary>
+            protected override IEnumerable<AbstractObject> GetReferencedObjects()
+            {
+                foreach (AbstractObject referencedObject in base.GetReferencedObjects())
+                {
+                    yield return referencedObject;
+                }
+                if (_action != null)
+                {
+                    // The action field is reached through IObject and converted with
+                    // AsAbstractObject before it is yielded.
+                    yield return ((IObject)_action).AsAbstractObject;
+                }
+                if (_folder != null)
+                {
+                    yield return _folder;
+                }
+            }
+        }
+        #endregion TestStub
+
+        #region Setup
+        public sealed partial class Setup : AbstractTestFlow
+        {
+            #region Setup.Kind
+            /// <summary>
+            /// Descriptor for Setup flows. It lists the same collections and properties as
+            /// TearDown.Kind, so a change meant for both must be made in both.
+            /// </summary>
+            public sealed class Kind : AbstractTestFlowKind<Kind>
+            {
+                /// <summary>
+                /// Setup stores only nodes, metadata and local variables; unlike a stub it has no
+                /// parameters or text resources.
+                /// </summary>
+                protected override IEnumerable<CollectionMetadata> CollectionMetadataEnumerable
+                {
+                    get
+                    {
+                        yield return NodesShownInESpaceTreeCollectionMetadata;
+                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Each pair binds a descriptor to its metadata. Apart from the sessions flag and
+                /// the description, they come from the action flow, so the audit fields read like
+                /// those of an action.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> TestSpecificProperties
+                {
+                    get
+                    {
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    }
+                }
+            }
+            #endregion Setup.Kind
+        #endregion Setup
+        }
+
+        #region TearDown
+        public sealed partial class TearDown : AbstractTestFlow
+        {
+            #region TearDown.Kind
+            /// <summary>
+            /// Descriptor for TearDown flows; its lists match Setup.Kind one for one.
+            /// </summary>
+            public sealed class Kind : AbstractTestFlowKind<Kind>
+            {
+                protected override IEnumerable<CollectionMetadata> CollectionMetadataEnumerable
+                {
+                    get
+                    {
+                        yield return NodesShownInESpaceTreeCollectionMetadata;
+                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
+                        yield return MetadataCollectionMetadata;
+                        yield return Flows.AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Same pairs, in the same order, as Setup.Kind.
+                /// </summary>
+                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> TestSpecificProperties
+                {
+                    get
+                    {
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(UserReadOnlySessionsInScreensPropertyDescriptor, UserReadOnlySessionsInScreensPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedByPropertyDescriptor, Flows.AbstractActionFlow.LastModifiedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
+                        yield return new Pair<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
+                    }
+                }
+            }
+            #endregion TearDown.Kind
+        #endregion TearDown
+        }
+
+        #region TestCase
+        public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder, IReferer
+        {
+            #region TestCase.Kind
+            /// <summary>
+            /// Adds nothing to its base kind, so test cases take all their collection and property
+            /// metadata from AbstractTestCaseKind.
+            /// </summary>
+            public sealed class Kind : AbstractTestCaseKind<Kind>
+            {
+            }
+            #endregion Kind
+        }
+        #endregion TestCase
+    }
+}

@@ -1,0 +1,69 @@
+#pragma warning disable 612,618
+#pragma warning disable 109
+
+using ServiceStudio.Diagnostics;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.DependencyAnalysis;
+using ServiceStudio.Serialization;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Localization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Import;
+using ServiceStudio.Commands;
+using ServiceStudio.MetaModel;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Icons;
+using ServiceStudio.PluginAPI.SearchInUsages;
+using ServiceStudio.PluginAPI.Versioning;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using OSDataStruct = BridaNia.Internal.Db.BridaNia_Internal_Db_ODataList;
+using OSDataRecord = BridaNia.Internal.Db.BridaNia_Internal_Db_ODataListRecord;
+using ExtensionsMethods = ServiceStudio.Model.TestFlows.TestFlowsExtensionMethods;
+using BridaNia.Model;
+
+namespace ServiceStudio.Model {
+	/// <summary>
+	/// Static container whose nested classes are the model element types of this module; it holds
+	/// no state of its own, so members are reached through the nested types.
+	/// </summary>
+	public static class TestFlows {
+		/// <summary>
+		/// The number passed to ModelObject identifies this element type to the metamodel, so
+		/// changing it would stop existing models from resolving to this class. Being sealed,
+		/// TestCase cannot be extended, and it implements IObjectWithModelFolder so instances can
+		/// be placed in model folders.
+		/// </summary>
+		[ModelObject(
+			15798,
+			typeof(IObjectWithModelFolder))]
+		public sealed class TestCase : AbstractTestCase, IObjectWithModelFolder {
+			#region Model Properties
+			#endregion
+
+			#region Model Relations
+			#endregion
+
+			#region Model Functionalities
+			#endregion
+
+			#region Model Translations
+			#endregion
+
+			#region Model Extensions
+			#endregion
+
+			#region Model Defaults
+			#endregion
+
+			#region Model Fields
+			#endregion
+		}
+
+		#region Intrinsic Functions
+		#endregion
+	}
+}

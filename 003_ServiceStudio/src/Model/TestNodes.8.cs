@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using ServiceStudio.PluginAPI.Impl.Undo;
+using ServiceStudio.Serialization;
+using ServiceStudio.Validation;
+using ServiceStudio.Utils;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Scope;
+using ServiceStudio.Utils.ActionParsing;
+using RuntimeTypeKind = BridaNia.RuntimeCommon.TypeKind;
+using PropertyMetadata = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.PropertyMetadata;
+using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using PropertyValue = ServiceStudio.Model.PropertyDescriptors.PropertyValue;
+using BridaNia.Internal.Db;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Utils.ContextualSearch;
+using ServiceStudio.Wizards;
+using ServiceStudio.Utils.ServiceStudio;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Commands;
+using ServiceStudio.ApplicationModel;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Import;
+using ISymbol=ServiceStudio.Validation.ISymbol;
+using BridaNia.Internal.Common;
+using ServiceStudio.ExpressionParser;
+using ServiceStudio.ExpressionParser.Ast;
+using ServiceStudio.Common.Configuration;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Utils.ActionParsingFilters;
+using BridaNia.ExternalLibraries.SDK;
+using ServiceStudio.Model.Db;
+
+namespace ServiceStudio.Model {
+	public static partial class TestNodes {
+
+		public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope, IReferedByName {
+
+			#region Kind
+			public sealed class Kind : AbstractNodeKind<Kind> {
+				/// <summary>
+				/// Yields each editable property descriptor with its metadata; the position and
+				/// disabled flag come first, then the query-specific ones.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
+					yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+					yield return Pair.Create(QueryPropertyDescriptor, QueryPropertyMetadata);
+					yield return Pair.Create(MaxRecordsPropertyDescriptor, MaxRecordsPropertyMetadata);
+					yield return Pair.Create(TypePropertyDescriptor, TypePropertyMetadata);
+					yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+					yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+				}
+				
+				/// <summary>
+				/// Declares the outputs shown to later steps as name, flag and type name; these
+				/// names must stay in step with the runtime properties yielded by the scope entry.
+				/// </summary>
+				public override IEnumerable<Triplet<string, bool,string>> GetEnumerableList() 
+				{
+					yield return Triplet.Create("List", false, "RecordList");
+					yield return Triplet.Create("Count", false, "LongInteger");
+				}
+			}
+			#endregion
+			
+			
+		  private class ExecuteQueryScopeEntry : AbstractNodeScopeEntry {
+
+			#region Public Methods
+
+			public override IEnumerable<ScopeEntry> GetEnumerator() 
+			{
+				// The list type is computed each time it is read, so a change to Type shows up
+				// without rebuilding the scope.
+				yield return new RuntimeProperty(this, this.context, "List", false, delegate() {
+					// With no Type set, this falls back to the unknown record list type of the
+					// owner's eSpace, so the List output still has a type.
+					return this.Owner.Type ?? BasicTypes.GetUnknownRecordListType(this.OwnerESpace);
+				});
+				// Count is declared here as Integer, while the kind lists it as LongInteger.
+				yield return new RuntimeProperty(this, this.context, "Count", false, RuntimeTypeKind.Integer);
+			}
+			#endregion
+		  }
+	      }
+          }
+}

@@ -1,0 +1,16 @@
+using BridaNia.ObjectKeys;
+using ObjectKeys = BridaNia.ObjectKeys;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.MainFlow;
+using ServiceStudio.Model.Tutorial;
+
+namespace ServiceStudio.Model
+{
+    public static partial class TutorialWidgets { }
+}

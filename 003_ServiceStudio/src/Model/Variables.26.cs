@@ -1,0 +1,425 @@
+using System;
+using System.CodeDom;
+using System.Collections.Generic;
+using System.ComponentModel;
+using ExpressionParser.Model;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Hashes;
+using ServiceStudio.Commands;
+using ServiceStudio.DataAccess;
+using ServiceStudio.DependencyResolution;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Hashes;
+using ServiceStudio.Interfaces;
+using ServiceStudio.Layout;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Scope;
+using ServiceStudio.SearchAndReplace;
+using ServiceStudio.Serialization;
+using ServiceStudio.Fonts;
+using ServiceStudio.Styling;
+using ServiceStudio.Undo;
+using ServiceStudio.Utils;
+using ServiceStudio.Widgets;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ScriptNodes;
+using ServiceStudio.Compiler;
+using BridaNia.Model;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.Plugins;
+using ServiceStudio.I18n;
+
+namespace ServiceStudio.Model
+{
+    public static partial class Variables
+    {
+        #region Abstract Input Parameter
+
+        public abstract partial class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameterSignature, ServiceStudio.Model.Interfaces.IInputParameter, ServiceStudio.PluginAPI.Model.IInputParameter, IDraggableModelObject<ServiceStudio.PluginAPI.Model.IInputParameter>
+        {
+            #region ProviderEntries
+
+            /// <summary>
+            /// Scope cache for input parameters. It adds no entries beyond those of the base cache.
+            /// </summary>
+            protected class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeCache
+            {
+                private AbstractInputParameter Owner
+                {
+                    // The cast throws if the cache was built for an object of another type.
+                    get { return (AbstractInputParameter)owner; }
+                }
+
+                public AbstractInputParameterScopeCache(AbstractInputParameter owner)
+                    : base(owner)
+                { }
+
+
+                /// <summary>
+                /// Adds no entries of its own. Entries added here would appear in every derived
+                /// input parameter cache that calls base.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+
+            /// <summary>
+            /// Scope entry for input parameters. It keeps the base behaviour for type and read-only
+            /// state.
+            /// </summary>
+            protected class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeEntry
+            {
+                private AbstractInputParameter Owner
+                {
+                    get { return (AbstractInputParameter)OwnerObject; }
+                }
+                
+
+                public AbstractInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, AbstractInputParameter owner)
+                    : base(parent, context, owner)
+                { }
+            }
+
+            #endregion
+
+
+
+            /// <summary>
+            /// Yields at most one item: the previous lambda parameter type value, when one is set.
+            /// </summary>
+            public IEnumerable<AbstractObject> GetReferencedItemsInternal()
+            {
+                if (PreviousLambdaParameterTypeValue != null)
+                {
+                    yield return PreviousLambdaParameterTypeValue;
+                }
+            }
+
+            /// <summary>
+            /// Yields the previous name of the lambda parameter type value, or nothing when that
+            /// value is null.
+            /// </summary>
+            IEnumerable<string> GetEnumerableNamesFromPreviousValuesContainer()
+            {
+                if (PreviousLambdaParameterTypeValue != null)
+                {
+                    yield return PreviousLambdaParameterTypeValue.PreviousName;
+                }
+            }
+        }
+
+        #endregion
+
+        #region ScopedVariableWithDefaultValue
+        
+        public abstract partial class AbstractOutputParameter : AbstractScopedVariableWithDefaultValue, IOutputParameterSignature, IInputOrOutputParameter, IObjectWithDescription
+        {
+            #region Providers
+
+            /// <summary>
+            /// Scope cache for output parameters. It adds no entries beyond the base cache.
+            /// </summary>
+            protected class AbstractOutputParameterScopeCache : AbstractScopedVariableWithDefaultValueScopeCache
+            {
+                private AbstractOutputParameter Owner
+                {
+                    get { return (AbstractOutputParameter)owner; }
+                }
+
+
+                public AbstractOutputParameterScopeCache(AbstractOutputParameter owner)
+                    : base(owner)
+                { }
+
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// Scope entry for output parameters. It narrows generic types by call arguments and
+            /// makes script action outputs read-only.
+            /// </summary>
+            protected class AbstractOutputParameterScopeEntry : AbstractScopedVariableWithDefaultValueScopeEntry
+            {
+                private AbstractOutputParameter Owner
+                {
+                    get { return (AbstractOutputParameter)OwnerObject; }
+                }
+
+
+                public AbstractOutputParameterScopeEntry(ScopeEntry parent, AbstractObject context, AbstractOutputParameter owner)
+                    : base(parent, context, owner)
+                { }
+                
+                /// <summary>
+                /// Only a generic declared type is resolved further; a non-generic type is returned
+                /// unchanged, so the argument lookup is skipped for ordinary parameters.
+                /// </summary>
+                protected override AbstractType GetTypeForScope()
+                {
+                    AbstractType result = base.GetTypeForScope();
+
+                    AbstractGenericType gt = result as AbstractGenericType;
+                    if (gt == null)
+                    {
+                        return result;
+                    }
+
+                    // The concrete type can be derived only when the owner of the parent entry
+                    // consumes input parameters with generic types. Under any other parent the
+                    // generic type is exposed as declared.
+                    IInputParametersConsumerSupportingGenericTypes parentActionNode = parent.OwnerObject as IInputParametersConsumerSupportingGenericTypes;
+                    if (parentActionNode == null)
+                    {
+                        return result;
+                    }
+                    else
+                    {
+                        // The generic output type is resolved against the argument types the
+                        // parent node receives, so the same output can show a different concrete
+                        // type at each use.
+                        return ScopeUtils.GetOutputTypeBasedOnArgumentTypes(context, parentActionNode, gt);
+                    }
+                }
+
+                /// <summary>
+                /// Outputs of an ExecuteScriptAction are read-only in expressions. The check is on
+                /// the parent entry's owner, not on this parameter.
+                /// </summary>
+                public override bool IsReadOnly => parent.OwnerObject is ExecuteScriptAction;
+            }
+
+            #endregion
+
+            public string Description
+            {
+                get { return _description; }
+                // The field is updated on the calling thread before the change notification is
+                // queued, so readers on this thread see the new value at once.
+                set
+                {
+                    string oldDescription = _description;
+                    _description = value;
+
+                    // The notification is sent through the main-thread dispatcher with both the
+                    // new and the old description, so the tracked change carries both values.
+                    Dispatcher.MainThreadDispatcher.Write(new System.Action(
+                        delegate { OnPropertyChanged(TrackableProperty.Create(this, _description, oldDescription, AbstractOutputParameter.DescriptionPropertyMetadata)); }
+                    ));
+                }
+            }
+            
+
+            private string _description;
+        }
+        #endregion
+
+        #region Consts Actions and Event Handlers
+        /// <summary>
+        /// Process input whose scope entry is always read-only.
+        /// </summary>
+        public abstract class AbstractProcessInput : AbstractConstantDBInputParameter, IInputParameterSignature
+        {
+            #region Provides
+
+            protected class AbstractProcessInputScopeCache : AbstractConstantDBInputParameterScopeCache
+            {
+                private AbstractProcessInput Owner => (AbstractProcessInput)owner;
+
+                public AbstractProcessInputScopeCache(AbstractProcessInput owner)
+                    : base(owner)
+                { }
+
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// Entry for a process input. Read-only regardless of context.
+            /// </summary>
+            protected class AbstractProcessInputScopeEntry : AbstractConstantDBInputParameterScopeEntry
+            {
+                private AbstractProcessInput Owner => (AbstractProcessInput)OwnerObject;
+
+                /// <summary>
+                /// Process inputs can never be assigned through the scope, whatever the parent.
+                /// </summary>
+                public override bool IsReadOnly => true;
+                
+                public AbstractProcessInputScopeEntry(ScopeEntry parent, AbstractObject context, AbstractProcessInput owner)
+                    : base(parent, context, owner)
+                { }
+            }
+            #endregion
+
+            
+        }
+
+        public abstract partial class AbstractProcessOutput :
+            AbstractOutputParameter,
+            IOutputParameterSignature,
+            IObjectWithTypeProperty,
+            IObjectWithPropertiesReferedByName,
+            IReferer
+        {
+            #region Provides
+
+            /// <summary>
+            /// Cache for process outputs. It adds no entries beyond the output parameter cache.
+            /// </summary>
+            protected class AbstractProcessOutputScopeCache : AbstractOutputParameterScopeCache
+            {
+                private AbstractProcessOutput Owner => (AbstractProcessOutput)owner;
+
+                public AbstractProcessOutputScopeCache(AbstractProcessOutput owner)
+                    : base(owner)
+                { }
+
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// Inherits generic type resolution and the script action read-only rule from the
+            /// output parameter entry.
+            /// </summary>
+            protected class AbstractProcessOutputScopeEntry : AbstractOutputParameterScopeEntry
+            {
+                private AbstractProcessOutput Owner => (AbstractProcessOutput)OwnerObject;
+
+                public AbstractProcessOutputScopeEntry(ScopeEntry parent, AbstractObject context, AbstractProcessOutput owner)
+                    : base(parent, context, owner)
+                {
+                }
+            }
+
+            #endregion
+
+            
+
+
+            /// <summary>
+            /// Referenced items from the base come first, then the type. A null type is left out,
+            /// so the sequence may be empty.
+            /// </summary>
+            public IEnumerable<AbstractObject> GetReferencedItemsInternal()
+            {
+                foreach (AbstractObject item in base.GetReferencedItemsInternal())
+                {
+                    yield return item;
+                }
+
+                // Only a set type counts as a referenced item.
+                if (_type != null)
+                {
+                    yield return _type;
+                }
+            }
+
+            /// <summary>
+            /// Only the previous type name is listed here. Unlike GetReferencedItemsInternal, this
+            /// does not chain to the base.
+            /// </summary>
+            IEnumerable<string> GetEnumerableNamesFromPreviousValuesContainer()
+            {
+                if (PreviousTypeValue != null)
+                {
+                    yield return PreviousTypeValue.PreviousName;
+                }
+            }
+        }
+        #endregion
+
+        #region Serializable Types
+        public abstract partial class AbstractSerializableInputParameter : AbstractInputParameter, IInputParameterSignature, IObjectWithTypeProperty, IObjectWithDescription, IReferer
+        {
+            #region Provides
+
+            /// <summary>
+            /// Cache for serializable input parameters. It adds no entries beyond the input
+            /// parameter cache.
+            /// </summary>
+            protected class AbstractSerializableInputParameterScopeCache : AbstractInputParameterScopeCache
+            {
+                private AbstractSerializableInputParameter Owner
+                {
+                    get { return (AbstractSerializableInputParameter)owner; }
+                }
+
+                public AbstractSerializableInputParameterScopeCache(AbstractSerializableInputParameter owner)
+                    : base(owner)
+                { }
+
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// Entry for serializable input parameters. It keeps the input parameter entry
+            /// behaviour unchanged.
+            /// </summary>
+            protected class AbstractSerializableInputParameterScopeEntry : AbstractInputParameterScopeEntry
+            {
+                private AbstractSerializableInputParameter Owner
+                {
+                    get { return (AbstractSerializableInputParameter)OwnerObject; }
+                }
+
+                public AbstractSerializableInputParameterScopeEntry(ScopeEntry parent, AbstractObject context, AbstractSerializableInputParameter owner)
+                    : base(parent, context, owner)
+                { }
+            }
+            #endregion
+            
+
+
+            /// <summary>
+            /// Base items come first, then the type. A null type is skipped.
+            /// </summary>
+            public IEnumerable<AbstractObject> GetReferencedItemsInternal()
+            {
+                foreach (AbstractObject item in base.GetReferencedItemsInternal())
+                {
+                    yield return item;
+                }
+
+                if (_type != null)
+                {
+                    yield return _type;
+                }
+            }
+
+            /// <summary>
+            /// Yields nothing when there is no previous type value.
+            /// </summary>
+            IEnumerable<string> GetEnumerableNamesFromPreviousValuesContainer()
+            {
+                if (PreviousTypeValue != null)
+                {
+                    yield return PreviousTypeValue.PreviousName;
+                }
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,361 @@
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Undo;
+using BridaNia.RuntimeCommon;
+using BridaNia.ExternalLibraries.SdkBase.Communication.ODataServices;
+using BridaNia.Model.Logic;
+using BridaNia.Internal.Db;
+using static ServiceStudio.Model.CopyPaste.CopyPasteExtensions;
+using BridaNia.MetaModel.Properties;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using static BridaNia.MetaModel.Properties.MetaProperties;
+using ServiceStudio.Scope;
+using BridaNia.MetaModel;
+using ServiceStudio.Properties;
+using ExpressionParser;
+using ExpressionParser.Tokens;
+using BridaNia.Model.Exceptions;
+using BridaNia.Model.Variables;
+using ProcessCompiler.Collections;
+using ServiceStudio.Model.Extensions;
+using BridaNia.Model.Concurrency;
+using BridaNia.Model.Security;
+using ServiceStudio.Enums;
+using ServiceStudio.Graph;
+using ServiceStudio.Misc;
+using ServiceGraph;
+using ServiceStudio.Search.SearchServiceStudio;
+using ServiceStudio.Undo.UndoTransactions;
+using BridaNia.Internal;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.Search;
+using System.IO;
+using ServiceStudio.Model.ComplexOperations;
+
+
+namespace ServiceStudio.Model;
+
+public static partial class Variables
+{
+    /// <summary> 
+    /// ValidRuntimeProperty
+    /// </summary>
+    public sealed partial class ValidRuntimeProperty : AbstractValidRuntimeProperty
+    {
+
+        static ValidRuntimeProperty()
+        {
+        }
+
+        /// <summary>
+        /// Contains metadata about the abstract object kind
+        /// </summary>
+        public sealed class Kind : AbstractValidRuntimePropertyKind<Kind>
+        {
+            /// <summary>
+            /// The kind exposes a single child collection, the Metadata one. AddChild and
+            /// RemoveChild accept only AbstractMetadata as special children for the same reason.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    yield return ValidRuntimeProperty.MetadataCollectionMetadata;
+                }
+            }
+
+            public Kind()
+            {
+            }
+        }
+
+        /// <summary>
+        /// Registers the conversion of a runtime property into a reference runtime property. The
+        /// source and target kinds below must stay paired, or the conversion will target the wrong
+        /// element kind.
+        /// </summary>
+        public sealed class FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion : FromReferenceableElementToReferenceElementConversion<
+            FromValidRuntimePropertyToReferenceValidRuntimePropertyConversion>
+        {
+            public override AbstractObjectKind SourceKind =>
+                AbstractValidRuntimePropertyKind<ValidRuntimeProperty.Kind>.Instance;
+
+            public override AbstractObjectKind TargetKind =>
+                AbstractValidRuntimePropertyKind<ReferenceValidRuntimeProperty.Kind>.Instance;
+        }
+
+
+        private class ValidRuntimePropertyScopeCache : AbstractValidRuntimePropertyScopeCache
+        {
+            /// <summary>
+            /// Hides the base Owner with a typed view. The cast holds because the only constructor
+            /// takes a ValidRuntimeProperty.
+            /// </summary>
+            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.owner;
+
+            public ValidRuntimePropertyScopeCache(ValidRuntimeProperty owner) : base(owner)
+            {
+            }
+
+            protected override void AddEntries()
+            {
+                // Adds no entries of its own, so the scope contents are exactly those of the base
+                // cache.
+                base.AddEntries();
+            }
+        }
+
+        private class ValidRuntimePropertyScopeEntry : AbstractValidRuntimePropertyScopeEntry
+        {
+            private new ValidRuntimeProperty Owner => (ValidRuntimeProperty)this.OwnerObject;
+
+            public ValidRuntimePropertyScopeEntry(ScopeEntry parent, AbstractObject context, ValidRuntimeProperty owner)
+                : base(parent, context, owner)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Children AbstractObjects that have IsDetachable as false will not be copied through this method.
+        /// </summary>
+        public override void CopyPropertiesTo(ValidRuntimeProperty dest)
+        {
+            // IMPORTANT: If the method is changed, AbstractObject.Clone() needs to be changed as well
+
+            base.CopyPropertiesTo(dest);
+        }
+
+        /// <summary>
+        /// Copies the values of the AbstractObject properties to the desired AbstractObject.
+        /// Instead of copying the children of the object received, copy the references, if property is in the ShallowCopyProperties list
+        /// Returns true if any property has been changed, false if all properties are already up to date.
+        /// </summary>
+        public sealed override bool CopyPropertiesFromToReference(ValidRuntimeProperty fromObject)
+        {
+            // Kept as a separate step so the changed flag from the base copy is returned
+            // unchanged. Callers rely on it to tell whether anything was updated.
+            bool propertiesChanged = base.CopyPropertiesFromToReference(fromObject);
+
+            return propertiesChanged;
+        }
+
+        protected override void IntializeKind()
+        {
+            // Creates the Metadata collection bound to this owner and its collection metadata, so
+            // children added later have a container.
+            Metadata = Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
+        }
+
+        public override void AddChild(IObject child)
+        {
+            if (child is AbstractMetadata makeChild)
+            {
+                // Re-running the collection initializer before each add means a child can be
+                // attached even when IntializeKind has not yet created the Metadata collection.
+                // Dropping this call would make Add fail on an object whose collection is still
+                // unset.
+                Metadata = Collections.Initialize(Metadata, this, MetadataCollectionMetadata);
+                // The result of Add is passed to the debug check rather than ignored, so a
+                // rejected add is reported in debug builds instead of silently losing the child.
+                DebugExtensions.AndCheckResult(Metadata.Add(makeChild));
+                return;
+            }
+
+            base.AddChild(child);
+        }
+
+        public override bool RemoveChild(int indexInParent, IObject child)
+        {
+            if (child is AbstractMetadata)
+            {
+                // Every AbstractMetadata child lives in the Metadata collection, so indexInParent
+                // is taken as its position there. The caller must pass the index within that
+                // collection, not a position across all children.
+                Metadata.RemoveAt(indexInParent);
+                // Metadata children are handled entirely here and the base class is never
+                // consulted for them, which keeps removal in line with AddChild above.
+                return true;
+            }
+
+            return base.RemoveChild(indexInParent, child);
+        }
+
+        /// <summary>
+        /// List of children metadata that AbstractMetaData can be cloned.
+        /// </summary>
+        public override IEnumerable<AbstractMetadata> ChildrenMetadataClone
+        {
+            get
+            {
+                // Metadata whose kind belongs to the ElementsMetadata model feature is left out of
+                // cloning, while metadata with no model feature at all is still cloned. The
+                // explicit null test keeps featureless metadata in the result.
+                return base.ChildrenMetadataClone.Where(c =>
+                    c.AbstractObjectKind.ModelFeature == null ||
+                    c.AbstractObjectKind.ModelFeature !=
+                    ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata);
+            }
+        }
+
+        #region Kind Enumerations
+
+        protected override IEnumerable<CollectionMetadata> AbstractObjectChildren<Type>()
+        {
+            // Only the intermediate-object view lists the Metadata collection as a child. Every
+            // other requested type falls through to the selector check and yields nothing.
+            if (typeof(Type) == typeof(IIntermediateObject))
+            {
+                yield return ValidRuntimeProperty.MetadataCollectionMetadata;
+                yield break;
+            }
+
+            // The call runs only for types other than IIntermediateObject, and this iterator then
+            // ends without yielding, so those types see no child collections from this element.
+            AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Represents an activity output.
+    /// </summary>
+    public sealed partial class ActivityOutput : AbstractActivityOutput, BridaNia.Model.Processes.IActivityOutputParameter
+    {
+        /// <summary>
+        /// Contains metadata about the abstract object kind
+        /// </summary>
+        public sealed class Kind : AbstractActivityOutputKind<Kind>, IHasSiblingCreationCommandKind
+        {
+            #region Kind Enumerations
+
+            /// <summary>
+            /// The order of these pairs sets the order in which properties are enumerated for this
+            /// kind. Name comes first, then the inherited variable and output properties, and
+            /// finally the audit fields.
+            /// </summary>
+            protected override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>>
+                AbstractObjectProperties()
+            {
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractVariable.NamePropertyDescriptor,
+                    AbstractVariable.NamePropertyMetadataDefault);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor,
+                    Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.AbstractOutputParameter.DescriptionPropertyDescriptor,
+                    Variables.AbstractOutputParameter.DescriptionPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.AbstractActivityOutput.TypePropertyDescriptor,
+                    Variables.AbstractActivityOutput.TypePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.AbstractActivityOutput.ActivityInputPropertyDescriptor,
+                    Variables.AbstractActivityOutput.ActivityInputPropertyMetadata);
+
+                // The audit properties are read from ActivityOutput itself rather than from the
+                // abstract base used for the entries above.
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.ActivityOutput.CreatedByPropertyDescriptor,
+                    Variables.ActivityOutput.CreatedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.ActivityOutput.LastModifiedByPropertyDescriptor,
+                    Variables.ActivityOutput.LastModifiedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.ActivityOutput.LastModifiedDatePropertyDescriptor,
+                    Variables.ActivityOutput.LastModifiedDatePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.ActivityOutput.LastMergedByPropertyDescriptor,
+                    Variables.ActivityOutput.LastMergedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.ActivityOutput.LastMergedDatePropertyDescriptor,
+                    Variables.ActivityOutput.LastMergedDatePropertyMetadata);
+            }
+
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    // Activity outputs carry only the Metadata child collection.
+                    yield return ActivityOutput.MetadataCollectionMetadata;
+                }
+            }
+
+            #endregion
+        }
+    }
+
+    /// <summary>
+    /// Represents an advanced query parameter.
+    /// </summary>
+    public sealed partial class AdvancedQueryParameter : AbstractQueryParameter, BridaNia.Model.Logic.ISQLInputParameter
+    {
+        /// <summary>
+        /// Contains metadata about the abstract object kind
+        /// </summary>
+        public sealed class Kind : AbstractQueryParameterKind<Kind>
+        {
+            #region Kind Enumerations
+
+            /// <summary>
+            /// This lists the same base properties as other query parameters, in the same order,
+            /// with ExpandInline appended last as the one property specific to advanced query
+            /// parameters.
+            /// </summary>
+            protected override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>>
+                AbstractObjectProperties()
+            {
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractVariable.NamePropertyDescriptor,
+                    AbstractVariable.NamePropertyMetadataDefault);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.DescriptionPropertyDescriptor,
+                    AbstractQueryParameter.DescriptionPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.TypePropertyDescriptor,
+                    AbstractQueryParameter.TypePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.TestValuePropertyDescriptor,
+                    AbstractQueryParameter.TestValuePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.CreatedByPropertyDescriptor,
+                    AbstractQueryParameter.CreatedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.LastModifiedByPropertyDescriptor,
+                    AbstractQueryParameter.LastModifiedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.LastModifiedDatePropertyDescriptor,
+                    AbstractQueryParameter.LastModifiedDatePropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.LastMergedByPropertyDescriptor,
+                    AbstractQueryParameter.LastMergedByPropertyMetadata);
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    AbstractQueryParameter.LastMergedDatePropertyDescriptor,
+                    AbstractQueryParameter.LastMergedDatePropertyMetadata);
+
+                // ExpandInline is the only entry taken from AdvancedQueryParameter, so it appears
+                // after all the inherited properties.
+                yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(
+                    Variables.AdvancedQueryParameter.ExpandInlinePropertyDescriptor,
+                    Variables.AdvancedQueryParameter.ExpandInlinePropertyMetadata);
+            }
+
+            public override IEnumerable<CollectionMetadata> Children
+            {
+                get
+                {
+                    // The child collection metadata comes from the shared AbstractQueryParameter
+                    // definition rather than from this class.
+                    yield return AbstractQueryParameter.MetadataCollectionMetadata;
+                }
+            }
+
+            #endregion
+        }
+    }
+}

@@ -1,0 +1,188 @@
+using Newtonsoft.Json.Linq;
+using ServiceStudio.Commands;
+using ServiceStudio.Import;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Diagrams;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Validations;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.Integration;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using ServiceStudio.Utils;
+using ServiceStudio.WeakReferences;
+using BridaNia.Model.Logic;
+using BridaNia.Named;
+using BridaNia.RuntimeCommon;
+using BridaNia.SQL;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ServiceStudio.Model
+{
+    /// <summary>
+    /// Contains all variable types
+    /// </summary>
+    public static partial class Variables
+    {
+        public sealed partial class AdvancedQueryParameter : Variables.AbstractQueryParameter, ISQLInputParameter
+        {
+            /// <summary>
+            /// This kind lists no collection descriptors of its own; only its properties are
+            /// overridden here.
+            /// </summary>
+            public sealed class Kind : Variables.AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
+            {
+                /// <summary>
+                /// The properties are yielded lazily and in a fixed order: name first, then the
+                /// query-specific settings, and the default and test values last. Each call builds
+                /// a fresh sequence. Reordering these lines changes the order consumers see.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
+                {
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                    // Public uses the query parameter's own metadata together with the descriptor
+                    // from AbstractVariable, not a default metadata for that descriptor.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.PublicPropertyDescriptor, Variables.AbstractQueryParameter.PublicPropertyMetadata);
+                    // Record is defined on this class, while its neighbours come from the shared
+                    // query or input parameter bases. It must stay in this position, between
+                    // Public and FilterType.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AdvancedQueryParameter.RecordPropertyDescriptor, Variables.AdvancedQueryParameter.RecordPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.FilterTypePropertyDescriptor, Variables.AbstractQueryParameter.FilterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractParameterWithSource.SourcePropertyDescriptor, Variables.AbstractParameterWithSource.SourcePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.CalculatedValuePropertyDescriptor, Variables.AbstractQueryParameter.CalculatedValuePropertyMetadata);
+                    // Lambda parameter type is shared with ConstantDBInputParameter through
+                    // AbstractInputParameter, so both kinds describe it with the same metadata.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.LambdaParameterTypePropertyDescriptor, Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DescriptionPropertyDescriptor, Variables.AbstractQueryParameter.DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.MandatoryPropertyDescriptor, Variables.AbstractQueryParameter.MandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TypePropertyDescriptor, Variables.AbstractQueryParameter.TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.DefaultValuePropertyDescriptor, Variables.AbstractQueryParameter.DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractQueryParameter.TestValuePropertyDescriptor, Variables.AbstractQueryParameter.TestValuePropertyMetadata);
+                }
+            }
+        }
+
+        public sealed partial class ClientVariable : Variables.AbstractGlobalClientVariable, BridaNia.Model.Data.IClientVariable, ServiceStudio.PluginAPI.IClientVariable, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.IClientVariable>
+        {
+            /// <summary>
+            /// The client variable kind inherits from the global client variable kind, and its
+            /// lists reuse that base's descriptors where possible.
+            /// </summary>
+            public sealed class Kind : Variables.AbstractGlobalClientVariableKind<Variables.ClientVariable.Kind>
+            {
+                /// <summary>
+                /// Name comes first, then description and change-tracking fields, then type,
+                /// default value and folder. Type and Folder are declared on ClientVariable itself.
+                /// The remaining entries come from AbstractGlobalClientVariable.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
+                {
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.DescriptionPropertyDescriptor, Variables.AbstractGlobalClientVariable.DescriptionPropertyMetadata);
+                    // The five entries from CreatedBy through LastMergedDate form one
+                    // change-tracking group. Keep them together and in this order.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.CreatedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastModifiedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyDescriptor, Variables.AbstractGlobalClientVariable.LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastMergedByPropertyDescriptor, Variables.AbstractGlobalClientVariable.LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.LastMergedDatePropertyDescriptor, Variables.AbstractGlobalClientVariable.LastMergedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ClientVariable.TypePropertyDescriptor, Variables.ClientVariable.TypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractGlobalClientVariable.DefaultValuePropertyDescriptor, Variables.AbstractGlobalClientVariable.DefaultValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ClientVariable.FolderPropertyDescriptor, Variables.ClientVariable.FolderPropertyMetadata);
+                }
+
+                /// <summary>
+                /// Only the metadata collection is exposed here. It is declared on the global
+                /// client variable base, not on this class.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
+                {
+                    yield return Variables.AbstractGlobalClientVariable.MetadataCollectionMetadata;
+                }
+            }
+        }
+
+        public sealed partial class ConstantDBInputParameter : Variables.AbstractConstantDBInputParameter, IObjectWithChangeTracking
+        {
+            /// <summary>
+            /// This kind also implements IHasSiblingCreationCommandKind. It overrides only the
+            /// property and collection lists.
+            /// </summary>
+            public sealed class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, IHasSiblingCreationCommandKind
+            {
+                /// <summary>
+                /// The name is followed by the default value, the mandatory flag, the lambda type,
+                /// description and type. The change-tracking fields come last.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetProperties()
+                {
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
+                    // Default value comes from the scoped-variable base, not from
+                    // AbstractConstantDBInputParameter, unlike description and type further down.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
+                    // This uses IsMandatory from AbstractInputParameter, whereas the advanced
+                    // query parameter uses its own Mandatory descriptor instead.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.IsMandatoryPropertyDescriptor, Variables.AbstractInputParameter.IsMandatoryPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractInputParameter.LambdaParameterTypePropertyDescriptor, Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractConstantDBInputParameter.DescriptionPropertyDescriptor, Variables.AbstractConstantDBInputParameter.DescriptionPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.AbstractConstantDBInputParameter.TypePropertyDescriptor, Variables.AbstractConstantDBInputParameter.TypePropertyMetadata);
+                    // The change-tracking descriptors here are declared on
+                    // ConstantDBInputParameter. This class also implements
+                    // IObjectWithChangeTracking.
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.CreatedByPropertyDescriptor, Variables.ConstantDBInputParameter.CreatedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastModifiedByPropertyDescriptor, Variables.ConstantDBInputParameter.LastModifiedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastModifiedDatePropertyDescriptor, Variables.ConstantDBInputParameter.LastModifiedDatePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedByPropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedByPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>((PropertyDescriptor)Variables.ConstantDBInputParameter.LastMergedDatePropertyDescriptor, Variables.ConstantDBInputParameter.LastMergedDatePropertyMetadata);
+                }
+
+                /// <summary>
+                /// This yields the metadata collection declared on ConstantDBInputParameter, not
+                /// the one on a base class.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
+                {
+                    yield return Variables.ConstantDBInputParameter.MetadataCollectionMetadata;
+                }
+            }
+        }
+
+        public partial class CustomActionInput : Variables.AbstractSerializableInputParameter, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.PluginAPI.Model.ICustomObject, IModelObjectWithName, IObjectWithChangeTracking, ICustomActionInput, ICustomObjectWithType, IModelObjectWithType, IModelObjectWithDescription
+        {
+            /// <summary>
+            /// This kind overrides only the collection list, so its property list is whatever the
+            /// base kind returns. It exposes no kind conversions and no plugin part actions.
+            /// </summary>
+            public class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, IDiscoverable
+            {
+                /// <summary>
+                /// Custom properties come before the general metadata collection. Any code that
+                /// walks these collections by position depends on this order, so keep it when
+                /// adding entries.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetCollectionDescriptors()
+                {
+                    yield return Variables.CustomActionInput.CustomPropertiesCollectionMetadata;
+                    yield return Variables.CustomActionInput.MetadataCollectionMetadata;
+                }
+
+                public IEnumerable<IKindConversion> GetKindConversions()
+                {
+                    // This yields an empty sequence rather than null, so callers can enumerate the
+                    // result without a null check.
+                    yield break;
+                }
+
+                public IEnumerable<IPluginPartAction> GetPluginPartActions()
+                {
+                    // This returns an empty, non-null sequence, just like the iterator above, even
+                    // though it is written as a plain return.
+                    return Enumerable.Empty<IPluginPartAction>();
+                }
+            }
+        }
+    }
+}

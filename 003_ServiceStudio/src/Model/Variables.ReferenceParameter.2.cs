@@ -1,0 +1,256 @@
+#pragma warning disable 1591
+namespace ServiceStudio.Model {
+    using ServiceStudio.Properties;
+    using BridaNia.Internal.Db;
+    using System;
+    using ServiceStudio.Model.Interfaces;
+    using System.Collections.Generic;
+    using ServiceStudio.Undo;
+    using use = ServiceStudio.Properties.Resources;
+    using ServiceStudio.Import;
+    using ServiceStudio.FrameworkExtensions;
+    using ServiceStudio.Commands;
+    using ServiceStudio.CopyPaste;
+    using ServiceStudio.DragDrop;
+    using ServiceStudio.ImageManager;
+    using ServiceStudio.Scope;
+    using straight = BridaNia.Model.Implementation;
+    using ObjectKeys = BridaNia.ObjectKeys;
+    using RuntimeCommon = BridaNia.RuntimeCommon;
+    using System.Collections.Concurrent;
+    using System.Collections;
+    using System.Linq.Expressions;
+    using System.Linq;
+    using System.Windows.Shapes;
+    using GoldParser;
+    using ServiceStudio.WeakReferences;
+    using ServiceStudio.Serialization;
+    using BridaNia.ServiceStudio.Db.Import;
+    using BridaNia.ExternalLibraries.SDK;
+    using ServiceStudio.DeploymentAction;
+    using ServiceStudio.Controls;
+    using ServiceStudio.ExportWindow;
+    using ServiceStudio.Packaging;
+    using ServiceStudio.Controls.AreaDetection.CodeEditor;
+    using static ServiceStudio.Controls.UC_ExpressionEditor;
+    using ServiceStudio.PluginAPI.Contributions;
+    using ServiceStudio.Controls.RichText;
+    using ServiceStudio.Text;
+    using ServiceStudio.Help;
+    using ServiceStudio.Embedding;
+    using ServiceStudio.Database;
+    using ServiceStudio.Export;
+    using ServiceStudio.Editing;
+    using ServiceStudio.Services;
+    using BridaNia.Extensions;
+    using System.IO;
+    using ServiceStudio.MainWindow;
+    using BridaNia.Metamodel.ModuleConsumptionData;
+    using BridaNia.ServerCommunications;
+    using ServiceStudio.Publishing;
+    using BridaNia.ObjectKeys;
+    using Range = System.Range;
+    using GoldParser.RegexRunner;
+    using BridaNia.Metamodel.Actions;
+    using BridaNia.Metamodel.Qualifications;
+    using BridaNia.Server.Extensions;
+    using BridaNia.Metamodel;
+    using BridaNia.Metamodel.Attributes;
+    using BridaNia.Metamodel.Attributes.Activation;
+    using BridaNia.Metamodel.Attributes.Activation.SQL;
+    using BridaNia.Metamodel.Constants;
+    using BridaNia.Metamodel.StructureTypes.Record;
+    using BridaNia.Metamodel.Structures;
+    using BridaNia.Metamodel.Structures.UIGeneration;
+    using BridaNia.Metamodel.Variables;
+    using BridaNia.ModelCommon;
+    using BridaNia.Internal.Db.ModuleConsumptionData;
+    using StaticContent = BridaNia.ModelCommon.StaticContent;
+    using Plugins = BridaNia.ExternalLibraries.SDK;
+    using Font = System.Windows.Media.Font;
+    using ServiceStudio.Properties;
+    using ServiceStudio.Controls.Autocompletion;
+    using Action = System.Action;
+    using Button = System.Windows.Controls.Button;
+    using ComboBox = System.Windows.Controls.ComboBox;
+    using TextBox = ServiceStudio.Controls.RichText.TextBox;
+    using Timer = System.Timers.Timer;
+    using Type = System.Type;
+    using Path = System.Windows.Shapes.Path;
+    using Pen =  System.Windows.Media.Pen;
+    using Point =  System.Windows.Point;
+
+    public static partial class Variables {
+
+        /// <summary>
+        /// Reference Parameter
+        /// </summary>
+        public sealed partial class ReferenceParameter : AbstractReferenceParameter, IUserVisibleReferenceableElement, IObjectWithChangeTracking {
+            
+            #region Kind
+            /// <summary>
+            /// Kind for a block parameter. It is excluded from generated documentation and has no
+            /// runtime properties or child collections.
+            /// </summary>
+            public sealed class Kind : AbstractReferenceParameterKind<Kind> {
+                public override string TagName {
+                    get {
+                        return "Variables.ReferenceParameter";
+                    }
+                }
+
+                public override string DisplayName {
+                    get {
+                        return "Reference Parameter";
+                    }
+                }
+
+                /// <summary>
+                /// Kept out of automatic documentation output.
+                /// </summary>
+                public override bool ExcludeFromAutoDoc {
+                    get {
+                        return true;
+                    }
+                }
+
+                /// <summary>
+                /// Loading and merging both create a bare instance from the key, so both paths
+                /// start from the same state.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
+                    return new ReferenceParameter(key);
+                }
+
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
+                    return new ReferenceParameter(key);
+                }
+
+                /// <summary>
+                /// Allowed only directly under a web block node, on top of the base placement
+                /// rules; other interactive content nodes are not accepted.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
+                    return
+                        BaseIsAllowedInKind(parentKind) && parentKind == Nodes.AbstractWebInteractiveContentNodeKind<Nodes.WebBlock.Kind>.Instance;
+                }
+
+                /// <summary>
+                /// Referers are counted so uses of the parameter can be tracked.
+                /// </summary>
+                public override bool CountReferers {
+                    get {
+                        return true;
+                    }
+                }
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
+                    get {
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.PresParam;
+                    }
+                }
+
+                /// <summary>
+                /// Edited properties, in display order: name, description, type, then the
+                /// change-tracking fields for creator, last modifier and date, and last merger and
+                /// date, which come from the change-tracking interface.
+                /// </summary>
+                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
+                    get {
+                        yield return Pair.Create(Variables.AbstractVariable.NamePropertyDescriptor, Variables.AbstractVariable.NamePropertyMetadataDefault);
+                        yield return Pair.Create(Variables.AbstractVariableWithoutStorage.DescriptionPropertyDescriptor, Variables.AbstractVariableWithoutStorage.DescriptionPropertyMetadata);
+                        yield return Pair.Create(Variables.AbstractReferenceParameter.TypePropertyDescriptor, Variables.AbstractReferenceParameter.TypePropertyMetadata);
+                        yield return Pair.Create(Variables.ReferenceParameter.CreatedByPropertyDescriptor, Variables.ReferenceParameter.CreatedByPropertyMetadata);
+                        yield return Pair.Create(Variables.ReferenceParameter.LastModifiedByPropertyDescriptor, Variables.ReferenceParameter.LastModifiedByPropertyMetadata);
+                        yield return Pair.Create(Variables.ReferenceParameter.LastModifiedDatePropertyDescriptor, Variables.ReferenceParameter.LastModifiedDatePropertyMetadata);
+                        yield return Pair.Create(Variables.ReferenceParameter.LastMergedByPropertyDescriptor, Variables.ReferenceParameter.LastMergedByPropertyMetadata);
+                        yield return Pair.Create(Variables.ReferenceParameter.LastMergedDatePropertyDescriptor, Variables.ReferenceParameter.LastMergedDatePropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Declares no runtime properties and no child collections.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
+                    get {
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+
+                public override IEnumerable<CollectionMetadata> Children {
+                    get {
+                        return Enumerable.Empty<CollectionMetadata>();
+                    }
+                }
+            }
+            #endregion
+
+            #region FromReferenceParameterToReferenceReferenceParameterConversion
+            /// <summary>
+            /// Conversion Tool between Reference Parameter and Reference Reference Parameter kinds
+            /// </summary>
+            public sealed class FromReferenceParameterToReferenceReferenceParameterConversion : FromUserVisibleReferenceableElementToUserVisibleReferenceElementConversion<FromReferenceParameterToReferenceReferenceParameterConversion> {
+                /// <summary>
+                /// Converts a parameter into its reference form; source and target are both
+                /// reference-parameter kinds, differing only in the concrete kind type.
+                /// </summary>
+                public override AbstractObjectKind SourceKind {
+                    get {
+                        return Variables.AbstractReferenceParameterKind<Variables.ReferenceParameter.Kind>.Instance;
+                    }
+                }
+
+                public override AbstractObjectKind TargetKind {
+                    get {
+                        return Variables.AbstractReferenceParameterKind<Variables.ReferenceReferenceParameter.Kind>.Instance;
+                    }
+                }
+
+
+            }
+            #endregion
+
+            #region ReferenceParameterScopeCache
+            /// <summary>
+            /// Scope cache adding only the base entries. The owner is cast through AbstractObject
+            /// before the downcast to the parameter type.
+            /// </summary>
+            private class ReferenceParameterScopeCache : AbstractReferenceParameterScopeCache {
+                private Variables.ReferenceParameter Owner {
+                    get {
+                        return (Variables.ReferenceParameter)(AbstractObject)this.owner;
+                    }
+                }
+
+                public ReferenceParameterScopeCache(Variables.ReferenceParameter owner) : base(owner) {
+                }
+
+                protected override void AddEntries() {
+                    base.AddEntries();
+                }
+            }
+            #endregion
+
+            #region ReferenceParameterScopeEntry
+            /// <summary>
+            /// Scope entry typed to the parameter owner; all behaviour comes from the abstract
+            /// reference parameter entry.
+            /// </summary>
+            private class ReferenceParameterScopeEntry : AbstractReferenceParameterScopeEntry {
+                private Variables.ReferenceParameter Owner {
+                    get {
+                        return (Variables.ReferenceParameter)this.OwnerObject;
+                    }
+                }
+
+                public ReferenceParameterScopeEntry(
+                    ScopeEntry parent, AbstractObject context, Variables.ReferenceParameter owner) : base(parent, context, owner) {
+                }
+            }
+            #endregion
+
+        }
+
+    }
+}
+#pragma warning restore 1591

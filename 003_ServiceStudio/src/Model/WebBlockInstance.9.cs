@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using ServiceStudio.API;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using ServiceStudio.PluginAPI.Exceptions.Serialization;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Interface;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets {
+
+        public sealed class WebBlockInstance : AbstractWebBlockInstance
+        {
+            /// <summary>
+            /// Descriptor for block instances; the editor reads its supported events, child
+            /// collections and properties from the overrides below.
+            /// </summary>
+            public sealed class Kind : AbstractWebBlockInstanceKind<Kind>
+            {
+                internal  Kind() { }
+
+                /// <summary>
+                /// Each triplet pairs a name with a flag and a type name; block instances declare a
+                /// single "Id" entry of type "Text", matching the text widget.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> GetSupportedBuiltinEvents()
+                {
+                    yield return Triplet.Create("Id", true, "Text");
+                }
+
+                /// <summary>
+                /// The first collection comes from AbstractNonReferenceWidget, while the rest
+                /// belong to the block instance base, so the yield order fixes the order the editor
+                /// receives them in.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
+                {
+                    yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                    yield return ArgumentsCollectionMetadata;
+                    yield return PlaceholderArgumentsCollectionMetadata;
+                    yield return ReferenceParameterArgumentsCollectionMetadata;
+                    yield return OnNotifyCollectionMetadata;
+                    yield return CustomEventHandlersCollectionMetadata;
+                }
+
+                /// <summary>
+                /// Each descriptor is cast to PropertyDescriptor so every yielded pair has the same
+                /// element type; the yield order sets the order the editor receives the properties
+                /// in.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata() {
+                    yield return Pair.Create(CustomStylePropertyDescriptor as PropertyDescriptor, CustomStylePropertyMetadata);
+                    yield return Pair.Create(NamePropertyDescriptor as PropertyDescriptor, NamePropertyMetadata);
+                    yield return Pair.Create(SourceWebBlockPropertyDescriptor as PropertyDescriptor, SourceWebBlockPropertyMetadata);
+                    yield return Pair.Create(DesignModePropertyDescriptor as PropertyDescriptor, DesignModePropertyMetadata);
+                    yield return Pair.Create(CustomNamePropertyDescriptor as PropertyDescriptor, CustomNamePropertyMetadata);
+                    yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor as PropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+                    yield return Pair.Create(ParentEditRecordPropertyDescriptor as PropertyDescriptor, ParentEditRecordPropertyMetadata);
+                }
+            }
+        }
+    }
+}

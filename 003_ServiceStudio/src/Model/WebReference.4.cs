@@ -1,0 +1,219 @@
+using System;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Common.Integration;
+using ServiceStudio.ExpressionParser.V2.Common;
+using ServiceStudio.Model.Helpers;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.WeakReferences;
+using BridaNia.MetaModel.ModelFeatures;
+using BridaNia.Model.Implementation;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+using BridaNia.MetaModel.Enumerations;
+
+namespace ServiceStudio.Model {
+    public sealed partial class WebReference : AbstractObject,
+        IObjectWithOriginalName,
+        ISSSerializable
+    {
+        /// <summary>
+        /// The cast to IParent&lt;WebReference&gt; makes this call the other constructor overload.
+        /// Without it, the call would name this same constructor again, and a constructor cannot
+        /// chain to itself.
+        /// </summary>
+        public WebReference(ESpace parent, string name, string originalDescription, string url, string originalName, string wsdl, string endpoint) :
+            this((IParent<WebReference>)parent, name, originalDescription, url, originalName, wsdl, endpoint)
+        {
+        }
+
+        /// <summary>
+        /// This constructor takes only a key and sets no name, URL, WSDL or endpoint. Those string
+        /// fields keep their null default until something assigns them.
+        /// </summary>
+        private WebReference(ObjectKey key) : base(key)
+        {
+            // All five child collections start as empty instances rather than null, so code that
+            // enumerates a newly keyed object's children needs no null check.
+            _webReferenceMethods = Collections.EmptyCollection<WebReferenceMethod>();
+            _webReferenceStructures = Collections.EmptyCollection<WebReferenceStructure>();
+            _imports = Collections.EmptyCollection<WebReferenceImport>();
+            _externalSchemas = Collections.EmptyCollection<WebReferenceExternalSchema>();
+            // Metadata is the only child holder created as a sequence; the other four are
+            // collections.
+            _metadata = Collections.EmptySequence<AbstractMetadata>();
+        }
+
+        /// <summary>
+        /// Builds everything the framework needs to read and write the fields without reflection: a
+        /// getter/setter pair per field, PropertyMetadata per scalar, CollectionMetadata per child
+        /// list, and a descriptor per exposed property. Every new field needs an entry in each
+        /// group, or it will be skipped wherever these tables are used.
+        /// </summary>
+        static WebReference()
+        {
+            // These raw accessors read and write the backing fields directly and bypass the public
+            // properties. This includes fields such as URL and WSDL, whose descriptors below have
+            // no setter.
+            _nameGetter = (WebReference obj) => { return obj._name; };
+            _nameSetter = (WebReference obj, string val) => { obj._name = val; };
+            _originalDescriptionGetter = (WebReference obj) => { return obj._originalDescription; };
+            _originalDescriptionSetter = (WebReference obj, string val) => { obj._originalDescription = val; };
+            _descriptionGetter = (WebReference obj) => { return obj._description; };
+            _descriptionSetter = (WebReference obj, string val) => { obj._description = val; };
+            _urlGetter = (WebReference obj) => { return obj._url; };
+            _urlSetter = (WebReference obj, string val) => { obj._url = val; };
+            _usesOldStyleEnumsGetter = (WebReference obj) => { return obj._usesOldStyleEnums; };
+            _usesOldStyleEnumsSetter = (WebReference obj, bool val) => { obj._usesOldStyleEnums = val; };
+            _usesOldStyleChoiceGetter = (WebReference obj) => { return obj._usesOldStyleChoice; };
+            _usesOldStyleChoiceSetter = (WebReference obj, bool val) => { obj._usesOldStyleChoice = val; };
+            _prefixGetter = (WebReference obj) => { return obj._prefix; };
+            _prefixSetter = (WebReference obj, string val) => { obj._prefix = val; };
+            _originalNameGetter = (WebReference obj) => { return obj._originalName; };
+            _originalNameSetter = (WebReference obj, string val) => { obj._originalName = val; };
+            _integratedAuthenticationGetter = (WebReference obj) => { return obj._integratedAuthentication; };
+            _integratedAuthenticationSetter = (WebReference obj, bool val) => { obj._integratedAuthentication = val; };
+            _wsdlGetter = (WebReference obj) => { return obj._wsdl; };
+            _wsdlSetter = (WebReference obj, string val) => { obj._wsdl = val; };
+            _endpointGetter = (WebReference obj) => { return obj._endpoint; };
+            _endpointSetter = (WebReference obj, string val) => { obj._endpoint = val; };
+            _createdByGetter = (WebReference obj) => { return obj._createdBy; };
+            _createdBySetter = (WebReference obj, string val) => { obj._createdBy = val; };
+            _lastModifiedByGetter = (WebReference obj) => { return obj._lastModifiedBy; };
+            _lastModifiedBySetter = (WebReference obj, string val) => { obj._lastModifiedBy = val; };
+            _lastModifiedDateGetter = (WebReference obj) => { return obj._lastModifiedDate; };
+            _lastModifiedDateSetter = (WebReference obj, DateTime val) => { obj._lastModifiedDate = val; };
+            _lastMergedByGetter = (WebReference obj) => { return obj._lastMergedBy; };
+            _lastMergedBySetter = (WebReference obj, string val) => { obj._lastMergedBy = val; };
+            _lastMergedDateGetter = (WebReference obj) => { return obj._lastMergedDate; };
+            _lastMergedDateSetter = (WebReference obj, DateTime val) => { obj._lastMergedDate = val; };
+            _folderGetter = (WebReference obj) => { return obj._folder; };
+            _folderSetter = (WebReference obj, AbstractModelFolder val) => { obj._folder = val; };
+            // The positional booleans must keep their order, since the constructor matches them by
+            // position. Copying a neighbouring line as a template is the usual way to keep a new
+            // entry consistent.
+            NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false, null);
+            OriginalDescriptionPropertyMetadata = new PropertyMetadata("OriginalDescription", null, false, string.Empty, false, false, false, false, true, false, true, false, false, false, false, false, false, false, null);
+            DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
+            URLPropertyMetadata = new PropertyMetadata("URL", "URL", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            // The two UsesOldStyle flags are the only entries here given an empty second argument
+            // instead of repeating the property name.
+            UsesOldStyleEnumsPropertyMetadata = new PropertyMetadata("UsesOldStyleEnums", "", false, string.Empty, true, false, false, false, false, false, false, false, true, false, false, false, false, true, null);
+            UsesOldStyleChoicePropertyMetadata = new PropertyMetadata("UsesOldStyleChoice", "", false, string.Empty, true, false, false, false, false, false, false, false, true, false, false, false, false, true, null);
+            PrefixPropertyMetadata = new PropertyMetadata("Prefix", "Prefix", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+            OriginalNamePropertyMetadata = new PropertyMetadata("OriginalName", "OriginalName", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            IntegratedAuthenticationPropertyMetadata = new PropertyMetadata("IntegratedAuthentication", "IntegratedAuthentication", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            WSDLPropertyMetadata = new PropertyMetadata("WSDL", "WSDL", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            EndpointPropertyMetadata = new PropertyMetadata("Endpoint", "Endpoint", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            // The five audit entries (CreatedBy through LastMergedDate) share one flag pattern;
+            // only CreatedBy differs, in its third argument.
+            CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            FolderPropertyMetadata = new PropertyMetadata("Folder", "Folder", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+            _webReferenceMethodsGetter = (WebReference obj) => { return obj._webReferenceMethods; };
+            _webReferenceMethodsSetter = (WebReference obj, ISSCollection<WebReferenceMethod> val) => { obj._webReferenceMethods = val; };
+            _webReferenceStructuresGetter = (WebReference obj) => { return obj._webReferenceStructures; };
+            _webReferenceStructuresSetter = (WebReference obj, ISSCollection<WebReferenceStructure> val) => { obj._webReferenceStructures = val; };
+            _importsGetter = (WebReference obj) => { return obj._imports; };
+            _importsSetter = (WebReference obj, ISSCollection<WebReferenceImport> val) => { obj._imports = val; };
+            _externalSchemasGetter = (WebReference obj) => { return obj._externalSchemas; };
+            _externalSchemasSetter = (WebReference obj, ISSCollection<WebReferenceExternalSchema> val) => { obj._externalSchemas = val; };
+            _metadataGetter = (WebReference obj) => { return obj._metadata; };
+            _metadataSetter = (WebReference obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
+            // The category strings ("Logic", "Data", "All") and the Kind type decide how each
+            // child list is grouped and which element kind it holds. Changing the Kind type here
+            // without changing the field's element type would leave the two out of step.
+            WebReferenceMethodsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebMethods, "WebMethods", true, true, false, false, true, true, false, null, "Logic", false, typeof(WebReferenceMethod.Kind), false, false, false, false, false, false, false, false, false, false);
+            WebReferenceStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.Structures, "Structures", true, true, false, false, true, true, false, "Structures", "Data", false, typeof(WebReferenceStructure.Kind), false, false, false, false, false, false, false, false, false, false);
+            // Imports and ExternalSchemas carry a second-to-last flag set to true that the other
+            // collections do not.
+            ImportsCollectionMetadata = new CollectionMetadata(CollectionIndex.Imports, "Imports", false, true, false, false, false, true, false, null, "All", false, typeof(WebReferenceImport.Kind), false, false, false, false, false, false, false, false, true, false);
+            ExternalSchemasCollectionMetadata = new CollectionMetadata(CollectionIndex.ExternalSchemas, "ExternalSchemas", false, true, false, false, false, true, false, null, "All", false, typeof(WebReferenceExternalSchema.Kind), false, false, false, false, false, false, false, false, true, false);
+            // The metadata collection is the only one with a null name, so any lookup by name will
+            // not find it.
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.MetadataCollection, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            // Name is written through SetName rather than by assigning the property, so the
+            // descriptor goes through whatever rules SetName applies instead of storing the value
+            // straight into the field.
+            Func<WebReference, string> getter = (WebReference obj) => { return obj.Name; };
+            Action<WebReference, string> setter = (WebReference obj, string val) => { obj.SetName(val); };
+            // The descriptor parameter is spelled dislayName and must be written that way, since
+            // the arguments are passed by parameter name.
+            NamePropertyDescriptor = new NamePropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Name, name: "Name", dislayName: "Name", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return NamePropertyMetadata; }, valueGetter: getter, valueSetter: setter);
+            Func<WebReference, string> getter00000 = (WebReference obj) => { return obj.OriginalDescription; };
+            // OriginalDescription has a getter but a null value setter, so it cannot be changed
+            // through this descriptor even though _originalDescriptionSetter exists.
+            OriginalDescriptionPropertyDescriptor = new OriginalDescriptionPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.OriginalDescription, name: "OriginalDescription", dislayName: "Original Description", defaultValue: null, categoryName: "Advanced", mayHaveDependents: true, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return OriginalDescriptionPropertyMetadata; }, valueGetter: getter00000, valueSetter: null);
+            Func<WebReference, string> getter0000 = (WebReference obj) => { return obj.Description; };
+            Action<WebReference, string> setter000 = (WebReference obj, string val) => { obj.Description = val; };
+            // Description is typed as LongText, while most strings here are typed as Text.
+            DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.LongText, name: "Description", dislayName: "Description", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return DescriptionPropertyMetadata; }, valueGetter: getter0000, valueSetter: setter000);
+            Func<WebReference, string> getter00 = (WebReference obj) => { return obj.URL; };
+            // URL is read-only through its descriptor because the value setter is null.
+            // keepEmptyStrings: false applies to every string descriptor in this block.
+            URLPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Text, name: "URL", dislayName: "URL", defaultValue: null, categoryName: null, mayHaveDependents: true, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return URLPropertyMetadata; }, valueGetter: getter00, valueSetter: null, keepEmptyStrings: false);
+            // A null defaultValue together with a defaultValueGetter returning false means the
+            // effective default for both UsesOldStyle flags comes from the getter.
+            Func<WebReference, bool> getter0 = (WebReference obj) => { return obj.UsesOldStyleEnums; };
+            Action<WebReference, bool> setter00 = (WebReference obj, bool val) => { obj.UsesOldStyleEnums = val; };
+            // hasStringRepresentation and showForAllPlatformsAndDevices are false for this flag,
+            // unlike IntegratedAuthentication.
+            UsesOldStyleEnumsPropertyDescriptor = new BooleanPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Boolean, name: "UsesOldStyleEnums", dislayName: "UsesOldStyleEnums", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return false; }, modelFeature: null), metadataGetter: (WebReference o) => { return UsesOldStyleEnumsPropertyMetadata; }, valueGetter: getter0, valueSetter: setter00);
+            Func<WebReference, bool> getter1 = (WebReference obj) => { return obj.UsesOldStyleChoice; };
+            Action<WebReference, bool> setter1 = (WebReference obj, bool val) => { obj.UsesOldStyleChoice = val; };
+            UsesOldStyleChoicePropertyDescriptor = new BooleanPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Boolean, name: "UsesOldStyleChoice", dislayName: "UsesOldStyleChoice", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return false; }, modelFeature: null), metadataGetter: (WebReference o) => { return UsesOldStyleChoicePropertyMetadata; }, valueGetter: getter1, valueSetter: setter1);
+            Func<WebReference, string> getter2 = (WebReference obj) => { return obj.Prefix; };
+            Action<WebReference, string> setter0 = (WebReference obj, string val) => { obj.Prefix = val; };
+            // Prefix has a setter but shows only for some platforms and devices, because
+            // showForAllPlatformsAndDevices is false.
+            PrefixPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Text, name: "Prefix", dislayName: "Prefix", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return PrefixPropertyMetadata; }, valueGetter: getter2, valueSetter: setter0, keepEmptyStrings: false);
+            Func<WebReference, string> getter3 = (WebReference obj) => { return obj.OriginalName; };
+            // OriginalName is read-only through its descriptor (null setter) and sits under the
+            // "Advanced" category.
+            OriginalNamePropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Text, name: "OriginalName", dislayName: "Original Name", defaultValue: null, categoryName: "Advanced", mayHaveDependents: true, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return OriginalNamePropertyMetadata; }, valueGetter: getter3, valueSetter: null, keepEmptyStrings: false);
+            Func<WebReference, bool> getter5 = (WebReference obj) => { return obj.IntegratedAuthentication; };
+            Action<WebReference, bool> setter2 = (WebReference obj, bool val) => { obj.IntegratedAuthentication = val; };
+            // IntegratedAuthentication is the only boolean shown for all platforms with a string
+            // representation and a display name containing a space.
+            IntegratedAuthenticationPropertyDescriptor = new BooleanPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Boolean, name: "IntegratedAuthentication", dislayName: "Integrated Authentication", defaultValue: null, categoryName: "Advanced", mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return false; }, modelFeature: null), metadataGetter: (WebReference o) => { return IntegratedAuthenticationPropertyMetadata; }, valueGetter: getter5, valueSetter: setter2);
+            Func<WebReference, string> getter4 = (WebReference obj) => { return obj.WSDL; };
+            // WSDL is typed as BigText and has no descriptor setter, so the full WSDL text can
+            // only be changed by code that uses the raw field setter or the constructor.
+            WSDLPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.BigText, name: "WSDL", dislayName: "WSDL", defaultValue: null, categoryName: "Advanced", mayHaveDependents: true, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: false, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return WSDLPropertyMetadata; }, valueGetter: getter4, valueSetter: null, keepEmptyStrings: false);
+            Func<WebReference, string> getter6 = (WebReference obj) => { return obj.Endpoint; };
+            // Endpoint, like URL, WSDL and OriginalName, is exposed read-only, with
+            // mayHaveDependents set to true.
+            EndpointPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.Text, name: "Endpoint", dislayName: "Endpoint", defaultValue: null, categoryName: "Advanced", mayHaveDependents: true, isMandatory: false, isReadOnly: false, hasStringRepresentation: true, showForAllPlatformsAndDevices: true, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return EndpointPropertyMetadata; }, valueGetter: getter6, valueSetter: null, keepEmptyStrings: false);
+            Func<WebReference, string> getter11 = (WebReference obj) => { return obj.CreatedBy; };
+            Action<WebReference, string> setter3 = (WebReference obj, string val) => { obj.CreatedBy = val; };
+            // The audit descriptors use the dedicated PropertyType values (CreatedBy,
+            // LastModifiedBy and so on) instead of Text. Unlike the imported-service fields, they
+            // all have setters.
+            CreatedByPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.CreatedBy, name: "CreatedBy", dislayName: "Created By", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return CreatedByPropertyMetadata; }, valueGetter: getter11, valueSetter: setter3, keepEmptyStrings: false);
+            Func<WebReference, string> getter12 = (WebReference obj) => { return obj.LastModifiedBy; };
+            Action<WebReference, string> setter4 = (WebReference obj, string val) => { obj.LastModifiedBy = val; };
+            LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.LastModifiedBy, name: "LastModifiedBy", dislayName: "Last Modified By", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return LastModifiedByPropertyMetadata; }, valueGetter: getter12, valueSetter: setter4, keepEmptyStrings: false);
+            Func<WebReference, DateTime> getter13 = (WebReference obj) => { return obj.LastModifiedDate; };
+            Action<WebReference, DateTime> setter5 = (WebReference obj, DateTime val) => { obj.LastModifiedDate = val; };
+            // The default date comes from default(DateTime), i.e. DateTime.MinValue, not null,
+            // because DateTime is a value type.
+            LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.LastModifiedDate, name: "LastModifiedDate", dislayName: "Last Modified Date", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return default(DateTime); }, modelFeature: null), metadataGetter: (WebReference o) => { return LastModifiedDatePropertyMetadata; }, valueGetter: getter13, valueSetter: setter5);
+            Func<WebReference, string> getter14 = (WebReference obj) => { return obj.LastMergedBy; };
+            Action<WebReference, string> setter6 = (WebReference obj, string val) => { obj.LastMergedBy = val; };
+            LastMergedByPropertyDescriptor = new StringPropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.LastMergedBy, name: "LastMergedBy", dislayName: "Last Merged By", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return LastMergedByPropertyMetadata; }, valueGetter: getter14, valueSetter: setter6, keepEmptyStrings: false);
+            Func<WebReference, DateTime> getter15 = (WebReference obj) => { return obj.LastMergedDate; };
+            Action<WebReference, DateTime> setter7 = (WebReference obj, DateTime val) => { obj.LastMergedDate = val; };
+            // This follows the same default rule as LastModifiedDate: an unset merge date reads as
+            // DateTime.MinValue.
+            LastMergedDatePropertyDescriptor = new DateTimePropertyDescriptor<WebReference>(info: new PropertyDescriptorInfo(type: PropertyType.LastMergedDate, name: "LastMergedDate", dislayName: "Last Merged Date", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return default(DateTime); }, modelFeature: null), metadataGetter: (WebReference o) => { return LastMergedDatePropertyMetadata; }, valueGetter: getter15, valueSetter: setter7);
+            Func<WebReference, AbstractModelFolder> getter16 = (WebReference obj) => { return obj.Folder; };
+            Action<WebReference, AbstractModelFolder> setter8 = (WebReference obj, AbstractModelFolder val) => { obj.Folder = val; };
+            // Folder is a model-object reference described with type DevModelFolder. Its default
+            // is null, meaning the reference is not inside any folder.
+            FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<WebReference, AbstractModelFolder>(info: new PropertyDescriptorInfo(type: PropertyType.DevModelFolder, name: "Folder", dislayName: "Folder", defaultValue: null, categoryName: null, mayHaveDependents: false, isMandatory: false, isReadOnly: false, hasStringRepresentation: false, showForAllPlatformsAndDevices: false, canExpressionHaveFunctions: true, isExpression: false, defaultValueGetter: (IObject obj) => { return null; }, modelFeature: null), metadataGetter: (WebReference o) => { return FolderPropertyMetadata; }, valueGetter: getter16, valueSetter: setter8);
+        }
+    }
+}

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.CrossCuttingUtils;
+using ServiceStudio.Expressions;
+using ServiceStudio.Extensions;
+using ServiceStudio.Identifiers;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.RuntimeAccess;
+using ServiceStudio.Undo;
+using ISSCollection = ServiceStudio.Collections.ISSCollection;
+using ServiceStudio.Serialization;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Scope;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Flows;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Import.RefererImports;
+using Icon = ServiceStudio.PluginAPI.Icon;
+using ServiceStudio.CopyPaste;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Common;
+using ServiceStudio.Serialization.Xml.SignatureSerializers;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Common;
+using BridaNia.HubEdition.RuntimePlatform;
+using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Compare;
+using ServiceStudio.Merge;
+using ServiceStudio.Verify;
+using System.Runtime.CompilerServices;
+
+namespace ServiceStudio.Model
+{
+    public sealed partial class WebReferenceMethod : IAction, IAsyncAction
+    {
+        #region IAction
+
+        public bool IsVisibleOnReferer(IReferer referer)
+        {
+            // Visibility rules are shared with execute-action nodes.
+            return AbstractExecuteAction.BaseIsVisibleOnReferer(this, referer);
+        }
+
+        public bool IsVisibleOnActionFlow(AbstractActionFlow actionFlow, AbstractExecuteActionKind kindToMatch)
+        {
+            return AbstractExecuteAction.BaseIsVisibleOnActionFlow(this, actionFlow, kindToMatch);
+        }
+
+        IEnumerable<AbstractInputParameter> IAction.InputParameters
+        {
+            get
+            {
+                return InputParameters.Cast<AbstractInputParameter>();
+            }
+        }
+
+        IEnumerable<AbstractOutputParameter> IAction.OutputParameters
+        {
+            get
+            {
+                return OutputParameters.Cast<AbstractOutputParameter>();
+            }
+        }
+
+        public void InvalidateTopLevelScopeEntriesCachesOfPossibleReferers()
+        {
+            OwnerESpace.InvalidateTopLevelScopeEntriesCaches();
+        }
+
+        #endregion IAction
+
+        internal override bool PropertyIsReadOnly(PropertyDescriptor prop)
+        {
+            // Timeout and Cache stay editable even though the object itself is read-only.
+            if (prop == TimeoutPropertyDescriptor || prop == CachePropertyDescriptor)
+            {
+                return false;
+            }
+            if (prop == IsFunctionPropertyDescriptor)
+            {
+                // Function can be toggled only when there is exactly one output parameter, since a
+                // function returns a single value.
+                return !Collections.IsSingle(OutputParameters);
+            }
+            return base.PropertyIsReadOnly(prop);
+        }
+
+        internal override void InnerVerify(Action<VerifyMessage> addMessage)
+        {
+            base.InnerVerify(addMessage);
+            // Caching is checked only for positive values: inputs must be constant database types,
+            // and outputs cannot be of type Object.
+            if (Cache.HasValue && Cache.Value > 0)
+            {
+                if (InputParameters.Any(i => i.Type != null && !ModelExtensions.IsConstantDbType(i.Type)))
+                {
+                    addMessage(new VerifyMessage(this, CachePropertyDescriptor, VerifyMessageId.InvalidInputsInActionFlow_Cache));
+                }
+                if (OutputParameters.Any(o => o.Type != null && o.Type.UnderlyingType == TypeKind.Object))
+                {
+                    addMessage(new VerifyMessage(this, CachePropertyDescriptor, VerifyMessageId.InvalidOutputsInActionFlow_Cache));
+                }
+            }
+        }
+
+        internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+        {
+            base.RefreshState(reason, wasSet, additionalDataGetter);
+            if (wasSet(IsFunctionPropertyMetadata))
+            {
+                // Making the method a function puts its name into the function namespace, so
+                // clashes are checked again.
+                if (IsFunction)
+                {
+                    ForceNameClash(reason, false);
+                }
+                InvalidateTopLevelScopeEntriesCachesOfPossibleReferers();
+            }
+        }
+
+        protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
+        {
+            base.OnAfterCollectionUpdate(collection, reason);
+            // Adding or removing outputs so that the count is no longer exactly one turns off the
+            // function flag automatically.
+            if (IsFunction
+                && collection == OutputParametersCollectionMetadata
+                && CollectionsExtensions.IsOneOf(reason, new[] { UpdateReason.ChildCreated, UpdateReason.ChildDeleted })
+                && !Collections.IsSingle(OutputParameters))
+            {
+                IsFunction = false;
+            }
+        }
+
+        public override bool ExcludeFromScope(AbstractObject context, PropertyDescriptor propertyInEdition)
+        {
+            // Only function methods appear in expression scope.
+            return !IsFunction;
+        }
+
+        public override Icon Icon
+        {
+            get
+            {
+                return Parent.Icon;
+            }
+        }
+
+        public override Icon IconForTree
+        {
+            get
+            {
+                return InnerGetIcon();
+            }
+        }
+
+        #region IAsyncAction
+
+        bool IAsyncAction.InvalidateIsAsync()
+        {
+            return false;
+        }
+
+        public bool IsAsync
+        {
+            get
+            {
+                // Web service calls are always treated as asynchronous, and there is never
+                // anything to invalidate.
+                return true;
+            }
+        }
+
+        bool IAsyncAction.IsAsyncByDefinition
+        {
+            get
+            {
+                return IsAsync;
+            }
+        }
+
+        #endregion IAsyncAction
+    }
+}

@@ -1,0 +1,582 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using BridaNia.Model;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Enumerations;
+using BridaNia.Model.Implementation.Enumerations.Internal;
+using BridaNia.Model.ModelFeatures;
+using BridaNia.Model.UI.Web.Events;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.ChangeEvents;
+using ServiceStudio.CrashHandlerAPI;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Merge;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Properties;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgetEvents
+    {
+        public sealed partial class ButtonOnClick :
+        AbstractSubmitWidgetOnClickEvent,
+        IBuiltinEvent
+        {
+            // GetCollectionsThatMayHaveChildrenOfType<Type> and GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>
+
+            [DebuggerNonUserCode]
+            public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
+            {
+                if (typeof(Type) == typeof(Argument))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return MetadataCollectionMetadata;
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithMetadata))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+
+                if (typeof(Type) == typeof(IReferenceableElement))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+
+                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            [DebuggerNonUserCode]
+            public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
+            {
+                if (typeof(Type) == typeof(Argument))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return MetadataCollectionMetadata;
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithMetadata))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithTypeConversions))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+
+                if (typeof(Type) == typeof(IReferenceableElement))
+                {
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield break;
+                }
+
+                AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+
+            // Collections properties
+
+            public sealed override IEnumerable<CollectionMetadata> ChildCollections
+            {
+                get
+                {
+                    yield return AbstractObject.TextResourcesCollectionMetadata;
+                    yield return AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
+                    yield return MetadataCollectionMetadata;
+                    yield return ConfirmationMessageCollectionMetadata;
+                }
+            }
+
+            public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
+            {
+                if (collectionIndex == ConfirmationMessagePropertyDescriptor.CollectionIndex)
+                {
+                    return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
+                }
+
+                return base.AcceptsKindInCollection(collectionIndex, childKind);
+            }
+
+            protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+            {
+                if (collectionIndex == ConfirmationMessagePropertyDescriptor.CollectionIndex)
+                {
+                    return Collections.ToSSSequence(ConfirmationMessage);
+                }
+
+                return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+            }
+
+            public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
+            {
+                if (collectionIndex == ConfirmationMessagePropertyDescriptor.CollectionIndex)
+                {
+                    return ConfirmationMessage == null;
+                }
+
+                return base.ChildCollectionIsEmpty(collectionIndex);
+            }
+
+            //ExpressionProperties
+
+            public AbstractExpression ConfirmationMessage { get { return _confirmationMessage; } }
+
+            public void SetConfirmationMessage(string value)
+            { AbstractExpression.SetExpression(this, ConfirmationMessagePropertyDescriptor, value); }
+
+            public sealed override IEnumerable<CollectionMetadata> Expressions
+            {
+                get
+                {
+                    yield return ConfirmationMessageCollectionMetadata;
+                }
+            }
+
+            public sealed override AbstractExpression GetExpression(CollectionIndex expressionIndex)
+            {
+                if (expressionIndex == ConfirmationMessagePropertyDescriptor.CollectionIndex)
+                {
+                    return ConfirmationMessage;
+                }
+                else
+                {
+                    return base.GetExpression(expressionIndex);
+                }
+            }
+
+            protected sealed override void AddExpression(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConfirmationMessagePropertyDescriptor)
+                {
+                    ConfirmationMessage.MustNotBeSet();
+
+                    SetConfirmationMessage(child, SetReason.PropertyChanged);
+
+                    OnAfterChildAdded(child);
+                    return;
+                }
+
+                base.AddExpression(child);
+            }
+
+            protected sealed override void RemoveExpression(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConfirmationMessagePropertyDescriptor)
+                {
+                    ConfirmationMessage.MustBeSet();
+
+                    SetConfirmationMessage(null, SetReason.PropertyChanged);
+
+                    return;
+                }
+
+                base.RemoveExpression(child);
+            }
+
+            protected sealed override CollectionMetadata GetExpressionCollectionId(AbstractExpression child)
+            {
+                if (child.AssociatedProperty.AsPropertyDescriptor == ConfirmationMessagePropertyDescriptor)
+                {
+                    return ConfirmationMessageCollectionMetadata;
+                }
+
+                return base.GetExpressionCollectionId(child);
+            }
+
+            // GetRequiredExpressionTypes
+
+            public sealed override RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty)
+            {
+                if (exprProperty.AsPropertyDescriptor == ConfirmationMessagePropertyDescriptor)
+                {
+                    return new RequiredTypes(OwnerESpace,
+                                             TypeKind.Text);
+                }
+
+                return base.GetRequiredExpressionTypes(exprProperty);
+            }
+
+            public Enumerations.Method MethodDefaultValue
+            {
+                get { return Enumerations.Method.Submit; }
+            }
+
+            public Enumerations.Validation ValidationDefaultValue
+            {
+                get { return Enumerations.Validation.Server; }
+            }
+
+            #region PropertyDescriptors, CollectionMetadataDescriptors, TranslationResourcesGetter and Private members
+
+            static ButtonOnClick()
+            {
+                // Private members
+
+                _methodGetter = (obj) => obj._method;
+                _methodSetter = (obj, val) => obj._method = val;
+
+                _validationGetter = (obj) => obj._validation;
+                _validationSetter = (obj, val) => obj._validation = val;
+
+                MethodPropertyMetadata = new PropertyMetadata("Method", "Method", false, "Method.Submit", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                ValidationPropertyMetadata = new PropertyMetadata("Validation", "Validation", false, "Validation.Server", false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                ConfirmationMessagePropertyMetadata = new PropertyMetadata("ConfirmationMessage", "ConfirmationMessage", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                _confirmationMessageGetter = (obj) => obj._confirmationMessage;
+                _confirmationMessageSetter = (obj, val) => obj._confirmationMessage = val;
+                ConfirmationMessageCollectionMetadata = new CollectionMetadata(CollectionIndex.ButtonOnClickConfirmationMessage, "ConfirmationMessage", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+
+                // Reflection
+                var methodGetter = (Func<ButtonOnClick, Enumerations.Method>)(obj => obj.Method);
+                var methodSetter = (Action<ButtonOnClick, Enumerations.Method>)((obj, val) => obj.Method = val);
+                var validationGetter = (Func<ButtonOnClick, Enumerations.Validation>)(obj => obj.Validation);
+                var validationSetter = (Action<ButtonOnClick, Enumerations.Validation>)((obj, val) => obj.Validation = val);
+                // Expression Property Descriptor
+                var confirmationMessageGetter = (Func<ButtonOnClick, AbstractExpression>)(obj => obj.ConfirmationMessage);
+                
+                MethodPropertyDescriptor =
+                new EnumPropertyDescriptor<ButtonOnClick, Enumerations.Method>(
+                new PropertyDescriptorInfo(PropertyType.Method, "Method", "Method", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).MethodDefaultValue), o => MethodPropertyMetadata, methodGetter, methodSetter);
+                ValidationPropertyDescriptor =
+                new EnumPropertyDescriptor<ButtonOnClick, Enumerations.Validation>(
+                new PropertyDescriptorInfo(PropertyType.Method, "Validation", "Validation", null, null, false, false, false, true, true, false, false, o => ((ButtonOnClick)o).ValidationDefaultValue), o => ValidationPropertyMetadata, validationGetter, validationSetter);
+                ConfirmationMessagePropertyDescriptor =
+                new ExpressionPropertyDescriptor<ButtonOnClick>(
+                new PropertyDescriptorInfo(PropertyType.ConfirmationMessage, "ConfirmationMessage", "Confirmation Message", null, null, false, false, false, true, true, true, false, o => null), o => ConfirmationMessagePropertyMetadata, confirmationMessageGetter, null, null, CollectionIndex.ButtonOnClickConfirmationMessage, ConfirmationMessagePropertyMetadata, false);
+              
+            }
+            private void InitializeDefaultValues()
+            {
+                if (Method == default(Enumerations.Method))
+                    Method = MethodDefaultValue;
+                if (Validation == default(Enumerations.Validation))
+                    Validation = ValidationDefaultValue;
+            }
+            #endregion
+
+            public ButtonOnClick(WebWidgets.Button parent) : this((IParent<ButtonOnClick>)parent)
+            { }
+
+            [ModelAPIConstructorAttribute]
+            public ButtonOnClick(IParent<ButtonOnClick> parent)
+            : base(parent.AsAbstractObject)
+            {
+                EnterWriteLock();
+                try
+                {
+                    InitializeDefaultValues();
+                    OnAfterInit();
+                }
+                finally
+                { ExitWriteLock(); }
+            }
+
+            #region Members
+
+            private ButtonOnClick(ObjectKey key)
+            : base(key)
+            {
+                //No additional operations
+            }
+
+            //button_deserializingConstructor
+            public ButtonOnClick(IUndoDeserializer reader)
+            : base(reader)
+            {
+                reader.Read(out _method);
+                reader.Read(out _validation);
+                reader.Read(out _confirmationMessage);
+            }
+
+            public override void Serialize(IBinarySerializer writer)
+            {
+                base.Serialize(writer);
+                if (writer.ShouldSerialize(MethodPropertyMetadata))
+                    writer.Write(_method);
+                if (writer.ShouldSerialize(ValidationPropertyMetadata))
+                    writer.Write(_validation);
+                if (writer.ShouldSerialize(ConfirmationMessagePropertyMetadata))
+                    writer.Write(_confirmationMessage);
+            }
+
+            // button_loadPropertyAttributes
+            public override void LoadPropertyAttributes(IObjectAttributeReader loader)
+            {
+                base.LoadPropertyAttributes(loader);
+
+                _method = loader.GetEnum<Enumerations.Method>(MethodPropertyMetadata);
+                _validation = loader.GetEnum<Enumerations.Validation>(ValidationPropertyMetadata);
+
+                if (!loader.LoadExpressionOrSQLExpressionAsElement(ConfirmationMessagePropertyMetadata))
+                {
+                    ExecuteDuringLoadOrImport(new Action(() => SetConfirmationMessage(loader.GetString(ConfirmationMessagePropertyMetadata))));
+                }
+            }
+
+            public override void SavePropertyAttributes(IXmlSerializer saver)
+            {
+                base.SavePropertyAttributes(saver);
+                if (saver.ShouldSave(this, MethodPropertyMetadata))
+                    saver.AddAttribute(MethodPropertyMetadata, _method);
+                if (saver.ShouldSave(this, ValidationPropertyMetadata))
+                    saver.AddAttribute(ValidationPropertyMetadata, _validation);
+
+                if (!saver.SaveExpressionOrSQLExpressionAsElement(ConfirmationMessagePropertyMetadata))
+                {
+                    if (saver.ShouldSave(this, ConfirmationMessagePropertyMetadata))
+                        saver.AddAttribute(ConfirmationMessagePropertyMetadata, _confirmationMessage);
+                }
+            }
+
+            protected override void InnerLoadChildren(IXmlDeserializer loader)
+            {
+                base.InnerLoadChildren(loader);
+
+                if (loader.LoadExpressionOrSQLExpressionAsElement(ConfirmationMessagePropertyMetadata))
+                {
+                    loader.LoadChildren(this, ConfirmationMessagePropertyDescriptor.CollectionIndex);
+                }
+            }
+
+            public override void SaveChildren(IXmlSerializer saver)
+            {
+                base.SaveChildren(saver);
+                if (saver.SaveExpressionOrSQLExpressionAsElement(ConfirmationMessagePropertyMetadata))
+                {
+                    if (saver.ShouldSave(this, ConfirmationMessagePropertyMetadata))
+                    {
+                        saver.SaveChild(ConfirmationMessagePropertyMetadata, ConfirmationMessagePropertyDescriptor.CollectionIndex, ConfirmationMessage);
+                    }
+                }
+            }
+
+            protected override void CallEventsForMergedProperties(Func<PropertyMetadata, bool> wasSet)
+            {
+				base.CallEventsForMergedProperties(wasSet);
+                if (wasSet(MethodPropertyMetadata))
+                    OnPropertyUpdate(MethodPropertyMetadata);
+                if (wasSet(ValidationPropertyMetadata))
+                    OnPropertyUpdate(ValidationPropertyMetadata);
+                if (wasSet(ConfirmationMessagePropertyMetadata))
+                    OnPropertyUpdate(ConfirmationMessagePropertyMetadata);
+            }
+
+            // button_mergeProperties
+            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            {
+                base.MergeRegularProperties(skippedProperties);
+
+                var foreign = (ButtonOnClick)Match.ForeignObject;
+
+                if (MergeExtensions.SkipProperty(Match, MethodPropertyMetadata))
+                {
+                    skippedProperties.Add(MethodPropertyMetadata);
+                }
+                else
+                {
+                    SetMethod(foreign.Method, SetReason.Merge);
+                }
+                if (MergeExtensions.SkipProperty(Match, ValidationPropertyMetadata))
+                {
+                    skippedProperties.Add(ValidationPropertyMetadata);
+                }
+                else
+                {
+                    SetValidation(foreign.Validation, SetReason.Merge);
+                }
+            }
+
+            // button_mergeExpressions
+            internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties)
+            {
+                base.MergeExpressionsAndSQLExpressions(skippedProperties);
+
+                var foreign = (ButtonOnClick)Match.ForeignObject;
+
+                if (MergeExtensions.SkipProperty(Match, ConfirmationMessagePropertyMetadata, foreign?.ConfirmationMessage))
+                {
+                    skippedProperties.Add(ConfirmationMessagePropertyMetadata);
+                }
+                else
+                {
+                    AbstractExpression.SetExpression(this, ConfirmationMessagePropertyDescriptor, foreign.ConfirmationMessage, MatchTree.ForeignToLocal);
+                    if (foreign.ConfirmationMessage != null)
+                    {
+                        ConfirmationMessage.Match = foreign.ConfirmationMessage.Match;
+                        ConfirmationMessage.Match.LocalObject = ConfirmationMessage;
+                    }
+                }
+            }
+
+            // button_applyToTextResources
+
+            internal override void ApplyToTextResources(VisitTextResource action)
+            {
+                base.ApplyToTextResources(action);
+
+                // expressions
+                if (ConfirmationMessage != null)
+                {
+                    if (AbstractObjectKind.HasTranslationResources(this, TextResourceType.Friendly, "ConfirmationMessage", ConfirmationMessage))
+                    {
+                        ConfirmationMessage.ApplyToTextResources(action);
+                    }
+                }
+            }
+
+			// button_asScopeEntry
+
+            public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
+            {
+
+                return new ButtonOnClickScopeEntry(parent, context, this);
+
+            }
+
+            protected override ScopeCache CreateTopLevelScopeEntriesCache()
+            {
+                return new ButtonOnClickScopeCache(this);
+            }
+
+            // button_createValueForDefaultPropertyOnDoubleClick
+
+            public override bool CreateValueForDefaultPropertyOnDoubleClick
+            {
+                get { return true; }
+            }
+
+            // button_specificPropertyCollection
+            protected override List<IPropertyDescriptor> SpecificPropertyCollection
+            {
+                get
+                {
+                    if (specificProperties == null)
+                        specificProperties = new List<IPropertyDescriptor> {
+                MethodPropertyDescriptor,
+                ValidationPropertyDescriptor,
+                ConfirmationMessagePropertyDescriptor };
+
+                    return specificProperties;
+                }
+            }
+
+            // button_propertyCollection
+            protected override List<IPropertyDescriptor> PropertyCollection
+            {
+                get
+                {
+                    lock (typeof(ButtonOnClick))
+                    {
+                        if (inheritedProperties == null)
+                            inheritedProperties = new List<IPropertyDescriptor> { 
+							DestinationPropertyDescriptor,
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ButtonOnClickArguments, "Arguments") };
+
+                        if (propertyCollection == null)
+                        {
+                            propertyCollection = new List<IPropertyDescriptor>();
+                            propertyCollection.AddRange(inheritedProperties);
+                            propertyCollection.AddRange(SpecificPropertyCollection);
+                            CustomizePropertiesOrder(propertyCollection);
+                        }
+
+                        return propertyCollection;
+                    }
+                }
+            }
+
+            // button_propertyReadOnly
+            internal override bool PropertyIsReadOnly(PropertyDescriptor prop)
+            {
+                if (base.PropertyIsReadOnly(prop))
+                    return true;
+                //Validation is set to None if Method is set to Stay in Page.
+                return prop == ValidationPropertyDescriptor && Method == Enumerations.Method.StayInPage;
+            }
+
+            // button_refreshState
+            internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+            {
+                base.RefreshState(reason, wasSet, additionalDataGetter);
+
+                if (wasSet(MethodPropertyMetadata))
+                {
+                    //Validation is set to None if Method is set to Stay in Page.
+                    if (Method == Enumerations.Method.StayInPage)
+                        Validation = Enumerations.Validation.None;
+
+                    //The cache must be cleared because some internal functions may depend on the parameter being in the client or not
+                    Arguments.Where(arg => arg.Value != null).Apply(arg => arg.Value.InvalidateSelfVerifyCache());
+                }
+
+                if (wasSet(DestinationPropertyMetadata) && reason == RefreshReason.Init)
+                {
+                    var destination = Destination as IExecutableWebDestination;
+                    if (destination != null)
+                    //When a new event is created with a destination the method must follow the destination properties (Validation and Ajax Refreshes) 
+                    {
+                        var screenAction = destination as Flows.WebScreenAction;
+                        if (screenAction != null && screenAction.HasAjaxRefreshes)
+                            Method = Enumerations.Method.Ajax;
+                        else if (Method == Enumerations.Method.StayInPage)
+                            Method = Enumerations.Method.Submit;
+                    }
+                    else if (Method == Enumerations.Method.Submit)
+                    {
+
+                        if (!Arguments.Any(arg => arg.Parameter != null && arg.Parameter.Type != null && !arg.Parameter.Type.IsConstantDbType()) && Destination != GetParent().Owner)
+                            Method = Enumerations.Method.StayInPage;
+                    }
+                }
+            }
+
+            // override GetMethod
+
+            public override Enumerations.Method GetMethod()
+            { return Method; }
+
+            // override GetMethodPropertyDescriptor
+
+            public override PropertyDescriptor GetMethodPropertyDescriptor()
+            { return MethodPropertyDescriptor; }
+
+            #endregion
+        }
+    }
+}

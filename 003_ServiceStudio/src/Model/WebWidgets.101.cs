@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using ServiceStudio.API;
+using ServiceStudio.Model;
+using ServiceStudio.Interface;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Scope;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using ServiceStudio.PluginAPI.Exceptions.Serialization;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Framework;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.EAPI.Model.Intermediate;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using BridaNia.C5;
+using BridaNia.RuntimeCommon;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets {
+        public sealed class Text : AbstractTopLevelWidget
+
+        {
+            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            {                     
+                internal Kind() { }
+
+                /// <summary>
+                /// Static rather than an override, so callers must reach it through Kind directly;
+                /// its single "Id" entry of type "Text" mirrors the block instance declaration.
+                /// </summary>
+                public static IEnumerable<Triplet<string, bool, string>> GetSupportedBuiltinEvents()
+                {
+                    yield return Triplet.Create("Id", true, "Text");
+                }
+            }
+
+            /// <summary>
+            /// Exposes the text widget to expressions as a scope entry whose only child is the "Id"
+            /// runtime property.
+            /// </summary>
+            private class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                public override IEnumerable<ScopeEntry> GetChildren()
+                {
+                    // Type kind Text must agree with the "Text" type declared for the "Id" event
+                    // above.
+                    yield return new RuntimeProperty(this, this.context, "Id", true, TypeKind.Text);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Diagnostics;
+using ServiceStudio.ExternalResources;
+using ServiceStudio.Model.API;
+using ServiceStudio.Model.Architecture;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Reports;
+using ServiceStudio.References;
+using ServiceStudio.Serialization;
+using ServiceStudio.SmartFinds;
+using ServiceStudio.Undo;
+using ServiceStudio.Visits;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Validation;
+using ServiceStudio.Merge;
+using ServiceStudio.Search;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Esp.UIModelProvider;
+using BridaNia.Internal.Security;
+using ServiceStudio.LiveUpdater.ListenerCallbacks;
+using BridaNia.Internal.Db;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+
+        public sealed partial class ShowRecordRow
+        {
+
+            /// <summary>
+            /// Process this object with the supplied visitor, using double dispatch.
+            /// </summary>
+            [DebuggerNonUserCode]
+            public sealed override void Accept(WidgetVisitor visitor)
+            {
+                // The cast to IShowRecordRow selects the interface overload of Visit rather than
+                // the one for the concrete class.
+                visitor.Visit(this as IShowRecordRow);
+            }
+
+        }
+
+    }
+}

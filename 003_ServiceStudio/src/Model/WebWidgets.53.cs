@@ -1,0 +1,623 @@
+using System;
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Implementation.Enumerations;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Expressions;
+using ServiceStudio.Import;
+using ServiceStudio.Model;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.Resources;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model
+{
+    #pragma warning disable 1591 // do not report warnings for missing comments
+
+    /// <summary> Reference Widgets </summary>
+    public static class WebWidgets
+    {
+        /// <summary>AbstractReferenceContainer (AbstractReferenceTopLevelWidget)</summary>
+        public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractContainer
+        {
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected Align _align;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _style;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _width;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginTop;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected EffectiveWidthType _effectiveWidth;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected EffectiveMarginLeftType _effectiveMarginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _height;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected AbstractExpression _display;
+
+            public override PropertyMetadata MarginTopPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata;
+                }
+            }
+
+            public override PropertyMetadata EffectiveWidthPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata;
+                }
+            }
+
+            /// <summary>
+            /// The container's effective width defaults to Fluid, and its effective left margin
+            /// defaults to Auto. The input class uses the same defaults.
+            /// </summary>
+            public override object EffectiveWidthDefaultValue
+            {
+                get
+                {
+                    return EffectiveWidthType.Fluid;
+                }
+            }
+
+            public override PropertyMetadata EffectiveMarginLeftPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata;
+                }
+            }
+
+            public override object EffectiveMarginLeftDefaultValue
+            {
+                get
+                {
+                    return EffectiveMarginLeftType.Auto;
+                }
+            }
+
+            public override PropertyMetadata HeightPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata;
+                }
+            }
+
+            public BridaNia.Model.Implementation.Enumerations.Align Align { get { BridaNia.Model.Implementation.Enumerations.Align result = _align; 
+    #line hidden
+     // Every tracked setter follows this order: take the undo context before the field changes,
+     // assign, release the context, then raise the change. TrackUndo gets clones taken before the
+     // assignment, so undo restores the old value. OnPropertyChanged receives the same token,
+     // which may be null, and runs after the release.
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_AlignPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _align = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_AlignPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public string Style { get { string result = _style; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_StylePropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _style = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_StylePropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public string Width { get { string result = _width; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_WidthPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _width = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_WidthPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public string MarginLeft { get { string result = _marginLeft; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginLeftPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _marginLeft = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginLeftPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public string MarginTop { get { string result = _marginTop; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _marginTop = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public EffectiveWidthType EffectiveWidth { get { EffectiveWidthType result = _effectiveWidth; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _effectiveWidth = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public EffectiveMarginLeftType EffectiveMarginLeft { get { EffectiveMarginLeftType result = _effectiveMarginLeft; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _effectiveMarginLeft = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public string Height { get { string result = _height; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _height = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata, cToken); 
+    #line hidden
+     } }
+            public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets { get { ISSSequence<AbstractReferenceTopLevelWidget> result = _childWidgets; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ChildWidgetsCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _childWidgets = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ChildWidgetsCollectionMetadata, cToken); 
+    #line hidden
+     } }
+            public ISSSequence<ReferenceExtendedProperty> ExtendedProperties { get { ISSSequence<ReferenceExtendedProperty> result = _extendedProperties; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _extendedProperties = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata, cToken); 
+    #line hidden
+     } }
+            public AbstractExpression Display { get { AbstractExpression result = _display; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_DisplayPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _display = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_DisplayPropertyMetadata, cToken); 
+    #line hidden
+     } }
+
+            public static IEnumerable<CollectionMetadata> CollectionMetadatas
+            {
+                get
+                {
+                    // Only the Display collection metadata is listed here. Other collections, such
+                    // as the child widgets, are not part of this sequence.
+                    yield return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_DisplayCollectionMetadata;
+                }
+            }
+
+            protected override void AddChild(AbstractObject child)
+            {
+                if (child is AbstractReferenceTopLevelWidget)
+                {
+                    // Collections.Initialize is assigned back through the ChildWidgets setter.
+                    // This makes sure a sequence tied to this owner and collection metadata exists
+                    // before the first Add. Writing to _childWidgets directly would skip undo
+                    // tracking and the change notification.
+                    ChildWidgets = Collections.Initialize(ChildWidgets, this, ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ChildWidgetsCollectionMetadata);
+                    // AndCheckResult only checks the bool that Add returns. The child is added
+                    // whether or not the check passes, so a duplicate or a rejected add is not
+                    // stopped here.
+                    DebugExtensions.AndCheckResult(ChildWidgets.Add((AbstractReferenceTopLevelWidget) child));
+                    // Returning here matters: a child matched by this class must not also reach
+                    // base.AddChild, or the base class could handle it a second time.
+                    return;
+                }
+                if (child is ReferenceExtendedProperty)
+                {
+                    // Extended properties get their own sequence, initialized lazily in the same
+                    // way as the child widgets. A container that never gets an extended property
+                    // may keep a null sequence.
+                    ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata);
+                    DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
+                    return;
+                }
+                base.AddChild(child);
+            }
+
+            protected override void RemoveChild(AbstractObject child, int indexInParent)
+            {
+                // The type tests must mirror AddChild. indexInParent is taken to be the child's
+                // position within the sequence that AddChild put it in.
+                if (child is AbstractReferenceTopLevelWidget)
+                {
+                    // There is no null check here. Removing a widget child assumes AddChild has
+                    // already created ChildWidgets. An index out of range is left to the
+                    // sequence's RemoveAt.
+                    ChildWidgets.RemoveAt(indexInParent);
+                    return;
+                }
+                if (child is ReferenceExtendedProperty)
+                {
+                    ExtendedProperties.RemoveAt(indexInParent);
+                    return;
+                }
+                base.RemoveChild(child, indexInParent);
+            }
+
+            /// <summary>
+            /// The display expression is rebuilt from the loader's stored string before
+            /// base.DeserializeComplete runs, so the base step already sees it set. Swapping these
+            /// two calls would hand the base an unset Display.
+            /// </summary>
+            protected override void DeserializeComplete(SSLoader loader, SSLoader.RemapObject remap)
+            {
+                // The string is read under DisplayPropertyMetadata, and SetDisplay turns it into
+                // the expression. This is how expression values come back after loading, since
+                // _display itself is an AbstractExpression.
+                SetDisplay(loader.GetString(DisplayPropertyMetadata));
+                base.DeserializeComplete(loader, remap);
+            }
+        }
+
+        /// <summary>AbstractReferenceInput (AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation)</summary>
+        public abstract partial class AbstractReferenceInput : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractInput
+        {
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _width;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected string _marginTop;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected EffectiveWidthType _effectiveWidth;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected EffectiveMarginLeftType _effectiveMarginLeft;
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected AbstractExpression _mandatory;
+
+            /// <summary>
+            /// Mandatory is the only property in this class that records undo and raises a change.
+            /// </summary>
+            public AbstractExpression Mandatory { get { AbstractExpression result = _mandatory; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _mandatory = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata, cToken); 
+    #line hidden
+     } }
+
+            /// <summary>
+            /// Unlike Mandatory, this override and the layout overrides below write the field
+            /// directly. They do not call TrackUndo and do not call OnPropertyChanged.
+            /// </summary>
+            public override string Width
+            {
+                get
+                {
+                    return _width;
+                }
+                set
+                {
+                    _width = value;
+                }
+            }
+
+            public override string MarginLeft
+            {
+                get
+                {
+                    return _marginLeft;
+                }
+                set
+                {
+                    _marginLeft = value;
+                }
+            }
+
+            public override string MarginTop
+            {
+                get
+                {
+                    return _marginTop;
+                }
+                set
+                {
+                    _marginTop = value;
+                }
+            }
+
+            public override EffectiveWidthType EffectiveWidth
+            {
+                get
+                {
+                    return _effectiveWidth;
+                }
+                set
+                {
+                    _effectiveWidth = value;
+                }
+            }
+
+            public override EffectiveMarginLeftType EffectiveMarginLeft
+            {
+                get
+                {
+                    return _effectiveMarginLeft;
+                }
+                set
+                {
+                    _effectiveMarginLeft = value;
+                }
+            }
+
+            public override PropertyMetadata MandatoryPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata;
+                }
+            }
+
+            public override PropertyMetadata WidthPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_WidthPropertyMetadata;
+                }
+            }
+
+            public override PropertyMetadata MarginLeftPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MarginLeftPropertyMetadata;
+                }
+            }
+
+            public override PropertyMetadata MarginTopPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MarginTopPropertyMetadata;
+                }
+            }
+
+            public override PropertyMetadata EffectiveWidthPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_EffectiveWidthPropertyMetadata;
+                }
+            }
+
+            public override object EffectiveWidthDefaultValue
+            {
+                get
+                {
+                    return EffectiveWidthType.Fluid;
+                }
+            }
+
+            public override PropertyMetadata EffectiveMarginLeftPropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_EffectiveMarginLeftPropertyMetadata;
+                }
+            }
+
+            public override object EffectiveMarginLeftDefaultValue
+            {
+                get
+                {
+                    return EffectiveMarginLeftType.Auto;
+                }
+            }
+
+            /// <summary>
+            /// The new keyword hides the inherited static sequence, so callers get a different list
+            /// depending on the static type they use. This one yields the Mandatory metadata first,
+            /// then the Visible metadata.
+            /// </summary>
+            public static new IEnumerable<CollectionMetadata> CollectionMetadatas
+            {
+                get
+                {
+                    yield return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryCollectionMetadata;
+                    yield return ReferenceWidgetsMetadataRepository.AbstractReferenceTopLevelWidgetWithParentEditRecord_VisibleCollectionMetadata;
+                }
+            }
+
+            /// <summary>
+            /// This cache adds no entries of its own. AddEntries only calls the base, so the scope
+            /// is the same as the parent widget's.
+            /// </summary>
+            protected class AbstractReferenceInputScopeCache : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeCache
+            {
+                private AbstractReferenceInput Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceInput) owner;
+                    }
+                }
+
+                public AbstractReferenceInputScopeCache(AbstractReferenceInput owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds no members beyond the base entry. The Owner property only casts
+            /// OwnerObject to this type.
+            /// </summary>
+            protected class AbstractReferenceInputScopeEntry : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
+            {
+                private AbstractReferenceInput Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceInput) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceInputScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceInput owner) : base(parent, context, owner)
+                {
+                }
+            }
+
+            /// <summary>
+            /// The Mandatory expression is rebuilt from its stored string before the base completes
+            /// deserialization. This is the same order as Display in the container.
+            /// </summary>
+            protected override void DeserializeComplete(SSLoader loader, SSLoader.RemapObject remap)
+            {
+                SetMandatory(loader.GetString(MandatoryPropertyMetadata));
+                base.DeserializeComplete(loader, remap);
+            }
+        }
+
+        /// <summary>AbstractReferenceRow (AbstractReferenceServerWebWidget)</summary>
+        public abstract partial class AbstractReferenceRow : AbstractReferenceServerWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractRow
+        {
+            /// <summary>
+            /// The filter is passed by name to the persistence attribute below. It marks extended
+            /// properties that come from the system structure.
+            /// </summary>
+            private static readonly Func<ReferenceExtendedProperty, bool> IsExtendedPropertyFromSystemStructure = x => x.FromSystemStructure;
+
+            /// <summary>
+            /// IgnoreFilterMembers with IsExtendedPropertyFromSystemStructure tells modification
+            /// tracking to skip extended properties the filter selects. The name in the string must
+            /// match the field above.
+            /// </summary>
+            [PersistPropertyAttribute(PropertyValueModificationTracking.IgnoreFilterMembers, "IsExtendedPropertyFromSystemStructure", Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+
+            public ISSSequence<ReferenceExtendedProperty> ExtendedProperties { get { ISSSequence<ReferenceExtendedProperty> result = _extendedProperties; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _extendedProperties = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata, cToken); 
+    #line hidden
+     } }
+
+            protected override void AddChild(AbstractObject child)
+            {
+                if (child is ReferenceExtendedProperty)
+                {
+                    // The sequence is created on first use and assigned through the tracked
+                    // setter. This is the same pattern as the container's extended properties.
+                    ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata);
+                    DebugExtensions.AndCheckResult(ExtendedProperties.Add((ReferenceExtendedProperty) child));
+                    return;
+                }
+                base.AddChild(child);
+            }
+
+            protected override void RemoveChild(AbstractObject child, int indexInParent)
+            {
+                if (child is ReferenceExtendedProperty)
+                {
+                    // As in AddChild, only extended properties are handled here and everything
+                    // else goes to the base. A null sequence is not checked.
+                    ExtendedProperties.RemoveAt(indexInParent);
+                    return;
+                }
+                base.RemoveChild(child, indexInParent);
+            }
+
+            /// <summary>
+            /// This cache adds no entries of its own; AddEntries only defers to the base.
+            /// </summary>
+            protected class AbstractReferenceRowScopeCache : AbstractReferenceServerWebWidgetScopeCache
+            {
+                private AbstractReferenceRow Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceRow) owner;
+                    }
+                }
+
+                public AbstractReferenceRowScopeCache(AbstractReferenceRow owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
+            /// </summary>
+            protected class AbstractReferenceRowScopeEntry : AbstractReferenceServerWebWidgetScopeEntry
+            {
+                private AbstractReferenceRow Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceRow) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceRowScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceRow owner) : base(parent, context, owner)
+                {
+                }
+            }
+        }
+
+        /// <summary>AbstractReferenceSingleRecordCell (AbstractReferenceCellWithColumnAndRowSpan)</summary>
+        public abstract partial class AbstractReferenceSingleRecordCell : AbstractReferenceCellWithColumnAndRowSpan, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractSingleRecordCell
+        {
+            [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
+            protected SingleRecordCellType _type;
+
+            public SingleRecordCellType Type { get { SingleRecordCellType result = _type; 
+    #line hidden
+     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceSingleRecordCell_TypePropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _type = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceSingleRecordCell_TypePropertyMetadata, cToken); 
+    #line hidden
+     } }
+
+            /// <summary>
+            /// The default Type is Normal.
+            /// </summary>
+            public override object TypeDefaultValue
+            {
+                get
+                {
+                    return SingleRecordCellType.Normal;
+                }
+            }
+
+            public override PropertyMetadata TypePropertyMetadata
+            {
+                get
+                {
+                    return ReferenceWidgetsMetadataRepository.AbstractReferenceSingleRecordCell_TypePropertyMetadata;
+                }
+            }
+
+            /// <summary>
+            /// Like the other widgets, this cache adds no entries of its own.
+            /// </summary>
+            protected class AbstractReferenceSingleRecordCellScopeCache : AbstractReferenceCellWithColumnAndRowSpanScopeCache
+            {
+                private AbstractReferenceSingleRecordCell Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceSingleRecordCell) owner;
+                    }
+                }
+
+                public AbstractReferenceSingleRecordCellScopeCache(AbstractReferenceSingleRecordCell owner) : base(owner)
+                {
+                }
+
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+
+            /// <summary>
+            /// The scope entry adds nothing beyond the base; Owner only casts OwnerObject.
+            /// </summary>
+            protected class AbstractReferenceSingleRecordCellScopeEntry : AbstractReferenceCellWithColumnAndRowSpanScopeEntry
+            {
+                private AbstractReferenceSingleRecordCell Owner
+                {
+                    get
+                    {
+                        return (AbstractReferenceSingleRecordCell) OwnerObject;
+                    }
+                }
+
+                public AbstractReferenceSingleRecordCellScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceSingleRecordCell owner) : base(parent, context, owner)
+                {
+                }
+            }
+        }
+    }
+
+    #pragma warning restore 1591
+}

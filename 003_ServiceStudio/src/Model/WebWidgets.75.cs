@@ -1,0 +1,250 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model.Implementation;
+using BridaNia.Internal.Db;
+using BridaNia.Model.UI;
+using ServiceStudio.Commands;
+using ServiceStudio.Compilation;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Import;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.ExpressionLexer;
+using ServiceStudio.ExpressionParser;
+using ServiceStudio.Formats;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.PluginAPI.Sections;
+using ServiceStudio.References;
+using ServiceStudio.Resources;
+using ServiceStudio.Scope;
+using ServiceStudio.Serialization;
+using ServiceStudio.Services;
+using ServiceStudio.Undo;
+using ServiceStudio.UserSettings;
+
+namespace ServiceStudio.Model {
+    public static class WebWidgets {
+        public sealed class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IComboBox {
+
+            #region Constructors
+
+            /// <summary>
+            /// Private constructors force instances to be created through the Kind.
+            /// </summary>
+            private ReferenceComboBox(ObjectKey key) : base(key) {
+            }
+
+            private ReferenceComboBox(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent) {
+            }
+
+            #endregion
+        }
+
+        public sealed class ReferenceContainer : AbstractReferenceContainer {
+            #region Kind
+
+            public sealed class Kind : AbstractReferenceContainerKind<ReferenceContainer.Kind> {
+
+                /// <summary>
+                /// The tag name identifies this kind and must stay unique and stable.
+                /// </summary>
+                public override string TagName {
+                    get {
+                        return "WebWidgets.ReferenceContainer";
+                    }
+                }
+
+                public override string DisplayName {
+                    get {
+                        return "Container";
+                    }
+                }
+
+#region Instance
+		/// <summary>
+		/// Three creation paths (loading, merging, and creating inside a parent) all build the same
+		/// type. A new constructor argument must be threaded through each of them.
+		/// </summary>
+		protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
+			return new ReferenceContainer(key);
+		}
+
+		protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
+			return new ReferenceContainer(key);
+		}
+
+		public override AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent) {
+			return new ReferenceContainer(parent);
+		}
+                    #endregion
+
+                /// <summary>
+                /// Containers cannot be placed in email screens.
+                /// </summary>
+                public override bool NotAllowedInEmail { get { return true; } }
+
+                // This is the ItemKind when serializing the Container element XML
+                public override string DocName {
+                    get {
+                        return "Container";
+                    }
+                }
+
+                /// <summary>
+                /// Classed as a Container software unit rather than a generic widget.
+                /// </summary>
+                public override SoftwareUnitClass SoftwareUnitClass {
+                    get {
+                        return SoftwareUnitClass.Container;
+                    }
+                }
+
+#region Instance properties
+           /// <summary>
+           /// Order matters: CustomStyle is yielded first because later properties may depend on
+           /// it. The raw Width and MarginLeft/MarginTop come before their Effective counterparts,
+           /// and Height comes last.
+           /// </summary>
+           public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
+				get {
+                
+				//CustomStyle first, because other properties may be interested it
+				yield return AbstractWidget.CustomStylePropertyDescriptor.Bind(AbstractWidget.CustomStylePropertyMetadata);
+
+                // Dimension
+				yield return AbstractReferenceContainer.WidthPropertyDescriptor.Bind(AbstractReferenceContainer.WidthPropertyMetadata);
+                yield return AbstractReferenceContainer.MarginLeftPropertyDescriptor.Bind(AbstractReferenceContainer.MarginLeftPropertyMetadata);
+                yield return AbstractReferenceContainer.MarginTopPropertyDescriptor.Bind(AbstractReferenceContainer.MarginTopPropertyMetadata);
+                
+                // The Effective values are listed after the raw Width and margins they are
+                // presumably derived from; keep that order if more dimension properties are added.
+                yield return AbstractReferenceContainer.EffectiveWidthPropertyDescriptor.Bind(AbstractReferenceContainer.EffectiveWidthPropertyMetadata);
+                yield return AbstractReferenceContainer.EffectiveMarginLeftPropertyDescriptor.Bind(AbstractReferenceContainer.EffectiveMarginLeftPropertyMetadata);
+                yield return AbstractReferenceContainer.HeightPropertyDescriptor.Bind(AbstractReferenceContainer.HeightPropertyMetadata);
+            }
+		}
+		
+        /// <summary>
+        /// A container exposes no runtime properties; the empty sequence is never null, so callers
+        /// can enumerate it without a check.
+        /// </summary>
+        public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties { 
+            get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
+        }
+	        
+        /// <summary>
+        /// The Kind children enumeration.
+        /// </summary>
+		public override IEnumerable<CollectionMetadata> Children {
+			get {
+				yield return AbstractReferenceContainer.ChildWidgetsCollectionMetadata;
+				yield return AbstractReferenceContainer.ExtendedPropertiesCollectionMetadata;
+		        }
+             }
+		#endregion
+	}
+            #endregion
+
+            #region Constructors
+
+            /// <summary>
+            /// Used by the Kind when loading or merging an existing key.
+            /// </summary>
+            private ReferenceContainer(ObjectKey key)
+                : base(key) {
+            }
+
+            /// <summary>
+            /// Used by the Kind when a new container is placed in a parent.
+            /// </summary>
+            private ReferenceContainer(IParent<AbstractReferenceTopLevelWidget> parent)
+                : base(parent) {
+            }
+
+            #endregion
+
+            #region Scope
+
+            #region ScopeCache
+
+            private class ReferenceContainerScopeCache : AbstractReferenceContainerScopeCache {
+
+                #region Properties
+
+                /// <summary>
+                /// The cast is valid because the only constructor takes a ReferenceContainer.
+                /// </summary>
+                private ReferenceContainer Owner {
+                    get {
+                        return (ReferenceContainer)owner;
+                    }
+                }
+
+                #endregion
+
+                #region Constructors
+
+                public ReferenceContainerScopeCache(ReferenceContainer owner)
+                    : base(owner) {
+                }
+
+                #endregion
+
+                #region Methods
+
+                /// <summary>
+                /// Adds no entries beyond the base ones, so a container's scope holds the same
+                /// entries as any AbstractReferenceContainer; add container-specific entries after
+                /// the base call so they come after the inherited ones.
+                /// </summary>
+                protected override void AddEntries() {
+                    base.AddEntries();
+                }
+
+                #endregion
+            }
+            #endregion
+
+            #region ScopeEntry
+
+            private class ReferenceContainerScopeEntry : AbstractReferenceContainerScopeEntry {
+
+                #region Properties
+
+                /// <summary>
+                /// OwnerObject is the ReferenceContainer passed to the constructor, so this cast
+                /// holds for entries built here.
+                /// </summary>
+                private ReferenceContainer Owner {
+                    get {
+                        return (ReferenceContainer)this.OwnerObject;
+                    }
+                }
+
+                #endregion
+
+                #region Constructors
+
+                /// <summary>
+                /// The parent entry links this one into the enclosing scope chain, and the context
+                /// is the object whose scope is being resolved.
+                /// </summary>
+                public ReferenceContainerScopeEntry(ScopeEntry parent, AbstractObject context, ReferenceContainer owner)
+                    : base(parent, context, owner) {
+                }
+
+                #endregion
+            }
+            #endregion
+
+            #endregion
+        }
+    }
+}

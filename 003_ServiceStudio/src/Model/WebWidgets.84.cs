@@ -1,0 +1,914 @@
+#pragma warning disable 1591 // No documentation
+#pragma warning disable 219
+
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.ComponentModel;
+using System.Linq;
+using BridaNia.ObjectKeys;
+using BridaNia.Internal.Db;
+using BridaNia.Internal.Common;
+using BridaNia.RuntimeCommon;
+using BridaNia.ServiceStudio.ShortcutKeys;
+using ServiceStudio.Commands;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Import;
+using ServiceStudio.Services;
+using ServiceStudio.Serialization;
+using ServiceStudio.Services.Diagnostics;
+using ServiceStudio.Services.Logging;
+using ServiceStudio.Services.Enforcements;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.StructureTree;
+using ServiceStudio.Model.Visitors;
+using BridaNia.Model.IO;
+using ServiceStudio.Model.Design;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Undo;
+using ServiceStudio;
+using BridaNia.Tuples;
+using BridaNia.Model;
+using BridaNia.Model.Common;
+using BridaNia.Model.Plugins;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Concurrency;
+using ServiceStudio.Bridania.Services;
+using ServiceStudio.UserSettings;
+using BridaNia.Model.IO.Logic;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Service;
+using BridaNia.Model.UI;
+using BridaNia.Model.V1.Internal;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.W3C.DOM;
+using C5;
+using ServiceStudio.DragDrop;
+using BridaNia.Model.W3C.Events;
+using BridaNia.Model.Data.NewVersion;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.StructureTree.TreeFilters;
+using BridaNia.Model.Service.Web.Http;
+using ServiceStudio.Services.Refactoring;
+using BridaNia.Model.Common.Scopes;
+using ServiceStudio.Scope;
+using ServiceStudio.Form;
+using ServiceStudio.Bridania.Model;
+using ServiceStudio.Common;
+using ServiceStudio.Tasks;
+using ServiceStudio.ExtensionMethods;
+using BridaNia.Diagnostics;
+using BridaNia.SOAP.Introspection;
+using BridaNia.ServiceStudio.Encryption;
+using BridaNia.RuntimeCommon.Formatting;
+using ServiceStudio.Services.Overrides;
+using ServiceStudio.Expressions;
+using ServiceStudio.Analytics;
+using ServiceStudio.Model.PartialClasses;
+using ServiceStudio.ServerCommunications.API.DataModels;
+using ServiceStudio.ServerCommunications.API;
+using ServiceStudio.ServerCommunications.Implementation;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.PluginAPI.Commands;
+using BridaNia.Social.Identity.Client;
+using ServiceStudio.ServerCommunications.Authentication.DataModels;
+using System.ComponentModel.Design;
+using BridaNia.Model.Extended;
+
+namespace ServiceStudio.Model
+{
+	    public static partial class WebWidgets
+    {
+            /// <summary>
+        /// This widget represents a cell in a header row of a Reference Table (Records).
+        /// </summary>
+        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, IWidget, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderCell
+        {
+            /// <summary>
+            /// This describes the header cell element kind: its tag, display and doc names,
+            /// placement rule, properties and child collections.
+            /// </summary>
+            public sealed class Kind : AbstractReferenceTableRecordsCellKind<Kind>
+            {
+                
+                #region AbstractObjectKind overrides
+                
+                public override string TagName
+                {
+                    get
+                    {
+                        return "WebWidgets.ReferenceTableRecordsHeaderCell";
+                    }
+                }
+                public override string DisplayName
+                {
+                    get
+                    {
+                        return "Header Cell";
+                    }
+                }
+                /// <summary>
+                /// Loading from storage creates a bare header cell for the given key, with no
+                /// further checks.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new WebWidgets.ReferenceTableRecordsHeaderCell(key);
+                }
+                
+                /// <summary>
+                /// Merging builds the object from its key in the same way as loading. The assertion
+                /// checks that the new instance agrees with this kind on FromSystemStructure. It
+                /// runs only in debug builds, so a release build returns a mismatched object
+                /// without any signal.
+                /// </summary>
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    ReferenceTableRecordsHeaderCell obj = new WebWidgets.ReferenceTableRecordsHeaderCell(key);
+                    
+                    Debug.Assert(FromSystemStructure == obj.FromSystemStructure);
+                    
+                    return obj;
+                }
+                
+                #endregion
+                
+                /// <summary>
+                /// A header cell is accepted only when the base placement rules pass and the parent
+                /// kind is exactly the header row kind. The comparison is by reference on the kind
+                /// singleton, so a different kind that derives from or resembles the header row
+                /// kind is still rejected. Both conditions must hold, and the base check runs
+                /// first.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    return 
+                        BaseIsAllowedInKind(parentKind) &&
+                        (object)parentKind == (object)ReferenceTableRecordsHeaderRow.Kind.Instance;
+                }
+                
+                public override string DocName
+                {
+                    get
+                    {
+                        return "HeaderCell";
+                    }
+                }
+                
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                    get
+                    {
+                        return (BridaNia.Model.Implementation.SoftwareUnitClass)275;
+                    }
+                }
+                
+                /// <summary>
+                /// These properties are listed for header cells in this order. The iterator is
+                /// re-run on each enumeration, so every caller receives the same four pairs.
+                /// </summary>
+                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractReferenceTableRecordsCell.ColumnPropertyDescriptor, AbstractReferenceTableRecordsCell.ColumnPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractReferenceTableRecordsCell.TooltipTargetPropertyDescriptor, AbstractReferenceTableRecordsCell.TooltipTargetPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomClassPropertyDescriptor, AbstractWidget.CustomClassPropertyMetadata);
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+                
+                /// <summary>
+                /// Header cells declare no runtime properties, so this always returns an empty
+                /// sequence.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+                
+                /// <summary>
+                /// A header cell owns two collections: extended properties, and the child widgets
+                /// placed inside the cell.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
+                        yield return AbstractReferenceCell.ChildWidgetsCollectionMetadata;
+                    }
+                }
+            }
+            
+            /// <summary>
+            /// This returns the collections to search for elements of the requested type when
+            /// looking at actions. Each branch tests for exact type equality rather than
+            /// assignability. A type that only implements or derives from a listed type matches no
+            /// branch. The first matching branch yields its collections and stops. Because this is
+            /// an iterator, nothing runs, including the fallback check, until the result is
+            /// enumerated.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetActionsCollections<Type>()
+            {
+                if (typeof(Type) == typeof(AbstractWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ICustomObject))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IHtmlElementWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIfWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInlineExpressionWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // IIntermediateObject items are looked up in extended properties only, not among
+                // child widgets.
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // Only for IReferenceElement does the cell search both collections. It visits
+                // child widgets before extended properties, so callers see elements in that order.
+                if (typeof(Type) == typeof(IReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IAbstractTable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferenceImage))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferencePlaceholder))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                
+                // When no branch matches, no collections are produced. The type is then passed to
+                // CheckIfTypeIsInTypesForESpaceElementSelector. This call runs only when the
+                // sequence is enumerated, and only after every listed type has been ruled out.
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+            
+            /// <summary>
+            /// This is the property-side lookup for header cells. It follows the same exact-type,
+            /// first-match rules as the actions lookup. Unlike the actions lookup, it also handles
+            /// IObjectWithDefaultValue. It also returns two collections for IIntermediateObject.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetPropertyCollections<Type>()
+            {
+                if (typeof(Type) == typeof(AbstractWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ICustomObject))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IHtmlElementWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIfWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInlineExpressionWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // For IIntermediateObject the property search returns extended properties first
+                // and then child widgets. The actions search, by contrast, returns extended
+                // properties alone.
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithDefaultValue))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IAbstractTable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferenceImage))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferencePlaceholder))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                
+                // Unlisted types yield nothing here and fall through to the selector check once
+                // the sequence is enumerated.
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+        }
+        
+        /// <summary>
+        /// This widget represents a header row of a Reference Table (Records).
+        /// </summary>
+        public sealed partial class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, IWidget, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderRow
+        {
+            /// <summary>
+            /// This describes the header row element kind. It may be placed only under the records
+            /// table and holds the header cells.
+            /// </summary>
+            public sealed class Kind : AbstractReferenceTableRecordsRowKind<Kind>
+            {
+                
+                #region AbstractObjectKind overrides
+                
+                public override string TagName
+                {
+                    get
+                    {
+                        return "WebWidgets.ReferenceTableRecordsHeaderRow";
+                    }
+                }
+                public override string DisplayName
+                {
+                    get
+                    {
+                        return "Header Row";
+                    }
+                }
+                /// <summary>
+                /// Loading from storage creates a bare header row for the given key.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new WebWidgets.ReferenceTableRecordsHeaderRow(key);
+                }
+                
+                /// <summary>
+                /// This does the same as the header cell merge path. A fresh instance is built from
+                /// the key, and a debug-only assertion checks that its FromSystemStructure matches
+                /// the kind's.
+                /// </summary>
+                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    ReferenceTableRecordsHeaderRow obj = new WebWidgets.ReferenceTableRecordsHeaderRow(key);
+                    
+                    Debug.Assert(FromSystemStructure == obj.FromSystemStructure);
+                    
+                    return obj;
+                }
+                
+                #endregion
+                
+                /// <summary>
+                /// A header row is accepted only under the records table kind, compared by
+                /// reference against its singleton instance. It must also pass the base placement
+                /// rules, which are checked first. Together with the header cell rule, this fixes
+                /// the nesting as table, then header row, then header cell.
+                /// </summary>
+                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
+                {
+                    return 
+                        BaseIsAllowedInKind(parentKind) &&
+                        (object)parentKind == (object)ReferenceTableRecords.Kind.Instance;
+                }
+                
+                public override string DocName
+                {
+                    get
+                    {
+                        return "HeaderRow";
+                    }
+                }
+                
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
+                {
+                    get
+                    {
+                        return (BridaNia.Model.Implementation.SoftwareUnitClass)699;
+                    }
+                }
+                
+                /// <summary>
+                /// The only property a header row exposes is custom style. Column, tooltip target
+                /// and custom class belong to header cells, not rows.
+                /// </summary>
+                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+                
+                /// <summary>
+                /// Header rows also declare no runtime properties. The result is always empty.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        return Enumerable.Empty<Triplet<string, bool, string>>();
+                    }
+                }
+                
+                /// <summary>
+                /// A header row owns two collections: extended properties, and its cells. The cells
+                /// collection is the one backing the Cells property below.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> Children
+                {
+                    get
+                    {
+                        yield return AbstractReferenceRow.ExtendedPropertiesCollectionMetadata;
+                        yield return ReferenceTableRecordsHeaderRow.CellsCollectionMetadata;
+                    }
+                }
+            }
+            
+            /// <summary>
+            /// This is the scope cache for a header row. It adds no entries of its own beyond those
+            /// of the records-row base.
+            /// </summary>
+            private class ReferenceTableRecordsHeaderRowScopeCache : AbstractReferenceTableRecordsRowScopeCache
+            {
+                /// <summary>
+                /// This casts the base owner to the header row. It is valid because the constructor
+                /// only accepts a header row.
+                /// </summary>
+                private ReferenceTableRecordsHeaderRow Owner
+                {
+                    get
+                    {
+                        return (ReferenceTableRecordsHeaderRow) owner;
+                    }
+                }
+                
+                public ReferenceTableRecordsHeaderRowScopeCache(ReferenceTableRecordsHeaderRow owner) : base(owner)
+                {
+                    
+                }
+                
+                /// <summary>
+                /// This only defers to the base, so the row's scope matches a generic records row.
+                /// Any row-specific entries would be added after the base call.
+                /// </summary>
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            
+            /// <summary>
+            /// This is the scope entry for a header row. All of its behavior comes from the
+            /// records-row base.
+            /// </summary>
+            private class ReferenceTableRecordsHeaderRowScopeEntry : AbstractReferenceTableRecordsRowScopeEntry
+            {
+                /// <summary>
+                /// This casts the entry's owner object to the header row. It relies on the
+                /// constructor having been given a header row.
+                /// </summary>
+                private ReferenceTableRecordsHeaderRow Owner
+                {
+                    get
+                    {
+                        return (ReferenceTableRecordsHeaderRow) OwnerObject;
+                    }
+                }
+                
+                public ReferenceTableRecordsHeaderRowScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ReferenceTableRecordsHeaderRow owner)
+                : base(parent, context, owner)
+                {
+                    
+                }
+            }
+            
+            /// <summary>
+            /// The cell collection is created on first access and stored back in the field on every
+            /// read. It is typed to header cells only and tied to this row through the cells
+            /// metadata. The null argument passes no size hint.
+            /// </summary>
+            [BridaNia.Model.IO.Logic.COptimizeWhileTyping()]
+            public override ISSSequence<ReferenceTableRecordsHeaderCell> Cells
+            {
+                get
+                {
+                    return this._cells = Collections.Initialize<ReferenceTableRecordsHeaderCell>(this._cells, this, (CollectionMetadata)ReferenceTableRecordsHeaderRow.CellsCollectionMetadata, default(System.Nullable<int>));
+                }
+            }
+            
+            /// <summary>
+            /// This is the actions lookup for the header row. It uses exact type equality, and the
+            /// first matching branch wins. A row holds cells rather than widgets directly, but most
+            /// types still map to ChildWidgetsCollectionMetadata.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetActionsCollections<Type>()
+            {
+                if (typeof(Type) == typeof(AbstractWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ICustomObject))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IHtmlElementWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIfWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IInlineExpressionWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                // Unlike the header cell, the row returns only extended properties for
+                // IReferenceElement and no child widgets.
+                if (typeof(Type) == typeof(IReferenceElement))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IAbstractTable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferenceImage))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferencePlaceholder))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+            
+            /// <summary>
+            /// This is the property lookup for the header row. It differs from the cell's property
+            /// lookup in three ways. It has an AbstractObject branch that returns text resources.
+            /// It has no branches for IIfWidget, IInlineExpressionWidget or
+            /// IObjectWithDefaultValue, so those types fall through to the selector check. It
+            /// returns only extended properties for IIntermediateObject and IReferenceElement.
+            /// </summary>
+            public override IEnumerable<CollectionMetadata> GetPropertyCollections<Type>()
+            {
+                // Only the exact AbstractObject type reaches this branch. Derived types such as
+                // AbstractWidget are handled by their own branches below.
+                if (typeof(Type) == typeof(AbstractObject))
+                {
+                    yield return TextResourcesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ICustomObject))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IHtmlElementWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IIntermediateObject))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithPropertiesReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IObjectWithWritableName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferedByName))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IReferenceElement))
+                {
+                    yield return ExtendedPropertiesCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerPlaceholderWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IServerWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ISignatureVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IUserVisibleReferenceElement))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWatchable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWebBlockInstanceWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IWidget))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(IAbstractTable))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(AbstractReferenceWebBlockInstance))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferenceImage))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                if (typeof(Type) == typeof(ReferencePlaceholder))
+                {
+                    yield return ChildWidgetsCollectionMetadata;
+                    yield break;
+                }
+                
+                // When no type matches, the sequence is empty and the type goes to the selector
+                // check during enumeration.
+                CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
+            }
+        }
+    }
+}

@@ -1,0 +1,210 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using BridaNia.Model.OML.Attributes;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Model.PropertyOwners;
+using ServiceStudio.Serialization;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.Serialization.Interfaces;
+using ServiceStudio.Xml;
+using ServiceStudio.Import.Interfaces;
+using ServiceStudio.Settings;
+using ServiceStudio.Model.Widgets.HtmlProperties;
+using ServiceStudio.Model.Widgets.WidgetsProperties;
+using ServiceStudio.Model.Widgets.WidgetAttributeMappings;
+using NameToken=ServiceStudio.Loader.SignatureTokens.NameToken;
+using WidgetSignatureToken=ServiceStudio.Loader.SignatureTokens.WidgetToken;
+using ServiceStudio.Model.Validations;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Enums;
+using ServiceStudio.Model.Constants.WebWidgets;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+using ServiceStudio.Model.References;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.Comparator.WebWidgets;
+using ServiceStudio.Tools.Metrics;
+using ServiceStudio.Tools.Metrics.Attributes;
+
+using EditRecordToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.EditRecordToken;
+using FileWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.FileWidgetToken;
+using FormWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.FormWidgetToken;
+using DateTimeWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.DateTimeWidgetToken;
+using DateWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.DateWidgetToken;
+using EditRecordCellToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.EditRecordCellToken;
+using ServiceStudio.Model.Widgets.ButtonDataFormat;
+using ServiceStudio.Model.Widgets.ButtonDataFormat.Enums;
+using ServiceStudio.PluginAPI.Descriptors;
+using ServiceStudio.Undo;
+
+namespace ServiceStudio.Model
+{
+	/// <summary>
+	/// Defines the widgets available for the Web platform.
+	/// </summary>
+	public static partial class WebWidgets
+	{
+		#region EditRecord
+
+		#region EditRecord: WebWidget that can be both Top Level and Nested
+
+		#region EditRecordKind: Kind ...
+
+		public sealed partial class EditRecord : WebWidgets.AbstractSingleRecordTable
+		{
+			public sealed class Kind : AbstractSingleRecordTableKind<EditRecord.Kind>
+			{
+				/// <summary>
+				/// Entries are grouped by the class that declares each property, and the same base
+				/// class shows up more than once. Moving an entry only changes its position in this
+				/// sequence, not which class owns it.
+				/// </summary>
+				public static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+				{
+					get
+					{
+						// from AbstractWidget
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+
+						// from AbstractTable
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveWidthPropertyDescriptor, EffectiveWidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveMarginLeftPropertyDescriptor, EffectiveMarginLeftPropertyMetadata);
+
+						// from AbstractSingleRecordTable
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveCaptionWidthPropertyDescriptor, EffectiveCaptionWidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ValueWidthPropertyDescriptor, ValueWidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(EffectiveValueWidthPropertyDescriptor, EffectiveValueWidthPropertyMetadata);
+
+						// from EditRecord
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
+						// The type descriptor here is the record definition descriptor, paired
+						// with the shared type metadata.
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypeRecordDefinitionPropertyDescriptor, TypePropertyMetadata);
+
+						// from AbstractTable
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WidthPropertyDescriptor, WidthPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginLeftPropertyDescriptor, MarginLeftPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MarginTopPropertyDescriptor, MarginTopPropertyMetadata);
+
+						// from AbstractSingleRecordTable
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DisplayColumnsPropertyDescriptor, DisplayColumnsPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CaptionWidthPropertyDescriptor, CaptionWidthPropertyMetadata);
+
+						// from AbstractTable
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CellHeightPropertyDescriptor, CellHeightPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CellSpacingPropertyDescriptor, CellSpacingPropertyMetadata);
+
+						// from EditRecord
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultCaptionStylePropertyDescriptor, DefaultCaptionStylePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DefaultValueStylePropertyDescriptor, DefaultValueStylePropertyMetadata);
+					}
+				}
+
+				/// <summary>
+				/// Each entry is (name, the flag written as Valid in the comments, type name).
+				/// Record carries false while Valid and Id carry true.
+				/// </summary>
+				public static IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+				{
+					get
+					{
+						// from IReferedInScope
+						yield return Triplet.Create<string, bool, string>("Record", /*Valid*/false, "Record");
+						yield return Triplet.Create<string, bool, string>("Valid", /*Valid*/true, "Boolean");
+						yield return Triplet.Create<string, bool, string>("Id", /*Valid*/true, "Text");
+					}
+				}
+			}
+
+			private class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
+			{
+				/// <summary>
+				/// Lazily yields the runtime properties a screen can read from this widget in
+				/// scope. Each access runs the iterator again, so the Record type is looked up
+				/// every time rather than cached.
+				/// </summary>
+				public IEnumerable<ScopeEntry> GetEnumerator()
+				{
+					// When the owner has no type yet, the unknown record type of the owner's
+					// eSpace is used, so the Record runtime property always resolves to a record
+					// type and never to null.
+					yield return new RuntimeProperty(this, context, "Record", false, delegate
+					{
+						AbstractRecord record = Owner.Type;
+						if(record == null)
+							record = BasicTypes.GetUnknownRecordType(OwnerESpace);
+						return record;
+					});
+					// Valid is a Boolean runtime property whose flag is true, matching the Valid
+					// entry in Kind.RuntimeProperties.
+					yield return new RuntimeProperty(this, context, "Valid", true, TypeKind.Boolean);
+				}
+			}
+        }
+		#endregion
+
+		#endregion //EditRecord: WebWidget that can be both Top Level and Nested
+
+		#region EditRecordCell: WebWidget that is only allowed in Nested Level (inside a Table Record)
+
+		#region EditRecordCellKind: Kind ...
+
+		public sealed class EditRecordCell : AbstractSingleRecordCell
+		{
+			public sealed class Kind : AbstractSingleRecordCellKind<EditRecordCell.Kind>
+			{
+				/// <summary>
+				/// These are the metadata collections of the cell: the metadata collection shared
+				/// by non-reference widgets, and the child widgets and extended properties
+				/// collections of a cell.
+				/// </summary>
+				public static IEnumerable<CollectionMetadata> Metadata
+				{
+					get
+					{
+						yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+						yield return AbstractCell.ChildWidgetsCollectionMetadata;
+						yield return AbstractCell.ExtendedPropertiesCollectionMetadata;
+					}
+				}
+
+				/// <summary>
+				/// Unlike EditRecord, the cell exposes only cell layout properties plus the record
+				/// type. Width, margins and styles come from the enclosing table.
+				/// </summary>
+				public static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
+				{
+					get
+					{
+						// from AbstractWidget
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+
+						// from AbstractCell
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
+						// Column span and row span are declared on two different cell base
+						// classes, so each is referenced by its declaring class.
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnAndRowSpan.RowSpanPropertyDescriptor, AbstractCellWithColumnAndRowSpan.RowSpanPropertyMetadata);
+
+						// from AbstractSingleRecordCell
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
+					}
+				}
+			}
+		}
+
+		#endregion
+
+		#endregion //EditRecordCell: WebWidget that is only allowed in Nested Level (inside a Table Record)
+
+		#endregion //EditRecord
+    }
+}

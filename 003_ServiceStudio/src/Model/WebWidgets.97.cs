@@ -1,0 +1,95 @@
+namespace ServiceStudio.Model{
+public static partial class WebWidgets{
+/// <summary>
+/// Header row exposes no collections of its own, only the custom style property listed by its Kind.
+/// </summary>
+public sealed class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow {
+public sealed class Kind : AbstractReferenceTableRecordsRowKind<Kind>
+{
+/// <summary>
+/// Custom style is the sole editable style property of the header row; any new property must be
+/// yielded here with its metadata.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetAllPropertiesAndCheckMetadata() {
+yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+}
+}
+}
+ /// <summary>
+ ///          Reference table row widget
+ /// </summary>
+public sealed partial class ReferenceTableRow : AbstractReferenceRow, Interfaces.WebWidgetInterfaces.ITableRow {
+
+public sealed class Kind : AbstractReferenceRowKind<Kind>
+{
+/// <summary>
+/// Order of yield sets the order collections are enumerated; extended properties come before cells.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionMetadataList {
+get {
+yield return AbstractReferenceRow.ExtendedPropertiesCollectionMetadata;
+// Cells are present only on data rows; the header row Kind does not list them.
+yield return ReferenceTableRow.CellsCollectionMetadata;
+}
+}
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetAllPropertiesAndCheckMetadata() {
+yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+}
+}
+}
+ /// <summary>
+ ///          Reference Text Widget
+ /// </summary>
+public sealed class ReferenceText : AbstractReferenceTopLevelWidget, Interfaces.WebWidgetInterfaces.IText {
+
+#pragma warning disable CA1000
+		public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+		{
+//      	 <summary>
+//      	          List of collections on this widget.
+//      	 </summary>
+public override System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionMetadataList {
+get {
+yield return ReferenceText.ExtendedPropertiesCollectionMetadata;
+}
+}
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetAllPropertiesAndCheckMetadata() {
+yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+}
+}
+}
+ /// <summary>
+ ///          Reference WebBlockInstance
+ /// </summary>
+public sealed class ReferenceWebBlockInstance : AbstractReferenceWebBlockInstance {
+
+		public sealed class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
+		{
+//      	 <summary>
+//      	          List of collections on this widget.
+//      	 </summary>
+public override System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionMetadataList {
+get {
+yield return AbstractReferenceWebBlockInstance.ArgumentsCollectionMetadata;
+yield return AbstractReferenceWebBlockInstance.PlaceholderArgumentsCollectionMetadata;
+}
+}
+/// <summary>
+/// Each pair couples a descriptor with its metadata, so the two must be yielded together and never
+/// split.
+/// </summary>
+public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetAllPropertiesAndCheckMetadata() {
+yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+}
+}
+}
+public sealed class ShowRecord : AbstractSingleRecordTable, Interfaces.WebWidgetInterfaces.IShowRecord {
+/// <summary>
+/// Adds no members, so collections and properties come entirely from the single-record table base
+/// Kind.
+/// </summary>
+public sealed class Kind : AbstractSingleRecordTableKind<Kind>{
+}
+}
+}
+}

@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BridaNia.Model;
+using BridaNia.C5;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model;
+using ServiceStudio.Commands;
+using ServiceStudio.Model.Events;
+using ServiceStudio.Model.WebWidgetEvents;
+using ServiceStudio.Model.Events.HandleActions;
+using ServiceStudio.Model.Events.HandleActions.WebActionDefaultXMLs;
+using ServiceStudio.Model.ModuleFolders;
+using ServiceStudio.Model.Validation;
+using ServiceStudio.References;
+using ServiceStudio.Model.Target_WebTheme_HandleAction;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Expressions;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Search;
+using ServiceStudio.Undo;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.CompareMerge;
+using ServiceStudio.Model.Errors;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Scope;
+using ServiceStudio.Import;
+using ServiceStudio.Persistence;
+using ServiceStudio.Services;
+using ServiceStudio.Services.Actions;
+using ServiceStudio.CrashHandling;
+using ServiceStudio.Services.Utils;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Tracing;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Notification;
+using System.Runtime.CompilerServices;
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public abstract partial class AbstractTopLevelWidgetWithParentEditRecord: AbstractTopLevelWidget, IWidgetWithParentEditRecord, IAbstractTopLevelWidgetWithParentEditRecord
+        {
+            /// <summary>
+            /// Scope cache for widgets bound to a parent edit record; it adds no entries of its
+            /// own, so its scope is exactly that of the base top-level widget.
+            /// </summary>
+            protected class AbstractTopLevelWidgetWithParentEditRecordScopeCache: AbstractTopLevelWidget.AbstractTopLevelWidgetScopeCache
+            {
+                private AbstractTopLevelWidgetWithParentEditRecord Owner { get { return (AbstractTopLevelWidgetWithParentEditRecord) owner; } }
+                public AbstractTopLevelWidgetWithParentEditRecordScopeCache(AbstractTopLevelWidgetWithParentEditRecord owner) : base(owner)
+                {
+                }
+                protected override void AddEntries()
+                {
+                    base.AddEntries();
+                }
+            }
+            /// <summary>
+            /// Scope entry that exposes this widget to expressions, adding the runtime "Id"
+            /// property after the inherited children.
+            /// </summary>
+            protected class AbstractTopLevelWidgetWithParentEditRecordScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            {
+                private AbstractTopLevelWidgetWithParentEditRecord Owner { get { return (AbstractTopLevelWidgetWithParentEditRecord)OwnerObject; } }
+                public AbstractTopLevelWidgetWithParentEditRecordScopeEntry(ScopeEntry parent, AbstractObject context, AbstractTopLevelWidgetWithParentEditRecord owner): base(parent, context, owner)
+                {
+                }
+                protected override IEnumerable<ScopeEntry> GetChildren()
+                {
+                    // Base children come first and runtime properties after, so an enumeration
+                    // lists inherited entries before "Id".
+                    return base.GetChildren().Concat(GetRuntimeProperties());
+                }
+                private IEnumerable<ScopeEntry> GetRuntimeProperties()
+                {
+                    // "Id" is created with the flag true and typed as Text; the validation
+                    // subclass creates "Valid" and "ValidationMessage" with false.
+                    yield return new RuntimeProperty(this, context, "Id", true, TypeKind.Text);
+                }
+            }
+            #region Metadata
+            #region Structure Metadata
+            #endregion
+            #region Properties Metadata
+            /// <summary>
+            /// Default getter returns null, so an unset parent edit record has no default to
+            /// compare against.
+            /// </summary>
+            public static readonly PropertyMetadata ParentEditRecordPropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, IValidationWidget>
+                .Create(obj => obj.ParentEditRecord, (obj, val) => obj.ParentEditRecord = val, obj => null, o => ParentEditRecordPropertyMetadata);
+            public static readonly PropertyMetadata PreviousParentEditRecordValuePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, PreviousValue>
+                .Create(obj => obj.PreviousParentEditRecordValue, (obj, val) => obj.PreviousParentEditRecordValue = val, obj => null, o => PreviousParentEditRecordValuePropertyMetadata);
+            public static readonly PropertyMetadata StylePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, System.String>
+                .Create(obj => obj.Style, (obj, val) => obj.Style = val, obj => null, o => StylePropertyMetadata);
+            /// <summary>
+            /// Visible and Enabled have no setter in their metadata; they are read from the loader
+            /// in InitializeProperties and fall back to the instance default values.
+            /// </summary>
+            public static readonly PropertyMetadata VisiblePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, AbstractExpression>
+                .Create(obj => obj.Visible, obj => ((AbstractTopLevelWidgetWithParentEditRecord) obj).VisibleDefaultValue, o => VisiblePropertyMetadata);
+            public static readonly PropertyMetadata EnabledPropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, AbstractExpression>
+                .Create(obj => obj.Enabled, obj => ((AbstractTopLevelWidgetWithParentEditRecord) obj).EnabledDefaultValue, o => EnabledPropertyMetadata);
+            #endregion
+            #region References Metadata
+            #endregion
+            #region Collections Metadata
+            /// <summary>
+            /// Only Visible and Enabled are listed here; ExtendedProperties uses its own collection
+            /// metadata and is not part of this enumeration.
+            /// </summary>
+            public static IEnumerable<CollectionMetadata> AllCollectionProperties
+            {
+                get
+                {
+                    yield return VisibleCollectionMetadata;
+                    yield return EnabledCollectionMetadata;
+                }
+            }
+            #endregion
+            #region All AA_Metadata Metadata
+            /// <summary>
+            /// References extends the base list with the parent edit record, so reference tracking
+            /// also sees the bound form; when none is set, only the base references are returned.
+            /// </summary>
+            public override IEnumerable<AbstractObject> References
+            {
+                get
+                {
+                    foreach (var reference in base.References)
+                    {
+                        yield return reference;
+                    }
+                    if (_parentEditRecord != null)
+                    {
+                        yield return _parentEditRecord.AsAbstractObject;
+                    }
+                }
+            }
+            #endregion
+            #endregion
+            #region Fields
+            private IValidationWidget _parentEditRecord;
+            private PreviousValue _previousParentEditRecordValue;
+            private System.String _style;
+            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private AbstractExpression _visible;
+            private AbstractExpression _enabled;
+            #endregion
+            #region Constructors
+            /// <summary>
+            /// InitializeProperties runs inside the constructor, before any derived constructor
+            /// body, so an override must not rely on state set in a subclass constructor.
+            /// </summary>
+            public AbstractTopLevelWidgetWithParentEditRecord(IObjectKey key):
+                base(key)
+            {
+                InitializeProperties();
+            }
+            #endregion
+            #region Properties
+            public IValidationWidget ParentEditRecord
+            {
+                get
+                {
+                    return _parentEditRecord;
+                }
+                set
+                {
+                    SetProperty(ref _parentEditRecord, value);
+                }
+            }
+            public PreviousValue PreviousParentEditRecordValue
+            {
+                get
+                {
+                    return _previousParentEditRecordValue;
+                }
+                set
+                {
+                    SetProperty(ref _previousParentEditRecordValue, value);
+                }
+            }
+            public System.String Style
+            {
+                get
+                {
+                    return _style;
+                }
+                set
+                {
+                    SetProperty(ref _style, value);
+                }
+            }
+            public ISSSequence<ExtendedProperty> ExtendedProperties
+            {
+                get
+                {
+                    return _extendedProperties;
+                }
+                set
+                {
+                    SetProperty(ref _extendedProperties, value);
+                }
+            }
+            public AbstractExpression Visible
+            {
+                get
+                {
+                    return _visible;
+                }
+                set
+                {
+                    SetProperty(ref _visible, value);
+                }
+            }
+            public AbstractExpression Enabled
+            {
+                get
+                {
+                    return _enabled;
+                }
+                set
+                {
+                    SetProperty(ref _enabled, value);
+                }
+            }
+            #endregion
+            #region Methods
+            /// <summary>
+            /// Base properties load first, then Visible and Enabled are read through the
+            /// ParentEditRecord key loader.
+            /// </summary>
+            protected override void InitializeProperties()
+            {
+                base.InitializeProperties();
+                #region Load from Xml
+                // Visible and Enabled are both read from this single loader, which is obtained
+                // with an error check against the ParentEditRecord key.
+                var loader = Key.TryGetKeyWithErrorCheck(KeyConstants.ParentEditRecord);
+                SetVisible(loader.GetString(VisiblePropertyMetadata));
+                SetEnabled(loader.GetString(EnabledPropertyMetadata));
+                #endregion
+                #region Load from Context
+                #endregion
+            }
+            #region ExtendedProperties Node
+            // ExtendedProperties
+            protected void Internal_AddExtendedProperties(ExtendedProperty child)
+            {
+                // The collection is created lazily on the first add, so ExtendedProperties stays
+                // null until a child is added.
+                ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ExtendedPropertiesCollectionMetadata);
+                // The Add result is passed to a debug check, so a rejected add is only reported
+                // and does not stop execution.
+                DebugExtensions.AndCheckResult(ExtendedProperties.Add(child));
+            }
+            protected void Internal_RemoveExtendedProperties(AbstractObject item, int indexInParent)
+            {
+                // Removal is by position only; the item argument is ignored, so indexInParent must
+                // match the child's current position.
+                ExtendedProperties.RemoveAt(indexInParent);
+            }
+            /// <summary>
+            /// Copies only the system-structure extended properties of the given widget into this
+            /// one; that widget's ExtendedProperties must not be null.
+            /// </summary>
+            public void OverrideDefaultValuesFromSystemStructure(AbstractTopLevelWidgetWithParentEditRecord systemStructureWidget)
+            {
+                ExtendedProperty.MergeNodes(systemStructureWidget.ExtendedProperties.Where(x => x.FromSystemStructure), ExtendedProperties);
+            }
+            #endregion
+            public event WidgetVisibilityChangedEventHandler WidgetVisibilityChanged;
+            /// <summary>
+            /// The base event is raised first, then this class's subscribers; a null check skips
+            /// the call when nothing is subscribed.
+            /// </summary>
+            public override void RaiseWidgetVisibilityChanged()
+            {
+                base.RaiseWidgetVisibilityChanged();
+                if(WidgetVisibilityChanged != null)
+                WidgetVisibilityChanged.Invoke(this);
+            }
+            public event WidgetEnableChangedEventHandler WidgetEnableChanged;
+            public override void RaiseWidgetEnableChanged()
+            {
+                base.RaiseWidgetEnableChanged();
+                if(WidgetEnableChanged != null)
+                WidgetEnableChanged.Invoke(this);
+            }
+            /// <summary>
+            /// Yields at most one name, the previous name of the parent edit record, and nothing
+            /// when no previous value is recorded.
+            /// </summary>
+            public IEnumerable<string> PlaceholderPreviousNames
+            {
+                get
+                {
+                    if(PreviousParentEditRecordValue != null)
+                    {
+                        yield return PreviousParentEditRecordValue.PreviousName;
+                    }
+                    yield break;
+                }
+            }
+            /// <summary>
+            /// After the base adds the property, its self-verify cache is invalidated so
+            /// verification runs again against the new state.
+            /// </summary>
+            protected override void AddAllExtendedProperties(ExtendedProperty ep)
+            {
+                base.AddAllExtendedProperties(ep);
+                ep.InvalidateSelfVerifyCache();
+            }
+            #endregion
+        }
+    }
+}

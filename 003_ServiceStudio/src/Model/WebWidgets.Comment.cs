@@ -1,0 +1,142 @@
+using System.Drawing;
+using ServiceStudio.Commands;
+using ServiceStudio.Globals;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Enums;
+using ServiceStudio.Model.Controllers;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Properties.Resources.Tooltips;
+using ServiceStudio.Properties.Resources.UIServerModel;
+using ServiceStudio.Localization;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model.DraggableElements;
+using ServiceStudio.PluginAPI.Model.UI;
+using SRModel = ServiceStudio.Model.HtmlModel;
+using BasicWidgetInterfaces = ServiceStudio.PluginAPI.Model.UI.Legacy;
+using Constants = ServiceStudio.Globals.GeneratorConstants;
+using ServiceStudio.Import;
+using ServiceStudio.Serialization;
+using BridaNia.ObjectKeys;
+using ServiceStudio.WeakReferences;
+using ObjectSignature = BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature;
+using ObjectWithIdentifier = ServiceStudio.WeakReferences.IObjectWithIdentifier;
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.DragDrop;
+using ServiceStudio.ServerCommunications;
+
+namespace ServiceStudio.Model {
+	public static partial class WebWidgets {
+		
+		public sealed partial class Comment
+		{
+			#region Static members
+
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind, IWidgetKind, IDraggableType
+			{
+				public override string TagName => "WebWidgets.Comment";
+
+				public override string DisplayName => "Comment";
+
+				public override Icon Icon => _icon;
+
+				public override bool IsAdvanced => true;
+
+				/// <summary>
+				/// Loading and merging both build the comment from its key, while placing it in the
+				/// designer builds it from the parent.
+				/// </summary>
+				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
+				{
+					return new Comment(key);
+				}
+
+				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
+				{
+					return new Comment(key);
+				}
+
+				public override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
+				{
+					return new Comment(parent);
+				}
+
+				public override int PropertyHelpId => 30083;
+
+				public override string DocName => "Comment";
+
+				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass =>
+					BridaNia.Model.Implementation.SoftwareUnitClass.Comment;
+			}
+
+			#endregion
+			
+			
+			#region IWidgetWithDesignMode Implementation
+			
+			private int _designMode;
+
+			/// <summary>
+			/// Only the Rich mode counts as design mode; every other CommentDesignMode value
+			/// reports false.
+			/// </summary>
+			public bool IsInDesignMode => DesignMode == CommentDesignMode.Rich;
+
+			public CommentDesignMode DesignMode
+			{
+				get => (CommentDesignMode)_designMode;
+				set
+				{
+					if(_designMode != (int) value)
+					{
+						int previousMode = _designMode;
+						_designMode = (int) value;
+						// The mode is stored as an int, and the old int value goes to
+						// ObjectChanged as the previous state. Setting the same mode again raises
+						// no change.
+						ObjectChanged(PropertyTag.ViewState, previousMode) ;
+					}
+				}
+			}
+			
+			#endregion
+
+			#region IExpandableWidget Implementation
+			
+			private bool _expanded;
+
+			public bool Expanded
+			{
+				get => _expanded;
+				set
+				{
+					if(_expanded != value)
+					{
+						_expanded = value;
+						// The previous value of a bool is always its negation, so !value is passed
+						// as the prior state instead of keeping a copy. The equality guard above
+						// makes this hold.
+						ObjectChanged(PropertyTag.ViewState, !value);
+					}
+				}
+			}
+
+			#endregion
+
+			#region IWidgetWithEditableText Implementation
+
+			public string Text {
+				// The editable text is not a separate field: reading and writing it goes straight
+				// through Canvas, so both always hold the same value.
+				get => Canvas;
+				set => Canvas = value;
+			}
+
+			#endregion
+		}
+	}
+}

@@ -1,0 +1,90 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.Interfaces;
+using BridaNia.Model;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.ExtendedProperties;
+using ServiceStudio.Model.Templates;
+using ServiceStudio.Commands;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Import;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.DataAccess;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Model.UI;
+using ServiceStudio.Model.UI;
+using BridaNia.ExtensibilityFramework;
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Serialization;
+using ServiceStudio.Model.MasterModel;
+
+namespace ServiceStudio.Model
+{
+	public static partial class WebWidgets
+	{
+		public sealed partial class EmailContainer : AbstractContainer
+		{
+			#region Kind for Class
+			
+			/// <summary>
+			/// Metadata kind for the e-mail container. It declares a child widget collection plus
+			/// layout properties: size, margins, alignment, display and the effective values.
+			/// </summary>
+			public sealed class Kind : AbstractContainerKind<EmailContainer.Kind>
+			{
+				/// <summary>
+				/// Widget metadata comes from AbstractNonReferenceWidget, while child widgets and
+				/// extended properties come from AbstractContainer.
+				/// </summary>
+				private IEnumerable<CollectionMetadata> GetCollectionMetadataCollectionType() 
+				{
+					yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+					yield return AbstractContainer.ChildWidgetsCollectionMetadata;
+					yield return AbstractContainer.ExtendedPropertiesCollectionMetadata;
+				}
+				/// <summary>
+				/// Yields the container's properties as descriptor and metadata pairs. Apart from
+				/// custom style, every pair is taken from AbstractContainer.
+				/// </summary>
+				private IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertyPairs()
+				{
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.NamePropertyDescriptor, AbstractContainer.NamePropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.WidthPropertyDescriptor, AbstractContainer.WidthPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.HeightPropertyDescriptor, AbstractContainer.HeightPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.MarginLeftPropertyDescriptor, AbstractContainer.MarginLeftPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.MarginTopPropertyDescriptor, AbstractContainer.MarginTopPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.AlignPropertyDescriptor, AbstractContainer.AlignPropertyMetadata);	
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.StylePropertyDescriptor, AbstractContainer.StylePropertyMetadata);	
+			    	// Display is listed after style. The effective width and effective left margin
+			    	// follow, each as a property separate from the width and left margin listed
+			    	// above.
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.DisplayPropertyDescriptor, AbstractContainer.DisplayPropertyMetadata);
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.EffectiveWidthPropertyDescriptor, AbstractContainer.EffectiveWidthPropertyMetadata);
+			    	yield return BridaNia.RuntimeCommon.Pair.Create(AbstractContainer.EffectiveMarginLeftPropertyDescriptor, AbstractContainer.EffectiveMarginLeftPropertyMetadata);	
+				}
+
+				/// <summary>
+				/// Declares a single "Id" attribute of type "Text" with the flag set, as the record
+				/// cell and row kinds do.
+				/// </summary>
+				private IEnumerable<Triplet<string, bool, string>> GetAttributePropertyTriplets()
+				{
+			    	yield return Triplet.Create("Id", true, "Text");
+				}				
+			}
+			
+			#endregion
+		}
+	}
+}

@@ -1,0 +1,130 @@
+using System;
+using Newtonsoft.Json.Linq;
+using BridaNia.ForgeServices.DTOs;
+using BridaNia.Model;
+using BridaNia.Model.FolderManager.Internal;
+using BridaNia.Model.Impl;
+using BridaNia.Model.Impl.Common;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.AIBuilder;
+using ServiceStudio.Branding;
+using ServiceStudio.Clipboard;
+using ServiceStudio.Commands;
+using ServiceStudio.ExceptionHandling;
+using ServiceStudio.Filtering;
+using ServiceStudio.Import;
+using ServiceStudio.Model.CommonOperations;
+using ServiceStudio.Model.Design.Operations;
+using ServiceStudio.Model.Extensions;
+using ServiceStudio.Model.HtmlConverter;
+using ServiceStudio.Model.Import;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.Handlers;
+using ServiceStudio.Model.LayoutWidgets;
+using ServiceStudio.Model.NativeUIPolish;
+using ServiceStudio.Model.PanelManager.Common;
+using ServiceStudio.Model.UiBlocks;
+using ServiceStudio.Model.UiFlows;
+using ServiceStudio.Model.ViewData;
+using ServiceStudio.PluginAPI.DragDrop;
+using ServiceStudio.PluginAPI.Model.HTMLIntegration;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.Json;
+using ServiceStudio.Serialization.Resources;
+using ServiceStudio.UI.ComponentEditors;
+using ServiceStudio.UI.Panels.DesignTree;
+using ServiceStudio.UI.Panels.Discussions.ViewDataTypes;
+using ServiceStudio.UI.ToolWindows;
+using ServiceStudio.UI.WPF.GraphCanvas.AuthoringGraphs;
+using ServiceStudio.Undo;
+using ServiceStudio.ViewModel;
+using ServiceStudio.WeakReferences;
+using static ServiceStudio.CrashAPI.Crashes;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        #region ReferenceListRecords
+        /// <summary>
+        /// A reference widget for a list of records, with legacy formatting support.
+        /// </summary>
+        [ModelClass("ReferenceListRecords", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget)]
+        public sealed class ReferenceListRecords :
+            AbstractReferenceTopLevelWidget,
+            IListRecordsWidgetSignature,
+            Model.Interfaces.WebWidgetInterfaces.IListRecords,
+            ILegacyWidgetWithFormatting
+        {
+        }
+        #endregion
+
+        #region ReferencePlaceholder
+        [ModelClass("ReferencePlaceholder", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget, true)]
+        public sealed partial class ReferencePlaceholder :
+            AbstractReferenceTopLevelWidget,
+            IPlaceholderWidgetSignature,
+            ServiceStudio.Model.Interfaces.IReferencePlaceholder
+        {
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, IReferencePlaceholderKind
+            {
+                /// <summary>
+                /// The tag is the name stored in serialized models, so changing it stops existing
+                /// placeholders from loading.
+                /// </summary>
+                public override string TagName => "WebWidgets.ReferencePlaceholder";
+                public override string DisplayName => "Placeholder";
+                public override Icon Icon => _icon;
+
+                /// <summary>
+                /// Loading and merging both rebuild a placeholder from an existing key and have no
+                /// parent to attach to at creation.
+                /// </summary>
+                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) { return new ReferencePlaceholder(key); }
+                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) { return new ReferencePlaceholder(key); }
+
+                public override AbstractReferenceTopLevelWidget CreateInstanceInParent(
+                    ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget> parent)
+                {
+                    // New placeholders start with no values for the two trailing arguments; only
+                    // the parent is set.
+                    return new ReferencePlaceholder(parent, null, null);
+                }
+
+                /// <summary>
+                /// Only blocks may hold a placeholder instance; screens may not, even though both
+                /// are legacy web screen content.
+                /// </summary>
+                public override Boolean OnlyAllowedInBlocks => true;
+                /// <summary>
+                /// Matching by key ties a placeholder to a definition with the same object key
+                /// rather than one with the same name, so a rename keeps the match.
+                /// </summary>
+                public override Boolean MustBeMatchedByKey => true;
+                public override Boolean IsShownInESpaceTree => true;
+                /// <summary>
+                /// The property help page and the widget help page are separate, so the two ids
+                /// differ.
+                /// </summary>
+                public override int PropertyHelpId => 17142;
+                public override int HelpId => 17141;
+
+                public override Boolean IsSoftwareUnit => true;
+
+                public override string DocName => "Placeholder";
+                /// <summary>
+                /// The attribute above registers the type as a web screen embeddable widget, but
+                /// the kind reports a partial placeholder, so software-unit handling sees it as a
+                /// placeholder.
+                /// </summary>
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.PartialPlaceholder;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Commands.UICommands;
+using ServiceStudio.ExpressionParser.Utils;
+using ServiceStudio.ExpressionParser.Contexts;
+using ServiceStudio.Search;
+using ServiceStudio.Import;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Serialization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Localization;
+using ServiceStudio.Error;
+using ServiceStudio.Error.CommonErrors;
+using ServiceStudio.Interface.Login;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Scope;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class If : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IIfWidget, ServiceStudio.Model.Interfaces.IIfWidget
+        {
+            /// <summary>
+            /// Kind descriptor for the conditional widget; lists the properties the designer edits
+            /// and the old property names it still accepts.
+            /// </summary>
+            public sealed class Kind : AbstractTopLevelWidgetKind<WebWidgets.If.Kind>
+            {   
+                /// <summary>
+                /// Properties are produced lazily with yield, so each enumeration builds the
+                /// sequence afresh and the order here is the order consumers receive.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyList
+                {
+                    get
+                    {
+                        // Custom style comes from the shared widget base, so it behaves the same
+                        // as on other widgets; the remaining entries are specific to the
+                        // conditional.
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.NamePropertyDescriptor, WebWidgets.If.NamePropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.ConditionPropertyDescriptor, WebWidgets.If.ConditionPropertyMetadata);
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(WebWidgets.If.DesignModePropertyDescriptor, WebWidgets.If.DesignModePropertyMetadata);
+                    }
+                }
+
+                /// <summary>
+                /// Each triplet maps an old property name to a new one; the middle flag is passed
+                /// through as-is and its meaning is defined by the consumer.
+                /// </summary>
+                public override IEnumerable<Triplet<string, bool, string>> LegacyPropertyRenames
+                {
+                    get
+                    {
+                        // A stored "Id" property is read as "Text"; without this entry, values
+                        // saved under the old name would not map onto the current property.
+                        yield return Triplet.Create<string, bool, string>("Id", true, "Text");
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Scope entry that makes the conditional's runtime values visible to expressions that
+            /// reference the widget.
+            /// </summary>
+            private class IfScopeEntry : AbstractTopLevelWidgetScopeEntry
+            {
+                public override IEnumerable<ScopeEntry> SubEntries
+                {
+                    get
+                    {
+                        // Exposes a single Text-typed "Id" sub-entry, so an expression can read
+                        // the widget's runtime identifier and nothing else through this scope.
+                        yield return new RuntimeProperty(this, this.context, "Id", true, TypeKind.Text);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using ServiceStudio.Collections;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Import;
+using ServiceStudio.Exceptions;
+using ServiceStudio.Serialization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Commands.UICommands;
+using ServiceStudio.ExpressionParser.Utils;
+using ServiceStudio.ExpressionParser.Contexts;
+using ServiceStudio.Error;
+using ServiceStudio.Error.CommonErrors;
+using System.IO;
+using ServiceStudio.Tools.FileCaseSensitive;
+using ServiceStudio.Localization;
+using ServiceStudio.Interface.Login;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Search;
+
+namespace ServiceStudio.Model 
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class IfBranch : AbstractServerWebWidget , BridaNia.Model.UI.Web.Widgets.IIfBranchWidget, ServiceStudio.Model.Interfaces.IIfBranchWidget
+        {
+            /// <summary>
+            /// Kind descriptor for one branch of a conditional; a branch is a container, so it
+            /// declares collections as well as properties.
+            /// </summary>
+            public sealed class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
+            {
+                /// <summary>
+                /// The collections a branch owns, yielded in this order; the child widgets
+                /// collection is what holds the content placed inside the branch.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> CollectionMetadataList
+                {
+                    get
+                    {
+                        // Metadata collection shared by all non-reference widgets, listed first as
+                        // it is for the image kind.
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return WebWidgets.IfBranch.ChildWidgetsCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// A branch exposes only custom style; it has no name or condition of its own,
+                /// since the condition appears only on the conditional's property list.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyList
+                {
+                    get
+                    {
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using ServiceStudio.Collections;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Keys;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Error;
+using ServiceStudio.Error.CommonErrors;
+using ServiceStudio.Import;
+using ServiceStudio.IO;
+using ServiceStudio.ProjectsContainer;
+using ServiceStudio.Serialization;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Commands;
+using ServiceStudio.Search;
+using ServiceStudio.Localization;
+using ServiceStudio.Interface.Login;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.Tools.FileCaseSensitive;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.StylesModel;
+using ServiceStudio.ProjectTypes;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class Image : AbstractTopLevelWidget, IImageWidget
+        {
+            /// <summary>
+            /// Kind descriptor for the legacy image widget, listing its collections and its single
+            /// editable property.
+            /// </summary>
+            public sealed class Kind : AbstractTopLevelWidgetKind<WebWidgets.Image.Kind>
+            {
+                /// <summary>
+                /// Besides the shared metadata collection, an image owns extended properties, which
+                /// hold extra attributes alongside the fixed property list.
+                /// </summary>
+                public override IEnumerable<CollectionMetadata> CollectionMetadataList
+                {
+                    get
+                    {
+                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
+                        yield return WebWidgets.Image.ExtendedPropertiesCollectionMetadata;
+                    }
+                }
+
+                /// <summary>
+                /// Only custom style is listed, so the designer offers just that one property on
+                /// this widget.
+                /// </summary>
+                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertyList
+                {
+                    get
+                    {
+                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+#pragma warning disable 1591
+
+namespace ServiceStudio.Model {
+    using BridaNia.RuntimeCommon;
+    using ServiceStudio.Common;
+    using ServiceStudio.Model;
+    using ServiceStudio.Model.Adapters.DependencyGraph;
+    using ServiceStudio.Model.NonPortable.UI;
+    using ServiceStudio.Model.PropertyDescriptors;
+    using ServiceStudio.Model.UI;
+    using ServiceStudio.Model.UI.Web.Widgets;
+    using ServiceStudio.PluginAPI.Commands;
+    using ServiceStudio.PluginAPI.Commands.WidgetCommands;
+    using ServiceStudio.PluginAPI.DataBinding;
+    using ServiceStudio.PluginAPI.Integration;
+    using ServiceStudio.PluginAPI.Model;
+    using ServiceStudio.PluginAPI.Model.Widgets;
+    using ServiceStudio.PluginAPI.Descriptors;
+    using ServiceStudio.PluginAPI.Descriptors.Builtin;
+    using ServiceStudio.PluginAPI.DragDrop;
+    using ServiceStudio.PluginAPI.Import;
+    using ServiceStudio.PluginAPI.Undo;
+    using ServiceStudio.Serialization;
+    using ServiceStudio.Serialization.XmlConverters;
+    using ServiceStudio.UserSettings;
+    using System.Collections.Generic;
+    using System.Linq.Expressions;
+    using ModelTypes   = BridaNia.Internal.Db.ModelTypes;
+    using ModelPlugins = BridaNia.Internal.Db.ModelPlugins;
+public static partial class WebWidgets
+{
+    public sealed partial class Table : WebWidgets.AbstractTable, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ITableWidget, BridaNia.Model.UI.Web.Widgets.ITableWidgetSignature, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IGridChildWidgetWithHeight, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITable, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTable, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName
+    {
+        // Kind descriptor for the plain table widget. It lists the table's properties and key
+        // static events in a fixed order. It adds no collection metadata of its own here.
+        public sealed class Kind : WebWidgets.AbstractTableKind<WebWidgets.Table.Kind>
+        {
+            /// <summary>
+            /// Yields each property descriptor paired with its metadata. The sequence order is the
+            /// declared order, so moving a line changes where that property appears wherever this
+            /// sequence is consumed in order. Each pair must keep a descriptor and the metadata of
+            /// the same property.
+            /// </summary>
+            private System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties {
+                get {
+                    // CustomStyle comes from AbstractWidget and is listed first for every widget
+                    // kind in these files.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
+                    // The effective width and effective left margin are listed before Name and the
+                    // raw Width and MarginLeft. They come from AbstractTable, so a change there
+                    // affects Table and any other AbstractTable kind that lists them.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractTable.EffectiveWidthPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractTable.EffectiveMarginLeftPropertyMetadata);
+                    // Name, Height, Align and Style are taken from Table itself rather than
+                    // AbstractTable. Keep them that way when moving entries between the two.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.NamePropertyDescriptor, WebWidgets.Table.NamePropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.WidthPropertyDescriptor, WebWidgets.AbstractTable.WidthPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.HeightPropertyDescriptor, WebWidgets.Table.HeightPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.MarginLeftPropertyDescriptor, WebWidgets.AbstractTable.MarginLeftPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.MarginTopPropertyDescriptor, WebWidgets.AbstractTable.MarginTopPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.AlignPropertyDescriptor, WebWidgets.Table.AlignPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.StylePropertyDescriptor, WebWidgets.Table.StylePropertyMetadata);
+                    // The cell-level settings CellHeight and CellSpacing come last and are
+                    // inherited from AbstractTable.
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.CellHeightPropertyDescriptor, WebWidgets.AbstractTable.CellHeightPropertyMetadata);
+                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.CellSpacingPropertyDescriptor, WebWidgets.AbstractTable.CellSpacingPropertyMetadata);
+                }
+            }
+            
+            /// <summary>
+            /// Each triplet is (name, flag, type name). The sequence is lazy, so a new triplet is
+            /// created on every enumeration and callers may enumerate it more than once.
+            /// </summary>
+            private System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> KeyStaticEvents {
+                get {
+                    // "Id" with true and "Text" is the only key static event for a table.
+                    // TableCell declares the identical triplet, so keep the two in step if one
+                    // changes.
+                    BridaNia.RuntimeCommon.Triplet<string, bool, string> IdTriplet = BridaNia.RuntimeCommon.Triplet.Create("Id", true, "Text");
+                    yield return IdTriplet;
+                }
+            }
+        }
+    }
+}
+}
+#pragma warning restore 1591

@@ -1,0 +1,205 @@
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Properties;
+using ServiceStudio.Serialization;
+using BridaNia.Communication.Objects;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Model;
+using BridaNia.Model.Common;
+using BridaNia.Model.Properties;
+using ServiceStudio.CopyPaste;
+using ServiceStudio.Model.DropTarget;
+using ServiceStudio.Import;
+using ServiceStudio.Negotiation;
+using ServiceStudio.Messaging;
+using ServiceStudio.Telemetry;
+using ServiceStudio.Undo;
+using ServiceStudio.Model.ActionFlows.BuiltIn;
+using ServiceStudio.Model.AnyNote;
+using ServiceStudio.Model.AttributeDesignerModels;
+using ServiceStudio.Model.Behaviors;
+using ServiceStudio.Model.Commands;
+using ServiceStudio.Model.CompilationErrorsPane;
+using ServiceStudio.Model.CompilerViews;
+using ServiceStudio.Model.ContextMenu;
+using ServiceStudio.Model.Documentation;
+using ServiceStudio.Model.DocumentationModels;
+using ServiceStudio.Model.DragDrop;
+using ServiceStudio.Model.Exceptions;
+using ServiceStudio.Model.Export;
+using ServiceStudio.Model.Forms;
+using ServiceStudio.Model.HtmlModel;
+using ServiceStudio.Model.Indexer;
+using ServiceStudio.Model.Layout;
+using ServiceStudio.Model.Metadata;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.Placeholders;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.Model.Providers.WebBlocks;
+using ServiceStudio.Model.References;
+using ServiceStudio.Model.Resources;
+using ServiceStudio.Model.Servers;
+using ServiceStudio.Model.Solution;
+using ServiceStudio.Model.Undo;
+using ServiceStudio.Model.UsersHandling;
+using ServiceStudio.Model.UserTests;
+using ServiceStudio.Model.UserTests.Searching;
+using ServiceStudio.Model.ValidationBehavior;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.Widgets;
+using ServiceStudio.Model.Widgets.Layout;
+using ServiceStudio.Model.Widgets.OnInitializeFeature;
+using ServiceStudio.Model.Widgets.WebExport;
+using ServiceStudio.Navigations;
+using ServiceStudio.NavigationRedirections;
+using ServiceStudio.Scope;
+using ServiceStudio.Undo.Actions;
+using ServiceStudio.UserExperienceManagement;
+using ServiceStudio.Widgets;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Resources;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Collections;
+using ServiceStudio.Commands;
+using ServiceStudio.Model.Appearance;
+using ServiceStudio.Model.Design;
+using ServiceStudio.Model.Editions;
+using ServiceStudio.Model.External;
+using ServiceStudio.Model.NavigationRedirectionFolder;
+using ServiceStudio.Model.OperationsHandling;
+using ServiceStudio.Model.Providers;
+using ServiceStudio.Model.RepositorySchemas;
+using ServiceStudio.Model.SequentialProcesses;
+using ServiceStudio.Model.Widgets.Export;
+using ServiceStudio.Model.Widgets.ScriptsExport;
+using ServiceStudio.Planner;
+using ServiceStudio.PluginAPI.Deployment;
+using ServiceStudio.PluginAPI.Search;
+using ServiceStudio.Refresh;
+using ServiceStudio.Threading;
+using ServiceStudio.Translation;
+using ServiceStudio.Translation.ResourcesExtraction;
+using ServiceStudio.UserExperienceManagement.Statistics;
+using ServiceStudio.Utils;
+using ServiceStudio.Ux;
+using ServiceStudio.WeakReferences.Resolver;
+using BridaNia.C5;
+using ConversionMappingTable = ServiceStudio.Import.ConversionMappingTable<ServiceStudio.Model.AbstractIndexableChild>;
+using StringDictionary = System.Collections.Specialized.StringDictionary;
+using SFile = System.IO.File;
+
+namespace ServiceStudio.Model
+{
+    public static partial class WebWidgets
+    {
+        public sealed partial class WebBlockInstance : AbstractWebBlockInstance, IWebBlockInstanceWidget, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidget, BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidgetSignature
+        {
+            /// <summary>
+            /// Describes an instance of a reusable web block placed on a screen: its tag, how it is
+            /// created, where it is forbidden, and what it exposes.
+            /// </summary>
+            public sealed class Kind : AbstractWebBlockInstanceKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+            {
+                /// <summary>
+                /// XML tag that represents the <see cref="WebBlockInstance"/> single widget.
+                /// </summary>
+                public override string TagName { get { return "WebWidgets.WebBlockInstance"; } }
+
+                /// <summary>
+                /// Display name for content
+                /// </summary>
+                public override string DisplayName { get { return "Web Block"; } }
+
+                /// <summary>
+                /// Callback to instantiate a <see cref="WebBlockInstance"/> instance from the serialized content on the disk.
+                /// </summary>
+                protected sealed override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    // Loading and merging both rebuild from an existing key, so each gets the same
+                    // constructor.
+                    return new WebBlockInstance(key);
+                }
+
+                /// <summary>
+                /// Callback to instantiate a <see cref="WebBlockInstance"/> instance from the merge process.
+                /// </summary>
+                protected sealed override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
+                {
+                    return new WebBlockInstance(key);
+                }
+
+                /// <summary>
+                /// Default method to create <see cref="WebBlockInstance"/> instances.
+                /// </summary>
+                public sealed override AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent)
+                {
+                    // Only this path creates a new instance in a parent. It is not used for
+                    // loading or merging.
+                    return new WebBlockInstance(parent);
+                }
+
+                /// <summary>
+                /// WebBlockInstance widget can not be added to Email widgets.
+                /// </summary>
+                public sealed override bool NotAllowedInEmail
+                {
+                    // Returning true keeps this element out of email widgets.
+                    get { return true; }
+                }
+
+                /// <summary>
+                /// WebBlockInstance widget is a software unit
+                /// </summary>
+                public sealed override bool IsSoftwareUnit
+                {
+                    // Marks every block instance as a software unit. It is classified at runtime
+                    // with the class given below.
+                    get { return true; }
+                }
+
+                /// <summary>
+                /// The documentation name differs from the display name "Web Block".
+                /// </summary>
+                public override string DocName { get { return "WebBlockWidget"; } }
+
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.WebBlockInstance; } }
+
+                /// <summary>
+                /// Properties that can be changed in the Properties pane for this element.
+                /// </summary>
+                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
+                {
+                    get
+                    {
+                        yield return RuntimeCommon.Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
+                        yield return RuntimeCommon.Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
+                        // Selects the block to embed. Listed before the design and naming options,
+                        // which depend on which block was chosen.
+                        yield return RuntimeCommon.Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
+                        yield return RuntimeCommon.Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
+                        yield return RuntimeCommon.Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
+                        // Controls whether CustomName is added to the generated name as a suffix.
+                        yield return RuntimeCommon.Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
+
+                        // Kept at the end of the list, apart from the naming group, because the
+                        // yield order is the pane order.
+                        yield return RuntimeCommon.Pair.Create(ParentEditRecordPropertyDescriptor, ParentEditRecordPropertyMetadata);
+                    }
+                }
+
+                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
+                {
+                    get
+                    {
+                        // Only "Id" is exposed at runtime. It has the same shape as the Text
+                        // element's Id entry: the same name, a true flag, and the type Text.
+                        yield return Triplet.Create("Id", true, "Text");
+                    }
+                }
+            }
+        }
+    }
+}

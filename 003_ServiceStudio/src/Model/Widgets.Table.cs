@@ -1,0 +1,12 @@
+using BridaNia.Model.UI.Web.Widgets;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+
+namespace ServiceStudio.Model {
+    public static partial class WebWidgets {
+        /// <summary>
+        /// Empty body: everything comes from the base table and the interfaces it implements.
+        /// </summary>
+        public sealed class ReferenceTable : AbstractReferenceTable, ITableWidgetSignature, ITable {
+        }
+    }
+}

@@ -1,0 +1,309 @@
+using System;
+using ServiceStudio.Model.PropertyDescriptors;
+using System.Collections.Generic;
+using NetReflected = System.Diagnostics.CodeAnalysis.SuppressMessageAttribute;
+
+using BridaNia.Model;
+using BridaNia.RuntimeCommon;
+using ServiceStudio.ProcessWatcher.Telemetry;
+using ServiceStudio.Undo;
+using ServiceStudio.Enumerations;
+using ServiceStudio.CrossPlatform;
+using ServiceStudio.Identifiers;
+using ServiceStudio.Miscellaneous;
+using ServiceStudio.Model.Input;
+using ServiceStudio.Properties;
+using ServiceStudio.Serialization;
+using ServiceStudio.Serialization.ModelSerializers;
+using ServiceStudio.Undo.CommandQueues.UndoableQueues;
+using ServiceStudio.Undo.UndoActions;
+using ServiceStudio.VersionControl;
+using ServiceStudio.Model.Input.Items;
+using ServiceStudio.Messages;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.WeakReferences;
+using ServiceStudio.Logic;
+using ServiceStudio.Documentation.CapacityPlanning;
+using ServiceStudio.Diagnostics;
+using ServiceStudio.Expressions.Ast;
+using ServiceStudio.ExpressionParser;
+using ServiceStudio.Expressions.AST.Visitors;
+using ServiceStudio.Import;
+using ServiceStudio.Commands;
+
+namespace ServiceStudio.Model
+{
+	[CLSCompliant(false)]
+	public static partial class Flows
+	{
+		#region Classes
+
+		#region ServiceAPIMethod
+
+		#region ServiceAPIMethod Class
+
+		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
+		public sealed class ServiceAPIMethod : AbstractServiceAPIMethod
+		{
+
+		#region Kind Subclass
+
+		#pragma warning disable 0660, 0661
+			public sealed class Kind : AbstractServiceAPIMethodKind<ServiceAPIMethod.Kind>
+			{
+				public override IEnumerable<CollectionMetadata> FlowCollectionMetadata
+				{
+					get
+					{
+						// Collections are yielded lazily in a fixed order: nodes shown in the
+						// tree, nodes not shown, metadata, then kind-specific collections. Callers
+						// that index into this sequence or pair it with another Kind's sequence
+						// depend on that order, so insert new groups at the end unless every
+						// consumer is checked.
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.MetadataCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						// Local variables come from AbstractStandaloneActionFlow, not from the
+						// service API method base, so this kind shares its local-variable
+						// collection definition with other standalone action flows.
+						foreach (CollectionMetadata elementType in AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						// Input and output parameters use the AbstractServiceAPIMethod
+						// definitions, which keeps them distinct from the UserAction parameter
+						// collections even though the layout matches.
+						foreach (CollectionMetadata elementType in AbstractServiceAPIMethod.InputParametersCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractServiceAPIMethod.OutputParametersCollectionMetadata)
+						{
+							yield return elementType;
+						}
+					}
+				}
+
+
+				/// <summary>
+				/// Each entry pairs a descriptor with its own metadata; both halves must name the
+				/// same property, since a mismatched pair would show one property's editor with
+				/// another's rules.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
+				{ get {
+						// The read-only-sessions property is listed first in all three kinds,
+						// followed by the five authorship and merge-tracking properties from
+						// AbstractActionFlow.
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
+
+						// Folder appears before Name here, whereas UserAction lists Folder last;
+						// the sequence order is the only thing that differs, so any consumer that
+						// shows properties in yield order will present them differently for the
+						// two kinds.
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractServiceAPIMethod.FolderPropertyDescriptor, AbstractServiceAPIMethod.FolderPropertyMetadata);
+
+
+					// Name, Description and Public are taken from ServiceAPIMethod itself, while
+					// Image and Folder come from AbstractServiceAPIMethod.
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.NamePropertyDescriptor, ServiceAPIMethod.NamePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.DescriptionPropertyDescriptor, ServiceAPIMethod.DescriptionPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractServiceAPIMethod.ImagePropertyDescriptor, AbstractServiceAPIMethod.ImagePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ServiceAPIMethod.PublicPropertyDescriptor, ServiceAPIMethod.PublicPropertyMetadata);
+
+					} }
+
+
+			#pragma warning restore 0660, 0661
+			}
+		#endregion
+
+
+	}
+		#endregion
+		#endregion
+
+		#region UserAction
+
+		#region UserAction Class
+
+		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
+		public sealed class UserAction : AbstractUserAction
+		{
+
+		#region Kind Subclass
+
+		#pragma warning disable 0660, 0661
+			public sealed class Kind : AbstractUserActionKind<UserAction.Kind>
+			{
+				/// <summary>
+				/// Same collection sequence as ServiceAPIMethod, with the parameter collections
+				/// taken from AbstractUserAction.
+				/// </summary>
+				public override IEnumerable<CollectionMetadata> FlowCollectionMetadata
+				{
+					get
+					{
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.MetadataCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractStandaloneActionFlow.LocalVariablesCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractUserAction.InputParametersCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractUserAction.OutputParametersCollectionMetadata)
+						{
+							yield return elementType;
+						}
+					}
+				}
+
+
+				/// <summary>
+				/// UserAction exposes the widest property set of the three kinds, adding IsFunction
+				/// and Cache on top of the common name, description, visibility and image
+				/// properties.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
+				{ get {
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
+
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.NamePropertyDescriptor, AbstractUserAction.NamePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.DescriptionPropertyDescriptor, AbstractUserAction.DescriptionPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.PublicPropertyDescriptor, AbstractUserAction.PublicPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.IsFunctionPropertyDescriptor, AbstractUserAction.IsFunctionPropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.ImagePropertyDescriptor, AbstractUserAction.ImagePropertyMetadata);
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractUserAction.CachePropertyDescriptor, AbstractUserAction.CachePropertyMetadata);
+
+					// Folder is read through UserAction rather than AbstractUserAction, unlike the
+					// other user-action properties listed above.
+					yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(UserAction.FolderPropertyDescriptor, UserAction.FolderPropertyMetadata);
+
+
+					} }
+
+
+			#pragma warning restore 0660, 0661
+			}
+		#endregion
+
+
+	}
+		#endregion
+		#endregion
+
+		#region ScreenPreparation
+
+		#region Web ScreenPreparation
+
+		#region Web ScreenPreparation Class
+
+		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
+		public sealed class WebPreparation : AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation
+		{
+
+		#region Kind Subclass
+
+		#pragma warning disable 0660, 0661
+			/// <summary>
+			/// A web preparation flow has no local-variable or parameter collections of its own, so
+			/// only the three collections shared by every flow are yielded.
+			/// </summary>
+			public sealed class Kind : AbstractScreenPreparationFlowKind<WebPreparation.Kind>
+			{
+				public override IEnumerable<CollectionMetadata> FlowCollectionMetadata
+				{
+					get
+					{
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata)
+						{
+							yield return elementType;
+						}
+
+						foreach (CollectionMetadata elementType in AbstractFlow.MetadataCollectionMetadata)
+						{
+							yield return elementType;
+						}
+					}
+				}
+
+
+				/// <summary>
+				/// Only the read-only-sessions and authorship and merge-tracking properties are
+				/// exposed; there is no name, description, visibility or folder entry for this
+				/// kind.
+				/// </summary>
+				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> AllProperties
+				{ get {
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
+
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedByPropertyDescriptor, AbstractActionFlow.LastModifiedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastModifiedDatePropertyDescriptor, AbstractActionFlow.LastModifiedDatePropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedByPropertyDescriptor, AbstractActionFlow.LastMergedByPropertyMetadata);
+						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractActionFlow.LastMergedDatePropertyDescriptor, AbstractActionFlow.LastMergedDatePropertyMetadata);
+
+					} }
+
+
+			#pragma warning restore 0660, 0661
+			}
+		#endregion
+
+
+	}
+		#endregion
+		#endregion
+		#endregion
+	}
+	#endregion
+}

@@ -1,0 +1,32 @@
+using ServiceStudio.Model.PropertyDescriptors;
+using System;
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Presenter {
+    /// <summary>
+    /// Presenter of an editor: scrolling, in-place text editing and the property being edited.
+    /// </summary>
+    public interface IEditorPresenter : IPresenter, IBasePresenter {
+
+        PropertyDescriptor PropertyInEdition { get; }
+
+        void StartInPlaceTextEditingOnSelectedObject();
+        bool SupportsInPlaceTextEditing { get; }
+
+        /// <summary>
+        /// Raised when either scroll position changes.
+        /// </summary>
+        event Action ScrollPositionChanged;
+        double HorizontalScrollPosition { get; set; }
+        double VerticalScrollPosition { get; set; }
+        bool HasHorizontalScroll { get; }
+        bool HasVerticalScroll { get; }
+
+        /// <summary>
+        /// The menu or toolbar whose shortcut keys apply while this editor is focused.
+        /// </summary>
+        InteractionType ShortcutKeysInteractionType { get; }
+
+        TextSelection TextSelection { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ServiceStudio.Presenter {
+    /// <summary>
+    /// End states separate success opened in the browser or closed from success not opened.
+    /// </summary>
+    public enum ServerOperationState {
+        Running,
+        CompletedWithSuccessNotOpenedInBrowser,
+        CompletedWithSuccessOpenedInBrowserOrClosed,
+        CompletedWithFailure
+    }
+}

@@ -1,0 +1,26 @@
+using BridaNia.RuntimeCommon.ObfuscationProperties;
+
+namespace ServiceStudio
+{
+    /// <summary>
+    /// Kept unrenamed, since the member names are used as they stand.
+    /// </summary>
+    [DoNotObfuscate]
+    public enum ShowMessageResult
+    {
+        Yes,
+        No,
+        Ok,
+        Cancel,
+        Close,
+        Retry,
+        SubmitFeedback,
+        Help,
+        /// <summary>
+        /// Results for custom buttons, by position.
+        /// </summary>
+        Custom1,
+        Custom2,
+        Custom3
+    }
+}

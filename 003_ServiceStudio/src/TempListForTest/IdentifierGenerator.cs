@@ -1,0 +1,6 @@
+using ServiceStudio.Model;
+using ServiceStudio.Model.Interfaces;
+
+namespace ServiceStudio.TempListForTest
+{
+}

@@ -1,0 +1,8 @@
+namespace ServiceStudio.Common.Observability; 
+
+public interface ILoggable {
+	/// <summary>
+	/// Text used when the object is written to a log.
+	/// </summary>
+	string ToLogInfo();
+}

@@ -1,0 +1,20 @@
+using BridaNia.GuidedTour.Framework;
+using BridaNia.GuidedTour.Framework.Actions;
+using BridaNia.GuidedTour.Framework.Model;
+using ServiceStudio.PluginAPI.GuidedTour;
+using static BridaNia.GuidedTour.Framework.GuidedTourDialogPosition;
+
+namespace ServiceStudio.Plugin.GuidedTours{
+    public class CreateModule : GuidedTourStep{
+        /// <summary>
+        /// The panel sits at the bottom right while this step shows.
+        /// </summary>
+        public override GuidedTourDialogPosition DialogPosition => BottomRight;
+
+        public override object CreateStepView()
+        {
+            return new CreateModuleView();
+        }
+
+    }
+}

@@ -1,0 +1,70 @@
+using BridaNia.GuidedTour.Framework;
+using BridaNia.GuidedTour.Framework.Actions;
+using ServiceStudio.GuidedTourFramework;
+using ServiceStudio.GuidedTourFramework.Actions;
+using ServiceStudio.PluginAPI;
+
+namespace ServiceStudio.Plugin.GuidedTours.Steps
+{
+    /// <summary>
+    /// Third walkthrough step, pointing at the right pane container.
+    /// </summary>
+    public class InterfaceTabStep : GuidedTourStep
+    {
+        public override object CreateStepView()
+        {
+            return new InterfaceTabStepView();
+        }
+
+        public override IGuidedTourActionResult ExecuteStepCompletionAction()
+        {
+            return ExecuteInterfaceTabStepCompletionAction();
+        }
+
+        /// <summary>
+        /// The flag picks the pointer style. With it on, the built-in pointer is shifted 21 units
+        /// left; with it off, a manual pointer is used with no offset.
+        /// </summary>
+        private static GuidedTourPointer GetPointer()
+        {
+            if (WorkspaceProvider.Features.IsFeatureEnabled("811fed4d-1f93-5a66-87ef-53b9b9ce8b6b"))
+            {
+                return new GuidedTourPointer
+                {
+                    PointerType = GuidedTourPointer.GuidedTourPointerType.Builtin,
+                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Left,
+                    PointerPositionLeftOffset = -21,
+                };
+            }
+            else
+            {
+                return new GuidedTourPointer
+                {
+                    PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
+                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Left
+                };
+            }
+        }
+
+        /// <summary>
+        /// Internal rather than private, so other code in the assembly can reuse this action. It
+        /// opens the user interface tab.
+        /// </summary>
+        internal static IGuidedTourActionResult ExecuteInterfaceTabStepCompletionAction()
+        {
+            return new GuidedTourActionResult(GuidedTourAction.OpenTabInESpaceTree, 
+                OpenESpaceTreeTabAction.ESpaceTreeTab.UserInterfaceTab);
+        }
+
+        /// <summary>
+        /// Copies only the name and path from the shared target, then assigns this step's pointer.
+        /// The pointer is chosen once, when the instance is created.
+        /// </summary>
+        public override GuidedTourStepTarget GuidedTourPointer { get; } =
+            new GuidedTourStepTarget
+            {
+                ElementName = GuidedTourPointerTargets.RightPaneContainer.ElementName,
+                ElementPath = GuidedTourPointerTargets.RightPaneContainer.ElementPath
+            }.AssignNewPointer(GetPointer());
+    }
+}

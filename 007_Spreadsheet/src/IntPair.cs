@@ -1,0 +1,7 @@
+internal struct IntPair {
+
+    public int First;
+
+    public int Second;
+
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Microsoft.IdentityModel.Tokens;
+using BridaNia.Communication.Identity.Login;
+
+namespace BridaNia.Communication.Identity.Identity
+{
+    /// <summary>
+    /// Caches tokens keyed by host, user and scopes; the key's ClientId holds the host name and
+    /// ClientSecret the user name.
+    /// </summary>
+    public sealed class IdentityTokenRepository
+    {
+        private readonly ConcurrentDictionary<ClientCredentials, IdentityToken> _repository;
+
+        internal IdentityTokenRepository()
+        {
+            _repository = new ConcurrentDictionary<ClientCredentials, IdentityToken>();
+        }
+   
+        internal void Store(ILoginInfoBase loginInfo, IdentityToken token, bool allowSystemUsers = false)
+        {
+            var tryGetValue = TryFindToken(loginInfo, token.TokenInfo.Scopes, out _, out var tokenKey, allowSystemUsers);
+            if (tryGetValue)
+            {
+                _repository[tokenKey] = token;
+                return;
+            }
+
+            // Scopes are stored sorted case-insensitively so that lookups with sorted scopes match
+            // regardless of the order they were given.
+            var tokenScopes = token.TokenInfo.Scopes.IsNullOrEmpty()
+                ? token.TokenInfo.Scopes
+                : token.TokenInfo.Scopes.OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToArray();
+
+            var newTokenKey = new ClientCredentials(loginInfo.HostInfo.HostName, loginInfo.UserName, tokenScopes);
+            _repository[newTokenKey] = token;
+        }
+
+       internal bool TryFindToken(ILoginInfoBase loginInfo, string[] scopes, out IdentityToken value, out ClientCredentials tokenKey, bool allowSystemUsers = false)
+        {
+            // Only sorts when allowSystemUsers is set; otherwise the caller's order must already
+            // match the stored sorted order. Host and user match ignore case, but scopes match
+            // exactly.
+            var sortedScopes = allowSystemUsers ? scopes.OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToArray() : scopes;
+
+            tokenKey = _repository.Keys.Where(key =>
+                    key.ClientId.Equals(loginInfo.HostInfo.HostName, System.StringComparison.InvariantCultureIgnoreCase)
+                    && key.ClientSecret.Equals(loginInfo.UserName, System.StringComparison.InvariantCultureIgnoreCase)
+                    && key.Scopes.SequenceEqual(sortedScopes))
+                .FirstOrDefault();
+
+            if (tokenKey == null)
+            {
+                value = null;
+                return false;
+            }
+
+            // Can still return false if another thread removed the key after it was found.
+            return _repository.TryGetValue(tokenKey, out value);
+        }
+
+        internal void RemoveForLogin(ILoginInfoBase loginInfo)
+        {
+            // Removes every scope set for this host and user.
+            foreach (var existingKeys in _repository.Keys.Where(key => key.ClientId.Equals(loginInfo.HostInfo.HostName, System.StringComparison.InvariantCultureIgnoreCase) && key.ClientSecret.Equals(loginInfo.UserName, System.StringComparison.InvariantCultureIgnoreCase)))
+            {
+                _repository.TryRemove(existingKeys, out _);
+            }
+        }
+
+        internal void RemoveAll()
+        {
+            _repository.Clear();
+        }
+    }
+}

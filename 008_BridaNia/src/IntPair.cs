@@ -1,0 +1,4 @@
+internal struct IntPair {
+	public int RangeStart;
+	public int RangeEnd;
+}

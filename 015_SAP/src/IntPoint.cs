@@ -1,0 +1,6 @@
+internal struct IntPoint
+{
+	public int X;
+
+	public int Y;
+}

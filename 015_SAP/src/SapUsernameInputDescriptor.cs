@@ -1,0 +1,37 @@
+using BridaNia.Internal.Db;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.RuntimeCommon.UIControlsHelper;
+using ServiceStudio.Plugin.SAP;
+using ServiceStudio.Plugin.SAP.Enumerations;
+using ServiceStudio.Plugin.SAP.Utils;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Descriptors;
+using ServiceStudio.PluginAPI.Descriptors.Properties;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.Integration;
+using TextWriter = System.IO.TextWriter;
+
+/// <summary>
+/// Descriptor for the username input that the connector adds to remote functions; there is no add
+/// command, so it never comes from the user.
+/// </summary>
+[CustomObject("{C8FA1326-A642-4932-B2A3-737AECE49614}")]
+[CustomServiceStudioObject(HasAddCommand = false, HasDependentProperties = true,
+    Description = "Input parameter for the SAP username. This parameter is added automatically by Service Studio to every SAP remote function when Dynamic Login is added to the SAP Connection.")]
+class SapUsernameInputDescriptor : CustomActionInputDescriptor<SapUsernameInputDescriptor, SapActionDescriptor>
+{
+    /// <summary>
+    /// Always read-only, so the generated input cannot be edited by hand.
+    /// </summary>
+    public override bool IsReadOnly(ICustomObject obj)
+    {
+        return true;
+    }
+
+    public override string GetHelpUrl(ICustomObject obj)
+    {
+        return Messages
+            .UrlRemoteFunctionSapClientDynamicLoginUserInput;
+    }
+}

@@ -1,0 +1,33 @@
+using BridaNia.Model.Data;
+using BridaNia.Model;
+
+namespace ServiceStudio.Plugin.SAP;
+
+public interface ISapStructureAttribute : IStructureAttribute
+{
+    string OriginalName
+    {
+        get;
+        set;
+    }
+    string OriginalDescription
+    {
+        get;
+        set;
+    }
+    string OriginalType
+    {
+        get;
+        set;
+    }
+    int? OriginalTypeLength
+    {
+        get;
+        set;
+    }
+    int? OriginalTypeDecimals
+    {
+        get;
+        set;
+    }
+}

@@ -1,0 +1,101 @@
+using BridaNia.Communication;
+using BridaNia.Communication.ServiceCenter;
+using BridaNia.MetaModel.Enumerations;
+using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace ServiceStudio.ServerCommunications.API
+{
+    /// <summary>
+    /// Server-side application and module management, plus capability flags reported by the
+    /// connected server.
+    /// </summary>
+    public interface IApplicationManagementService
+    {
+        bool SupportsWebReferencesWithEnums { get; }
+
+        bool SearchInOtherModules { get; }
+
+        bool SupportsNativeAppsBuilderAPI { get; }
+
+        string ApplicationServerKind { get; set; }
+
+        string ApplicationServerVersion { get; set; }
+
+        /// <summary>
+        /// Typed as object, so callers must know the concrete kind to use it.
+        /// </summary>
+        object InstallationKind { get; set; }
+
+        bool IsForgeSupported { get; }
+        
+        void RefreshInstallationKind();
+
+        int GetESpaceId(ObjectKey eSpaceKey);
+        
+        IEnumerable<ObjectKey> InstalledApplicationKeys { get;  }
+        
+        IEnumerable<BasicESpaceInfo> GetConsumers(ObjectKey eSpaceKey);
+
+        IEnumerable<BasicESpaceInfo> GetConsumers(object topLevelReferenceableElement);
+        
+        IEnumerable<PublicElement> GetPublicElements(string textFilter = null, string kindFilter = null, SegmentationKind? producerApplicationType = null);
+
+        IEnumerable<Pair<string, ObjectKey>> GetUserProviders(ObjectKey eSpaceKey);
+
+        IEnumerable<ModuleInfo> GetModules();
+
+        /// <summary>
+        /// The default DateTime value is DateTime.MinValue, so omitting the date covers all
+        /// revisions.
+        /// </summary>
+        IEnumerable<ModuleInfo> GetModuleVersions(ObjectKey moduleKey, DateTime revisionDateTimeSince = new DateTime());
+
+        bool CreateOrUpdateApplication(ApplicationInfo appInfo, out IMessage msg);
+
+        bool MoveModuleBetweenApps(ObjectKey fromAppKey, ObjectKey toAppKey, ModuleKind moduleKind, ObjectKey moduleKey, out IMessage msg);
+
+        /// <summary>
+        /// When simulate is true, the out lists report what a deletion would affect.
+        /// </summary>
+        bool DeleteApplication(ObjectKey appKey, bool simulate, out IEnumerable<IMessage> msgs, out IEnumerable<string> affectedAppNames, out IEnumerable<string> deletedEspaceNames);
+
+        bool DeleteModule(ObjectKey moduleKey, ModuleKind moduleKind, out IMessage msg);
+
+        ApplicationInfo GetApplicationDetails(ObjectKey appKey);
+
+        string GetApplicationUrl(ObjectKey appKey, CancellationToken cancellationToken = default);
+
+        ApplicationAPI GetApplicationAPI(ObjectKey appKey);
+
+        /// <summary>
+        /// Both the new and current base versions are sent together with a content hash;
+        /// errorMessage carries the failure reason.
+        /// </summary>
+        bool SynchronizeApps(ObjectKey appKey, decimal newForgeBaseVersion, decimal currentForgeBaseVersion, string contentHash, out string errorMessage);
+
+        IList<ApplicationAPI> GetApplicationConsumedAPI(ObjectKey appKey);
+
+        IEnumerable<ApplicationDependency> GetApplicationDependenciesDetails(ObjectKey appKey);
+
+        IEnumerable<ApplicationInfo> ListApplications();
+
+        IEnumerable<ApplicationInfo> LandingPageListApplications();
+
+        IEnumerable<ObjectKey> GetMobilePlugins(ObjectKey espaceKey, ObjectKey appKey);
+
+        /// <summary>
+        /// Decides from server properties whether the model features call may be used.
+        /// </summary>
+        bool SupportsServerModelFeaturesAPI(IDictionary<string, string> serverProperties);
+        
+        bool SoapWSRestMigrationModuleFeature { get; }
+        
+        bool SoapWSRestMigrationDownloadFeature { get; }
+        
+        bool SoapWSRestMigrationModuleVersionFeature { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using ServiceStudio.ServerCommunications.API;
+
+namespace ServiceStudio.ServerCommunications.API
+{
+    /// <summary>
+    /// Licence categories; None stands for no licence.
+    /// </summary>
+    public enum LicenseType
+    {
+        Development,
+        Production,
+        BailOut,
+        Trial,
+        Community,
+        Free,
+        None,
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace SoldaVik.UpdatesService
+{
+    internal class UpdatesService : IUpdatesServiceCommunicationsProvider
+    {
+        private static readonly string UriScheme = Uri.UriSchemeHttps;
+        private static readonly TimeSpan RequestTimeout = TimeSpan.FromMinutes(1);
+        private const string HostName = "api.updates.example";
+
+        private static readonly Lazy<IUpdatesServiceCommunicationsProvider> instance = new Lazy<IUpdatesServiceCommunicationsProvider>(() => new UpdatesService());
+        public static IUpdatesServiceCommunicationsProvider Instance => instance.Value;
+
+        private static void WaitRandomTimeSpan() => Thread.Sleep(TimeSpan.FromSeconds(new Random().Next(1, 180)));
+
+        public LatestVersionInfo GetLatestVersion(UpdatesServiceParameters parameters, Func<Security.CertificateValidationArgs, bool> validateCertificate, string urlOverride = null)
+        {
+            WaitRandomTimeSpan();
+
+            string[] queryParameters = RequestHandler.GetQueryParameters(parameters);
+
+            string urlToUse = RequestHandler.BuildUrl(UriScheme, HostName, parameters.EndpointBase, new[] { parameters.EndpointVersion, parameters.EndpointName }, queryParameters);
+
+            var requestHeaders = RequestHandler.GetRequestHeaders(parameters);
+
+            using var httpClientHandler = new CustomHttpClientHandler(parameters.UseProxyAuthentication, parameters.ProxyUsername, parameters.ProxyPassword);
+
+            {
+                using var httpClient = new HttpClient(httpClientHandler);
+                foreach (var (name, value) in requestHeaders)
+                {
+                    httpClient.DefaultRequestHeaders.Add(name, value);
+                }
+                Task<string> requestTask = httpClient.GetStringAsync(urlToUse);
+
+                requestTask.Wait(RequestTimeout);
+
+                return RequestHandler.ParseResponse(requestTask.Result);
+            }
+        }
+
+        public void DownloadUpdate(UpdatesServiceParameters parameters, TimeSpan timeout, string url, string destination)
+        {
+            WaitRandomTimeSpan();
+
+            var requestHeaders = RequestHandler.GetRequestHeaders(parameters);
+
+            using var httpClientHandler = new CustomHttpClientHandler(parameters.UseProxyAuthentication, parameters.ProxyUsername, parameters.ProxyPassword);
+
+            using var httpClient = new HttpClient(httpClientHandler);
+            foreach (var (name, value) in requestHeaders)
+            {
+                httpClient.DefaultRequestHeaders.Add(name, value);
+            }
+            using Task<Stream> stream = httpClient.GetStreamAsync(new Uri(url));
+            stream.Wait(timeout);
+
+            using var writer = new FileStream(destination, FileMode.Create);
+
+            stream.Result.CopyTo(writer);
+        }
+    }
+}

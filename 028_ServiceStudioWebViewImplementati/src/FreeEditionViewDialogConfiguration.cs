@@ -1,0 +1,11 @@
+using ServiceStudio.WebViewImplementation.Framework;
+
+namespace ServiceStudio.WebViewImplementation
+{
+    /// <summary>
+    /// Has no members and uses the base dialog settings unchanged.
+    /// </summary>
+    class FreeEditionViewDialogConfiguration : DialogConfiguration
+    {
+    }
+}

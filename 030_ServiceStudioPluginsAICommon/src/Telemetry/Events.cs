@@ -1,0 +1,14 @@
+namespace ServiceStudio.Plugins.AI.Common.Telemetry;
+
+/// <summary>
+/// Telemetry event kinds for the suggestion pipeline, from provider setup through fetching
+/// predictions to building suggestions.
+/// </summary>
+public enum Events
+{
+    ProviderInitialized,
+    PredictionsFetched,
+    SuggestionsCreated,
+    ErrorCreatingSuggestions,
+    ErrorFetchingPredictions
+}

@@ -1,0 +1,11 @@
+#region
+
+#endregion
+
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// The values are implicit and take their meaning from their order.
+    /// </summary>
+    public enum BookMeetingUseCase { FirstPublish, FirstPublishError }
+}

@@ -1,0 +1,28 @@
+#region
+
+using System.Runtime.CompilerServices;
+using ServiceStudio.Properties;
+
+#endregion
+
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Each tab's label comes from a resource key, so renaming a member leaves its label unchanged.
+    /// </summary>
+    public enum DebuggerEditorTab
+    {
+        [LocalizableForUser]
+        [ResourcesKey("Widgets", typeof(Common))]
+        WidgetsTab,
+        [LocalizableForUser]
+        [ResourcesKey("Session", typeof(Common))]
+        SessionTab,
+        [LocalizableForUser]
+        [ResourcesKey("Start", typeof(Common))]
+        StartTab,
+        [LocalizableForUser]
+        [ResourcesKey("Client", typeof(Common))]
+        ClientTab
+    }
+}

@@ -1,0 +1,11 @@
+#region
+
+#endregion
+
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// None means no frame is drawn.
+    /// </summary>
+    public enum DeviceFrame { None, Smartphone, SmartphoneLandscape, Tablet, TabletLandscape, Desktop }
+}

@@ -1,0 +1,13 @@
+#region
+
+using System.Runtime.CompilerServices;
+
+#endregion
+
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Before and After mark the insertion points; Over means the drop lands on the target itself.
+    /// </summary>
+    public enum DragDropDecoration { None, Before, Over, After }
+}

@@ -1,0 +1,10 @@
+namespace ServiceStudio.View {
+	/// <summary>
+	/// Selects which feedback message the view shows.
+	/// </summary>
+	public enum FeedbackMessageType {
+		BinaryExceedsMaximumSize,
+		CommitReportError,
+		CommitReportSuccess
+	}
+}

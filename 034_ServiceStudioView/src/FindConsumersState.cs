@@ -1,0 +1,13 @@
+using ServiceStudio.UserSettings;
+
+namespace ServiceStudio.View {
+	/// <summary>
+	/// Waiting is the running state; Error, Cancelled and Done are all terminal.
+	/// </summary>
+	public enum FindConsumersState {
+		Waiting,
+		Error,
+		Cancelled,
+		Done
+	}
+}

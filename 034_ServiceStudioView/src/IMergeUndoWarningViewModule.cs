@@ -1,0 +1,11 @@
+namespace ServiceStudio.View;
+
+/// <summary>
+/// Contract for the warning shown before undoing a merge.
+/// </summary>
+public interface IMergeUndoWarningViewModule
+{
+    IMergeUndoWarningView View { get; }
+
+    event MergeUndoWarningViewImpactUnderstoodToggledEventHandler ImpactUnderstoodToggled;
+}

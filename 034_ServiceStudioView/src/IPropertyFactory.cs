@@ -1,0 +1,11 @@
+using ServiceStudio.Model.PropertyDescriptors;
+
+namespace ServiceStudio.View;
+
+/// <summary>
+/// Builds the grid row for a property descriptor.
+/// </summary>
+public interface IPropertyFactory
+{
+    IProperty Create(PropertyDescriptor property);
+}

@@ -1,0 +1,15 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Defines the possible sizes for an input component.
+    /// </summary>
+    public enum InputSize
+    {
+        /// <summary>
+        /// Lower-case member names are kept as they are, because their text form may be matched by
+        /// name elsewhere.
+        /// </summary>
+        normal,
+        small
+    }
+}

@@ -1,0 +1,6 @@
+namespace ServiceStudio.View
+{
+    // Handlers -------------------------------------------------------------------------------
+
+    public delegate void MergeUndoWarningViewImpactUnderstoodToggledEventHandler(bool value);
+}

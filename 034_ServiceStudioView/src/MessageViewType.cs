@@ -1,0 +1,17 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Represents the type of the message box.
+    /// </summary>
+    public enum MessageViewType
+    {
+        /// <summary>
+        /// None shows a message box without a type icon.
+        /// </summary>
+        None,
+        Warning,
+        Error,
+        Information,
+        Question,
+    }
+}

@@ -1,0 +1,16 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Represents a placeholder kinds
+    /// </summary>
+    public enum PlaceholderKind
+    {
+        /// <summary>
+        /// BlockSampleContent is a separate member from Block.
+        /// </summary>
+        Widget,
+        WidgetIterator,
+        Block,
+        BlockSampleContent
+    }
+}

@@ -1,0 +1,16 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Represents the possible source of a property
+    /// </summary>
+    public enum PropertySource
+    {
+        /// <summary>
+        /// Where a property value comes from; Hidden means it is not shown.
+        /// </summary>
+        Inline,
+        Inherited,
+        Class,
+        Hidden
+    }
+}

@@ -1,0 +1,15 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Represents what triggered a search.
+    /// </summary>
+    public enum SearchTriggerSource
+    {
+        /// <summary>
+        /// RequestedBeforehand means the search was not started from the bar or the button.
+        /// </summary>
+        RequestedBeforehand,
+        SearchInputBar,
+        SearchButton
+    }
+}

@@ -1,0 +1,15 @@
+namespace ServiceStudio.View
+{
+    /// <summary>
+    /// Represents the state of Select All element
+    /// </summary>
+    public enum SelectAllState
+    {
+        /// <summary>
+        /// None selects neither side, Local and Foreign select one merge side.
+        /// </summary>
+        None,
+        Local,
+        Foreign
+    }
+}

@@ -1,0 +1,18 @@
+namespace ServiceStudio.View
+{
+    public enum SyntaxHighlightingType
+    {
+        /// <summary>
+        /// Includes XML and CSharp, which LanguageType does not list.
+        /// </summary>
+        None,
+        BridaNiaExpression,
+        BridaNiaSQLExpression,
+        JavaScript,
+        JavaScriptNode,
+        CSS,
+        XML,
+        InteractionScript,
+        CSharp
+    }
+}

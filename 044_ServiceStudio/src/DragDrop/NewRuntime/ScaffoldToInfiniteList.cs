@@ -1,0 +1,8 @@
+namespace ServiceStudio.DragDrop.NewRuntime;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public static class ScaffoldToInfiniteList
+{
+}

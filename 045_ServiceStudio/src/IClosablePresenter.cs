@@ -1,0 +1,7 @@
+using System;
+using ServiceStudio.Presenter;
+
+internal interface IClosablePresenter : IPresenter, IBasePresenter
+{
+	event Action Closed;
+}

@@ -1,0 +1,4 @@
+internal interface IFeatureFlagged
+{
+	bool IsEnabled { get; }
+}

@@ -1,0 +1,7 @@
+using ServiceStudio.Model;
+using ServiceStudio.Presenter;
+
+internal interface IFlowEditorPresenter : IFrameworkFlowEditorPresenter, IPendingStateProvider
+{
+	AbstractFlow CurrentFlow { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Produces a DiagnosticsInfo describing the current pending state.
+/// </summary>
+internal interface IPendingStateProvider
+{
+    DiagnosticsInfo CreatePendingState();
+}

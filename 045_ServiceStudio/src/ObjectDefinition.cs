@@ -1,0 +1,33 @@
+using System.Xml.Linq;
+using BridaNia.FrameworkExtensions;
+using BridaNia.Model.Implementation.Oml;
+using BridaNia.ObjectKeys;
+
+/// <summary>
+/// Object entry read from an element that carries two boolean attributes and a key attribute.
+/// </summary>
+internal sealed class ObjectDefinition : ObjectEntry
+{
+    private bool firstFlag;
+
+    private ObjectKey keyValue;
+
+    private bool secondFlag;
+
+    public bool FirstFlag => this.firstFlag;
+
+    public ObjectKey KeyValue => this.keyValue;
+
+    public bool SecondFlag => this.secondFlag;
+
+    /// <summary>
+    /// The attribute names come from the string resources, so renaming them in XML needs matching
+    /// resource entries.
+    /// </summary>
+    public ObjectDefinition(XElement xElement) : base(xElement)
+    {
+        this.firstFlag = OmlAttrParser.GetBoolean(xElement.GetAttribute(StringResources.LookupString(276997)));
+        this.keyValue = OmlAttrParser.GetKey(xElement.GetAttribute(StringResources.LookupString(277014)));
+        this.secondFlag = OmlAttrParser.GetBoolean(xElement.GetAttribute(StringResources.LookupString(277048)));
+    }
+}

@@ -1,0 +1,10 @@
+using BridaNia.RuntimeCommon.ObfuscationProperties;
+using System;
+
+[DoNotObfuscate]
+class PresenterStateException : InvalidOperationException
+{
+    public PresenterStateException(string message)
+        : base(message)
+    { }
+}

@@ -1,0 +1,10 @@
+namespace ServiceStudio.Presenter;
+
+/// <summary>
+/// Synchronous is 0, so an unset value means automatic login is attempted.
+/// </summary>
+public enum AutoLoginType
+{
+    Synchronous = 0,
+    None = 1,
+}

@@ -1,0 +1,23 @@
+using BridaNia.RuntimeCommon;
+using ServiceStudio.Commands;
+using ServiceStudio.Commands.EditCommands;
+using ServiceStudio.Model;
+using ServiceStudio.Model.ODC.Presenter;
+using ServiceStudio.Model.ODC.Presenter.Elements;
+using ServiceStudio.Model.ODC.Presenter.Elements.Theme;
+
+namespace ServiceStudio.Presenter.Commands
+{
+    public static class DeleteCommnads
+    {
+
+        /// <summary>
+        /// Bound to the delete key only where context allows it; the empty body inherits all
+        /// behaviour from DummyDelete for tree nodes of this type.
+        /// </summary>
+        [Command(InteractionType.ContextSensitiveKeyboardShortcutsOnly)]
+        public sealed class DeleteElementWithTypeHierarchyTreeViewNodeData : DummyDelete<DeleteElementWithTypeHierarchyTreeViewNodeData, ElementWithTypeHierarchyTreeViewNodeData>
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ServiceStudio.Presenter.Commands
+{
+    public static partial class FindCommands
+    {
+    }
+}

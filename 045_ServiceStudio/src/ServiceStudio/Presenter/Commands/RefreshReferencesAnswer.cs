@@ -1,0 +1,12 @@
+namespace ServiceStudio.Presenter.Commands
+{
+    /// <summary>
+    /// Continue is the zero value and therefore the default.
+    /// </summary>
+    public enum RefreshReferencesAnswer
+    {
+        Continue,
+        RefreshReferences,
+        Error,
+    }
+}

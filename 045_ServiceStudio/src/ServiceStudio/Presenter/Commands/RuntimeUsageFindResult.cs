@@ -1,0 +1,35 @@
+using ServiceStudio.Commands;
+using ServiceStudio.Commands.Extensions.IReferenceable_;
+using ServiceStudio.Commands.Extensions.Model;
+using ServiceStudio.EspaceServices;
+using ServiceStudio.FeatureManagement;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Data;
+using ServiceStudio.Model.Events;
+using ServiceStudio.Model.Flows;
+using ServiceStudio.Model.ModelExtensions;
+using ServiceStudio.Model.Provisioning;
+using ServiceStudio.Model.References;
+using ServiceStudio.Model.Variables;
+using ServiceStudio.Model.Widgets;
+using ServiceStudio.PluginAPI.Deployment;
+using ServiceStudio.Presenter;
+
+namespace ServiceStudio.Presenter.Commands
+{
+    public sealed class RuntimeUsageFindResult : FindResult
+    {
+        /// <summary>
+        /// The referer is passed as three of the base arguments and every other one is null, zero
+        /// or false, so the result points at the object alone.
+        /// </summary>
+        public RuntimeUsageFindResult(AbstractObject referer) : base(null, referer, referer, null, referer, null, null, null, null, 0, null, null, false)
+        {
+        }
+
+        /// <summary>
+        /// Fixed label shown as the location, since a runtime usage has no place in the model.
+        /// </summary>
+        public override string LocationName => "Runtime report";
+    }
+}

@@ -1,0 +1,12 @@
+namespace ServiceStudio.Presenter.ForgeJSApi.Enum
+{
+    public enum eSyncReport
+    {
+        /// <summary>
+        /// NA is the zero value and stands for no report yet.
+        /// </summary>
+        NA,
+        OK,
+        Failed
+    }
+}

@@ -1,0 +1,2 @@
+using ServiceStudio.Commands;
+namespace ServiceStudio.Presenter{public interface IMergeEditorCommandTarget:ICommandTarget{bool ShowOnlyDifferences{get;set;}IDoublePresenter GetCurrentDoublePresenter();}}

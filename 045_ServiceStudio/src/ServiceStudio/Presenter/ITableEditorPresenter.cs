@@ -1,0 +1,17 @@
+using BridaNia.ObjectKeys;
+using ServiceStudio.Commands;
+using ServiceStudio.Model;
+using UIStyles = ServiceStudio.Model.UIStyles;
+
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Table editor exposing the grid size as column and row counts.
+    /// </summary>
+    public interface ITableEditorPresenter : IEditorPresenter
+    {
+        int Columns { get; }
+
+        int Rows { get; }
+    }
+}

@@ -1,0 +1,43 @@
+#region Using Directives
+
+using System;
+using BridaNia.ObjectKeys;
+using ServiceStudio.Common.Geometry;
+using ServiceStudio.Model;
+using ServiceStudio.View;
+using IESpaceAPI = BridaNia.Model.V1.IESpace;
+using IESpaceAPIImpl = BridaNia.Model.V1.Internal.ESpace;
+using MMESpace = BridaNia.MetaModel.ESpace;
+
+#endregion
+
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Hosts several trees, grouped by a group id, and raises SelectedTreeChanged with the tree id.
+    /// </summary>
+    public interface ITreeAggregatorPresenter : IPresenterWithAnimation
+    {
+        ITreeAggregatorView View { get; }
+
+        event Action<String> SelectedTreeChanged;
+
+        void AddTree(string treeGroupId, TreeInfo treeInfo);
+
+        void RemoveTree(string treeId);
+
+        void UpdateTree(TreeInfo treeInfo);
+
+        /// <summary>
+        /// The bool reports whether the tree was displayed.
+        /// </summary>
+        bool DisplayTree(string treeId);
+
+        void RefreshTrees();
+
+        /// <summary>
+        /// Creates the view for a tree that was registered with AddTree.
+        /// </summary>
+        ITreeView CreateTreeView(string treeId);
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace ServiceStudio.Presenter.JSONStructures.Parser
+{
+    /// <summary>
+    /// Reader that records read errors instead of throwing, so a malformed document still yields a
+    /// token stream.
+    /// </summary>
+    public class ParserJsonTextReader : JsonTextReader
+    {
+        public List<string> ParsingExceptions;
+        public ParserJsonTextReader(TextReader reader) : base(reader)
+        {
+            // Keeps date-like strings as plain strings so date detection stays with the parser
+            // rather than the reader.
+            base.DateParseHandling = DateParseHandling.None;
+            ParsingExceptions = new List<string>();
+        }
+
+        public override bool Read()
+        {
+            try
+            {
+                // On any read failure the message is kept, the current token becomes an empty
+                // string and reading continues; returning true means the caller keeps reading and
+                // must check ParsingExceptions to see that input was bad.
+                return base.Read();
+            }
+            catch (System.Exception ex)
+            {
+                ParsingExceptions.Add(ex.Message);
+                base.SetToken(JsonToken.String, "");
+                return true;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Outcome chosen for a merge operation, with Cancel as the default zero value.
+    /// </summary>
+    public enum MergeOperationResult
+    {
+        Cancel,
+        Override,
+        Merge,
+        MergeAndPublish
+    }
+}

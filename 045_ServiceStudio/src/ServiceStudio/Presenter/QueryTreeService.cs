@@ -1,0 +1,21 @@
+using System;
+using ServiceStudio.Model;
+using ServiceStudio.Model.Nodes;
+using ServiceStudio.Model.QueryCondition;
+using ServiceStudio.Model.Variables;
+namespace ServiceStudio.Presenter;
+
+public class QueryTreeService
+{
+    /// <summary>
+    /// The query element kinds this service handles; a new kind must be added here to be supported.
+    /// </summary>
+    public static readonly Type[] SupportedKinds =
+    [
+        typeof(AbstractQueryKind),
+        typeof(AbstractQueryParameterKind),
+        typeof(AbstractQueryRecordKind),
+        typeof(Model.QueryCondition.Kind),
+        typeof(AbstractQueryOrderItemKind)
+    ];
+}

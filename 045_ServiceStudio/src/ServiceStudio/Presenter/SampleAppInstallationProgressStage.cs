@@ -1,0 +1,12 @@
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Stages are listed in the order they are declared.
+    /// </summary>
+    public enum SampleAppInstallationProgressStage
+    {
+        DependencyAnalysis,
+        PreparingApp,
+        AppsInstallation,
+    }
+}

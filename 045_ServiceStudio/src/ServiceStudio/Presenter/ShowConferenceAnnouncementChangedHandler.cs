@@ -1,0 +1,7 @@
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Carries no arguments; handlers must read the current state themselves.
+    /// </summary>
+    public delegate void ShowConferenceAnnouncementChangedHandler();
+}

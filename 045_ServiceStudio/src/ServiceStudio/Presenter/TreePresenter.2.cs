@@ -1,0 +1,458 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.Commands;
+using ServiceStudio.Presenter.ObjectKeyService;
+using ServiceStudio.View;
+using BridaNia.ServiceStudio.ShortcutKeys;
+using BridaNia.RuntimeCommon;
+using BridaNia.Communication.Guid;
+using BridaNia.Model.V1;
+using ServiceStudio.Common.WeakReferences;
+using ServiceStudio.Common;
+using ServiceStudio.Diagnostics;
+
+namespace ServiceStudio.Presenter {
+
+	public partial class TreePresenter<ObjectType> : ITreePresenter<ObjectType>, IBasePresenter, IDisposable where ObjectType : class, ICommandTarget {
+
+		public event Action MouseLeaveNode {
+			add { ampg += value; }
+			remove { ampg -= value; }
+		}
+		public event Action<TreeViewNode<ObjectType>, string> NodeTextChanged {
+			add { amph += value; }
+			remove { amph -= value; }
+		}
+		public event Action<InteractionItem> NodeInteractionItemClicked {
+			add { ampi += value; }
+			remove { ampi -= value; }
+		}
+		public event Action FilterChanged {
+			add { collapseAllHandlers += value; }
+			remove { collapseAllHandlers -= value; }
+		}
+		public event Action<double> ButtonGroupFilterClicked {
+			add { ampk += value; }
+			remove { ampk -= value; }
+		}
+		public event Action ScrollPositionChanged {
+			add { amof.ScrollPositionChanged += value.Weak(); }
+			remove { amof.ScrollPositionChanged -= value.Weak(); }
+		}
+
+		public string Id { get { return ampl; } }
+
+		public TreePresenterParameters Parameters { get { return ampm; } }
+		
+		public IEnumerable<TreeViewNode<ObjectType>> RootNodes {
+			get { return amoh.Values.Concat(amoi.Values); }
+		}
+
+		public IEnumerable<ObjectType> RootObjects {
+			get { return amoh.Keys; }
+		}
+
+		public IEnumerable<TreeFolder<ObjectType>> RootFolders {
+			get { return amoi.Keys; }
+		}
+
+		public IEnumerable<TreeViewNode<ObjectType>> SelectedNodes {
+			get {
+				string[] guids = amof.SelectedObjects;
+				return amow.GetObjects(guids);
+			}
+		}
+
+		public IEnumerable<TreeViewNode<ObjectType>> CheckedNodes {
+			get {
+				return amou;
+			}
+			set {
+				// Null is stored as an empty sequence, so readers never get null back.
+				amou = value ?? Enumerable.Empty<TreeViewNode<ObjectType>>();
+				RefreshView();
+			}
+		}
+
+		public double HorizontalScrollPosition {
+			get {
+				return amof.HorizontalScrollPosition;
+			}
+			set {
+				amof.HorizontalScrollPosition = value;
+				amof.RefreshScrollPosition();
+			}
+		}
+
+		public double VerticalScrollPosition {
+			get {
+				return amof.VerticalScrollPosition;
+			}
+			set {
+				amof.VerticalScrollPosition = value;
+				amof.RefreshScrollPosition();
+			}
+		}
+
+		public double SelectedButtonGroupFilter {
+			get {
+				return this.amot;
+			}
+			set {
+				// The view is refreshed only on an actual change of value.
+				if(this.amot != value) {
+					this.amot = value;
+					this.amof.RefreshSelectedButtonGroupFilter();
+				}
+			}
+		}
+
+		public void Activate() {
+			amof.Activate();
+		}
+
+		public void FocusSelectedNode() {
+			amof.FocusSelectedNode();
+		}
+
+		public bool AddRoots(IEnumerable<ObjectType> roots) {
+			// Always returns true, whether or not any root was actually new.
+			bool newDataAvailable = true;
+
+			PerformChange(() => roots.Apply(root => UpsertNode(root)), NodeChangedReason.RefreshTree);
+
+			return newDataAvailable;
+		}
+
+		public void AddRoots(IEnumerable<TreeFolder<ObjectType>> roots) {
+			PerformChange(() => roots.Apply(UpsertFolderNode), NodeChangedReason.RefreshTree);
+		}
+
+		public bool IsRoot(ObjectType obj) {
+			return amoh.ContainsKey(obj);
+		}
+		
+		public void Clear() {
+			amoh.Values.ToArray().Apply(RefreshNode);
+		}
+		
+		public IEnumerable<TreeViewNode<ObjectType>> GetAllVisibleNodes() {
+			return RootNodes.Concat(RootNodes.SelectMany(GetVisibleNodes));
+		}
+
+		public IEnumerable<ObjectType> GetFilteredLeafObjects(Func<TreeViewNode<ObjectType>, bool> isLeafOverride) {
+			return GetAllVisibleNodes()
+				.Where (isLeafOverride ?? (node => node.IsLeaf))
+				.Select(node => node.Object);
+		}
+
+		public ObjectType GetParent(TreeViewNode<ObjectType> node) {
+			if (node.IsFolder) {
+				return node.Folder.Parent;
+			}
+
+			return GetParentObject(node.Object);
+		}
+
+		public ObjectType GetRoot(TreeViewNode<ObjectType> node) {
+			if (node.IsFolder) {
+				return GetRootObject(node.Folder.Parent);
+			}
+
+			// Ad hoc nodes belong to no root object.
+			if (node.IsAdhocNode) {
+				return null;
+			}
+
+			// An ESpace object is itself the root.
+			if (node.Object is Model.ESpace) {
+				return node.Object;
+			}
+
+			return GetRootObject(node.Object);
+		}
+
+		public TreeViewNode<ObjectType> GetNode(ObjectType obj, bool expandParents) {
+			if (!IsShownInTree(obj, null)) {
+				return null;
+			}
+
+			TreeViewNode<ObjectType> node;
+			var root = GetRootObject(obj);
+			if (root == null) {
+				var folderName = GetRootFolderName(obj);
+				if (folderName == null) {
+					return null;
+				}
+				// Root folders are keyed by name with a null parent, so the lookup builds a
+				// matching key rather than needing the stored instance.
+				if (!amoi.TryGetValue(new TreeFolder<ObjectType>(folderName, null), out node)) {
+					return null;
+				}
+			} else if (!amoh.TryGetValue(root, out node)) {
+				return null;
+			}
+
+			// Descends from the root (or root folder) one level per pass until the node holding
+			// obj itself is reached; folder nodes never match, so they are always passed through.
+			// Returns null as soon as a level has no child leading to obj.
+			while (node.IsFolder || !node.Object.Equals(obj)) {
+				if (expandParents && !node.IsExpanded) {
+					node.IsExpanded = true;
+				}
+				node = FindChildByObject(node, obj);
+				if (node == null) {
+					return null;
+				}
+			}
+			return node;
+		}
+
+		public TreeViewNode<ObjectType> GetNode(TreeFolder<ObjectType> folder, bool expandParents) {
+			TreeViewNode<ObjectType> node;
+			//try to get the folder among the root folders
+			if (amoi.TryGetValue(folder, out node)) {
+				return node;
+			}
+
+			//if not possible, try to get it through the children
+			var nodeParent = GetParentNodeOfFolder(folder, expandParents);
+			if (nodeParent == null)
+				return null;
+			return SafeGetChildrenEvenWhenCollapsed(nodeParent).FirstOrDefault(child => child.IsFolder && child.Folder.Equals(folder));
+		}
+
+		public void ExpandNode(TreeViewNode<ObjectType> node, bool expandChildren) {
+			if (node.IsExpanded) {
+				return;
+			}
+
+			SetNodeExpanded(node, expandChildren);
+		}
+
+		/// <summary>
+		/// Swaps the public selection handler for a no-op for the duration of the action and
+		/// restores it in finally, so selection changes made in code raise no SelectionChanged even
+		/// if the action throws.
+		/// </summary>
+		public void DoIgnoringEvents(Action action) {
+			Action<string[]> handler = delegate { };
+			amof.SelectionChanged -= RaiseSelectionChanged;
+			amof.SelectionChanged += handler;
+			try {
+				action();
+			} finally {
+				amof.SelectionChanged -= handler;
+				amof.SelectionChanged += RaiseSelectionChanged;
+			}
+		}
+
+		public void ForcedRefreshViewStarting() {
+			// The key map is reset and amon is cleared before the flag is set, so the refresh
+			// starts without stale keys.
+			var keys = amow;
+
+			keys.Reset();
+			amon.Clear();
+
+			IsForcedRefresh = true;
+		}
+
+		public void ForcedRefreshViewEnded() {
+			amon.Clear();
+			IsForcedRefresh = false;
+		}
+		
+		public void RefreshView() {
+			DoIgnoringEvents(UpdateSelection);
+		}
+	
+
+		public void ForceRefreshNode(TreeViewNode<ObjectType> node) {
+			//node will be forced to be refreshed because the generation is different
+			node.Generation = -1L;
+			RefreshNodeDisplay(node);
+		}
+
+		/// <summary>
+		/// Gets children from a node, even if the node is not expanded
+		/// </summary>
+		public IList<TreeViewNode<ObjectType>> SafeGetChildrenEvenWhenCollapsed(TreeViewNode<ObjectType> parentNode) {
+			if (parentNode.IsExpanded) {
+				return parentNode.Children;
+			}
+			
+			if (parentNode.HasChildren) {
+				var children = parentNode.GetChildrenWhenCollapsed();
+
+				RefreshChildren(parentNode, children);
+				
+				return children;
+			}
+
+			return new List<TreeViewNode<ObjectType>>();
+		}
+		
+		public void SetSelection(IEnumerable<TreeViewNode<ObjectType>> newSelection) {
+			EvaluateGuarded(() => SelectNodes(newSelection));
+		}
+		
+		public TreeViewNode<ObjectType> CreateCustomNode(TreeViewNode<ObjectType> parentNode, object obj, Model.Icon icon) {
+			parentNode.MustBeSet();
+
+			var folder = (TreeFolder<ObjectType>)obj;
+			return PrepareNode(TreeViewNode<ObjectType>.ForCustomFolder(parentNode, folder, icon));
+		}
+		
+		/// <summary>
+		/// Keys are handled whenever no node is being edited; during editing only keys carrying the
+		/// shortcut flag are handled.
+		/// </summary>
+		public bool HandleKeyPressed(ShortcutKey key, bool checkParent) {
+			return amof.ObjectInEdition.IsEmpty() || HaveShortcutKeyFlag(key);
+		}
+
+		public void OnAfterDragDrop() {
+			// An empty key with the default decoration clears any drag-and-drop highlight.
+			HighlightNodeByKey(string.Empty, default(DragDropDecoration));
+		}
+		
+		public void StartNodeEdition(TreeViewNode<ObjectType> node) {
+			var guid = GetNodeKey(node);
+			// The view is refreshed only when the node being edited actually changes.
+			if (amof.ObjectInEdition != guid) {
+				amof.ObjectInEdition = guid;
+				amof.RefreshNodeInEdition();
+			}
+		}
+
+		public bool StartStarsAnimation(ObjectType obj) {
+			var parentNode = GetNode(obj, false);
+			if (parentNode == null) {
+				return false;
+			}
+
+			//populate all parents, in order to get the element node to animate
+			GetNode(obj, true);
+
+			amoj.Enqueue(GetNodeKey(parentNode));
+
+			amof.StartStarsAnimation();
+			return true;
+		}
+
+		public void HighlightNode(TreeViewNode<ObjectType> node, RelativePosition? relativePosition) {
+			HighlightNodeByKey(GetNodeKey(node), ToDragDropDecoration(relativePosition));
+		}
+
+		public void SetFilter(string filter) {
+			// An unchanged filter skips the full rebuild from the roots.
+			if (Equals(filter, amok)) return;
+			PerformChange(() => {
+				amok = filter;
+				refreshTreeFromRoots();
+			}, NodeChangedReason.RefreshTree);
+		}
+
+		#region Check box related method calls
+
+		/// <summary>
+		/// Tri-state result: false when nothing relevant is checked, null for a mixed state, true
+		/// when fully checked. Folders start as unchecked and take their state only from their
+		/// children.
+		/// </summary>
+		public bool? IsChecked(TreeViewNode<ObjectType> node) {
+			bool? isThisInTheList = false;
+			if (!node.IsFolder) {
+				// check if contained in checkedNodes
+				isThisInTheList = GetCheckedState(node);
+			}
+
+			// A null own state is only valid for nodes that allow an indeterminate state; it is
+			// returned as-is without looking at children.
+			if (!isThisInTheList.HasValue) {
+				node.HasIndeterminateState.MustBeTrue();
+				return null;
+			}
+
+			// Leaf nodes, and every node during a merge, report only their own state, without
+			// aggregating children.
+			if (!node.HasChildren || Parameters.MergeContext.IsMerge()) {
+				return isThisInTheList;
+			}
+
+			// Only children with a visible checkbox count toward the aggregate.
+			var checkBoxedChildren = SafeGetChildrenEvenWhenCollapsed(node); //if node is collapsed they need to be explicitly retrieved, so don't call children proprety
+			bool someIsChecked = isThisInTheList.Value;
+			bool allAreChecked = true;
+			foreach (var childNode in checkBoxedChildren) {
+
+				if (childNode.IsCheckBoxVisible) {
+					if (childNode.IsChecked != false)
+						someIsChecked = true;
+					if (childNode.IsChecked != true)
+						allAreChecked = false;
+				}
+			}
+
+			if (!someIsChecked) {
+				return false;
+			}
+			if (!allAreChecked) {
+				return null;
+			}
+			// All children checked: folders and objects that cannot be checked on their own count
+			// as fully checked; a checkable object also needs its own check, otherwise it stays
+			// mixed.
+			if (node.IsFolder || !IsIndividuallyCheckable(node.Object)) {
+				return true;
+			}
+			if (isThisInTheList.Value) {
+				return true;
+			}
+			return null;
+		}
+
+		#endregion
+
+		#region Node/object operations (add, update, remove)
+
+		private bool UpsertNode(ObjectType obj) {
+			// An existing root keeps its node; only the object reference is swapped when a
+			// different instance is passed in. Returns true only for a newly created root.
+			if (amoh.TryGetValue(obj, out var found)) {
+				if (found.Object != obj) {
+					found.UpdateObject(obj);
+				}
+				return false;
+			}
+
+			found = GetOrCreateObjectNode(obj);
+			RefreshNodeDisplay(found);
+			PerformChange(() => ExpandNode(found, false), NodeChangedReason.RefreshTree);
+
+			return true;
+		}
+
+		private void UpsertFolderNode(TreeFolder<ObjectType> folder) {
+			var node = GetOrCreateFolderNode(folder);
+			RefreshNodeDisplay(node);
+			PerformChange(() => ExpandNode(node, false), NodeChangedReason.RefreshTree);
+		}
+		#endregion
+		
+		#region Private methods
+
+		private void HighlightNodeByKey(string key, DragDropDecoration decoration) {
+			amof.HighlightNode(key, decoration);
+		}
+
+		private bool IsForcedRefresh {
+			get { return ampn; }
+			set { ampn = value; }
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// A named check whose result is computed again on every call to IsComplete.
+/// </summary>
+internal class SystemRequirement : IStatusReportable
+{
+    private Func<bool> VerificationFunction;
+
+    public string DisplayName { get; private set; }
+
+    public SystemRequirement(string message, Func<bool> function)
+    {
+        this.DisplayName = message;
+        this.VerificationFunction = function;
+    }
+
+    public bool IsComplete()
+    {
+        return VerificationFunction();
+    }
+}

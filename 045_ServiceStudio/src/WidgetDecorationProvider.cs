@@ -1,0 +1,84 @@
+using ServiceStudio.Model.HtmlModel;
+using BridaNia.Model.V1;
+using BridaNia.Model.Implementation;
+using BridaNia.Model.Implementation.Enumerations;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Model;
+using ServiceStudio.Extensibility;
+using ServiceStudio.Common.Utils;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.Descriptors.Graph;
+using ServiceStudio.Presenter;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces.WebFlowWidgetInterfaces;
+using ServiceStudio.Model.Interfaces.MobileWidgetInterfaces;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.ActionInterfaces;
+using ServiceStudio.Model.Interfaces.ConditionalWithProperties;
+using ServiceStudio.Model.Interfaces.NRWebModuleInterfaces;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.Merge;
+using ServiceStudio.Model.WebWidgets;
+using ServiceStudio.PluginAPI.Descriptors;
+using BridaNia.Model.V1.Internal;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using ServiceStudio.PluginAPI.Descriptors.Graph.Builtin;
+using ServiceStudio.PluginAPI.Descriptors.UI.Builtin;
+using ServiceStudio.PluginAPI.Serialization;
+using ServiceStudio.Presenter.WidgetEditor;
+using BridaNia.RuntimeCommon;
+using System;
+using ServiceStudio.Common;
+using ServiceStudio.Merge;
+using ServiceStudio.Model.Link;
+using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Preview;
+using ServiceStudio.View;
+using BridaNia.Model.V1.ComponentModel;
+using BridaNia.Model.V1.Internal.ComponentModel;
+using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+
+
+/// <summary>
+/// Supplies the merge decorations shown on widgets in this tree.
+/// </summary>
+class WidgetDecorationProvider : IWidgetDecorationProvider
+{
+    private readonly IPresenter  _presenter;
+
+    public WidgetDecorationProvider(IPresenter presenter) => _presenter = presenter;
+
+    public ViewDecoration[] GetViewDecorations(AbstractWidget widget)
+    {
+        var decoration = widget.GetDecoration(_presenter);
+
+        // Filter(w) == true -> means we need some decoration to show that the widget is different
+        if (!_presenter.MergeContext.IsNone() && decoration == Decoration.None && Filter(widget))
+        {
+            var diffType = widget.Match.VisibleDifference;
+
+            // A conflict takes precedence over the one-sided added or removed marks.
+            if (diffType.HasConflict())
+            {
+                return DecorationsConverter.ToView(Decoration.DeltaConflicted);
+            }
+
+            // A popup added on our side, or removed on theirs, shows as Modified instead of being
+            // left unmarked.
+            if ((_presenter.MergeContext == MergeContext.Ours && diffType.HasFlag(DifferenceType.Added)) ||
+                (_presenter.MergeContext == MergeContext.Theirs && diffType.HasFlag(DifferenceType.Removed)))
+            {
+                return DecorationsConverter.ToView(Decoration.Modified);
+            }
+        }
+
+        return DecorationsConverter.ToView(decoration);
+    }
+
+    /// <summary>
+    /// All three must hold: custom widget, popup behaviour descriptor, and Popup design mode.
+    /// </summary>
+    private static bool Filter(AbstractWidget widget) => widget is ICustomWidget custom && custom.CustomWidgetDescriptor is IPopupBehaviourDescriptor && widget is IWidgetWithDesignMode modes && modes.DesignMode == DesignMode.Popup;
+}

@@ -1,0 +1,61 @@
+using ServiceStudio.Model.HtmlModel;
+using BridaNia.Model.V1;
+using BridaNia.Model.Implementation;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.Model;
+using ServiceStudio.Extensibility;
+using ServiceStudio.Common.Utils;
+using ServiceStudio.Commands;
+using ServiceStudio.DragDrop;
+using ServiceStudio.PluginAPI.Descriptors.Graph;
+using ServiceStudio.Presenter;
+using ServiceStudio.Import;
+using ServiceStudio.Model.Interfaces.WebFlowWidgetInterfaces;
+using ServiceStudio.Model.Interfaces.MobileWidgetInterfaces;
+using ServiceStudio.Model.Interfaces;
+using ServiceStudio.Model.Interfaces.ActionInterfaces;
+using ServiceStudio.Model.Interfaces.ConditionalWithProperties;
+using ServiceStudio.Model.Interfaces.NRWebModuleInterfaces;
+using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using ServiceStudio.Model.Merge;
+using ServiceStudio.Model.WebWidgets;
+using ServiceStudio.PluginAPI.Descriptors;
+using BridaNia.Model.V1.Internal;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using ServiceStudio.PluginAPI.Descriptors.Graph.Builtin;
+using ServiceStudio.PluginAPI.Descriptors.UI.Builtin;
+using ServiceStudio.PluginAPI.Serialization;
+using ServiceStudio.Presenter.WidgetEditor;
+using System;
+using ServiceStudio.Common;
+using ServiceStudio.Merge;
+using ServiceStudio.Model.Link;
+using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Preview;
+using ServiceStudio.View;
+using BridaNia.Model.V1.ComponentModel;
+using BridaNia.Model.V1.Internal.ComponentModel;
+using BridaNia.RuntimeCommon;
+using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+
+/// <summary>
+/// Turns the aggregator's error state into the widget tree's own enum.
+/// </summary>
+class WidgetErrorStateProvider : IWidgetErrorStateProvider
+{
+    private readonly IAggregatorPresenter _aggregatorPresenter;
+
+    public WidgetErrorStateProvider(IAggregatorPresenter aggregatorPresenter) => _aggregatorPresenter = aggregatorPresenter;
+
+    /// <summary>
+    /// Only Warning and Error carry over; every other state becomes None, so new ErrorState values
+    /// show no mark until mapped here.
+    /// </summary>
+    public WidgetErrorState GetWidgetErrorState(AbstractWidget widget) => widget.GetErrorState(_aggregatorPresenter) switch
+        {
+                ErrorState.Warning => WidgetErrorState.Warning,
+                ErrorState.Error => WidgetErrorState.Error,
+                _ => WidgetErrorState.None
+        };
+}

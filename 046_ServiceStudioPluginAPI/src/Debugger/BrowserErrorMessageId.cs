@@ -1,0 +1,12 @@
+namespace ServiceStudio.PluginAPI.Debugger
+{
+    /// <summary>
+    /// Identifies the browser error behind a lost debugger connection.
+    /// </summary>
+    public enum BrowserErrorMessageId
+    {
+        BrowserClosed,
+        DeveloperToolsOpened,
+        BrowserAttachTimedOut
+    }
+}

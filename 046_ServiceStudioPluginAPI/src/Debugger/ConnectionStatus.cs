@@ -1,0 +1,12 @@
+namespace ServiceStudio.PluginAPI.Debugger
+{
+    /// <summary>
+    /// Outcome of TryAttachToBrowser. Keep the order stable, since it sets the numeric values.
+    /// </summary>
+    public enum ConnectionStatus
+    {
+        Succeed,
+        Canceled,
+        ConnectionLost
+    }
+}

@@ -1,0 +1,18 @@
+namespace ServiceStudio.PluginAPI.Debugger
+{
+    /// <summary>
+    /// The type of container where a variable was declared
+    /// </summary>
+    public enum VariableContainerSource
+    {
+        /// <summary>
+        /// Append new sources only, since the order sets the numeric values.
+        /// </summary>
+        Local,
+        Widget,
+        SessionVariable,
+        SiteProperty,
+        Timer,
+        ClientVariable
+    }
+}

@@ -1,0 +1,18 @@
+using ServiceStudio.PluginAPI.DataSourceReplace;
+using ServiceStudio.PluginAPI.Descriptors.Properties;
+
+namespace ServiceStudio.PluginAPI.Descriptors.Builtin
+{
+    /// <summary>
+    /// Describes the different replacements possible on widgets that contain text
+    /// </summary>
+    public enum AfterReplaceWidgets
+    {
+        /// <summary>
+        /// None is the first member and the default value, meaning no text widget replacement.
+        /// </summary>
+        None,
+        Text,
+        Label
+    }
+}

@@ -1,0 +1,18 @@
+namespace ServiceStudio.PluginAPI.Descriptors.Builtin
+{
+    /// <summary>
+    /// Kinds of input a builtin input widget can take.
+    /// </summary>
+    public enum InputType
+    {
+        Datetime,
+        Phone,
+        Password,
+        Number,
+        Time,
+        Date,
+        Email,
+        Search,
+        Text
+    }
+}

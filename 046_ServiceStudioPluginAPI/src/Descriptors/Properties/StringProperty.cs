@@ -1,0 +1,40 @@
+using BridaNia.MetaModel.ModelFeatures;
+using BridaNia.Model.Plugins;
+using System.Collections.Generic;
+using ServiceStudio.PluginAPI.Model;
+
+namespace ServiceStudio.PluginAPI.Descriptors.Properties
+{
+    /// <summary>
+    /// Plain text property whose suggestions can come from an optional delegate.
+    /// </summary>
+    public class StringProperty : Property<string>
+    {
+        private readonly PredefinedValuesDelegate getPredefinedValues;
+
+        public StringProperty(string name, string displayName, PredefinedValuesDelegate getPredefinedValues = null, string description = "", bool mandatory = false, string group = "", string defaultValue = "", bool shownInProperties = true, bool isPassword = false, bool affectsPreview = false, ModelFeature modelFeature = null) : base(name, displayName, description, defaultValue, mandatory, group, shownInProperties, isPassword, affectsPreview, modelFeature)
+        {
+            this.getPredefinedValues = getPredefinedValues;
+        }
+
+        public override PropertyType UnderlyingType => PropertyType.String;
+
+        protected override IEnumerable<PredefinedValue> InnerGetPredefinedValues(ICustomObject parent)
+        {
+            // Without a delegate there are no suggestions apart from any added extra handlers.
+            if (getPredefinedValues == null)
+            {
+                return base.InnerGetPredefinedValues(parent);
+            }
+            return getPredefinedValues(parent);
+        }
+
+        /// <summary>
+        /// The stored text is shown as it is.
+        /// </summary>
+        protected override string InnerGetStringRepresentation(ICustomObject obj, string propValue)
+        {
+            return propValue;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using BridaNia.GuidedTour.Framework;
+using BridaNia.GuidedTour.Framework.Interfaces;
+
+namespace ServiceStudio.PluginAPI.GuidedTour {
+    ///<summary> UI element targeted by a guided tour step </summary>
+    public class UIElement {
+        ///<summary> Element Target to be highlighted </summary>
+        public GuidedTourStepTarget Target { get; set; }
+        ///<summary> Value used to customize the step IComment object </summary>
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace ServiceStudio.PluginAPI
+{
+    /// <summary>
+    /// Kind of a metadata value. Keep the order stable, since it sets the numeric values.
+    /// </summary>
+    public enum MetadataType
+    {
+        String,
+        Binary,
+        Boolean,
+        Numeric
+    }
+}

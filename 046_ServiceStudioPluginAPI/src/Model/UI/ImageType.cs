@@ -1,0 +1,12 @@
+namespace ServiceStudio.PluginAPI.Model.UI
+{
+	/// <summary>
+	/// Where an image's content comes from.
+	/// </summary>
+	public enum ImageType
+	{
+		Static,
+		External,
+		Database
+	}
+}

@@ -1,0 +1,42 @@
+using System.ComponentModel;
+using ModelContextProtocol.Server;
+using ServiceStudio.Common.Observability;
+using ServiceStudio.Mcp.Model;
+using ServiceStudio.Mcp.Oml;
+using ServiceStudio.Mcp.Tools.Schemas;
+
+namespace ServiceStudio.Mcp.Tools
+{
+    /// <summary>
+    /// Read-only tool that lists image names; it takes only the module name.
+    /// </summary>
+    [McpServerToolType]
+    public class GetImageNamesTool : ToolBase
+    {
+        private const string VerbName = "getImageNames";
+
+        public GetImageNamesTool(
+            IModelSource modelSource,
+            IOmlSnapshotSink omlSnapshotSink,
+            IOpenModuleSerializer openModuleSerializer,
+            IOmlSessionState omlSessionState,
+            IProcessWrapper processWrapper,
+            ILogger logger)
+            : base(modelSource, omlSnapshotSink, openModuleSerializer, omlSessionState, processWrapper, logger)
+        { }
+
+        [McpServerTool(Name = VerbName, ReadOnly = true), Description("Gets image names from the current eSpace.")]
+        public async Task<string> ExecuteAsync(
+            BaseInput input,
+            [McpHeader("SessionToken"),
+             Description("The session token returned by createSessionToken at the start of this agent session.")]
+            string sessionToken)
+        {
+            // BaseInput carries only the module, so the sidecar gets no extra options.
+            var args = BuildArgs(input);
+            // ProcessTimeout is the only bound on the call; the result is returned unredacted.
+            var result = await processWrapper.InvokeAsync(VerbName, args, ProcessTimeout, CancellationToken.None);
+            return result.ToString();
+        }
+    }
+}

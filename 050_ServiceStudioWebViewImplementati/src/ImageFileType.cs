@@ -1,0 +1,11 @@
+namespace ServiceStudio.WebViewImplementation.Framework
+{
+    public enum ImageFileType
+    {
+        /// <summary>
+        /// Chooses the format asked for in RequestScreenshot.
+        /// </summary>
+        Jpeg,
+        Png,
+    }
+}

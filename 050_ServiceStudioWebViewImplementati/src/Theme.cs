@@ -1,0 +1,11 @@
+namespace ServiceStudio.WebViewImplementation.Framework
+{
+    public enum Theme
+    {
+        /// <summary>
+        /// Picks which palette the view renders.
+        /// </summary>
+        Light,
+        Dark,
+    }
+}

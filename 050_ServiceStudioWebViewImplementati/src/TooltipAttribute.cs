@@ -1,0 +1,11 @@
+namespace ServiceStudio.WebViewImplementation.Framework
+{
+    public enum TooltipAttribute
+    {
+        /// <summary>
+        /// Font weight for a tooltip block.
+        /// </summary>
+        Regular,
+        Bold
+    }
+}

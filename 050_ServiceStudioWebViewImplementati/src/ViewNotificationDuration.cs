@@ -1,0 +1,12 @@
+namespace ServiceStudio.WebViewImplementation.Framework
+{
+    public enum ViewNotificationDuration
+    {
+        /// <summary>
+        /// Persistent notifications stay until dismissed.
+        /// </summary>
+        Short,
+        Long,
+        Persistent
+    }
+}

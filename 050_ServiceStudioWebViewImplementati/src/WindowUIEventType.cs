@@ -1,0 +1,14 @@
+namespace ServiceStudio.WebViewImplementation.Framework
+{
+    public enum WindowUIEventType
+    {
+        /// <summary>
+        /// Window lifecycle events sent in the IUserEvent WindowEventType field.
+        /// </summary>
+        ContextMenuOpened,
+        WindowOpened,
+        WindowClosed,
+        ShowWindow,
+        HideWindow
+    };
+}

@@ -1,0 +1,10 @@
+namespace ServiceStudio.Plugin.ChromeBrowserAdapter
+{
+    class Constants
+    {
+        /// <summary>
+        /// Prefix used to tag debugger log lines.
+        /// </summary>
+        internal const string DebuggerLogPrefix = "[Debugger]";
+    }
+}

@@ -1,0 +1,12 @@
+using ServiceStudio.PluginAPI.View;
+
+namespace ServiceStudio.Plugin.REST.UI
+{
+    // NOTES:
+    // - This interface was generated from the platform file "View/ViewHost.ts".
+    // - Any changes you make to this file will NOT be preserved.
+
+    public interface IRestForkView : IViewHost
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BridaNia.Model.Implementation.Enumerations {
+	/// <summary>
+	/// Declaration order sets values: No is 0, so default is No.
+	/// </summary>
+	public enum Interoperability {
+		No,
+		Yes
+	}
+}

@@ -1,0 +1,7 @@
+namespace BridaNia.Communication;
+using BridaNia.RuntimeCommon;
+
+public interface IMessage : IMessageObject
+{
+    MessageDefinition MessageDefinition { get; }
+}

@@ -1,0 +1,7 @@
+namespace BridaNia.Communication;
+
+internal struct IntPair
+{
+    public int First;
+    public int Second;
+}

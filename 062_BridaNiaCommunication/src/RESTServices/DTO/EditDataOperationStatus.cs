@@ -1,0 +1,7 @@
+namespace BridaNia.Communication.RESTServices.DTO;
+
+public enum EditDataOperationStatus
+{
+    Success,
+    Error
+}

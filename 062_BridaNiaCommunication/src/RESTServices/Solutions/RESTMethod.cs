@@ -1,0 +1,7 @@
+namespace BridaNia.Communication.RESTServices.Solutions;
+
+public enum RESTMethod
+{
+    POST,
+    GET
+}

@@ -1,0 +1,7 @@
+namespace BridaNia.Communication.ServiceCenter;
+
+public enum ModuleKind
+{
+    eSpace,
+    Extension
+}

@@ -1,0 +1,28 @@
+namespace BridaNia.Communication.WebServices.ServiceCenter.Client {
+    using System.Runtime.Serialization;
+    
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://www.bridania.com")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    public partial class DeleteByNameRequestBody {
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
+        public string username;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=1)]
+        public string password;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=2)]
+        public string eSpaceName;
+        
+        public DeleteByNameRequestBody() {
+        }
+        
+        public DeleteByNameRequestBody(string username, string password, string eSpaceName) {
+            this.username = username;
+            this.password = password;
+            this.eSpaceName = eSpaceName;
+        }
+    }
+}

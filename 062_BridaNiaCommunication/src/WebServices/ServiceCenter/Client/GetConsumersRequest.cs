@@ -1,0 +1,32 @@
+namespace BridaNia.Communication.WebServices.ServiceCenter.Client {
+    using System.ServiceModel;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName = "GetConsumers", WrapperNamespace = "http://www.bridania.com", IsWrapped = true)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    public partial class GetConsumersRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.bridania.com", Order=0)]
+        public string username;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.bridania.com", Order=1)]
+        public string password;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.bridania.com", Order=2)]
+        public string producerESpaceKey;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.bridania.com", Order=3)]
+        public string referenceableElementKey;
+        
+        public GetConsumersRequest() {
+        }
+        
+        public GetConsumersRequest(string username, string password, string producerESpaceKey, string referenceableElementKey) {
+            this.username = username;
+            this.password = password;
+            this.producerESpaceKey = producerESpaceKey;
+            this.referenceableElementKey = referenceableElementKey;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ServiceStudio.Plugin.RESTService.Enumerations
+{
+    using ServiceStudio.Plugin.RESTService;
+    using BridaNia.Model.Interfaces;
+    
+    /// <summary>
+    /// Values skip 2: Basic is 1 and Custom is 3.
+    /// </summary>
+    public enum Authentication
+    {
+        None = 0,
+        Basic = 1,
+        Custom = 3
+
+    }
+}

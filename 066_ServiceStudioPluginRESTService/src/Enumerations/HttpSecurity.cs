@@ -1,0 +1,15 @@
+namespace ServiceStudio.Plugin.RESTService.Enumerations
+{
+    using ServiceStudio.Plugin.RESTService;
+    using BridaNia.Model.Interfaces;
+    
+    /// <summary>
+    /// None is 0, so an unset value means no security.
+    /// </summary>
+    public enum HttpSecurity
+    {
+        None = 0,
+        SSL = 1
+
+    }
+}

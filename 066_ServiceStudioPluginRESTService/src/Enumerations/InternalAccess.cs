@@ -1,0 +1,15 @@
+namespace ServiceStudio.Plugin.RESTService.Enumerations
+{
+    using ServiceStudio.Plugin.RESTService;
+    using BridaNia.Model.Interfaces;
+    
+    /// <summary>
+    /// Yes is 1 and No is 0, so the default value is No.
+    /// </summary>
+    public enum InternalAccess
+    {
+        Yes = 1,
+        No = 0
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace ServiceStudio.Plugin.RESTService.Enumerations
+{
+    using ServiceStudio.Plugin.RESTService;
+    using BridaNia.Model.Interfaces;
+    
+    /// <summary>
+    /// The default 0 is No, which hides the Open Documentation command.
+    /// </summary>
+    public enum ShowDocumentation
+    {
+        Yes = 1,
+        No = 0
+    }
+}

@@ -1,0 +1,48 @@
+using BridaNia.Model.Enumerations;
+
+namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
+{
+    internal static class Extensions
+    {
+        /// <summary>
+        /// Returns a new empty array for null, so callers can enumerate without checking.
+        /// </summary>
+        internal static T[] OrEmptyIfNull<T>(this T[] arr)
+        {
+            return arr == null ? new T[] { } : arr;
+        }
+
+        internal static JoinType ToModel(this RemoteEngine.Reply.JoinType joinType)
+        {
+            switch (joinType)
+            {
+                // The reply value Full is mapped to the model's OuterJoin.
+                case RemoteEngine.Reply.JoinType.Full:
+                    return JoinType.OuterJoin;
+                case RemoteEngine.Reply.JoinType.Inner:
+                    return JoinType.InnerJoin;
+                case RemoteEngine.Reply.JoinType.Left:
+                    return JoinType.LeftJoin;
+                case RemoteEngine.Reply.JoinType.Right:
+                    return JoinType.RightJoin;
+                default:
+                    // A reply value with no case here fails loudly rather than picking a wrong
+                    // join type.
+                    throw new System.InvalidOperationException("Missing case in switch: " + joinType);
+            }
+        }
+
+        internal static Sort ToModel(this RemoteEngine.Reply.OrderByDirection direction)
+        {
+            switch (direction)
+            {
+                case RemoteEngine.Reply.OrderByDirection.Asc:
+                    return Sort.Asc;
+                case RemoteEngine.Reply.OrderByDirection.Desc:
+                    return Sort.Desc;
+                default:
+                    throw new System.InvalidOperationException("Missing case in switch: " + direction);
+            }
+        }
+    }
+}

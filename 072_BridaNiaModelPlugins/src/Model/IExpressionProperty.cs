@@ -1,0 +1,7 @@
+namespace BridaNia.Model.Plugins.Model
+{
+    public interface IExpressionProperty
+    {
+        PropertyType RuntimeType { get; }
+    }
+}

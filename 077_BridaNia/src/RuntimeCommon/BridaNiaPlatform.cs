@@ -1,0 +1,8 @@
+namespace BridaNia.RuntimeCommon {
+    public enum BridaNiaPlatform {
+        Unknown = 1,
+        NET = 2,
+        Java = 3,
+        Both = 4
+    }
+}

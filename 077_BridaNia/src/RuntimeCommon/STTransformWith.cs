@@ -1,0 +1,13 @@
+namespace BridaNia.RuntimeCommon {
+
+    [ST(Translate=false)]
+    public enum STTransformWith {
+        NotImplementedTransform,
+        ReplaceBodyTransform,
+        ReplaceSignatureTransform,
+        TryCatchTransform,
+        ClearExceptionsTransform,
+        ChangeExceptionArgsToThrowableTransform,
+        ChangeModifierTransform
+    }
+}

@@ -1,0 +1,4 @@
+namespace ServiceStudio.Plugin.NRWidgets {
+    partial class DropdownDescriptor {
+    }
+}

@@ -1,0 +1,69 @@
+namespace ServiceStudio.Plugin.NRWidgets.Enumerations
+{
+    /// <summary>
+    /// Kinds of file an upload widget may accept; Any is the widest choice.
+    /// </summary>
+    public enum Accept
+    {
+        Image,
+        Video,
+        Any
+    }
+
+    public enum Align
+    {
+        /// <summary>
+        /// Default is kept apart from Left, so the two can be told apart.
+        /// </summary>
+        Default,
+        Left,
+        Center,
+        Right
+    }
+
+    public enum DropdownMode
+    {
+        Text,
+        Custom
+    }
+
+    public enum IconSize
+    {
+        /// <summary>
+        /// FontSize is the base size; the other values are multiples of it.
+        /// </summary>
+        FontSize,
+        Twotimes,
+        Threetimes,
+        Fourtimes
+    }
+
+    public enum InputType
+    {
+        Text,
+        Password,
+        Number,
+        Time,
+        Date,
+        Datetime,
+        Phone,
+        Email,
+        Search
+    }
+
+    public enum Mode
+    {
+        Default,
+        Custom
+    }
+
+    /// <summary>
+    /// Named Type, the same as System.Type, so files using both namespaces need a qualified name.
+    /// </summary>
+    public enum Type
+    {
+        Static,
+        External,
+        Binary
+    }
+}

@@ -1,0 +1,53 @@
+using ServiceStudio.Plugin.NRWidgets.Enumerations;
+using ServiceStudio.Plugin.NRWidgets.Widgets;
+using ServiceStudio.Plugin.NRWidgets.Widgets.SubWidgets;
+
+namespace ServiceStudio.Plugin.NRWidgets
+{
+    /// <summary>
+    /// Read-only designer view of a dropdown. Every member is get-only, so nothing in this
+    /// interface can change the dropdown.
+    /// </summary>
+    [OSMeta.Designer("NRWidgets.Dropdown_WD_Smart_Widget_Properties")]
+    public interface IDropdownSignature : IMobileWidgetSignature
+    {
+        /// <summary>
+        /// Variable is the default property here on the signature itself, and its image is
+        /// nrdropdown.png from the project resources.
+        /// </summary>
+        [OSMeta.Designer("NRWidgets.Variable_Prop", IsDefaultProperty = true, GetPropertyImage = typeof(Properties.Resources), GetPropertyImageName = "nrdropdown.png")]
+        BridaNia.Model.IExpression Variable { get; }
+
+        [OSMeta.Designer("NRWidgets.List_Prop")]
+        BridaNia.Model.IExpression List { get; }
+
+        [OSMeta.Designer("NRWidgets.Mode_Prop")]
+        DropdownMode DropdownMode { get; }
+
+        [OSMeta.Designer("NRWidgets.Labels_Prop")]
+        BridaNia.Model.IExpression Labels { get; }
+
+        [OSMeta.Designer("NRWidgets.Values_Prop")]
+        BridaNia.Model.IExpression Values { get; }
+
+        [OSMeta.Designer("NRWidgets.Mandatory_Prop")]
+        BridaNia.Model.IExpression Mandatory { get; }
+
+        [OSMeta.Designer("NRWidgets.Enabled_Prop")]
+        BridaNia.Model.IExpression Enabled { get; }
+
+        [OSMeta.Designer("NRWidgets.EmptyValue_Prop")]
+        BridaNia.Model.IExpression EmptyValue { get; }
+
+        [OSMeta.Designer("NRWidgets.Style_Prop")]
+        BridaNia.Model.IExpression Style { get; }
+
+        /// <summary>
+        /// Children are exposed only as signatures, so this enumeration cannot be used to edit or
+        /// add them.
+        /// </summary>
+        IEnumerable<IMobileWidgetSignature> Widgets { get; }
+
+        IEnumerable<IExtendedPropertySignature> ExtendedProperties { get; }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace BridaNia.CompilerAPI.Model
+{
+    /// <summary>
+    /// A runtime resource that will be copied to a web application's resources folder.
+    /// </summary>
+    public sealed class WebResource : RuntimeResource
+    {
+        public WebResource(string filename, Func<byte[]> getContentMethod, Version version)
+            : base(filename, getContentMethod, version) { }
+
+        public WebResource(string filename, byte[] content, Version version)
+            : base(filename, content, version) { }
+
+        /// <summary>
+        /// Unversioned overloads pass new Version(), which is 0.0, so any resource with the same
+        /// Filename and a higher Version is kept instead.
+        /// </summary>
+        public WebResource(string filename, byte[] content)
+            : this(filename, content, new Version())
+        { }
+
+        public WebResource(string filename, Func<byte[]> getContentMethod)
+            : this(filename, getContentMethod, new Version())
+        { }
+    }
+}
