@@ -53,7 +53,7 @@ namespace BridaNia.Communication.Rest
         public CancellationToken CancellationToken { get; }
 
         /// <summary>
-        /// Adds a Basic header; with user "a" and password "b" the value is "Basic YTo=" built from
+        /// Adds a Basic header; with user "a" and password "b" the value is "Basic YTpi" built from
         /// "a:b". An empty user leaves the headers untouched.
         /// </summary>
         public void AddAuthenticationHeader(string username, string password)

@@ -16,7 +16,7 @@ namespace FeatureManagement.Sources
         private readonly string project;
         private readonly string environment;
 
-        public RemoteSource(IFeaturesCommunicationsProvider communicationsProvider, string userKey, Func<Dictionary<string, string>> getContext, string project, string environment)
+        public RemoteSource(IFeaturesCommunicationsProvider communicationsProvider, string userKey, Func<Dictionary<string, string>> getContext, string project = null, string environment = null)
         {
             this.communicationsProvider = communicationsProvider;
             this.getContext = getContext;
