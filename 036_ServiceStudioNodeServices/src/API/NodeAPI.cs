@@ -16,12 +16,11 @@ namespace ServiceStudio.NodeServices.API {
         private const int EsVersion = 8; // Include ECMA 2017 syntax support.
 
         /// <summary>
-        /// macOS ships a binary without an extension; every other platform is assumed to use the
-        /// Windows name.
+        /// Only Windows names the binary with an extension.
         /// </summary>
         private static readonly string NodeExeFile =
-            RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ?
-            "node" : "node.exe";
+            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ?
+            "node.exe" : "node";
 
         const string TypeES = "es";
         const string TypeJSON = "json";
