@@ -69,13 +69,24 @@ namespace ProcessDump
             }
         }
 
+        /// <summary>
+        /// On Linux the target runtime's version reads as 0.0 and no DAC matches it, so the DAC
+        /// beside the target's own runtime is loaded.
+        /// </summary>
+        static ClrRuntime CreateRuntime(ClrInfo clrInfo)
+        {
+            return RuntimeInformation.IsOSPlatform(OSPlatform.Linux)
+                ? clrInfo.CreateRuntime(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(clrInfo.ModuleInfo.FileName)!, "libmscordaccore.so"), ignoreMismatch: true)
+                : clrInfo.CreateRuntime();
+        }
+
         static ProcessInfo GetProcessInfo(int processId, bool suspendProcess, bool enableDeadlockDetection)
         {
             var threads = new List<ThreadInfo>();
 
             // Only the first runtime found in the target is inspected.
             using (var dataTarget = CreateDataTarget(processId, suspendProcess))
-            using (var runtime = dataTarget.ClrVersions.First().CreateRuntime())
+            using (var runtime = CreateRuntime(dataTarget.ClrVersions.First()))
             {
                 foreach (var thread in runtime.Threads)
                 {

@@ -31,7 +31,7 @@ public static class ThreadExtensions
         {
             // Searches every frame, not just the innermost, because the Monitor frame may sit
             // below runtime or helper frames.
-            var monitorFrame = thread.EnumerateStackTrace(innerMostOnly: false)
+            var monitorFrame = thread.EnumerateStackTrace(includeContext: false)
                 .FirstOrDefault(f => f.Kind == ClrStackFrameKind.ManagedMethod
                     && f.Method?.Type?.Name == MonitorTypeName
                     && MonitorAcquireMethodPrefixes.Any(p => f.Method.Name?.StartsWith(p, StringComparison.Ordinal) == true));
