@@ -19,9 +19,9 @@ internal static class SubmitFeedbackAttachedFiles
         // feedback event.
         string attachedFileID = await telemetry.UploadFile(relatedEventId, relatedEventType, file, filename, APIEnvironment.Production);
 
-        var telemetryFileEvent = TelemetryFileUpload.CreateFromFileName(attachedFileID, filename, note: "");
+        var telemetryFileEvent = TelemetryFileUpload.CreateFromFileName(attachedFileID, filename, description: "");
         telemetryFileEvent.RelatedEventType = relatedEventType.ToString();
-        telemetry.NotifyNow(telemetryFileEvent, APIEnvironment.Production, out Exception? ex, component: Component.ServiceStudio, relatedEventId: relatedEventId);
+        telemetry.NotifyNow(telemetryFileEvent, APIEnvironment.Production, out Exception? ex, component: Component.ServiceStudio, RelatedEventId: relatedEventId);
     }
 
     /// <summary>
@@ -130,7 +130,10 @@ internal static class SubmitFeedbackAttachedFiles
 
             // Must be assigned before any file is processed because SendMetrics uses this static
             // field.
-            telemetry = new Telemetry(BridaNia.Telemetry.Component.ServiceStudio, serviceStudioVersion, telemetryEnabled, installerId, activationCode, telemetrySessionId);
+            // BRIDANIA_TELEMETRY_URL, when set, points every telemetry request at that address
+            // (e.g. a local stand-in); otherwise the service's own hosts are used.
+            telemetry = new Telemetry(BridaNia.Telemetry.Component.ServiceStudio, serviceStudioVersion, telemetryEnabled, installerId, activationCode, sessionId: telemetrySessionId,
+                endpointUrlOverride: Environment.GetEnvironmentVariable("BRIDANIA_TELEMETRY_URL"));
 
             DirectoryInfo? dirInfo = FileUtils.GetDirectoryInfo(directory);  // This should not return null since we just did the check above
 

@@ -41,7 +41,11 @@ namespace BridaNia.RuntimeCommon {
             bool createdNew;
             // If the name already exists, the existing mutex is opened and createdNew is ignored.
             // The caller does not own the mutex on return.
-            return new Mutex(false, mutexName, out createdNew, GetMutexSecurityDefaults());
+            // Access control lists exist only on Windows; elsewhere the named mutex is created
+            // without them.
+            if (!System.OperatingSystem.IsWindows())
+                return new Mutex(false, mutexName, out createdNew);
+            return MutexAcl.Create(false, mutexName, out createdNew, GetMutexSecurityDefaults());
         }
     }
 }

@@ -8,6 +8,8 @@ namespace BridaNia.RuntimeCommon {
         TryCatchTransform,
         ClearExceptionsTransform,
         ChangeExceptionArgsToThrowableTransform,
-        ChangeModifierTransform
+        ChangeModifierTransform,
+        MapSignature,
+        CustomCode
     }
 }

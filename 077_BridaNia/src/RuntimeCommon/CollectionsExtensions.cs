@@ -1,0 +1,297 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace BridaNia.RuntimeCommon {
+
+    /// <summary>
+    /// Helpers over sequences, lists and dictionaries used throughout the model and the IDE.
+    /// Members that would clash with System.Linq extension methods of the same shape (Concat,
+    /// DistinctBy, ToDictionary) are plain static methods, called as CollectionsExtensions.X(...).
+    /// </summary>
+    public static class CollectionsExtensions {
+
+        #region Emptiness
+
+        public static bool IsEmpty<T>(this IEnumerable<T> collection) {
+            switch (collection) {
+                case ICollection<T> c: return c.Count == 0;
+                case IReadOnlyCollection<T> rc: return rc.Count == 0;
+                default:
+                    using (var e = collection.GetEnumerator()) {
+                        return !e.MoveNext();
+                    }
+            }
+        }
+
+        public static bool IsEmpty(this IEnumerable collection) {
+            if (collection is ICollection c) {
+                return c.Count == 0;
+            }
+            var e = collection.GetEnumerator();
+            try {
+                return !e.MoveNext();
+            } finally {
+                (e as IDisposable)?.Dispose();
+            }
+        }
+
+        public static bool IsNullOrEmpty(this string str) {
+            return string.IsNullOrEmpty(str);
+        }
+
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection) {
+            return collection == null || collection.IsEmpty();
+        }
+
+        public static bool IsSingle<T>(this IEnumerable<T> collection) {
+            if (collection is ICollection<T> c) {
+                return c.Count == 1;
+            }
+            using (var e = collection.GetEnumerator()) {
+                return e.MoveNext() && !e.MoveNext();
+            }
+        }
+
+        public static bool IsEmptyOrSingle<T>(this IEnumerable<T> collection) {
+            if (collection is ICollection<T> c) {
+                return c.Count <= 1;
+            }
+            using (var e = collection.GetEnumerator()) {
+                return !e.MoveNext() || !e.MoveNext();
+            }
+        }
+
+        /// <summary>
+        /// True when the sequence has exactly <paramref name="count"/> elements; stops enumerating
+        /// as soon as the answer is known.
+        /// </summary>
+        public static bool CountEquals<T>(this IEnumerable<T> collection, int count) {
+            if (collection is ICollection<T> c) {
+                return c.Count == count;
+            }
+            int seen = 0;
+            foreach (var _ in collection) {
+                if (++seen > count) {
+                    return false;
+                }
+            }
+            return seen == count;
+        }
+
+        #endregion
+
+        #region Joining
+
+        /// <summary>
+        /// Joins the string forms of the items (null items give an empty string) with the separator.
+        /// </summary>
+        public static string StrCat<T>(this IEnumerable<T> items, string separator = "") {
+            var sb = new StringBuilder();
+            bool first = true;
+            foreach (var item in items) {
+                if (!first) {
+                    sb.Append(separator);
+                }
+                first = false;
+                if (item != null) {
+                    sb.Append(item);
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Pairs the elements of both sequences in order, stopping at the end of the shorter one.
+        /// </summary>
+        public static IEnumerable<Pair<T1, T2>> ZipWith<T1, T2>(this IEnumerable<T1> first, IEnumerable<T2> second) {
+            using (var e1 = first.GetEnumerator())
+            using (var e2 = second.GetEnumerator()) {
+                while (e1.MoveNext() && e2.MoveNext()) {
+                    yield return Pair.Create(e1.Current, e2.Current);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The sequence followed by the given items.
+        /// </summary>
+        public static IEnumerable<T> Concat<T>(IEnumerable<T> first, params T[] rest) {
+            return Enumerable.Concat(first, rest);
+        }
+
+        public static IEnumerable<T> Concat<T>(IEnumerable<T> first, IEnumerable<T> second) {
+            return Enumerable.Concat(first, second);
+        }
+
+        public static IEnumerable<T> ToEnumerable<T>(this T item) {
+            yield return item;
+        }
+
+        #endregion
+
+        #region Iteration and lookup
+
+        /// <summary>
+        /// Runs the action on every element. The sequence is enumerated once, eagerly.
+        /// </summary>
+        public static void Apply<T>(this IEnumerable<T> collection, Action<T> action) {
+            foreach (var item in collection) {
+                action(item);
+            }
+        }
+
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items) {
+            foreach (var item in items) {
+                collection.Add(item);
+            }
+        }
+
+        public static bool IsOneOf<T>(this T value, params T[] values) {
+            return values.Contains(value);
+        }
+
+        /// <summary>
+        /// The only element of the sequence, or default when it is empty or has more than one.
+        /// </summary>
+        public static T FirstIfSingleOrDefault<T>(this IEnumerable<T> collection) {
+            using (var e = collection.GetEnumerator()) {
+                if (!e.MoveNext()) {
+                    return default(T);
+                }
+                T first = e.Current;
+                return e.MoveNext() ? default(T) : first;
+            }
+        }
+
+        /// <summary>
+        /// The only element that matches, or default when none or more than one matches.
+        /// </summary>
+        public static T FirstIfSingleOrDefault<T>(this IEnumerable<T> collection, Predicate<T> predicate) {
+            return collection.Where(item => predicate(item)).FirstIfSingleOrDefault();
+        }
+
+        public static T Second<T>(this IEnumerable<T> collection) {
+            return collection.Skip(1).First();
+        }
+
+        public static T Third<T>(this IEnumerable<T> collection) {
+            return collection.Skip(2).First();
+        }
+
+        public static int IndexOf<T>(this IEnumerable<T> collection, T item) {
+            var comparer = EqualityComparer<T>.Default;
+            return collection.IndexOf(x => comparer.Equals(x, item));
+        }
+
+        public static int IndexOf<T>(this IEnumerable<T> collection, Predicate<T> predicate) {
+            int index = 0;
+            foreach (var x in collection) {
+                if (predicate(x)) {
+                    return index;
+                }
+                index++;
+            }
+            return -1;
+        }
+
+        public static bool ArrayEquals<T>(this T[] array, T[] other) {
+            if (ReferenceEquals(array, other)) {
+                return true;
+            }
+            if (array == null || other == null || array.Length != other.Length) {
+                return false;
+            }
+            var comparer = EqualityComparer<T>.Default;
+            for (int i = 0; i < array.Length; i++) {
+                if (!comparer.Equals(array[i], other[i])) {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public static IEnumerable<T> DistinctBy<T, TKey>(IEnumerable<T> collection, Func<T, TKey> keySelector) {
+            var seen = new HashSet<TKey>();
+            foreach (var item in collection) {
+                if (seen.Add(keySelector(item))) {
+                    yield return item;
+                }
+            }
+        }
+
+        #endregion
+
+        #region Dictionaries
+
+        // The extension forms take no default value: a call with one must reach .NET's
+        // IReadOnlyDictionary extension (e.g. on ConcurrentDictionary) without ambiguity.
+
+        public static TValue GetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key) {
+            return dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
+        }
+
+        public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) {
+            return dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
+        }
+
+        public static TValue GetValueOrDefault<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) {
+            return dictionary.TryGetValue(key, out TValue value) ? value : defaultValue;
+        }
+
+        public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(IEnumerable<KeyValuePair<TKey, TValue>> pairs) {
+            var result = new Dictionary<TKey, TValue>();
+            foreach (var kvp in pairs) {
+                result.Add(kvp.Key, kvp.Value);
+            }
+            return result;
+        }
+
+        #endregion
+
+        #region Reordering
+
+        /// <summary>
+        /// Moves <paramref name="item"/> to just after <paramref name="reference"/>. Nothing moves
+        /// when either is missing from the list.
+        /// </summary>
+        public static void MoveAfter<T>(this IList<T> list, T item, T reference) {
+            Move(list, item, reference, after: true);
+        }
+
+        /// <summary>
+        /// Moves <paramref name="item"/> to just before <paramref name="reference"/>. Nothing moves
+        /// when either is missing from the list.
+        /// </summary>
+        public static void MoveBefore<T>(this IList<T> list, T item, T reference) {
+            Move(list, item, reference, after: false);
+        }
+
+        /// <summary>
+        /// Moves the first element whose key is <paramref name="itemKey"/> to just before the first
+        /// element whose key is <paramref name="referenceKey"/>.
+        /// </summary>
+        public static void MoveBefore<T, TKey>(this IList<T> list, Func<T, TKey> keyGetter, TKey itemKey, TKey referenceKey) {
+            var comparer = EqualityComparer<TKey>.Default;
+            int itemIndex = list.IndexOf(x => comparer.Equals(keyGetter(x), itemKey));
+            int referenceIndex = list.IndexOf(x => comparer.Equals(keyGetter(x), referenceKey));
+            if (itemIndex >= 0 && referenceIndex >= 0) {
+                Move(list, list[itemIndex], list[referenceIndex], after: false);
+            }
+        }
+
+        private static void Move<T>(IList<T> list, T item, T reference, bool after) {
+            int itemIndex = list.IndexOf(item);
+            if (itemIndex < 0 || list.IndexOf(reference) < 0 || EqualityComparer<T>.Default.Equals(item, reference)) {
+                return;
+            }
+            list.RemoveAt(itemIndex);
+            int referenceIndex = list.IndexOf(reference);
+            list.Insert(after ? referenceIndex + 1 : referenceIndex, item);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+
+namespace BridaNia.RuntimeCommon {
+
+    /// <summary>
+    /// The platform log, written through System.Diagnostics.Trace (so any configured trace
+    /// listener receives it). Each line carries the time, the level and the message; messages with
+    /// arguments are formatted with string.Format. Debug lines are written only while
+    /// <see cref="DebugEnabled"/> is set.
+    /// </summary>
+    public static class OSTrace {
+
+        public static bool DebugEnabled { get; set; } = Debugger.IsAttached;
+
+        private static void Write(string level, string message) {
+            Trace.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " [" + level + "] " + message);
+        }
+
+        private static string Format(string format, object[] args) {
+            return args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
+        }
+
+        public static void Debug(string format, params object[] args) {
+            if (DebugEnabled) {
+                Write("DEBUG", Format(format, args));
+            }
+        }
+
+        public static void Info(string format, params object[] args) {
+            Write("INFO", Format(format, args));
+        }
+
+        public static void Warning(string format, params object[] args) {
+            Write("WARNING", Format(format, args));
+        }
+
+        public static void Error(string format, params object[] args) {
+            Write("ERROR", Format(format, args));
+        }
+
+        public static void Error(string message, Exception exception) {
+            Write("ERROR", message + Environment.NewLine + exception);
+        }
+
+        public static void Exception(Exception exception) {
+            Write("ERROR", exception.ToString());
+        }
+    }
+}
