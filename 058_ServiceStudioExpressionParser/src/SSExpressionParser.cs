@@ -32,7 +32,7 @@ namespace ServiceStudio.ExpressionParser
 
             SSExpressionsParser.StartContext parseTree = parser.start();
             SSExpressionsVisitor visitor = new SSExpressionsVisitor();
-            XElement res = visitor.Visit(parseTree);
+            XElement res = visitor.VisitStart(parseTree);
             // Lexer errors are checked before parser errors, so an unterminated string wins when
             // both occur.
             if (lexerErr.Error != null && !res.IsErrorElement()) 

@@ -54,7 +54,7 @@ namespace ANTLRTests
                         Console.WriteLine(token);
                     }
                     var visitor = new SSExpressionsVisitor();
-                    Console.WriteLine(visitor.Visit(parseTree));
+                    Console.WriteLine(visitor.VisitStart(parseTree));
                     Console.Write("\n\n\n");
                     l ++;
                 }
