@@ -32,7 +32,7 @@ namespace BridaNia.CodeGeneration
         /// This parameter is very sensitive, because when mixing bundles (e.g. Header bundle and Footer bundle), the js namespaces have to be unique, else the scripts will be override between the same bundle, generating JS ERRORS.
         /// For this purpose, only the last '/'-separated segment of the alias is used as the module alias, without invalid characters.
         /// </param>
-        public JsAmdModuleInBundle(string name, string alias, string bundleFile) : this(name, alias, bundleFile, false, false) { }
+        public JsAmdModuleInBundle(string name, string alias, string file) : this(name, alias, file, false, false) { }
         public JsAmdModuleInBundle(string name, string alias, string bundleFile, bool hasSourceMap, bool isInline) : base(name, alias, hasSourceMap, isInline)
         {
             this.bundleFile = bundleFile;

@@ -315,9 +315,9 @@ namespace BridaNia.CodeGeneration
                 writer.WriteLine(") {");
 
                 // Adds OutSystemInternal alias var whenever os needs to be imported
-                if (moduleDependencies.Contains(BridaNiaJavascript.BridaNiaModule))
+                foreach (var aliasStatement in BridaNiaJavascript.ExtraStatementForBridaNiaInternalModuleAliasVar(this, moduleDependencies))
                 {
-                    BridaNiaJavascript.DeclareBridaNiaInternalModuleAliasVar(this).Flush(writer);
+                    aliasStatement.Flush(writer);
                 }
                 foreach (var statement in moduleStatements)
                 {
@@ -650,12 +650,8 @@ namespace BridaNia.CodeGeneration
             var variables = modules.Select(m => m.Alias);
 
             //Adds OutSystemInternal alias var whenever os needs to be imported
-            if (modules.Contains(BridaNiaJavascript.BridaNiaModule))
-            {
-                // Prepended so the internal alias exists before any of the caller's statements
-                // run.
-                statements = BridaNiaJavascript.DeclareBridaNiaInternalModuleAliasVar(this).ToEnumerable().Concat(statements);
-            }
+            // Prepended so the internal alias exists before any of the caller's statements run.
+            statements = BridaNiaJavascript.ExtraStatementForBridaNiaInternalModuleAliasVar(this, modules).Concat(statements);
             // Emits require(["a", "b"], function (a, b) { ... }).
             return Call("require", Array(modulesNames), Lambda(variables, statements)).ToStatement();
         }

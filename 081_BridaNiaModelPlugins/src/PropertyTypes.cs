@@ -5,7 +5,9 @@ namespace BridaNia.ModelPlugins
         /// <summary>
         /// Kinds of design-time property definition, returned by AbstractProperty.UnderlyingType.
         /// </summary>
-        Boolean, Integer, String, Style, Enum, Variable, SourceRecord, SourceRecordList, ObjectReference, Expression, WidgetReference, TypeReference, BuiltInProperty
+        Boolean, Integer, String, Style, Enum, Variable, SourceRecord, SourceRecordList, ObjectReference, Expression, WidgetReference, TypeReference, BuiltInProperty,
+        // The kinds that the 080 compiler API property descriptors report (Descriptors/Properties/Property.cs).
+        Text, Record, RecordList, ModelReference
     }
     public enum TypeKind
     {

@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
 using Newtonsoft.Json;
 using System;
 using System.Text;

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using BridaNia.FrameworkExtensions;
 using BridaNia.ObjectKeys;
+using BridaNia.RuntimeCommon;
 using Newtonsoft.Json;
 
 namespace BridaNia.MetaModel.CompoundKeys

@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using BridaNia.RuntimeCommon;
 using Newtonsoft.Json;
 using System;
 using System.Text;

@@ -2,6 +2,7 @@ using BridaNia.ObjectKeys;
 
 using System;
 using System.Text;
+using BridaNia.RuntimeCommon;
 using Newtonsoft.Json;
 
 namespace BridaNia.MetaModel.CompoundKeys

@@ -23,7 +23,7 @@ namespace BridaNia.MetaModel.Enumerations {
         /// The label for the Name
         /// </summary>
         public static string GetLabel(this ReferenceElementKind kind) {
-            return ToLabel(kind.ToString().Substring(ReferencePreffix.Length));
+            return kind.ToString().Substring(ReferencePreffix.Length).ToLabel();
         }
 
         public static bool TryGetReferenceElementKindFromDatabase(string value, out ReferenceElementKind kind) {

@@ -40,6 +40,20 @@ namespace BridaNia.RuntimeCommon {
             Write("ERROR", Format(format, args));
         }
 
+        public static void Debug(string message, Exception exception) {
+            if (DebugEnabled) {
+                Write("DEBUG", message + Environment.NewLine + exception);
+            }
+        }
+
+        public static void Info(string message, Exception exception) {
+            Write("INFO", message + Environment.NewLine + exception);
+        }
+
+        public static void Warning(string message, Exception exception) {
+            Write("WARNING", message + Environment.NewLine + exception);
+        }
+
         public static void Error(string message, Exception exception) {
             Write("ERROR", message + Environment.NewLine + exception);
         }

@@ -1,0 +1,42 @@
+using System.Xml.Linq;
+
+namespace BridaNia.FrameworkExtensions {
+
+    public static class XmlExtensions {
+
+        /// <summary>
+        /// The attribute's value, or null when the element has no such attribute.
+        /// </summary>
+        public static string GetAttribute(this XElement element, XName name) {
+            return element.Attribute(name)?.Value;
+        }
+
+        /// <summary>
+        /// Sets the attribute to the value's text (XmlConvert forms for primitives, ToString for
+        /// other objects); a null value removes it.
+        /// </summary>
+        public static void AddAttribute(this XElement element, XName name, object value) {
+            element.SetAttributeValue(name, value);
+        }
+
+        public static void RemoveAttribute(this XElement element, XName name) {
+            element.Attribute(name)?.Remove();
+        }
+
+        public static void RenameTo(this XElement element, XName newName) {
+            element.Name = newName;
+        }
+
+        /// <summary>
+        /// The first child element with the name, added first when there is none.
+        /// </summary>
+        public static XElement GetOrCreateElement(this XElement element, XName name) {
+            var child = element.Element(name);
+            if (child == null) {
+                child = new XElement(name);
+                element.Add(child);
+            }
+            return child;
+        }
+    }
+}
