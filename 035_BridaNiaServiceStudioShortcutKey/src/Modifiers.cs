@@ -13,6 +13,9 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
         Ctrl = 0x01,
         Shift = 0x02,
         Alt = 0x04,
-        Meta = 0x08
+        Meta = 0x08,
+
+        // The name callers give to None.
+        NoModifier = None
     }
 }

@@ -1222,7 +1222,7 @@ namespace BridaNia.ServiceStudio.ShortcutKeys {
 
 		/// <summary>
 		/// Click is the final block: 1080 + mask, up to CtrlShiftAltMetaClick = 1080 + 15 = 1095,
-		/// the highest value in the enum. A loop or table bounded by that last value must be
+		/// the highest value of the blocks. A loop or table bounded by that last value must be
 		/// widened when members are added after it.
 		/// </summary>
 		Click = 1080,
@@ -1241,5 +1241,92 @@ namespace BridaNia.ServiceStudio.ShortcutKeys {
 		CtrlAltMetaClick = 1093,
 		ShiftAltMetaClick = 1094,
 		CtrlShiftAltMetaClick = 1095,
+
+		// The names callers give to None.
+		NoShortcut = None,
+		NoShortcutKey = None,
+		NoKey = None,
+
+		// Other names callers give to members above.
+		Escape = Esc,
+		Return = Enter,
+		KeypadEnter = Enter,
+		LeftArrow = Left,
+		LeftArrowKey = Left,
+		RightArrow = Right,
+		RightArrowKey = Right,
+		UpArrow = Up,
+		DownArrow = Down,
+		CtrlLeftArrow = CtrlLeft,
+		CtrlRightArrow = CtrlRight,
+		AltLeftArrow = AltLeft,
+		Ctrl_A = CtrlA,
+		SelectAll = CtrlA,
+		ControlShiftA = CtrlShiftA,
+		Ctrl_C = CtrlC,
+		CopyCtrlC = CtrlC,
+		Ctrl_V = CtrlV,
+		Paste = CtrlV,
+		Ctrl_Alt_V = CtrlAltV,
+		Ctrl_X = CtrlX,
+		CutCtrlX = CtrlX,
+		Ctrl_Shift_F7 = CtrlShiftF7,
+		CTRL_F5 = CtrlF5,
+		Ctrl_shift_p = CtrlShiftP,
+		Shift_Ctrl_W = CtrlShiftW,
+		ControlSpace = CtrlSpace,
+		ALT_O = AltO,
+		CmdG = MetaG,
+		CmdShiftG = ShiftMetaG,
+		CommandOrControl_Enter = CtrlEnter,
+		Redo = CtrlY,
+		GoBack = AltLeft,
+		GoForward = AltRight,
+		Search = CtrlF,
+		SearchInTheToolbox = CtrlE,
+		Help = F1,
+		GetHelp = F1,
+		FormatBold = CtrlB,
+		FormatItalic = CtrlI,
+		FormatUnderline = CtrlU,
+		CreateNewElement = CtrlN,
+		BrowserBackKey = MouseBack,
+		BrowserForwardKey = MouseForward,
+		RefreshKey = F5,
+
+		/// <summary>
+		/// The modifier offsets named as members (Ctrl adds 1, Shift 2, Alt 4), for callers that
+		/// combine them with a bare key.
+		/// </summary>
+		Control = 1,
+		Shift = 2,
+		Alt = 4,
+
+		/// <summary>
+		/// Shortcuts that callers name and that no block above holds: bare keys, which GetShortcutKey
+		/// never gives for a key press, and commands' own shortcuts with no key of their own. Each has
+		/// its own number after the blocks.
+		/// </summary>
+		A = 1096,
+		B = 1097,
+		W = 1098,
+		One = 1099,
+		Equal = 1100,
+		NumpadAdd = 1101,
+		VK_l = 1102,
+		VK_N = 1103,
+		VK_r = 1104,
+		VK_S = 1105,
+		AddElementShortcutKey = 1106,
+		CreateDefaultImplementation = 1107,
+		FillParentCommand = 1108,
+		InsertEntity = 1109,
+		OpenFromEnvironment = 1110,
+		ProcessAllDepedency = 1111,
+		Run = 1112,
+		RunPar2 = 1113,
+		TranslationsEditor = 1114,
+		ViewGoToError = 1115,
+		IDE4O = 1116,
 	}
 }

@@ -7,7 +7,7 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
     /// name. Because the mapping is a hand-written list rather than a computed one, any new
     /// ShortcutKey member needs a matching case added below, or GetElementaryKey throws for it.
     /// </summary>
-    public static class ShortcutKeyExtensions
+    public static partial class ShortcutKeyExtensions
     {
         /// <summary>
         /// For a shortcut key with format [ModKeys... + MainKey], returns the MainKey without the modifiers.
@@ -1228,6 +1228,40 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
                 case ShortcutKey.ShiftAltMetaClick:
                 case ShortcutKey.CtrlShiftAltMetaClick:
                     return nameof(ShortcutKey.Click);
+                // The bare keys numbered after the blocks.
+                case ShortcutKey.A:
+                    return "A";
+                case ShortcutKey.B:
+                    return "B";
+                case ShortcutKey.W:
+                    return "W";
+                case ShortcutKey.VK_l:
+                    return "L";
+                case ShortcutKey.VK_N:
+                    return "N";
+                case ShortcutKey.VK_r:
+                    return "R";
+                case ShortcutKey.VK_S:
+                    return "S";
+                case ShortcutKey.One:
+                    return "1";
+                case ShortcutKey.Equal:
+                    return "Equal";
+                case ShortcutKey.NumpadAdd:
+                    return "Plus";
+                // Commands' own shortcuts with no key of their own.
+                case ShortcutKey.AddElementShortcutKey:
+                case ShortcutKey.CreateDefaultImplementation:
+                case ShortcutKey.FillParentCommand:
+                case ShortcutKey.InsertEntity:
+                case ShortcutKey.OpenFromEnvironment:
+                case ShortcutKey.ProcessAllDepedency:
+                case ShortcutKey.Run:
+                case ShortcutKey.RunPar2:
+                case ShortcutKey.TranslationsEditor:
+                case ShortcutKey.ViewGoToError:
+                case ShortcutKey.IDE4O:
+                    return string.Empty;
                 // Any value not listed above lands here and throws. That includes a newly added
                 // ShortcutKey member that was never given a case, and an integer cast to
                 // ShortcutKey that matches no member. The compiler does not warn about enum

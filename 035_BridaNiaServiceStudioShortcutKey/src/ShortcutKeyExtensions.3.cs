@@ -6,7 +6,7 @@ namespace BridaNia.ServiceStudio.ShortcutKeys;
 /// Extension methods that turn an Avalonia key event into a ShortcutKey value. This class has no
 /// state, so calls can be made from any thread without setup.
 /// </summary>
-public static class ShortcutKeyExtensions
+public static partial class ShortcutKeyExtensions
 {
     /// <summary>
     /// Gives the one ShortcutKey for this key and modifier set, or ShortcutKey.None when the pair

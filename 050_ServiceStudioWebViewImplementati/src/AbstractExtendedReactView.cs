@@ -1,6 +1,6 @@
 using Avalonia.Controls;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ReactViewControl;
 using ServiceStudio.Telemetry.Data;
 using System;

@@ -8,7 +8,7 @@ using BridaNia.DebuggerClient.Utils;
 using BridaNia.Internal.Identity.ExtendedPropertiesConverter;
 using BridaNia.Model.V1;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Common;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.PluginAPI;

@@ -1,4 +1,3 @@
-using ServiceStudio.UsageStats.Service;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -552,7 +551,7 @@ namespace ServiceStudio.CrashAPI
         {
             // The registration check comes before the provider is dereferenced, so a missing
             // SetInstance call is reported with a descriptive message.
-            DebugExtensions.MustBeSet(instance, "IAsyncExecutionProvider has not been registered: missing call to AsyncExecutionExtensions.SetInstance");
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(instance, "IAsyncExecutionProvider has not been registered: missing call to AsyncExecutionExtensions.SetInstance");
 
             // The arguments are positional, so their order must match the provider's ExecuteAsync
             // signature exactly. Swapping arguments of the same type, such as the two fallbacks,

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.CrashAPI {
 

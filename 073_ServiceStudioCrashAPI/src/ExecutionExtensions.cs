@@ -58,14 +58,24 @@ public static class ExecutionExtensions
     /// Only the silent experience accepts isExpectedError; the other experiences always pass null
     /// to the provider.
     /// </summary>
-    public static void ExecuteWithSilentErrorHandling(this ActionWrapper actionWrapper, string context, ExceptionType exceptionType, IExecutionContext? executionContext = null, Func<Exception, bool>? isExpectedError = null)
+    public static void ExecuteWithSilentErrorHandling(this ActionWrapper actionWrapper, string? context = null, ExceptionType exceptionType = ExceptionType.None, IExecutionContext? executionContext = null, Func<Exception, bool>? isExpectedError = null)
     {
         instance.Execute(actionWrapper.ActionToExecute, actionWrapper.OnErrorFallback, context, CrashExperience.Silent, executionContext, exceptionType, actionWrapper.TelemetryLabel, actionWrapper.TelemetryParameters, isExpectedError);
     }
 
-    public static TResult ExecuteWithSilentErrorHandling<TResult>(this FunctionWrapper<TResult> functionWrapper, string context, ExceptionType exceptionType, IExecutionContext? executionContext = null, Func<Exception, bool>? isExpectedError = null)
+    public static void ExecuteWithSilentErrorHandling(this ActionWrapper actionWrapper, ExceptionType exceptionType)
+    {
+        actionWrapper.ExecuteWithSilentErrorHandling(null, exceptionType);
+    }
+
+    public static TResult ExecuteWithSilentErrorHandling<TResult>(this FunctionWrapper<TResult> functionWrapper, string? context = null, ExceptionType exceptionType = ExceptionType.None, IExecutionContext? executionContext = null, Func<Exception, bool>? isExpectedError = null)
     {
         return instance.Execute(functionWrapper.FunctionToExecute, functionWrapper.OnErrorFallback, context, CrashExperience.Silent, executionContext, exceptionType, functionWrapper.TelemetryLabel, functionWrapper.TelemetryParameters, isExpectedError);
+    }
+
+    public static TResult ExecuteWithSilentErrorHandling<TResult>(this FunctionWrapper<TResult> functionWrapper, ExceptionType exceptionType)
+    {
+        return functionWrapper.ExecuteWithSilentErrorHandling(null, exceptionType);
     }
 
     public static void ExecuteWithDiscreetErrorHandling(this ActionWrapper actionWrapper, string context, ExceptionType exceptionType, IExecutionContext? executionContext = null)

@@ -5,6 +5,11 @@ namespace ServiceStudio.CrashAPI;
 
 public static class Safe
 {
+    /// <summary>
+    /// The context reported for a safe execution whose caller names none of its own.
+    /// </summary>
+    public const string ErrorMessage = "Error in safe execution";
+
     public static ActionWrapper Action(Action action)
     {
         return new ActionWrapper(action);

@@ -2,7 +2,7 @@ using BridaNia.Internal.Db;
 using BridaNia.Internal.Db.CrashAPI;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.MRU;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Helpers;

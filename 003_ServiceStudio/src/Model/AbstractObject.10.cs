@@ -49,7 +49,6 @@ using ServiceStudio.GoldParser.Analyzer;
 using ServiceStudio.Metrics;
 using ServiceStudio.References.SoapReferenceIntrospection;
 using ServiceStudio.Analysis;
-using BridaNia.ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI.Messages;
 using LibraryStructure = ServiceStudio.ServerCommunication.LibraryStructure;
 using ServiceStudio.Colors;

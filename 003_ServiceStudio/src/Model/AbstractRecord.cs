@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Properties;
     using BridaNia.Roomer;
-    using BridaNia.ServiceStudio.CrashAPI;
+    using global::ServiceStudio.CrashAPI;
     using BridaNia.ServiceStudio.ShortcutKeys;
     using BridaNia.ServiceStudio.Verification.Analytics;
     using BridaNia.Utilities;

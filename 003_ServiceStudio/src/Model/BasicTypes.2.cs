@@ -5,7 +5,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 
 namespace ServiceStudio.Model
 {

@@ -51,7 +51,7 @@ using ServiceStudio.ExtensibilityImplementation.Context.Canvas.Espaces;
 using BridaNia.ServiceStudio.Extensibility.Interface.Context.Designers;
 using BridaNia.ServiceStudio.Extensibility.Interface.Context.Designers.Canvases;
 using BridaNia.ServiceStudio.Extensibility.Interface.Core.Layout.Definition.Canvas;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.Telemetry.Utils;
 
 namespace ServiceStudio.Model {

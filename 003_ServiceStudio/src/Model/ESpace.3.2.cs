@@ -67,7 +67,7 @@ using ServiceStudio.Service.Console.Items;
 using ServiceStudio.Model.Implementation.Cache.New;
 using ServiceStudio.Model.Implementation.Cache.Signature;
 using ServiceStudio.RecycleBin;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Documentation;
 using ServiceStudio.ExpressionParser.ASTUtils;
 using BridaNia.Model.Implementation.Oml.Signatures.TypeSignature;

@@ -32,7 +32,7 @@ using BridaNia.SOAP.Introspection;
 
 using BridaNia.ServiceStudio.Encryption;
 using BridaNia.ServiceStudio.FileDownload;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.FeatureManagement;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.ServiceStudio.Undo;

@@ -19,7 +19,7 @@ using BridaNia.MetaModel.Constants;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.SOAP.Introspection.InspectionResult;
 using BridaNia.SOAP.Introspection.XOMMapping;
 

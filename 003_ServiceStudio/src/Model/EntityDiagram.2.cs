@@ -20,7 +20,7 @@ using ServiceStudio.DataTransferObjects;
 using ServiceStudio.Import;
 using ServiceStudio.MetaData;
 using ServiceStudio.Model.Interfaces.ObjectReferencesResolution;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.ServiceStudioEspace;

@@ -1,5 +1,5 @@
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Entities.Model.Structures;
 using ServiceStudio.Import;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
     using global::BridaNia.Model.Logic.Nodes;
     using global::BridaNia.ObjectKeys;
     using global::BridaNia.RuntimeCommon;
-    using global::BridaNia.ServiceStudio.CrashAPI;
+    using global::ServiceStudio.CrashAPI;
     using NRNodes = BridaNia.Model.Logic.Nodes;
     using global::BridaNia.SOAP.Introspection;
     using NRMetadata = BridaNia.Model.Logic.Metadata;

@@ -29,7 +29,7 @@ using ServiceStudio.Telemetry.Models;
 using ServiceStudio.Model.Events.MetadataEvents;
 using ServiceStudio.Exceptions.EExternalCode;
 using ServiceStudio.Utility;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Core.Extensions;
 using ServiceStudio.Core.ChangeOperations.ChangeOperationHelpers;
 

@@ -1,5 +1,5 @@
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using System.Reactive.Linq;
 using System.Reactive;

@@ -50,7 +50,7 @@ using ServiceStudio.Model.WebScreens.Widgets.AdvancedFormProperties.BusinessComp
 using BridaNia.Model.Implementation.Keys.FixedNames.ApplicationStructure;
 using BridaNia.Model.Implementation.Keys.FixedNames.Actions;
 using BridaNia.Model.Implementation.Keys.FixedNames.Types;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.UsageInformation;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Model.WebScreens.Widgets.Layouts;

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
   using global::ServiceStudio.CopyPaste;
   using global::ServiceStudio.Extensibility;
   using global::ServiceStudio.Properties;
-  using global::BridaNia.ServiceStudio.CrashAPI;
+  using global::ServiceStudio.CrashAPI;
   using global::ServiceStudio.DragDrop;
   using global::ServiceStudio.Model.Layout;
   using BridaNia.RuntimeCommon;

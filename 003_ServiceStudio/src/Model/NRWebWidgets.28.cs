@@ -38,7 +38,7 @@ using ServiceStudio.Utilities.Xml;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.KeyboardShortcuts;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Model.Singletons.QuickPublishModel;
 using ServiceStudio.Model.SpecialElements;

@@ -5,7 +5,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.Encryption;
 using BridaNia.Specification;
 using BridaNia.Specification.V1;

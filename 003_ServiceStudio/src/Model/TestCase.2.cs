@@ -18,7 +18,7 @@ using BridaNia.Model.Plugins;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using CrashAPI;
 using Action = System.Action;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 
 
 namespace ServiceStudio.Model

@@ -1,5 +1,5 @@
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using os = BridaNia.ObjectKeys;
 using ps = BridaNia.Internal.Db;
 using ServiceStudio.Initializers;

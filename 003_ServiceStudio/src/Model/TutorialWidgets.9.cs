@@ -19,7 +19,7 @@ using ServiceStudio.PluginAPI.DependencyGraph;
 using ServiceStudio.PluginAPI.DependencyGraph.Facets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.Model.CodeGeneration;
 using BridaNia.Model.CacheInvalidation;
 using BridaNia.Model.ClientCacheInvalidation;

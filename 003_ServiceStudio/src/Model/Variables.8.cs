@@ -6,7 +6,7 @@ using System.Linq;
 using BridaNia.FrameworkExtensions;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.CompositeActions;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataGathering;

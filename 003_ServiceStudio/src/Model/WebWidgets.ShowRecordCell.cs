@@ -800,7 +800,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.DragDrop;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.HtmlModel;
-    using BridaNia.ServiceStudio.CrashAPI;
+    using global::ServiceStudio.CrashAPI;
     public static partial class WebWidgets
     {
         public sealed partial class ShowRecordCell : AbstractSingleRecordCell

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Expressions;
     using BridaNia.RuntimeCommon;
     using Model.HtmlModel;
-    using BridaNia.ServiceStudio.CrashAPI;
+    using global::ServiceStudio.CrashAPI;
     using Presenter;
     using Scope;
     using System;

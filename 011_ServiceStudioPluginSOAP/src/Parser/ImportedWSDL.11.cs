@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.SOAP.Introspection;
 using BridaNia.SOAP.Introspection.ServiceModel;
 using BridaNia.SOAP.Introspection.WebServices;

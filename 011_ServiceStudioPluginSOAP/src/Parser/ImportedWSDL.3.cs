@@ -34,7 +34,7 @@ using System.Xml.Schema;
 using Int = BridaNia.Model.Logic.Integrations;
 using Model = BridaNia.Model;
 using SOAP = BridaNia.SOAP.Native;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Interfaces;
 using ServiceStudio.IntegrationPlugins;
 using BridaNia.Model;

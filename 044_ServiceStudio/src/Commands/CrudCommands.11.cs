@@ -23,7 +23,7 @@ using ServiceStudio.Model.Expressions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Expressions.Library;
 using ServiceStudio.Properties;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Orchestration;
 using ServiceStudio.Model.Editions;
 using ServiceStudio.Widgets;

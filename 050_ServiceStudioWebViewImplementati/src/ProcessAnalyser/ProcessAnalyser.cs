@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Telemetry.WatchDog;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions.Visitors;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.RuntimeCommon.ObfuscationProperties;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions.Visitors;
 
 namespace ServiceStudio.Expressions.ExpressionElements

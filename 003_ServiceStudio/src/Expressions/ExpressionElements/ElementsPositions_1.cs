@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions.Visitors;
 
 namespace ServiceStudio.Expressions.ExpressionElements

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions.Visitors;
 using BridaNia.Model.Expressions;
 using BridaNia.RuntimeCommon.ObfuscationProperties;

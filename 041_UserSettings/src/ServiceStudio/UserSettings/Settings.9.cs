@@ -21,7 +21,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using BridaNia.RuntimeCommon.Utils;
 using BridaNia.ObjectKeys;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.Communication.Identity;
 using BridaNia.Communication.Identity.Identity;
 using BridaNia.Communication.Identity.Login;

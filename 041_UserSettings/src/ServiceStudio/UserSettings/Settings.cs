@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using System.Threading;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ObjectKeys;
 using BridaNia.Communication.Identity;
 using ServiceStudio.Common;

@@ -28,7 +28,7 @@ using BridaNia.ObjectKeys.ChangeSets.Processors;
 using BridaNia.ChangeSets;
 using BridaNia.ObjectKeys.ChangeSets.ChangeSources;
 using BridaNia.Model;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.Internal.Db;
 using static ServiceStudio.Model.ModelCore;
 

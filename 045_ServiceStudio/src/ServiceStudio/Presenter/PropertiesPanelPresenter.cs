@@ -3,7 +3,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Presenter;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Telemetry;
 using ServiceStudio.Common;

@@ -9,7 +9,7 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.Forge;

@@ -5,7 +5,7 @@ using BridaNia.Communication.Identity;
 using BridaNia.Communication.Identity.Exceptions;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.Telemetry;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;

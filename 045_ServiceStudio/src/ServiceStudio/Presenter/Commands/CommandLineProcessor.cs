@@ -2,7 +2,7 @@ using BridaNia.ExternalLibraries.SharpZipLib.Core;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
-using BridaNia.ServiceStudio.CrashAPI;
+using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.Lib.Utilities;
 using BridaNia.ServiceStudio.Lib.Utilities.Network;
 using BridaNia.ServiceStudio.Network.API;

@@ -1,6 +1,5 @@
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;

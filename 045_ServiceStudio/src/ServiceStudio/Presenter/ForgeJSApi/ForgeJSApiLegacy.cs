@@ -1,6 +1,5 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAPI;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Presenter.Forge;
 using ServiceStudio.Presenter.ForgeJSApi.Enum;
