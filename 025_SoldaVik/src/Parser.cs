@@ -106,7 +106,7 @@ namespace SoldaVik
                 installerId: arguments[3],
                 taskName: null,
                 tempExtractionFolderName: ".TEMP_UPDATE_WITH_NEW_UPDATER",
-                overrideAssemblyPath: assemblyLocation?.Replace("\"", ""),
+                assemblyPath: assemblyLocation?.Replace("\"", ""),
                 updateId: updateId,
                 null,
                 null,
@@ -120,22 +120,22 @@ namespace SoldaVik
             string channel = arguments[2];
             string installerId = arguments[3];
             string updateId = arguments[4];
-            string platform = arguments[5];
-            string telemetryRootId = null;
+            string messageId = arguments[5];
+            string errorCode = null;
             if (6 < arguments.Count)
             {
-                telemetryRootId = arguments[6];
+                errorCode = arguments[6];
             }
 
-            string telemetryCorrelationId = null;
+            string errorMessage = null;
             if (7 < arguments.Count)
             {
-                telemetryCorrelationId = arguments[7];
+                errorMessage = arguments[7];
             }
 
             return new UpdateParameters(majorVersion, channel, installerId,
-                taskName: null, tempExtractionFolderName: ".TEMP_UPDATE", overrideAssemblyPath: null, updateId: updateId, platform,
-                rootId: telemetryRootId, correlationId: telemetryCorrelationId);
+                taskName: null, tempExtractionFolderName: ".TEMP_UPDATE", assemblyPath: null, updateId: updateId, messageId,
+                errorCode: errorCode, errorMessage: errorMessage);
         }
 
         public ComponentInfo ParseComponentInfo(string output)

@@ -6,8 +6,6 @@ using System.IO;
 using System.IO.Pipes;
 using System.Reflection;
 using Process = System.Diagnostics.Process;
-using Task = SoldaVik.Model.Task;
-using SoldaVik.Model;
 using SoldaVik.Logging;
 
 namespace SoldaVik

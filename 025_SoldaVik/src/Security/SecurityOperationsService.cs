@@ -84,7 +84,7 @@ namespace SoldaVik.Security
             using var sha256 = SHA256.Create();
             fileStream.Position = 0;
             byte[] checksum = sha256.ComputeHash(fileStream);
-            return Encoding.UTF8.GetString(checksum);
+            return Convert.ToHexString(checksum);
         }
 
         private static IEnumerable<CertificateInfo> GetCertificateTransparencyLogs(string domain, TimeSpan timeout)

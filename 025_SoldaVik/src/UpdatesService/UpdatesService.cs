@@ -15,7 +15,12 @@ namespace SoldaVik.UpdatesService
         private static readonly Lazy<IUpdatesServiceCommunicationsProvider> instance = new Lazy<IUpdatesServiceCommunicationsProvider>(() => new UpdatesService());
         public static IUpdatesServiceCommunicationsProvider Instance => instance.Value;
 
-        private static void WaitRandomTimeSpan() => Thread.Sleep(TimeSpan.FromSeconds(new Random().Next(1, 180)));
+        /// <summary>
+        /// Each call first waits a random number of seconds below this, to spread the load of many updaters.
+        /// </summary>
+        internal static int MaxRandomWaitSeconds = 180;
+
+        private static void WaitRandomTimeSpan() => Thread.Sleep(TimeSpan.FromSeconds(new Random().Next(1, MaxRandomWaitSeconds)));
 
         public LatestVersionInfo GetLatestVersion(UpdatesServiceParameters parameters, Func<Security.CertificateValidationArgs, bool> validateCertificate, string urlOverride = null)
         {
@@ -23,11 +28,17 @@ namespace SoldaVik.UpdatesService
 
             string[] queryParameters = RequestHandler.GetQueryParameters(parameters);
 
-            string urlToUse = RequestHandler.BuildUrl(UriScheme, HostName, parameters.EndpointBase, new[] { parameters.EndpointVersion, parameters.EndpointName }, queryParameters);
+            // urlOverride, or an absolute http(s) EndpointBase setting, replaces the default scheme, host and base path.
+            string[] resources = { parameters.EndpointVersion, parameters.EndpointName };
+            string urlToUse = Uri.TryCreate(urlOverride ?? parameters.EndpointBase, UriKind.Absolute, out var baseAddress) && baseAddress.Scheme.StartsWith(Uri.UriSchemeHttp)
+                ? RequestHandler.BuildUrl(baseAddress.Scheme, baseAddress.Authority, baseAddress.AbsolutePath.Trim('/'), resources, queryParameters)
+                : RequestHandler.BuildUrl(UriScheme, HostName, parameters.EndpointBase, resources, queryParameters);
 
             var requestHeaders = RequestHandler.GetRequestHeaders(parameters);
 
             using var httpClientHandler = new CustomHttpClientHandler(parameters.UseProxyAuthentication, parameters.ProxyUsername, parameters.ProxyPassword);
+            httpClientHandler.ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) =>
+                validateCertificate(new Security.CertificateValidationArgs(request.RequestUri.Host, certificate, errors));
 
             {
                 using var httpClient = new HttpClient(httpClientHandler);

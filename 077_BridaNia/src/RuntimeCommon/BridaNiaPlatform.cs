@@ -3,6 +3,8 @@ namespace BridaNia.RuntimeCommon {
         Unknown = 1,
         NET = 2,
         Java = 3,
-        Both = 4
+        Both = 4,
+        AspNet = 5,
+        JSF2 = 6
     }
 }

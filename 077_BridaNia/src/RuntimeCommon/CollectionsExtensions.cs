@@ -81,6 +81,23 @@ namespace BridaNia.RuntimeCommon {
             return seen == count;
         }
 
+        /// <summary>
+        /// True when the sequence has more than <paramref name="count"/> elements; enumerates at
+        /// most count + 1 of them.
+        /// </summary>
+        public static bool CountBiggerThan<T>(this IEnumerable<T> collection, int count) {
+            if (collection is ICollection<T> c) {
+                return c.Count > count;
+            }
+            int seen = 0;
+            foreach (var _ in collection) {
+                if (++seen > count) {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         #endregion
 
         #region Joining
@@ -133,6 +150,57 @@ namespace BridaNia.RuntimeCommon {
         #endregion
 
         #region Iteration and lookup
+
+        public static HashSet<T> LegacyToHashSet<T>(this IEnumerable<T> collection) {
+            return new HashSet<T>(collection);
+        }
+
+        /// <summary>
+        /// True when the value is the very same object as one of the given ones (no Equals).
+        /// </summary>
+        public static bool IsOneOfReferentially<T>(this T value, params T[] values) where T : class {
+            return values.Any(v => ReferenceEquals(v, value));
+        }
+
+        /// <summary>
+        /// True when both sequences hold equal elements in the same order (two nulls count as
+        /// equal).
+        /// </summary>
+        public static bool HasSameElements<T>(this IEnumerable<T> collection, IEnumerable<T> other) {
+            if (collection == null || other == null) {
+                return collection == null && other == null;
+            }
+            return collection.SequenceEqual(other);
+        }
+
+        /// <summary>
+        /// True when both sequences hold the same elements the same number of times, in any order
+        /// (two nulls count as equal).
+        /// </summary>
+        public static bool HasSameElementsIgnoreOrder<T>(this IEnumerable<T> collection, IEnumerable<T> other) {
+            if (collection == null || other == null) {
+                return collection == null && other == null;
+            }
+            var counts = new Dictionary<T, int>();
+            int nulls = 0;
+            foreach (var item in collection) {
+                if (item == null) {
+                    nulls++;
+                } else {
+                    counts[item] = counts.TryGetValue(item, out int n) ? n + 1 : 1;
+                }
+            }
+            foreach (var item in other) {
+                if (item == null) {
+                    nulls--;
+                } else if (!counts.TryGetValue(item, out int n) || n == 0) {
+                    return false;
+                } else {
+                    counts[item] = n - 1;
+                }
+            }
+            return nulls == 0 && counts.Values.All(n => n == 0);
+        }
 
         /// <summary>
         /// Runs the action on every element. The sequence is enumerated once, eagerly.
@@ -213,6 +281,13 @@ namespace BridaNia.RuntimeCommon {
             return true;
         }
 
+        /// <summary>
+        /// The first element of each key, in order.
+        /// </summary>
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> collection, Func<T, TKey> keySelector) {
+            return DistinctBy(collection, keySelector);
+        }
+
         public static IEnumerable<T> DistinctBy<T, TKey>(IEnumerable<T> collection, Func<T, TKey> keySelector) {
             var seen = new HashSet<TKey>();
             foreach (var item in collection) {
@@ -233,12 +308,23 @@ namespace BridaNia.RuntimeCommon {
             return dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
         }
 
+        public static TValue GetValueOrDefault<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key) {
+            return dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
+        }
+
         public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) {
             return dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
         }
 
         public static TValue GetValueOrDefault<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) {
             return dictionary.TryGetValue(key, out TValue value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// The value of the key, or an empty string when there is none (or it is null).
+        /// </summary>
+        public static string GetValueOrEmpty<TKey>(this IDictionary<TKey, string> dictionary, TKey key) {
+            return dictionary.TryGetValue(key, out string value) && value != null ? value : string.Empty;
         }
 
         public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(IEnumerable<KeyValuePair<TKey, TValue>> pairs) {

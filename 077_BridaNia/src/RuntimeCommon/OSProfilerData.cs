@@ -18,6 +18,12 @@ namespace BridaNia.RuntimeCommon {
 
         public ProfilerData currentDayData;
 
+        static ProfilerPastData() {
+            // .NET 9 and later refuse BinaryFormatter unless the application allows it; the
+            // profiler data format needs it, and Deserialize only accepts the allow-listed types.
+            AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+        }
+
         public ProfilerPastData() {
             // 90 is only an initial capacity; nothing here limits the list to 90 days.
             pastDaysData = new List<ProfilerData>(90);
@@ -66,7 +72,10 @@ namespace BridaNia.RuntimeCommon {
                 typeof(ProfilerPastData), typeof(ProfilerData), typeof(EspaceProfilerData),
                 typeof(ElementProfilerData), typeof(EntityProfilerData),
                 typeof(string), typeof(DateTime), typeof(int), typeof(long), typeof(bool),
-                EqualityComparer<string>.Default.GetType()
+                EqualityComparer<string>.Default.GetType(),
+                // Dictionary<string, T> writes its default comparer under this name on .NET Core,
+                // whatever the comparer's type at run time.
+                Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[[System.String]]", false)
             };
 
             private static readonly HashSet<Type> allowedGenericTypes = new HashSet<Type> {

@@ -19,7 +19,16 @@ namespace BridaNia.RuntimeCommon {
         }
 
         private static string Format(string format, object[] args) {
-            return args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
+            if (args == null || args.Length == 0) {
+                return format;
+            }
+            try {
+                return string.Format(CultureInfo.InvariantCulture, format, args);
+            } catch (FormatException) {
+                // Logging never fails: a text whose braces do not fit the arguments is written as
+                // it is, followed by the arguments.
+                return format + " [" + string.Join(", ", args) + "]";
+            }
         }
 
         public static void Debug(string format, params object[] args) {

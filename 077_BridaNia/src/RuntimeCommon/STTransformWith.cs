@@ -10,6 +10,7 @@ namespace BridaNia.RuntimeCommon {
         ChangeExceptionArgsToThrowableTransform,
         ChangeModifierTransform,
         MapSignature,
-        CustomCode
+        CustomCode,
+        XmlWriter
     }
 }

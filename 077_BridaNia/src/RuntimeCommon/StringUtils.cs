@@ -38,6 +38,37 @@ namespace BridaNia.RuntimeCommon {
         }
 
         /// <summary>
+        /// True when the segment occurs in the identifier as whole camel-case words: it starts at
+        /// the beginning or at a word start and ends at the end or before a word start, so
+        /// "UserPassword" contains "Password" and "Identifier" does not contain "Id".
+        /// </summary>
+        public static bool ContainsSegment(this string str, string segment) {
+            return SegmentPositions(str, segment).Any();
+        }
+
+        public static bool StartsWithSegment(this string str, string segment) {
+            return SegmentPositions(str, segment).Contains(0);
+        }
+
+        public static bool EndsWithSegment(this string str, string segment) {
+            return str != null && segment != null && SegmentPositions(str, segment).Contains(str.Length - segment.Length);
+        }
+
+        private static IEnumerable<int> SegmentPositions(string str, string segment) {
+            if (string.IsNullOrEmpty(str) || string.IsNullOrEmpty(segment)) {
+                yield break;
+            }
+            for (int i = str.IndexOf(segment, StringComparison.Ordinal); i >= 0; i = str.IndexOf(segment, i + 1, StringComparison.Ordinal)) {
+                int end = i + segment.Length;
+                bool startsWord = i == 0 || !char.IsLetterOrDigit(str[i - 1]) || char.IsUpper(str[i]);
+                bool endsWord = end == str.Length || !char.IsLower(str[end]);
+                if (startsWord && endsWord) {
+                    yield return i;
+                }
+            }
+        }
+
+        /// <summary>
         /// Position of the first match of the regex at or after startIndex, or -1.
         /// </summary>
         public static int IndexOf(this string text, Regex regex, int startIndex) {
@@ -175,6 +206,27 @@ namespace BridaNia.RuntimeCommon {
             }
         }
 
+        /// <summary>
+        /// Product-name placeholders that message texts may carry, with their replacements.
+        /// </summary>
+        private static readonly KeyValuePair<string, string>[] BrandingPlaceholders = {
+            new KeyValuePair<string, string>("@PRODUCT_NAME@", "BridaNia"),
+            new KeyValuePair<string, string>("@IDE_NAME@", "Service Studio"),
+        };
+
+        /// <summary>
+        /// The text with the product-name placeholders replaced; other text is left as it is.
+        /// </summary>
+        public static string ReplaceBranding(string text) {
+            if (string.IsNullOrEmpty(text)) {
+                return text;
+            }
+            foreach (var placeholder in BrandingPlaceholders) {
+                text = text.Replace(placeholder.Key, placeholder.Value);
+            }
+            return text;
+        }
+
         #endregion
 
         #region New lines and white space
@@ -252,6 +304,13 @@ namespace BridaNia.RuntimeCommon {
                 return value;
             }
             return value.Substring(0, value.Length - toRemove.Length);
+        }
+
+        public static string RemoveIfStartsWith(this string value, string prefix) {
+            if (value == null || string.IsNullOrEmpty(prefix) || !value.StartsWith(prefix, StringComparison.Ordinal)) {
+                return value;
+            }
+            return value.Substring(prefix.Length);
         }
 
         public static string WithoutTrailingDigits(this string str) {
