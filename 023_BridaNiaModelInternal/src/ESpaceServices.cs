@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.ESpaces;
 using BridaNia.Model.ModelFeatures;
+using ModelFeatureStatus = BridaNia.MetaModel.ModelFeatures.ModelFeatureStatus;
 
 namespace BridaNia.Model.Internal {
     public static class ESpaceServicesExtensions {
@@ -25,11 +25,11 @@ namespace BridaNia.Model.Internal {
             var fileType = binaryData.GetFileType();
 
             switch(fileType) {
-                case FileType.eSpace:
+                case FileType.BridaNiaModuleFile:
                     return ServicesProvider.Instance.GetService<IInternalESpaceServices>().GetESpaceModelFeatures(binaryData);
-                case FileType.Extension:
+                case FileType.ExtensionArtifact:
                     return ServicesProvider.Instance.GetService<IExtensionServices>().GetExtensionModelFeatures(binaryData);
-                case FileType.Application:
+                case FileType.BridaNiaApplicationFile:
                     // Applications are loaded and features are collected per module, because
                     // application files contain module contents rather than a single model.
                     var appVersion = ModelServices.Instance.LoadApplication(binaryData);
@@ -41,14 +41,14 @@ namespace BridaNia.Model.Internal {
                     // once; the multi-module feature is added only when the application has two or
                     // more modules.
                     if (appVersion.Modules.Count() > 1) {
-                        appFeatures.Add(new ModelFeature("ModelFeature_MultiModuleApp", "MultiModule App", true, ModelFeatureStatus.Supported, false, true, false, default(Guid)));
+                        appFeatures.Add(new ModelFeature("ModelFeature_MultiModuleApp", "MultiModule App", true, ModelFeatureStatus.Stable, false, true, false, default(Guid)));
                     }
                     // Both Library and ExtensibilityLibrary kinds count as library applications.
                     if (appVersion.Kind.Equals(SegmentationKind.Library) || appVersion.Kind.Equals(SegmentationKind.ExtensibilityLibrary)) {
-                        appFeatures.Add(new ModelFeature("ModelFeature_LibraryApp", "Library App", false, ModelFeatureStatus.Supported, false, true, false, default(Guid)));
+                        appFeatures.Add(new ModelFeature("ModelFeature_LibraryApp", "Library App", false, ModelFeatureStatus.Stable, false, true, false, default(Guid)));
                     }
                     return appFeatures;
-                case FileType.Solution:
+                case FileType.BridaNiaSolutionFile:
                     var solVersion = ModelServices.Instance.LoadSolution(binaryData);
                     return new HashSet<ModelFeature>(
                         solVersion.Modules

@@ -368,7 +368,7 @@ namespace BridaNia.ModelExtensions.Templates {
 
                 // The kept branch's content has to survive outside the widget; this call relies on
                 // Delete doing that.
-                widget.Delete(deleteChildren: true);
+                widget.Delete(preserveChildren: true);
             } else {
                 Simplify((IObjectSignature)widget);
             }
@@ -393,7 +393,7 @@ namespace BridaNia.ModelExtensions.Templates {
                     childObject.Delete();
                 }
 
-                widget.Delete(deleteChildren: true);
+                widget.Delete(preserveChildren: true);
             } else {
                 Simplify((IObjectSignature)widget);
             }

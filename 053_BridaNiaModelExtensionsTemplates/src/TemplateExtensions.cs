@@ -75,7 +75,7 @@ namespace BridaNia.ModelExtensions.Templates {
             try {
                 // Only non-error messages are checked, and an element counts as unused if any one
                 // of them carries an id from the unused set.
-                return obj.GetValidationMessages(includeError: false).Any(msg => UnusedElementVerifyMessageIds.Contains(msg.Id));
+                return obj.GetValidationMessages(includeMessagesFromDescendants: false).Any(msg => UnusedElementVerifyMessageIds.Contains(msg.Id));
             }
             // validation not supported in certain objects
             catch (System.InvalidOperationException) {

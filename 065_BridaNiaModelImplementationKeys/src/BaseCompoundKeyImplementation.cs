@@ -2,6 +2,7 @@ using System;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.Model;
 using BridaNia.Model.CompoundKeys;
+using ICompoundKey = BridaNia.Model.CompoundKeys.ICompoundKey;
 
 namespace BridaNia.Model.Implementation.Keys
 {

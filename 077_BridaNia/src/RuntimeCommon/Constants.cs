@@ -15,6 +15,9 @@ namespace BridaNia.RuntimeCommon {
 
         public const string APP_NAME = "Service Studio";
 
+        public const string ProtocolHttp = "http";
+        public const string ProtocolHttps = "https";
+
         /// <summary>
         /// File name endings of module files inside solution packs.
         /// </summary>

@@ -8,7 +8,7 @@ namespace BridaNia.RuntimeCommon {
         /// <summary>
         /// Copies the rest of the source stream into the destination.
         /// </summary>
-        public static void PumpStream(Stream source, Stream destination) {
+        public static void PumpStream(this Stream source, Stream destination) {
             source.CopyTo(destination);
         }
 

@@ -113,6 +113,17 @@ namespace BridaNia.RuntimeCommon {
             return quotes.Contains(first) && str[str.Length - 1] == first ? str.Substring(1, str.Length - 2) : str;
         }
 
+        /// <summary>
+        /// The text repeated <paramref name="count"/> times ("x".Repeat(3) is "xxx").
+        /// </summary>
+        public static string Repeat(this string value, int count) {
+            var sb = new StringBuilder((value ?? string.Empty).Length * Math.Max(count, 0));
+            for (int i = 0; i < count; i++) {
+                sb.Append(value);
+            }
+            return sb.ToString();
+        }
+
         public static string SuffixIfNotEmpty(this string str, string suffix) {
             return string.IsNullOrEmpty(str) ? string.Empty : str + suffix;
         }

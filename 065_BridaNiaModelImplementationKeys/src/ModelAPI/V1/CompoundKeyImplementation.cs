@@ -1,5 +1,6 @@
 using BridaNia.Model;
 using BridaNia.Model.CompoundKeys;
+using ICompoundKey = BridaNia.Model.CompoundKeys.ICompoundKey;
 using BridaNia.MetaModel.CompoundKeys;
 
 namespace BridaNia.Model.Implementation.Keys.ModelAPI.V1

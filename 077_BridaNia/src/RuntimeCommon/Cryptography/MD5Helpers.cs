@@ -16,6 +16,13 @@ namespace BridaNia.RuntimeCommon.Cryptography.Insecure {
             }
         }
 
+        /// <summary>
+        /// The Guid of the parts' texts (ToString, null as empty) joined with '|'.
+        /// </summary>
+        public static Guid ToGuidUsingDefaultEncoding(System.Collections.Generic.IEnumerable<object> parts) {
+            return ToGuidUsingDefaultEncoding(string.Join("|", System.Linq.Enumerable.Select(parts, p => p == null ? string.Empty : p.ToString())));
+        }
+
         public static Guid ToGuidUsingDefaultEncoding(this string text) {
             return ToGuid(Encoding.UTF8.GetBytes(text ?? string.Empty));
         }

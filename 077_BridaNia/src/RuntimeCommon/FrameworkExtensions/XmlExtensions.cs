@@ -19,6 +19,19 @@ namespace BridaNia.FrameworkExtensions {
             element.SetAttributeValue(name, value);
         }
 
+        public static bool HasAttribute(this XElement element, XName name) {
+            return element.Attribute(name) != null;
+        }
+
+        /// <summary>
+        /// Adds a new empty child element and returns it.
+        /// </summary>
+        public static XElement AddElement(this XElement parent, XName name) {
+            var child = new XElement(name);
+            parent.Add(child);
+            return child;
+        }
+
         public static void RemoveAttribute(this XElement element, XName name) {
             element.Attribute(name)?.Remove();
         }

@@ -127,6 +127,28 @@ namespace BridaNia.ObjectKeys {
             return isLocal ? new ObjectKey(localPart) : new ObjectKey(guid);
         }
 
+        /// <summary>
+        /// The key with every occurrence of <paramref name="oldKey"/> in it or in its parent chain
+        /// replaced by <paramref name="newKey"/>; this key itself when nothing was replaced.
+        /// </summary>
+        public ObjectKey ReplaceKeyReference(ObjectKey oldKey, ObjectKey newKey, out bool hasBeenReplaced) {
+            if (Equals(oldKey)) {
+                hasBeenReplaced = true;
+                return newKey;
+            }
+            hasBeenReplaced = false;
+            if (!isLocal || Parent == null) {
+                return this;
+            }
+            ObjectKey parent = Parent.ReplaceKeyReference(oldKey, newKey, out hasBeenReplaced);
+            if (!hasBeenReplaced) {
+                return this;
+            }
+            ObjectKey result = Duplicate();
+            result.Parent = parent;
+            return result;
+        }
+
         #endregion
 
         #region Parts

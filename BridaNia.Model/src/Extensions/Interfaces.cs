@@ -1,0 +1,51 @@
+// The model API: interfaces that the model implementation (003 and the BridaNia.Model.Implementation.*
+// parts) implements explicitly. Members as the implementations spell them out.
+using System;
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Applications;
+using BridaNia.Model.CompoundKeys;
+using BridaNia.Model.Data;
+using BridaNia.Model.Events;
+using BridaNia.Model.Expressions;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Aggregates;
+using BridaNia.Model.Logic.Aggregates.Database;
+using BridaNia.Model.Logic.Aggregates.Full;
+using BridaNia.Model.Logic.Integrations;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.Model.ModelFeatures;
+using BridaNia.Model.Processes;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.Types;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Events;
+using BridaNia.Model.UI.Mobile.Widgets;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Events;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.Enumerations;
+
+namespace BridaNia.Model.Extensions {
+    public partial interface IAction : IObject {
+    }
+
+    public partial interface IExtension : IModule {
+    }
+
+    public partial interface IExtensionResource : IObject {
+    }
+
+    public partial interface IInputParameter : IObject {
+    }
+
+    public partial interface IOutputParameter : IObject {
+    }
+
+    public partial interface IParameter : IObject {
+    }
+
+    public partial interface IType : IObject {
+    }
+}

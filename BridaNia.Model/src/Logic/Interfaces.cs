@@ -1,0 +1,200 @@
+// The model API: interfaces that the model implementation (003 and the BridaNia.Model.Implementation.*
+// parts) implements explicitly. Members as the implementations spell them out.
+using System;
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Applications;
+using BridaNia.Model.CompoundKeys;
+using BridaNia.Model.Data;
+using BridaNia.Model.Events;
+using BridaNia.Model.Expressions;
+using BridaNia.Model.Extensions;
+using BridaNia.Model.Logic.Aggregates;
+using BridaNia.Model.Logic.Aggregates.Database;
+using BridaNia.Model.Logic.Aggregates.Full;
+using BridaNia.Model.Logic.Integrations;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.Model.ModelFeatures;
+using BridaNia.Model.Processes;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.Types;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Events;
+using BridaNia.Model.UI.Mobile.Widgets;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Events;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.Enumerations;
+
+namespace BridaNia.Model.Logic {
+    public partial interface IAction : IFlow, IActionSignature {
+        BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
+        ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
+        T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
+        BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
+        new ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
+        ISequence<ILocalVariable> LocalVariables { get; }
+        IEnumerable<IActionNode> Nodes { get; }
+        new ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
+    }
+
+    public partial interface IActionConnector : IConnector {
+        new IActionNode Source { get; }
+        new IActionNode Target { get; set; }
+    }
+
+    public partial interface IActionSignature : IObjectSignature {
+        IEnumerable<IInputParameterSignature> InputParameters { get; }
+        IEnumerable<IOutputParameterSignature> OutputParameters { get; }
+    }
+
+    public partial interface ICallback : IObject {
+        ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        string CreatedBy { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+        ISequence<ILocalVariable> LocalVariables { get; }
+        ISequence<IMetadata> Metadata { get; }
+        IEnumerable<IActionNode> Nodes { get; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
+    }
+
+    public partial interface IClientAction : IFlow, IClientActionSignature {
+        new IFolder Folder { get; }
+        bool Function { get; set; }
+        new byte[] Icon { get; set; }
+        bool Public { get; set; }
+    }
+
+    public partial interface IClientActionSignature : IFlowSignature, IActionSignature {
+        string CreatedBy { get; }
+        string Description { get; }
+        IFolderSignature Folder { get; }
+        byte[] Icon { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+    }
+
+    public partial interface IEntityActionSignature : IObjectSignature {
+    }
+
+    public partial interface IException : IObject {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        ISequence<IMetadata> Metadata { get; }
+    }
+
+    public partial interface IRole : IRoleSignature {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        new string CreatedBy { get; }
+        new string Description { get; }
+        new IFolder Folder { get; }
+        new bool IsPersistent { get; }
+        new string LastMergedBy { get; }
+        new DateTime LastMergedDate { get; }
+        new string LastModifiedBy { get; }
+        new DateTime LastModifiedDate { get; }
+        ISequence<IMetadata> Metadata { get; }
+        bool Public { get; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
+    }
+
+    public partial interface IRoleException : IException {
+    }
+
+    public partial interface IRoleSignature : IObjectSignature {
+        IActionSignature CheckRoleAction { get; }
+        string CreatedBy { get; }
+        string Description { get; }
+        IFolderSignature Folder { get; }
+        IActionSignature GrantRoleAction { get; }
+        bool IsPersistent { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+        string Name { get; }
+        IActionSignature RevokeRoleAction { get; }
+    }
+
+    public partial interface ISQLInputParameter : BridaNia.Model.IInputParameter, IObject {
+        void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        string CreatedBy { get; }
+        new IBasicType DataType { get; }
+        bool ExpandInline { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+        void SetTranslationBehavior(string id, TranslationBehavior behavior);
+        IEnumerable<ITextResource> TextResources { get; }
+        IEnumerable<string> TextResourcesIds { get; }
+    }
+
+    public partial interface IServerAction : IServerActionSignature {
+        new IFolder Folder { get; }
+        bool Function { get; }
+        new byte[] Icon { get; }
+        bool Public { get; }
+    }
+
+    public partial interface IServerActionSignature : IFlowSignature, IActionSignature {
+        string CreatedBy { get; }
+        string Description { get; }
+        IFolderSignature Folder { get; }
+        byte[] Icon { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+    }
+
+    public partial interface IServiceAction : IObject, BridaNia.Model.Logic.IAction, IServiceActionSignature {
+        new IFolder Folder { get; }
+        new byte[] Icon { get; }
+        bool Public { get; }
+    }
+
+    public partial interface IServiceActionSignature : IFlowSignature, IActionSignature {
+        string CreatedBy { get; }
+        string Description { get; }
+        IFolderSignature Folder { get; }
+        byte[] Icon { get; }
+        string LastMergedBy { get; }
+        DateTime LastMergedDate { get; }
+        string LastModifiedBy { get; }
+        DateTime LastModifiedDate { get; }
+    }
+
+    public partial interface ISystemEvent : IFlow {
+        BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
+        ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
+        T CreateNode<T>(string name = null, IKey key = null) where T : IObjectSignature;
+        BridaNia.Model.IOutputParameter CreateOutputParameter(string name = null, IKey key = null);
+        ISequence<BridaNia.Model.IInputParameter> InputParameters { get; }
+        ISequence<ILocalVariable> LocalVariables { get; }
+        IEnumerable<IActionNode> Nodes { get; }
+        ISequence<BridaNia.Model.IOutputParameter> OutputParameters { get; }
+    }
+
+    public partial interface ISystemException : IObject {
+    }
+
+    public partial interface ITimer : IObject {
+    }
+
+    public partial interface IUserException : IObject {
+    }
+}

@@ -1,0 +1,81 @@
+// The model API: interfaces that the model implementation (003 and the BridaNia.Model.Implementation.*
+// parts) implements explicitly. Members as the implementations spell them out.
+using System;
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.Applications;
+using BridaNia.Model.CompoundKeys;
+using BridaNia.Model.Data;
+using BridaNia.Model.Events;
+using BridaNia.Model.Expressions;
+using BridaNia.Model.Extensions;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Aggregates;
+using BridaNia.Model.Logic.Aggregates.Database;
+using BridaNia.Model.Logic.Aggregates.Full;
+using BridaNia.Model.Logic.Integrations;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.Model.ModelFeatures;
+using BridaNia.Model.Processes;
+using BridaNia.Model.Processes.Nodes;
+using BridaNia.Model.UI;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Events;
+using BridaNia.Model.UI.Mobile.Widgets;
+using BridaNia.Model.UI.Web;
+using BridaNia.Model.UI.Web.Events;
+using BridaNia.Model.UI.Web.Widgets;
+using BridaNia.Model.Enumerations;
+
+namespace BridaNia.Model.Types {
+    public partial interface IAnonymousStructure : BridaNia.Model.Types.IType {
+        IEnumerable<IAttributeSignature> Attributes { get; }
+    }
+
+    public partial interface IAttribute : IAttributeSignature {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        ITypeSignature DataType { get; }
+        new IExpression DefaultValue { get; }
+        new string Description { get; }
+        new bool IsMandatory { get; }
+        ISequence<IMetadata> Metadata { get; }
+        string Name { get; }
+        void SetDefaultValue(string value);
+    }
+
+    public partial interface IAttributeSignature : IObjectSignature {
+        System.Nullable<int> Decimals { get; }
+        IExpression DefaultValue { get; }
+        string Description { get; }
+        bool IsMandatory { get; }
+        System.Nullable<int> Length { get; }
+    }
+
+    public partial interface IBasicType : IObject {
+    }
+
+    public partial interface IIdentifierType : IObject {
+        IEntitySignature Entity { get; }
+    }
+
+    public partial interface IListType : IObject {
+        ITypeSignature ElementType { get; }
+    }
+
+    public partial interface IRecordType : IRecordTypeSignature {
+        new IEnumerable<IAttribute> Attributes { get; }
+    }
+
+    public partial interface IRecordTypeSignature : IObjectSignature {
+        IEnumerable<IAttributeSignature> Attributes { get; }
+    }
+
+    public partial interface IType : ITypeSignature {
+        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        ISequence<IMetadata> Metadata { get; }
+    }
+
+    public partial interface ITypeSignature : IObjectSignature {
+        bool IsDisabled { get; }
+    }
+}

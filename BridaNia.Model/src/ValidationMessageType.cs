@@ -1,0 +1,8 @@
+namespace BridaNia.Model {
+    public enum ValidationMessageType {
+        Verification,
+        Warning,
+        Error,
+        BugReport,
+    }
+}
