@@ -53,7 +53,12 @@ namespace BridaNia.Communication.Identity
             Free = 1,
             PersonalEdition = 2,
             Enterprise = 3,
-            FreeEdition = 4
+            FreeEdition = 4,
+            PersonalDevelopment = 5,
+            PersonalQuality = 6,
+            Trial = 7,
+            PersonalCloud = 8,
+            SupportedFreeEdition = 9
         }
 
         public override bool Equals(object obj)

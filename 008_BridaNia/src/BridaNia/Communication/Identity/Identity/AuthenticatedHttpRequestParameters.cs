@@ -5,7 +5,7 @@ using BridaNia.Communication.Identity.Login;
 namespace BridaNia.Communication.Identity.Identity
 {
     public class AuthenticatedHttpRequestParameters {
-        public AuthenticatedHttpRequestParameters(string uri, ILoginInfoBase loginInfo, object requestBody = null, TimeSpan? timeout = null, bool ignoreCertificateValidation = false, CancellationToken cancellationToken = default(CancellationToken))
+        public AuthenticatedHttpRequestParameters(string uri, ILoginInfoBase loginInfo, object requestBody = null, TimeSpan? timeout = null, bool ignoreCertificateValidation = false, CancellationToken cancellationToken = default(CancellationToken), bool useCookies = false)
         {
             Uri = uri;
             LoginInfo = loginInfo;
@@ -13,6 +13,7 @@ namespace BridaNia.Communication.Identity.Identity
             Timeout = timeout;
             IgnoreCertificateValidation = ignoreCertificateValidation;
             CancellationToken = cancellationToken;
+            UseCookies = useCookies;
         }
         public string Uri { get; }
         public ILoginInfoBase LoginInfo { get; }
@@ -20,5 +21,6 @@ namespace BridaNia.Communication.Identity.Identity
         public TimeSpan? Timeout { get; }
         public Boolean IgnoreCertificateValidation { get; }
         public CancellationToken CancellationToken { get; }
+        public bool UseCookies { get; }
     }
 }

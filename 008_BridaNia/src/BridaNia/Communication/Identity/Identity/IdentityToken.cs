@@ -20,7 +20,9 @@ namespace BridaNia.Communication.Identity.Identity
         private readonly int _expirationDelta;
         // A second gap/threshold is added between the token time of expiration and the current time to validate the expiry.
         // This will take into consideration possible delays (e.g network delays) between the client and server.
-        private readonly int _serverLatencyThresholdInSeconds = 30;
+        private readonly int _serverLatencyThresholdInSeconds = TOLERANCE_TO_EXPIRY_FOR_USAGE_SECONDS;
+
+        public const int TOLERANCE_TO_EXPIRY_FOR_USAGE_SECONDS = 30;
 
         public IdentityToken() { }
         public IdentityToken(IdentityTokenInfo tokenInfo, IdentityServiceConfiguration serviceConfiguration = null, int ttlDelta = 0)

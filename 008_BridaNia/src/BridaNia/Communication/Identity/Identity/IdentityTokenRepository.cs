@@ -1,4 +1,5 @@
 using System;
+using BridaNia.RuntimeCommon;
 using System.Collections.Concurrent;
 using System.Linq;
 using Microsoft.IdentityModel.Tokens;
@@ -59,6 +60,16 @@ namespace BridaNia.Communication.Identity.Identity
 
             // Can still return false if another thread removed the key after it was found.
             return _repository.TryGetValue(tokenKey, out value);
+        }
+
+        internal bool TryGetCachedIdentityToken(ILoginInfoBase loginInfo, string[] scopes, out IdentityToken value, out ClientCredentials tokenKey, bool allowSystemUsers = false)
+        {
+            return TryFindToken(loginInfo, scopes, out value, out tokenKey, allowSystemUsers);
+        }
+
+        internal void Cache(ILoginInfoBase loginInfo, IdentityToken token, bool allowSystemUsers = false)
+        {
+            Store(loginInfo, token, allowSystemUsers);
         }
 
         internal void RemoveForLogin(ILoginInfoBase loginInfo)

@@ -1,4 +1,5 @@
 using System;
+using BridaNia.RuntimeCommon;
 using System.Xml.Serialization;
 
 namespace BridaNia.Communication.Identity.Login

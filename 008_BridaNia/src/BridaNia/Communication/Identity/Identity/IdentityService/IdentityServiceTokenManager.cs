@@ -37,6 +37,11 @@ namespace BridaNia.Communication.Identity.Identity.IdentityService {
         protected IdentityServiceTokenManager() { }
 
         /// <summary>
+        /// The scopes an authorization request asks for: the OpenID defaults plus the server-call scopes.
+        /// </summary>
+        protected string[] AuthorizationScopes => MergeScopes(IdentityScopes.DefaultScopes, ServerCallScopes);
+
+        /// <summary>
         /// Virtual so a subclass can supply a different client or configuration manager without
         /// changing the fields.
         /// </summary>

@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Http;
 using BridaNia.Communication.Identity.CachedToken;
 using BridaNia.Communication.Identity.Exceptions;
-using BridaNia.Communication.Identity.HostInfoUtils;
 using BridaNia.Communication.Identity.Login;
 using BridaNia.Communication.Identity.RESTUtils;
 using BridaNia.Communication.Rest.Exceptions;

@@ -133,6 +133,7 @@ namespace ServiceStudio.ServerCommunications.API.Services.Identity {
     using BridaNia.Communication.Identity.DTOs;
     using BridaNia.Communication.Identity.Identity.IdentityService;
     using BridaNia.Communication.Rest;
+    using BridaNia.RuntimeCommon;
     using System;
     using System.IO;
     using System.Linq;
@@ -193,7 +194,7 @@ namespace ServiceStudio.ServerCommunications.API.Services.Identity {
         }
 
         protected String GetUriForUnauthenticatedOperation ( String hostname, String baseUrl, String resource, params String[] parameters ) {
-            return RESTUtils.Utils.BuildUrl ( Uri.UriSchemeHttps, hostname, baseUrl, resource, parameters );
+            return BridaNia.Communication.Identity.RESTUtils.Utils.BuildUrl ( Uri.UriSchemeHttps, hostname, baseUrl, resource, parameters );
         }
 
         protected void ValidateCommonMandatoryParameters ( HostInfo hostInfo ) {

@@ -1,0 +1,14 @@
+using System.IO;
+using System.IO.Compression;
+
+/// <summary>
+/// Stream helper of <see cref="StreamDecryptor"/>: inflates a deflate-compressed stream into another.
+/// </summary>
+internal static class StreamHelpers {
+
+	public static void agi(Stream compressed, Stream target) {
+		using (var inflater = new DeflateStream(compressed, CompressionMode.Decompress, true)) {
+			inflater.CopyTo(target);
+		}
+	}
+}
