@@ -42,10 +42,10 @@ namespace CodeGeneration {
                     case DependencyType.Compilation:
                         // A Compilation dependency clears both the Compilation and Debugger
                         // hashes, so both stay in step with the referred value.
-                        method = $"InvalidateHashes({nameof(HashType)}.{nameof(HashType.Compilation)} | {nameof(HashType)}.{nameof(HashType.Debugger)}{serializeBeforeParent})";
+                        method = $"InvalidateHashes(HashType.Compilation | HashType.Debugger{serializeBeforeParent})";
                         break;
                     case DependencyType.CompilationInterface:
-                        method = $"InvalidateHashes({nameof(HashType)}.{nameof(HashType.CompilationInterface)}{serializeBeforeParent})";
+                        method = $"InvalidateHashes(HashType.CompilationInterface{serializeBeforeParent})";
                         break;
                     default:
                         throw new InvalidOperationException("Unknown type: " + type);

@@ -976,7 +976,7 @@ namespace CodeGeneration
             {
                 // List types, anonymous structures and expressions have no reference counterpart
                 // even when ReferenceObject is set.
-                if (new[] { ModelObjects.ListType, ModelObjects.AnonymousStructure, ModelObjects.AnonymousStructureAttribute }.IsOneOf(obj.ObjectId) ||
+                if (obj.ObjectId.IsOneOf(ModelObjects.ListType, ModelObjects.AnonymousStructure, ModelObjects.AnonymousStructureAttribute) ||
                     obj.IsExpression)
                     return null;
 
@@ -1112,12 +1112,12 @@ namespace CodeGeneration
             {
                 // Links and Permissions are always replaced by the synthetic Target/Connectors and
                 // Roles members.
-                if ((new[] { "Links", "Permissions" }).IsOneOf(child.PropertyName))
+                if (child.PropertyName.IsOneOf("Links", "Permissions"))
                     return true;
 
                 // Interfaces with a NodeType expose their own Nodes child, so the tree-node
                 // children are hidden.
-                if ((new[] { "NodesShownInESpaceTree", "NodesNotShownInESpaceTree" }).IsOneOf(child.PropertyName) && this.NodeType != null)
+                if (child.PropertyName.IsOneOf("NodesShownInESpaceTree", "NodesNotShownInESpaceTree") && this.NodeType != null)
                     return true;
 
                 if (child.GetElementObject().ExcludeFromModelAPI)

@@ -1,13 +1,6 @@
-using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.MetaModel.Aux;
-using BridaNia.MetaModel.Attribute;
-using BridaNia.MetaModel.Entity;
-using BridaNia.MetaModel.Types;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Expression;
-using BridaNia.MetaModel.Integration;
 namespace CodeGeneration {
     /// <summary>
     /// Whether a value is localizable; the explicit numbers fix the stored values.
@@ -15,7 +8,10 @@ namespace CodeGeneration {
     public enum LocalizationScope
     {
         NotLocalizable=0,
-        Runtime=1
+        Runtime=1,
+        // The names Property uses: no localization, and localized text in expressions.
+        None = NotLocalizable,
+        String = Runtime
     }
     /// <summary>
     /// Ways a description can be handled; None is zero, so it is the default value.

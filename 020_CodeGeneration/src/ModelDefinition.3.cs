@@ -21,7 +21,11 @@ namespace CodeGeneration
 		Optional,
 		Calculated,
 		OptionalCalculated,
-		Synthesized
+		Synthesized,
+		/// <summary>
+		/// The object has no stored name (ModelAPI: such objects expose no name property).
+		/// </summary>
+		NameNotStored
 	}
 
 	/// <summary>
@@ -728,7 +732,11 @@ namespace CodeGeneration
 		TextMetadata,
 		BooleanMetadata,
 		NumericMetadata,
-		DateTimeMetadata
+		DateTimeMetadata,
+		/// <summary>
+		/// No object kind: the root that every base-type chain ends in (ModelAPI.GetCommonBaseObj).
+		/// </summary>
+		None
 	}
 
 	/// <summary>

@@ -1,8 +1,5 @@
-using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Expression;
-using BridaNia.MetaModel.Integration;
 
 namespace CodeGeneration {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Linq;
+using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.ModelFeatures;
 
 namespace CodeGeneration {

@@ -3,17 +3,11 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Text;
-using BridaNia.Internal.Db;
-using BridaNia.Internal.DbRuntime;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Checker;
 using BridaNia.ObjectKeys;
 using Constants = BridaNia.RuntimeCommon.Constants;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Aux;
-using BridaNia.MetaModel.Attribute;
-using BridaNia.MetaModel.Expression;
-using BridaNia.MetaModel.Integration;
 
 namespace CodeGeneration
 {
@@ -390,7 +384,7 @@ namespace CodeGeneration
             // Parsed with the platform's fixed format provider, so the result does not depend on
             // the current culture.
             if (att != null)
-                return int.Parse(att.Value, Constants.IntegerFormatProvider);
+                return int.Parse(att.Value, BridaNia.RuntimeCommon.Constants.IntegerFormatProvider);
             return 0;
         }
 
@@ -399,14 +393,14 @@ namespace CodeGeneration
             XAttribute att = elem.Attribute(name);
             if (att == null)
                 return null;
-            return int.Parse(att.Value, Constants.IntegerFormatProvider);
+            return int.Parse(att.Value, BridaNia.RuntimeCommon.Constants.IntegerFormatProvider);
         }
 
         public static float GetFloat(this XElement elem, XName name)
         {
             XAttribute att = elem.Attribute(name);
             if (att != null)
-                return float.Parse(att.Value, Constants.DoubleFormatProvider);
+                return float.Parse(att.Value, BridaNia.RuntimeCommon.Constants.DoubleFormatProvider);
             return 0;
         }
 

@@ -6,8 +6,6 @@ using System.Linq;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Checker;
-using BridaNia.Model.Checker.Runtime;
-using BridaNia.Model.Properties.Mappers;
 
 namespace CodeGeneration
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Model.Checker.Helpers;
 using BridaNia.Model.Checker;
 using BridaNia.RuntimeCommon;
 

@@ -1,5 +1,4 @@
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.IntermediateCode.Data;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;

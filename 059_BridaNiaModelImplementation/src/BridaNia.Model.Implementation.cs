@@ -299,6 +299,18 @@ namespace BridaNia.Model.Implementation {
 		ExtensionResourceReferences = 366,
 		PluginDescriptors = 369,
 		ViewRendererSharedDependencies = 386,
+		// Used by ModelElementsOrder and Oml (GetHeaderElement) and missing from this list; numbers
+		// chosen past the highest one in use.
+		ActionAggregate = 410,
+		ExceptionHandlers = 411,
+		PlatformDllLinks = 412,
+		ScreenProperties = 413,
+		ScreenExtendedPropertyValues = 414,
+		EntityExtendedPropertyValues = 415,
+		/// <summary>
+		/// Stands for the whole module element rather than a child collection (Oml.GetHeaderElement).
+		/// </summary>
+		Last = ushort.MaxValue,
 	}
 
 	/// <summary>
@@ -306,6 +318,12 @@ namespace BridaNia.Model.Implementation {
 	/// </summary>
 	public interface IFiniteEnumerable : System.Collections.IEnumerable {
 		int Count { get; }
+	}
+
+	/// <summary>
+	/// Typed counterpart of IFiniteEnumerable.
+	/// </summary>
+	public interface IFiniteEnumerable<T> : IFiniteEnumerable, System.Collections.Generic.IEnumerable<T> {
 	}
 
 	/// <summary>

@@ -191,11 +191,11 @@ namespace BridaNia.Model.Implementation {
         public static CollectionIndex ToCollectionIndex(this LocalKeyValue localKeyValue) {
             // Relies on an implicit conversion between LocalKeyValue and CollectionIndex, so the
             // two stay interchangeable.
-            return localKeyValue;
+            return (CollectionIndex)localKeyValue;
         }
 
         public static LocalKeyValue ToLocalKeyValue(this CollectionIndex collectionIndex) {
-            return collectionIndex;
+            return (LocalKeyValue)collectionIndex;
         }
     }
 }

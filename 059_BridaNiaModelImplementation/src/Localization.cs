@@ -228,5 +228,4 @@ namespace BridaNia.Model.Implementation {
 		}
 	}
 
-	public delegate void VisitTextResource(string resourceName, TextResourceType type, string resourceValue);
 }

@@ -11,6 +11,12 @@ namespace BridaNia.Model.Implementation
     {
         private const string ExcludeElementFromFixOrderMethodName = "ExcludeElementFromFixOrder";
 
+        /// <summary>
+        /// The tag of a fragment's root element, whose children keep their order free
+        /// (Oml.OmlModelExtensions passes it to ExcludeElementFromFixOrder).
+        /// </summary>
+        public const string XmlTagSourceObjectKey = "Fragment";
+
         public abstract IDictionary<string, string[]> Order { get; }
         public abstract Guid ElementsOrderVersion { get; }
         public abstract Guid CompilationUnitsListVersion { get; }

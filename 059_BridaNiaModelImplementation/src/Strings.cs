@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using BridaNia.RuntimeCommon;
 
 namespace BridaNia.Model.Implementation {
     /// <summary>

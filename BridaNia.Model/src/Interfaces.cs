@@ -382,7 +382,10 @@ namespace BridaNia.Model {
         string Name { get; }
     }
 
-    public partial interface IProperty : IObject {
+    /// <summary>
+    /// A property descriptor as the model API hands it around (not a model object).
+    /// </summary>
+    public partial interface IProperty {
     }
 
     public partial interface IRecordLiteralField : IObject {

@@ -12,8 +12,15 @@ namespace BridaNia.MetaModel.Enumerations
         Load = 1UL << 1,
         Clone = 1UL << 2,
         /// <summary>
-        /// All is 6, the union of Load and Clone; a new operation must be added here too.
+        /// All is the union of every operation; a new operation must be added here too.
         /// </summary>
-        All = Load | Clone,
+        All = Load | Clone | LocalArtifacts | ServerCode | StaticResources,
+        /// <summary>
+        /// Another name for None: a lock that forbids nothing, so the module is not protected.
+        /// </summary>
+        NotProtected = None,
+        LocalArtifacts = 1UL << 3,
+        ServerCode = 1UL << 4,
+        StaticResources = 1UL << 5,
     }
 }

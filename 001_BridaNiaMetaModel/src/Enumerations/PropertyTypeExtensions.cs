@@ -21,7 +21,8 @@ namespace BridaNia.MetaModel.Enumerations
         /// <param name="me">The property type</param>
         /// <returns>True when property type is a lightweight expression, otherwise false</returns>
         public static bool IsLightweightExpression(this PropertyType me) {
-            return me == PropertyType.LightweightExpression;
+            // RuntimeType is the lightweight kind that may carry a syntax type (propTypeForSyntax).
+            return me == PropertyType.LightweightExpression || me == PropertyType.RuntimeType;
         }
 
         /// <summary>
@@ -40,10 +41,14 @@ namespace BridaNia.MetaModel.Enumerations
             switch (baseType) {
                 case PropertyType.Boolean:
                     return me == PropertyType.ActionIsFunction;
+                case PropertyType.Bool:
+                    return me == PropertyType.Action;
                 case PropertyType.Text:
                     return me == PropertyType.LabelBasedOnName || me == PropertyType.Name || me == PropertyType.ReferenceOriginalName || me == PropertyType.ESpaceName;
                 case PropertyType.DefaultValue:
                     return me == PropertyType.SiteOrSessionDefaultValue || me == PropertyType.TestValue;
+                case PropertyType.Data:
+                    return me == PropertyType.SiteProperty || me == PropertyType.TestValue;
                 default:
                     return false;
             }
@@ -60,7 +65,8 @@ namespace BridaNia.MetaModel.Enumerations
             // GetTypeName gives them their own type names.
             return propertyType.IsOneOf(PropertyType.Expression, PropertyType.ExpressionStyle,
             PropertyType.VariableExpression, PropertyType.LambdaExpression, PropertyType.DefaultValue, PropertyType.TestValue, PropertyType.WidgetNullValue,
-            PropertyType.AttributeLength, PropertyType.AttributeDecimals, PropertyType.SiteOrSessionDefaultValue, PropertyType.WidgetSourceRecord, PropertyType.WidgetSourceRecordList);
+            PropertyType.AttributeLength, PropertyType.AttributeDecimals, PropertyType.SiteOrSessionDefaultValue, PropertyType.WidgetSourceRecord, PropertyType.WidgetSourceRecordList,
+            PropertyType.Data, PropertyType.SiteProperty);
         }
 
         /// <summary>
@@ -132,11 +138,15 @@ namespace BridaNia.MetaModel.Enumerations
             switch(propertyType) {
                 case PropertyType.Boolean:
                 case PropertyType.ActionIsFunction:
+                case PropertyType.Bool:
+                case PropertyType.Action:
                     return asCompilerExpression ? "CompilationContext.Language.boolType()" : "bool";
                 case PropertyType.Numeric:
+                case PropertyType.NullableInteger:
                     // Numeric is nullable whatever isMandatory says.
                     return asCompilerExpression ? "CompilationContext.Language.nullableIntegerType()" : "int?";
                 case PropertyType.Integer:
+                case PropertyType.NumberInteger:
                     return asCompilerExpression ? (isMandatory ? "CompilationContext.Language.integerType()" : "CompilationContext.Language.nullableIntegerType()")
                                                 : (isMandatory ? "int" : "int?");
                 case PropertyType.LongInteger:
@@ -177,10 +187,31 @@ namespace BridaNia.MetaModel.Enumerations
                 case PropertyType.WebBlockDefaultWidth:
                 case PropertyType.HorizontalMargin:
                 case PropertyType.VerticalMargin:
+                case PropertyType.String:
+                case PropertyType.DescriptionShort:
+                case PropertyType.DescriptionMedium:
+                case PropertyType.DescriptionLong:
+                case PropertyType.DescriptionSuperLong:
+                case PropertyType.Password:
+                case PropertyType.StringUri:
+                case PropertyType.StringE16:
+                case PropertyType.StringE30:
+                case PropertyType.StringE50:
+                case PropertyType.StringClientVariable:
+                case PropertyType.Javascript:
+                case PropertyType.UserProviderESpaceName:
+                case PropertyType.TimerSchedule:
+                case PropertyType.NonGridColumns:
+                case PropertyType.APIStruct:
+                case PropertyType.APIStructAttribute:
+                case PropertyType.AbstractType:
+                case PropertyType.Id:
                     return asCompilerExpression ? $"CompilationContext.Language.stringType()" : "string";
                 case PropertyType.LastModifiedDate:
                 case PropertyType.LastMergedDate:
                 case PropertyType.DateTime:
+                case PropertyType.Date:
+                case PropertyType.Time:
                     // Date kinds ignore asCompilerExpression and always return the plain name.
                     return "DateTime";
                 case PropertyType.CultureInfo:
@@ -192,8 +223,18 @@ namespace BridaNia.MetaModel.Enumerations
                     // the shorter overloads this is "object".
                     return asCompilerExpression ? $"\"{effectiveType}\"" : effectiveType;
                 case PropertyType.ObjectReference:
+                case PropertyType.EnumerationValue:
+                case PropertyType.ObjectReferenceTypeName:
+                case PropertyType.ObjectReferenceKey:
+                case PropertyType.IdRef:
+                case PropertyType.PlainReference:
+                case PropertyType.Doc:
+                case PropertyType.Widget:
+                case PropertyType.Snippet:
+                case PropertyType.List:
                     return asCompilerExpression ? $"\"{effectiveType}\"" : effectiveType;
                 case PropertyType.AnyObject:
+                case PropertyType.Object:
                     return "object";
                 default:
                     // The order of these checks matters only if an expression kind were also added
@@ -201,10 +242,10 @@ namespace BridaNia.MetaModel.Enumerations
                     if (propertyType.IsExpression()) {
                         return asCompilerExpression ? $"\"AbstractExpression\"" : "AbstractExpression";
                     }
-                    else if (propertyType == PropertyType.SQLExpression) {
+                    else if (propertyType == PropertyType.SQLExpression || propertyType == PropertyType.SqlExpression) {
                         return asCompilerExpression ? $"\"AbstractSQLExpression\"" : "AbstractSQLExpression";
                     }
-                    else if (propertyType == PropertyType.JsExpression) {
+                    else if (propertyType == PropertyType.JsExpression || propertyType == PropertyType.JavascriptExpression || propertyType == PropertyType.Javascript2Expression) {
                         return asCompilerExpression ? $"\"JavascriptExpression\"" : "JavascriptExpression";
                     }
                     else if (propertyType.IsLightweightExpression()) {

@@ -44,6 +44,18 @@ namespace BridaNia.MetaModel.Enumerations
         /// <summary>
         /// All 64 bits set, which is -1 as a long.
         /// </summary>
-        Any = unchecked((long)0xFFFFFFFFFFFFFFFF)
+        Any = unchecked((long)0xFFFFFFFFFFFFFFFF),
+        /// <summary>
+        /// The runtime of the CrossDevice segmentation kind (see SegmentationKindExtensions.ToRuntimeKind).
+        /// </summary>
+        CrossDevice = Reactive,
+        /// <summary>
+        /// Every runtime, another name for Any.
+        /// </summary>
+        All = Any,
+        /// <summary>
+        /// Not a runtime: the element takes the runtime from its application's setting. A bit of its own.
+        /// </summary>
+        UseApplicationSetting = 1L << 7
     }
 }

@@ -15,6 +15,13 @@ namespace BridaNia.MetaModel.Enumerations
         CrossDevice,
         MobileLibrary,
         ReactiveLibrary,
-        WebResponsiveLibrary
+        WebResponsiveLibrary,
+        /// <summary>
+        /// Module-header kinds: MultitenancySupport is what a header without a kind (or with the
+        /// legacy flag false) reads as, OpenSegment what the legacy flag true reads as.
+        /// </summary>
+        MultitenancySupport,
+        OpenSegment,
+        Producer
     }
 }

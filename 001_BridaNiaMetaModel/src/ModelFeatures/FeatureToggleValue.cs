@@ -7,6 +7,10 @@ namespace BridaNia.MetaModel.ModelFeatures
         /// </summary>
         UseCodeDefault = 0,
         Off = 1,
-        On = 2
+        On = 2,
+        /// <summary>
+        /// The value model switches start with (ServiceStudio.Common's FeaturesProviderConfiguration).
+        /// </summary>
+        Disabled = 3
     }
 }

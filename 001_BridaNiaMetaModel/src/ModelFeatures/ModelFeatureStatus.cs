@@ -10,6 +10,10 @@ namespace BridaNia.MetaModel.ModelFeatures
         InDevelopment,
         EarlyAccess,
         Preview,
-        Stable
+        Stable,
+        /// <summary>
+        /// Another name for Undefined: the status of a feature whose definition sets none.
+        /// </summary>
+        Unknown = Undefined
     }
 }

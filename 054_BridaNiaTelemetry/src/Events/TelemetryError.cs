@@ -150,12 +150,12 @@ namespace BridaNia.Telemetry.Events
         {
         }
 
-        public TelemetryError(Exception exception, TelemetryStackLine[] stack = null, bool isUnrecoverable = false, string exceptionScope = "", string crashExperience = "")
-            : base(exception, stack, isUnrecoverable, exceptionScope, crashExperience)
+        public TelemetryError(Exception exception, TelemetryStackLine[] stackLines = null, bool isUnrecoverable = false, string scope = "", string experience = "")
+            : base(exception, stackLines, isUnrecoverable, scope, experience)
         {
             if (exception.InnerException != null)
             {
-                InnerError = new TelemetryInnerError(exception.InnerException, isUnrecoverable, exceptionScope, crashExperience);
+                InnerError = new TelemetryInnerError(exception.InnerException, isUnrecoverable, scope, experience);
             }
         }
 

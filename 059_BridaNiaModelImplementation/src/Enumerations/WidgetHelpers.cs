@@ -122,7 +122,7 @@ namespace BridaNia.Model.Implementation.Enumerations
                 {
                     // A label cell takes the remainder of the width. With two columns the result
                     // is halved, so "30%" for a label cell becomes 70, then 35, giving "35%".
-                    if (cellType == SingleRecordCellType.LabelCell)
+                    if (cellType == SingleRecordCellType.Caption)
                         percent = 100 - percent;
 
                     if (displayColumns == DisplayColumns.Two)

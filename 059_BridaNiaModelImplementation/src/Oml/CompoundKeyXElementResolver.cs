@@ -53,7 +53,7 @@ namespace BridaNia.Model.Implementation.Oml {
 					return;
 				}
 
-				var collection = oml.GetCollectionForXElement(
+				var collection = oml.GetHeaderElement(
 					referedParent,
 					childCompoundKey.ChildPart.CollectionIndex.ToCollectionIndex()
 				);

@@ -1,14 +1,12 @@
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using Noemax.FastInfoset;
 using BridaNia.FrameworkExtensions;
-using BridaNia.FrameworkExtensions.Xml;
-using BridaNia.InternalMetaModel.Interfaces;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.Cryptography;
-using BridaNia.RuntimeCommon.IdsFactory;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -28,7 +26,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		{
 			FileFormat fileFormat;
 			try {
-				fileFormat = IdentifyOmlFileFormat (inputStream);
+				fileFormat = IdentifyFileFormat (inputStream);
 			} catch (Exception e) {
 				throw new InvalidDataException ("cannot read OML Header", e);
 			}
@@ -51,7 +49,7 @@ namespace BridaNia.Model.Implementation.Oml {
 						using (XElementReader reader = new XElementReader (inputStream)) {
 							string rootName = reader.Name.LocalName.ToLower ();
 							if (rootName == "architecture") {
-								return GetOmlHeader (reader);
+								return ReadHeader (reader);
 							} else if (rootName == "omlheader") {
 								throw new InvalidDataException ("The compact OML file is not valid, cannot determine the OML header");
 							} else {
@@ -78,19 +76,19 @@ namespace BridaNia.Model.Implementation.Oml {
 		public void DumpFragmentsGuids (XmlWriter xwriter)
 		{
 			xwriter.WriteStartElement ("FragmentsGuids");
-			foreach (Fragment fragment in hq.Values) {
+			foreach (Fragment fragment in files.Values) {
 				xwriter.WriteElementString ("Guid",
-					Base64.ToBase64 (fragment.CacheInvalidationKey));
+					Base64.ToBase64 (fragment.Index));
 			}
 			xwriter.WriteEndElement ();
 		}
 		public IEnumerable<String> DumpFragmentsNames ()
 		{
-			return hq.Values.Select (x => x.Name).OrderBy (x => x);
+			return files.Values.Select (x => x.Filename).OrderBy (x => x);
 		}
 		public IEnumerable<Pair<Guid, String>> GetFragmentsInfo()
 		{
-			return this.hq.Values.Select(x => new Pair<Guid, String>(x.CacheInvalidationKey, x.Name));
+			return this.files.Values.Select(x => new Pair<Guid, String>(x.Index, x.Filename));
 		}
 		private static Boolean IsCollectionFragment (String fragmentName)
 		{
@@ -106,7 +104,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		/// <param name="existingCacheableCollections">List of indexes of cacheable containers that are still present at the target location</param>		
 		public IEnumerable<String> GetUnusedFragments (ObjectKey eSpaceKey, IEnumerable<Pair<ObjectKey, CollectionIndex>> existingCacheableCollections)
 		{
-			HashSet<String> fragmentList = new HashSet<String> (hq.Values.Select(frag => frag.Name).Where(IsCollectionFragment));
+			HashSet<String> fragmentList = new HashSet<String> (files.Values.Select(frag => frag.Filename).Where(IsCollectionFragment));
 
 			//Filter oldValues that belong to another eSpace
 			existingCacheableCollections.Apply (index => {
@@ -135,10 +133,10 @@ namespace BridaNia.Model.Implementation.Oml {
 		/// <returns></returns>
 		public byte[] GetFragmentBinary (string fragment)
 		{
-			if (!hq.ContainsKey (fragment)) {
+			if (!files.ContainsKey (fragment)) {
 				return Array.Empty<byte> ();
 			}
-			return GetFragmentInfo (fragment).GetRawBytes ();
+			return GetFragmentInfo (fragment).GetBytes ();
 		}
 
 		/// <summary>
@@ -165,7 +163,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		public static byte[] SerializeSignature (XElement signature)
 		{
 			MemoryStream buf = new MemoryStream ();
-			using (XmlFastInfosetWriter xml = CreateFastInfosetWriter (buf)) {
+			using (XmlFastInfosetWriter xml = createInternalOmlXmlWriter (buf)) {
 				signature.Save (xml);
 			}
 			return buf.ToArray ();
@@ -180,7 +178,7 @@ namespace BridaNia.Model.Implementation.Oml {
 				var beforeUpgrade = res.ToXElement ();
 				var upgraded = beforeUpgrade;
 				upgraded.SetAttributeValue ("version", ModelConstants.CurrentElementsOrderVersion);
-				ModelCurrentElementsOrder.Instance.MigratePublicNamespaceElementsOrder (upgraded, true, null);
+				OmlModelExtensions.EnsureChildrenOrderAndAutoCreatedChildrenExist (ModelCurrentElementsOrder.Instance, upgraded, true, null);
 				return new XElementReader (upgraded.CreateReader ());
 			}
 			return res;
@@ -208,7 +206,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		}
 		internal void ProcessAllXmlFragments(Func<XElement, XElement> settingsProcessor)
 		{
-			var fragmentsKeys = hq.Keys.ToArray();
+			var fragmentsKeys = files.Keys.ToArray();
 
 			foreach (var fragmentName in fragmentsKeys) {
 				if (fragmentName.IsOneOf (
@@ -248,14 +246,14 @@ namespace BridaNia.Model.Implementation.Oml {
 
 		internal void UpdateCurrentElementsOrderSignatures()
 		{
-			ModelCurrentElementsOrder.Instance.UpdateAllInOml(this);
+			OmlModelExtensions.TraverseModelElementsOrder(ModelCurrentElementsOrder.Instance, this);
 		}
 
 		void _UpdateCustomObjectImpls(bool signatureRegenerationPhaseCompleted)
 		{
-			this.il = new Dictionary<ObjectKey, Guid>();
+			this.objectKeyGuids = new Dictionary<ObjectKey, Guid>();
 			ProcessAllXmlFragments (this._CollectCustomObjectImplKeys);
-			if (!this.il.IsEmpty()) {
+			if (!this.objectKeyGuids.IsEmpty()) {
 				if (!signatureRegenerationPhaseCompleted) {
 					this.NeedsSignatureRegeneration = true;
 					this.NeedsFullSave = true;
@@ -267,11 +265,11 @@ namespace BridaNia.Model.Implementation.Oml {
 		{
 			var result = new Guid ();
 
-			if (this.il == null) {	// needed for oml's which didn't have CustomObjectImpl keys in attribute, before we had anything in current custom objects
+			if (this.objectKeyGuids == null) {	// needed for oml's which didn't have CustomObjectImpl keys in attribute, before we had anything in current custom objects
 				this._UpdateCustomObjectImpls(signatureRegenerationPhaseCompleted);
 			}
 
-			this.il.TryGetValue (key, out result);
+			this.objectKeyGuids.TryGetValue (key, out result);
 
 			return result;
 		}
@@ -292,7 +290,7 @@ namespace BridaNia.Model.Implementation.Oml {
 
 		public void RemoveChangeTrackingFromFragments()
 		{
-			ApplyToXmlFragments(this._RemoveChangeTrackingFromFragment, true);
+			ApplyToXmlFragments(this._ProcessFragment, true);
 		}
 
 		void _ProcessFragment(XElement fragment)
@@ -317,20 +315,20 @@ namespace BridaNia.Model.Implementation.Oml {
 			}
 
 			using (StreamWriter sw = new StreamWriter (Path.Combine (path, "index.tsv"), false)) {
-				foreach (Fragment fragment in hq.Values) {
-					sw.WriteLine (Base64.ToBase64 (fragment.CacheInvalidationKey) + "\t" + fragment.Name);
+				foreach (Fragment fragment in files.Values) {
+					sw.WriteLine (Base64.ToBase64 (fragment.Index) + "\t" + fragment.Filename);
 
 
-					using (FileStream rawDataOutputFileStream = new FileStream (Path.Combine (path, fragment.Name + ".bin"), FileMode.Create)) {
-						using (Stream fragmentRawStream = fragment.InputStream()) {
+					using (FileStream rawDataOutputFileStream = new FileStream (Path.Combine (path, fragment.Filename + ".bin"), FileMode.Create)) {
+						using (Stream fragmentRawStream = fragment.GetStream()) {
 							fragmentRawStream.PumpStream (rawDataOutputFileStream);
 						}
 					}
 
-					using (XElementReader fragmentXmlFragmentStream = this.OpenFragmentXmlReader(fragment.Name)) {
+					using (XElementReader fragmentXmlFragmentStream = this.GetFragmentXmlReader(fragment.Filename)) {
 						XElement fragmentElement = fragmentXmlFragmentStream.ToXElement ();
 						try {
-							fragmentElement.Save (Path.Combine (concreteXmlFragmentDir, fragment.Name + ".xml"));
+							fragmentElement.Save (Path.Combine (concreteXmlFragmentDir, fragment.Filename + ".xml"));
 						} catch {
 							// could not use CreateXmlWriter here, because grammar errors on property names
 							var writerSettings = new XmlWriterSettings {
@@ -339,7 +337,7 @@ namespace BridaNia.Model.Implementation.Oml {
 								Indent = true,
 								CloseOutput = true
 							};
-							using (XmlWriter writer = XmlWriter.Create (Path.Combine (concreteXmlFragmentDir, fragment.Name + " CORRUPTED XML.xml"), writerSettings)) {
+							using (XmlWriter writer = XmlWriter.Create (Path.Combine (concreteXmlFragmentDir, fragment.Filename + " CORRUPTED XML.xml"), writerSettings)) {
 								fragmentElement.Save (writer);
 							}
 						}
@@ -347,7 +345,7 @@ namespace BridaNia.Model.Implementation.Oml {
 				}
 			}
 
-			File.WriteAllText (Path.Combine (path, "header.txt"), Header.ToXml (false, false));
+			File.WriteAllText (Path.Combine (path, "header.txt"), Header.GetSignableHeaderText (false, false));
 		}
 
 
@@ -356,8 +354,8 @@ namespace BridaNia.Model.Implementation.Oml {
 		public static Oml DebugCompress (String path)
 		{
 			Oml result = new Oml();
-			AddPath (result, path, result.hs);
-			AddPath (result, Path.Combine(path, "Concretes"), result.hs);
+			AddPath (result, path, result.storageStrategy);
+			AddPath (result, Path.Combine(path, "Concretes"), result.storageStrategy);
 			return result;
 		}
 		private static void AddPath(Oml result, string path, FileStorageStrategy format)
@@ -400,7 +398,7 @@ namespace BridaNia.Model.Implementation.Oml {
 					byte[] buffer = wrapper.ToArray();
 					Fragment concreteXmlFragment = new Fragment(Path.GetFileNameWithoutExtension(file.Name).Replace(".xml", null), Guid.NewGuid(), buffer, buffer.Length, format);
 
-					result.hq.Add(concreteXmlFragment.Name, concreteXmlFragment);
+					result.files.Add(concreteXmlFragment.Filename, concreteXmlFragment);
 				}
 			}
 		}
@@ -542,19 +540,19 @@ namespace BridaNia.Model.Implementation.Oml {
 		{
 			Fragment fragInfo;
 
-			if (!hq.TryGetValue(fragment, out fragInfo))
+			if (!files.TryGetValue(fragment, out fragInfo))
 			{
-				fragInfo = new Fragment(fragment, hs);
-				hq.Add(fragment, fragInfo);
+				fragInfo = new Fragment(fragment, storageStrategy);
+				files.Add(fragment, fragInfo);
 			}
-			return fragInfo.OutputStream();
+			return fragInfo.GetWriteStream();
 		}
 
 		private Fragment GetFragmentInfo(String fragment)
 		{
 			Fragment fragInfo;
 
-			if (!hq.TryGetValue(fragment, out fragInfo))
+			if (!files.TryGetValue(fragment, out fragInfo))
 			{
 				throw new MissingFragmentException(fragment);
 			}
@@ -571,7 +569,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		public void DeleteFragment(String fragmentName)
 		{
 			Fragment fragInfo;
-			if (!hq.TryGetValue(fragmentName, out fragInfo))
+			if (!files.TryGetValue(fragmentName, out fragInfo))
 			{
 				throw new InvalidOperationException("Cannot delete non existing fragment " + fragmentName);
 			}
@@ -579,12 +577,12 @@ namespace BridaNia.Model.Implementation.Oml {
 			{
 				fragInfo.Dispose();
 			}
-			hq.Remove(fragmentName);
+			files.Remove(fragmentName);
 		}
 
 		public void DeleteAllFragments ()
 		{
-			foreach (string fragmentName in hq.Keys.ToArray()) { //enamerate a copy
+			foreach (string fragmentName in files.Keys.ToArray()) { //enamerate a copy
 				DeleteFragment(fragmentName);
 			}
 		}
@@ -595,11 +593,11 @@ namespace BridaNia.Model.Implementation.Oml {
 		}
 		public Boolean HasFragment(String fragment)
 		{
-			return this.hq.ContainsKey(fragment);
+			return this.files.ContainsKey(fragment);
 		}
 		public bool HasFragment(CollectionIndex collectionIndex)
 		{
-			return this.hq.ContainsKey(collectionIndex.ToString ());
+			return this.files.ContainsKey(collectionIndex.ToString ());
 		}
 		public IEnumerable<XElement> GetElementsInPath (params CollectionIndex[] path)
 		{
@@ -616,7 +614,7 @@ namespace BridaNia.Model.Implementation.Oml {
 		private void GetElementsInPath (XElement root, CollectionIndex[] path, int index, IList<XElement> resultingNodes)
 		{
 			while (index < path.Length) {
-				var current = GetFragment (root, path [index]);
+				var current = GetHeaderElement (root, path [index]);
 				if (current == null)
 					return;
 				foreach (var next in current.Elements()) {

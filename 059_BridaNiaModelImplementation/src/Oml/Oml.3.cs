@@ -50,7 +50,7 @@ namespace BridaNia.Model.Implementation.Oml
             }
             else
             {
-                key = GetKeyFromElement(oml);
+                key = GetElementKey(oml);
             }
 
             // Cacheable collections other than Last are stored in their own fragment. They are
@@ -219,7 +219,7 @@ namespace BridaNia.Model.Implementation.Oml
         /// <returns>A XmlReader from the object.</returns>
         public XElementReader GetFragmentXmlReader(ObjectKey key, CollectionIndex collectionIndex)
         {
-            return internalGet(GetFragmentCompressed(key,collectionIndex));
+            return internalGet(GetFragmentFileName(key,collectionIndex));
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace BridaNia.Model.Implementation.Oml
         /// <returns>A XmlWriter to the object.</returns>
         public Writer GetFragmentXmlWriter(XElement element, CollectionIndex collectionIndex)
         {
-            return element == null ? GetFragmentXmlWriter(GetFragmentCompressed(Header.Key, collectionIndex)) : GetFragmentXmlWriter(GetFragmentCompressed(GetKeyFromElement(element), collectionIndex));
+            return element == null ? GetFragmentXmlWriter(GetFragmentFileName(Header.Key, collectionIndex)) : GetFragmentXmlWriter(GetFragmentFileName(GetElementKey(element), collectionIndex));
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace BridaNia.Model.Implementation.Oml
         /// <returns>A XmlWriter to the object.</returns>
         public Writer GetFragmentXmlWriter(ObjectKey key, string collectionName)
         {
-            return internalSet(GetFragmentName(key, collectionName));
+            return internalSet(GetFragmentFileName(key, collectionName));
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace BridaNia.Model.Implementation.Oml
         {
             // Reads always decompress the stored bytes into a new MemoryStream before parsing, so
             // the reader never holds the fragment's storage open.
-            return new XElementReader(createXmlReader(GetCompressed(s).GetStream(), usesFinish));
+            return new XElementReader(createXmlReader(GetFragmentInfo(s).GetStream(), usesFinish));
         }
 
         private Writer internalSet(String s)
@@ -289,7 +289,7 @@ namespace BridaNia.Model.Implementation.Oml
             // createXmlReader as its isUncompressedStream argument. Because it is false here,
             // later reads use the Fast Infoset reader rather than a plain text XML reader.
             this.usesFinish = false;
-            return new Writer(createInternalOmlXmlWriter(Set(s)), usesFinish);
+            return new Writer(createInternalOmlXmlWriter(GetFragmentWriteStream(s)), usesFinish);
         }
 
         /// <summary>

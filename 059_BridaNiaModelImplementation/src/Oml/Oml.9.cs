@@ -37,6 +37,14 @@ namespace BridaNia.Model.Implementation.Oml {
         /// <summary>
         /// Result of checking whether a model file may be opened.
         /// </summary>
-        public enum OmlOpenResponse { Allowed, NotAllowed }
+        public enum OmlOpenResponse
+        {
+            Allowed,
+            NotAllowed,
+            // The names the callers use (Oml.EncodeOmlOpenResponse, 045 AggregatorPresenter.9.cs):
+            // the same two answers; the text goes through ToString/Enum.Parse, which reads either.
+            OML_OPEN_SUCCESS = Allowed,
+            NotAuthorized = NotAllowed
+        }
     }
 }

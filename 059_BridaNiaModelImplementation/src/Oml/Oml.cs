@@ -1,11 +1,7 @@
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
-using BridaNia.C5;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Implementation.CompilationUnit;
-using BridaNia.Model.Implementation.Oml.PropertiesReadWrite;
 using BridaNia.Model.Implementation.Oml.Upgrader;
-using BridaNia.Model.Properties;
 using BridaNia.Zip;
 using BridaNia.FrameworkExtensions;
 using System;
@@ -22,7 +18,7 @@ namespace BridaNia.Model.Implementation.Oml
     {
         private bool isInconsistent;
 
-        private readonly Dictionary<string, OmlFile> files = new Dictionary<string, OmlFile>();
+        private readonly Dictionary<string, Fragment> files = new Dictionary<string, Fragment>();
 
         /// <summary>
         /// This is new for every instance, including two loads of the same bytes.
@@ -310,7 +306,7 @@ namespace BridaNia.Model.Implementation.Oml
                 // dictionary while enumerating files.Keys would throw.
                 foreach (string key in files.Keys)
                 {
-                    var objKey = GetObjectKeyFromFileName(key);
+                    var objKey = GetFragmentKeyFromFileName(key);
                     if (objKey != null)
                     {
                         bool hasBeenReplaced;
@@ -331,7 +327,7 @@ namespace BridaNia.Model.Implementation.Oml
                     string newFileName = keyPair.Second;
                     var omlFile = files[oldFileName];
 
-                    omlFile.FileName = newFileName;
+                    omlFile.Filename = newFileName;
 
                     // The new name is added before the old one is removed. If the new name already
                     // exists as a key, Add throws and the old entry stays where it was.
@@ -345,7 +341,7 @@ namespace BridaNia.Model.Implementation.Oml
             if (!skipUpgrade)
             {
                 // The header has to be loaded before calling this method as it runs a set of checks based on the content of the Header
-                UpdateInformationForPossibleUpgrade(s, recoverMode, informationForUpgrader ?? new FakeInformationForESpaceUpgrade());
+                UpdateInformationForPossibleUpgrade(s, recoverMode, informationForUpgrader ?? new InformationForESpaceUpgrade());
             }
 
             DebugExtensions.MustBeFalse(isInconsistent);
@@ -409,10 +405,10 @@ namespace BridaNia.Model.Implementation.Oml
             else
             {
                 // The filter returns true for a file that must be left out.
-                List<OmlFile> filesToWrite = new List<OmlFile>();
-                foreach (OmlFile omlFile in files.Values)
+                List<Fragment> filesToWrite = new List<Fragment>();
+                foreach (Fragment omlFile in files.Values)
                 {
-                    if (!filesToSkip(omlFile.FileName, omlFile.Contents))
+                    if (!filesToSkip(omlFile.Filename, omlFile.Index))
                     {
                         filesToWrite.Add(omlFile);
                     }
@@ -440,7 +436,7 @@ namespace BridaNia.Model.Implementation.Oml
             WriteTo(outputStream, files.Values);
         }
 
-        private String GenerateFileUIDsSignature(IEnumerable<OmlFile> filesToSave, bool isSigningOml)
+        private String GenerateFileUIDsSignature(IEnumerable<Fragment> filesToSave, bool isSigningOml)
         {
             //Signature still needs to check the version to remain compatible with older models
             if (Header.Version < new Version(6, 0, 0, 90))
@@ -452,13 +448,13 @@ namespace BridaNia.Model.Implementation.Oml
             // File names are sorted with the invariant culture. This makes the hash independent of
             // dictionary order and of the machine's culture. The same set of names always gives
             // the same signature.
-            var lines = filesToSave.Select(file => file.FileName).OrderBy(x => x, StringComparer.InvariantCulture);
+            var lines = filesToSave.Select(file => file.Filename).OrderBy(x => x, StringComparer.InvariantCulture);
             var hashedText = ComputeHash(header + lines.StrCat("\r\n"));
 
             return hashedText;
         }
 
-        private void WriteTo(Stream s, ICollection<OmlFile> filesToSave)
+        private void WriteTo(Stream s, ICollection<Fragment> filesToSave)
         {
             if (!Header.IsOpenSourceProduct)
             {
@@ -478,7 +474,7 @@ namespace BridaNia.Model.Implementation.Oml
             // The signature is set before the header text is written, so the written header
             // reflects the fresh signature.
             Header.Signature = GenerateFileUIDsSignature(filesToSave, true);
-            StreamUtils.WriteString(s, Header.GetSignableHeaderText(false, false));
+            BridaNia.RuntimeCommon.StreamUtils.WriteString(s, Header.GetSignableHeaderText(false, false));
 
             // Open-source products are written with an empty key. ReadSignedOml reads them with
             // the same empty key, so both sides agree.
@@ -504,7 +500,7 @@ namespace BridaNia.Model.Implementation.Oml
             // the files read in this pass are checked against this package's signature. On a first
             // load, every file is checked.
             bool hasContents = !files.IsEmpty();
-            HashSet<OmlFile> savedFiles = hasContents ? new HashSet<OmlFile>() : null;
+            HashSet<Fragment> savedFiles = hasContents ? new HashSet<Fragment>() : null;
             ReadContents(true, Header.IsOpenSourceProduct ? string.Empty : productKey, s, stream => ReadFiles(stream, file =>
             {
                 if (hasContents)
@@ -554,7 +550,7 @@ namespace BridaNia.Model.Implementation.Oml
             }
         }
 
-        private bool VerifySignature(string oldSignature, IEnumerable<OmlFile> savedFiles)
+        private bool VerifySignature(string oldSignature, IEnumerable<Fragment> savedFiles)
         {
             return GenerateFileUIDsSignature(savedFiles, false) == oldSignature;
         }
@@ -758,7 +754,7 @@ namespace BridaNia.Model.Implementation.Oml
 
         public static void FixElementsOrder(XElement root, bool isSignature)
         {
-            ElementsOrderFixer.FixElementsOrder(ModelCurrentElementsOrder.Instance, root, isSignature, null);
+            OmlModelExtensions.EnsureChildrenOrderAndAutoCreatedChildrenExist(ModelCurrentElementsOrder.Instance, root, isSignature, null);
         }
 
         private static FileFormat IdentifyFileFormat(Stream s)

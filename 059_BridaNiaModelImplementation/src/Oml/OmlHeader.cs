@@ -3,7 +3,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Serializers;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -573,7 +572,7 @@ namespace BridaNia.Model.Implementation.Oml {
         /// <param name="autoRegenerateForSign">Leaves out the signature and the newer attributes</param>
         /// <param name="useOriginalHashAlgorithmVersion">Rewrite header to ressemble the original header</param>
         /// <returns>The computed header for exporting</returns>
-        internal string ToHeaderString(bool autoRegenerateForSign, bool useOriginalHashAlgorithmVersion) {
+        internal string GetSignableHeaderText(bool autoRegenerateForSign, bool useOriginalHashAlgorithmVersion) {
             // The original hash algorithm version may be requested only together with regeneration
             // for signing.
             if (useOriginalHashAlgorithmVersion)
@@ -786,7 +785,7 @@ namespace BridaNia.Model.Implementation.Oml {
             if (forbiddenOperations == ModuleOperations.NotProtected)
                 protectionKey = null;
             else
-                protectionKey = new Implementation.Crypto.SecretKey(forbiddenOperations, secretKey);
+                protectionKey = new BridaNia.Model.Implementation.Crypto.SecretKey(forbiddenOperations, secretKey);
         }
         public void Unlock(string secretKey) {
             if (protectionKey == null)

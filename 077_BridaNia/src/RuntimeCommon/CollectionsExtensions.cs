@@ -151,6 +151,16 @@ namespace BridaNia.RuntimeCommon {
 
         #region Iteration and lookup
 
+        /// <summary>
+        /// Runs the action on every element with its position.
+        /// </summary>
+        public static void Apply<T>(this IEnumerable<T> collection, Action<T, int> action) {
+            int index = 0;
+            foreach (var item in collection) {
+                action(item, index++);
+            }
+        }
+
         public static HashSet<T> LegacyToHashSet<T>(this IEnumerable<T> collection) {
             return new HashSet<T>(collection);
         }
@@ -209,6 +219,19 @@ namespace BridaNia.RuntimeCommon {
             foreach (var item in collection) {
                 action(item);
             }
+        }
+
+        /// <summary>
+        /// Adds the items to the set and tells how many were not in it yet.
+        /// </summary>
+        public static int AddRange<T>(this HashSet<T> set, IEnumerable<T> items) {
+            int added = 0;
+            foreach (var item in items) {
+                if (set.Add(item)) {
+                    added++;
+                }
+            }
+            return added;
         }
 
         public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items) {

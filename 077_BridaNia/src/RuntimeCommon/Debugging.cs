@@ -77,7 +77,15 @@ namespace BridaNia.RuntimeCommon {
         }
 
         public override string ToString() {
-            return ESpaceKey + Separator.ToString() + ObjectKey.ToString("F") + Separator + CompoundKeyString + Separator + DebuggerHashStr;
+            return ToString(true);
+        }
+
+        /// <summary>
+        /// The text form; without <paramref name="includeDebuggerHash"/> the debugger hash part is
+        /// left empty (what the debugger server is sent, as it matches breakpoints by element).
+        /// </summary>
+        public string ToString(bool includeDebuggerHash) {
+            return ESpaceKey + Separator.ToString() + ObjectKey.ToString("F") + Separator + CompoundKeyString + Separator + (includeDebuggerHash ? DebuggerHashStr : null);
         }
 
         public bool Equals(BreakpointId other) {

@@ -83,8 +83,11 @@ namespace BridaNia.RuntimeCommon {
 
         #region Formatting
 
-        public static string F(string format, params object[] args) {
-            return string.Format(format, args);
+        /// <summary>
+        /// string.Format with the invariant culture.
+        /// </summary>
+        public static string F(this string format, params object[] args) {
+            return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Signatures;
 using System;
+using BridaNia.RuntimeCommon;
 
 namespace BridaNia.Model.Implementation.Oml.Signatures {
     /// <summary>
