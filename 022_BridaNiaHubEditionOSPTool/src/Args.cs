@@ -6,7 +6,7 @@ using BridaNia.RuntimeCommon;
 
 namespace BridaNia.HubEdition.OSPTool {
 
-    [ObfuscationProperties.DoNotObfuscateType]
+    [RuntimeCommon.ObfuscationProperties.DoNotObfuscateType]
     public sealed class Args {
 
         internal string ReuseTablesOnMove { get; private set; }

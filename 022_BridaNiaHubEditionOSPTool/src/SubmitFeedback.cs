@@ -132,7 +132,7 @@ namespace BridaNia.HubEdition.OSPTool {
 					"Exception: \r\n\r\n" + this.exception?.ToString() + "\r\n\r\n\r\n\r\n";
 				// InstallerId lookup may throw; the report is still produced without that line.
 				try {
-					exceptionData += "InstallerId: " + BridaNia.RuntimeCommon.BridaNiaInstallation.InstallerId + "\r\n";
+					exceptionData += "InstallerId: " + BridaNiaInstallation.InstallerId + "\r\n";
 				} catch { }
 
 				exceptionData += "Windows Version: " + Environment.OSVersion?.ToString() + "\r\n\r\n";

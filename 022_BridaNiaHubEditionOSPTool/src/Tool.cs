@@ -10,7 +10,7 @@ using BridaNia.HubEdition.OSPTool.CommandLine;
 using Printers = BridaNia.HubEdition.OSPTool.CommandLine.Printers;
 
 namespace BridaNia.HubEdition.OSPTool {
-    [ObfuscationProperties.DoNotObfuscate]
+    [RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
     public class Tool {
         public static readonly Version LastUpgradeVersion = new Version(11, 0, 0, 200);
 
@@ -39,7 +39,7 @@ namespace BridaNia.HubEdition.OSPTool {
             return SharedMain(arguments);
 		}
 
-        [ObfuscationProperties.DoNotObfuscate]
+        [RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         public static int SharedMain(Args arguments) {
             // Clears the legacy FIPS switch before any cryptography runs so FIPS-enforced machines
             // do not throw on non-FIPS algorithms.

@@ -12,7 +12,6 @@ using BridaNia.Telemetry;
 using BridaNia.Telemetry.Events;
 using BridaNia.Communication;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel;
 using BridaNia.IntegrationStudio.Interface.Utils.MessageBoxExLib;
 using BridaNia.HubEdition.OSPTool.WebServices.Abstraction;
 using BridaNia.FrameworkExtensions;
@@ -170,7 +169,7 @@ namespace BridaNia.HubEdition.OSPTool
                     return MR.GetMessage(MessageId.UnsecureConnection, login.HostInfo.HostName);
                 }
                 string errorMessage;
-                var lastUpgradeVersion = LastUpgradeVersion.Value.ToString();
+                var lastUpgradeVersion = Tool.LastUpgradeVersion.ToString();
                 if (ws.Handshake(login.UserName, password, currentPlatformVersion, lastUpgradeVersion, out errorMessage))
                 {
                     // On success the error message from the server, which may be empty, is carried
@@ -210,9 +209,9 @@ namespace BridaNia.HubEdition.OSPTool
                 // Only the first space-separated token of the server version is parsed, for
                 // example "11.14.0 (Build 123)" becomes 11.14.0. A parse failure falls into the
                 // empty catch, and then no incompatibility is reported.
-                if (HubServerVersion != "[ERROR]" && LastUpgradeVersion.Value.CompareTo(new System.Version(HubServerVersion.Split(' ')[0])) > 0)
+                if (HubServerVersion != "[ERROR]" && Tool.LastUpgradeVersion.CompareTo(new System.Version(HubServerVersion.Split(' ')[0])) > 0)
                 {
-                    return MR.GetMessage(MessageId.IncompatibleVersion, LastUpgradeVersion.Value.ToString(), HubServerVersion);
+                    return MR.GetMessage(MessageId.IncompatibleVersion, Tool.LastUpgradeVersion.ToString(), HubServerVersion);
                 }
             }
             catch { }

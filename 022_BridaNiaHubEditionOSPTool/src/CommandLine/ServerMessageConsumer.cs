@@ -11,7 +11,7 @@ namespace BridaNia.HubEdition.OSPTool.CommandLine
     internal class ServerMessageConsumer
     {
         readonly IPrinter printer;
-        Utils.PublishMessages allMessages = new Utils.PublishMessages();
+        Utils.PublishMessages allMessages = new Utils.PublishMessages(null);
 
         internal ServerMessageConsumer(IPrinter printer)
         {

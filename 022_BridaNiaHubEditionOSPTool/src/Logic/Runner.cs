@@ -6,6 +6,7 @@ namespace BridaNia.HubEdition.OSPTool.Logic
     using BridaNia.Communication;
     using BridaNia.HubEdition.OSPTool.WebServices.Abstraction;
     using BridaNia.RuntimeCommon;
+    using MessageId = BridaNia.HubEdition.OSPTool.MessageId;
 
     /// <summary>
     /// Settings for one Runner; Osp is read only when PublishFactory is false.

@@ -1,4 +1,5 @@
 using System;
+using BridaNia.RuntimeCommon;
 
 namespace BridaNia.HubEdition.OSPTool.CommandLine.Printers
 {
@@ -7,7 +8,7 @@ namespace BridaNia.HubEdition.OSPTool.CommandLine.Printers
     /// </summary>
     class XmlPrinter : IPrinter
     {
-        readonly Utils.PublishMessages allMessages = new Utils.PublishMessages();
+        readonly Utils.PublishMessages allMessages = new Utils.PublishMessages(null);
 
         public void Flush()
         {

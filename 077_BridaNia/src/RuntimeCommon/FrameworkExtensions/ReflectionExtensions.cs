@@ -26,7 +26,14 @@ namespace BridaNia.FrameworkExtensions {
         /// there is none.
         /// </summary>
         public static TEnum TryParseEnum<TEnum>(this string value, TEnum defaultValue) {
-            return value != null && Enum.TryParse(typeof(TEnum), value.Trim(), out object result) ? (TEnum)result : defaultValue;
+            if (value == null) {
+                return defaultValue;
+            }
+            try {
+                return (TEnum)Enum.Parse(typeof(TEnum), value.Trim());
+            } catch (Exception e) when (e is ArgumentException || e is OverflowException) {
+                return defaultValue;
+            }
         }
 
         /// <summary>
