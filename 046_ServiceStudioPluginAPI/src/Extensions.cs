@@ -2,7 +2,6 @@ using BridaNia.FrameworkExtensions;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.DataModel;
 using ServiceStudio.PluginAPI.Model.UI;
 using System;
 using System.Linq;

@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.PluginAPI.GuidedTour;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PluginAPI.Model.Events;
 
 
 namespace ServiceStudio.PluginAPI

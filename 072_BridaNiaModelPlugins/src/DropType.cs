@@ -11,6 +11,7 @@ namespace BridaNia.Model.Plugins
         Create,
         LinkCreate,
         LinkUpdate,
-        Replace
+        Replace,
+        ForceDropOnContent
     }
 }

@@ -7,7 +7,6 @@ using BridaNia.Model.CompoundKeys;
 using BridaNia.Model.Data;
 using BridaNia.Model.Events;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Extensions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;
@@ -75,6 +74,7 @@ namespace BridaNia.Model {
         void Close();
         ISystemException CommunicationException { get; }
         Guid ContentHash { get; }
+        string Description { get; set; }
         IClientAction CreateClientAction(string name = null, IKey key = null);
         IClientEntity CreateClientEntity(string name = null, IKey key = null);
         IClientVariable CreateClientVariable(string name = null, IKey key = null);
@@ -133,7 +133,7 @@ namespace BridaNia.Model {
         IListType GetOrCreateListType(ITypeSignature elementType);
         ILocale GetOrCreateLocale(Culture culture);
         IOnExceptionAction GlobalExceptionHandler { get; }
-        byte[] Icon { get; }
+        byte[] Icon { get; set; }
         IEnumerable<IImage> Images { get; }
         IBasicType IntegerIdentifierType { get; }
         IBasicType IntegerType { get; }
@@ -333,6 +333,9 @@ namespace BridaNia.Model {
     }
 
     public partial interface IMetadata : IObject {
+        string Name { get; set; }
+        string ManagedBy { get; }
+        bool Mandatory { get; set; }
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }
@@ -437,8 +440,16 @@ namespace BridaNia.Model {
     public partial interface ISSCollection : IObject {
     }
 
-    public partial interface ITextMetadata : IObject {
+    public partial interface ITextMetadata : IMetadata {
         string Value { get; set; }
+    }
+
+    public partial interface IBinaryMetadata : IMetadata {
+        byte[] Value { get; set; }
+    }
+
+    public partial interface INumericMetadata : IMetadata {
+        int? Value { get; set; }
     }
 
     public partial interface ITextResource : IObject {

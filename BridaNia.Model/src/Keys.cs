@@ -10,7 +10,7 @@ namespace BridaNia.Model {
         IKey CreateNewKeyBasedOnThis(params object[] extraInfo);
 
         /// <summary>The database format by default; false gives the full format.</summary>
-        string SerializeToString(bool useDatabaseFormat = true);
+        string SerializeToString(bool isDotNetString = true);
     }
 
     /// <summary>

@@ -22,6 +22,14 @@ namespace BridaNia.MetaModel.Enumerations
         /// </summary>
         MultitenancySupport,
         OpenSegment,
-        Producer
+        Producer,
+        /// <summary>
+        /// The kind stored for an application that has none.
+        /// </summary>
+        None,
+        /// <summary>
+        /// The kind of an extension, and of a reference to something that is no module.
+        /// </summary>
+        BridaNia
     }
 }

@@ -12,6 +12,13 @@ namespace BridaNia.MetaModel.ModelFeatures
         Preview,
         Stable,
         /// <summary>
+        /// Statuses that tools give features of their own (a dummy usage's feature, the features read from
+        /// an extension file, a feature only this tool may load); all of them load in the tool.
+        /// </summary>
+        Testing,
+        Enabled,
+        Deleted,
+        /// <summary>
         /// Another name for Undefined: the status of a feature whose definition sets none.
         /// </summary>
         Unknown = Undefined

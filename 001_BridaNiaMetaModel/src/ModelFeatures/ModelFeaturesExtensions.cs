@@ -6,7 +6,7 @@ namespace BridaNia.MetaModel.ModelFeatures
         /// With no known status in the tool, only features that predate continuous delivery load.
         /// Otherwise the status must rank above InDevelopment.
         /// </summary>
-        public static bool CanBeLoadedInTool(ModelFeature modelFeature, ModelFeatureStatus? featureStatusInTool)
+        public static bool CanBeLoadedInTool(this ModelFeature modelFeature, ModelFeatureStatus? featureStatusInTool)
         {
             return featureStatusInTool == null
                 ? modelFeature.PredatesContinuousDelivery

@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using System.Collections.Generic;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;

@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using System.Linq;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ServiceStudio.ShortcutKeys;

@@ -1,4 +1,5 @@
 using System;
+using BridaNia.ServiceStudio.ShortcutKeys;
 
 namespace ServiceStudio.PluginAPI.Commands
 {

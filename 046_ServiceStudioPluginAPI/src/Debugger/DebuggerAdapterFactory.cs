@@ -33,8 +33,8 @@ namespace ServiceStudio.PluginAPI.Debugger
 
         public System.Guid GetGuid()
         {
-            // This relies on the concrete factory carrying a PluginGuidAttribute.
-            var att = this.GetAttribute<PluginGuidAttribute>();
+            // This relies on the concrete factory carrying a BrowserAdapterAttribute.
+            var att = this.GetAttribute();
             return att.Guid;
         }
 

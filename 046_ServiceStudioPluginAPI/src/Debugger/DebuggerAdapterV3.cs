@@ -322,7 +322,7 @@ namespace ServiceStudio.PluginAPI.Debugger
             // eventId++ gives each pause its own id, and that id is repeated on the matching
             // continue or thread-end event.
             pausedThread = new ThreadData(eSpaceKey, callContextId.ToString(), threadName, null,
-                eventId++, inPTA, DebugSessionToken, isForBreakpoint: true, callStack!=null? callStack.ToList():new List<StackElement>(), true);
+                eventId++, inPTA, DebugSessionToken, isInteractive: true, callStack!=null? callStack.ToList():new List<StackElement>(), true);
             pausedThread.CallContextId = callContextId;
             if (apiHelper.IsPausedOnException())
             {

@@ -1,4 +1,4 @@
-using DebuggerAdapter;
+using static ServiceStudio.PluginAPI.Debugger.DebuggerAdapter;
 using ServiceStudio.PluginAPI.Commands;
 using System;
 using System.Threading.Tasks;

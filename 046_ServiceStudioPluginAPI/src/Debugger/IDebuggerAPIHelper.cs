@@ -1,8 +1,6 @@
 using BridaNia.ObjectKeys;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.PluginAPI.Extensions;
-using ServiceStudio.PluginAPI.Extensions.Collections.Generic;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.PluginAPI.Debugger

@@ -1,4 +1,4 @@
-using DebuggerAdapter;
+using static ServiceStudio.PluginAPI.Debugger.DebuggerAdapter;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;

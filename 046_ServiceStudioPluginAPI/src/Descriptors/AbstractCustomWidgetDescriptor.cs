@@ -2,21 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Diagnostics;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.DragDrop.DragTargets;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Settings;
-using ServiceStudio.PluginAPI.Styles;
 using BridaNia.Model.UI;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.Properties;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.PluginAPI.Descriptors
 {

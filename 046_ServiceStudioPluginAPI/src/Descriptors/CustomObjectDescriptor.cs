@@ -14,6 +14,7 @@ using CustomEventArgs = ServiceStudio.PluginAPI.Commands.CustomEventArgs;
 using IESpace = BridaNia.Model.IESpace;
 using IImageSignature = BridaNia.Model.UI.IImageSignature;
 using System.Drawing;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.PluginAPI.Descriptors
 {

@@ -52,7 +52,7 @@ namespace ServiceStudio.PluginAPI.Descriptors
             {
                 if (!hasSourceRecordProps.HasValue)
                 {
-                    hasSourceRecordProps = Properties.Any(p => p.UnderlyingType == PropertyType.DataSource || p.UnderlyingType == PropertyType.RecordListReference);
+                    hasSourceRecordProps = Properties.Any(p => p.UnderlyingType == PropertyType.SourceRecord || p.UnderlyingType == PropertyType.SourceRecordList);
                 }
                 return hasSourceRecordProps.Value;
             }

@@ -86,7 +86,7 @@ namespace ServiceStudio.PluginAPI.DragDrop
             while (screenDataElement != null) {
                 // An element whose Type is null is not a list and the walk continues to its parent
                 // rather than stopping.
-                if (screenDataElement.Type?.TypeKind == TypeKind.RecordList) { return screenDataElement;}
+                if (screenDataElement.Type?.TypeKind == TypeKind.List) { return screenDataElement;}
                 screenDataElement = screenDataElement.Parent;
             }
             return null;
@@ -104,7 +104,7 @@ namespace ServiceStudio.PluginAPI.DragDrop
             // The && binds tighter than ||: the drop is refused when the type is missing, or when
             // the type is a structure that is not appropriate to display. A structure that is
             // appropriate to display falls through.
-            if (screenDataElement.Type == null || screenDataElement.Type.TypeKind == TypeKind.Structure && !screenDataElement.IsAppropriateToBeDisplayed()) {
+            if (screenDataElement.Type == null || screenDataElement.Type.TypeKind == TypeKind.Object && !screenDataElement.IsAppropriateToBeDisplayed()) {
                 return null;
             }
 

@@ -1,9 +1,17 @@
 namespace ServiceStudio.PluginAPI.DragDrop;
 
 /// <summary>
+/// Any drop handler, whatever the type of the objects it takes; the host dispatches a drop to
+/// the typed <see cref="IUIDropHandler{ObjectsToDropType}"/> interfaces the handler implements.
+/// </summary>
+public interface IUIDropHandler : IUIBaseDropHandler
+{
+}
+
+/// <summary>
 /// Typed drop handler; CanHandleDrop is the query and HandleDrop performs the change.
 /// </summary>
-public interface IUIDropHandler<ObjectsToDropType> : IUIBaseDropHandler
+public interface IUIDropHandler<ObjectsToDropType> : IUIDropHandler
 {
 	/// <summary>
 	/// Inspect the dragged objects of type 'ObjectsToDropType' and any other additional parameters (which may be optional)

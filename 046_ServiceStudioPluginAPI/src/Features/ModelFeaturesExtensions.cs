@@ -15,7 +15,7 @@ namespace ServiceStudio.PluginAPI.Features {
         /// </summary>
         /// <param name="command">The CustomCommand.</param> 
         public static ModelFeature GetModelFeature(this CustomCommand command) {
-            var attr = command.GetAttribute<CustomCommand, CustomCommandAttribute>();
+            var attr = command.GetAttribute();
             // A command with no attribute, or with no feature set on it, maps to no feature.
             if (attr == null || attr.ModelFeature == null) {
                 return null;

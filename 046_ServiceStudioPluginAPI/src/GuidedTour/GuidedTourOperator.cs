@@ -1,4 +1,3 @@
-using BridaNia.GuidedTour.Framework.Interfaces;
 using BridaNia.GuidedTour.Framework.Model;
 using System;
 

@@ -1,5 +1,4 @@
 using BridaNia.GuidedTour.Framework;
-using BridaNia.GuidedTour.Framework.Interfaces;
 
 namespace ServiceStudio.PluginAPI.GuidedTour {
     ///<summary> UI element targeted by a guided tour step </summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Extensions;
+using BridaNia.MetaModel.Enumerations;
 using SegmentationKind = BridaNia.Model.Enumerations.SegmentationKind;
 
 namespace BridaNia.Model.Applications {

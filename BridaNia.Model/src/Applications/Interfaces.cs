@@ -7,7 +7,6 @@ using BridaNia.Model.CompoundKeys;
 using BridaNia.Model.Data;
 using BridaNia.Model.Events;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Extensions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;
@@ -28,8 +27,9 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.Applications {
-    public partial interface IModule : IModuleSignature {
+    public partial interface IModule : IDisposable {
         IKey Key { get; }
+        string ActivationCode { get; }
         string Name { get; set; }
         byte[] Save(bool addEntryToVersionHistory);
         void Save(string path, bool addEntryToVersionHistory);

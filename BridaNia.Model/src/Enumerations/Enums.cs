@@ -270,6 +270,8 @@ namespace BridaNia.Model.Enumerations {
         ExtensibilityLibrary,
         Library,
         UI,
+        Web,
+        Tablet,
     }
 
     public enum Sort {

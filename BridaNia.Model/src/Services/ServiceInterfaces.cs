@@ -93,5 +93,9 @@ namespace BridaNia.Model {
         public static FileType GetFileType(this byte[] fileContent) {
             return ServicesProvider.Instance.GetService<IFileServices>().GetFileType(fileContent);
         }
+
+        public static bool IsModuleOperationAllowed(this byte[] eSpace, ModuleOperations operations, string secretKey = null) {
+            return ServicesProvider.Instance.GetService<IFileServices>().IsModuleOperationAllowed(eSpace, operations, secretKey);
+        }
     }
 }

@@ -8,7 +8,6 @@ using BridaNia.Model.CompoundKeys;
 using BridaNia.Model.Data;
 using BridaNia.Model.Events;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Extensions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;
@@ -28,7 +27,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.UI {
-    public partial interface IBlock : IFlowNode, IObject, IBlockSignature {
+    public partial interface IBlock : IUIFlowNode, IFlowNode, IObject, IBlockSignature {
         IBlockEvent CreateEvent(string name = null, IKey key = null);
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
@@ -86,7 +85,7 @@ namespace BridaNia.Model.UI {
         IEnumerable<BridaNia.Model.UI.IWidgetSignature> Widgets { get; }
     }
 
-    public partial interface IEmail : IFlowNode, IObject {
+    public partial interface IEmail : IUIFlowNode, IFlowNode, IObject {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
@@ -197,7 +196,7 @@ namespace BridaNia.Model.UI {
         string Name { get; set; }
     }
 
-    public partial interface IScreen : IFlowNode, IObject, IScreenSignature {
+    public partial interface IScreen : IUIFlowNode, IFlowNode, IObject, IScreenSignature {
         BridaNia.Model.IInputParameter CreateInputParameter(string name = null, IKey key = null);
         ILocalVariable CreateLocalVariable(string name = null, IKey key = null);
         T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;

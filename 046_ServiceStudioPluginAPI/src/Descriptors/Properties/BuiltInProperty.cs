@@ -11,6 +11,6 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
     {
         public BuiltInProperty(string name, string group = "", bool shownInProperties = true, ModelFeature modelFeature = null) : base(name, name, "dummy", null, false, group, shownInProperties, false, false, modelFeature) { }
 
-        public override PropertyType UnderlyingType => PropertyType.BuiltIn;
+        public override PropertyType UnderlyingType => PropertyType.BuiltInProperty;
     }
 }

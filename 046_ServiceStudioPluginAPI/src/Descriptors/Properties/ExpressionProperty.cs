@@ -1,4 +1,5 @@
 using BridaNia.Model.Plugins;
+using IExpressionProperty = BridaNia.Model.Plugins.Model.IExpressionProperty;
 using BridaNia.MetaModel.ModelFeatures;
 
 using ServiceStudio.PluginAPI.Model;

@@ -17,7 +17,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
 
         public override PropertyType UnderlyingType
         {
-            get { return PropertyType.ObjectSignature; }
+            get { return PropertyType.ObjectReference; }
         }
 
         public override object ConvertToModel(object value)

@@ -1,6 +1,7 @@
 using BridaNia.Model;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Plugins;
+using IInputParameter = BridaNia.Model.IInputParameter;
 using ServiceStudio.PluginAPI.Model;
 using System;
 using System.Collections.Generic;
@@ -80,7 +81,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
 
         public override PropertyType UnderlyingType
         {
-            get { return PropertyType.ParameterSignature; }
+            get { return PropertyType.InputParameterReference; }
         }
 
         private IEnumerable<PredefinedValue> ToEnumerable(PredefinedValue predValue)

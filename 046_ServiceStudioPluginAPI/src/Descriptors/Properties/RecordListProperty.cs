@@ -12,7 +12,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
     {
         public RecordListProperty(string name, string displayName, string description = "", bool mandatory = false, string group = "", bool shownInProperties = true, bool affectsPreview = false, ModelFeature modelFeature = null) : base(name, displayName, description, null, mandatory, group, shownInProperties, false, affectsPreview, modelFeature) { }
 
-        public override PropertyType UnderlyingType => PropertyType.RecordList;
+        public override PropertyType UnderlyingType => PropertyType.SourceRecordList;
 
         protected override string InnerGetStringRepresentation(ICustomObject obj, IExpression propValue)
         {

@@ -17,7 +17,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
 
         public override PropertyType UnderlyingType
         {
-            get { return PropertyType.Type; }
+            get { return PropertyType.TypeReference; }
         }
     }
 }

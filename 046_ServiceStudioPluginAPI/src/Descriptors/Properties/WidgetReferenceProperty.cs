@@ -101,7 +101,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
 
         public override PropertyType UnderlyingType
         {
-            get { return PropertyType.WidgetSignature; }
+            get { return PropertyType.WidgetReference; }
         }
     }
 }

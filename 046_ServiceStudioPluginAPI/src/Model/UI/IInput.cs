@@ -1,5 +1,6 @@
 using System;
 using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Model.UI.Legacy;
 
 namespace ServiceStudio.PluginAPI.Model.UI
 {

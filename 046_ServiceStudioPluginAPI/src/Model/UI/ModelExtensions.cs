@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Plugins;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.PluginAPI.Model.UI {
 #pragma warning disable 1591

@@ -1,5 +1,4 @@
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Properties;
 
 namespace ServiceStudio.PluginAPI.Model.UI
 {

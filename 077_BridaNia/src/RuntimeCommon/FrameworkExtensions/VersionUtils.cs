@@ -15,5 +15,12 @@ namespace BridaNia.FrameworkExtensions {
                 return assembly?.GetName().Version ?? new Version(0, 0, 0, 0);
             }
         }
+
+        /// <summary>
+        /// The version of the assembly that declares the type, as text ("1.2.3.4").
+        /// </summary>
+        public static string GetTypeAssemblyVersion(this Type type) {
+            return type.Assembly.GetName().Version.ToString();
+        }
     }
 }

@@ -19,6 +19,23 @@ namespace BridaNia.FrameworkExtensions {
             element.SetAttributeValue(name, value);
         }
 
+        /// <summary>
+        /// The value of the attribute, else of the first of the alternative names present, else
+        /// <paramref name="defaultValue"/>.
+        /// </summary>
+        public static string GetAttribute(this XElement element, XName name, string defaultValue, params XName[] alternativeNames) {
+            var attribute = element.Attribute(name);
+            if (attribute == null && alternativeNames != null) {
+                foreach (var alternative in alternativeNames) {
+                    attribute = element.Attribute(alternative);
+                    if (attribute != null) {
+                        break;
+                    }
+                }
+            }
+            return attribute == null ? defaultValue : attribute.Value;
+        }
+
         public static bool HasAttribute(this XElement element, XName name) {
             return element.Attribute(name) != null;
         }
@@ -28,6 +45,14 @@ namespace BridaNia.FrameworkExtensions {
         /// </summary>
         public static XElement AddElement(this XElement parent, XName name) {
             var child = new XElement(name);
+            parent.Add(child);
+            return child;
+        }
+
+        /// <summary>
+        /// Adds the element as the last child and returns it.
+        /// </summary>
+        public static XElement AddElement(this XElement parent, XElement child) {
             parent.Add(child);
             return child;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml.Linq;
@@ -19,12 +20,36 @@ namespace BridaNia.Zip {
         /// Reads the content of the zip stream's current entry; <paramref name="size"/> gets the
         /// number of bytes read.
         /// </summary>
-        public static byte[] GetZipEntrySizeContent(ZipInputStream zipStream, ZipEntry entry, out long size) {
+        public static byte[] GetZipEntrySizeContent(this ZipInputStream zipStream, ZipEntry entry, out long size) {
             using (var ms = entry.Size > 0 && entry.Size < int.MaxValue ? new MemoryStream((int)entry.Size) : new MemoryStream()) {
                 zipStream.CopyTo(ms);
                 size = ms.Length;
                 return ms.ToArray();
             }
+        }
+
+        /// <summary>
+        /// Each entry of the zip stream in turn; while the caller handles one, the stream is
+        /// positioned on its content.
+        /// </summary>
+        public static IEnumerable<ZipEntry> GetZipEntries(this ZipInputStream zipStream) {
+            ZipEntry entry;
+            while ((entry = zipStream.GetNextEntry()) != null) {
+                yield return entry;
+            }
+        }
+
+        /// <summary>
+        /// The first entry that matches, with the stream positioned on its content; null when none
+        /// does (the stream is then at its end).
+        /// </summary>
+        public static ZipEntry FindFirstZipEntry(this ZipInputStream zipStream, Func<ZipEntry, bool> predicate) {
+            foreach (var entry in zipStream.GetZipEntries()) {
+                if (predicate(entry)) {
+                    return entry;
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -39,7 +64,7 @@ namespace BridaNia.Zip {
         /// Inflates a deflate stream with zlib framing (as DeflaterOutputStream writes by default)
         /// and parses the XML in it; null when the bytes are not such a document.
         /// </summary>
-        public static XDocument ReadCompressedXml(byte[] bytes) {
+        public static XDocument ReadCompressedXml(this byte[] bytes) {
             try {
                 using (var input = new InflaterInputStream(new MemoryStream(bytes), new Inflater(false)))
                 using (var reader = new StreamReader(input, DefaultEncodingForCompressedXMLFiles, true)) {

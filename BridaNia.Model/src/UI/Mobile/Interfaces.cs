@@ -8,7 +8,6 @@ using BridaNia.Model.CompoundKeys;
 using BridaNia.Model.Data;
 using BridaNia.Model.Events;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Extensions;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;

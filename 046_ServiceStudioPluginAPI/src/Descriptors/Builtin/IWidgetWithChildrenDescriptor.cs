@@ -1,0 +1,9 @@
+namespace ServiceStudio.PluginAPI.Descriptors.Builtin
+{
+    /// <summary>
+    /// A built-in widget descriptor whose widgets hold child widgets.
+    /// </summary>
+    public interface IWidgetWithChildrenDescriptor : ICustomWidgetDescriptor
+    {
+    }
+}

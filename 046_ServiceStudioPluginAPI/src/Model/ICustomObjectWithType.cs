@@ -1,0 +1,19 @@
+using BridaNia.Model.Plugins;
+
+namespace ServiceStudio.PluginAPI.Model
+{
+    /// <summary>
+    /// A custom object that holds a data type (custom action inputs and outputs, structure
+    /// attributes).
+    /// </summary>
+    public interface ICustomObjectWithType : ICustomObject, IModelObjectWithType
+    {
+        BridaNia.Model.IProperty TypePropertyDescriptor { get; }
+
+        void SetType(IType type);
+
+        void SetType(TypeKind type, TypeKind elementType);
+
+        void SetType(TypeKind type, IStructureType elementType);
+    }
+}

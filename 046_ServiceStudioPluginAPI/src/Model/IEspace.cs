@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using BridaNia.Model.Plugins;
+using ServiceStudio.PluginAPI.Model.UI;
+
+namespace ServiceStudio.PluginAPI.Model
+{
+    /// <summary>
+    /// The module (eSpace) as the plugin model sees it.
+    /// </summary>
+    public interface IEspace : IModelObject, IModelObjectWithName
+    {
+        SegmentationKind ESpaceType { get; }
+
+        IEnumerable<IWebFlow> Flows { get; }
+
+        ITheme Theme { get; }
+
+        IImage AddImage(string name, byte[] content);
+
+        /// <summary>
+        /// The anonymous record type with the given field types.
+        /// </summary>
+        IType GetAnonymousType(IEnumerable<IType> fields);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.PluginAPI.Model
+{
+    public interface IModelObjectWithDescription
+    {
+        string Description { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.PluginAPI.Model
+{
+    public interface IModelObjectWithName
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace ServiceStudio.PluginAPI.Model
+{
+    /// <summary>
+    /// A record type: a structure or an entity, with its fields.
+    /// </summary>
+    public interface IStructureType : IType, IReferenceableObject, IModelObjectWithName
+    {
+        IEnumerable<IStructureField> Fields { get; }
+
+        /// <summary>
+        /// The identifier field of an entity; null for a structure.
+        /// </summary>
+        IStructureField Identifier { get; }
+
+        IStructureField LabelOrFirstAttribute { get; }
+
+        bool IsAnonymous { get; }
+
+        bool IsStaticEntity { get; }
+
+        bool ExposeCreateAndChangeActions { get; }
+    }
+}

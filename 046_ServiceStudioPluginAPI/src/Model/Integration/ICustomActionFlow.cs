@@ -1,0 +1,11 @@
+using ServiceStudio.PluginAPI.Commands;
+
+namespace ServiceStudio.PluginAPI.Model.Integration
+{
+    /// <summary>
+    /// A flow a plugin object owns: a service's action flow or a client's callback flow.
+    /// </summary>
+    public interface ICustomActionFlow : ICustomObject, IModelObjectWithDescription, ICustomCommandTarget
+    {
+    }
+}
