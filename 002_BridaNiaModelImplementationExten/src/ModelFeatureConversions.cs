@@ -18,7 +18,7 @@ namespace BridaNia.Model.Implementation.Extensions {
         }
 
         /// <summary>
-        /// The reverse mapping puts IsServiceStudioOnly into the fifth argument, and the seventh
+        /// The reverse mapping puts IsExcludedFromCompiler into the fifth argument, and the seventh
         /// argument is again always false.
         /// </summary>
         public static ModelFeature ToV1ModelFeature(this MetaModel.ModelFeatures.ModelFeature feature) {
@@ -26,7 +26,7 @@ namespace BridaNia.Model.Implementation.Extensions {
                                     feature.Name,
                                     feature.PredatesContinuousDelivery,
                                     feature.Status,
-                                    feature.IsServiceStudioOnly,
+                                    feature.IsExcludedFromCompiler,
                                     feature.CheckEnvironmentCompatibility,
                                     false,
                                     feature.Uuid);

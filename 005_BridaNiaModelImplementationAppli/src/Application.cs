@@ -5,12 +5,9 @@ using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
 
-using BridaNia.Model.Services;
 using BridaNia.Model.Applications;
-using BridaNia.Model.Common;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.Implementation.Applications.Common;
 using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
@@ -112,7 +109,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
             var now = DateTime.Now;
 
             schema = new OSP_Schema3(3, version, lastUpgradeMinorVersion, solutionUID, now, true);
-            solution = new Solution_Schema3(3, version, lastUpgradeMinorVersion, appKey, now, name, description, activationCode, isApplicationPack: true);
+            solution = new Solution_Schema3(3, version, lastUpgradeMinorVersion, appKey, now, name, description, activationCode, IsTransient: true);
             schema.Solutions.Add(solution);
 
             // The application kind is stored as the enum's name, which LoadFromSchema parses back

@@ -1,8 +1,6 @@
 using BridaNia.Zip;
 
-using BridaNia.Model.Services;
 using BridaNia.Model.Applications;
-using BridaNia.Model.Common;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Enumerations;
 
@@ -10,7 +8,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
     /// <summary>
     /// Thin service facade that delegates to Solution and Application.
     /// </summary>
-    class ApplicationServicesImplementation : Model.Implementation.V1.Service, IApplicationServices {
+    class ApplicationServicesImplementation : Service, IApplicationServices {
 
         private static readonly ApplicationServicesImplementation Instance = new ApplicationServicesImplementation();
 

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.IO;
 
-using BridaNia.Model.Services;
 using BridaNia.Model.Applications;
-using BridaNia.Model.Common;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Enumerations;
 using BridaNia.Zip;
@@ -53,8 +51,8 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
             FileType type = FileType.Unknown;
             var xMLDocument = ZipUtils.ReadCompressedXml(fileByteArray);
             if (xMLDocument != null) {
-                // The root element name must equal the enum member name exactly.
-                if (xMLDocument.Root.Name == FileType.ExtensionArtifact.ToString()) {
+                // The root element must be the one an extension file has (see XifUtils.ReadXif).
+                if (xMLDocument.Root.Name == "Extension") {
                     type = FileType.ExtensionArtifact;
                 }
             }

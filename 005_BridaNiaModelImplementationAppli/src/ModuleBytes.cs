@@ -23,23 +23,23 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
         private string secretKey;
         private readonly string productKey;
 
-        private readonly Enumerations.SegmentationKind? eSpaceType;
+        private readonly Model.Enumerations.SegmentationKind? eSpaceType;
 
         public string Name => module switch {
             IESpace e => e.Name,
-            Extensions.IExtension extension => extension.Name,
+            Model.Extensions.IExtension extension => extension.Name,
             _ => name
         };
 
         public string Description => module switch {
             IESpace e => e.Description,
-            Extensions.IExtension extension => extension.Description,
+            Model.Extensions.IExtension extension => extension.Description,
             _ => null
         };
 
         public IKey Key => module switch {
             IESpace e => e.Key,
-            Extensions.IExtension extension => extension.Key,
+            Model.Extensions.IExtension extension => extension.Key,
             _ => key
         };
 
@@ -69,9 +69,9 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
         public ModuleBytes(IModule module) {
             this.module = module;
             switch (module) {
-                case Extensions.IExtension _:
+                case Model.Extensions.IExtension _:
                     Kind = ModuleKind.Extension;
-                    eSpaceType = Enumerations.SegmentationKind.Library;
+                    eSpaceType = Model.Enumerations.SegmentationKind.Library;
                     break;
                 case IESpace espace:
                     Kind = ModuleKind.ESpace;
@@ -86,7 +86,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
         /// Used when reading a package: the module stays unloaded until Load is called, and the
         /// item holds its bytes and package path.
         /// </summary>
-        public ModuleBytes(ModuleKind kind, IKey key, string name, SolutionItem item, Enumerations.SegmentationKind? eSpaceType, string secretKey, string productKey) {
+        public ModuleBytes(ModuleKind kind, IKey key, string name, SolutionItem item, Model.Enumerations.SegmentationKind? eSpaceType, string secretKey, string productKey) {
             Kind = kind;
             this.key = key;
             this.name = name;
@@ -128,7 +128,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
         /// </summary>
         internal virtual IESpace FetchESpaceService(string secretKey = null) => ServicesProvider.Instance.GetService<IESpaceServices>().LoadESpace(item.Content, secretKey, productKey);
 
-        internal virtual Extensions.IExtension FetchExtensionService() => ServicesProvider.Instance.GetService<IExtensionServices>().LoadExtension(item.Content);
+        internal virtual Model.Extensions.IExtension FetchExtensionService() => ServicesProvider.Instance.GetService<IExtensionServices>().LoadExtension(item.Content);
 
         private string Filename => Name + FileExtension;
 
@@ -150,7 +150,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
                     case IESpace espace:
                         item = new SolutionItem { Content = espace.Save(true) };
                         break;
-                    case Extensions.IExtension extension:
+                    case Model.Extensions.IExtension extension:
                         item = new SolutionItem { Content = extension.Save(true) };
                         break;
                     default:
@@ -174,7 +174,7 @@ namespace BridaNia.Model.Implementation.Applications.ModelAPI.V1 {
         }
 
         public ApplicationModule_Schema3 ToApplicationModule() {
-            return new ApplicationModule_Schema3(UID, Kind.ToString(), eSpaceType, null, Name);
+            return new ApplicationModule_Schema3(UID, Kind.ToString(), (MetaModel.Enumerations.SegmentationKind?)eSpaceType, null, Name);
         }
 
         public SolutionVersionReference_Schema3 ToVersionReference() {

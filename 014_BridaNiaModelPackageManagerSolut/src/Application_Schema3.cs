@@ -34,7 +34,7 @@ namespace BridaNia.Model.PackageManager.Solutions
         public List<ApplicationModule_Schema3> Modules;
         public List<ApplicationDependency_Schema3> Dependencies;
 
-        public Application_Schema3(string Key, string Name, string Description, byte[] Icon, string FrontOfficeEspaceKey, string FrontOfficeEspaceName, string BackOfficeEspaceKey, string BackOfficeEspaceName, decimal ForgeBaseVersion, string ContentHash, string APIHash, string OriginEnvironmentCode, bool OutdatedReferences, string ApplicationKind, string TemplateKey, string PrimaryColor, string url)
+        public Application_Schema3(string Key, string Name, string Description, byte[] Icon, string FrontOfficeEspaceKey, string FrontOfficeEspaceName, string BackOfficeEspaceKey, string BackOfficeEspaceName, decimal ForgeBaseVersion, string ContentHash, string APIHash, string OriginEnvironmentCode, bool OutdatedReferences, string ApplicationKind, string TemplateKey = null, string PrimaryColor = null, string url = null)
         {
             this.Key = Key;
             this.Name = Name;

@@ -24,7 +24,7 @@ namespace BridaNia.Model.PackageManager.Solutions
         public string Elements => "Solution";
         public string ElementName => "Pack";
 
-        public OSP_Schema3(int Schema, string HubServerVersion, string LastUpgradeVersion, string UID, DateTime Creation, bool IsApplicationPack)
+        public OSP_Schema3(int Schema, string HubServerVersion, string LastUpgradeVersion, string UID, DateTime Creation, bool IsApplicationPack = false)
         {
             this.Schema = Schema;
             this.HubServerVersion = HubServerVersion;

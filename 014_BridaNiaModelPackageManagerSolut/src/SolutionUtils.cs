@@ -25,7 +25,7 @@ namespace BridaNia.Model.PackageManager.Solutions {
 		/// <summary>
 		/// The whole document root is handed over, so the manifest must already follow schema 3.
 		/// </summary>
-		public static OSP_Schema3 GetSolutionPackFromManifest(XDocument xmlDocument) {
+		public static OSP_Schema3 GetSolutionPackFromManifest(this XDocument xmlDocument) {
 			return new OSP_Schema3(xmlDocument.Root);
 		}
 
@@ -86,7 +86,7 @@ namespace BridaNia.Model.PackageManager.Solutions {
 			return System.Xml.Linq.XDocument.Parse(SolutionsEncoding.GetString(manifestData));
 		}
 
-		public static XDocument GetManifestFromFile(byte[] file) {
+		public static XDocument GetManifestFromFile(this byte[] file) {
 			using (var solutionStream = new MemoryStream(file)) {
 				using (var solutionZipStream = new ZipInputStream(solutionStream)) {
 					// Only the first entry with the exact manifest name is used; an archive
@@ -111,7 +111,7 @@ namespace BridaNia.Model.PackageManager.Solutions {
 		/// Lazy iterator: the streams stay open until enumeration ends, and the byte array is read
 		/// again on each enumeration.
 		/// </summary>
-		public static IEnumerable<SolutionItem> GetSolutionItems(byte[] file) {
+		public static IEnumerable<SolutionItem> GetSolutionItems(this byte[] file) {
 			using (var memoryStream = new MemoryStream(file)) {
 				using (var zipStream = new ZipInputStream(memoryStream)) {
 					foreach (var entry in zipStream.GetZipEntries()) {
@@ -349,7 +349,7 @@ namespace BridaNia.Model.PackageManager.Solutions {
 		/// Tries the file as an OML module first, then as an XIF extension; a file that is neither
 		/// throws a generic error.
 		/// </summary>
-		public static ObjectKey GetModuleKey(byte[] module) {
+		public static ObjectKey GetModuleKey(this byte[] module) {
 			try {
 				return Oml.GetOmlHeader(module).Key;
 			}

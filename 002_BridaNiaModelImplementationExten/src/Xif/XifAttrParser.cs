@@ -6,7 +6,7 @@ using System;
 namespace BridaNia.Model.Implementation.Extensions.Xif {
     public static class XifAttrParser {
 
-        public static int GetInteger(string attrValue) {
+        public static int GetInteger(this string attrValue) {
             // Goes through decimal and truncates toward zero, so "3.9" gives 3 and "-3.9" gives
             // -3. Values outside the int range throw OverflowException in Convert.ToInt32.
             return string.IsNullOrEmpty(attrValue) ? 0 : Convert.ToInt32(Math.Truncate(ScriptableBuiltInFunction.TextToDecimal(attrValue.Trim())));
@@ -40,7 +40,7 @@ namespace BridaNia.Model.Implementation.Extensions.Xif {
         }
 
 
-        public static bool GetBoolean(string attrValue) {
+        public static bool GetBoolean(this string attrValue) {
             if (attrValue == null) {
                 return false;
             }
@@ -69,13 +69,13 @@ namespace BridaNia.Model.Implementation.Extensions.Xif {
             return string.IsNullOrEmpty(attrValue) ? default(Type) : attrValue.ParseEnum<Type>(true);
         }
 
-        public static DateTime GetDateTime(string attrValue) {
+        public static DateTime GetDateTime(this string attrValue) {
             // Needs the exact 24-hour format, for example "2001-02-03 04:05:06". Any other format
             // throws FormatException.
             return string.IsNullOrEmpty(attrValue) ? Constants.DefaultDateTime : DateTime.ParseExact(attrValue, "yyyy-MM-dd HH:mm:ss", Constants.DateTimeFormatProvider);
         }
 
-        public static ObjectKey GetKey(string attrValue) {
+        public static ObjectKey GetKey(this string attrValue) {
             return string.IsNullOrEmpty(attrValue) ? null : ObjectKey.Parse(attrValue);
         }
 
@@ -83,12 +83,12 @@ namespace BridaNia.Model.Implementation.Extensions.Xif {
             return string.IsNullOrEmpty(attrValue) ? null : GlobalObjectKey.Parse(attrValue);
         }
 
-        public static string GetKeyInDatabaseFormat(string attrValue) {
+        public static string GetKeyInDatabaseFormat(this string attrValue) {
             // Empty input gives null rather than a database value.
             return string.IsNullOrEmpty(attrValue) ? null : GetKey(attrValue).DatabaseValue();
         }
 
-        public static string GetGlobalKeyInDatabaseFormat(string attrValue) {
+        public static string GetGlobalKeyInDatabaseFormat(this string attrValue) {
             return string.IsNullOrEmpty(attrValue) ? null : GetGlobalKey(attrValue).DatabaseValue();
         }
 
@@ -105,7 +105,7 @@ namespace BridaNia.Model.Implementation.Extensions.Xif {
             return string.IsNullOrEmpty(attrValue) ? Constants.DefaultDateTime : DateTime.ParseExact(attrValue, "#yyyy-M-d#", Constants.DateTimeFormatProvider);
         }
 
-        public static decimal GetDecimal(string attrValue) {
+        public static decimal GetDecimal(this string attrValue) {
             // Parsed with the fixed numeric provider, so it does not depend on the current
             // culture.
             return string.IsNullOrEmpty(attrValue) ? decimal.Zero : decimal.Parse(attrValue, Constants.DoubleFormatProvider);

@@ -145,8 +145,8 @@ namespace BridaNia.Model.Implementation.Oml
             }
         }
 
-        public Oml(byte[] buffer, string productKey,
-                   IInformationForESpaceUpgrade informationForUpgrader, FileStorageStrategy storageStrategy = FileStorageStrategy.InMemory)
+        public Oml(byte[] buffer, string productKey = null,
+                   IInformationForESpaceUpgrade informationForUpgrader = null, FileStorageStrategy storageStrategy = FileStorageStrategy.InMemory)
         {
             this.storageStrategy = storageStrategy;
 

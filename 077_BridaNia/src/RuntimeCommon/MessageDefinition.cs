@@ -22,6 +22,7 @@ namespace BridaNia.RuntimeCommon {
 
     public enum MessageType {
         Information,
+        Info = Information,
         Warning,
         Error,
         Question,
@@ -212,10 +213,7 @@ namespace BridaNia.RuntimeCommon {
             if (name != null && Enum.TryParse(name.Trim(), true, out type)) {
                 return type;
             }
-            // The platform names these "Info" and "Warn" in some resources.
-            if (string.Equals(name, "Info", StringComparison.OrdinalIgnoreCase)) {
-                return MessageType.Information;
-            }
+            // The platform names warnings "Warn" in some resources.
             return string.Equals(name, "Warn", StringComparison.OrdinalIgnoreCase) ? MessageType.Warning : MessageType.Error;
         }
 

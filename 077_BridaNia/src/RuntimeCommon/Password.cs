@@ -5,14 +5,19 @@ using BridaNia.RuntimeCommon.Cryptography;
 namespace BridaNia.RuntimeCommon {
 
     /// <summary>
-    /// A secret kept encrypted (EncryptedValue) and read back decrypted (Value). The key is derived
-    /// from the machine and user names, so a value written by one program of the user on this
-    /// machine (for example the IDE's proxy password) can be read by another (the updater).
+    /// A secret kept encrypted (EncryptedValue) and read back decrypted (Value). A program sets
+    /// <see cref="Encryptor"/>/<see cref="Decryptor"/> to the platform's encryption service (the one
+    /// the IDE keeps its saved passwords with) so that values written by the IDE can be read;
+    /// without them a key derived from the machine and user names is used.
     /// </summary>
     public sealed class Password {
 
         private static readonly Lazy<string> Key = new Lazy<string>(() =>
             PasswordHelper.DeriveKeyFromSecret(Environment.MachineName + "|" + Environment.UserName, 32));
+
+        public static Func<string, string> Encryptor { get; set; }
+
+        public static Func<string, string> Decryptor { get; set; }
 
         public Password() {
         }
@@ -35,14 +40,18 @@ namespace BridaNia.RuntimeCommon {
                     return string.Empty;
                 }
                 try {
-                    return SymmCryptHelper.DecryptWithAES128(Key.Value, EncryptedValue);
+                    return Decryptor != null ? Decryptor(EncryptedValue) : SymmCryptHelper.DecryptWithAES128(Key.Value, EncryptedValue);
                 } catch (Exception e) {
                     OSTrace.Error("Decrypting password", e);
                     return string.Empty;
                 }
             }
             set {
-                EncryptedValue = string.IsNullOrEmpty(value) ? string.Empty : SymmCryptHelper.EncryptWithAES128(Key.Value, value);
+                if (string.IsNullOrEmpty(value)) {
+                    EncryptedValue = string.Empty;
+                } else {
+                    EncryptedValue = Encryptor != null ? Encryptor(value) : SymmCryptHelper.EncryptWithAES128(Key.Value, value);
+                }
             }
         }
     }

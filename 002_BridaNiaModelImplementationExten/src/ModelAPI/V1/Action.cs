@@ -1,5 +1,4 @@
 using BridaNia.Model.Extensions;
-using BridaNia.MetaModel.ObjectKeys;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
@@ -114,7 +113,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
 
 		#endregion
 
-		public IInputParameter CreateInputParameter(string name, BridaNia.Model.IKey key) {
+		public BridaNia.Model.Extensions.IInputParameter CreateInputParameter(string name, BridaNia.Model.IKey key) {
 			// Checks the key is unique across the whole extension before the parameter is built,
 			// so a duplicate key never adds anything.
 			Parent.CheckNonRepeatedKey(key);
@@ -125,7 +124,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
 			return param;
 		}
 
-		public IOutputParameter CreateOutputParameter(string name, BridaNia.Model.IKey key) {
+		public BridaNia.Model.Extensions.IOutputParameter CreateOutputParameter(string name, BridaNia.Model.IKey key) {
 			Parent.CheckNonRepeatedKey(key);
 			var param = new OutputParameter(this, name, key);
 			param.DataType = Parent.TextType;

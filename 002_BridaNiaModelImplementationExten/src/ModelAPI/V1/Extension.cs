@@ -299,7 +299,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
             if (stringToXifType.TryGetValue(xifType, out result)) return result;
             // Table
             if (xifType.StartsWith("bt")) {
-                result = entities.FirstOrDefault(e => e.IdentifierTypeXifName == xifType)?.IdentifierType;
+                result = (Type)entities.FirstOrDefault(e => e.IdentifierTypeXifName == xifType)?.IdentifierType;
                 if (result == null) throw new InvalidOperationException("Couldn't find entity with key " + xifType);
                 return result;
             }

@@ -12,7 +12,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
     /// Encapsulates anything that goes inside an Extension, which includes
     /// the Extension itself. It is the equivalent of a NamedElement in UX
     /// </summary>
-    internal abstract class ExtensionObject : IExtensionObject, IXmlSerializable {
+    internal abstract class ExtensionObject : IExtensionObject, IXmlSerializable, IExtensionObjectParent {
 
         public IExtensionObjectParent Parent { get; }
 

@@ -1,12 +1,9 @@
-using BridaNia.Model.Implementation.Extensions.ModelAPI.InterModel.V1;
 using BridaNia.Model.Implementation.Extensions.Xif;
 using BridaNia.Model.Extensions;
 using System.Xml.Linq;
 using BridaNia.Model.ModelFeatures;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.Conflicts;
-using BridaNia.Model.Scalars;
 
 namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
     internal class ExtensionServicesImplementation : Service, IExtensionServices {

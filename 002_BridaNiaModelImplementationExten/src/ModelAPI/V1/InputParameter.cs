@@ -4,7 +4,7 @@ using System;
 using System.Xml.Linq;
 
 namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
-    internal class InputParameter : Parameter, IInputParameter {
+    internal class InputParameter : Parameter, BridaNia.Model.Extensions.IInputParameter {
 
         public bool IsMandatory { get; set; }
 

@@ -48,7 +48,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
         /// No name and a null key: the key comes from Extension.NewKey, which returns a random key
         /// because extensions have no collection for list types.
         /// </summary>
-        public ListType(Extension parent, Type elementType) : base(parent, null, null) {
+        public ListType(Extension parent, Type elementType) : base(parent, (string)null, null) {
             this.ElementType = elementType;
         }
     }

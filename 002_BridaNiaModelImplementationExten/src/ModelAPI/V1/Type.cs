@@ -1,6 +1,5 @@
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1;
 using System;
 using BridaNia.FrameworkExtensions;
 using System.Xml.Linq;
@@ -17,7 +16,7 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
 	/// key:" when the record type is null.
 	/// </summary>
 	internal abstract class Type : ExtensionObject, IType {
-		public Type(IExtensionObjectParent parent, string name, IKey key) : base(parent, name, key) {
+		public Type(IExtensionObjectParent parent, string name = null, IKey key = null) : base(parent, name, key) {
 		}
 		public Type(Extension parent, XElement element, TypeResolver resolveType)
 			: base(parent, element, resolveType) {

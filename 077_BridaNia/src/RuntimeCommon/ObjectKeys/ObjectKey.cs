@@ -215,7 +215,8 @@ namespace BridaNia.ObjectKeys {
 
         /// <summary>
         /// "S" (or null/empty): the serialized form. "F": the full form, with the parent chain of a
-        /// local key. "D", "N", "B", "P": the Guid of a global key in that format.
+        /// local key. "DB": the database form. "D", "N", "B", "P": the Guid of a global key in that
+        /// format.
         /// </summary>
         public string ToString(string format) {
             switch (format) {
@@ -225,6 +226,8 @@ namespace BridaNia.ObjectKeys {
                     return isLocal ? LocalKeyPrefix + ((ulong)localPart).ToString(CultureInfo.InvariantCulture) : Base64.ToBase64(guid);
                 case "F":
                     return isLocal && Parent != null ? Parent.ToString("F") + ParentSeparator + ToString("S") : ToString("S");
+                case "DB":
+                    return DatabaseValue();
                 default:
                     return AsGuid.ToString(format);
             }
