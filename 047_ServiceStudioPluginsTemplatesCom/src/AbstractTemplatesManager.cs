@@ -718,7 +718,7 @@ namespace ServiceStudio.Plugins.Templates.Common
 
                                                     // Closing the module is not awaited, so storing the
                                                     // bundle does not wait for it.
-                                                    _ = DownloadThrottler.Value.RunCappedAsyncTask(upgradedModule, ti => ti.Close());
+                                                    _ = DownloadThrottler.Value.RunCappedAsyncTask(upgradedModule, ti => Task.Run(ti.Close));
 
                                                     if (bundle != null)
                                                     {

@@ -26,11 +26,11 @@ namespace ServiceStudio.Plugins.Templates.Common
         /// </summary>
         private static readonly Dictionary<string, MetadataType> TemplatesMetadataConstructors = new ()
         {
-            { TemplatesHelper.TemplatesMetadata.Title, MetadataType.Text },
-            { TemplatesHelper.TemplatesMetadata.Description, MetadataType.Text },
-            { TemplatesHelper.TemplatesMetadata.Tags, MetadataType.Text },
-            { TemplatesHelper.TemplatesMetadata.Category, MetadataType.Text },
-            { BlockMetadata.AppType, MetadataType.Text },
+            { TemplatesHelper.TemplatesMetadata.Title, MetadataType.String },
+            { TemplatesHelper.TemplatesMetadata.Description, MetadataType.String },
+            { TemplatesHelper.TemplatesMetadata.Tags, MetadataType.String },
+            { TemplatesHelper.TemplatesMetadata.Category, MetadataType.String },
+            { BlockMetadata.AppType, MetadataType.String },
             { BlockMetadata.IsAccelerator, MetadataType.Boolean },
             { TemplatesHelper.TemplatesMetadata.Preview, MetadataType.Binary },
         };

@@ -25,7 +25,7 @@ namespace ServiceStudio.Plugins.Templates.Common
         private static readonly Dictionary<string, MetadataType> InputParameterMetadataDictionary = new()
 		{
 			{ InputParameterMetadata.EnableScreenComposition, MetadataType.Boolean },
-			{ InputParameterMetadata.ScreenCompositionTargetComponentLabel, MetadataType.Text },
+			{ InputParameterMetadata.ScreenCompositionTargetComponentLabel, MetadataType.String },
 		};
 		
 		/// <summary>
@@ -59,7 +59,7 @@ namespace ServiceStudio.Plugins.Templates.Common
         {
             IMetadata metadata = type switch
             {
-                MetadataType.Text => inputParameter.CreateMetadata<ITextMetadata>(name, null),
+                MetadataType.String => inputParameter.CreateMetadata<ITextMetadata>(name, null),
                 MetadataType.Boolean => inputParameter.CreateMetadata<IBooleanMetadata>(name, null),
                 _ => throw new System.InvalidOperationException($"Invalid operation trying to create a metadata of type {type}"),
             };

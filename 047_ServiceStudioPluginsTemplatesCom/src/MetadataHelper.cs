@@ -34,7 +34,7 @@ namespace ServiceStudio.Plugins.Templates.Common
         {
             IMetadata metadata = type switch
             {
-                MetadataType.Text => flowNode.CreateMetadata<ITextMetadata>(name, null),
+                MetadataType.String => flowNode.CreateMetadata<ITextMetadata>(name, null),
                 MetadataType.Binary => flowNode.CreateMetadata<IBinaryMetadata>(name, null),
                 MetadataType.Boolean => flowNode.CreateMetadata<IBooleanMetadata>(name, null),
                 MetadataType.Numeric => flowNode.CreateMetadata<INumericMetadata>(name, null),

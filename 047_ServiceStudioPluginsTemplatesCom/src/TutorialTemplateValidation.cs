@@ -164,7 +164,7 @@ namespace ServiceStudio.Plugins.Templates.Common
             string error = string.Empty;
             string acceleratorName = acceleratorParam.Name;
 
-            var accelerator = accel.GetAllDescendantsOfType<IWidget>().FirstOrDefault(c => c.Name == acceleratorParam.ContainerName);
+            var accelerator = accel.GetAllDescendantsOfType<ServiceStudio.PluginAPI.Model.UI.IWidget>().FirstOrDefault(c => c.Name == acceleratorParam.ContainerName);
 
             // Without the container none of the later checks can run, so this is the only error
             // reported for this accelerator.

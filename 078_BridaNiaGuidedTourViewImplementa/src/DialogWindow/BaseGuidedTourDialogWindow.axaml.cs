@@ -14,21 +14,21 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         internal PointerWindow PointerWindow;
         public GuidedTourPointer ActivePointer { get; private set; } = NilPointer;
         private const GuidedTourPointer.GuidedTourPointerType DefaultPointerType =
-            GuidedTourPointer.GuidedTourPointerType.String;
+            GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer;
 
         public BaseGuidedTourDialogWindow(
-            GuidedTourPointer.GuidedTourPointerType pointerType = GuidedTourPointer.GuidedTourPointerType.Nil)
+            GuidedTourPointer.GuidedTourPointerType pointerType = GuidedTourPointer.GuidedTourPointerType.None)
         {
             InitializeComponent();
-            // Nil never reaches the pointer window: it falls back to the String type, so
+            // None never reaches the pointer window: it falls back to the coach-mark dialog type, so
             // PointerWindow is never null and ClosePointer can always close it.
-            PointerWindow = pointerType == GuidedTourPointer.GuidedTourPointerType.Nil
-                ? new PointerWindow(GuidedTourPointer.GuidedTourPointerType.String)
+            PointerWindow = pointerType == GuidedTourPointer.GuidedTourPointerType.None
+                ? new PointerWindow(GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer)
                 : new PointerWindow(pointerType);
 
             // Whenever the title bar height hint changes, the top padding is forced to 24 whatever
             // the hint's value, and the other three sides are kept.
-            GetObservable(ExtendClientAreaTitleBarHeightHintProperty).Subscribe(e =>
+            this.GetObservable(ExtendClientAreaTitleBarHeightHintProperty).Subscribe(e =>
             {
                 Padding = new Avalonia.Thickness(
                     Padding.Left,
@@ -41,13 +41,13 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         }
 
         public BaseGuidedTourDialogWindow(Window owner,
-            GuidedTourPointer.GuidedTourPointerType pointerType = GuidedTourPointer.GuidedTourPointerType.Nil) :
+            GuidedTourPointer.GuidedTourPointerType pointerType = GuidedTourPointer.GuidedTourPointerType.None) :
             this(pointerType)
         {
             ParentWindow = owner;
         }
 
-        public BaseGuidedTourDialogWindow() : this(GuidedTourPointer.GuidedTourPointerType.Nil)
+        public BaseGuidedTourDialogWindow() : this(GuidedTourPointer.GuidedTourPointerType.None)
         {
         }
 
@@ -108,11 +108,11 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
             PixelSize.FromSize(ParentWindow.Bounds.Size, ParentWindow.PlatformImpl?.DesktopScaling ?? 1));
 
         /// <summary>
-        /// One shared instance, so every reset points at the same Nil object.
+        /// One shared instance, so every reset points at the same None object.
         /// </summary>
         private static readonly GuidedTourPointer NilPointer = new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Nil,
+            PointerType = GuidedTourPointer.GuidedTourPointerType.None,
             PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Top,
             PointerPositionTopOffset = 0,
             PointerPositionLeftOffset = 0
@@ -141,7 +141,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         }
 
         /// <summary>
-        /// Closing the dialog also closes its pointer window and resets the active pointer to Nil.
+        /// Closing the dialog also closes its pointer window and resets the active pointer to None.
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
@@ -173,7 +173,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         {
             ActivePointer = new GuidedTourPointer
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.String,
+                PointerType = GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
                 PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Top,
                 PointerPositionTopOffset = 0,
                 PointerPositionLeftOffset = 0
@@ -181,7 +181,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
             // Each ShowPointer overload creates a new PointerWindow and replaces the stored one.
             // ShowActivePointer reuses the current one.
             PointerWindow = this.InnerShowPointer(ActivePointer,
-                new PointerWindow(GuidedTourPointer.GuidedTourPointerType.String));
+                new PointerWindow(GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer));
         }
 
         public void ShowPointer(GuidedTourPointer.GuidedTourPointerType pointerType)
@@ -212,10 +212,10 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
             DialogPosition = newDialogPosition;
             // The position is stored before any early return, so RefreshPointerAndDialogPosition
             // can reapply it later. There is no owner-relative placement without an owner, for
-            // CenterScreen, or for Custom and String pointers.
-            if (ParentWindow == null || DialogPosition == GuidedTourDialogPosition.CenterScreen ||
-                ActivePointer.PointerType == GuidedTourPointer.GuidedTourPointerType.Custom ||
-                ActivePointer.PointerType == GuidedTourPointer.GuidedTourPointerType.String)
+            // Center, or for the pointers that carry the dialog along.
+            if (ParentWindow == null || DialogPosition == GuidedTourDialogPosition.Center ||
+                ActivePointer.PointerType == GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached ||
+                ActivePointer.PointerType == GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer)
             {
                 return;
             }
@@ -253,7 +253,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         internal void PointToTarget(GuidedTourPointerTarget target, GuidedTourPointer pointerInfo)
         {
             // Clearing the old target first keeps the handler from being subscribed twice or left
-            // on a previous target. A null or uninitialized target leaves the Nil pointer and no
+            // on a previous target. A null or uninitialized target leaves the None pointer and no
             // target.
             DestroyPointer();
             if (target == null || !target.IsInitialized)

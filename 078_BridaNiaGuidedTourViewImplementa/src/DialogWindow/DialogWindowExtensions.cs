@@ -19,16 +19,16 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
             
             switch (pointer.PointerType)
             {
-                case GuidedTourPointer.GuidedTourPointerType.Coachmark:
+                case GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer:
                     pointerWindow.Show(window.ParentWindow);
                     break;
-                case GuidedTourPointer.GuidedTourPointerType.Full:
+                case GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached:
                     pointerWindow.Show(window.ParentWindow);
                     break;
-                case GuidedTourPointer.GuidedTourPointerType.Hint:
+                case GuidedTourPointer.GuidedTourPointerType.CoachMarkFloatingPointer:
                     pointerWindow.Show(window.ParentWindow);
                     break;
-                case GuidedTourPointer.GuidedTourPointerType.Malfunctioning:
+                case GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer:
                     pointerWindow.Show(window.ParentWindow);
                     break;
                 // Pointer types not listed are returned without being shown.
@@ -42,16 +42,16 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         {
             switch (pointer.PointerType)
             {
-                // Hint and Malfunctioning dialogs are shown without an owner. All other types are
+                // Floating-pointer dialogs are shown without an owner. All other types are
                 // owned by ParentWindow.
-                case GuidedTourPointer.GuidedTourPointerType.Hint:
-                case GuidedTourPointer.GuidedTourPointerType.Malfunctioning:
+                case GuidedTourPointer.GuidedTourPointerType.CoachMarkFloatingPointer:
+                case GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer:
                     window.Show();
                     break;
-                case GuidedTourPointer.GuidedTourPointerType.Coachmark:
+                case GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer:
                     window.Show(window.ParentWindow);
                     break;
-                case GuidedTourPointer.GuidedTourPointerType.Full:
+                case GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached:
                 default:
                     window.Show(window.ParentWindow);
                     break;
@@ -81,12 +81,12 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
                 case GuidedTourDialogPosition.TopLeft:
                     window.SetDialogCoordinates(new PixelPoint(window.OwnerRect.TopLeft.X + window.OwnerBoundsMargin, window.OwnerRect.TopLeft.Y + window.OwnerBoundsMargin));
                     break;
-                case GuidedTourDialogPosition.LeftCenter:
+                case GuidedTourDialogPosition.CenterLeft:
                     // Only the vertical coordinate of the centred rectangle is used. The
                     // horizontal one stays pinned to the left margin.
                     window.SetDialogCoordinates(new PixelPoint(window.OwnerRect.TopLeft.X + window.OwnerBoundsMargin, window.OwnerRect.CenterRect(window.DialogRect).Position.Y));
                     break;
-                case GuidedTourDialogPosition.RightCenter:
+                case GuidedTourDialogPosition.CenterRight:
                     window.SetDialogCoordinates(new PixelPoint((window.OwnerRect.Right - window.OwnerBoundsMargin) - window.DialogRect.Width, window.OwnerRect.CenterRect(window.DialogRect).Position.Y));
                     break;
                 default:
@@ -145,9 +145,10 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
                 coordinates = target.ApplyPointerOffsetToTargetCoordinates(window.ActivePointer.PointerPosition);
             }
             
-            // Only coach-mark pointers pull the dialog along with them. Every other pointer type
-            // moves just the pointer window and leaves the dialog where it already is.
-            bool attachDialogToPointer = pointerType is GuidedTourPointer.GuidedTourPointerType.Coachmark;
+            // Only the pointers with a dialog attached pull the dialog along with them. The floating
+            // types move just the pointer window and leave the dialog where it already is.
+            bool attachDialogToPointer = pointerType is GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer
+                or GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached;
 
             // Each side has three variants. Their fractions of 0.1, 0.5 and 0.9 place the pointer
             // near the start, middle or end of the dialog's facing edge.

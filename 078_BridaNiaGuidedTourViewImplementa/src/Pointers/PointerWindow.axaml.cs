@@ -4,7 +4,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Styling;
-using BridaNia.GuidedTour.Framework.GuidedTourPointer;
+using static BridaNia.GuidedTour.Framework.GuidedTourPointer;
 using BridaNia.GuidedTour.ViewImplementation.Pointers.Arrow;
 using BridaNia.GuidedTour.ViewImplementation.Pointers.CoachMark;
 
@@ -34,25 +34,25 @@ namespace BridaNia.GuidedTour.ViewImplementation.Pointers
     
         /// <summary>
         /// The pointer type fixes the window size. Arrows are capped at 58x60 so the window cannot
-        /// grow past the image. Coach and bubble marks share one control, and any unlisted type
+        /// grow past the image. Both coach-mark types share one control, and any unlisted type
         /// throws.
         /// </summary>
-        public PointerWindow(GuidedTourPointerType guidedTourPointerType = GuidedTourPointerType.ArrowRight)
+        public PointerWindow(GuidedTourPointerType guidedTourPointerType = GuidedTourPointerType.ArrowFloatingPointer)
         {
             InitializeComponent();
         
             switch (guidedTourPointerType)
             {
-                case GuidedTourPointerType.ArrowRight:
-                case GuidedTourPointerType.ArrowLeft:
+                case GuidedTourPointerType.ArrowFloatingPointer:
+                case GuidedTourPointerType.ArrowPointerWithDialogAttached:
                     Height = 60;
                     Width = 58;
                     MaxHeight = 60;
                     MaxWidth = 58;
                     pointer = new ArrowPointer();
                     break;
-                case GuidedTourPointerType.CoachMark:
-                case GuidedTourPointerType.BubbleMark:
+                case GuidedTourPointerType.CoachMarkDialogPointer:
+                case GuidedTourPointerType.CoachMarkFloatingPointer:
                     pointer = new CoachMarkPointer();
                     Height = 100;
                     Width = 100;
@@ -67,7 +67,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.Pointers
         /// <summary>
         /// Parameterless constructor for the XAML loader; it always builds a right-arrow window.
         /// </summary>
-        public PointerWindow() : this(GuidedTourPointerType.ArrowRight)
+        public PointerWindow() : this(GuidedTourPointerType.ArrowFloatingPointer)
         {
         }
 
