@@ -41,7 +41,7 @@ namespace ServiceStudio.Common
 		{
 			get
 			{
-				return !IsEmpty(EncryptedValue) ? DecryptPassword(EncryptedValue) : string.Empty;
+				return !EncryptedValue.IsEmpty() ? DecryptPassword(EncryptedValue) : string.Empty;
 			}
 			set
 			{

@@ -12,6 +12,11 @@ namespace ServiceStudio.Common {
 
         public static readonly RecentItemInfo Empty;
 
+        /// <summary>
+        /// The host name under which the modules opened from the local disk are kept.
+        /// </summary>
+        public const string LOCAL_NODE_NAME = "DiskHostName";
+
 
         private HostInfo hostInfo;
 

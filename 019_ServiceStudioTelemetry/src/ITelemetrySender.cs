@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BridaNia.MetaModel.Enumerations;
+using BridaNia.Telemetry;
 using BridaNia.Telemetry.Events;
 using BridaNia.Telemetry.Extensions;
 

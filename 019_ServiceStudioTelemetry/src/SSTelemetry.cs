@@ -28,7 +28,7 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Telemetry
 {
-    public class SSTelemetry : IDisposable
+    public partial class SSTelemetry : IDisposable
     {
         #region Constants
         internal const Channel TelemetryChannel = Channel.Telemetry;

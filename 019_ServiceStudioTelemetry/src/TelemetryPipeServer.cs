@@ -33,7 +33,7 @@ namespace ServiceStudio.Telemetry {
         /// Messages are dropped while no client is connected, and write errors are swallowed so
         /// reporting cannot raise into the caller.
         /// </summary>
-        public void Notify(string message) {
+        public void SendMessage(string message) {
             if (server.IsConnected) {
                 try {
                     writer.WriteLineAsync(message);

@@ -1,7 +1,7 @@
 using ServiceStudio.ProcessWatcher.HangsDetection;
 
 namespace ServiceStudio.ProcessWatcher {
-    public class ServicesFactory: IServicesFactory {
+    public class ServicesFactoryImplementation : IServicesFactory {
         /// <summary>
         /// Creates a new detection service on each call, so every call yields an instance with its
         /// own probes and events.

@@ -13,6 +13,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.ProcessWatcher {
+    using FeatureManagement = ServiceStudio.Common.FeatureManagement;
 
     public delegate void MemoryLeakDelegate(int leakedObjectsCount, string leakedObjects, string failureMessage = null);
 

@@ -63,6 +63,6 @@ namespace CodeGeneration
 		}
 
 		public string DefaultValueName { get { return Id + "DefaultValue"; } }
-		public string FieldName { get { return DecapitalizeFirstWord(Id); } }
+		public string FieldName { get { return Id.DecapitalizeFirstWord(); } }
 	}
 }

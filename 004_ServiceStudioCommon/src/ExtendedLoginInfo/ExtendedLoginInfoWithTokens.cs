@@ -1,5 +1,6 @@
 using System;
 using BridaNia.Communication.Identity.Identity;
+using IdentityService = BridaNia.Communication.Identity.Identity.IdentityService;
 using BridaNia.Communication.Identity.Login;
 
 namespace ServiceStudio.Common.ExtendedLoginInfo {

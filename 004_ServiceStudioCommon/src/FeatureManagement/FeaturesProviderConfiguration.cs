@@ -9,6 +9,7 @@ using System;
 using System.IO;
 using System.Linq;
 using BridaNia.FrameworkExtensions;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Common.FeatureManagement
 {

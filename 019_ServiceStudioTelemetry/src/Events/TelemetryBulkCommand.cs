@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using BridaNia.Telemetry;
 using BridaNia.Telemetry.Events;
 using System.Diagnostics.CodeAnalysis;
 

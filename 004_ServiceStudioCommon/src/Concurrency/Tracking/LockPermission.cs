@@ -8,5 +8,6 @@ public enum LockPermission {
 	Exclusive,
 	Read,
 	Write,
-	UpgradeableRead
+	UpgradeableRead,
+	None
 }

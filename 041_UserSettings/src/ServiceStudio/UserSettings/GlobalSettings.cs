@@ -4,12 +4,16 @@ using System.Xml.Serialization;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Common;
-using ServiceStudio.Common.BridaNiaColors;
 
 namespace ServiceStudio.UserSettings
 {
     public class GlobalSettings : BindableObject
     {
+        /// <summary>
+        /// The name of the settings files' schema version attribute.
+        /// </summary>
+        internal const string SchemaVersionName = nameof(SchemaVersion);
+
         private string schemaVersion;
         [XmlAttribute()]
         public string SchemaVersion

@@ -1,3 +1,4 @@
+using Password = BridaNia.Communication.Identity.Login.Password;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Common;
 using BridaNia.Communication.Identity.Login;

@@ -1,4 +1,6 @@
+using Password = BridaNia.Communication.Identity.Login.Password;
 using ServiceStudio.CrashAPI;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
@@ -8,12 +10,8 @@ using System.Xml.Serialization;
 using BridaNia.Communication.Identity.Login;
 using System.Linq.Expressions;
 using ServiceStudio.Common;
-using ServiceStudio.Common.DiffReport;
 using ServiceStudio.Common.TaskRunner;
-using ServiceStudio.Common.ProgressWindow;
-using BridaNia.ServiceStudio.UserInterface.Common;
 using System.IO;
-using ServiceStudio.Common.Helpers;
 using BridaNia.RuntimeCommon;
 using System.Threading;
 using BridaNia.ObjectKeys;
@@ -141,7 +139,6 @@ public sealed partial class Settings : BindableObject
     #endregion // Static Fields
 
     #region Instance Fields
-    public GlobalSettings? Global;
     #endregion // Instance Fields
 
     #region Methods
@@ -527,30 +524,13 @@ public sealed partial class Settings : BindableObject
     #region Main Window State Settings
 
     #region Window Splitter Default Positions
-    private static readonly int DiffReportLeftTreeWidthDefaultValue = 490;
-    private static readonly int DiffReportRightTreeWidthDefaultValue = 490;
-    private static readonly int DiffReportTreeHeightDefaultValue = 270;
-    private static readonly int DiffReportPropertiesHeightDefaultValue = 90;
 
     private const bool ShowGridDefaultValue = false;
 
-    private static readonly SerializableDictionary<string, WindowState> DialogWindowStatesDefaultValue;
 
-    private static readonly int AdvancedQueryEditorLeftAreaWidthDefaultValue = 270;
-    private static readonly int AdvancedQueryEditorRightAreaWidthDefaultValue = 210;
-    private static readonly int AdvancedQueryEditorTopAreaHeightDefaultValue = 270;
-    private static readonly int AdvancedQueryEditorBottomAreaHeightDefaultValue = 90;
 
-    private static readonly int JSEditorLeftAreaWidthDefaultValue = 270;
-    private static readonly int JSEditorRightAreaWidthDefaultValue = 210;
-    private static readonly int JSEditorTopAreaHeightDefaultValue = 270;
-    private static readonly int JSEditorBottomAreaHeightDefaultValue = 90;
 
-    private static readonly int ExpressionEditorTopAreaHeightDefaultValue = 90;
-    private static readonly int ExpressionEditorBottomAreaHeightDefaultValue = 270;
 
-    private static readonly int PropertiesLabelAreaWidthDefaultValue = 110;
-    private static readonly int PropertiesValueAreaWidthDefaultValue = 170;
 
     #endregion // Window Splitter Default Positions
     #endregion // Main Window State Settings
@@ -639,11 +619,8 @@ public sealed partial class Settings : BindableObject
     #endregion // Import Assistant
 
     #region Development/Debugging
-    private static readonly bool? PerformanceLogFileDefaultValue = null;
 
-    private static readonly bool? BreakdownConnectionsDefaultValue = null;
 
-    private static readonly SendFeedback? DisableFeedbackDefaultValue = null;
     #endregion // Development/Debugging
 
     #region Last Operations
@@ -708,29 +685,17 @@ public sealed partial class Settings : BindableObject
     #endregion
 
     #region Main Layout Splitters
-    private static readonly int PropertiesHeightWhenOpenDefaultValue = 90;
-    private static readonly int EspaceTreeHeightDefaultValue = 270;
 
-    private static readonly int DebuggerPaneLeftAreaWidthDefaultValue = 140;
-    private static readonly int DebuggerPaneRightAreaWidthDefaultValue = 160;
     #endregion // Main Layout Splitters
 
     #region Forge Pane Settings
     private const bool ToolbarExpandedDefaultValue = true;
-    private static readonly int RightAreaWidthDefaultValue = 150;
     #endregion // Forge Pane Settings
 
     #region MultipleEditorPane Settings
-    private static readonly int WorkspaceMultipleEditorPaneWidthDefaultValue = 170;
-    private static readonly int WorkspaceMultipleEditorPaneHeightDefaultValue = 170;
-    private static readonly int BottomPaneHeightWhenOpenDefaultValue = 150;
     #endregion // MultipleEditorPane Settings
 
     #region Add/Remove References Settings
-    private static readonly int AddRemoveReferencesTopAreaHeightDefaultValue = 140;
-    private static readonly int AddRemoveReferencesBottomAreaHeightDefaultValue = 110;
-    private static readonly int AddRemoveReferencesLeftAreaWidthDefaultValue = 120;
-    private static readonly int AddRemoveReferencesRightAreaWidthDefaultValue = 130;
     #endregion // Add/Remove References Settings
 
     #region Solution Explorer Settings
@@ -831,7 +796,6 @@ public sealed partial class Settings : BindableObject
     #endregion // Tutorial
 
     #region EULA
-    private static readonly int EulaAcceptedVersionDefaultValue = 0;
     #endregion // EULA
 
     #region Standard Edition Trial
@@ -855,90 +819,66 @@ public sealed partial class Settings : BindableObject
     #endregion // Constants
 
     #region Window Settings
-    public static readonly string ShowHiddenPropertiesName = StringTable.GetString(33239);
     private const bool ShowHiddenPropertiesDefaultValue = false;
 
-    public static readonly string ShowHiddenElementsInTreeName = StringTable.GetString(33228);
     private const bool ShowHiddenElementsInTreeDefaultValue = false;
 
-    public static readonly string ToggleHideMissingDependencyName = StringTable.GetString(33253);
     private const bool ToggleHideMissingDependencyDefaultValue = false;
 
-    public static readonly string ToggleHideModifiedReferenceName = StringTable.GetString(32769);
     private const bool ToggleHideModifiedReferenceDefaultValue = false;
 
-    public static readonly string ToggleHideMissingReferenceName = StringTable.GetString(32829);
     private const bool ToggleHideMissingReferenceDefaultValue = false;
 
-    public static readonly string ToggleHideMissingEntityName = StringTable.GetString(32856);
     private const bool ToggleHideMissingEntityDefaultValue = false;
 
-    public static readonly string ToggleHideMissingEntityAssociationName = StringTable.GetString(32880);
     private const bool ToggleHideMissingEntityAssociationDefaultValue = false;
     #endregion // Window Settings
 
     #region Compatibility Settings
-    public static readonly string AllowMultipleESpacesName = StringTable.GetString(32915);
     private const bool AllowMultipleESpacesDefaultValue = false;
 
-    public static readonly string ShowEverythingInESpaceTreeName = StringTable.GetString(32904);
     private const bool ShowEverythingInESpaceTreeDefaultValue = false;
 
-    public static readonly string DisableReferenceCacheName = StringTable.GetString(32931);
     private const bool DisableReferenceCacheDefaultValue = false;
 
-    public static readonly string DisableDecorationCacheName = StringTable.GetString(32985);
     private const bool DisableDecorationCacheDefaultValue = false;
 
-    public static readonly string DumpImportWSResultName = StringTable.GetString(33008);
     private const bool DumpImportWSResultDefaultValue = false;
 
-    public static readonly string DumpImportWSResultFileName = StringTable.GetString(32995);
     private const string DumpImportWSResultFileDefaultValue = "";
     #endregion // Compatibility Settings
 
     #region TopSecret
-    public static readonly string DisableToolTipsName = StringTable.GetString(36634);
     private const bool DisableToolTipsDefaultValue = false;
 
-    public static readonly string ShowWidgetRepresentationIdName = StringTable.GetString(36618);
     private const bool ShowWidgetRepresentationIdDefaultValue = false;
     #endregion
 
     #region Hidden BridaNia Partner Settings
-    public static readonly string AllowProtectedESpacesAndExtensionsName = StringTable.GetString(36645);
 
     /// <summary>
     /// The default rejects every key.
     /// </summary>
     public static readonly Func<ObjectKey, bool> AllowProtectedESpacesAndExtensionsDefaultValue = (_) => false;
 
-    public static readonly string AllowTestActionName = StringTable.GetString(36680);
     private const bool AllowTestActionDefaultValue = false;
 
-    public static readonly string TestQueryLastExecutedSQLName = StringTable.GetString(36728);
     private const string TestQueryLastExecutedSQLDefaultValue = "";
 
-    public static readonly string AllowModelFeaturesCommandsName = StringTable.GetString(36753);
     private const bool AllowModelFeaturesCommandsDefaultValue = false;
 
-    public static readonly string AllowProtectedModuleCommandsName = StringTable.GetString(36748);
     private const bool AllowProtectedModuleCommandsDefaultValue = false;
 
-    public static readonly string AllowShowAllReferersCommandName = StringTable.GetString(36777);
     private const bool AllowShowAllReferersCommandDefaultValue = false;
     #endregion
 
     #region Hidden Service Studio Experimental Features Settings
-    public static readonly string CustomWebViewResourcePathName = StringTable.GetString(36805);
     private static readonly string? CustomWebViewResourcePathDefaultValue = null;
 
-    public static readonly string DisableWebViewExecutionTimeoutsName = StringTable.GetString(36863);
     private const bool DisableWebViewExecutionTimeoutsDefaultValue = false;
     #endregion
 
     #region Advanced Properties
-    public static readonly string ShowConflictsOnlyName = StringTable.GetString(36383);
     private const bool ShowConflictsOnlyDefaultValue = false;
     #endregion
 }

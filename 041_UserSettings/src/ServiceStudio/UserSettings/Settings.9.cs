@@ -1,3 +1,4 @@
+using Password = BridaNia.Communication.Identity.Login.Password;
 using ServiceStudio.Common;
 using ServiceStudio.Common.ExtendedLoginInfo;
 using ServiceStudio.Common.Proxy;
@@ -25,7 +26,6 @@ using ServiceStudio.CrashAPI;
 using BridaNia.Communication.Identity;
 using BridaNia.Communication.Identity.Identity;
 using BridaNia.Communication.Identity.Login;
-using BridaNia.Communication.Identity.Login.IdPs;
 using ServiceStudio.UserSettings.MruServers;
 
 namespace ServiceStudio.UserSettings
@@ -405,7 +405,7 @@ namespace ServiceStudio.UserSettings
                     {
                         FileSystemAccessControl.SetFilePermissionsToEveryone(userSettingsFilePath);
 
-                        var backupFilePath = userSettingsFilePath + BackupExtension;
+                        var backupFilePath = userSettingsFilePath + BackupFileSuffix;
                         if (File.Exists(backupFilePath))
                         {
                             FileSystemAccessControl.SetFilePermissionsToEveryone(backupFilePath);
@@ -455,7 +455,7 @@ namespace ServiceStudio.UserSettings
                         var xmlDoc = new XmlDocument();
                         xmlDoc.LoadXml(settingsXml);
 
-                        var diskSettingsVersion = xmlDoc.DocumentElement.GetAttribute(Global.SchemaVersionName);
+                        var diskSettingsVersion = xmlDoc.DocumentElement.GetAttribute(GlobalSettings.SchemaVersionName);
                         if (diskSettingsVersion.IsNullOrEmpty())
                         {
                             return;
@@ -614,9 +614,9 @@ namespace ServiceStudio.UserSettings
                 // Server items keep the application and module names already known for the same
                 // key when the new item lacks them. The path is cleared because only disk items
                 // use it.
-                recentItem.ApplicationKey = recentItem.ApplicationKey ?? existingRecentItem?.ApplicationKey;
-                recentItem.ApplicationName = recentItem.ApplicationName ?? existingRecentItem?.ApplicationName;
-                recentItem.ESpace = recentItem.ESpace ?? existingRecentItem?.ESpace;
+                recentItem.ApplicationKey = recentItem.ApplicationKey ?? existingRecentItem.ApplicationKey;
+                recentItem.ApplicationName = recentItem.ApplicationName ?? existingRecentItem.ApplicationName;
+                recentItem.ESpace = recentItem.ESpace ?? existingRecentItem.ESpace;
                 recentItem.Path = "";
             }
 
@@ -658,7 +658,7 @@ namespace ServiceStudio.UserSettings
 
             // When disk items are merged with the host's items, the result is ordered by
             // LastChanged, newest first, instead of by MRU position.
-            return itemsFromdisk.Concat(mruList).OrderByDescending(r => r.LastChanged);
+            return itemsFromdisk.Concat(mruList).OrderByDescending(r => r.LastOpenedDate);
         }
 
         private MRUList<RecentItemInfo> GetRecentModulesForHost(string hostName)

@@ -1,3 +1,4 @@
+using Password = BridaNia.Communication.Identity.Login.Password;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,8 +17,6 @@ using BridaNia.RuntimeCommon.ObfuscationProperties;
 
 namespace ServiceStudio.UserSettings
 {
-	[Serializable]
-	[DoNotObfuscateType]
 	public
 		sealed
 
@@ -28,19 +27,15 @@ namespace ServiceStudio.UserSettings
 
 		#region "Fields"
 
-		private static readonly bool FirstRunDefaultValue = true;
 		/// <summary>
 		/// True by default, so a Settings object without a stored value counts as a first run.
 		/// </summary>
 		private bool firstRun;
 
-		private static readonly WhatsNewSeenState WhatsNewSeenStateDefaultValue = new WhatsNewSeenState();
 		private WhatsNewSeenState whatsNewSeenState;
 
-		private static readonly bool HideWhatsNewOnStartupDefaultValue = false;
 		private bool hideWhatsNewOnStartup;
 
-		private static readonly string FirstRunVersionDefaultValue = string.Empty;
 		private string firstRunVersion;
 
 		/// <summary>
@@ -64,7 +59,6 @@ namespace ServiceStudio.UserSettings
 		private static readonly string DiffReportPropertiesHeightDefaultValue = string.Empty;
 		private string diffReportPropertiesHeight;
 
-		private static readonly bool ShowGridDefaultValue = false;
 		private bool showGrid;
 
 		private static readonly string AdvancedQueryEditorLeftAreaWidthDefaultValue = string.Empty;
@@ -103,157 +97,95 @@ namespace ServiceStudio.UserSettings
 		private static readonly string PropertiesValueAreaWidthDefaultValue = string.Empty;
 		private string propertiesValueAreaWidth;
 
-		/// <summary>
-		/// In seconds: 300 s is 5 minutes, meant for long server calls. The short timeout below is
-		/// 20 s.
-		/// </summary>
-		private static readonly int ServerCommunicationLongTimeoutInSecondsDefaultValue = 300;
 		private int serverCommunicationLongTimeoutInSeconds;
 
-		private static readonly int ServerCommunicationShortTimeoutInSecondsDefaultValue = 20;
 		private int serverCommunicationShortTimeoutInSeconds;
 
-		/// <summary>
-		/// In seconds: 600 s is 10 minutes, for both the read and the write timeout.
-		/// </summary>
-		private static readonly int McpOmlToolReadTimeoutInSecondsDefaultValue = 600;
 		private int mcpOmlToolReadTimeoutInSeconds;
 
-		private static readonly int McpOmlToolWriteTimeoutInSecondsDefaultValue = 600;
 		private int mcpOmlToolWriteTimeoutInSeconds;
 
-		/// <summary>
-		/// Default port that the MCP server listens on.
-		/// </summary>
-		private static readonly int McpServerPortDefaultValue = 6379;
 		private int mcpServerPort;
 
-		private static readonly bool McpAutoStartEnabledDefaultValue = true;
 		private bool mcpAutoStartEnabled;
 
-		private static readonly bool McpAutoMergeAndPublishAllowedDefaultValue = false;
 		private bool mcpAutoMergeAndPublishAllowed;
 
-		private static readonly string SystemDiagnosticsSwitchesDefaultValue = string.Empty;
 		private string systemDiagnosticsSwitches;
 
-		private static readonly string SystemDiagnosticsListenerFileDefaultValue = string.Empty;
 		private string systemDiagnosticsListenerFile;
 
-		private static readonly bool UseProxyAuthenticationDefaultValue = false;
 		private bool useProxyAuthentication;
 
-		private static readonly string ProxyUserNameDefaultValue = string.Empty;
 		private string proxyUserName;
 
-		/// <summary>
-		/// The default Password instance is shared, like the other reference-typed defaults.
-		/// </summary>
-		private static readonly Password ProxyPasswordDefaultValue = new Password();
 		private Password proxyPassword;
 
-		private static readonly string LastServerDefaultValue = string.Empty;
 		private string lastServer;
 
-		private static readonly string LastServerUserNameDefaultValue = string.Empty;
 		private string lastServerUserName;
 
-		private static readonly int TestQueryReturnedRowsLimitDefaultValue = 200;
 		private int testQueryReturnedRowsLimit;
 
-		private static readonly bool BreakOnAllErrorsDefaultValue = false;
 		private bool breakOnAllErrors;
 
-		private static readonly bool IsAutomaticRefreshPreviewDataEnabledDefaultValue = false;
 		private bool isAutomaticRefreshPreviewDataEnabled;
 
-		private static readonly string FindStringDefaultValue = string.Empty;
 		private string findString;
 
-		private static readonly bool FindMatchCaseDefaultValue = false;
 		private bool findMatchCase;
 
-		private static readonly bool FindMatchWholeWordDefaultValue = false;
 		private bool findMatchWholeWord;
 
-		private static readonly bool FindLocalScopeDefaultValue = false;
 		private bool findLocalScope;
 
-		private static readonly string ReplaceStringDefaultValue = string.Empty;
 		private string replaceString;
 
-		private static readonly bool IsFindDefaultValue = false;
 		private bool isFind;
 
-		/// <summary>
-		/// This equals DateTime.MinValue, the earliest value a DateTime can hold, so any real check
-		/// date compares later than it.
-		/// </summary>
-		private static readonly DateTime LastNewVersionCheckDateDefaultValue = new DateTime(1, 1, 1);
 
 		private DateTime lastNewVersionCheckDate;
 
-		private static readonly string VersionToSkipDownloadStringDefaultValue = "0.0.0.0";
 		private string versionToSkipDownloadString;
 
-		private static readonly string SelectedLocaleDefaultValue = string.Empty;
 		private string selectedLocale;
 
-		private static readonly string SelectedBehaviorDefaultValue = string.Empty;
 		private string selectedBehavior;
 
-		private static readonly string LastOpenESpaceFolderDefaultValue = string.Empty;
 		private string lastOpenESpaceFolder;
 
-		private static readonly string LastSaveESpaceFolderDefaultValue = string.Empty;
 		private string lastSaveESpaceFolder;
 
-		private static readonly string LastOpenImageFolderDefaultValue = string.Empty;
 		private string lastOpenImageFolder;
 
-		private static readonly string LastSaveImageFolderDefaultValue = string.Empty;
 		private string lastSaveImageFolder;
 
-		private static readonly string LastOpenIconFolderDefaultValue = string.Empty;
 		private string lastOpenIconFolder;
 
-		private static readonly string LastSaveIconFolderDefaultValue = string.Empty;
 		private string lastSaveIconFolder;
 
-		private static readonly string LastOpenResourceFolderDefaultValue = string.Empty;
 		private string lastOpenResourceFolder;
 
-		private static readonly string BridaNiaUrlDefaultValue = string.Empty;
 		private string bridaNiaUrl;
 
-		private static readonly string LastSaveResourceFolderDefaultValue = string.Empty;
 		private string lastSaveResourceFolder;
 
-		private static readonly string LastOpenTextResourceFolderDefaultValue = string.Empty;
 		private string lastOpenTextResourceFolder;
 
-		private static readonly string LastSaveTextResourceFolderDefaultValue = string.Empty;
 		private string lastSaveTextResourceFolder;
 
-		private static readonly string LastImportExcelFolderDefaultValue = string.Empty;
 		private string lastImportExcelFolder;
 
-		private static readonly string LastExportExcelFolderDefaultValue = string.Empty;
 		private string lastExportExcelFolder;
 
-		private static readonly string LastOpenScriptFolderDefaultValue = string.Empty;
 		private string lastOpenScriptFolder;
 
-		private static readonly string LastSaveScriptFolderDefaultValue = string.Empty;
 		private string lastSaveScriptFolder;
 
-		private static readonly string LastImportOrganizationsFolderDefaultValue = string.Empty;
 		private string lastImportOrganizationsFolder;
 
-		private static readonly string LastExportOrganizationsFolderDefaultValue = string.Empty;
 		private string lastExportOrganizationsFolder;
 
-		private static readonly bool InstalledAppFromBridaNiaTabDefaultValue = false;
 		private bool installedAppFromBridaNiaTab;
 
 		private static readonly string PerformanceLogFileDefaultValue = string.Empty;
@@ -265,76 +197,46 @@ namespace ServiceStudio.UserSettings
 		private static readonly string DisableFeedbackDefaultValue = string.Empty;
 		private string disableFeedback;
 
-		private static readonly TableMoveOperation LastTableMoveOperationDefaultValue = new TableMoveOperation();
 		private TableMoveOperation lastTableMoveOperation;
 
-		private static readonly TableInsertOperation LastTableInsertOperationDefaultValue = new TableInsertOperation();
 		private TableInsertOperation lastTableInsertOperation;
 
-		private static readonly TableDeleteOperation LastTableDeleteOperationDefaultValue = new TableDeleteOperation();
 		private TableDeleteOperation lastTableDeleteOperation;
 
-		/// <summary>
-		/// The tutorial starts in the CallMe state rather than being shown or hidden outright.
-		/// </summary>
-		private static readonly ShouldShow ShouldShowExternalWebPortalTutorialDefaultValue = ShouldShow.CallMe;
 		private ShouldShow shouldShowExternalWebPortalTutorial;
 
 		/* Piping Legacy category */
 
-		private static readonly bool DisableAutoConnectToLastServerDefaultValue = false;
 		private bool disableAutoConnectToLastServer;
 
-		/// <summary>
-		/// A zoom factor of 1.0 is 100%. A value of 2.0 would be 200%.
-		/// </summary>
-		private static readonly double LastFlowEditorZoomValueDefaultValue = 1.0;
 		private double lastFlowEditorZoomValue;
 
-		private static readonly double LastTextEditorZoomValueDefaultValue = 1.0;
 		private double lastTextEditorZoomValue;
 
-		private static readonly double LastDiagramEntityFlowEditorZoomValueDefaultValue = 1.0;
 		private double lastDiagramEntityFlowEditorZoomValue;
 
-		private static readonly bool ShowOnlyCommitsOfCurrentESpaceDefaultValue = false;
 		private bool showOnlyCommitsOfCurrentESpace;
 
 		/* Developer Activity Detector category */
 
-		private static readonly int ActivityPaneRefreshIntervalInMinutesDefaultValue = 1;
 		private int activityPaneRefreshIntervalInMinutes;
 
-		private static readonly int DeveloperOperationsActivityThresholdInMinutesDefaultValue = 15;
 		private int developerOperationsActivityThresholdInMinutes;
 
-		private static readonly int DeveloperOperationsPingIntervalInMinuesDefaultValue = 5;
 		private int developerOperationsPingIntervalInMinues;
 
-		private static readonly int DeveloperOperationsFirstPingDelayInMinuesDefaultValue = 5;
 		private int developerOperationsFirstPingDelayInMinues;
 
 		/* AutoSave category */
 
-		private static readonly bool AutoSaveEnabledDefaultValue = false;
 		private bool autoSaveEnabled;
 
-		/// <summary>
-		/// Interval for auto save. Auto save itself is off by default.
-		/// </summary>
-		private static readonly int AutoSaveIntervalDefaultValue = 3;
 		private int autoSaveInterval;
 
 		/* ClientSideDebugger category */
 
-		private static readonly bool UseShortRequestConnectionInDebuggerDefaultValue = false;
 		private bool useShortRequestConnectionInDebugger;
 
-		/// <summary>
-		/// The default is a display string, not an address, so changing its wording changes the
-		/// stored default.
-		/// </summary>
-		private static readonly string SelectedTargetForClientSideDebuggerDefaultValue = "Use all network interfaces local to this machine";
 		private string selectedTargetForClientSideDebugger;
 
 		/* Layout Dimensions category */
@@ -352,7 +254,6 @@ namespace ServiceStudio.UserSettings
 		private static readonly string DebuggerPaneRightAreaWidthDefaultValue = "200";
 		private string debuggerPaneRightAreaWidth;
 
-		private static readonly bool ToolbarExpandedDefaultValue = true;
 		private bool toolbarExpanded;
 
 		private static readonly string RightAreaWidthDefaultValue = string.Empty;
@@ -379,185 +280,117 @@ namespace ServiceStudio.UserSettings
 		private static readonly string AddRemoveReferencesRightAreaWidthDefaultValue = string.Empty;
 		private string addRemoveReferencesRightAreaWidth;
 
-		private static readonly bool OpenInBrowserDefaultValue = false;
 		private bool openInBrowser;
 
-		private static readonly bool ShowAggregatesInPopupWindowDefaultValue = false;
 		private bool showAggregatesInPopupWindow;
 
-		/// <summary>
-		/// The data set editor's default size is 700 high by 500 wide.
-		/// </summary>
-		private static readonly int DataSetEditorHeightDefaultValue = 700;
 		private int dataSetEditorHeight;
 
-		private static readonly int DataSetEditorWidthDefaultValue = 500;
 		private int dataSetEditorWidth;
 
 
 		    /* InsideOut category */
 
-		private static readonly bool AcceptShareSubmitFeedbackDataDefaultValue = false;
 		private bool acceptShareSubmitFeedbackData;
 
-		private static readonly bool ConsentedToSharePersonalDataDefaultValue = false;
 		private bool consentedToSharePersonalData;
 
-		private static readonly string LastSubmitFeedbackEmailDefaultValue = string.Empty;
 		private string lastSubmitFeedbackEmail;
 
-		private static readonly bool UserIsSubscribedToCSATRequestsDefaultValue = false;
 		private bool userIsSubscribedToCSATRequests;
 
-		/// <summary>
-		/// DateTime.MinValue means no CSAT request has been made yet, so any real request date is
-		/// later.
-		/// </summary>
-		private static readonly DateTime LastOverallCSATRequestDefaultValue = DateTime.MinValue;
 		private DateTime lastOverallCSATRequest;
 
-		/// <summary>
-		/// Counts active days and starts at zero. LastActiveDay starts at DateTime.MinValue, so the
-		/// first active day always compares later.
-		/// </summary>
-		private static readonly int UserActiveDaysDefaultValue = 0;
 		private int userActiveDays;
 
-		private static readonly DateTime LastActiveDayDefaultValue = DateTime.MinValue;
 		private DateTime lastActiveDay;
 
 
 		/* Debug Forge Packages category */
 
-		private static readonly bool ShowForgeNotificationsDefaultValue = false;
 		private bool showForgeNotifications;
 
-		private static readonly bool PendingUpdatesDefaultValue = false;
 		private bool pendingUpdates;
 
-		private static readonly bool ShowAjaxRefreshBannerDefaultValue = false;
 		private bool showAjaxRefreshBanner;
 
-		private static readonly bool ShowAllApplicationsDefaultValue = false;
 		private bool showAllApplications;
 
-		private static readonly bool HasAlreadyInstalledReadonlyApplicationDefaultValue = false;
 		private bool hasAlreadyInstalledReadonlyApplication;
 
 		/* Demo Environment category */
 
-		private static readonly bool ShowAIFlowAssistantDefaultValue = false;
 		private bool showAIFlowAssistant;
 
-		private static readonly bool ShowDataManipulationAssistantDefaultValue = false;
 		private bool showDataManipulationAssistant;
 
-		private static readonly bool DataSetSmartAssistantStartsCollapsedDefaultValue = false;
 		private bool dataSetSmartAssistantStartsCollapsed;
 
-		private static readonly bool HasUsedSmartGuidanceDefaultValue = false;
 		private bool hasUsedSmartGuidance;
 
-		/// <summary>
-		/// Dark is the starting theme.
-		/// </summary>
-		private static readonly ThemeName ThemeColorDefaultValue = ThemeName.Dark;
 		private ThemeName themeColor;
 
 		/* Notification category */
 
-		private static readonly bool IsNotificationSoundEnabledDefaultValue = true;
 		private bool isNotificationSoundEnabled;
 
-		private static readonly bool IsToastNotificationEnabledDefaultValue = true;
 		private bool isToastNotificationEnabled;
 
-		private static readonly bool ShowBuildForTheFutureHackathon2026AnnouncementDefaultValue = true;
 		private bool showBuildForTheFutureHackathon2026Announcement;
 
 		// Open MIC perspective - Piping
 
-		private static readonly bool HasAlreadySentFeedbackDefaultValue = false;
 		private bool hasAlreadySentFeedback;
 
-		private static readonly bool HasAlreadyIntegratedWithExternalDbDefaultValue = false;
 		private bool hasAlreadyIntegratedWithExternalDb;
 
-		private static readonly bool IsFreeEditionDefaultValue = false;
 		private bool isFreeEdition;
 
 		/* Key Moments category */
-		private static readonly long UserSuccessful1CPsDefaultValue = 0;
 		private long userSuccessful1CPs;
 
-		private static readonly bool HasSuccessful1CPKeyMomentBeenTriggeredDefaultValue = false;
 		private bool hasSuccessful1CPKeyMomentBeenTriggered;
 
-		private static readonly long CountOfConsecutiveUserFailed1CPsDefaultValue = 0;
 		private long countOfConsecutiveUserFailed1CPs;
 
-		private static readonly bool HasFailed1CPKeyMomentBeenTriggeredDefaultValue = false;
 		private bool hasFailed1CPKeyMomentBeenTriggered;
 
-		private static readonly long CountOfUserGenerateNativeAppsDefaultValue = 0;
 		private long countOfUserGenerateNativeApps;
 
-		private static readonly bool HasGenerateNativeAppKeyMomentBeenTriggeredDefaultValue = false;
 		private bool hasGenerateNativeAppKeyMomentBeenTriggered;
 		
-		private static readonly long CountOfUserCreateEntityAttributesDefaultValue = 0;
 		private long countOfUserCreateEntityAttributes;
 
-		private static readonly bool HasCreateEntityAttributeKeyMomentBeenTriggeredDefaultValue = false;
 		private bool hasCreateEntityAttributeKeyMomentBeenTriggered;
 
 	/* Evaluation Phase category */
 
-		private static readonly bool HasSeenSampleAppWalkthroughDefaultValue = false;
 		private bool hasSeenSampleAppWalkthrough;
 
 		private static readonly string EulaAcceptedVersionDefaultValue = string.Empty;
 		private string eulaAcceptedVersion;
 
-		/// <summary>
-		/// int.MinValue cannot be confused with a real value of zero or more.
-		/// </summary>
-		private static readonly int ProductSurveyReactivation_MilisecondsDefaultValue = int.MinValue;
 		private int productSurveyReactivation_Miliseconds;
 
 		// Design-Time Tutorials: these are only needed in Piping as long as the Sample-based application is based on tutorials
-		private static readonly string ApplicationUseCaseDefaultValue = "None";
 		private string applicationUseCase;
 
-		private static readonly string TutorialAppTypeDefaultValue = "None";
 		private string tutorialAppType;
 		/* Developer Plan state / Trial expiration category */
-		private static readonly int StandardEditionTrialLastNotificationDaysShownDefaultValue = -1;
 		private int standardEditionTrialLastNotificationDaysShown;
 
-		private static readonly bool StandardEditionTrialLastIsTrialElegibleDefaultValue = false;
 		private bool standardEditionTrialLastIsTrialElegible;
 
-		private static readonly bool LegacySettingsCopiedDefaultValue = false;
 		private bool legacySettingsCopied;
 
-		/// <summary>
-		/// Default heights of 295 for the smaller download dialog and 545 for the regular one, both
-		/// 500 wide.
-		/// </summary>
-		private static readonly int DownloadSmallerDialogHeightDefaultValue = 295;
 		private int downloadSmallerDialogHeight;
 
-		private static readonly int DownloadDialogHeightDefaultValue = 545;
 		private int downloadDialogHeight;
 
-		private static readonly int DownloadDialogWidthDefaultValue = 500;
 		private int downloadDialogWidth;
 
-		private static readonly bool HasSeenBookAMeetingAfter1CPDefaultValue = false;
 		private bool hasSeenBookAMeetingAfter1CP;
 
-		private static readonly bool HasSeenBookAMeetingAfterFailed1CPDefaultValue = false;
 		private bool hasSeenBookAMeetingAfterFailed1CP;
 		#endregion
 		#region "Description Of Options"
@@ -567,7 +400,6 @@ namespace ServiceStudio.UserSettings
 		/// Show or Hide the Hidden properties in Properties panel
 		/// </summary>
 		public static readonly string ShowHiddenPropertiesName = "ShowHiddenProperties";
-		private static readonly bool ShowHiddenPropertiesDefaultValue = false;
 		/// <summary>
 		/// ShowHiddenProperties
 		/// </summary>
@@ -577,7 +409,6 @@ namespace ServiceStudio.UserSettings
 		/// Show or Hide the Hidden Elements in the ESpace Tree
 		/// </summary>
 		public static readonly string ShowHiddenElementsInTreeName = "ShowHiddenElementsInTree";
-		private static readonly bool ShowHiddenElementsInTreeDefaultValue = false;
 		/// <summary>
 		/// ShowHiddenElementsInTree
 		/// </summary>
@@ -587,7 +418,6 @@ namespace ServiceStudio.UserSettings
 		/// Hide the Missing Dependency elements on Modules pane
 		/// </summary>
 		public static readonly string ToggleHideMissingDependencyName = "ToggleHideMissingDependency";
-		private static readonly bool ToggleHideMissingDependencyDefaultValue = false;
 		/// <summary>
 		/// ToggleHideMissingDependency
 		/// </summary>
@@ -597,7 +427,6 @@ namespace ServiceStudio.UserSettings
 		/// Hide the Modified Dependency elements on Modules pane
 		/// </summary>
 		public static readonly string ToggleHideModifiedReferenceName = "ToggleHideModifiedReference";
-		private static readonly bool ToggleHideModifiedReferenceDefaultValue = false;
 		/// <summary>
 		/// ToggleHideModifiedReference
 		/// </summary>
@@ -607,7 +436,6 @@ namespace ServiceStudio.UserSettings
 		/// Hide the Missing on reference elements on Modules pane
 		/// </summary>
 		public static readonly string ToggleHideMissingReferenceName = "ToggleHideMissingReference";
-		private static readonly bool ToggleHideMissingReferenceDefaultValue = false;
 		/// <summary>
 		/// ToggleHideMissingReference
 		/// </summary>
@@ -617,7 +445,6 @@ namespace ServiceStudio.UserSettings
 		/// Hide the Missing Entities elements on Modules pane
 		/// </summary>
 		public static readonly string ToggleHideMissingEntityName = "ToggleHideMissingEntity";
-		private static readonly bool ToggleHideMissingEntityDefaultValue = false;
 		/// <summary>
 		/// ToggleHideMissingEntity
 		/// </summary>
@@ -627,7 +454,6 @@ namespace ServiceStudio.UserSettings
 		/// Hide the Missing Entity Attribute elements on Modules pane
 		/// </summary>
 		public static readonly string ToggleHideMissingEntityAssociationName = "ToggleHideMissingEntityAssociation";
-		private static readonly bool ToggleHideMissingEntityAssociationDefaultValue = false;
 		/// <summary>
 		/// ToggleHideMissingEntityAssociation
 		/// </summary>
@@ -637,7 +463,6 @@ namespace ServiceStudio.UserSettings
 		/// Indicates if multiple ESpaces are allowed to be opened in the same instance.
 		/// </summary>
 		public static readonly string AllowMultipleESpacesName = "AllowMultipleESpaces";
-		private static readonly bool AllowMultipleESpacesDefaultValue = false;
 		/// <summary>
 		/// Indicates if multiple ESpaces are allowed to be opened in the same instance.
 		/// </summary>
@@ -647,7 +472,6 @@ namespace ServiceStudio.UserSettings
 		/// Indicates if dependencies are going to be shown in the esspace tree.
 		/// </summary>
 		public static readonly string ShowEverythingInESpaceTreeName = "ShowEverythingInESpaceTree";
-		private static readonly bool ShowEverythingInESpaceTreeDefaultValue = false;
 		/// <summary>
 		/// Indicates if dependencies are going to be shown in the esspace tree.
 		/// </summary>
@@ -657,7 +481,6 @@ namespace ServiceStudio.UserSettings
 		/// Indicates if reference cache is to be used during the serialization of any registered item
 		/// </summary>
 		public static readonly string DisableReferenceCacheName = "DisableReferenceCache";
-		private static readonly bool DisableReferenceCacheDefaultValue = false;
 		/// <summary>
 		/// Indicates if reference cache is to be used during the serialization of any registered item
 		/// </summary>
@@ -667,7 +490,6 @@ namespace ServiceStudio.UserSettings
 		/// Indicates if decoration cache is to be used during the serialization of any registered item
 		/// </summary>
 		public static readonly string DisableDecorationCacheName = "DisableDecorationCache";
-		private static readonly bool DisableDecorationCacheDefaultValue = false;
 		/// <summary>
 		/// Indicates if decoration cache is to be used during the serialization of any registered item
 		/// </summary>
@@ -677,7 +499,6 @@ namespace ServiceStudio.UserSettings
 		/// Dump IEspService latest call WITF exceptions to a file
 		/// </summary>
 		public static readonly string DumpImportWSResultName = "DumpImportWSResult";
-		private static readonly bool DumpImportWSResultDefaultValue = false;
 		/// <summary>
 		/// DumpImportWSResult
 		/// </summary>
@@ -687,7 +508,6 @@ namespace ServiceStudio.UserSettings
 		/// Dump IEspService latest call WITF exceptions to a file
 		/// </summary>
 		public static readonly string DumpImportWSResultFileName = "DumpImportWSResultFile";
-		private static readonly string DumpImportWSResultFileDefaultValue = string.Empty;
 		/// <summary>
 		/// DumpImportWSResultFile
 		/// </summary>
@@ -697,7 +517,6 @@ namespace ServiceStudio.UserSettings
 		/// Disables all tooltips in Service Studio
 		/// </summary>
 		public static readonly string DisableToolTipsName = "DisableToolTips";
-		private static readonly bool DisableToolTipsDefaultValue = false;
 		/// <summary>
 		/// DisableToolTips
 		/// </summary>
@@ -707,7 +526,6 @@ namespace ServiceStudio.UserSettings
 		/// Show in the title bar of widgets in the Interface Tab their Representations IDs
 		/// </summary>
 		public static readonly string ShowWidgetRepresentationIdName = "ShowWidgetRepresentationId";
-		private static readonly bool ShowWidgetRepresentationIdDefaultValue = false;
 		/// <summary>
 		/// ShowWidgetRepresentationId
 		/// </summary>
@@ -718,11 +536,6 @@ namespace ServiceStudio.UserSettings
 		/// </summary>
 		public static readonly string AllowProtectedESpacesAndExtensionsName = "AllowProtectedESpacesAndExtensions";
 		/// <summary>
-		/// The default denies every key: any ObjectKey passed in yields false. This is a delegate,
-		/// so it can hold logic rather than a stored flag.
-		/// </summary>
-		private static readonly Func<ObjectKey, bool> AllowProtectedESpacesAndExtensionsDefaultValue = key => false;
-		/// <summary>
 		/// AllowProtectedESpacesAndExtensions
 		/// </summary>
 		private Func<ObjectKey, bool> allowProtectedESpacesAndExtensions;
@@ -731,7 +544,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to show testing related action
 		/// </summary>
 		public static readonly string AllowTestActionName = "AllowTestAction";
-		private static readonly bool AllowTestActionDefaultValue = false;
 		/// <summary>
 		/// AllowTestAction
 		/// </summary>
@@ -742,10 +554,6 @@ namespace ServiceStudio.UserSettings
 		/// </summary>
 		public static readonly string TestQueryLastExecutedSQLName = "TestQueryLastExecutedSQL";
 		/// <summary>
-		/// The default query just selects a constant, so it runs without any table.
-		/// </summary>
-		private static readonly string TestQueryLastExecutedSQLDefaultValue = "SELECT 1";
-		/// <summary>
 		/// TestQueryLastExecutedSQL
 		/// </summary>
 		private string testQueryLastExecutedSQL;
@@ -754,7 +562,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to show Model Features commands
 		/// </summary>
 		public static readonly string AllowModelFeaturesCommandsName = "AllowModelFeaturesCommands";
-		private static readonly bool AllowModelFeaturesCommandsDefaultValue = false;
 		/// <summary>
 		/// AllowModelFeaturesCommands
 		/// </summary>
@@ -764,7 +571,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to allow to edit protected modules
 		/// </summary>
 		public static readonly string AllowProtectedModuleCommandsName = "AllowProtectedModuleCommands";
-		private static readonly bool AllowProtectedModuleCommandsDefaultValue = false;
 		/// <summary>
 		/// AllowProtectedModuleCommands
 		/// </summary>
@@ -774,7 +580,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to enAble the show all referers command
 		/// </summary>
 		public static readonly string AllowShowAllReferersCommandName = "AllowShowAllReferersCommand";
-		private static readonly bool AllowShowAllReferersCommandDefaultValue = false;
 		/// <summary>
 		/// AllowShowAllReferersCommand
 		/// </summary>
@@ -784,7 +589,6 @@ namespace ServiceStudio.UserSettings
 		/// Custom path for the WebView resources
 		/// </summary>
 		public static readonly string CustomWebViewResourcePathName = "CustomWebViewResourcePath";
-		private static readonly string CustomWebViewResourcePathDefaultValue = string.Empty;
 		/// <summary>
 		/// CustomWebViewResourcePath
 		/// </summary>
@@ -794,7 +598,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to disable WebViewExecution timeouts
 		/// </summary>
 		public static readonly string DisableWebViewExecutionTimeoutsName = "DisableWebViewExecutionTimeouts";
-		private static readonly bool DisableWebViewExecutionTimeoutsDefaultValue = false;
 		/// <summary>
 		/// DisableWebViewExecutionTimeouts
 		/// </summary>
@@ -804,7 +607,6 @@ namespace ServiceStudio.UserSettings
 		/// Whether to enAble the filtering on the Conflict & Update Manager which displays only the existing conflicts on the modules listening on this instance
 		/// </summary>
 		public static readonly string ShowConflictsOnlyName = "ShowConflictsOnly";
-		private static readonly bool ShowConflictsOnlyDefaultValue = false;
 		/// <summary>
 		/// Whether to show or hide the filtering from the Conflict & Update Manager which displays only the existing conflicts on the modules listening on this instance
 		/// </summary>
@@ -824,11 +626,6 @@ namespace ServiceStudio.UserSettings
 		/// Marks that a save is currently running.
 		/// </summary>
 		private bool isSaveRunning;
-		/// <summary>
-		/// The wait before a delayed save starts. It has no initializer here, so it holds
-		/// TimeSpan.Zero unless it is set elsewhere before use.
-		/// </summary>
-		private static readonly TimeSpan SaveDebounceDelay;
 
 		public const string Filename = "Settings.xml";
 		public const string GlobalFilename = "GlobalSettings.xml";
@@ -853,26 +650,10 @@ namespace ServiceStudio.UserSettings
 		/// </summary>
 		private static IEnumerable<string> perUserSettingsFilePaths = new string[] { StringTable.GetString(34647), StringTable.GetString(34725) };
 		/// <summary>
-		/// XmlSerializer instances are costly to build because each one generates serialization
-		/// code for the type. They are built once per type and reused for every load and save.
-		/// </summary>
-		private static readonly XmlSerializer perUserSettingsSerializer = new XmlSerializer(typeof(Settings));
-		/// <summary>
-		/// The extra types tell XmlSerializer about the table operation classes up front, so it can
-		/// read files that store those objects as elements. Without them, reading those elements
-		/// fails in this serializer.
-		/// </summary>
-		private static readonly XmlSerializer perUserLegacySettingsSerializer = new XmlSerializer(typeof(Settings), new Type[] {
-																					typeof(TableMoveOperation),
-																					typeof(TableInsertOperation),
-																					typeof(TableDeleteOperation)
-																					});
-		/// <summary>
 		/// Candidate locations for the global file. The second entry is built at run time under the
 		/// user's temp folder and named with Filename, not GlobalFilename.
 		/// </summary>
 		private static IEnumerable<string> globalSettingsFilePaths = new string[] { StringTable.GetString(34747), Path.Combine(Path.GetTempPath(), Filename) };
-		private static readonly XmlSerializer globalSettingsSerializer = new XmlSerializer(typeof(Settings));
 
 		/// <summary>
 		/// The constant's value equals its name.
@@ -884,19 +665,6 @@ namespace ServiceStudio.UserSettings
 		/// </summary>
 		private const string BackupFileSuffix = "_backup";
 
-		/// <summary>
-		/// Static, so it covers every Settings instance in the process, not just one.
-		/// </summary>
-		private static bool skipSave;
-		/// <summary>
-		/// Per-instance save action. It is distinct from the static handler that runs after a save.
-		/// </summary>
-		private Action SaveAction;
-		/// <summary>
-		/// Static, so one handler is shared by all instances. Assigning a new handler replaces the
-		/// previous one for all of them.
-		/// </summary>
-		private static Action<Settings> SettingsSavedHandler;
 
 		/// <summary>
 		/// Completed tutorials are kept by Guid. A task is identified by a pair of Guids, and the
@@ -927,10 +695,6 @@ namespace ServiceStudio.UserSettings
 		private SerializableDictionary<Guid, string> omlEntryPointAssociations;
 		private SerializableDictionary<Guid, int> omlTestTenantAssociations;
 		private List<Pair<string, bool>> breakpoints;
-		/// <summary>
-		/// Static, so a single serializer is shared by all instances.
-		/// </summary>
-		private static XmlSerializer wrapperSerializer;
 		private List<string> launchCustomizeFirstAppOnModuleOpenAppKeys;
 		private List<string> sampleBasedApplicationsAppKeys;
 		private List<string> telemetryMonitorFilterLambdas;

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 
 using ServiceStudio.Common;
-using ServiceStudio.Telemetry.Parsing;
 
 namespace ServiceStudio.UserSettings
 {

@@ -75,7 +75,7 @@ namespace ServiceStudio.UserSettings.MruServers
 
     public partial class MruServersListBase<T> : MRUList<T> where T:IExtendedLoginInfo
     {
-        public MruServersListBase(int maxSize) : base(maxSize, LoginInfoComparer<T>.Instance2) { }
+        public MruServersListBase(int maxSize) : base(maxSize, ExtendedLoginInfoComparer<T>.Instance) { }
 
         public override void AddFirst(T entry)
         {

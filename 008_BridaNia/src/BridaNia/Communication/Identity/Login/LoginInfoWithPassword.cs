@@ -30,6 +30,15 @@ namespace BridaNia.Communication.Identity.Login
             set { password = value; }
         }
 
+        /// <summary>
+        /// The stored password, or null while none is set (unlike <see cref="Password"/>, which creates one).
+        /// </summary>
+        [XmlIgnore]
+        public Password PasswordField
+        {
+            get { return password; }
+        }
+
         public bool PasswordIsEncryptedForWebServiceRequest
         {
             get { return passwordIsEncryptedForWebServiceRequest; }
