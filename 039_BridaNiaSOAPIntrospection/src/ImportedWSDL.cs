@@ -25,6 +25,7 @@ namespace BridaNia.SOAP.Introspection
         private readonly MetadataSet metadataSet;
         private readonly WsdlImporter importer;
         private readonly string wsdlString;
+        private ServiceDescription serviceDescription;
 
         /// <summary>
         /// Returns null for every URI until a constructor supplies a real loader, so a wrapper
@@ -38,9 +39,9 @@ namespace BridaNia.SOAP.Introspection
 
         #region Public Properties
 
-        public MetadataSet MetadataSet { get { return this.metadataSet; } }
+        public MetadataSet MetadataSet { get { return this.Inner.metadataSet; } }
 
-        public WsdlImporter Importer { get { return this.importer; } }
+        public WsdlImporter Importer { get { return this.Inner.importer; } }
 
         public ServiceDescription ServiceDescription
         {
@@ -48,25 +49,28 @@ namespace BridaNia.SOAP.Introspection
             {
                 // The null-conditional makes the comparison false when there is no importer, as in
                 // a wrapper instance, so the getter returns null instead of throwing.
-                if (this.importer?.WsdlDocuments.Count > 0)
+                if (this.Inner.importer?.WsdlDocuments.Count > 0)
                 {
-                    return this.importer.WsdlDocuments.Cast<ServiceDescription>().FirstOrDefault();
+                    return this.Inner.serviceDescription ??= new Converter().Convert(this.Inner.importer.WsdlDocuments, this.Inner.wsdlString).FirstOrDefault();
                 }
                 return null;
             }
         }
 
-        public String WsdlString { get { return this.wsdlString; } }
+        public String WsdlString { get { return this.Inner.wsdlString; } }
 
-        public Dictionary<Uri, String> Imports { get { return this.imports; } }
+        public Dictionary<Uri, String> Imports { get { return this.Inner.imports; } }
 
-        public Dictionary<Uri, Microsoft.Xml.Schema.XmlSchema> ExternalSchemas { get { return this.externalSchemas; } }
+        // A wrapper reads everything from the instance it wraps.
+        private ImportedWSDL Inner { get { return this.wrappedImportedWSDL ?? this; } }
+
+        public Dictionary<Uri, Microsoft.Xml.Schema.XmlSchema> ExternalSchemas { get { return this.Inner.externalSchemas; } }
 
         public List<String> GetExternaSchemasAbsoluteUri()
         {
             List<String> result = new List<string>();
 
-            foreach (KeyValuePair<Uri, Microsoft.Xml.Schema.XmlSchema> item in this.externalSchemas)
+            foreach (KeyValuePair<Uri, Microsoft.Xml.Schema.XmlSchema> item in this.ExternalSchemas)
             {
                 result.Add(item.Key.AbsoluteUri);
             }
@@ -80,7 +84,7 @@ namespace BridaNia.SOAP.Introspection
         /// </summary>
         public Dictionary<Uri, String> GetExternalSchemasAsString()
         {
-            return this.externalSchemas
+            return this.ExternalSchemas
                 .ToDictionary(item => item.Key, item =>
                 {
                     using (StringWriter stringWriter = StringUtils.CreateUtf8StringWriter())
@@ -97,7 +101,7 @@ namespace BridaNia.SOAP.Introspection
 
         /// <summary>
         /// A wrapper keeps only the inner instance; its own metadata set, importer and WSDL string
-        /// stay null.
+        /// stay null, and its properties read the inner instance's.
         /// </summary>
         private ImportedWSDL(ImportedWSDL wrappedImportedWSDL)
         {
@@ -112,7 +116,7 @@ namespace BridaNia.SOAP.Introspection
             // Documentation elements are stripped before the metadata set parses the text.
             this.metadataSet = MetadataSet.ReadFrom(FilterWSDL(wsdlString));
             this.importer = new WsdlImporter(this.metadataSet);
-            foreach (ServiceDescription serviceDescription in importer.WsdlDocuments)
+            foreach (System.Web.Services.Description.ServiceDescription serviceDescription in importer.WsdlDocuments)
             {
                 // Each WSDL document resolves relative import locations against the URI it was
                 // loaded from.
@@ -266,12 +270,12 @@ namespace BridaNia.SOAP.Introspection
 
         #endregion
 
-        private void ImportDependencies(Uri wsdlUri, ServiceDescription serviceDescription, WsdlFiles innerFileInfo)
+        private void ImportDependencies(Uri wsdlUri, System.Web.Services.Description.ServiceDescription serviceDescription, WsdlFiles innerFileInfo)
         {
             // A null innerFileInfo means nothing is recorded, which is the case for imports fed
             // from in-memory dictionaries.
             var isExternalFileInfoSet = innerFileInfo != null;
-            foreach (Import importItem in serviceDescription.Imports)
+            foreach (System.Web.Services.Description.Import importItem in serviceDescription.Imports)
             {
                 if (!string.IsNullOrEmpty(importItem.Location))
                 {
@@ -296,7 +300,7 @@ namespace BridaNia.SOAP.Introspection
                             // The imported WSDL gets its own importer; only its schemas reach this
                             // instance, through the recursive call.
                             WsdlImporter importer = new WsdlImporter(MetadataSet.ReadFrom(FilterWSDL(wsdlOutput)));
-                            foreach (ServiceDescription importedServiceDescription in importer.WsdlDocuments)
+                            foreach (System.Web.Services.Description.ServiceDescription importedServiceDescription in importer.WsdlDocuments)
                             {
                                 this.ImportDependencies(importUri, importedServiceDescription, innerFileInfo);
                             }

@@ -8,7 +8,7 @@ namespace BridaNia.Spreadsheet {
         public IExcelReader CreateReader(string fileName, string sheetName = "", int totalFields = -1) {
             return new SpreadsheetReader(fileName, sheetName, totalFields);
         }
-        public IExcelReader CreateReader(byte[] fileContents, string sheetName, int totalFields) {
+        public IExcelReader CreateReader(byte[] fileContents, string sheetName = "", int totalFields = -1) {
             return new SpreadsheetReader(fileContents, sheetName, totalFields);
         }
         /// <summary>

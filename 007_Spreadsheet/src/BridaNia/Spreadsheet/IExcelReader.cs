@@ -12,7 +12,7 @@ namespace BridaNia.Spreadsheet {
         void SetWorksheet(int index);
         int GetWorksheetCount();
         IEnumerable<string> GetWorksheetNames();
-        bool FilterValidEntityWorksheets(out string errorMessage);
+        bool FilterValidEntityWorksheets(ref string errorMessage);
         int GetRowCount();
         int GetColCount();
         bool SetRow(int index);

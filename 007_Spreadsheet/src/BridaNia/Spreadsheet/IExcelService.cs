@@ -4,7 +4,7 @@ namespace BridaNia.Spreadsheet {
 
         IExcelReader CreateReader(string fileName, string sheetName = "", int totalFields = -1);
 
-        IExcelReader CreateReader(byte[] fileContents, string sheetName, int totalFields);
+        IExcelReader CreateReader(byte[] fileContents, string sheetName = "", int totalFields = -1);
 
         IExcelReader CreateReader(byte[] fileContents, string sheetName, int totalFields, string[] dataTypes, string[] attributeNames, string[] attributeLabels, string[] entityAttributeNames, string[] entityAttributeLabels);
 
