@@ -11,10 +11,10 @@ using System.Reflection;
 using System.ServiceModel;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using BridaNia.Common;
-using BridaNia.Oml;
+using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
+using ServiceStudio.Common;
 using ServiceStudio.FeatureManagement;
 using ServiceStudio.Presenter;
 using ServiceStudio.FeatureManagement.FeatureManagement;
@@ -131,8 +131,8 @@ namespace ServiceStudio.FeatureManagement {
                         Features.Instance.FeaturesHash,
                         BridaNiaInstallation.ActivationCode != "000.000.000.000.000.000.000.000" ? BridaNiaInstallation.ActivationCode : string.Empty,
                         BridaNiaInstallation.InstallerId,
-                        OmlConstants.Version.VersionString(),
-                        OmlConstants.LastUpgradeVersion.ToString(),
+                        Versioning.Version.VersionString(),
+                        LastUpgradeVersion.Value.ToString(),
                         out featuresList,
                         out newFeatureHash);
             } catch (Exception ex) {
@@ -192,7 +192,7 @@ namespace ServiceStudio.FeatureManagement {
             // SchemaVersion is stamped on every save to a stream. Clone and SetTo call the
             // serializer directly and do not stamp it. The type-wide lock keeps writes from
             // different instances from running at once.
-            SchemaVersion = OmlConstants.Version.VersionString();
+            SchemaVersion = Versioning.Version.VersionString();
             lock (typeof(Features)) {
                 Features.serializer.Serialize(stream, this);
             }
@@ -246,7 +246,7 @@ namespace ServiceStudio.FeatureManagement {
                 Environment.GetFolderPath(perUser ? Environment.SpecialFolder.ApplicationData : Environment.SpecialFolder.CommonApplicationData),
                 Path.Combine(
                     "BridaNia",
-                    string.Concat("ServiceStudio ", OmlConstants.Version.Major, ".", OmlConstants.Version.Minor, ".", OmlConstants.Version.Build)
+                    string.Concat("ServiceStudio ", Versioning.Version.Major, ".", Versioning.Version.Minor, ".", Versioning.Version.Build)
                     )
                 );
             if (!Directory.Exists(path)) {

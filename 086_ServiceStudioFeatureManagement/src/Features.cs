@@ -377,7 +377,8 @@ namespace ServiceStudio.FeatureManagement
 			{
 				client.Endpoint.Address = new EndpointAddress(baseAddress + "/FeatureManagement.asmx");
 			}
-			client.SetTimeoutInSeconds(Settings.Instance.ServerCommunicationShortTimeoutInSeconds);
+			client.SetTimeoutInSeconds(Settings.Instance.ServerCommunicationShortTimeoutInSeconds,
+				Settings.Instance.ServerCommunicationShortTimeoutInSeconds);
 			return client;
 		}
 

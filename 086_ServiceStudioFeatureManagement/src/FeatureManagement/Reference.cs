@@ -160,6 +160,7 @@ namespace ServiceStudio.FeatureManagement.FeatureManagement {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.bridania.com", ConfigurationName="FeatureManagement.FeatureManagementSoap")]
     public interface FeatureManagementSoap {
         
         // CODEGEN: Generating message contract since the operation GetFeatureList is neither RPC nor document wrapped.
@@ -171,19 +172,22 @@ namespace ServiceStudio.FeatureManagement.FeatureManagement {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     public partial class FeatureManagementSoapClient : System.ServiceModel.ClientBase<ServiceStudio.FeatureManagement.FeatureManagement.FeatureManagementSoap>, ServiceStudio.FeatureManagement.FeatureManagement.FeatureManagementSoap {
         
-        public FeatureManagementSoapClient() {
+        // .NET reads no configuration file: the endpoint gets the default SOAP 1.1 binding and no address, which the
+        // caller then sets.
+        public FeatureManagementSoapClient() : 
+                base(new System.ServiceModel.Description.ServiceEndpoint(System.ServiceModel.Description.ContractDescription.GetContract(typeof(ServiceStudio.FeatureManagement.FeatureManagement.FeatureManagementSoap)), new System.ServiceModel.BasicHttpBinding(), null)) {
         }
         
         public FeatureManagementSoapClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                this() {
         }
         
         public FeatureManagementSoapClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                this(endpointConfigurationName, new System.ServiceModel.EndpointAddress(remoteAddress)) {
         }
         
         public FeatureManagementSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(new System.ServiceModel.BasicHttpBinding(), remoteAddress) {
         }
         
         public FeatureManagementSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
