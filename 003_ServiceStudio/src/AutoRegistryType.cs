@@ -6,7 +6,6 @@ using System.Reflection;
 using BridaNia.RuntimeCommon;
 using System.Collections.Concurrent;
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SdkPlugins.Telemetry;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model;
 

@@ -9,7 +9,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
-using ServiceStudio.Threading;
 
 namespace ServiceStudio {
 

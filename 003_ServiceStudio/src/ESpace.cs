@@ -8,46 +8,29 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.NewRuntime;
 using V1LibraryImplementation = BridaNia.Model.V1.LibraryImplementation;
 using BridaNiaImplementation = BridaNia.Model.Implementation;
 using InternalImplementation = BridaNia.ObjectKeys.V1Internal.Implementation;
 
 using ObjCommunication = BridaNia.ObjectKeys.Communication;
 using RuntimeCommon = BridaNia.RuntimeCommon;
-using OSObjdbSampleAppsTypeManager;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Identity;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Builders;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Properties;
-using ServiceStudio.Service.SampleApps.Client;
-using ServiceStudio.Microsoft;
-using ServiceStudio.Patterns;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Solver;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Undo;
 
-using StylesPersonalizationDomainApi;
-using ServiceStudio.Localization;
-using ServiceStudio.Services;
 using ServiceStudio.WeakReferences;
 using ServiceStudio;
-using ServiceStudio.Icons;
-using ServiceStudio.ModuleUsers;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Palette.Actions;
-using ServiceStudio.Model.Context;
-using ServiceStudio.Communication.FromService;
 using MetaModelConfigCache = BridaNia.ObjectKeys.Configuration.Cache;
 
 namespace ServiceStudio

@@ -10,7 +10,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;
@@ -18,7 +17,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using System.Linq;
-using IAbstractAction = ServiceStudio.PluginAPI.Model.Logic.Actions.IAbstractAction;
 
 namespace ServiceStudio
 {

@@ -7,7 +7,6 @@ using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using BridaNia.NullableCore.Extensions;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 

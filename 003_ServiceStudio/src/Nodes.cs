@@ -20,7 +20,7 @@ namespace ServiceStudio
         {
             #region Comment
 
-            public sealed class Comment : AbstractNode, BridaNia.Model.Processes.Nodes.ICommentNode, BridaNia.Model.Logic.Nodes.ICommentNode, BridaNia.Model.UI.Web.IComment, BridaNia.Model.UI.Mobile.IComment
+            public sealed partial class Comment : AbstractNode, BridaNia.Model.Processes.Nodes.ICommentNode, BridaNia.Model.Logic.Nodes.ICommentNode, BridaNia.Model.UI.Web.IComment, BridaNia.Model.UI.Mobile.IComment
             {
                 #region AbstractObject Interface
 
@@ -165,7 +165,7 @@ namespace ServiceStudio
 
             #region DataSet
 
-            public sealed class DataSet : AbstractDataSet, BridaNia.Model.Logic.Nodes.IAggregateNode, ICommandTarget, ICustomCommandTarget
+            public sealed partial class DataSet : AbstractDataSet, BridaNia.Model.Logic.Nodes.IAggregateNode, ICommandTarget, ICustomCommandTarget
             {
                 #region Kind
 
@@ -174,7 +174,7 @@ namespace ServiceStudio
                 /// DataSet, so code here that says Kind means this type.
                 /// </summary>
                 public static Kind DataSetObjectKind = new Kind();
-                public sealed class Kind : AbstractDataSetKind<Kind>
+                public sealed partial class Kind : AbstractDataSetKind<Kind>
                 {
                     public override string TagName { get { return "Nodes.DataSet"; } }
                     public override string DisplayName { get { return  "Aggregate"; } }

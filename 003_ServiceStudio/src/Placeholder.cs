@@ -2,10 +2,8 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.PropertySetter;
 using BridaNia.Internal.Db;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Exceptions;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Import;
@@ -15,29 +13,21 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.V1;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DetailsTab;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExtensionMethods;
-using ServiceStudio.Goldparser.Json;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Offline;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.ValidityCheck;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XEp;
 using C5;
 using System.Collections.Generic;
 using System.Drawing;
@@ -290,7 +280,7 @@ namespace ServiceStudio
                     }
                 }
 
-                private class PlaceholderScopeEntry : AbstractTopLevelWidgetScopeEntry
+                private partial class PlaceholderScopeEntry : AbstractTopLevelWidgetScopeEntry
                 {
                     private Placeholder Owner { get { return (Placeholder)OwnerObject; } }
 

@@ -4,11 +4,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.EditionSpecific;
-using ServiceStudio.PluginAPI.EditionSpecific.BlueprintExtraction;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translation;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -19,7 +16,7 @@ namespace ServiceStudio {
                 /// <summary>
                 /// Metadata for a top-level container that groups sub-tasks.
                 /// </summary>
-                public sealed class Kind : AbstractTopLevelWidgetKind<Kind> {
+                public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
                     /// <summary>
                     /// Yields metadata plus the sub-tasks collection; the container holds sub-tasks
                     /// through that collection and has no general child widgets collection.

@@ -2,11 +2,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.EditionSpecific;
-using ServiceStudio.PluginAPI.EditionSpecific.BlueprintExtraction;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translation;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
@@ -23,7 +20,7 @@ namespace ServiceStudio
                 /// <summary>
                 /// Metadata for a top-level text block in a tutorial.
                 /// </summary>
-                public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+                public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
                 {
                     /// <summary>
                     /// Metadata is the only collection, so a text block holds no child widgets.

@@ -7,7 +7,7 @@ namespace ServiceStudio {
     namespace Model {
         public static partial class WebWidgets {
             public sealed partial class ReferenceText : WebWidgets.AbstractReferenceTopLevelWidget {
-                public sealed class Kind : AbstractReferenceTopLevelWidgetKind<WebWidgets.ReferenceText.Kind> {
+                public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<WebWidgets.ReferenceText.Kind> {
                     /// <summary>
                     /// The icon is loaded once per type and shared by every caller of Icon.
                     /// </summary>

@@ -1,17 +1,12 @@
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Db.CrashAPI;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
-using BridaNia.ServiceStudio.MRU;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
-using ServiceStudio.SyncRules;
 using ServiceStudio.Telemetry;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ServiceStudio.Editors.Common.WebContentEditor;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using System;

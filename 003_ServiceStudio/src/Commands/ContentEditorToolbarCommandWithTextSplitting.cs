@@ -1,7 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ObjectModel;
 using ServiceStudio.Presenter;
 using System.Collections.Generic;
 using System.Linq;

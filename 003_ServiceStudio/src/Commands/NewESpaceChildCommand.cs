@@ -1,8 +1,6 @@
 using BridaNia.Model.Concurrency;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.External;
-using ServiceStudio.Merge.Models;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Commands

@@ -2,17 +2,15 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Persistency;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 using ServiceStudio.Clone;
-using ServiceStudio.Commands.NewDomainObjectChild;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Commands
 {
-	public abstract class NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType> : MultipleTargetCommand<ConcreteCommandType, TargetType>
+	public abstract partial class NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType> : MultipleTargetCommand<ConcreteCommandType, TargetType>
 		where ConcreteCommandType : NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType>, new()
 		where TargetType : class, IObject
 	{

@@ -1,14 +1,9 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Serialization.Importers;
 using ServiceStudio.Model;
-using ServiceStudio.Model.AdditionalAssets;
-using ServiceStudio.Model.ESpaceSettings;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ThirdPartySuggestions;
 using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
-using ServiceStudio.UIContribution;
 
 namespace ServiceStudio.Commands {
 
@@ -16,7 +11,7 @@ namespace ServiceStudio.Commands {
     /// Base for commands that add a child of AbstractObjectKind to an object; the nested FromObject
     /// and FromFolder let the same command run from the object itself or from its tree folder.
     /// </summary>
-    public abstract class NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType>
+    public abstract partial class NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType>
         : MultipleTargetCommand<ConcreteCommandType, TargetType>
         where ConcreteCommandType : NewObjectChildWithFolderCommand<ConcreteCommandType, TargetType>, new()
         where TargetType : class, IObject

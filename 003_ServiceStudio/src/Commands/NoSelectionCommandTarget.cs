@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.UIContribution;
 
 namespace ServiceStudio.Commands {
 

@@ -1,15 +1,12 @@
 using System;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Framework.Infrastructure;
 using ServiceStudio.Framework.ModelFeatures;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Presenter;
-using ServiceStudio.ServerCommunications.API.ModelChanges;
 using ServiceStudio.Common;
-using ServiceStudio.MergePlugin.ViewModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ServiceStudio.ShortcutKeys;
 

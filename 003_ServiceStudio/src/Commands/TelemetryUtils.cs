@@ -1,6 +1,3 @@
-using ServiceStudio.CustomAttributes.Telemetry;
-using ServiceStudio.EditorAPI;
-using ServiceStudio.EditorAPI.Browser;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry;

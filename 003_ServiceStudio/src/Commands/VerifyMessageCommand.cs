@@ -1,5 +1,3 @@
-using ServiceStudio.EditorAPI;
-using ServiceStudio.EditorAPI.Presenters;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

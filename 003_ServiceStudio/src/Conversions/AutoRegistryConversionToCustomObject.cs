@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Plugins;
-using BridaNia.ObjectKeys.KeyProviders;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model;

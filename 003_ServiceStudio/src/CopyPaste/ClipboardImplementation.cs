@@ -1,8 +1,6 @@
 using BridaNia.Internal.Db;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.RecommendedActions;
 using ServiceStudio.Model;
-using ServiceStudio.PropertyEditors.TextResources;
 using ServiceStudio.Framework.DependencyInjection;
 
 namespace ServiceStudio.CopyPaste

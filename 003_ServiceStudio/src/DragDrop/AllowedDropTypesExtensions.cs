@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Elements;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.DragDrop

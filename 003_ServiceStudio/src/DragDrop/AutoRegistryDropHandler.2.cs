@@ -1,5 +1,3 @@
-using ServiceStudio.Errors;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.DragDrop
@@ -8,7 +6,7 @@ namespace ServiceStudio.DragDrop
     /// The self-referencing constraint ties each handler to its own registry entry, and new() lets
     /// the registry create it.
     /// </summary>
-    public abstract class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler
+    public abstract partial class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler
         where ConcreteDropHandler : AutoRegistryDropHandler<ConcreteDropHandler>, new()
     {
     }

@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Multithreading;
 using ServiceStudio.Presenter;
 using System;
 
@@ -11,7 +10,7 @@ namespace ServiceStudio.DragDrop
 	/// Each concrete handler registers itself with DropHandler when constructed, so creating one is
 	/// enough to route drops to it.
 	/// </summary>
-	public abstract class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler where ConcreteDropHandler : AutoRegistryDropHandler<ConcreteDropHandler>, new()
+	public abstract partial class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler where ConcreteDropHandler : AutoRegistryDropHandler<ConcreteDropHandler>, new()
 	{
 		public abstract Type DropTargetType { get; }
 		public abstract Type DropTargetRelativeLocationType { get; }

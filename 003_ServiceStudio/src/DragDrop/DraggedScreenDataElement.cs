@@ -4,19 +4,16 @@ using System.Linq;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Layout;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Widgets.Behaviors;
 
 namespace ServiceStudio.DragDrop
 {

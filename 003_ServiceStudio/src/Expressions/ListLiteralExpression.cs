@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BridaNia.Exceptions;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;

@@ -25,7 +25,7 @@ using CollectionMetadata = ServiceStudio.Model.CollectionMetadata;
 
 namespace ServiceStudio.Expressions
 {
-    public sealed class RecordLiteralExpression : AbstractObjectExpression, IParent<RecordLiteralField>
+    public sealed partial class RecordLiteralExpression : AbstractObjectExpression, IParent<RecordLiteralField>
     {
         public RecordLiteralExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
             : base(parent, associatedProperty)
@@ -286,7 +286,7 @@ namespace ServiceStudio.Expressions
 
         // Kind initializer
 
-        public sealed class Kind : AbstractObjectExpressionKind<RecordLiteralExpression.Kind>
+        public sealed partial class Kind : AbstractObjectExpressionKind<RecordLiteralExpression.Kind>
         {
             public override string TagName
             {
@@ -338,7 +338,7 @@ namespace ServiceStudio.Expressions
         }
 
 
-        public sealed class FromRecordLiteralExpressionToReferenceExpressionConversion : FromReferenceableElementToReferenceElementConversion<FromRecordLiteralExpressionToReferenceExpressionConversion>
+        public sealed partial class FromRecordLiteralExpressionToReferenceExpressionConversion : FromReferenceableElementToReferenceElementConversion<FromRecordLiteralExpressionToReferenceExpressionConversion>
         {
             public override AbstractObjectKind SourceKind
             {
@@ -629,7 +629,7 @@ namespace ServiceStudio.Expressions
             return new RecordLiteralExpressionScopeCache(this);
         }
 
-        private class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
+        private partial class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
         {
             private RecordLiteralExpression Owner
             { get { return (RecordLiteralExpression)owner; } }
@@ -645,7 +645,7 @@ namespace ServiceStudio.Expressions
         }
 
 
-        private class RecordLiteralExpressionScopeEntry : AbstractObjectExpressionScopeEntry
+        private partial class RecordLiteralExpressionScopeEntry : AbstractObjectExpressionScopeEntry
         {
             private RecordLiteralExpression Owner
             { get { return (RecordLiteralExpression)OwnerObject; } }

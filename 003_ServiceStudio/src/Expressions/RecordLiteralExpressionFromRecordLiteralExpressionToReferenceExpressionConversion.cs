@@ -7,14 +7,10 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Import.Issues;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
-using ServiceStudio.Undo.Expressions;
-using ServiceStudio.Search.Replace;
 using ServiceStudio.CrashAPI;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Async;
 
 namespace ServiceStudio.Expressions
 {

@@ -10,7 +10,6 @@ using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Scope;
 using C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Commands;

@@ -2,7 +2,7 @@ namespace ServiceStudio.Expressions
 {
     partial class RecordLiteralExpression
     {
-        class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
+        partial class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
         {
             /// <summary>
             /// Safe cast, because the cache is only ever built by CreateTopLevelScopeEntriesCache

@@ -5,7 +5,7 @@ namespace ServiceStudio.Expressions
 {
     partial class RecordLiteralExpression
     {
-        class RecordLiteralExpressionScopeEntry : AbstractObjectExpressionScopeEntry
+        partial class RecordLiteralExpressionScopeEntry : AbstractObjectExpressionScopeEntry
         {
             /// <summary>
             /// The owner passed to the constructor is always a RecordLiteralExpression, so this

@@ -11,14 +11,12 @@ using BridaNia.Model.Implementation.Expressions;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Expressions;
 using BridaNia.MetaModel.Enumerations;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Debugging;
 using ServiceStudio.Verify;
 using ServiceStudio.Scope;
 

@@ -15,13 +15,10 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Menus;
-using ServiceStudio.Messages;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 
 using ServiceStudio.Merge;
-using ServiceStudio.Dialogs;
 using BridaNia.Model.Implementation.Expressions;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;

@@ -10,14 +10,12 @@ namespace ServiceStudio.Expressions
     using BridaNia.RuntimeCommon;
     using BridaNia.ObjectKeys;
     using BridaNia.MetaModel;
-    using BridaNia.MetaModel.Expressions;
     using BridaNia.MetaModel.Enumerations;
 
     using ServiceStudio.Model;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Undo;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Debugging;
     using ServiceStudio.Verify;
     using ServiceStudio.Scope;
     

@@ -11,8 +11,6 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Visualization.Properties;
-using ServiceStudio.Model.Modules.Filtering;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

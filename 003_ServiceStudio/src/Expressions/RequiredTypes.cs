@@ -8,8 +8,6 @@ using BridaNia.MetaModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
-using ServiceStudio.Userfeedback;
-using ServiceStudio.Userfeedback.Writer;
 
 #endregion
 

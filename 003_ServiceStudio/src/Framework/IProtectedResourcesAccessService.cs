@@ -1,10 +1,7 @@
 using System;
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.ServerCommunications.API.DataObjectUploaderCommunication;
-using ServiceStudio.ResourceAccess;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Base;
 
 namespace ServiceStudio.Framework
 {

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.DependencyAnalyzer;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.EntityBased;
 using BridaNia.MetaModel;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Plugins;
-using ServiceStudio.DependencyAnalyzer.QueryStrategy;
-using ServiceStudio.EnterpriseLicensing;
 
 namespace ServiceStudio.Hashes
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataStructureContent;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Nodes;

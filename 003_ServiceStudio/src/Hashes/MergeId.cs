@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Serialization;
 using ServiceStudio.Common;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRProps;
-using BridaNia.NullableExtensions;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 

@@ -1,6 +1,5 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExceptionServices;
 using ServiceStudio.Model;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Serializers;
 
 namespace ServiceStudio.Import
 {

@@ -5,14 +5,12 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEvaluation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Implementation;
 using Enumerable = System.Linq.Enumerable;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.ObjectKeys.Implementation;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model;
 

@@ -5,7 +5,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Services;
 using System;
 using System.Xml.Linq;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Xml.Linq;
-using ServiceStudio.Commands.Database;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.EntityBased;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Import
 {

@@ -6,7 +6,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Presenter;
-using ServiceStudio.Ui;
 
 namespace ServiceStudio.Import
 {

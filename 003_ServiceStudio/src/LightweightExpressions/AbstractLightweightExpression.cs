@@ -8,8 +8,6 @@ using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Tools;
-using ServiceStudio.StringOperations;
 using ServiceStudio.Undo;
 
 using BridaNia.ObjectKeys;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Merge.LCS;
-using ServiceStudio.Reporting;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

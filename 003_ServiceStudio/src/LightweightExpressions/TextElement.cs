@@ -1,8 +1,6 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
-using BridaNia.Model.Verification;
 using ServiceStudio.Merge.LCS;
-using ServiceStudio.Reporting;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;

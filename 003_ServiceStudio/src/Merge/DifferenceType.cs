@@ -1,8 +1,6 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
 using BridaNia.MetaModel;
-using BridaNia.Model.Implementation.Interfaces;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Merge

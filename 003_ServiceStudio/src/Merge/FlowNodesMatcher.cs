@@ -4,13 +4,8 @@ using BridaNia.ObjectModel;
 using BridaNia.RuntimeCommon;
 using System.Linq;
 using ServiceStudio.Hashes;
-using BridaNia.Utils;
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Events;
-using ServiceStudio.Model.Implementation.Policies;
-using ServiceStudio.Model.Implementation.Policies.Clauses;
-using ServiceStudio.Model.Implementation.Policies.Filtering;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Merge

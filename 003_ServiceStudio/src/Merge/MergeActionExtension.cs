@@ -1,12 +1,9 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
-using ServiceStudio.Localization;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.MergePresenter;
-using ServiceStudio.UndoRedo;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Merge

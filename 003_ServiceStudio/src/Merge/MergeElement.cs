@@ -1,7 +1,6 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.UndoRedo;
 
 namespace ServiceStudio.Merge
 {

@@ -2,7 +2,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.MergePresenter;
 using BridaNia.Model.Implementation;
 using System.Linq;
 

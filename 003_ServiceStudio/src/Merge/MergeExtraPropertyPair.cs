@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.UndoRedo;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Merge
 {

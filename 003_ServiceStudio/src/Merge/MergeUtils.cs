@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Merge.ProjectDifferences;
 using BridaNia.Model.Implementation.Enumerations;
 using MergeAction = ServiceStudio.Framework.Merge.MergeAction;
 using MergeActionExtension = ServiceStudio.Framework.Merge.MergeActionExtension;

@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Diff;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 

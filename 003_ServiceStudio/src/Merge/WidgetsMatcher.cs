@@ -2,7 +2,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.KeyedCollections;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System.Collections.Generic;

@@ -2,18 +2,11 @@ using ServiceStudio.Model.Nodes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.CompilerServices.Intermediate;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Reflection;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.CompilerServices;
-using ServiceStudio.Model.Expressions.Internal;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.UserSettings;
 

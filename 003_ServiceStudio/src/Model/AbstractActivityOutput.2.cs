@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
@@ -12,7 +11,6 @@ using ServiceStudio.Properties;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Utilities;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
 using ModelExtensions = ServiceStudio.Commands.ModelExtensions;

@@ -1,37 +1,19 @@
 using System.Collections.Generic;
-using ServiceStudio.Diagnostics;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils;
-using ServiceStudio.Forms;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Compiler;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.UIGeneration.Flows;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Serialization.PersistenceInformation;
-using ServiceStudio.Model.PropertyDescriptors.V1;
-using ServiceStudio.PluginAPI.CodeGeneration._AbstractLanguage;
-using ServiceStudio.PluginAPI.Compiler.Lifetime;
 using ServiceStudio.Properties;
-using ServiceStudio.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.PersistenceInformation.Normalized;
-using ServiceStudio.Services.Indexer;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.MetaModel.ValidationRules;
-using ServiceStudio.Model.Definitions;
-using ServiceStudio.Model.Provenance.Actions;
-using ServiceStudio.Model.Provenance.Flows.Actions;
-using ServiceStudio.Utils._EnumExtensions;
 using ServiceStudio.Import;
 using C5;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Resources.ModelResources;
 
 namespace ServiceStudio.Model
 {

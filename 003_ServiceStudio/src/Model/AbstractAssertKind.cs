@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.DataAsserts;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model

@@ -12,12 +12,10 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Expressions;
 	using ServiceStudio.Merge;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Serialization.ObjectAttributes;
 	using ServiceStudio.Model.Interfaces;
 	using BridaNia.RuntimeCommon;
 	using ServiceStudio.Verify;
 	using ServiceStudio.Scope;
-	using ServiceStudio.Serialization.Xml;
 	using Links;
 	using Nodes;
 	using TestNodes;

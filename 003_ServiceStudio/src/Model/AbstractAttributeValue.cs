@@ -7,22 +7,16 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.LegacyApiAccess;
-using ServiceStudio.Model.Descendants;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Misc;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Hashes;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.FE_API;
-using ServiceStudio.Messages.Commands;
 using System;
 
 namespace ServiceStudio.Model

@@ -3,7 +3,6 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Common.CSCustomAttributes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Undo;
 using ISequence = BridaNia.Model.ISequence;
 using IWidget = BridaNia.Model.UI.IWidget;

@@ -1,5 +1,4 @@
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.CSerialization;
 
 namespace ServiceStudio.Model
 {

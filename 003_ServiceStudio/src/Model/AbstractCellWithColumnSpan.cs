@@ -1,5 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PropertyGrid;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -7,13 +6,8 @@ using BridaNia.Model.Implementation.Enumerations;
 using SkiaSharp;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.Plugins;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.VersionHistory;
-using ServiceStudio.Model.Widgets.HtmlConversion;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -21,16 +15,12 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
-using ServiceStudio.Text;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Icons;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.ApplicationModules;
-using ServiceStudio.Model.Keys;
 
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 

@@ -10,30 +10,21 @@ using BridaNia.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.FactorySettings;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
-using ServiceStudio.Model.Builders;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Custom;
-using ServiceStudio.Model.Providers;
 #if SS_CLOUD
 #else
 using ServiceStudio.Plugins;
 #endif
-using ServiceStudio.Providers;
-using ServiceStudio.Remoting;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using NRProvider = ServiceStudio.Model.Providers.NRProvider;
-using Settings = ServiceStudio.FactorySettings.ClientActionFlowSettings;
 using Hashes = ServiceStudio.Hashes.HashType;
 
 namespace ServiceStudio.Model
 {
     using AccessTypes = TestCases.AccessTypes;
     using ExpKind = Expressions.AbstractExpressionKind;
-    using Kind = Kinds.Flows.ClientActionFlowKind;
     using ObjKind = Kinds.AbstractObjectKind;
 
     public static partial class NRFlows

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Private;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
 using System.Linq;
@@ -14,7 +13,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
-using ServiceStudio.Scopes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
@@ -23,7 +21,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.WeakReferences;
-using ServicesAvailable;
 
 namespace ServiceStudio.Model
 {

@@ -9,15 +9,12 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Undo;
-using Settings = ServiceStudio.FactorySettings.ClientActionFlowSettings;
-using ServiceStudio.Remoting;
 using Hashes = ServiceStudio.Hashes.HashType;
 
 namespace ServiceStudio.Model
 {
     using Action = Flows.AbstractClientScreenActionFlowKind;
     using ExpKind = Expressions.AbstractExpressionKind;
-    using Kind = Kinds.Flows.ClientActionFlowKind;
     using ObjKind = Kinds.AbstractObjectKind;
 
     public static partial class NRFlows

@@ -4,11 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Utilities;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 

@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 
 
 using ServiceStudio.Common;
-using ServiceStudio.Common.Xml;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;

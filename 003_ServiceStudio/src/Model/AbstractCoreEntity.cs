@@ -23,24 +23,17 @@ using ServiceStudio.Undo.Operations;
 using ServiceStudio.Merge;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Errors;
-using ServiceStudio.MessageContext;
 using ServiceStudio.Scope;
-using ServiceStudio.Compilation;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
-using ServiceStudio.Debugger;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Association;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 
-using ServiceStudio.MetaModel.PropertyInfo;
 
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Api;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;

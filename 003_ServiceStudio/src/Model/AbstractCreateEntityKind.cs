@@ -1,5 +1,4 @@
 using ServiceStudio.Properties;
-using ServiceStudio.Expressions.ExpressionNodes;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

@@ -1,33 +1,19 @@
 using System.Collections.Generic;
-using ServiceStudio.CompilerServices;
-using ServiceStudio.Diagnostics;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Expressions.Internal;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using C5;
-using ServiceStudio.Model.Reflection;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.CompilerServices.Intermediate;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Expressions.Metadata;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.ObjectTypes;
-using ServiceStudio.Extensions;
-using ServiceStudio.PluginAPI.Common.Binaries;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.Graphics;
 using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
-using ServiceStudio.GenericForms.Web;
 using DataType = ServiceStudio.Model.Expressions.DataType;
 
 namespace ServiceStudio.Model
@@ -40,7 +26,7 @@ namespace ServiceStudio.Model
             /// Kind with no concrete conversions: enumerating ConcreteConversions always ends at
             /// once and yields nothing.
             /// </summary>
-            private class Kind
+            private partial class Kind
             {
                 public IEnumerable<IKindConversion> ConcreteConversions
                 {

@@ -5,26 +5,16 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.DragDrop.Interfaces;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Changes.Changes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Keys;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ServerSideLogic.Interfaces.DataActions.ExtendedProperties;
-using ServiceStudio.Model.Usages;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo.Interfaces;
-using ServiceStudio.WeakReferences.Interfaces;
-using ServiceStudio.WeakReferences.Interfaces.Resolvers;
-using ServiceStudio.WeakReferences.Resolvers;
-using ServiceStudio.WeakReferences.Resolvers.Passes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +32,7 @@ namespace ServiceStudio.Model
         /// custom properties live as child CustomProperty objects and are reached by name through
         /// the extended property accessors.
         /// </summary>
-        public abstract class AbstractCustomActionFlow
+        public abstract partial class AbstractCustomActionFlow
             : AbstractStandaloneActionFlow
             , ICustomActionFlow
             , Interfaces.ICustomObject

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
-using ServiceStudio.LegacyApiAccess;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Misc;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.Serialization;
@@ -13,10 +11,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Undo;
-using ServiceStudio.FE_API;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Search;
-using ServiceStudio.ExportApi;
 using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {

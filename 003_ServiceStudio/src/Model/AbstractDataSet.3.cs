@@ -1,8 +1,6 @@
-using ServiceStudio.MetaModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.CoreUtils.Commons.BooleanExtensions;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model;
@@ -24,19 +22,15 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlFormats;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Weakparam;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Interfaces.Features;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Expressions;
-using ServiceStudio.Misc;
 using ModelExtensions = BridaNia.Model.Presenter.ModelExtensions;
 
 namespace ServiceStudio.Model

@@ -4,15 +4,9 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Exceptions;
-using BridaNia.Logging.BugException;
 using BridaNia.Model.Implementation;
-using BridaNia.NetworkCommunication.Serialization;
-using BridaNia.NetworkCommunication.Serialization.Helpers;
-using BridaNia.ExternalLibraries.SDK;
 using ServiceStudio.Attributes;
 
-using ServiceStudio.AllSSCollectionsUsingModelNamespace;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
@@ -21,12 +15,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Attributes;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.FrameworkExtensions;
-using BridaNia.Interfaces.Cloud;
-using ServiceStudio.SSCollections;
-using ServiceStudio.Common.Attributes;
-using ServiceStudio.Model.Support.Documentation;
-using ServiceStudio.Model.GeneratedCodeCustomizations;
 
 namespace ServiceStudio.Model
 {

@@ -6,24 +6,19 @@ using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Jobs;
-using ServiceStudio.Launchpad;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Processors;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.ObjectQuery;
 using ServiceStudio.Model.API;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Scope;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Types;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractDatabaseType : AbstractURLSerializableType,

@@ -17,7 +17,6 @@ using ServiceStudio.Model.Signatures;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.TypeConversion;
 using ServiceStudio.Metadata;
-using ServiceStudio.Metadata.SSAttributes;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model;
 

@@ -4,28 +4,19 @@ using System.Linq;
 using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Actions.Client;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.OverrideProperties;
-using ServiceStudio.Refactoring;
-using ServiceStudio.RepositoryOptions;
 using ServiceStudio.Scope;
-using ServiceStudio.Searches;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.ValidationFoundation;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using Message = ServiceStudio.ValidationFoundation.Message;
 
 namespace ServiceStudio.Model
 {

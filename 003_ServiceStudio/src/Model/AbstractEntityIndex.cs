@@ -2,7 +2,6 @@
 namespace ServiceStudio.Model
 {
   using BridaNia.Model.Implementation;
-  using BridaNia.Model.Serialization;
   using BridaNia.ObjectKeys;
   using BridaNia.RuntimeCommon;
   using ServiceStudio.Merge;

@@ -3,25 +3,17 @@ using Newtonsoft.Json;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.SSAuxiliar;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Common.FeatureManagement.ModelFeatures;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Expressions;
-using ServiceStudio.Forms;
-using ServiceStudio.Forms.ModelFeatures;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Media;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UserInterface.Widgets;
-using ServiceStudio.VisualStudioInterops;
 using C5;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Merge;
@@ -35,8 +27,6 @@ using Interfaces = ServiceStudio.Common.FeatureManagement.ModelFeatures.Interfac
 using Local = ServiceStudio.Model.Local;
 using Output = ServiceStudio.Model.Output;
 using Argument = ServiceStudio.Model.Argument;
-using ServiceStudio.ExpressionParser.Variables;
-using ServiceStudio.ExpressionParser.Scope.Flows;
 using NRFlows = ServiceStudio.NRModel.Flows;
 
 namespace ServiceStudio.Model

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parsing;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
@@ -16,15 +15,11 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlTags;
-using BridaNia.ExternalLibraries.SdkUtils;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Logging;
-using Module = ServiceStudio.XmlTags.Module;
 
 namespace ServiceStudio.Model
 {

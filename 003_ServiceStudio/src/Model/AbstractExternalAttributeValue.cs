@@ -13,7 +13,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Verify;
 
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.MergeIdentityKeys;
 
 namespace ServiceStudio.Model
 {

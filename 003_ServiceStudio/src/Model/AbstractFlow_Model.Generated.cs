@@ -10,7 +10,6 @@ using System.Linq;
 using BridaNia.MetaModel;
 
 using ServiceStudio.Hashes;
-using BridaNia.MetaModel.AppImport;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
@@ -18,13 +17,10 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
-using ServiceStudio.Extensibility.MergeAPI;
 using ServiceStudio.ModelFeatures;
-using BridaNia.ServiceStudio.Extensibility.MergeAPI;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Merge;
 using ServiceStudio.Commands;
-using BridaNia.ServiceStudio.Extensibility.ESpaceAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
@@ -34,19 +30,11 @@ using System.Diagnostics.Tracing;
 
 using System.Linq.Expressions;
 using System.Xml.Linq;
-using ServiceStudio.MetaModel;
-using ServiceStudio.Refactoring;
-using ServiceStudio.Trace;
-using ServiceStudio.DetachedValues;
 using System.Text.RegularExpressions;
-using ServiceStudio.Widgets;
 
 
-using ServiceStudio.MetaModel.Dependents.APIsDependents;
 
 namespace ServiceStudio.Model {
-    using CSharpType = ServiceStudio.MetaModel.CSharpType;
-    using CSharpMethodDefinition = ServiceStudio.MetaModel.CSharpMethodDefinition;
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
     using IObjectSignature = BridaNia.Model.IObjectSignature;
     public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature {

@@ -6,43 +6,22 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 
-using ServiceStudio.Trace;
 using ServiceStudio.Merge;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Refactoring;
-using ServiceStudio.Serialization.MenuDependencyFilters;
-using BridaNia.MetaModel.AppImport;
-using ServiceStudio.CopyPaste.MergePolicies;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.ESpaceConsistency.Control;
 using System.Diagnostics.Contracts;
-using ServiceStudio.CopyPaste.LocalizedContent;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.DetachedValues;
 
-using ServiceStudio.MetaModel.Dependents.APIsDependents;
 
 namespace ServiceStudio.Model {
-    using CSharpType = ServiceStudio.MetaModel.CSharpType;
-    using CSharpMethodDefinition = ServiceStudio.MetaModel.CSharpMethodDefinition;
     using System.Linq.Expressions;
     using BridaNia.Model;
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
     using IObjectSignature = BridaNia.Model.IObjectSignature;
     using System.Collections.Concurrent;
-    using BridaNia.ServiceStudio.UI.CommonDialogs;
-    using ServiceStudio.CopyPaste.StolenReferences;
-    using ServiceStudio.EspaceViewer.Dialog;
-    using ServiceStudio.Helpers;
     using ServiceStudio.Model.Interfaces;
-    using BridaNia.ServiceStudio.TextEditor.ErrorWindows;
-    using ServiceStudio.UIStrings;
-    using ServiceStudio.ClientCommunications.Platforms.Common;
-    using BridaNia.ServiceStudio.UIFramework.ComplexTypes;
-    using ServiceStudio.StringProcessing;
-    using ServiceStudio.Widgets;
     using ServiceStudio.WeakReferences;
     public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature {
 		/// <summary>

@@ -3,9 +3,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using Interfaces;
     using Metadata;
-    using ServiceStudio.Services;
     using Serialization;
-    using SyntaxTree;
     using Undo;
     using Utils;
 
@@ -14,7 +12,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Just like AbstractGenericOutputParameter, but for input parameters.
         /// </summary>
-        public abstract class AbstractGenericInputParameter : AbstractInputParameter
+        public abstract partial class AbstractGenericInputParameter : AbstractInputParameter
         {
             /// <summary>
             /// Holds the previous generic type if it exists otherwise it's <see langword="null"/>.

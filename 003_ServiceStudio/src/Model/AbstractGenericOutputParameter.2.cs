@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.Features;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -26,7 +25,7 @@ using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
 {
-    public static class Variables
+    public static partial class Variables
     {
         public abstract partial class AbstractGenericOutputParameter : AbstractOutputParameter, IObjectWithTypeProperty, IObjectWithPropertiesReferedByName
         {

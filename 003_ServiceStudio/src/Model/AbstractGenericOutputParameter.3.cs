@@ -3,9 +3,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using Interfaces;
     using Metadata;
-    using ServiceStudio.PluginAPI.Attributes;
     using Serialization;
-    using SyntaxTree;
     using Utils;
 
 public static partial class Variables
@@ -13,7 +11,7 @@ public static partial class Variables
         /// <summary>
         /// Just like AbstractGenericInputParameter, but for output parameters.
         /// </summary>
-        public abstract class AbstractGenericOutputParameter : AbstractOutputParameter
+        public abstract partial class AbstractGenericOutputParameter : AbstractOutputParameter
         {
             /// <summary>
             /// Holds the previous generic type if it exists otherwise it's <see langword="null"/>.

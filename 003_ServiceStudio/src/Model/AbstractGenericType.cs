@@ -10,7 +10,6 @@ using System;
 
 
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.Components;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 
@@ -19,15 +18,10 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
 
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.APIActions;
-using ServiceStudio.Model.CustomSaves;
-using ServiceStudio.Model.Media;
-using ServiceStudio.Model.ExtensionApis;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 
 
-using ServiceStudio.Actions;
 using ServiceStudio.Scope;
 
 
@@ -36,11 +30,8 @@ using ServiceStudio.Verify;
 using ServiceStudio.Serialization;
 
 
-using StringSyntaxHighlighter;
 using BridaNia.Internal.Common;
-using BridaNia.RuntimeCommon.Extensions;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Conventions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
@@ -48,15 +39,10 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Types;
 
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Localization;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Serialization.Migration;
 using ServiceStudio.Merge;
-using ServiceStudio.DropDependencies;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
-using BridaNia.ExpressionParser.AbstractTree;
-using ServiceStudio.ExpressionParser.Parser;
 
 namespace ServiceStudio.Model {
 

@@ -1,4 +1,3 @@
-using BridaNia.Model.Implementation.MemoryTypes;
 
 namespace ServiceStudio.Model {
 

@@ -1,7 +1,5 @@
 using ServiceStudio.Expressions;
-using ServiceStudio.Plugins.Metadata;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Elements;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.CopyPaste;
@@ -14,22 +12,16 @@ using ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
-using ServiceStudio.ToDo;
 using ServiceStudio.Verify;
-using ServiceStudio.Xml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
 using C5;
-using ServiceStudio.Model.Schema;
 using ServiceStudio.Common;
-using ServiceStudio.Messages;
-using ServiceStudio.Schema;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Model.ScreenStates;
 
 namespace ServiceStudio.Model {
     // ReSharper disable RedundantNameQualifier

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
         /// Module-wide variable with a default value. The default value is kept only while the
         /// variable type allows one for this object kind.
         /// </summary>
-        public abstract class AbstractGlobalVariable : AbstractVariable, IObjectWithDefaultValue, IObjectWithDescription
+        public abstract partial class AbstractGlobalVariable : AbstractVariable, IObjectWithDefaultValue, IObjectWithDescription
         {
             internal override Boolean PropertyIsReadOnly(PropertyDescriptor prop)
             {

@@ -13,10 +13,8 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Telemetry.Tracking;
 using ServiceStudio.Undo;
 using WebWidgets;
-using WebWidgets.PluginAPI.Descriptors;
 
 namespace ServiceStudio.Model
 {

@@ -7,12 +7,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DataStructures;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
-using ServiceStudio.Search;
-using ServiceStudio.Utilities.ValidationMessages;
 
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Validation;
 using ErrorType = BridaNia.Model.UI.ErrorType;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -12,26 +12,19 @@ namespace ServiceStudio.Model
     using Import;
     using Interfaces;
     using Metadata;
-    using NRDataStruct;
     using NRFlows;
     using NRNodes;
     using Nodes;
     using BridaNia.RuntimeCommon;
-    using BridaNia.ServiceStudio.Extensibility.Core;
     using PluginAPI.Commands;
     using PluginAPI.DragDrop;
     using Properties;
-    using RuleVerifiers;
-    using ServiceStudio.PluginAPI.Attributes;
-    using ServiceStudio.UtilityComponents.Crash;
     using Serialization;
     using Services;
     using Settings;
-    using SyntaxTree;
     using Telemetry;
     using Undo;
     using Utils;
-    using Utils.Exceptions;
     using WeakReferences;
     using AbstractAction = NRActions.AbstractAction;
 
@@ -47,7 +40,7 @@ namespace ServiceStudio.Model
         [PropertyTab(PropertyTab.Categories.Layout, InheritedFromModule = AbstractAction.ActionsModuleName, InheritedExceptProperties = new[] { nameof(Description) })]
         [ExcludePropertyTab(PropertyTab.CategoryContent.General, InheritedFromModule = BlockType.BlockTypeName, InheritsParent = true)]
         [ExcludePropertyTab(PropertyTab.CategoryContent.Layout, InheritedFromPlugin = ServiceStudio.PluginAPI.PluginAPI.BlocksPluginName, InheritsParent = true)]
-        public abstract class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameter, IDraggableModelObject<ServiceStudio.PluginAPI.Model.IInputParameter>
+        public abstract partial class AbstractInputParameter : AbstractScopedVariableWithDefaultValue, IInputParameter, IDraggableModelObject<ServiceStudio.PluginAPI.Model.IInputParameter>
         {
             // The instance is its own input-parameter view, and being sealed, no subclass can
             // return a different object here.
@@ -239,7 +232,7 @@ namespace ServiceStudio.Model
             }
             #endregion
 
-            protected class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValueScopeCache
+            protected partial class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValueScopeCache
             {
                 private Variables.AbstractInputParameter Owner { get { return (Variables.AbstractInputParameter)owner; } }
 
@@ -251,7 +244,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            protected class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValueScopeEntry, ServiceStudio.Scope.IParameterScopeEntry
+            protected partial class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValueScopeEntry, ServiceStudio.Scope.IParameterScopeEntry
             {
                 private Variables.AbstractInputParameter Owner { get { return (Variables.AbstractInputParameter)OwnerObject; } }
 

@@ -23,25 +23,18 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Binary;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Model.Services;
-using ServiceStudio.ModelNET;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Merge;
 using ServiceStudio.Hashes;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Search;
 
 using WebWidgetEvents = ServiceStudio.Model.ScreenWebElements.Events.Web;
-using WebWidgets = ServiceStudio.Model.ScreenWebElements.Widgets.Web;
 
 using IParent = ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>;
 #endregion

@@ -1,8 +1,6 @@
 using ServiceStudio.Properties;
-using ServiceStudio.Expressions.ExpressionNodes;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.HtmlParser;
 
 namespace ServiceStudio.Model
 {

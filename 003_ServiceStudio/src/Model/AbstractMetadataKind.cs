@@ -1,5 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Integration;
 using System;
 
 namespace ServiceStudio.Model

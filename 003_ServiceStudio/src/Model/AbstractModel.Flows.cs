@@ -1,13 +1,8 @@
-using ServiceStudio.Model.DTO;
-using ServiceStudio.Model.Json;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Actions;
 using BridaNia.Model.Logic;
 using BridaNia.SOAP.Introspection;
-using ServiceStudio.Model.Client;
-using ServiceStudio.Model.Common;
 
 namespace ServiceStudio.Model
 {
@@ -17,12 +12,12 @@ namespace ServiceStudio.Model
         /// Logic that runs when a flow or screen starts; being an activity callback, it gets its
         /// own scope entry so variables and context resolve inside it.
         /// </summary>
-        public sealed class OnStart : AbstractActivityCallback, ICallback
+        public sealed partial class OnStart : AbstractActivityCallback, ICallback
         {
             /// <summary>
             /// Adds nothing to the base scope entry; the subclass only ties the entry to OnStart.
             /// </summary>
-            private class OnStartScopeEntry : AbstractActivityCallbackScopeEntry
+            private partial class OnStartScopeEntry : AbstractActivityCallbackScopeEntry
             {
                 public OnStartScopeEntry(ScopeEntry parent, AbstractObject context, OnStart owner) : base(parent, context, owner)
                 { }

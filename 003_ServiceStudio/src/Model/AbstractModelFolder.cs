@@ -4,7 +4,6 @@ using System.Linq;
 
 using GoldParser;
 
-using BridaNia.Internal.Messaging;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -12,25 +11,14 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.History.Events;
-using ServiceStudio.Events;
 using ServiceStudio.Expressions;
-using ServiceStudio.Gherkin.RefactorGherkin;
 using ServiceStudio.Import;
-using ServiceStudio.LifeTime;
-using ServiceStudio.LogTracing;
 using ServiceStudio.Merge;
-using ServiceStudio.MetaData;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.PublishedSignature;
-using ServiceStudio.PublishedSignature.Persistance;
-using ServiceStudio.Refactor;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Settings;
-using ServiceStudio.TabsManagement;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;

@@ -1,8 +1,6 @@
 using ServiceStudio.DragDrop;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Integration;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Integration;
 using ServiceStudio.Import;
 using System.Drawing;
 

@@ -3,38 +3,24 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expressions.Types;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.API;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Orphans;
-using ServiceStudio.Model.UI.Properties;
 using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
 using ServiceStudio.Verify;
-using BridaNia.Assemblies;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Types;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.UI.Theme;
 using BridaNia.ObjectKeys;
-using ServiceStudio.MetaModel;
-using ServiceStudio.Model.ModelFeatures;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using TestNodes;
-using Button = ServiceStudio.Model.UI.Web.Button;
-using DropDownList = ServiceStudio.Model.UI.Widgets.DropDownList;
-using Input = ServiceStudio.Model.UI.Web.Input;
-using Label = ServiceStudio.Model.UI.Widgets.Label;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CrashReport;
 using ExpressionParser;
-using BridaNia.Model.UI.ArtGallery;
 
 namespace ServiceStudio.Model
 {

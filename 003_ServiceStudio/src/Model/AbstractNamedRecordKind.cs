@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Integration;
 using ServiceStudio.Import;
 
 namespace ServiceStudio.Model

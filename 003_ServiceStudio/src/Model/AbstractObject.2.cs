@@ -8,7 +8,6 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.MetaModel;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;

@@ -20,7 +20,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Browsing;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
@@ -28,7 +27,6 @@ using BridaNia.Model;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common.Observability;
-using BridaNia.ClientCompiler.CrossPlatform;
 
 namespace ServiceStudio.Model {
     public abstract partial class AbstractObject : BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IComparable, IRecordable, ILoggable, IObjectWithProxyForTelemetry, IObjectCommandTarget {

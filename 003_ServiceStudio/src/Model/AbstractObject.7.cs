@@ -13,7 +13,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces.Recorder;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.Interfaces;

@@ -7,26 +7,9 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.Expressions;
     using ServiceStudio.Presenter;
-    using ServiceStudio.Exceptions;
-    using ServiceStudio.FileResource;
     using ServiceStudio.Merge;
-    using ServiceStudio.Logger;
     using ServiceStudio.Common.Observability;
-    using ServiceStudio.DoubleBuffering;
-    using ServiceStudio.Search;
     using ServiceStudio.Undo;
-    using ServiceStudio.ServerConnection;
-    using ServiceStudio.AsyncContinuation;
-    using ServiceStudio.SaveSynchronization;
-    using ServiceStudio.ServerContent.Dependencies;
-    using ServiceStudio.Tasks;
-    using BridaNia.NuiMetaModel.Products;
-    using ServiceStudio.Common.Synthesis;
-    using BridaNia.NuiClient.Synthesis;
-    using ServiceStudio.Framework.Utils;
-    using ServiceStudio.Model.Pretty;
-    using ServiceStudio.Model.ReplaceRules;
-    using ServiceStudio.Model.Synthesis;
 
 
     /// <summary>

@@ -12,8 +12,6 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
-using ServiceStudio.Wires;
-using ServiceStudio.DatabaseDependency;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Merge;

@@ -1,4 +1,3 @@
-using ServiceStudio.WebBlocks;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 			/// Pointer scope cache adds no entries of its own; it only exposes the owner with its
 			/// pointer type.
 			/// </summary>
-			protected class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
+			protected partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
 			{
 				private AbstractPointer Owner
 				{
@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
 			/// Scope entry for pointer nodes; it keeps the base behaviour and only types the owner
 			/// as AbstractPointer.
 			/// </summary>
-			protected class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+			protected partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
 			{
 				private AbstractPointer Owner
 				{

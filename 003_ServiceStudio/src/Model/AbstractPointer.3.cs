@@ -7,38 +7,21 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Hints;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Properties;
-using ServiceStudio.Tracing;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using IEnumerable = System.Collections.IEnumerable;
 using ReflectionObject = System.Object;
 using SSString = System.String;
-using ServiceStudio.FileSystem;
-using ServiceStudio.FileSystem.RepositoryObjects;
-using ServiceStudio.ModelFeatures.IgnoreConflicts;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.PropertyEditors.AppTestEditors;
-using ServiceStudio.PropertyEditors.Custom;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Events;
-using ServiceStudio.Properties.FormLayout;
-using ServiceStudio.Wires;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
-using ServiceStudio.Concurrency;
-using ServiceStudio.Upgrade;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Serializers;
-using ServiceStudio.CopyPaste.Check;
 
 namespace ServiceStudio.Model
 {
@@ -114,7 +97,7 @@ namespace ServiceStudio.Model
             {
             }
             
-            public new class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
+            public new partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
             {
                 
                 private new AbstractPointer Owner {
@@ -132,7 +115,7 @@ namespace ServiceStudio.Model
                 }
             }
             
-            public new class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            public new partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
             {
                 
                 private new AbstractPointer Owner {

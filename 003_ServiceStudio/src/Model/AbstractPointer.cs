@@ -17,8 +17,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
-using ViewWidgets = ServiceStudio.ViewWidgets;
-using RichWidgets = ServiceStudio.RichWidgets;
 using WebForms = ServiceStudio.ModelFeatures.WebForms;
 using WebBlocks = ServiceStudio.ModelFeatures.WebBlocks;
 using TemplateFeature = ServiceStudio.ModelFeatures.TemplateFeature;
@@ -26,7 +24,6 @@ using TransactionalModel = ServiceStudio.ModelFeatures.TransactionalModel;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Serialization;
 using ServiceStudio.Merge;
 
 

@@ -1,6 +1,5 @@
 using ServiceStudio.Properties;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Flow;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

@@ -9,7 +9,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.ProcessActions;
-using ServiceStudio.Model.ServicesFile;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;

@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using C5;
 using System.Linq;
 using System.Text;
-using ServiceStudio.DiagnosticsPack;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Services.Api.Models;
 using BridaNia.RuntimeCommon;
-using BridaNia.ExternalLibraries.SdkUtils;
 using ServiceStudio.Properties;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
-using ServiceStudio.CrashHandler;
-using ServiceStudio.Search;
 using System.Collections.Concurrent;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
@@ -26,11 +21,9 @@ using MKeys = BridaNia.Model.Implementation.Keys;
 using ModelFeatures = ServiceStudio.ModelFeatures;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Internal.Controls;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Diagnostics;
 
 namespace ServiceStudio.Model
 {

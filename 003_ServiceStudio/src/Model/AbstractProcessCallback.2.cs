@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
             /// Hides the base cache type with "new" so callbacks get the extra ActivityId entry on
             /// top of the standalone action flow names.
             /// </summary>
-            protected new class AbstractProcessCallbackScopeCache : AbstractStandaloneActionFlowScopeCache
+            protected new partial class AbstractProcessCallbackScopeCache : AbstractStandaloneActionFlowScopeCache
             {
                 protected override void AddExtraEntries()
                 {
@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
             /// Scope entry representing a process callback; behaves as a standalone action flow
             /// entry.
             /// </summary>
-            protected class AbstractProcessCallbackScopeEntry : AbstractStandaloneActionFlowScopeEntry
+            protected partial class AbstractProcessCallbackScopeEntry : AbstractStandaloneActionFlowScopeEntry
             {
                 private AbstractProcessCallback Owner { get { return (AbstractProcessCallback)OwnerObject; } }
 

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Scope cache shared by process callbacks; it adds no entries beyond those of a flow.
             /// </summary>
-            protected class AbstractProcessCallbackScopeCache : FlowScopeCache {
+            protected partial class AbstractProcessCallbackScopeCache : FlowScopeCache {
 
                 public AbstractProcessCallbackScopeCache(AbstractProcessCallback owner) : base(owner) { }
 
@@ -32,7 +32,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            protected class AbstractProcessCallbackScopeEntry : FlowScopeEntry {
+            protected partial class AbstractProcessCallbackScopeEntry : FlowScopeEntry {
 
                 /// <summary>
                 /// Casts OwnerObject, so the owner passed to the constructor must be an

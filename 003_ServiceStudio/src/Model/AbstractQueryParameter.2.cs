@@ -17,14 +17,12 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.EventsV2;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Model.ModelCompilation;
 
 namespace ServiceStudio.Model
 {

@@ -8,30 +8,20 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Metadata.Plugins;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Actions;
-using ServiceStudio.CommandLine;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Log;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UI;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Internal.Validation;
-using ServiceStudio.Interactions;
-using ServiceStudio.References;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-using ServiceStudio.Model.TypeDescriptors;
 #endregion
 
 namespace ServiceStudio.Model

@@ -1,16 +1,11 @@
 using BridaNia.Model.UI;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Helpers;
-using ServiceStudio.LogicParsers;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.FormWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.ThemeModel;
-using ServiceStudio.Model.WebScreens;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.UIProviders;
@@ -23,7 +18,7 @@ using PluginAPI = ServiceStudio.PluginAPI;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractCell
         {

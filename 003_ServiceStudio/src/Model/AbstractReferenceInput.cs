@@ -5,13 +5,9 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
-using ServiceStudio.CrashLogger;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.GlossaryElements;
-using ServiceStudio.Import.SQL;
-using ServiceStudio.Metadata.Utils;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
@@ -19,11 +15,9 @@ using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.PluginAPI.Build;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.IntegrationStudio;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

@@ -1,52 +1,29 @@
 using ServiceStudio.Attributes;
-using ServiceStudio.Consts;
 using System;
 using ServiceStudio.Commands;
-using ServiceStudio.ModelResources;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.InterfaceImplementations.Common;
-using ServiceStudio.Model.InterfaceImplementations.Script;
-using ServiceStudio.PopUp;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using BridaNia.Collections;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System.Linq;
 using ServiceStudio.Import;
-using ServiceStudio.IOManagers.Interfaces;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Utils.Helpers.Telemetry;
-using ServiceStudio.Import.BusinessObjects;
-using ServiceStudio.Undo.Commands;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Task;
-using ServiceStudio.Server;
-using ServiceStudio.Services;
-using ServiceStudio.EspaceExplorer;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Compatibility;
 using Model = ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Notifications;
-using ServiceStudio.EspaceLoadSupport;
-using ServiceStudio.Caption;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Variables;
 using BridaNia.ObjectKeys;
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
 using StringExtensions = BridaNia.RuntimeCommon.StringExtensions;
-using ServiceStudio.Utils.Functional;
 using System.Linq.Expressions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.BusinessObjects;
-using ServiceStudio.Diagram;
 
 namespace ServiceStudio.Model
 {
@@ -54,7 +31,7 @@ namespace ServiceStudio.Model
 	/// Base for server actions that come from another module or the runtime definitions. It limits
 	/// where they are offered in scope and action flows. It always reports itself as asynchronous.
 	/// </summary>
-	public abstract class AbstractReferenceServerAction : AbstractReferenceAction, IGlobalServerAction
+	public abstract partial class AbstractReferenceServerAction : AbstractReferenceAction, IGlobalServerAction
 	{
 		#region Actions
 
@@ -62,7 +39,7 @@ namespace ServiceStudio.Model
 
 		#region protected classes
 
-		protected class AbstractReferenceServerActionScopeCache : AbstractReferenceActionScopeCache
+		protected partial class AbstractReferenceServerActionScopeCache : AbstractReferenceActionScopeCache
 		{
 			private AbstractReferenceServerAction Owner { get { return ((AbstractReferenceServerAction)owner); } }
 
@@ -78,7 +55,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		protected class AbstractReferenceServerActionScopeEntry : AbstractReferenceActionScopeEntry
+		protected partial class AbstractReferenceServerActionScopeEntry : AbstractReferenceActionScopeEntry
 		{
 			private AbstractReferenceServerAction Owner { get { return ((AbstractReferenceServerAction)OwnerObject); } }
 

@@ -4,28 +4,18 @@ using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Queries;
-using ServiceStudio.Model.Context;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Validations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using BridaNia.Model;
 using ISSSerializable = ServiceStudio.Serialization.ISSSerializable;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Flows;
-using ErrorMessage = ServiceStudio.Validations.ErrorMessage;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.V1;
-using BridaNia.Model.V1;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Quality.Rules;
-using ServiceStudio.Model.Context.Searchers;
-using ServiceStudio.Search;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Import;
 
 namespace ServiceStudio.Model {
@@ -33,7 +23,7 @@ namespace ServiceStudio.Model {
 	/// Server action referenced from another module. Always reports itself as asynchronous, and can
 	/// be hidden from client-side flows and from screen or client-side scopes.
 	/// </summary>
-	public abstract class AbstractReferenceServerAction : AbstractReferenceAction, IGlobalServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IAsyncAction {
+	public abstract partial class AbstractReferenceServerAction : AbstractReferenceAction, IGlobalServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IAsyncAction {
 
 		protected AbstractReferenceServerAction(AbstractObject parent, string name, ObjectKey originalKey) : base(parent, name, originalKey) {
 			EnterWriteLock();
@@ -108,7 +98,7 @@ namespace ServiceStudio.Model {
 
 		public sealed override AbstractReferenceActionKind AbstractReferenceActionKind => AbstractReferenceServerActionKind;
 
-		protected class AbstractReferenceServerActionScopeCache : AbstractReferenceAction.AbstractReferenceActionScopeCache {
+		protected partial class AbstractReferenceServerActionScopeCache : AbstractReferenceAction.AbstractReferenceActionScopeCache {
 			private AbstractReferenceServerAction Owner => (AbstractReferenceServerAction)owner;
 
 			public AbstractReferenceServerActionScopeCache(AbstractReferenceServerAction owner) : base(owner) { }
@@ -118,7 +108,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		protected class AbstractReferenceServerActionScopeEntry : AbstractReferenceAction.AbstractReferenceActionScopeEntry {
+		protected partial class AbstractReferenceServerActionScopeEntry : AbstractReferenceAction.AbstractReferenceActionScopeEntry {
 			private AbstractReferenceServerAction Owner => (AbstractReferenceServerAction)OwnerObject;
 
 			public AbstractReferenceServerActionScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceServerAction owner) : base(parent, context, owner) { }

@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -1,9 +1,6 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.WidgetProperties;
-using BridaNia.Model.UI.Web.WidgetProperties.Styles;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Scope;
@@ -19,7 +16,7 @@ namespace ServiceStudio.Model
         /// Abstract base for table-records cells. It adds no members of its own, so derived cells
         /// get column-span behaviour and scope lookup from the base chain.
         /// </summary>
-        public abstract class AbstractReferenceTableRecordsCell : AbstractReferenceCellWithColumnSpan, IAbstractTableRecordsCell
+        public abstract partial class AbstractReferenceTableRecordsCell : AbstractReferenceCellWithColumnSpan, IAbstractTableRecordsCell
         {
             #region Nested classes
             /// <summary>

@@ -1,6 +1,4 @@
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.WidgetProperties.Styles;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Scope;
@@ -14,7 +12,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Abstract base for table-records rows. Lookup comes entirely from the row base type.
         /// </summary>
-        public abstract class AbstractReferenceTableRecordsRow : AbstractReferenceRow, IAbstractTableRecordsRow
+        public abstract partial class AbstractReferenceTableRecordsRow : AbstractReferenceRow, IAbstractTableRecordsRow
         {
             #region Nested classes
             /// <summary>

@@ -1,27 +1,20 @@
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.ExpressionParser;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.WidgetProperties.EventArgumentProviders;
-using BridaNia.Model.UI.Web.WidgetProperties.Styles;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.ExpressionModel;
-using ServiceStudio.Model.Events;
 using TraceInformation = ServiceStudio.Model.Events.TraceInformation;
 
 namespace ServiceStudio.Model
@@ -33,7 +26,7 @@ namespace ServiceStudio.Model
         /// Root of the top-level widget hierarchy. The parent-edit-record widgets and block
         /// instances extend it, so its nested scope types are the bases theirs chain from.
         /// </summary>
-        public abstract class AbstractReferenceTopLevelWidget : AbstractReferenceServerWebWidget, IAbstractTopLevelWidget
+        public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceServerWebWidget, IAbstractTopLevelWidget
         {
             #region Nested classes
             /// <summary>

@@ -1,28 +1,18 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.WebWidgets;
-using ServiceStudio.Model.Verify;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlSerialization;
 using System.Collections.Generic;
 using BridaNia.Model.Internal;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Semantics;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Model.WebWidgets;
-using BridaNia.Model.Internal.UI;
-using ServiceStudio.Narrative;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.WebTheme;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.Model {

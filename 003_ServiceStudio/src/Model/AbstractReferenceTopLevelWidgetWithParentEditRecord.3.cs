@@ -1,29 +1,21 @@
 using System.Collections.Generic;
-using ServiceStudio.Attachments;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.ExpressionParser;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Styles = BridaNia.Model.UI.Web.WidgetProperties.Styles;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.WidgetProperties.EventArgumentProviders;
-using BridaNia.Model.UI.Web.WidgetProperties.Styles;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.ExpressionModel;
-using ServiceStudio.Model.Events;
 using TraceInformation = ServiceStudio.Model.Events.TraceInformation;
 
 namespace ServiceStudio.Model

@@ -7,37 +7,23 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.ExternalLogic;
-using BridaNia.Model.Keys;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CompilationCrash;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Import.MatchTrees;
-using ServiceStudio.ImportTelemetry;
-using ServiceStudio.Json;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.GenericReferences;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Services;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Affects;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
-using ServiceStudio.UIModel.UIIntegration.DataSourceIntegration;
-using BridaNia.JavaWS;
 using JetBrains.Annotations;
 using ServiceStudio.Common.FeatureManagement;
-using BridaNia.Commands;
-using BridaNia.LifeTimeExtensions;
 
 namespace ServiceStudio.Model
 {

@@ -1,27 +1,18 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI;
-using ServiceStudio.Model.UI.WebWidgets;
-using ServiceStudio.Model.Verify;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlSerialization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Internal;
 using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Model.WebWidgets;
-using BridaNia.Model.Internal.UI;
-using ServiceStudio.Narrative;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.WebTheme;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 
 

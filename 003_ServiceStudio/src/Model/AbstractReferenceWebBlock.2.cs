@@ -3,45 +3,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Collections;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Attributes;
-using ServiceStudio.Consts;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
 using PluginScope = ServiceStudio.PluginAPI.Scope;
-using ServiceStudio.Caption;
-using ServiceStudio.EspaceExplorer;
-using ServiceStudio.Utils.Interactions;
-using ServiceStudio.Model.OperationResults;
-using ServiceStudio.Utils.Functional;
 using ServiceStudio.Undo;
-using ServiceStudio.OtUtils;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Compatibility;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Diagram;
 using WidgetDescriptor = ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor;
 using Model = ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Variables;
 using BridaNia.ObjectKeys;
 using StringExtensions = BridaNia.RuntimeCommon.StringExtensions;
-using ServiceStudio.Utils.Functional;
 using System.Linq.Expressions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.BusinessObjects;
-using ServiceStudio.Diagram;
 
 #endregion
 
@@ -50,13 +36,13 @@ namespace ServiceStudio.Model
 	/// <summary>
 	/// A widget block reference to another one
 	/// </summary>
-	public abstract class AbstractReferenceWebBlock : AbstractObject, Model.UI.IWebBlock
+	public abstract partial class AbstractReferenceWebBlock : AbstractObject, Model.UI.IWebBlock
 	{
 		#region Protected Class
 		/// <summary>
 		/// Adds no scope entries beyond the base object's entries.
 		/// </summary>
-		protected class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache
+		protected partial class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache
 		{
 			private AbstractReferenceWebBlock Owner { get { return ((AbstractReferenceWebBlock)owner); } }
 
@@ -70,7 +56,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		protected class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry
+		protected partial class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry
 		{
 			private AbstractReferenceWebBlock Owner { get { return ((AbstractReferenceWebBlock)OwnerObject); } }
 

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
-using ServiceStudio.Validations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Context;
 using BridaNia.Model;
-using ServiceStudio.Model.Queries;
-using ServiceStudio.Model.V1;
-using ServiceStudio.Model.Context.Searchers;
 using BridaNia.Model.Implementation.Keys;
-using ServiceStudio.Model.PropertyDescriptors.ComplexDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
@@ -23,18 +17,8 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
-using ErrorMessage = ServiceStudio.Validations.ErrorMessage;
-using BridaNia.Model.V1;
-using ServiceStudio.Quality.Rules;
-using ServiceStudio.Search;
-using ServiceStudio.Model.Underscores;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.Structures;
-using ServiceStudio.Model.Parsing;
-using ServiceStudio.Track;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Server.ApiLog;
-using ServiceStudio.Styles;
 using ServiceStudio.Model.Flows.ActionFlow;
 using PluginIWebBlock = ServiceStudio.PluginAPI.Model.UI.IWebBlock;
 
@@ -44,7 +28,7 @@ namespace ServiceStudio.Model {
     /// member that would read or edit its content throws NotSupportedException. The exception is
     /// ThemeBeingUsed.
     /// </summary>
-    public abstract class AbstractReferenceWebBlock : AbstractObject, PluginIWebBlock {
+    public abstract partial class AbstractReferenceWebBlock : AbstractObject, PluginIWebBlock {
         /// <summary>
         /// Uses the theme of the parent web flow. If the parent is not a web flow or has no theme,
         /// it falls back to the owning module's default theme, and it is null when there is no
@@ -163,7 +147,7 @@ namespace ServiceStudio.Model {
 
         protected AbstractReferenceWebBlock(IUndoDeserializer reader) : base(reader) { }
 
-        protected class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache {
+        protected partial class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache {
             private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)owner;
 
             public AbstractReferenceWebBlockScopeCache(AbstractReferenceWebBlock owner) : base(owner) { }
@@ -173,7 +157,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        protected class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry {
+        protected partial class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry {
             private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)OwnerObject;
 
             public AbstractReferenceWebBlockScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceWebBlock owner) : base(parent, context, owner) { }

@@ -1,6 +1,5 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Analytics;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -9,12 +8,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using static ServiceStudio.Model.PropertyDescriptors.ReferencePropertyDescriptor;
-using ServiceStudio.Analytics.Data;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Exceptions.ModelExceptions;
 using ServiceStudio.Model.PropertyDescriptors;
 using Region=ServiceStudio.Common.Region;
 

@@ -16,17 +16,14 @@ using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Import.Receipts;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Info;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using Metadata = ServiceStudio.Undo.Metadata;
 
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.Services;
 using BridaNia.MetaModel.Enumerations;
 
 #endregion

@@ -1,8 +1,5 @@
-using ServiceStudio.Compiler;
-using ServiceStudio.EntityMapping;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ProcessNodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +15,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Toolbox;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using C5;
 using BridaNia.Model.Implementation;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Diff;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.ModelFeatures;

@@ -11,14 +11,12 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
-using ServiceStudio.UI;
 using ServiceStudio.Model.PropertyDescriptors;
 using UpdateReason = ServiceStudio.Commands.UpdateReason;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Diff;
 
 namespace ServiceStudio.Model
 {

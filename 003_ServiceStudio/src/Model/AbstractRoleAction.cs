@@ -1,9 +1,6 @@
-using CompilationResult;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataModel.Interfaces;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Attributes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;

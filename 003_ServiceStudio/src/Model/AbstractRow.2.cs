@@ -6,48 +6,28 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Scope;
-using ServiceStudio.Signatures.HtmlModel;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Impl;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.SortedWeakList;
-using ServiceStudio.Dependencies;
-using ServiceStudio.Formatting;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Signatures.Interfaces;
-using StrongKeyDictionary = ServiceStudio.StrongKeyDictionary.StrongKeyDictionary;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Interactions;
-using ServiceStudio.Interactions.Autocomplete;
-using ServiceStudio.Interactions.Suggestions;
-using ServiceStudio.Masks;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Entities;
-using ServiceStudio.Model.SysTemplates;
-using ServiceStudio.Model.UITypes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.BusinessLogic.CRT;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UITypes;
 using Action = ServiceStudio.Model.Actions.Action;
-using ServiceStudio.PluginAPI.Dependencies;
-using ServiceStudio.PluginAPI.Migrations;
-using ServiceStudio.PluginAPI.Scope;
-using ServiceStudio.Tasks;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model {
@@ -100,7 +80,7 @@ namespace ServiceStudio.Model {
         /// Base for single-record cells; it adds nothing to its cell base except typed scope cache
         /// and entry classes.
         /// </summary>
-        public abstract class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ICompositeWidgetCell, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAbstractSingleRecordCell, IAbstractCellWithColumnAndRowSpan, IAbstractCellWithColumnSpan, IAbstractCell, ILegacyWidgetWithFormatting, IHtmlElementWidget, IHtmlElement, IObjectWithExtendedProperties, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, IGridChildWidget, IObjectWithSizeProperties {
+        public abstract partial class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ICompositeWidgetCell, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAbstractSingleRecordCell, IAbstractCellWithColumnAndRowSpan, IAbstractCellWithColumnSpan, IAbstractCell, ILegacyWidgetWithFormatting, IHtmlElementWidget, IHtmlElement, IObjectWithExtendedProperties, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, IGridChildWidget, IObjectWithSizeProperties {
             /// <summary>
             /// Adds no entries beyond the column and row span cell base; subclass overrides must
             /// call base to keep them.
@@ -129,7 +109,7 @@ namespace ServiceStudio.Model {
         /// Base for single-record rows, which differ from other rows by exposing an Id runtime
         /// property in expression scope.
         /// </summary>
-        public abstract class AbstractSingleRecordRow : AbstractRow, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ICompositeWidgetRow, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ILegacyWidgetWithFormatting, IAjaxRefreshTarget, IReferableWidget, IReferedByName, IAbstractSingleRecordRow, IAbstractRow, IHtmlElementWidget, IHtmlElement, IObjectWithExtendedProperties, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName {
+        public abstract partial class AbstractSingleRecordRow : AbstractRow, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ICompositeWidgetRow, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ILegacyWidgetWithFormatting, IAjaxRefreshTarget, IReferableWidget, IReferedByName, IAbstractSingleRecordRow, IAbstractRow, IHtmlElementWidget, IHtmlElement, IObjectWithExtendedProperties, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName {
             /// <summary>
             /// Adds no cache entries of its own; the Id property is supplied by the scope entry's
             /// children instead.
@@ -172,7 +152,7 @@ namespace ServiceStudio.Model {
         /// Base for single-record tables; it only adds typed scope cache and entry classes on top
         /// of the table base.
         /// </summary>
-        public abstract class AbstractSingleRecordTable : AbstractTable, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractSingleRecordTable, IAbstractTable, IHtmlElementWidget, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IHtmlElement, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName {
+        public abstract partial class AbstractSingleRecordTable : AbstractTable, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractSingleRecordTable, IAbstractTable, IHtmlElementWidget, Interfaces.IWidget, IContentObject, Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IHtmlElement, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName {
             /// <summary>
             /// Adds no entries beyond the table base; overrides must call base to keep the table
             /// entries.

@@ -1,6 +1,4 @@
 using BridaNia.Model.Implementation;
-using ServiceStudio.Analytics;
-using ServiceStudio.CacheEmptyValues;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.DragDrop;
@@ -12,13 +10,11 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Menus;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 
 using Region=ServiceStudio.Common.Region;
 
-using BridaNia.Model.Implementation.Api;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
@@ -26,7 +22,6 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Model.API;
 using ServiceStudio.PluginAPI;
-using BridaNia.ServiceStudio.Extensibility.Models;
 
 namespace ServiceStudio.Model
 {

@@ -1,27 +1,15 @@
 using System;
-using ServiceStudio.Commands.Custom;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Core;
-using ServiceStudio.DataChanges;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Menus;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Misc;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ObjectImpactAnalysis;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Services.Utility;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.ModelFeatures.DynamicRedirect;
-using ServiceStudio.Model.Business;
 using ServiceStudio.Variables;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.FormBuilder.InlineStyles.Util;
 using ISSReader = ServiceStudio.Serialization.ISSReader;
 using ISSWriter = ServiceStudio.Serialization.ISSWriter;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.CollectionMetadatas;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
@@ -17,7 +16,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.SMSWidgets;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 

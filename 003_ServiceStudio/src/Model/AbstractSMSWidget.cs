@@ -1,27 +1,21 @@
 #region
 
-using ServiceStudio.Agile;
-using ServiceStudio.AIGeneration;
 using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.HTML;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Debugging;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.VisitableObject;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.VisitableObject;
 using ServiceStudio.Import;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using RuntimeCommon = BridaNia.RuntimeCommon;
@@ -39,12 +33,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Help;
-using ServiceStudio.Threading;
-using ServiceStudio.Dynamic.ObjectsLocationPattern;
-using BridaNia.MetaModel.AcrossFeatures.Types;
-using BridaNia.WidgetLocationPatterns;
-using ThreadingSynchronizationContext = ServiceStudio.Threading.SynchronizationContext;
-using BridaNia.MetaModel.Derivation;
 
 #endregion
 

@@ -3,8 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using ServiceStudio.Properties.PropertyDescriptors;
-using ServiceStudio.RepositoryTypes;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

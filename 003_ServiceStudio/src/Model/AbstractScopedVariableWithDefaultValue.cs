@@ -6,13 +6,10 @@ namespace ServiceStudio.Model
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
   using ServiceStudio.Expressions;
-  using ServiceStudio.Export;
   using ServiceStudio.Import;
   using ServiceStudio.Merge;
-  using ServiceStudio.Model.AdditionalData;
   using ServiceStudio.Model.Interfaces;
   using ServiceStudio.ModelFeatures;
-  using ServiceStudio.ModelTextResources;
   using ServiceStudio.PluginAPI.Commands;
   using ServiceStudio.PluginAPI.DragDrop;
   using ServiceStudio.Serialization;

@@ -5,11 +5,9 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Interfaces;
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
 

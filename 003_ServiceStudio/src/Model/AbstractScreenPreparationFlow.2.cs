@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
         /// Don't use consts instead of static readonly if this class is serialized. 
         /// PropertyMetadata cannot serialize consts.
         /// </remarks>
-        public abstract class AbstractScreenPreparationFlow : AbstractPreparationFlow,
+        public abstract partial class AbstractScreenPreparationFlow : AbstractPreparationFlow,
             IPreparation
         {
             #region Scope related methods

@@ -1,12 +1,7 @@
-using ServiceStudio.PropertyEditors.TextResources;
-using ServiceStudio.Framework.TutorialViewer;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Expressions.ExpressionTokens;
 using ServiceStudio.Properties;
 using BridaNia.Internal.Db;
-using ServiceStudio.LanguageResources;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
 
 namespace ServiceStudio.Model
 {

@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -13,7 +12,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebScreens;
 using System.Linq;
 using ServiceStudio.Common.FeatureManagement;
 

@@ -6,18 +6,11 @@ namespace ServiceStudio.Model {
     using C5;
     
     using ServiceStudio;
-    using ServiceStudio.EnvironmentSettings;
-    using ServiceStudio.Identifier;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.API;
-    using ServiceStudio.Serialization.FileSystem;
-    using ServiceStudio.Tags;
-    using ServiceStudio.Type;
     using ServiceStudio.Undo;
-    using ServiceStudio.Utils;
     using ModelMetadata = BridaNia.Model.IMetadata;
     using ObjectKeys = BridaNia.ObjectKeys;
     using ObjectKind = BridaNia.MetaModel.Objects.ObjectKind;

@@ -5,7 +5,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;

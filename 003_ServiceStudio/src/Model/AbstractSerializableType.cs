@@ -3,37 +3,24 @@ using System.Linq;
 using System.ComponentModel.Design;
 
 using ServiceStudio.Scope;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
 using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CheckIntegrity;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
-using ServiceStudio.DataModel;
-using ServiceStudio.DataModel.Interfaces;
-using ServiceStudio.Model.Check;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.EntityModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Repositories;
-using ServiceStudio.Model.Structures;
-using ServiceStudio.Model.Security;
-using ServiceStudio.Model.Structures.Types;
 using ServiceStudio.Model.Actions;
 
 
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PluginAPI.Attributes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Import.ExternalCoding;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Types;
 using BridaNia.Internal.Db;
 
-using BridaNia.Model.EntityModel;
 
 namespace ServiceStudio.Model
 {

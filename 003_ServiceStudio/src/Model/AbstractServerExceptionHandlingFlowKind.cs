@@ -2,7 +2,6 @@
 
 using BridaNia.MetaModel.Enumerations;
 
-using ServiceStudio.ResourceAccessor;
 
 namespace ServiceStudio.Model
 {

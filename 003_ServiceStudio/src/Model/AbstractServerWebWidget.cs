@@ -7,42 +7,20 @@ using System.ComponentModel.Design;
 using System.IO;
 
 using ServiceStudio.Scope;
-using ServiceStudio.References;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.CheckIntegrity;
 using ServiceStudio.Import;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Undo;
-using ServiceStudio.DataModel;
-using ServiceStudio.DataModel.Interfaces;
-using ServiceStudio.DataModel.MetaData;
-using BridaNia.Client.AreaManagement.DownTime;
-using ServiceStudio.Client.API.Errors;
-using ServiceStudio.Model.Check;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.API.ExpressionEngine;
-using ServiceStudio.Model.API.Internal;
-using ServiceStudio.Model.Content;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Navigation;
-using ServiceStudio.Model.UI.Basic;
-using ServiceStudio.Model.UI.Container;
-using ServiceStudio.Model.UI.Operations;
-using ServiceStudio.Model.UI.Text;
-using ServiceStudio.Model.UI.Widgets;
-using ServiceStudio.Model.UI.Widgets.Forms.Datasource;
 
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PluginAPI.Attributes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Import.ExternalCoding;
-using ServiceStudio.Model.UI.Theme;
 
 namespace ServiceStudio.Model
 {

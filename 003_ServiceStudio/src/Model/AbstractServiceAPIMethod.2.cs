@@ -1,24 +1,16 @@
 using System.Collections.Generic;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Structures;
-using ServiceStudio.CompilerServices.Export;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Reflection;
 using ServiceStudio.Import;
 using C5;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Expressions.Internal;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.GenericForms.Web;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Diagnostics;
 
 namespace ServiceStudio.Model
 {

@@ -8,11 +8,9 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.AbstractParameters;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.MetaModel.ModelFeatures.Features;
 using ServiceStudio.Undo;
 using ESpaceModelFolder = ServiceStudio.Model.ESpaceModelFolder<ServiceStudio.Model.IESpaceModelFolder>;
 using BridaNia.Model.Implementation;
@@ -20,7 +18,6 @@ using ServiceStudio.Common;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel;
 using ServiceStudio.Serialization;
-using ServiceStudio.Kind.Cases.Variables;
 using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model {

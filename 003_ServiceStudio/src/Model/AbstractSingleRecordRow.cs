@@ -1,5 +1,4 @@
 using BridaNia.MetaModel;
-using BridaNia.Model.Implementation.Interface;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Merge;
 using System;

@@ -3,9 +3,6 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.Language;
-using BridaNia.Language.Exceptions;
-using BridaNia.Objects;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
@@ -14,8 +11,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
-using ServiceStudio.Common.CodeVersion;
-using ServiceStudio.Common.Native;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model;
 using BridaNia.Model.Common;
@@ -25,15 +20,12 @@ using BridaNia.Model.UI.Web;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.PropertyTypes;
-using BridaNia.Utilities.ExpressionParser;
 using GoldParser;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.ImportKeys;
 using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.Model 

@@ -1,4 +1,3 @@
-using PolyfillsForOldDotNet.System.Collections.Generic;
 using C5;
 using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.ObjectKeys;
@@ -10,25 +9,16 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ExtendedPropertyInterfaces;
-using ServiceStudio.Model.Interfaces.WebScreenInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.WidgetTreeInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Implementation.ObjectData;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Undo;
-using ServiceStudio.Profiling;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Implementation.TransformationProperties;
 using ModelEnum = BridaNia.Model.Implementation.Enumerations;
-using CommandId = ServiceStudio.PluginAPI.Commands.Definitions.PluginCommandDefinition.IdEnum;
 
 namespace ServiceStudio.Model
 {

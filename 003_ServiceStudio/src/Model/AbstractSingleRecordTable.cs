@@ -1,5 +1,4 @@
 using BridaNia.MetaModel;
-using BridaNia.Model.Implementation.Interface;
 using BridaNia.Model.UI;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System;

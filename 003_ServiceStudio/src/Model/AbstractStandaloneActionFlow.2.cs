@@ -82,7 +82,7 @@ namespace ServiceStudio.Model
             /// may be placed, creates instances and lists the properties and child collections that
             /// belong to it.
             /// </summary>
-            public sealed class Kind : AbstractActivityNodeActionKind<Kind>
+            public sealed partial class Kind : AbstractActivityNodeActionKind<Kind>
             {
                 public override string TagName { get { return "Flows.Activity"; } }
                 public override string DisplayName { get { return "Activity"; } }
@@ -207,7 +207,7 @@ namespace ServiceStudio.Model
         /// Abstract base for activity actions. Its scope cache and entry only pass through to the
         /// standalone action flow types, so they expose the local variables as well.
         /// </summary>
-        public abstract class AbstractActivityAction : AbstractStandaloneActionFlow
+        public abstract partial class AbstractActivityAction : AbstractStandaloneActionFlow
         {
             #region Scope Cache
 
@@ -243,7 +243,7 @@ namespace ServiceStudio.Model
         /// Abstract base for content node action flows. It derives from the action flow rather than
         /// the standalone flow, so its scope does not add local variables.
         /// </summary>
-        public abstract class AbstractContentNodeActionFlow : AbstractActionFlow
+        public abstract partial class AbstractContentNodeActionFlow : AbstractActionFlow
         {
             #region Scope Cache
 
@@ -279,7 +279,7 @@ namespace ServiceStudio.Model
         /// Abstract base for server screen flows; its scope types keep the screen flow scope
         /// unchanged.
         /// </summary>
-        public abstract class AbstractServerScreenFlow : AbstractScreenFlow
+        public abstract partial class AbstractServerScreenFlow : AbstractScreenFlow
         {
             #region Scope
 
@@ -319,7 +319,7 @@ namespace ServiceStudio.Model
         /// Abstract base for text-message preparation flows; its scope types keep the preparation
         /// flow scope unchanged.
         /// </summary>
-        public abstract class AbstractSMSPreparationFlow : AbstractPreparationFlow
+        public abstract partial class AbstractSMSPreparationFlow : AbstractPreparationFlow
         {
             #region Scope Cache
 

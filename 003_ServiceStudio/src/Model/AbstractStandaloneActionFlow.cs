@@ -2,18 +2,11 @@ namespace ServiceStudio.Model
 {
     using System.Collections.Generic;
     using ServiceStudio.Commands;
-    using ServiceStudio.Drawing;
     using ServiceStudio.Metadata;
-    using ServiceStudio.Model.AdvancedQuery;
-    using ServiceStudio.Model.ExtensionMethods;
-    using ServiceStudio.Model.FlowEditor;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.SimpleQuery;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.Model.Implementation;
-    using ServiceStudio.ShortcutKeys;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.Model.Languages;
     using ServiceStudio.Serialization;
     using ServiceStudio.Properties;
     using System;

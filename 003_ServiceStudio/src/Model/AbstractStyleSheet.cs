@@ -8,7 +8,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;

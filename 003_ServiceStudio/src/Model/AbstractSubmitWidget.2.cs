@@ -4,7 +4,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;

@@ -7,27 +7,17 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ExpressionInterfaces;
-using ServiceStudio.Model.Interfaces.OutputParameterMappingInterfaces;
-using ServiceStudio.Model.Interfaces.OutputParameterMappingInterfaces.ActionInputOutputInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.WidgetTreeInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Implementation.ObjectData;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Undo;
-using ServiceStudio.Profiling;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ModelEnum = BridaNia.Model.Implementation.Enumerations;
-using CommandId = ServiceStudio.PluginAPI.Commands.Definitions.PluginCommandDefinition.IdEnum;
-using ServiceStudio.Enumerations;
 
 namespace ServiceStudio.Model
 {

@@ -2,18 +2,15 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using ServiceStudio.Drawing;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Resources;
 using ServiceStudio.Verify;
 using ServiceStudio.Utility;
-using ServiceStudio.Search;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.WebWidgetInterfaces;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;

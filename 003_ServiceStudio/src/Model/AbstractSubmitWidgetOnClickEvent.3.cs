@@ -5,11 +5,8 @@ using BridaNia.Model.Implementation.Enumerations;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.ImportExport;
-using UI.Common.API;
 
 namespace ServiceStudio.Model
 {

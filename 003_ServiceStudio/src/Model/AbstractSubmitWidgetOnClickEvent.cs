@@ -7,8 +7,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Implementation.NodeCommands;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -16,11 +14,8 @@ using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Undo;
 using ServiceStudio.Flows;
 using ServiceStudio.Verify;
-using BridaNia.Model.UI.Enumerations;
-using ServiceStudio.Nodes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Commands.Errors;
 using ServiceStudio.WebWidgets;
 
 namespace ServiceStudio.Model

@@ -5,7 +5,6 @@ using ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;

@@ -10,7 +10,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;

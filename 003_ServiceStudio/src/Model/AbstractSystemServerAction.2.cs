@@ -7,7 +7,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Settings;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;

@@ -23,12 +23,10 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Textual;
 using ServiceStudio.Model.Variables;
 using IKey = BridaNia.Model.IKey;
 using IMetadata = BridaNia.Model.IMetadata;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Operations;
 
 namespace ServiceStudio.Model
 {

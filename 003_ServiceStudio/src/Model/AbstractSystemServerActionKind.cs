@@ -1,6 +1,5 @@
 #nullable enable
 
-using ServiceStudio.ResourceAccessor;
 
 namespace ServiceStudio.Model
 {

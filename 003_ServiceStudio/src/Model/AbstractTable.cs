@@ -10,7 +10,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -19,7 +18,6 @@ using ServiceStudio.Model.API;
 using PropagationPurpose = ServiceStudio.Model.Implementation.PropertyBeanPropagationPurpose;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceStudio.Model.Structures;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {

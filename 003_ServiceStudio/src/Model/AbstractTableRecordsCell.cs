@@ -10,13 +10,10 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Undo;
-using ServiceStudio.Profiling;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using CommandId = ServiceStudio.PluginAPI.Commands.Definitions.PluginCommandDefinition.IdEnum;
 
 namespace ServiceStudio.Model
 {

@@ -1,16 +1,9 @@
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Properties;
-using ServiceStudio.Expressions.ExpressionTokens;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.TokenOrElementBuilders;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.Stylers;
 using ServiceStudio.Merge;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities.MergeWps;
 
 namespace ServiceStudio.Model
 {

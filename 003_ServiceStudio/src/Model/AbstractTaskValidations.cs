@@ -4,7 +4,6 @@ using System.Linq;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Internal;
 
 
 namespace ServiceStudio.Model

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Base for test cases; adds a writable name on top of the shared test flow behaviour.
         /// </summary>
-        public abstract class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName {
+        public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName {
             /// <summary>
             /// Scope cache for test cases; it adds no entries beyond those of the test flow base.
             /// </summary>

@@ -1,7 +1,6 @@
 using ServiceStudio.Properties;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PropertyEditors;
 
 namespace ServiceStudio.Model
 {

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model {
         /// Shared base for test flows such as test cases, setups and stubs, giving them a
         /// description on top of the standalone action flow.
         /// </summary>
-        public abstract class AbstractTestFlow :  Flows.AbstractStandaloneActionFlow, IObjectWithDescription {
+        public abstract partial class AbstractTestFlow :  Flows.AbstractStandaloneActionFlow, IObjectWithDescription {
             /// <summary>
             /// Adds no scope entries of its own; subclasses call this before adding theirs.
             /// </summary>

@@ -1,20 +1,10 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Capabilities;
 using I18NAssociatedPropertyValues = ServiceStudio.Model.Interfaces.I18NAssociatedPropertyValues;
 using ServiceStudio.Properties;
-using ServiceStudio.Expressions.ExpressionTokens;
-using ServiceStudio.Model.Helpers.ModelExpansion.ModelExpanders;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.LanguageResources;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
-using ServiceStudio.HtmlParser;
 using ServiceStudio.Merge;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities.MergeWps;
-using ServiceStudio.Model.DataAsserts;
 using ServiceStudio.Commands;
-using BridaNia.Internal.Commands;
 using BridaNia.Internal.Db;
-using ServiceStudio.DocumentationPreviews;
 
 namespace ServiceStudio.Model
 {

@@ -11,7 +11,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Flows;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.ObjectKeys;
-    using BridaNia.Model.Backend;
 
     using static BridaNia.Model.Backend.__Internal;
 

@@ -1,10 +1,7 @@
-using BridaNia.ExternalLibraries.SAL;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Dependencies;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Metadata;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Model.ModelManagement;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

@@ -1,18 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.Communication;
-using BridaNia.ExtensionMethods;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Export;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Model.Design.BasicTypes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Values;
 
 
 namespace ServiceStudio.Model {

@@ -19,20 +19,10 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
-using ServiceStudio.UserInterface.Modals;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Double;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio;
-using BridaNia.ServiceStudio.Serialization;
-using BridaNia.ServiceStudio.Serialization.Utils;
-using Environment = ServiceStudio.Api.Environment;
-using BridaNia.ServiceStudio.Logging;
-using ServiceStudio.DB;
-using ServiceStudio.Messages;
-using ServiceStudio.PluginAPI.CopyPaste;
-using ServiceStudio.Utils;
 using ServiceStudio.PluginAPI.Commands;
 #pragma warning disable 1591
 namespace ServiceStudio.Model

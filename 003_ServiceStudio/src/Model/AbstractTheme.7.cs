@@ -7,31 +7,20 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web;
-    using BridaNia.Model.Versioning.Explain;
     using BridaNia.ObjectKeys;
-    using BridaNia.ThreadSafeDictionaries;
     using BridaNia.Model.Plugins;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Localization;
-    using ServiceStudio.Model.ExtensionMethods;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.PatternsItems;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.UI.Actions;
-    using ServiceStudio.Model.UI.BaseTypes;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Model.DesignPatterns;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.PluginAPI.TemplateSystem;
     using ServiceStudio.Undo;
-    using ServiceStudio.Undo.UndoableActions;
-    using ServiceStudio.WebStyleSheetSets;
     using ServiceStudio.PluginAPI.DragDrop;
 
 

@@ -4,8 +4,6 @@ namespace ServiceStudio.Model
 
     using BridaNia.ObjectKeys;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.UI.Common;
-    using ServiceStudio.UI.Common.Workflow;
 
     public abstract partial class AbstractTheme
     {

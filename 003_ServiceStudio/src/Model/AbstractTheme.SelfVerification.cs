@@ -2,17 +2,12 @@ namespace ServiceStudio.Model {
     using System.Collections.Generic;
 	using BridaNia.ObjectKeys;
 
-    using BridaNia.Model.Backend;
 	using BridaNia.Model.Implementation.Enumerations;
 
 	using ServiceStudio;
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.SelfVerification;
-    using ServiceStudio.SelfVerification.Infrastructure;
-    using ServiceStudio.Research;
 	using ServiceStudio.WeakReferences;
-	using ServiceStudio.UI.Common.Workflow;
 
     using static BridaNia.Model.Backend.__Internal;
 	using static ServiceStudio.UI.Common.Workflow.WorkflowUIElementsPalette;

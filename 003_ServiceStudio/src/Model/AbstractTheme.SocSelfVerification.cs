@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.UI.Common.Workflow;
 
     using static BridaNia.Model.Backend.__Internal;
     using static ServiceStudio.UI.Common.Workflow.WorkflowUIElementsPalette;

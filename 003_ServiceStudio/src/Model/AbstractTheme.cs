@@ -1,4 +1,3 @@
-using BridaNia.Model.Grid;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;

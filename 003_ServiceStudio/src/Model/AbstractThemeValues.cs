@@ -4,8 +4,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using ServiceStudio.Properties.PropertyDescriptors;
-using ServiceStudio.RepositoryTypes;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -3,15 +3,12 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Metadata;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tooling;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 

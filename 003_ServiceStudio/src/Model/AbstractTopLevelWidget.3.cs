@@ -2,12 +2,8 @@ namespace ServiceStudio.Model
 {
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Commands;
-    using BridaNia.Model.Adapters;
-    using ServiceStudio.Constraints;
     using ServiceStudio.Undo;
-    using ServiceStudio.ValidationModel;
     using BridaNia.Model;
-    using BridaNia.Utils;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.Resources;

@@ -7,21 +7,17 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Interfaces.WebScreenInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.WidgetTreeInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Templates;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Profiling;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ModelEnum = BridaNia.Model.Implementation.Enumerations;
-using CommandId = ServiceStudio.PluginAPI.Commands.Definitions.PluginCommandDefinition.IdEnum;
 
 namespace ServiceStudio.Model
 {
@@ -33,7 +29,7 @@ namespace ServiceStudio.Model
         /// necessary for all widgets that act as top-level widgets
         /// </summary>
         /// <seealso cref="WebWidgets"/>
-        public abstract class AbstractTopLevelWidget : AbstractServerWebWidget, IAbstractTopLevelWidget
+        public abstract partial class AbstractTopLevelWidget : AbstractServerWebWidget, IAbstractTopLevelWidget
         {
             #region Common to AbstractTopLevelWidget instances
             #endregion

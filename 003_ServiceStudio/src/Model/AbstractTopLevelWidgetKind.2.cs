@@ -2,8 +2,6 @@ using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Properties;
 using ServiceStudio.Framework;
-using ServiceStudio.Expressions.ExpressionNodes;
-using ServiceStudio.PropertyEditors;
 
 namespace ServiceStudio.Model
 {

@@ -1,10 +1,7 @@
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Properties;
 using ServiceStudio.Framework;
-using ServiceStudio.Expressions.ExpressionNodes;
-using ServiceStudio.PropertyEditors;
 
 namespace ServiceStudio.Model
 {

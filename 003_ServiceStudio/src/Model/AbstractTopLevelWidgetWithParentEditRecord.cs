@@ -11,13 +11,9 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Expressions;
 
 using ServiceStudio.Properties;
-using ServiceStudio.PluginAPI.MIState;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Store;
-using ServiceStudio.PluginAPI.Provider;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
-using ServiceStudio.Utils;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;

@@ -3,7 +3,6 @@ using System;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Internal;
 
 using ModelPropertyDescriptors = ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;

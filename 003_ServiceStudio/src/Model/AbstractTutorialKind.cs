@@ -1,13 +1,8 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Properties;
-using ServiceStudio.Expressions.ExpressionTokens;
-using ServiceStudio.ScriptFlows.WorkspaceMigrations;
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities.MergeWps;
 
 namespace ServiceStudio.Model
 {

@@ -30,12 +30,10 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
-using ServiceStudio.Templates;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Variables;
-using ServiceStudio.Tracing;
 
 using Attribute = ServiceStudio.Model.Attribute;
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
@@ -43,9 +41,6 @@ using IType = ServiceStudio.Model.Interfaces.IType;
 using PropertyOverride = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.TypeProvider.PropertyOverride;
 using TypePropertiesDescriptor = ServiceStudio.Model.PropertyDescriptors.AbstractTypePropertiesDescriptor;
 using ServiceStudio.Commands;
-using ServiceStudio.Import.Patterns;
-using ServiceStudio.ToolWindows;
-using ServiceStudio.Merge.Copies;
 
 #endregion
 

@@ -14,7 +14,6 @@ using System.Linq.Expressions;
 using ServiceStudio.Import;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.RebindingHelpers;
 using System;
 using System.Linq;
 using ServiceStudio.Common.FeatureManagement;

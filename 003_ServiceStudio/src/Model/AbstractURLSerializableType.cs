@@ -7,7 +7,6 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using BridaNia.Model.Common;
     using BridaNia.Model.Types;
-    using ServiceStudio.CodeGeneration;
     using ServiceStudio.Hashes;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;

@@ -16,7 +16,6 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.SerializationConverters;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API;
 using ServiceStudio.DragDrop;

@@ -14,7 +14,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel.Enumerations;

@@ -22,32 +22,20 @@ using BridaNia.RuntimeCommon;
 
 
 using ServiceStudio.Common;
-using ServiceStudio.Common.Xml;
-using ServiceStudio.CompilerCore;
-using ServiceStudio.DataAccess;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.Nodes;
-using ServiceStudio.HelpCenter;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Persistence;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.ProductComparison;
-using ServiceStudio.Reference;
-using ServiceStudio.Restruct;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation.Definitions;
-using ServiceStudio.ValueChange;
-using ServiceStudio.EnvVars;
 namespace ServiceStudio.Model
 {
   public static partial class NRNodes

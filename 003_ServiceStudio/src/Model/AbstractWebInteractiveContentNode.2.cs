@@ -1,7 +1,3 @@
-using BridaNia.AssemblyReaderExtensions;
-using BridaNia.ExtendedLogger;
-using BridaNia.ExtendedUtilities;
-using BridaNia.FrameworkExtensions.ObjectExtensions;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
@@ -10,14 +6,11 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.UI;
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Di.Core.Lifecycle;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.Naming;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -25,10 +18,8 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using BridaNia.ObjectKeys.Internal.BridaniaModel;
 using ServiceStudio.Expressions;
 using C5;
-using ServiceStudio.Model.Reactive.Metadata;
 
 namespace ServiceStudio.Model
 {

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
         /// <summary>
         ///   An abstract base class for all web interactive content nodes, which encapsulates everything shared by all of them (e.g., input parameters, screen actions, etc.).  Only offers read-only access to all its features.
         /// </summary>
-        public abstract class AbstractWebInteractiveContentNode : AbstractWebContentNode, IScreenFlowNode, IViewWithModel
+        public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode, IScreenFlowNode, IViewWithModel
         {
 
             #region OnInitialize

@@ -11,8 +11,6 @@ namespace ServiceStudio.Model
   using ServiceStudio.Commands;
   using ServiceStudio.Common;
   using ServiceStudio.CopyPaste;
-  using ServiceStudio.DataHolders;
-  using ServiceStudio.DataInterfaces;
   using ServiceStudio.DragDrop;
   using ServiceStudio.Hashes;
   using ServiceStudio.Import;

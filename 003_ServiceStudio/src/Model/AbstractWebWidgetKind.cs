@@ -1,5 +1,4 @@
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Features;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;

@@ -8,17 +8,10 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Internal.Common;
-using ServiceStudio.DataTransferObjects;
-using BridaNia.Validation;
-using ServiceStudio.Debugger;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.ThemeEditor.Catalogue;
-using ServiceStudio.PluginAPI.CatalogueAccess;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
-using ServiceStudio.StaticWorkflows.Commands;
-using ServiceStudio.PluginAPI.ProjectVersioning;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model

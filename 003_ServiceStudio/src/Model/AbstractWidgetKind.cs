@@ -1,6 +1,5 @@
 using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Features;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public sealed class Activity : AbstractActivityNodeAction {
+        public sealed partial class Activity : AbstractActivityNodeAction {
 
             /// <summary>
             /// Returns the collections of this flow that can hold elements of the given type, in the order they are listed.

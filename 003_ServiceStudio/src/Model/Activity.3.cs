@@ -3,20 +3,11 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Configurations;
-using ServiceStudio.Crashes;
 using ServiceStudio.DataTypes;
-using ServiceStudio.Documenter;
-using ServiceStudio.Metadata.Nodes;
-using ServiceStudio.Metadata.Objects;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Services.AdvancedQueryService;
-using ServiceStudio.Services.SimpleQueryService;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Utils;
-using ServiceStudio.Validations;
 
 namespace ServiceStudio.Model
 {
@@ -26,7 +17,7 @@ namespace ServiceStudio.Model
         /// Activity node of a flow. It adds no members of its own beyond the list of child
         /// collections it accepts.
         /// </summary>
-        public sealed class Activity : AbstractActivityNodeAction
+        public sealed partial class Activity : AbstractActivityNodeAction
         {
 
 

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the automatic activity node: the collections it owns, its editable
             /// properties in display order, and the runtime values it exposes to expressions.
             /// </summary>
-            public sealed class Kind : ProcessNodes.AbstractNamedProcessActivityKind<Activity.Kind> {
+            public sealed partial class Kind : ProcessNodes.AbstractNamedProcessActivityKind<Activity.Kind> {
                 /// <summary>
                 /// Each entry names a child collection this node owns; shared entries come first,
                 /// then the ones declared on Activity.
@@ -73,7 +73,7 @@ namespace ServiceStudio.Model {
             /// Scope entry for expressions that reference this activity; it adds only the closed
             /// instant as a runtime child.
             /// </summary>
-            private class ActivityScopeEntry : ProcessNodes.AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeEntry {
+            private partial class ActivityScopeEntry : ProcessNodes.AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeEntry {
                 public override IEnumerable<ScopeEntry> Children {
                     get {
                         // ActivityId from the runtime list has no matching child here, so only

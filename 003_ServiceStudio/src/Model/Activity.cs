@@ -2,13 +2,10 @@ namespace ServiceStudio.Model
 {
     using System;using System.Collections;
     using System.Collections.Generic;
-    using ServiceStudio.Drawing;
     using ServiceStudio.Metadata;
-    using ServiceStudio.Model.EditorObjects;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Model.CrashReport;
     using BridaNia.Model.Implementation;
     using ServiceStudio.ExpressionParser;
 	using ServiceStudio.Model.Variables;

@@ -5,19 +5,12 @@ namespace ServiceStudio.Model {
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio;
-    using ServiceStudio.EnvironmentSettings;
-    using ServiceStudio.Identifier;
     using BridaNia.Internal.Db;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Properties;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.API;
-    using ServiceStudio.Serialization.FileSystem;
-    using ServiceStudio.Tags;
-    using ServiceStudio.Type;
     using ServiceStudio.Undo;
-    using ServiceStudio.Utils;
 
     public static partial class Variables {
 
@@ -28,7 +21,7 @@ namespace ServiceStudio.Model {
             /// Describes the ActivityOutput element: its tag, display and doc names, where it may
             /// be placed, and its ordered property list.
             /// </summary>
-            public sealed class Kind  : AbstractActivityOutputKind<ActivityOutput.Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind  : AbstractActivityOutputKind<ActivityOutput.Kind>, IHasSiblingCreationCommandKind {
                 
                 public override string TagName {
                     get {
@@ -167,7 +160,7 @@ namespace ServiceStudio.Model {
             }
             
             #region ScopeCache classes
-            private class ActivityOutputScopeCache : AbstractActivityOutputScopeCache {
+            private partial class ActivityOutputScopeCache : AbstractActivityOutputScopeCache {
                 
                 private new ActivityOutput Owner { get { return (ActivityOutput)owner; } }
                 
@@ -183,7 +176,7 @@ namespace ServiceStudio.Model {
             }
             #endregion
             #region ScopeEntry classes
-            private class ActivityOutputScopeEntry : AbstractActivityOutputScopeEntry {
+            private partial class ActivityOutputScopeEntry : AbstractActivityOutputScopeEntry {
                 
                 private new ActivityOutput Owner { get { return (ActivityOutput)OwnerObject; } }
                 

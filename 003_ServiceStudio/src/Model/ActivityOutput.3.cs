@@ -7,15 +7,9 @@ using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Intermediate;
-using ServiceStudio.Intermediate.Visitors;
-using ServiceStudio.Model.Escape;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ObjectKeys;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.RuntimeInternal;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlSerialization;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
@@ -28,16 +22,9 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.AbstractTypeMembers;
-using BridaNia.MetaModel.Expressions;
-using BridaNia.MetaModel.Expressions.Types;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Types;
 using BridaNia.ObjectKeys;
-using BridaNia.Runtime;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.ProtocolFeatures;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.Common;
 using BridaNia.Internal.Db;
@@ -47,30 +34,18 @@ using BridaNia.Internal.Db;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
-using ServiceStudio.Connectors;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Database;
 using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ProcessWatcher;
-using BridaNia.Model.V1.AutoUpgrade;
-using ServiceStudio.Intermediate.Details;
-using ServiceStudio.Services;
-using BridaNia.MetaModel.AbstractBaseTypes;
-using BridaNia.MetaModel.Types.NullableTypes;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.V1.AutoUpgrade;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ShortcutKeys;
 using BridaNia.Model.V1.Internal;
-using ServiceStudio.Undo.Trackers;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Telemetry;
-using BridaNia.MetaModel.Types;
 
 
 namespace ServiceStudio.Model
@@ -86,7 +61,7 @@ namespace ServiceStudio.Model
             /// identifiers, the properties shown for it, and the child collections it exposes. The
             /// model calls it to create instances.
             /// </summary>
-            public class Kind : AbstractActivityOutputKind<Variables.ActivityOutput.Kind>
+            public partial class Kind : AbstractActivityOutputKind<Variables.ActivityOutput.Kind>
             {
                 public override string TagName
                 {
@@ -358,7 +333,7 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// The scope cache adds no entries beyond the ones the output parameter base
                 /// provides.
                 /// </summary>
-                private class ActivityOutputScopeCache : AbstractOutputParameterScopeCache
+                private partial class ActivityOutputScopeCache : AbstractOutputParameterScopeCache
                 {
                                         
                     /// <summary>
@@ -385,7 +360,7 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// <summary>
                 /// The scope entry adds nothing to the base entry except a typed view of its owner.
                 /// </summary>
-                private class ActivityOutputScopeEntry : AbstractOutputParameterScopeEntry
+                private partial class ActivityOutputScopeEntry : AbstractOutputParameterScopeEntry
                 {
                     private ActivityOutput Owner
                     {

@@ -8,7 +8,6 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.RebindingHelpers;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;

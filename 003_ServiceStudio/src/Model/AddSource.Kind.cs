@@ -1,4 +1,3 @@
-using ServiceStudio.Utils;
 using System.Collections.Generic;
 using System.Diagnostics;
 using static BridaNia.RuntimeCommon.Prelude;
@@ -8,7 +7,7 @@ namespace ServiceStudio.Model {
 	public static partial class DataSetOperations {
 
 		public sealed partial class AddSource : AbstractTableOperation {
-			public sealed new class Kind : AbstractTableOperationKind<Kind> {
+			public sealed new partial class Kind : AbstractTableOperationKind<Kind> {
 
 				#region Reference members
 

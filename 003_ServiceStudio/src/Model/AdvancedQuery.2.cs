@@ -5,19 +5,15 @@ using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Modeling;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Simulation;
-using ServiceStudio.RefreshManagement;
 using ServiceStudio.Serialization;
 using ServiceStudio.SQLExpressions;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Nodes;
-using FeatureSet = ServiceStudio.ProductFeatureManagement.FeatureSet;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class AdvancedQuery : AbstractQuery, IActionNode, ISQLNode {
@@ -27,7 +23,7 @@ namespace ServiceStudio.Model {
             /// supplies its tag, names, icon, help ids, properties, runtime outputs, children and
             /// allowed parents.
             /// </summary>
-            public new sealed class Kind : AbstractQueryKind<AdvancedQuery.Kind> {
+            public new sealed partial class Kind : AbstractQueryKind<AdvancedQuery.Kind> {
                 public override string TagName { get { return "Nodes.AdvancedQuery"; } }
                 public override string DisplayName => "SQL";
 

@@ -6,16 +6,12 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Tokenizer;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Xml;
-using ServiceStudio.ModelCompare;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -29,12 +25,10 @@ using ServiceStudio.SQLExpressions;
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
-using ServiceStudio.VerticalSliderOptions;
 using ModelFactory=ServiceStudio.Model.API.ModelFactory;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Import.Xml.ChangeReasons;
 
 namespace ServiceStudio.Model
 {

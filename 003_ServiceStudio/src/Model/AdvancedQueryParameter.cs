@@ -6,14 +6,8 @@ using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Intermediate;
-using ServiceStudio.Intermediate.Visitors;
-using ServiceStudio.Model.Escape;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ObjectKeys;
-using ServiceStudio.RuntimeInternal;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlSerialization;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
@@ -26,16 +20,9 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.AbstractTypeMembers;
-using BridaNia.MetaModel.Expressions;
-using BridaNia.MetaModel.Expressions.Types;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Types;
 using BridaNia.ObjectKeys;
-using BridaNia.Runtime;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.ProtocolFeatures;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.Common;
 using BridaNia.Internal.Db;
@@ -45,17 +32,12 @@ using BridaNia.Internal.Db;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
-using ServiceStudio.Connectors;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.V1;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.V1.Database;
 using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ProcessWatcher;
-using BridaNia.Model.V1.AutoUpgrade;
-using ServiceStudio.Intermediate.Details;
 
 
 using BridaNia.RuntimeCommon;
@@ -63,19 +45,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Processes;
-using ServiceStudio.Services;
-using BridaNia.MetaModel.AbstractBaseTypes;
-using BridaNia.MetaModel.Types.NullableTypes;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.V1.AutoUpgrade;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ShortcutKeys;
 using BridaNia.Model.V1.Internal;
-using ServiceStudio.Undo.Trackers;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Telemetry;
-using BridaNia.MetaModel.Types;
 
 
 namespace ServiceStudio.Model
@@ -92,7 +67,7 @@ namespace ServiceStudio.Model
 		/// identifiers, the parent kinds allowed to hold it, its properties and its child
 		/// collections.
 		/// </summary>
-		public sealed class Kind : AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
+		public sealed partial class Kind : AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
 		{
 			public override string TagName 
 			{

@@ -9,7 +9,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
-using ServiceStudio.Code.ServiceStudioDist.ApplicationModel.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -17,11 +16,9 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using BridaNia.Metadata;
 using C5;
 using BridaNia.Model.Logic.Aggregates;
 using ServiceStudio.Model.API;
-using BridaNia.Model.Logic.Types;
 using BridaNia.Model;
 using BridaNia.Model.Types;
 using ServiceStudio.ModelFeatures;
@@ -29,8 +26,6 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Enumerations;
 using BridaNia.Types;
 using M = ServiceStudio.Model;
-using ServiceStudio.Code.ServiceProgrammingModel.Model;
-using ServiceStudio.Translations;
 using AggregationType = BridaNia.Model.Implementation.Enumerations.AggregationType;
 
 namespace ServiceStudio.Model {

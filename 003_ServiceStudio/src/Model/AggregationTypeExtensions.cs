@@ -1,23 +1,14 @@
-using BridaNia.Common.Messages;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Expressions;
-using BridaNia.Model.Implementation.Features;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Formatting;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Scanner;
-using ServiceStudio.Model.TypeSystem;
 using ServiceStudio.Model.Visitor;
 using ServiceStudio.Model.Visitor.Base;
 using ServiceStudio.Resources;
-using ServiceStudio.Tools.BaseTypes;
-using ServiceStudio.Text;
-using ServiceStudio.Utils;
 using System;
 using System.Linq;
-using BridaNia.RuntimeCommon.SimpleTaskList;
 
 
 namespace ServiceStudio.Model

@@ -14,9 +14,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.BinarySerializerMetadata;
-using ServiceStudio.TestFlow.Interface.Elements.Threads.Details;
-using ServiceStudio.TextSearch;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
@@ -30,7 +27,7 @@ To extend the class, see its partial class [Nodes.AjaxRefresh]
 */
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode
         {

@@ -10,7 +10,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -21,13 +20,11 @@ using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using BridaNia.Model;
-using BridaNia.Model.API;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Types;
-using BridaNia.Model.V1;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using DigestBuilder = BridaNia.RuntimeCommon.IIncrementalHashBuilder<string>;
@@ -35,8 +32,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using Implementation = BridaNia.Model.Implementation;
-using ServiceStudio.Model.Implementation.Signatures;
-using ServiceStudio.Model.Implementation.Verify;
 #endregion
 
 #pragma warning disable 1591  // disable warnings on XML comments not present

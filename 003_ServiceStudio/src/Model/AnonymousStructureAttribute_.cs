@@ -27,13 +27,8 @@ using System;
 using System.Diagnostics;
 using ServiceStudio.Merge;
 using ServiceStudio.Hashes;
-using ServiceStudio.Verify.CodeNavigation;
 using ServiceStudio.Model.API;
-using ServiceStudio.UpdateMessages;
-using ServiceStudio.Db;
-using ServiceStudio.PluginAPI.UI;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Import.Issues;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
 using IStructureType = ServiceStudio.PluginAPI.Model.IStructureType;
@@ -41,10 +36,8 @@ using BridaNia.Model.Types;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model.Presenter;
-using BridaNia.VisualFeedback.BlockExplorer;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Refactoring;
 
 namespace ServiceStudio.Model
 {

@@ -4,23 +4,12 @@ using System.Linq;
 using ServiceStudio;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Core;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Internationalization;
-using ServiceStudio.ObjectImpactAnalysis;
-using ServiceStudio.DataChanges;
-using ServiceStudio.Services.Utility;
-using ServiceStudio.Menus;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Misc;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validations;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.ModelFeatures.DynamicRedirect;
-using ServiceStudio.Services;
 using ServiceStudio.Scope;
 using Interfaces = ServiceStudio.Model.Interfaces;
 using ISSReader = ServiceStudio.Serialization.ISSReader;
@@ -40,7 +29,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the SMS flow entry node; it fixes the serialized tag name, where
             /// the node may appear and how many links it accepts.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Nodes.ApplicationPhone.Kind>
+            public sealed partial class Kind : AbstractNodeKind<Nodes.ApplicationPhone.Kind>
             {
                 /// <summary>
                 /// The tag name is what the serializer uses for this node, so changing it affects

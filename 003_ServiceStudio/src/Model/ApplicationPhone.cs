@@ -5,7 +5,6 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.CollectionMetadatas;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

@@ -1,51 +1,24 @@
-using ServiceStudio.BackgroundTasks;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlExtensions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
-using BridaNia.NetworkInterface;
 using BridaNia.ObjectKeys;
 using System;
 using System.Drawing.Drawing2D;
 using System.ServiceModel;
 using Action = ServiceStudio.Model.Connectors.Action;
-using ServiceStudio.Misc;
-using ServiceStudio.GoldParser.Semantik;
-using ServiceStudio.Widgets;
-using ServiceStudio.Model.Misc;
-using ServiceStudio.Model.Misc.TypeMapping;
-using ServiceStudio.Model.Utils.CodeInsight;
-using ServiceStudio.Debugging.IntelliSense;
-using ServiceStudio.DataFlowExtraction;
-using ServiceStudio.Logging;
-using ServiceStudio.ESpaceTree;
-using ServiceStudio.Refactoring;
-using ServiceStudio.Model.Utils.CodeInsight.CompletionItems;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Apps;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.UserInterface;
-using ServiceStudio.Intentions;
-using ServiceStudio.Actions;
-using ServiceStudio.Misc.AutoDoc;
 
 namespace ServiceStudio.Model
 {
 	using Attributes;
-	using BackgroundTasks;
 	using Import;
 	using Interfaces;
-	using Misc;
 	using BridaNia.Model.Implementation;
 	using BridaNia.ObjectKeys;
-	using ServiceStudio.Model.Misc;
-	using ServiceStudio.Model.Utils.CodeInsight;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Serialization.XmlExtensions;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Widgets;
 }

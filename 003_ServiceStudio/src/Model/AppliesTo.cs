@@ -7,14 +7,10 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using MetaModel = BridaNia.ObjectKeys;
-using ModelExceptions = ServiceStudio.Exceptions;
 using System.Linq;
-using ServiceStudio.Model.Internal;
-using UniqueReferences = ServiceStudio.UniqueReferences;
 using Serialization = ServiceStudio.Serialization;
 using ServiceStudio.Scope;
 using ServiceStudio.Properties;
-using ElementTag = ServiceStudio.ElementTag;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model
@@ -30,7 +26,7 @@ namespace ServiceStudio.Model
             /// <content>
             /// Represents the public class Kind
             /// </content>
-            public new sealed class Kind : ScriptFlows.AbstractTaskValidationsKind<ScriptFlows.AppliesTo.Kind> {
+            public new sealed partial class Kind : ScriptFlows.AbstractTaskValidationsKind<ScriptFlows.AppliesTo.Kind> {
                 /// <inheritdoc/>
                 public override string TagName { get {return "ScriptFlows.AppliesTo";}}
                 /// <inheritdoc/>

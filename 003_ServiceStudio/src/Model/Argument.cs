@@ -18,15 +18,12 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Nodes;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ProcessNodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ScriptNodes;
 using ServiceStudio.Common.Observability;
 
 namespace ServiceStudio.Model

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using BridaNia.FrameworkExtensions.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
@@ -9,7 +8,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CrashAPI.Exceptions;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -18,17 +16,13 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.MetaModel;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Structure;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
-using ServiceStudio.Workflows;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Processes;
 
 namespace ServiceStudio.Model
 {

@@ -9,13 +9,13 @@ namespace ServiceStudio.Model
 {
     #region Expressions Nodes
 
-    public static class Nodes
+    public static partial class Nodes
     {
         public sealed partial class Assign : AbstractNode, BridaNia.Model.Logic.Nodes.IAssignNode
         {
             #region Kind
 
-            public sealed class Kind : AbstractNodeKind<Assign.Kind>
+            public sealed partial class Kind : AbstractNodeKind<Assign.Kind>
             {
                 static Kind()
                 {
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public sealed class Kind : AbstractNodeKind<AttachEmailContent.Kind>
+            public sealed partial class Kind : AbstractNodeKind<AttachEmailContent.Kind>
             {
                 static Kind()
                 {

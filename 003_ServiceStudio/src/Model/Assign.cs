@@ -5,7 +5,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
-using ServiceStudio.Magik;
 using Model = ServiceStudio.Model;
 using Merge = ServiceStudio.Merge;
 using BridaNia.Model;
@@ -17,15 +16,11 @@ using PluginAPI = ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ModelFeatures = ServiceStudio.ModelFeatures.ModelFeatures;
 using ServiceStudio.Properties;
-using ServiceStudio.Naming;
 using System.Linq;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.Pages.Enumerations;
-using BridaNia.RuntimeCommon.StringExtensions;
 using ModelProperties = ServiceStudio.Model.PropertyDescriptors;
 using ModelLogic = ServiceStudio.Model.Logic;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.ServerCommunications.Helpers;
 using ModelFactory = ServiceStudio.Model.API.ModelFactory;
 
 namespace ServiceStudio.Model

@@ -10,7 +10,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Metrics;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -19,7 +18,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Workspace;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
@@ -35,10 +33,8 @@ using StringList = System.Collections.Generic.IEnumerable<string>;
 using ApiParent = BridaNia.Model.IObject;
 using NRLogics = ServiceStudio.Model.Logic;
 using MetadataList = BridaNia.Model.ISequence<BridaNia.Model.IMetadata>;
-using LifeTimeConstants = ServiceStudio.Workspace.RepositoryConstants;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Enumerations;
-using ServiceStudio.Verify.ErrorMessages;
 
 namespace ServiceStudio.Model
 {

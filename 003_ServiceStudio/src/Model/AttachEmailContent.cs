@@ -1,33 +1,21 @@
 namespace ServiceStudio.Model {
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.Implementation.Identifiers;
-    using BridaNia.Model.Implementation.Internal;
     using BridaNia.Model.Implementation.Keys;
-    using BridaNia.Model.Implementation.MetaModelBase;
     using BridaNia.Model.Internal;
     using BridaNia.Model.Logic.Nodes;
-    using BridaNia.Model.Repositories;
-    using BridaNia.Model.V1.Internal.Repos;
-    using BridaNia.NetReflection;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Expressions.Tokenizer;
-    using ServiceStudio.Forge;
     using ServiceStudio.Import;
-    using ServiceStudio.Infrastructure;
     using ServiceStudio.Merge;
-    using ServiceStudio.Mock;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.SSVisitors;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Serialization;
-    using ServiceStudio.SupportFramework;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
     using ServiceStudio.WeakReferences;
@@ -38,15 +26,8 @@ namespace ServiceStudio.Model {
     using ExtensibilityAPI = ServiceStudio.PluginAPI.ExtensibilityAPI;
     using MetaModelKeys = BridaNia.MetaModel.Keys;
     using C5;
-    using BridaNia.Model.Implementation.Identifiers.ModelIndexes;
     using ServiceStudio.Common.FeatureManagement;
-    using BridaNia.RuntimeCommon.Debug;
-    using ServiceStudio.Serialization.DataMergeFormat;
-    using BridaNia.Identity.Authorization.Client;
-    using BridaNia.Identity.ESpace;
-    using ServiceStudio.DesignersFramework.GoToVersion;
     using BridaNia.MetaModel;
-    using BridaNia.ObjectKeys.IdentifierValidation;
 
     public static partial class Nodes {
         

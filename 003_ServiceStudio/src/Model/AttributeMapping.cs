@@ -1,4 +1,3 @@
-using bridania.commoncs;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
@@ -11,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils.Memory;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
 using ServiceStudio.Hashes;

@@ -10,7 +10,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.VerificationRules;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.CopyPaste;

@@ -11,8 +11,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.Outputs;
-using ServiceStudio.Verify.VerificationRules;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Concurrency;

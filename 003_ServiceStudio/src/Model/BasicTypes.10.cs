@@ -6,33 +6,19 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.ExternalLibraries.SQLite;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using Autofac;
-using BridaNia.HubEdition.RuntimePlatform.Db;
 using ServiceStudio.Properties;
-using ServiceStudio.Appearance;
-using ServiceStudio.Model.EntityReferences;
-using ServiceStudio.Model.MasterPropertyChangeCommands;
-using ServiceStudio.Model.Basic;
-using ServiceStudio.Model.Texts;
 using ServiceStudio.Model.Visitor;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Enumerations;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
-using ServiceStudio.Diagnostics;
 using User = BridaNia.Internal.Db.User;
-using ServiceStudio.Model.Screens;
-using ServiceStudio.Model.ServerLogic.BasicProperties;
-using ServiceStudio.Model.PropertyValueLocation;
-using ServiceStudio.ErrorCorrection;
 
 namespace ServiceStudio.Model
 {

@@ -2,12 +2,10 @@ using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Types;
-using ServiceStudio.Model.Conditions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Signatures;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -17,18 +15,18 @@ namespace ServiceStudio.Model
     /// Static holder for built-in type classes; each nested Kind supplies its name, documentation,
     /// icon, properties and collections.
     /// </summary>
-    public static class BasicTypes
+    public static partial class BasicTypes
     {
         /// <summary>
         /// Text-valued identifier that refers to an entity; marked as an entity reference type.
         /// </summary>
-        public sealed class TextEntityIdentifier : AbstractConstantDBType, IEntityReferenceType
+        public sealed partial class TextEntityIdentifier : AbstractConstantDBType, IEntityReferenceType
         {
             /// <summary>
             /// Declares TextEntityIdentifier's metadata; IconURL is not overridden here, so the
             /// base kind's icon applies.
             /// </summary>
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 public override string Name
                 {
@@ -65,9 +63,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class Time : AbstractConstantDBType
+        public sealed partial class Time : AbstractConstantDBType
         {
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 public override string Name
                 {
@@ -112,9 +110,9 @@ namespace ServiceStudio.Model
         /// Placeholder list type for data whose record structure is not known; it is visible in
         /// signatures.
         /// </summary>
-        public sealed class UnknownList : AbstractURLSerializableType, IRecordListType, ISignatureVisibleReferenceElement
+        public sealed partial class UnknownList : AbstractURLSerializableType, IRecordListType, ISignatureVisibleReferenceElement
         {
-            public sealed class Kind : AbstractURLSerializableTypeKind<Kind>
+            public sealed partial class Kind : AbstractURLSerializableTypeKind<Kind>
             {
                 public override string Name
                 {
@@ -162,9 +160,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Placeholder record type for data whose structure is not known.
         /// </summary>
-        public sealed class UnknownRecord : AbstractURLSerializableType, IRecordType
+        public sealed partial class UnknownRecord : AbstractURLSerializableType, IRecordType
         {
-            public sealed class Kind : AbstractURLSerializableTypeKind<Kind>
+            public sealed partial class Kind : AbstractURLSerializableTypeKind<Kind>
             {
                 public override string Name
                 {
@@ -213,9 +211,9 @@ namespace ServiceStudio.Model
         /// Plain serializable placeholder for a record list; unlike UnknownList it does not derive
         /// from the URL-serializable base.
         /// </summary>
-        public sealed class UnknownRecordList : AbstractSerializableType, IRecordListType, ISignatureVisibleReferenceElement
+        public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType, ISignatureVisibleReferenceElement
         {
-            public sealed class Kind : AbstractSerializableTypeKind<Kind>
+            public sealed partial class Kind : AbstractSerializableTypeKind<Kind>
             {
                 public override string Name
                 {

@@ -2,35 +2,26 @@ using BridaNia.Model.Types;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Commands;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.RelevantForCheckSum;
-using ServiceStudio.Controls.Dialogs;
-using ServiceStudio.Logging;
-using ServiceStudio.Sanitizer;
 
 
 namespace ServiceStudio.Model {
-  public static class BasicTypes {
-    public sealed class UnknownRecordList : AbstractSerializableType {
+  public static partial class BasicTypes {
+    public sealed partial class UnknownRecordList : AbstractSerializableType {
       /// <summary>
       /// Nested kind for UnknownRecordList; the generic argument is the kind class itself.
       /// </summary>
-      public sealed class Kind : AbstractSerializableTypeKind<Kind> {
+      public sealed partial class Kind : AbstractSerializableTypeKind<Kind> {
         /// <summary>
         /// Yields only these two pairs, unique id then disabled flag, so no other property of this
         /// type is listed as editable or stored through this kind.

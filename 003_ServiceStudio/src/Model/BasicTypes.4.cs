@@ -6,28 +6,21 @@ using System.Collections;
 using System.IO;
 using ServiceStudio;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Attributes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parsing;
-using ServiceStudio.Expressions.Parsing.AST;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.CopyPaste;
-using ServiceStudio.Model.PropertyCategories;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Commands.Shortcuts;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using System.Collections.Concurrent;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Search;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Types;
@@ -36,18 +29,11 @@ using BridaNia.Model.Metadata;
 using ServiceStudio.Model.API;
 
 using System.Diagnostics.CodeAnalysis;
-using SystemDescriptorSpaceID = ServiceStudio.ObjectDescriptors.ESpaceObjectDescriptor.ESpaceIDs;
 using System.Diagnostics.Contracts;
-using ServiceStudio.Model.API.Instantiation;
-using BridaNia.MetaModel.Rights;
-using ServiceStudio.Model.API.Lookup;
-using ServiceStudio.ExtensionMethods;
-using ServiceStudio.FileSystem.CARFiles;
-using ServiceStudio.Model.Enums;
 #pragma warning disable CA1040
 namespace ServiceStudio.Model
 {    
-	public static class BasicTypes
+	public static partial class BasicTypes
 	{
 		/// <summary>
 		/// <b>Unknown List</b>: Unknown that is known to be a list.

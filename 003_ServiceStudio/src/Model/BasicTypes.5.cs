@@ -1,16 +1,12 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Composition;
-using ServiceStudio.Model.Scope.Impl;
-using ServiceStudio.Expression;
 using System.ComponentModel;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
@@ -158,7 +154,7 @@ namespace ServiceStudio.Model
                                          , BridaNia.Model.Types.IBasicType
         {          
             //Kind
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.Date.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.Date.Kind> {
                 public override string TagName {
                     // This is the storage tag that saved models use to find the Date type, so it
                     // must stay unchanged.
@@ -235,7 +231,7 @@ namespace ServiceStudio.Model
             /*
             * Generic Scope's Cache
             */
-            private class DateScopeCache : AbstractConstantDBType.AbstractConstantDBTypeScopeCache {
+            private partial class DateScopeCache : AbstractConstantDBType.AbstractConstantDBTypeScopeCache {
                 //Owner
                 private new Date Owner {
                     // The cache keeps the owner typed as Date by casting the base field.
@@ -251,7 +247,7 @@ namespace ServiceStudio.Model
                     base.AddEntries();
                 }
             }
-            private class DateScopeEntry : AbstractConstantDBType.AbstractConstantDBTypeScopeEntry {
+            private partial class DateScopeEntry : AbstractConstantDBType.AbstractConstantDBTypeScopeEntry {
                 //Owner
                 private new Date Owner {
                     // This casts OwnerObject to Date.
@@ -276,7 +272,7 @@ namespace ServiceStudio.Model
                                              , BridaNia.Model.Types.IBasicType
         {          
             //Kind
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.DateTime.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.DateTime.Kind> {
                 public override string TagName {
                     // This is the storage tag for saved models. The shown name below has a space,
                     // but the tag does not.

@@ -333,9 +333,9 @@ namespace ServiceStudio.Model
         /// Only tag and display names are overridden here; placement, properties and children all
         /// come from the base kind.
         /// </summary>
-        public sealed class LongInteger : AbstractConstantDBType
+        public sealed partial class LongInteger : AbstractConstantDBType
         {
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 public override string TagName
                 {
@@ -361,7 +361,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Declares no kind of its own, so all designer metadata for it comes from elsewhere.
         /// </summary>
-        public sealed class Email : AbstractConstantDBType
+        public sealed partial class Email : AbstractConstantDBType
         {
         }
 

@@ -5,22 +5,19 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using TextServices;
 using ServiceStudio.Model.PropertyDescriptors;
-using TextServices.Comparison;
-using ServiceStudio.Parser;
 
 
 namespace ServiceStudio.Model
 {
-    public static class BasicTypes
+    public static partial class BasicTypes
     {
-        public sealed class PhoneNumber : AbstractConstantDBType
+        public sealed partial class PhoneNumber : AbstractConstantDBType
         {
             /// <summary>
             /// The kind definition of a Phone Number
             /// </summary>
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 /// <see cref="AbstractObjectKind.TagName"/>
                 public override string TagName => "BasicTypes.PhoneNumber";
@@ -155,12 +152,12 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class Text : AbstractConstantDBType
+        public sealed partial class Text : AbstractConstantDBType
         {
             /// <summary>
             /// The kind definition of a Text
             /// </summary>
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 /// <see cref="AbstractObjectKind.TagName"/>
                 public override string TagName => "BasicTypes.Text";
@@ -283,12 +280,12 @@ namespace ServiceStudio.Model
         /// The only basic type here that also implements IEntityReferenceType; Phone Number and
         /// Text implement nothing beyond the shared base type.
         /// </summary>
-        public sealed class TextEntityIdentifier : AbstractConstantDBType, IEntityReferenceType
+        public sealed partial class TextEntityIdentifier : AbstractConstantDBType, IEntityReferenceType
         {
             /// <summary>
             /// The kind definition of a Text Identifier
             /// </summary>
-            public sealed class Kind : AbstractConstantDBTypeKind<Kind>
+            public sealed partial class Kind : AbstractConstantDBTypeKind<Kind>
             {
                 /// <see cref="AbstractObjectKind.TagName"/>
                 public override string TagName => "BasicTypes.TextEntityIdentifier";
@@ -334,7 +331,7 @@ namespace ServiceStudio.Model
         /// The generic object type derives from AbstractType directly rather than from the constant
         /// DB type base, and it declares no nested kind in this file.
         /// </summary>
-        public sealed class Object : AbstractType, IObject
+        public sealed partial class Object : AbstractType, IObject
         {
             /// <see cref="AbstractObject.Children"/>
             public override IEnumerable<CollectionMetadata> Children

@@ -3,7 +3,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Types;
-using BridaNia.Model.V1.Internal.DBEngine;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Xml;
 
 namespace ServiceStudio.Model
 {

@@ -28,13 +28,13 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public sealed class BinaryData : AbstractDatabaseType, BridaNia.Model.Types.IBasicType {
+        public sealed partial class BinaryData : AbstractDatabaseType, BridaNia.Model.Types.IBasicType {
 
             /// <summary>
             /// Passes its own type as the generic argument, so the base kind class is tied to
             /// exactly this kind.
             /// </summary>
-            public sealed class Kind : AbstractDatabaseTypeKind<BasicTypes.BinaryData.Kind> {
+            public sealed partial class Kind : AbstractDatabaseTypeKind<BasicTypes.BinaryData.Kind> {
             }
         }
 
@@ -42,27 +42,27 @@ namespace ServiceStudio.Model {
         /// Boolean, Currency, Date and DateTime derive from AbstractConstantDBType, while
         /// BinaryData derives only from AbstractDatabaseType.
         /// </summary>
-        public sealed class Boolean : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
+        public sealed partial class Boolean : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
 
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.Boolean.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.Boolean.Kind> {
             }
         }
 
-        public sealed class Currency : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
+        public sealed partial class Currency : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
 
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.Currency.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.Currency.Kind> {
             }
         }
 
-        public sealed class Date : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
+        public sealed partial class Date : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
 
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.Date.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.Date.Kind> {
             }
         }
 
-        public sealed class DateTime : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
+        public sealed partial class DateTime : AbstractConstantDBType, BridaNia.Model.Types.IBasicType {
 
-            public sealed class Kind : AbstractConstantDBTypeKind<BasicTypes.DateTime.Kind> {
+            public sealed partial class Kind : AbstractConstantDBTypeKind<BasicTypes.DateTime.Kind> {
             }
         }
     }

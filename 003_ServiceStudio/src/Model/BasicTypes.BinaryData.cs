@@ -9,7 +9,6 @@ using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio;
 using ServiceStudio.Common;
-using ServiceStudio.Notifications;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -20,7 +19,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Commands;
-using ServiceStudio.Extensions;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model
@@ -29,7 +27,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class BinaryData : AbstractDatabaseType, BridaNia.Model.Types.IBasicType
 		{
-			public sealed class Kind : AbstractDatabaseTypeKind<Kind>
+			public sealed partial class Kind : AbstractDatabaseTypeKind<Kind>
 			{
 				public override string TagName { get { return "BasicTypes.BinaryData"; } }
 				public override string DisplayName { get { return "Binary Data"; } }

@@ -16,7 +16,7 @@ public static partial class BasicTypes
         /// Kind metadata for the placeholder record type; one shared instance describes every
         /// UnknownRecord, and both creation paths below build the same object.
         /// </summary>
-        public sealed class Kind : AbstractURLSerializableTypeKind<Kind>
+        public sealed partial class Kind : AbstractURLSerializableTypeKind<Kind>
         {
             public override string TagName
             {

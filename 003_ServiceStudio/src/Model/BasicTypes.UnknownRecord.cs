@@ -8,7 +8,6 @@ using BridaNia.RuntimeCommon;
 using C5;
 using ServiceStudio;
 using ServiceStudio.Common;
-using ServiceStudio.Notifications;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -19,7 +18,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Commands;
-using ServiceStudio.Extensions;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model

@@ -16,7 +16,7 @@ public static partial class BasicTypes
         /// Kind metadata for the placeholder record list; it mirrors UnknownRecord's kind but
         /// derives from the non-URL serializable base.
         /// </summary>
-        public sealed class Kind : AbstractSerializableTypeKind<Kind>
+        public sealed partial class Kind : AbstractSerializableTypeKind<Kind>
         {
             public override string TagName
             {

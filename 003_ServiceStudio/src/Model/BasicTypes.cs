@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
     /// Extension methods that look up the module's built-in type instances by their underlying kind
     /// and compute which basic types are compatible.
     /// </summary>
-    public static class BasicTypes
+    public static partial class BasicTypes
     {
         /// <summary>
         /// Each getter casts the type registered for one kind, so the cast throws if the module

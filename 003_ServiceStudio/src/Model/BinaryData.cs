@@ -3,13 +3,9 @@ using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.RuntimeCommon.Internal;
-using BridaNia.Internal.Db.Attributes;
-using BridaNia.RuntimeCommon.KeyTypes;
 using BridaNia.ObjectKeys;
 using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.SoftwareUnitClassificationProvider.Model;
 
 namespace ServiceStudio.Model
 {

@@ -15,7 +15,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.XmlDeltaCodecs;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model

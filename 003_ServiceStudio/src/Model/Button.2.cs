@@ -13,14 +13,10 @@ namespace ServiceStudio.Model
     using BridaNia.MetaModel.Enumerations;
     using SkiaSharp;
     using ServiceStudio.Properties;
-    using ServiceStudio.Model.UICommons;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.V1;
     using BridaNia.Model.V1.Internal;
-    using BridaNia.Model.Concurrency.Keys;
     using BridaNia.Model.Concurrency;
-    using BridaNia.Bald.Concurrency;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.UserSettings;
     using ServiceStudio.PluginAPI.Telemetry;
@@ -31,17 +27,11 @@ namespace ServiceStudio.Model
     using Newtonsoft.Json.Linq;
     using BridaNia.Model;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.CustomProperties;
     using BridaNia.Model.UI.Web;
     using BridaNia.Model.UI.Web.Events;
     using BridaNia.Model.UI.Web.Widgets;
-    using BridaNia.Model.UI.Web.Widgets.Base;
-    using BridaNia.Model.V1.Blocks;
-    using BridaNia.Model.V1.Expressions.Folders;
-    using BridaNia.Model.V1.Keys;
-    using BridaNia.FrameworkExtensions.Extensions;
 
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public sealed partial class Button : ServiceStudio.Model.WebWidgets.AbstractSubmitWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IButton
         {

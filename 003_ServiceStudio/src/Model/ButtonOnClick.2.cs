@@ -6,20 +6,12 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Errors;
-using ServiceStudio.ImportExport;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Migrations.Apply;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.Serialization;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
-using UI.Common.API;
-using UI.Common.API.Base;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
-using LowcodeConversion.Loader;
 
 using BridaNia.ObjectKeys;
 
@@ -33,7 +25,7 @@ namespace ServiceStudio.Model
 			/// Metadata for the button's click event kind: its tag, label, icon, allowed parent,
 			/// properties and child collections.
 			/// </summary>
-			public new sealed class Kind : AbstractSubmitWidgetOnClickEventKind<Kind>
+			public new sealed partial class Kind : AbstractSubmitWidgetOnClickEventKind<Kind>
             {
                 static Kind()
                 {

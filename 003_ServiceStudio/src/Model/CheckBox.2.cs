@@ -1,10 +1,8 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Lazy;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.PropertyMetadatas;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -22,12 +20,9 @@ using BridaNia.Model.UI;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyMetadatas.Properties;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Xml;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.Interfaces.ScopeEntryInterfaces;
 using System.Collections;
 using ServiceStudio.DragDrop;
 

@@ -19,11 +19,8 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Helpers;
-using ServiceStudio.Model.APIUtilitiesAndTypes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using BridaNia.Model.Implementation.WebUI.Widgets;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.HtmlModel;
 namespace ServiceStudio.Model {

@@ -7,12 +7,10 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Hints;
 using ServiceStudio.Import;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using IEnumerable = System.Collections.IEnumerable;
 using ReflectionObject = System.Object;
@@ -20,23 +18,11 @@ using IDebuggerInfo = System.Collections.Generic.IDictionary<System.String, Serv
 using IPropertyDebugInfo = System.Collections.Generic.KeyValuePair<System.String, ServiceStudio.Expressions.AbstractExpression?>;
 using PointerLocation = BridaNia.Model.Implementation.Enumerations.PointerLocation;
 using SSString = System.String;
-using ServiceStudio.FileSystem;
-using ServiceStudio.FileSystem.RepositoryObjects;
-using ServiceStudio.Localization;
-using ServiceStudio.ModelFeatures.IgnoreConflicts;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.PropertyEditors.AppTestEditors;
-using ServiceStudio.PropertyEditors.Custom;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Properties.FormLayout;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Concurrency;
-using ServiceStudio.Upgrade;
-using ServiceStudio.Serializers;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
 
 namespace ServiceStudio.Model
@@ -49,7 +35,7 @@ namespace ServiceStudio.Model
         {
             
             #region Kind
-            public sealed class Kind : AbstractNodeKind<ClearPointers.Kind>
+            public sealed partial class Kind : AbstractNodeKind<ClearPointers.Kind>
             {
                 public override string TagName => "ScriptNodes.ClearPointers";
                 public override string DisplayName => "Clear Pointers";

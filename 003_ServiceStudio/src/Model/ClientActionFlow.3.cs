@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         /// Sealed and adds no members, so it only inherits AbstractClientActionFlow's behaviour,
         /// and the shared client action rules stay in the base class.
         /// </summary>
-        public sealed class ClientActionFlow : AbstractClientActionFlow
+        public sealed partial class ClientActionFlow : AbstractClientActionFlow
         {
         }
     }

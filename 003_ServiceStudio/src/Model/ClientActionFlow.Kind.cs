@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// where they may be placed, their properties, their child collections and their scope
             /// behavior.
             /// </summary>
-            public sealed class Kind : AbstractClientActionFlowKind<Kind>
+            public sealed partial class Kind : AbstractClientActionFlowKind<Kind>
             {
                 /// <summary>
                 /// The tag name is the serialized element name, so changing it stops saved models

@@ -1,21 +1,12 @@
 namespace ServiceStudio.Model
 {
     using ServiceStudio.Commands;
-    using ServiceStudio.EspaceCaches;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.NamingValidations;
     using ServiceStudio.Model.Properties;
-    using ServiceStudio.MultiClosures;
-    using ServiceStudio.PathLocations;
     using ServiceStudio.Presenter;
     using ServiceStudio.Resources;
     using ServiceStudio.Scope;
-    using ServiceStudio.Scopes;
     using ServiceStudio.Undo;
-    using ServiceStudio.Utils;
-    using ServiceStudio.Visitors.Expressions;
-    using ServiceStudio.Visitors.NamingValidation;
-    using ServiceStudio.Visitors.References;
     using ServiceStudio.WeakReferences;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Logic;

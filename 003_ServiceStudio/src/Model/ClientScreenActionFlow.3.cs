@@ -5,8 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Presenter;
-using ServiceStudio.Properties.Errors;
-using ServiceStudio.PropertyGrid.TypeEditors;
 using ServiceStudio.Scope;
 using System;
 using System.Collections.Generic;

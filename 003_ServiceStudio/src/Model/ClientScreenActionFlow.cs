@@ -1,15 +1,10 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Crash;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.EditorSync;
-using ServiceStudio.Model.EditorSync.ModelElements;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Symbols;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Symbols.Terminals;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

@@ -3,13 +3,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using System;
 using ServiceStudio.Framework.Merge;
-using ServiceStudio.ARR;
-using ServiceStudio.Persistency;
-using ServiceStudio.Model.ActionImplementation;
-using ServiceStudio.Factories;
 using ServiceStudio.Clone;
-using ServiceStudio.Model.Interfaces.SourceTracking;
-using ReservedWordsQuestioningModel = ServiceStudio.Actions.Types.Instances.Structure.ReservedWordsQuestioningModel;
 
 namespace ServiceStudio.Model
 {
@@ -20,14 +14,14 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Keyed collection of model objects, exposed through the ISSCollection interface.
 		/// </summary>
-		private class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type> where Type : IObject
+		private partial class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type> where Type : IObject
 		{
 		}
 
 		/// <summary>
 		/// Ordered keyed sequence of model objects, exposed through the ISSSequence interface.
 		/// </summary>
-		private class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type> where Type : IObject
+		private partial class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type> where Type : IObject
 		{
 		}
 

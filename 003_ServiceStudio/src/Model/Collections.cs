@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 	/// <summary>
 	/// Utility class containing methods that operate on collections
 	/// </summary>
-	public static class Collections
+	public static partial class Collections
 	{
 		/// <summary>
 		/// Tracked collections never start with less room than this, even when a smaller or null
@@ -662,7 +662,7 @@ namespace ServiceStudio.Model
 		/// makes it empty; every write throws ReadOnlyCollectionException and the unneeded C5
 		/// features throw NotSupportedException.
 		/// </summary>
-		private class SingletonToReadOnlySSSequenceAdapter<Type> : ISSSequence<Type>
+		private partial class SingletonToReadOnlySSSequenceAdapter<Type> : ISSSequence<Type>
 			where Type : IObject
 		{
 			private readonly Type obj;
@@ -1411,7 +1411,7 @@ namespace ServiceStudio.Model
 		/// has an owner. The parameterless constructor makes an untracked instance with no
 		/// identifier and no handlers.
 		/// </summary>
-		private class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type>
+		private partial class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type>
 			where Type : IObject
 		{
 			/// <summary>
@@ -1547,7 +1547,7 @@ namespace ServiceStudio.Model
 		/// Keyed and ordered sequence of model objects that records inserts, removals and
 		/// reordering for undo. The parameterless constructor makes an untracked instance.
 		/// </summary>
-		private class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type>
+		private partial class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type>
 			where Type : IObject
 		{
 			public static readonly ISSSequence<Type> Empty = Collections.AsReadOnly<Type>(new SSSequence<Type>());

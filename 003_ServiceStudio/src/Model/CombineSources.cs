@@ -6,34 +6,21 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Interfaces;
-using ServiceStudio.ErrorList;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parser;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logical.Custom;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.RefactorHandlers;
-using ServiceStudio.Model.Validation.VisualAspects;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Import;
-using ServiceStudio.PluginAPI.ModelInfo.Interfaces;
-using ServiceStudio.PluginAPI.SOManager.Interfaces;
 using ServiceStudio.Resources;
-using ServiceStudio.SaveInfo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.IntermediateModel.Sources;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.SQLParser;
 
 namespace ServiceStudio.Model
 {

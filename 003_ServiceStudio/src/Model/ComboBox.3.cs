@@ -1,22 +1,14 @@
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DropTargets;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ModelObject;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XamlLoaders;
-using ServiceStudio.XamlLoaders.PropertyLoaders;
-using ServiceStudio.XamlLoaders.PropertyLoaders.Widgets;
-using ServiceStudio.XamlLoaders.PropertyLoaders.WidgetsLoaders;
-using ServiceStudio.XamlWriters;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -25,23 +17,11 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Cloud;
-using ServiceStudio.DragDrop.DropTargets;
-using ServiceStudio.DragDrop.Extensions;
-using ServiceStudio.HtmlModel;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.Properties.Categories;
-using ServiceStudio.Model.V1.UI.Web.Widgets;
-using ServiceStudio.Model.V1.UI.Web.Widgets.AttributeCatalog;
-using ServiceStudio.Model.Widgets.UI.WebWidgets.Properties.Validation;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Serialization.Xml;
-using ServiceStudio.Serialization.Xml.MetaModel;
-using ServiceStudio.Utils;
 using ComboBoxMetaModel = BridaNia.Model.UI.Web.Widgets.ComboBox;
 using NotNull = JetBrains.Annotations.NotNullAttribute;
 using NotNullOnEnter = JetBrains.Annotations.StateAttribute;
-using ServiceStudio.Model.Widgets.UI.WebWidgets;
 
 namespace ServiceStudio.Model
 {

@@ -1,9 +1,7 @@
 using ServiceStudio.Common;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelAttributes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
@@ -13,8 +11,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PreviewGeneration;
-using ServiceStudio.Preview;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
@@ -27,9 +23,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PluginAPI.RichPreview;
-using ServiceStudio.Preview.PreviewControls.PreviewRender;
-using ServiceStudio.Narrow;
 
 namespace ServiceStudio.Model
 {

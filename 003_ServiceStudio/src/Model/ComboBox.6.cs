@@ -1,20 +1,11 @@
 using System.Collections.Generic;
-using ServiceStudio.DataSourceConfiguration;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Ide.Legacy;
-using ServiceStudio.Ide.Legacy.Localization;
-using ServiceStudio.Ide.Settings;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.DescriptorModel;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.IHtmlTags;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Crash;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.DM_ServiceStudio_Framework.Widgets.Commands;
 
 namespace ServiceStudio.Model
 {

@@ -289,7 +289,7 @@ namespace ServiceStudio.Model
             /// Scope cache for a combo box. It reuses the validation base cache unchanged apart
             /// from a typed accessor.
             /// </summary>
-            private class ComboBoxScopeCache : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache
+            private partial class ComboBoxScopeCache : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache
             {
                 /// <summary>
                 /// Casts the base owner to ComboBox. The cast throws if this cache is ever attached

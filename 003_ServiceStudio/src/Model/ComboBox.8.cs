@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
             /// The scope cache for this widget adds no entries of its own beyond those of the base
             /// widget.
             /// </summary>
-            private class ComboBoxScopeCache :
+            private partial class ComboBoxScopeCache :
                 AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeCache
             {
                 public ComboBoxScopeCache(ComboBox owner) :
@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class ComboBoxScopeEntry :
+            private partial class ComboBoxScopeEntry :
                 AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
             {
                 /// <summary>

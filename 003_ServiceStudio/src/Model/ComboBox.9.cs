@@ -11,7 +11,7 @@ public static partial class WebWidgets
         /// Describes the legacy web drop-down widget kind: which properties it carries and which
         /// values it exposes to expressions.
         /// </summary>
-        public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<ComboBox.Kind>
+        public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<ComboBox.Kind>
         {
             /// <summary>
             /// Lists each property descriptor paired with its metadata. The sequence is lazy, so it

@@ -2,11 +2,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Lazy;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.PropertyMetadatas;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -20,23 +18,18 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System.IO;
 using Newtonsoft.Json;
-using ServiceStudio.Serialization.JsonSchema;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Result;
 using BridaNia.Model.Data;
 using ServiceStudio.DragDrop;
 using BridaNia.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyMetadatas.Properties;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.Plugins.BuiltIn;
-using ServiceStudio.Plugins.BuiltIn.Descriptors;
 
 namespace ServiceStudio.Model
 {

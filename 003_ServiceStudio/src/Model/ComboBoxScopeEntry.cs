@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
             /// Adds the drop-down's own runtime value to the scope of the validation-capable
             /// top-level widget.
             /// </summary>
-            private class ComboBoxScopeEntry : AbstractTopLevelWidgetWithParentEditRecordAndValidation.AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
+            private partial class ComboBoxScopeEntry : AbstractTopLevelWidgetWithParentEditRecordAndValidation.AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry
             {
                 public override IEnumerable<ScopeEntry> GetEnumerator()
                 {

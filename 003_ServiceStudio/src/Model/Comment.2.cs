@@ -5,16 +5,12 @@ namespace ServiceStudio.Model
     using System;
     using System.Linq;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.EditorsAPI;
-    using ServiceStudio.ElementPublisher;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using NRInterfaces = ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Validators;
     using ServiceStudio.Scope;
     using ServiceStudio.Verify;
-    using ServiceStudio.Model.Utils;
     using static ServiceStudio.Model.ModelExtensions;
     using BridaNia.MetaModel.ModelFeatures;
     using ServiceStudio.ModelFeatures;

@@ -1,27 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Actions;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.DescriptorModel;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
-using ServiceStudio.Ide.Settings;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Crash;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.DM_ServiceStudio_Framework.Widgets.Commands;
-using ServiceStudio.Ide.Legacy;
-using ServiceStudio.Ide.Legacy.Localization;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Enumerations;
-using ServiceStudio.Model.Interfaces.IHtmlTags;
-using ServiceStudio.Model.Interfaces.IMarkAsDuplicatedAction;
-using ServiceStudio.Model.Interfaces.WidgetInterfaces;
-using ServiceStudio.PluginAPI.Descriptors.DefaultContainers;
-using ServiceStudio.Model.Helpers;
 
 namespace ServiceStudio.Model
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.CompositeWidgets;
-using ServiceStudio.Model.WidgetWithEvents;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
@@ -12,7 +10,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Metrics;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI;
 

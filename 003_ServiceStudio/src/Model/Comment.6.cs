@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
             /// The `new` modifier hides the Kind inherited through AbstractTopLevelWidget, so this
             /// comment widget uses its own kind.
             /// </summary>
-            public sealed new class Kind : AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind
+            public sealed new partial class Kind : AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind
             {
                 /// <summary>
                 /// Only the metadata collection is declared, and it is taken from

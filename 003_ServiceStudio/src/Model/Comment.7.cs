@@ -8,11 +8,9 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.EAttributes;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
-using ServiceStudio.Services;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.CopyPaste;
@@ -24,10 +22,8 @@ using BridaNia.Model.UI.Web;
 using BridaNia.Model;
 
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Descriptors.BuiltinPluginDescriptors;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Resources.ALM;
 
 namespace ServiceStudio.Model
 {
@@ -62,7 +58,7 @@ namespace ServiceStudio.Model
             }
 
             [Kind(typeof(Kind), true)]
-            public sealed class Kind : WebWidgets.AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind
+            public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetKind<Kind>, IBuiltinWidgetKind
             {
                 private Kind(Guid extensionID, Guid ID) : base(extensionID, ID) {}
 

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
             /// Metadata for Comment: the editable properties and child collections of a comment
             /// widget.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Property order is listing order: style, text and reminder flag, design mode,
@@ -57,9 +57,9 @@ yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDesc
         /// <summary>
         /// Container used to highlight its child widgets.
         /// </summary>
-        public sealed class HighlightContainer : AbstractContainer
+        public sealed partial class HighlightContainer : AbstractContainer
         {
-            public sealed class Kind : AbstractContainerKind<Kind>
+            public sealed partial class Kind : AbstractContainerKind<Kind>
             {
                 /// <summary>
                 /// Metadata comes before child widgets, the reverse of the tooltip container's

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Import;
-using ServiceStudio.Dependencies;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.WeakReferences;
@@ -21,7 +20,6 @@ using ServiceStudio.Verify;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.Types;
-using BridaNia.RuntimeCommon.Implementation;
 using ServiceStudio.DragDrop;
 using ServiceStudio;
 

@@ -1,19 +1,12 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Display;
-using ServiceStudio.Public.Model.Metadata;
-using ServiceStudio.Model.DependencyAnalysis;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PropertiesManagement;
 using ServiceStudio.Serialization;
-using BridaNia.ServiceStudio.Shortcutkeys;
-using ServiceStudio.Util.Ide;
 
 namespace ServiceStudio.Model
 {
@@ -23,7 +16,7 @@ namespace ServiceStudio.Model
         /// Connector kind for comment links, usable in both process and logic flows; it adds
         /// nothing to the members inherited from AbstractLink.
         /// </summary>
-        public sealed class Comment : AbstractLink,
+        public sealed partial class Comment : AbstractLink,
             BridaNia.Model.Processes.Nodes.ICommentConnector,
             BridaNia.Model.Logic.Nodes.ICommentConnector
         {

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
         public sealed partial class ReferenceIfBranch : AbstractReferenceNRWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IIfBranchWidgetSignature, Interfaces.NRWebWidgetInterfaces.IIfBranch, Interfaces.IIfBranchWidget, Interfaces.IWidget, Interfaces.IContentObject, Interfaces.IObject, Undo.ITrackableObject, Serialization.ISSSerializable, WeakReferences.IObjectWithIdentifier, Serialization.IXmlSerializable, Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, Interfaces.ITopLevelWidgetParent, Interfaces.IExpandableWidget, Interfaces.IHtmlElementWidget, Model.HtmlModel.IHtmlElement, Interfaces.IAbstractNRWebWidget, Interfaces.IAbstractWebWidget
         {
             [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "To minimize changes to code that invoke ReferenceIfBranchKind")]
-            public new sealed class Kind : AbstractReferenceNRWebWidgetKind<ReferenceIfBranch.Kind>
+            public new sealed partial class Kind : AbstractReferenceNRWebWidgetKind<ReferenceIfBranch.Kind>
             {
                 public override string TagName => "NRWebWidgets.ReferenceIfBranch";
                 public override string DisplayName => "IfBranch";

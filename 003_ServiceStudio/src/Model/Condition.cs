@@ -3,19 +3,12 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Display;
-using ServiceStudio.Public.Model.Metadata;
-using ServiceStudio.Model.DependencyAnalysis;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PropertiesManagement;
 using ServiceStudio.Serialization;
-using BridaNia.ServiceStudio.Shortcutkeys;
-using ServiceStudio.Util.Ide;
 
 namespace ServiceStudio.Model
 {
@@ -28,7 +21,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for switch branch connectors; this one instance supplies the tag,
             /// label, factories and metadata for every Condition.
             /// </summary>
-            public sealed class Kind : AbstractSwitchLinkKind<Condition.Kind>
+            public sealed partial class Kind : AbstractSwitchLinkKind<Condition.Kind>
             {
                 public override string TagName => "Links.Condition";
 

@@ -5,13 +5,11 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Processes.Nodes;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Extensions;
     using ServiceStudio.Framework.ModelFeatures.Extensions;
     using ServiceStudio.Import;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.InternalExtensions;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.Signatures;
     using ServiceStudio.Scope;

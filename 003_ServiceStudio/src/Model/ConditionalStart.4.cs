@@ -19,7 +19,6 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.Variables;
 using ServiceStudio.Scope;
-using ServiceStudio.EntityAttributes;
 
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
@@ -34,7 +33,7 @@ namespace ServiceStudio.Model {
         AbstractNamedProcessActivity
     , BridaNia.Model.Processes.Nodes.IConditionalStartNode {
 
-      private class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry {
+      private partial class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry {
         /// <summary>
         /// Output parameters are shown in scope as children of this activity.
         /// </summary>

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the conditional start node, which begins when events arrive; it owns
             /// callbacks, actions and event filters besides the shared collections.
             /// </summary>
-            public sealed class Kind : ProcessNodes.AbstractNamedProcessActivityKind<ConditionalStart.Kind> {
+            public sealed partial class Kind : ProcessNodes.AbstractNamedProcessActivityKind<ConditionalStart.Kind> {
                 /// <summary>
                 /// Links, metadata and output parameters match the automatic activity; callbacks,
                 /// actions and filters are specific to this node.

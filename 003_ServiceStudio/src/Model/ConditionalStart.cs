@@ -1,33 +1,23 @@
-using ATDataStructures;
 using GoldParser;
-using BridaNia.ExternalLibraries.SdkLogic;
 using ServiceStudio.Attributes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.EID;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Parsers;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Processes.Behaviors;
 using BridaNia.Model.Processes.Nodes;
-using ServiceStudio.Model.Connectors.Structure;
 using ServiceStudio.Plugins;
-using ServiceStudio.Plugins.Signature;
-using ServiceStudio.Versions;
-using ServiceStudio.Model.PerformanceAnalysis;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using C5;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Model.BPT;
 
 namespace ServiceStudio.Model
 {

@@ -1,6 +1,5 @@
 using C5;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.DB;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Commands;

@@ -4,39 +4,20 @@ using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.WebWidgets.Events;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DynamicResolution;
-using ServiceStudio.Enumerators;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Interfaces.Menus;
-using ServiceStudio.Menus;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ModuleInfo;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.BridaniaModel.UI.Legacy.Events.Container;
-using ServiceStudio.ObjectCopy;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.StandardObjects;
-using ServiceStudio.StandardObjects.Events;
-using ServiceStudio.UI;
-using ServiceStudio.UI.DragDrop;
-using ServiceStudio.UI.Locations;
-using ServiceStudio.Validation;
-using ServiceStudio.References.Commands;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.ScopeResolution;
-using ServiceStudio.UI.Scope;
 using MetadataCollection = BridaNia.Model.IMetadata[];
 using ExtendedPropertiesCollection = BridaNia.Model.IExtendedProperty[];
 using WidgetsCollection = BridaNia.Model.UI.Web.Widgets.IWebWidget[];
@@ -44,13 +25,13 @@ using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public sealed partial class Container : AbstractContainer, BridaNia.Model.UI.Web.Widgets.IContainerWidget, IWidgetThatCanSubmit, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IContainer, ServiceStudio.PluginAPI.Model.UI.Legacy.IContainer
         {
             #region Kind
 
-            public sealed class Kind : AbstractContainerKind<Kind>
+            public sealed partial class Kind : AbstractContainerKind<Kind>
             {
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {

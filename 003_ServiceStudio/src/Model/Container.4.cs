@@ -9,21 +9,16 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Serialization.EAttributes;
 using ServiceStudio.Undo;
-using ServiceStudio.Language;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.Common.IAP;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.RuntimeCommon.Constants;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Descriptors.BuiltinPluginDescriptors;
-using ServiceStudio.Resources.ALM;
 using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model
@@ -40,7 +35,7 @@ namespace ServiceStudio.Model
             }
 
             [Kind(typeof(Kind), true)]
-            public sealed class Kind : WebWidgets.AbstractContainerKind<Kind>
+            public sealed partial class Kind : WebWidgets.AbstractContainerKind<Kind>
             {
                 private Kind (Guid extensionID, Guid ID) : base(extensionID, ID) {}
 

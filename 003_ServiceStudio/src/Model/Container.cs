@@ -11,8 +11,6 @@ using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.CompositeWidgets;
-using ServiceStudio.Model.WidgetWithEvents;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model;

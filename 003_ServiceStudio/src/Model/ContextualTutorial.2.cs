@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ESpaceStructure;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -12,11 +11,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.Flows;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
-using ServiceStudio.TutorialWindows;
 using BridaNia.ObjectKeys;
 using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
 using ServiceStudio.CopyPaste;
-using BridaNia.ObjectKeys.CopyPaste.TypeHeuristics;
 
 namespace ServiceStudio.Model
 {

@@ -1,52 +1,32 @@
-using ServiceStudio.Baggage;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Serialization.XmlExtensions;
-using BridaNia.CoreUI.Presentation;
 using BridaNia.Model.Implementation;
-using BridaNia.NetworkInterface;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using ServiceStudio.GoldParser.Semantik;
-using ServiceStudio.Metrics;
-using ServiceStudio.Model.Link;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Technology;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Utils.CodeInsight;
-using ServiceStudio.Model.Misc;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Types;
-using ServiceStudio.ServiceLogger;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model
 {
-	using Baggage;
 	using Commands;
 	using Import;
 	using Interfaces;
 	using Metrics;
 	using BridaNia.Model.Implementation;
-	using BridaNia.Model.Technology;
 	using BridaNia.RuntimeCommon;
-	using ServiceLogger;
-	using ServiceStudio.Model.Link;
-	using ServiceStudio.Model.Misc;
 	using ServiceStudio.Model.Nodes;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.Types;
-	using ServiceStudio.Model.Utils.CodeInsight;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Serialization.XmlExtensions;
 	using ServiceStudio.Undo;
 	using System;
 	using System.Collections.Generic;
@@ -56,7 +36,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class ContextualTutorial : AbstractTutorial, IObjectWithModelFolder
 		{
-			public new sealed class Kind : AbstractTutorialKind<ScriptFlows.ContextualTutorial.Kind>
+			public new sealed partial class Kind : AbstractTutorialKind<ScriptFlows.ContextualTutorial.Kind>
 			{
 				public override String TagName { get { return "ScriptFlows.ContextualTutorial"; } }
 				public override String DisplayName { get { return "Contextual Tutorial"; } }

@@ -5,16 +5,12 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.ModelBrowsing;
-using ServiceStudio.Model.OuterGroupActions;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.StructureChangeHandlers;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlElements;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -23,7 +19,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Commands;
 using System.Diagnostics;
 namespace ServiceStudio.Model {	
 		public static partial class ScriptFlows

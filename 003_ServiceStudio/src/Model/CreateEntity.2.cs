@@ -4,13 +4,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.ExtensionInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
@@ -20,12 +16,12 @@ namespace ServiceStudio.Model {
         /// Class that represents an entity action - in this case, a create entity action.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class CreateEntity : AbstractCreateEntity, IEntityAction {
+        public sealed partial class CreateEntity : AbstractCreateEntity, IEntityAction {
             /// <summary>
             /// Kind for the create action. Its sequence always yields inputs, outputs and metadata,
             /// in that order, with no dependence on the picked element type.
             /// </summary>
-            new public sealed class Kind : AbstractCreateEntityKind<Kind> {
+            new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
                 public override IEnumerable<CollectionMetadata> CollectionsMetadata {
                     get {
                         // The order here matches UpdateEntity.CollectionsMetadata. Keep the

@@ -4,12 +4,8 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.ExtensionInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
@@ -19,12 +15,12 @@ namespace ServiceStudio.Model {
         /// Class that represents an entity action - in this case, a create or update all entity action.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class CreateOrUpdateAllEntity : AbstractCreateEntity, IEntityActionUpdate {
+        public sealed partial class CreateOrUpdateAllEntity : AbstractCreateEntity, IEntityActionUpdate {
             /// <summary>
             /// Kind for the create-or-update-all action. It derives from the create kind, yet it
             /// exposes its collection list explicitly rather than relying on the base.
             /// </summary>
-            new public sealed class Kind : AbstractCreateEntityKind<Kind> {
+            new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
                 public override IEnumerable<CollectionMetadata> CollectionsMetadata {
                     get {
                         // Yields inputs, outputs and metadata in the same order as the other

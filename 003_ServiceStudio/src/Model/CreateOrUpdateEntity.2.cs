@@ -4,13 +4,8 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.ExtensionInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Runtime;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
@@ -20,12 +15,12 @@ namespace ServiceStudio.Model {
         /// Class that represents an entity action - in this case, a create or update entity action.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class CreateOrUpdateEntity : AbstractCreateEntity, IEntityActionUpdate {
+        public sealed partial class CreateOrUpdateEntity : AbstractCreateEntity, IEntityActionUpdate {
             /// <summary>
             /// Kind for the create-or-update action. It builds on the create kind and always offers
             /// all three parameter groups, whatever element is selected.
             /// </summary>
-            new public sealed class Kind : AbstractCreateEntityKind<Kind> {
+            new public sealed partial class Kind : AbstractCreateEntityKind<Kind> {
                 public override IEnumerable<CollectionMetadata> CollectionsMetadata {
                     get {
                         // The fixed order inputs, outputs, metadata is shared by every entity

@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
     {
                 public sealed partial class CreateOrUpdateEntity : AbstractCreateEntity, ServiceStudio.Model.Interfaces.IEntityActionUpdate
                 {
-                    public sealed new class Kind : AbstractCreateEntityKind<Kind>
+                    public sealed new partial class Kind : AbstractCreateEntityKind<Kind>
                     {
                         #region Getters
 
@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
 
                     #region Scope Cache
 
-                    internal sealed class CreateOrUpdateEntityScopeCache : CreateEntityScopeCache
+                    internal sealed partial class CreateOrUpdateEntityScopeCache : CreateEntityScopeCache
                     {
                         public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner)
                             : base(owner)
@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
 
                     #region Scope Entry
 
-                    internal sealed class CreateOrUpdateEntityScopeEntry : CreateEntityScopeEntry
+                    internal sealed partial class CreateOrUpdateEntityScopeEntry : CreateEntityScopeEntry
                     {
                         private CreateOrUpdateEntity Owner { get { return (CreateOrUpdateEntity)OwnerObject; } }
 

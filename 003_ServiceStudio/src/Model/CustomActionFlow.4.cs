@@ -3,31 +3,22 @@ namespace ServiceStudio.Model
 
     using System.Linq;
     using System.Collections.Generic;
-    using BridaNia.Internal.Metadata;
     using BridaNia.Model;
     using BridaNia.Model.Logic;
-    using BridaNia.Model.Type;
     using BridaNia.ObjectKeys;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Services;
     using ServiceStudio.Model.Variables;
     using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.PropertyDescriptors;
-    using DataModel;
-    using ServiceStudio.Callbacks;
     using BridaNia.RuntimeCommon;
     using System;
     using System.Drawing;
     using BridaNia.Model.Logic.Integrations;
-    using ServiceStudio.ESpace;
     using ServiceStudio.Commands;
     using ServiceStudio.Import;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Events;
     using ServiceStudio.PluginAPI;
-    using BridaNia.Communication.Identity.Security;
-    using ServiceStudio.Model.Services.Custom;
     using ServiceStudio.Scope;
     using System.IO;
 

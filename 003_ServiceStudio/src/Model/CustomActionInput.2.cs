@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
             /// their properties can be edited. It is also discoverable, so it can be found without
             /// being registered by hand.
             /// </summary>
-            public class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
+            public partial class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
                 
                 /// <summary>
                 /// Yields twelve property and metadata pairs, always in the same order. Consumers

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model {
             /// Kind descriptor for custom action output parameters. It lists the editable
             /// collections and properties, and imports no collections.
             /// </summary>
-            public class Kind : Variables.AbstractSerializableOutputParameterKind<Variables.CustomActionOutput.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
+            public partial class Kind : Variables.AbstractSerializableOutputParameterKind<Variables.CustomActionOutput.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
                 
                 /// <summary>
                 /// Two metadata collections can be edited: custom properties first, then metadata.

@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
-using ServiceStudio.FrameworkServices;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.ModelFeatures;

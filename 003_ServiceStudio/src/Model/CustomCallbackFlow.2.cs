@@ -3,16 +3,9 @@ using System.Diagnostics;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Metadata;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Logic;
 using BridaNia.Model.Logic.Integrations;
-using ServiceStudio.Model.Logic.Nodes;
-using ServiceStudio.Model.UI.Roles;
-using ServiceStudio.Model.UI.Selectors;
-using ServiceStudio.Model.UI.Widgets;
-using ServiceStudio.PluginAPI.ExtensionPoints.InitializationHooks.ModelMigration.V2;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model
 {

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 			/// and the constructor registers it with CustomObjectExtensions, so building a second
 			/// instance registers it a second time.
 			/// </summary>
-			public new class Kind : Flows.AbstractCustomActionFlowKind<Flows.CustomCallbackFlow.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+			public new partial class Kind : Flows.AbstractCustomActionFlowKind<Flows.CustomCallbackFlow.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
 			{
 				private static readonly ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Action.ico");
 				

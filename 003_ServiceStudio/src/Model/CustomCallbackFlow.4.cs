@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Adds no members; all behavior comes from AbstractCustomActionFlow.
         /// </summary>
-        public class CustomCallbackFlow : AbstractCustomActionFlow, IPluginCallback
+        public partial class CustomCallbackFlow : AbstractCustomActionFlow, IPluginCallback
         {
         }
     }

@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.UserInterface.Services;
 using BridaNia.ObjectKeys;
-using BridaNia.ServiceStudio.UserInterface;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Visitors;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.RestIntegration.Services;
 
 namespace ServiceStudio.Model {
 	public static partial class Flows {

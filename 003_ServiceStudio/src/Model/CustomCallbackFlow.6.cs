@@ -4,12 +4,8 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic.Integrations;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using PropertiesMetadata;
     using Actions;
     using PropertyDescriptors;
-    using IHubsKinds;
-    using ServiceStudio.Per;
-    using IHubsKeys;
 
     public static partial class Flows
     {

@@ -5,22 +5,15 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expression;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Runtime;
-using ServiceStudio.Providers;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.TechPreview.Interfaces;
-using ServiceStudio.Model.Verification;
 using ServiceStudio.Attributes;
-using ServiceStudio.Utils.Xml;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Hashes;
-using ServiceStudio.Common.Interfaces;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model

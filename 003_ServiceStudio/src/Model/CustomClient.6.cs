@@ -12,96 +12,32 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Integrations;
-using ServiceStudio.Bookmark;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.CreateReferences;
-using ServiceStudio.DataModel.Backend;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Error;
 using ServiceStudio.Help;
 using ServiceStudio.Import;
-using ServiceStudio.Logging;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.LogAndNotifications;
-using ServiceStudio.Model.Service;
-using ServiceStudio.Model.SOAP;
-using ServiceStudio.Model.Traces;
-using ServiceStudio.ModelClean;
-using ServiceStudio.Packaging;
 using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.LogicEditor.CustomObjects;
-using ServiceStudio.PluginAPI.View.ContextMenu;
-using ServiceStudio.Publishing;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
-using ServiceStudio.ServerCommunications.Connectors;
-using ServiceStudio.ServerCommunications.Connectors.Exceptions;
-using ServiceStudio.ServerCommunications.Connectors.ServicesRegistration;
 using ServiceStudio.Telemetry;
-using ServiceStudio.UI;
-using ServiceStudio.UI.Dialogs;
-using ServiceStudio.UI.Dialogs.ExtendedProperties;
-using ServiceStudio.UI.ShortcutKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Upgrade;
-using ServiceStudio.Upgrade.Applier.FormLayout;
 using ServiceStudio.View;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Wires;
-using ServiceStudio.Sql.Resources;
-using ServiceStudio.PluginAPI.Compatibility;
-using ServiceStudio.PluginAPI.Model.ModelMetrics;
-using ServiceStudio.UI.ScopeExplorer;
-using ServiceStudio.Creator;
 using System.Security.Cryptography;
 using ServiceStudio.Merge;
 using BridaNia.Communication.Identity;
-using BridaNia.Interfaces;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Interfaces;
-using BridaNia.Model.Logic.Documentation;
-using BridaNia.Model.Reactive;
-using ServiceStudio.Errors;
 using ServiceStudio.Hashes;
-using ServiceStudio.Icons;
-using ServiceStudio.Import.Reference;
-using ServiceStudio.Integration;
 using ServiceStudio.Metadata;
-using ServiceStudio.Model.CrudGenerator.DuplicateEntities;
-using ServiceStudio.Model.Documentation;
-using ServiceStudio.ModelInstall;
-using ServiceStudio.PluginAPI.Compatibility.Properties;
-using ServiceStudio.Publishing.Selectables;
-using ServiceStudio.RenameEntityAttribute;
-using ServiceStudio.RewriteEntityReference;
-using ServiceStudio.Scope.Cache;
-using ServiceStudio.Threading;
-using ServiceStudio.UI.Dialogs.SyncCustomPropertiesDialog;
-using ServiceStudio.UI.ModelBrowser;
-using ServiceStudio.UndoRedoExtensions;
-using ServiceStudio.VersionSupport.CompareGeneratedCode;
 using GoldParser;
 using SkiaSharp;
-using BridaNia.Model.Reactive.Value;
 using BridaNia.Communication.Rest;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Model.Documentation.RequestsResponsesSamples;
-using ServiceStudio.Model.ModelUpdatesAndVersionCompare.Preview.API;
-using ServiceStudio.Model.Tags;
 using ServiceStudio.ProcessWatcher;
-using ServiceStudio.ProcessWatcher.Bitness;
-using ServiceStudio.ProcessWatcher.CommandLine;
-using ServiceStudio.ProcessWatcher.DotNetCoreInfo;
-using ServiceStudio.ProcessWatcher.Utils.Diagnostics;
-using ServiceStudio.PublishingLicense.Validation;
-using ServiceStudio.ScopeExplorer;
-using ServiceStudio.Tags;
-using ServiceStudio.Upgrade.VersionCompare;
 using ServiceStudio.UserSettings;
 namespace ServiceStudio.Model
 {
@@ -137,7 +73,7 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
         ServiceStudio.Model.Interfaces.IReferer
     {
-        public sealed class ActionsComparer
+        public sealed partial class ActionsComparer
         {
             private ActionsComparer() {}
         }

@@ -7,15 +7,10 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expression;
-using ServiceStudio.Expression.Analysis;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Runtime;
-using ServiceStudio.Model.Verification;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 
@@ -27,7 +22,7 @@ namespace ServiceStudio.Model
         /// Orders custom objects by the tree order index their descriptors assign. Both arguments
         /// must implement ICustomObject or the casts throw.
         /// </summary>
-        public sealed class ActionsComparer
+        public sealed partial class ActionsComparer
         {
             public static readonly ActionsComparer Instance = new ActionsComparer();
 
@@ -51,7 +46,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        new public class Kind : AbstractObjectKind<CustomClient.Kind>, ICustomObjectKind
+        new public partial class Kind : AbstractObjectKind<CustomClient.Kind>, ICustomObjectKind
         {
             public Kind()
             {

@@ -3,24 +3,14 @@ using System.Net.Sockets;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.CrashAdapter;
-using BridaNia.ServiceStudio.ShortcutKeys.ShortcutNotifier;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Display;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Implementation;
-using ServiceStudio.Serialization.Serializers;
-using ServiceStudio.Services;
-using ServiceStudio.SolutionExplorer;
 using ServiceStudio.Undo;
-using ServiceStudio.UserFeedback;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {
@@ -29,7 +19,7 @@ namespace ServiceStudio.Model {
         /// Kind describes CustomClient for generic model code through ICustomObjectKind, and lists
         /// only the properties that plugin-supplied clients expose for editing.
         /// </summary>
-        public class Kind : AbstractObjectKind<CustomClient.Kind>, ICustomObjectKind
+        public partial class Kind : AbstractObjectKind<CustomClient.Kind>, ICustomObjectKind
         {
             /// <summary>
             /// This is an iterator, so nothing is built until enumeration, and each enumeration

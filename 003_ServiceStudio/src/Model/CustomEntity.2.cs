@@ -1,11 +1,8 @@
-using ServiceStudio.Ado;
-using BridaNia.GraphProvider;
 using BridaNia.Model;
 using BridaNia.Model.Types;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
-using ServiceStudio.XmlSerialization;
 using System.Collections.Generic;
 using ServiceStudio.Common;
 using System;
@@ -14,14 +11,8 @@ using System.Linq;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.Interfaces.Named;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.Common.Ado;
-using ServiceStudio.Model.SpecTests;
-using ServiceStudio.Model.Controllers;
-using ServiceStudio.Publication;
 using BridaNia.Model.Implementation.Keys;
-using ServiceStudio.Model.Publication;
 using System.Runtime.CompilerServices;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Merge;
@@ -29,9 +20,6 @@ using System.Diagnostics;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic.Aggregates;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.DatabaseCatalogs;
-using ServiceStudio.Model.Keys;
-using ServiceStudio.Sharing;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.KeyPropertyDescriptors;
 using ServiceStudio.Merge;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Model;
@@ -398,7 +397,7 @@ namespace ServiceStudio.Model
             return;
         }
 
-        public new class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
+        public new partial class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
         {
             public Kind()
             {

@@ -7,25 +7,18 @@ using System.Xml.Serialization;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Services;
-using ServiceStudio.CrashHandler;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.C5;
 using BridaNia.Model.Data;
 
 using BridaNia.Model;
-using BridaNia.Model.Data.Entities.Actions;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.ValidationRules.Constraints;
-using ServiceStudio.Search;
 using ServiceStudio.Import;
-using ServiceStudio.Missing.Dependencies;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Model.Extensions;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.Integration;
@@ -92,7 +85,7 @@ namespace ServiceStudio.Model
         /// Kind for entities whose names and display come from a plugin-supplied custom object
         /// descriptor, with the base kind's behaviour as fallback.
         /// </summary>
-        public class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
+        public partial class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
         {
             /// <summary>
             /// The descriptor's default name wins when it is non-empty. A null descriptor, or a

@@ -5,21 +5,12 @@ using System.Xml.Serialization;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Interface;
-using ServiceStudio.Model.Features;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.SOAPFolder;
-using ServiceStudio.Model.Providers.Dependencies;
-using ServiceStudio.Model.StaticRecords;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.WeakReference;
 using ServiceStudio.Properties;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.ServerCommunications.API;
 
 namespace ServiceStudio.Model

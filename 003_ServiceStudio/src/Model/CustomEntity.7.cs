@@ -1,8 +1,6 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using ServiceStudio.Model.Data;
-using ServiceStudio.Model.Plugins;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -17,7 +15,7 @@ namespace ServiceStudio.Model
 {
     public partial class CustomEntity : AbstractReferenceableEntity, ICustomEntity, Interfaces.ICustomObject
     {
-        public class Kind : AbstractReferenceableEntityKind<CustomEntity.Kind>, ICustomObjectKind {
+        public partial class Kind : AbstractReferenceableEntityKind<CustomEntity.Kind>, ICustomObjectKind {
 
             /// <summary>
             /// This is the set of collections the kind registers. The text-resources collection is

@@ -5,11 +5,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ServiceStudio.Verifications;
 using ICommandTarget = ServiceStudio.Commands.ICommandTarget;
 using BridaNia.ObjectKeys;
 
@@ -21,7 +19,7 @@ namespace ServiceStudio.Model
         /// Kind object for CustomEntity; it is what marks the entity as a custom object kind and
         /// supplies its property list.
         /// </summary>
-        public class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
+        public partial class Kind : AbstractReferenceableEntityKind<Kind>, ICustomObjectKind
         {
             /// <summary>
             /// Lazily yields every property this kind exposes, each paired with its metadata, in a

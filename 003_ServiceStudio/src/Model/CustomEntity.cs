@@ -22,7 +22,6 @@ using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.RuntimeCommon.Base.DefaultValueGenerators;
 using C5;
 using ServiceStudio.PluginAPI;
 using BridaNia.Model.Plugins;

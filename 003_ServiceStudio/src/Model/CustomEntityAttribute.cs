@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Types;
-using ServiceStudio.Kinds;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;

@@ -15,26 +15,17 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
-using ServiceStudio.Compilation;
-using ServiceStudio.Compilation.Sourcecode;
 using ServiceStudio.Hashes;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Verify;
 using ServiceStudio.Scope;
-using ServiceStudio.Expressions.Rebinding;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Scope;
-using ServiceStudio.Expressions.Sql;
-using ServiceStudio.Expressions.ServerExpression.ServerTrees;
-using ServiceStudio.Expressions.ServerExpression.ClientTrees;
-using ServiceStudio.Binding;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {

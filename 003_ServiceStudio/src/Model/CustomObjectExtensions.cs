@@ -1,6 +1,5 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ServiceStudio.ExpressionSemantics;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -2,40 +2,25 @@ using BridaNia.Model;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.MetaModel;
-using ServiceStudio.Calculations;
 using ServiceStudio.Properties;
-using ServiceStudio.Principal;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Collections;
 using C5;
 
-using ServiceStudio.Export.Business;
-using ServiceStudio.Interfaces.CodeGeneratorInterfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.ServiceCenter;
 using ServiceStudio.Undo;
-using ServiceStudio.DataNodes;
 using ServiceStudio.Import;
-using ServiceStudio.Export.NR;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
-using ServiceStudio.CodeGeneration;
-using ServiceStudio.Export.Context;
-using ServiceStudio.Import.SymbolTable;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.ServerCommunications.Context;
-using ServiceStudio.Import.SymbolTables;
-using ServiceStudio.Import.SymbolTable.Backend;
-using ServiceStudio.Import.SymbolTable.UI;
 
 namespace ServiceStudio.Model
 {
     /// <summary>
     /// Container that groups the classic web widget types as nested classes.
     /// </summary>
-    public static class NRWebWidgets
+    public static partial class NRWebWidgets
     {
         public sealed partial class CustomPlaceholderWidget : AbstractNRWebWidget, ICustomPlaceholderWidget
         {

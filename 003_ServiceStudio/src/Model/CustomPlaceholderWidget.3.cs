@@ -28,11 +28,8 @@ using ServiceStudio.CrashAPI;
 
 using ServiceStudio.DragDrop;
 
-using ServiceStudio.Faults;
 
-using ServiceStudio.FrameworkConfigurationAPI;
 
-using ServiceStudio.Glyphs;
 
 using ServiceStudio.Import;
 

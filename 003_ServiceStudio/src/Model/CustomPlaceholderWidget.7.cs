@@ -4,41 +4,24 @@ using System.Linq;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.Common.IAP;
 
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.EAttributes;
 
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 
 using ServiceStudio.Undo;
-using ServiceStudio.Services;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Extensions;
 
-using ServiceStudio.Language;
-using ServiceStudio.EnvironmentSettings;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.PluginAPI.Descriptors.BuiltinPluginDescriptors;
-using ServiceStudio.Model.UI.Platforms.Phone.Widgets;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Expressions.Parser.AbstractSyntaxTree;
 using BridaNia.C5;
-using ServiceStudio.Expressions.Common;
-using ServiceStudio.Expressions.Common.AbstractSyntaxTree;
-using ServiceStudio.Expressions.Common.Diagnostics;
-using ServiceStudio.Expressions.Common.Lexer;
-using ServiceStudio.Expressions.Common.Parser;
-using ServiceStudio.Expressions.Common.Parser.CustomErrors;
-using ServiceStudio.Expressions.Common.Semantic;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Resources.ALM;
 
 namespace ServiceStudio.Model
 {
@@ -54,7 +37,7 @@ namespace ServiceStudio.Model
             internal new static class PropertyValidation {}
 
             [Kind(typeof(Kind), true)]
-            public sealed class Kind : AbstractServerWebWidgetKind<Kind>
+            public sealed partial class Kind : AbstractServerWebWidgetKind<Kind>
             {
                 private Kind(Guid extensionID, Guid ID) : base(extensionID, ID)
                 {

@@ -12,11 +12,9 @@ namespace ServiceStudio.Model {
   using BridaNia.Model.Implementation;
   using ServiceStudio.Serialization;
   using BridaNia.MetaModel.Enumerations;
-  using ServiceStudio.Model.Navigation;
   using ServiceStudio.WeakReferences;
   using ServiceStudio.Model.Interfaces;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.MobileUISkins.ValueTypes;
   using ServiceStudio.Common.FeatureManagement;
   using ServiceStudio.Merge;
   using System.Diagnostics;

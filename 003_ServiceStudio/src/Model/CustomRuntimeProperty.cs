@@ -5,11 +5,11 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model
 {
-	public static class Variables
+	public static partial class Variables
 	{
-		public sealed class CustomRuntimeProperty : AbstractCustomRuntimeProperty
+		public sealed partial class CustomRuntimeProperty : AbstractCustomRuntimeProperty
 		{
-			public sealed class Kind : AbstractCustomRuntimePropertyKind<Kind>
+			public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Kind>
 			{
 				/// <summary>
 				/// Each entry pairs a descriptor with the metadata the editor uses for it, and the
@@ -28,9 +28,9 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public sealed class ReferenceCustomRuntimeProperty : AbstractCustomRuntimeProperty, ISignatureVisibleReferenceElement
+		public sealed partial class ReferenceCustomRuntimeProperty : AbstractCustomRuntimeProperty, ISignatureVisibleReferenceElement
 		{
-			public sealed class Kind : AbstractCustomRuntimePropertyKind<Kind>
+			public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Kind>
 			{
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
 				{
@@ -47,9 +47,9 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public sealed class ReferenceReferenceParameter : AbstractReferenceParameter, ISignatureVisibleReferenceElement
+		public sealed partial class ReferenceReferenceParameter : AbstractReferenceParameter, ISignatureVisibleReferenceElement
 		{
-			public sealed class Kind : AbstractReferenceParameterKind<Kind>
+			public sealed partial class Kind : AbstractReferenceParameterKind<Kind>
 			{
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
 				{
@@ -65,9 +65,9 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public sealed class ReferenceValidRuntimeProperty : AbstractValidRuntimeProperty
+		public sealed partial class ReferenceValidRuntimeProperty : AbstractValidRuntimeProperty
 		{
-			public sealed class Kind : AbstractValidRuntimePropertyKind<Kind>
+			public sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind>
 			{
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
 				{
@@ -82,9 +82,9 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public sealed class ReferenceParameter : AbstractReferenceParameter
+		public sealed partial class ReferenceParameter : AbstractReferenceParameter
 		{
-			public sealed class Kind : AbstractReferenceParameterKind<Kind>
+			public sealed partial class Kind : AbstractReferenceParameterKind<Kind>
 			{
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
 				{
@@ -104,9 +104,9 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		public sealed class SimpleQueryParameter : AbstractQueryParameter
+		public sealed partial class SimpleQueryParameter : AbstractQueryParameter
 		{
-			public sealed class Kind : AbstractQueryParameterKind<Kind>
+			public sealed partial class Kind : AbstractQueryParameterKind<Kind>
 			{
 				public override IEnumerable<CollectionMetadata> RelatedCollections
 				{

@@ -1,17 +1,13 @@
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Logic.Integrations;
-using ServiceStudio.CodeGenerator;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.CopyPaste.Paste;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using ServiceStudio.Common;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.Model.PropertyMetadatas;
 using ServiceStudio.Model.Interfaces;
 using System.Collections;
 
@@ -23,7 +19,7 @@ namespace ServiceStudio.Model {
         /// Per-kind descriptor for CustomService objects; a kind is shared across all instances, so
         /// the property list it yields must not depend on any single object.
         /// </summary>
-        public class Kind : AbstractObjectKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
+        public partial class Kind : AbstractObjectKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
 
             /// <summary>
             /// Despite its name this is an iterator method, not IEnumerable.GetEnumerator; each

@@ -11,34 +11,19 @@ using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Comparers;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.MetaModel.Loader;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Internal.Aliases;
-using ServiceStudio.Serialization.Internal.Deserializers;
-using ServiceStudio.Serialization.Internal.Readers;
-using ServiceStudio.Serialization.Internal.Serializers;
-using ServiceStudio.Serialization.Internal.Writers;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Util;
-using ServiceStudio.ValidationRules;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Attributes;
-using ServiceStudio.Common.ConditionalMenuCommands;
-using ServiceStudio.IconsGalleryDialog;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.ConditionalMenuCommands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Forge;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PluginAPI.Util;
 
-using ServiceStudio.Model.MetaModel.LiveValidation;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {

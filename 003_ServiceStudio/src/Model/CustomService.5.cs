@@ -12,7 +12,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.ETComponents.Utils;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

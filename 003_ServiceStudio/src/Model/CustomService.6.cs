@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
         ServiceStudio.Model.Interfaces.IReferer
     {
-        public class Kind : AbstractObjectKind<CustomService.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+        public partial class Kind : AbstractObjectKind<CustomService.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
         {
             private static readonly Icon _icon;
 

@@ -3,20 +3,14 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utilities;
-using ServiceStudio.XMLCommunications;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using BridaNia.Model;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.WebBlock;
-using ServiceStudio.PluginAPI.Runtime;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Importer;
 using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.Eee;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Links;
@@ -25,13 +19,6 @@ using ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities.ConcurrentModel;
-using ServiceStudio.Serialization.LuceneHelper;
-using ServiceStudio.Properties.Model.Caching;
-using ServiceStudio.Model.Interfaces.HTML;
-using ServiceStudio.Controllers;
-using ServiceStudio.Importer.Web;
-using ServiceStudio.Utilities.Command;
 
 #nullable enable
 

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
 
         #region Kind
 
-        public new class Kind : AbstractObjectKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
+        public new partial class Kind : AbstractObjectKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable {
 
             /// <summary>
             /// These are the collections this kind declares, in the order they are reported. Text

@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
-using BridaNia.RuntimeCommon.Parameters;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
@@ -20,7 +19,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Verify;
 using ServiceStudio.Serialization;
 using ServiceStudio.Merge;
-using ServiceStudio.Utilities.Merge.Ordering;
 using ServiceStudio.ModelFeatures;
 
 using ServiceStudio.Common.FeatureManagement;
@@ -29,7 +27,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.PluginAPI;
-using BridaNia.Model.Integration;
 using BridaNia.Model.Data;
 using ServiceStudio.PluginAPI.Commands;
 using Actions = ServiceStudio.PluginAPI.Actions;
@@ -37,11 +34,8 @@ using ServiceStudio.PluginAPI.DragDrop;
 using Descriptors = ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using Properties = ServiceStudio.PluginAPI.Properties;
-using ServiceStudio.PluginAPI.Verify;
 using Telemetry = ServiceStudio.PluginAPI.Telemetry;
-using ServiceStudio.Common.FileExtensions;
 using BridaNia.Model;
-using BridaNia.Model.Internal.CrossPlatform;
 
 namespace ServiceStudio.Model
 {

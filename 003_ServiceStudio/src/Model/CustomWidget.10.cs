@@ -15,13 +15,11 @@ using ServiceStudio.Scope;
 using CustomWidgetCommonBehaviors;
 using Concrete_CustomWidgetWithEearConverter = ServiceStudio.Model.Concrete_CustomWidgetWithEearConverter;
 using PaletteEntry = ServiceStudio.UserSettings.PaletteEntry;
-using ServiceStudio.Model.WebExtendedProperties;
 using ServiceStudio.Model.Signatures;
 using AbstractStaticEntity = ServiceStudio.Model.AbstractStaticEntity;
 using BasicTypes = ServiceStudio.Model.BasicTypes;
 using ConstantTypeSignature = ServiceStudio.Model.Signatures.ConstantTypeSignature;
 using ICustomObjectFactory = ServiceStudio.Model.Interfaces.ICustomObjectFactory;
-using Label = Resources.Resources;
 using LogicalFlow = ServiceStudio.Model.LogicalFlow;
 using LogicalFlowStart = ServiceStudio.Model.LogicalFlowStart;
 using ReferencableLocalTypeSignature = ServiceStudio.Model.ReferencableLocalTypeSignature;
@@ -29,7 +27,6 @@ using Resources = Resources.Resources;
 using TypeOccurrence = ServiceStudio.Model.TypeOccurrence;
 using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
 using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
-using ServiceStudio.DragDrop.DraggableTypes;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model {
@@ -37,7 +34,7 @@ namespace ServiceStudio.Model {
 
         public partial class CustomWidget : AbstractTopLevelWidget<CustomWidget, CustomWidget.Kind, ICustomWidget, ICustomWidgetSignature>, ICustomWidget, ICustomWidgetCommon, ILegacyWidgetWithFormatting
         {
-            public class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
+            public partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
                 /// <summary>
                 /// Yields the collections a custom widget owns; extended properties come last.
@@ -96,7 +93,7 @@ namespace ServiceStudio.Model {
 		}
             }
 
-            private class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 /// <summary>
                 /// The resolved type of each runtime property is listed in declaration order, one
@@ -137,7 +134,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class ActionTemplates
+            private partial class ActionTemplates
             {
             }
         }

@@ -1,7 +1,5 @@
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Attributes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 

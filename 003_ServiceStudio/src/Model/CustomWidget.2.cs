@@ -21,7 +21,6 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SS.ObjectKeys;
 
 namespace ServiceStudio.Model;
 

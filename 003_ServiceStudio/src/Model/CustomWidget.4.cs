@@ -4,14 +4,12 @@
 
 using BridaNia.ObjectKeys;
 using System;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Messages;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -20,20 +18,11 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.Artifacts;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ModelExtensions;
-using ModelAPI.Framework;
-using ModelAPI.Framework.ComparisonTokens;
-using ProjectsAPI.Framework;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Tasks;
-using BridaNia.FrameworkExtensions.Misc;
 using System.ComponentModel;
-using Config.Framework;
-using SearchAPI.Framework;
-using ServiceStudio.Model.RequiredContexts;
 using System.Linq.Expressions;
 
 namespace ServiceStudio.Model {

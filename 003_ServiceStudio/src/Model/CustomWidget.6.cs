@@ -1,28 +1,19 @@
 using Newtonsoft.Json;
-using BridaNia.ExternalLibraries.SDK;
-using BridaNia.ExternalLibraries.SDK.Helpers;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Db.LambdaExpVisitor;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Expressions;
-using ServiceStudio.Files;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Properties;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Legacy;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
-using BridaNia.ObjectKeys.Internal;
-using ServiceStudio.Model.PropertyDescriptors.Property;
 using ServiceStudio.Model.PropertyDescriptors;
 using System;
 using System.Collections.Generic;
@@ -30,7 +21,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public partial class CustomWidget : AbstractTopLevelWidget, ILegacyCustomWidget
         {

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public new class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind
+            public new partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind
             {
                 public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.CustomWidget; } }
 
@@ -222,7 +222,7 @@ namespace ServiceStudio.Model
 
             #region ActionTemplates
 
-            private class ActionTemplates
+            private partial class ActionTemplates
             {
                 private const string CreateOrUpdateNodeName = "CreateOrUpdate";
                 private const string DeleteNodeName = "Delete";

@@ -1,25 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ServiceStudio.Extensions;
-using ServiceStudio.Handlers;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.EAttributes;
-using ServiceStudio.Serialization.EAttributes.EntityPersistence;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Registry;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
-using ServiceStudio.Services;
 
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.CustomDescriptors;
-using ServiceStudio.PluginAPI.DesignerServices;
 
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Language;
 
 using CustomWidgetCommonBehaviors;
 
@@ -29,15 +20,10 @@ using BridaNia.Model.UI;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.CustomReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Common;
-using ServiceStudio.Expressions.Parser.AbstractSyntaxTree;
-using ServiceStudio.Expressions.Common;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.AdvancedProperty;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Model
@@ -53,7 +39,7 @@ namespace ServiceStudio.Model
             /// kinds in these files.
             /// </summary>
             [Kind(typeof(Kind), true)]
-            public class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind, IDiscoverable
+            public partial class Kind : AbstractTopLevelWidgetKind<Kind>, ICustomObjectKind, IDiscoverable
             {
                 internal Kind(Guid extensionID, Guid ID) : base(extensionID, ID) { }
 

@@ -3,19 +3,12 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Display;
-using ServiceStudio.Public.Model.Metadata;
-using ServiceStudio.Model.DependencyAnalysis;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PropertiesManagement;
 using ServiceStudio.Serialization;
-using BridaNia.ServiceStudio.Shortcutkeys;
-using ServiceStudio.Util.Ide;
 
 namespace ServiceStudio.Model
 {
@@ -27,7 +20,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind descriptor for the loop-back connector of a for-each node.
             /// </summary>
-            public sealed class Kind : AbstractLinkKind<Cycle.Kind>
+            public sealed partial class Kind : AbstractLinkKind<Cycle.Kind>
             {
                 public override string TagName => "Links.Cycle";
 

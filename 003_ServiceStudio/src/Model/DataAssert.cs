@@ -15,16 +15,13 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Validators;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tagging;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model;
-using BridaNia.Metadata;
 
 namespace ServiceStudio.Model
 {
@@ -37,7 +34,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public sealed class Kind : AbstractAssertKind<Kind>
+            public sealed partial class Kind : AbstractAssertKind<Kind>
             {
                 static Kind()
                 {

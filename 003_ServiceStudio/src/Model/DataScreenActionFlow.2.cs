@@ -3,15 +3,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Submoduler.Meta;
-using ServiceStudio.Model.Exportability;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Matching;
-using BridaNia.Model.CodeGen;
-using ServiceStudio.Utils;
-using ServiceStudio.Extensions;
-using ServiceStudio.Model.Screens;
-using ServiceStudio.Model.Parameters;
 using ServiceStudio.Model.Variables.Configuration;
 using ServiceStudio.Collections;
 

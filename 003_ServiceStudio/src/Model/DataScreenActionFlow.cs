@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.UI.Mobile;
-    using ServiceStudio.Common.Validations;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;

@@ -13,24 +13,13 @@ using BridaNia.Model.Logic.Aggregates;
 
 #region ServiceStudio
 using ServiceStudio.Commands;
-using ServiceStudio.Dependencies;
-using ServiceStudio.Extensions;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Layouts.Nodes;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 #endregion
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.PluginAPI.Types;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Commands.Types;
-    using ServiceStudio.Commands.CommandTargets;
-    using ServiceStudio.Finds.Types;
-    using ServiceStudio.Finds.Visitors;
-    using ServiceStudio.Finds.Visitors.Types;
     using ServiceStudio.CopyPaste;
     partial class Nodes
     {

@@ -6,22 +6,18 @@ namespace ServiceStudio.Model
     using System;
 
     using BridaNia.Internal.Db;
-    using BridaNia.Ssdl;
     using Interfaces = BridaNia.Model.Logic;
     using NRApiSql = BridaNia.Model.Logic.Nodes;
     using System.Linq;
     using ServiceStudio.Model.API;
     using ServiceStudio.Undo;
-    using ServiceStudio.Model.Validators;
 
     using ServiceStudio.Scope;
     using ServiceStudio.Verify;
 
-    using ServiceStudio.Model.Utils;
     using static ServiceStudio.Model.ModelExtensions;
     using BridaNia.Model.Types;
     using BridaNia.Model.Enumerations;
-    using BridaNia.ObjectKeys.Keys;
     using NRLogic = BridaNia.Model.Logic;
     using NRInterfaces = ServiceStudio.Model.Interfaces;
     using System.Runtime.CompilerServices;

@@ -9,13 +9,11 @@ namespace ServiceStudio.Model {
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Concurrency;
-    using ServiceStudio.Environment;
     using ServiceStudio.Import;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.DataSourceReferences.Keys;
     using ServiceStudio.Expressions;
 
     public static partial class DataSetOperations {
@@ -25,7 +23,7 @@ namespace ServiceStudio.Model {
             /// Scope cache for a combine step: beyond the base entries it exposes its sources, its
             /// calculated attributes and the top-level names of anonymous nested operations.
             /// </summary>
-            private class CombineSourcesScopeCache : AbstractTableOperation.AbstractTableOperationScopeCache {
+            private partial class CombineSourcesScopeCache : AbstractTableOperation.AbstractTableOperationScopeCache {
                 protected override void AddExtraEntries() {
                     // Only anonymous sources with a source operation contribute extra entries;
                     // named sources are added once, as themselves, in AddEntries.
@@ -75,7 +73,7 @@ namespace ServiceStudio.Model {
             #endregion // LocalTypeResolutionValidationRule
 
             #region Kind
-            public sealed class Kind : AbstractTableOperationKind<DataSetOperations.CombineSources.Kind> {
+            public sealed partial class Kind : AbstractTableOperationKind<DataSetOperations.CombineSources.Kind> {
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
                     get {
                         return BridaNia.Model.Implementation.SoftwareUnitClass.DataSetOperation;

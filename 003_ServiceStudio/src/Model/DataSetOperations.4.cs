@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.Attributes.CompilerSupport;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Logic.Aggregates.Full;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Export;
-using ServiceStudio.Expressions.CodeGeneration;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Concurrency;
     using ServiceStudio.Model.Interfaces;
     using BridaNia.Internal.Db;
-    using ServiceStudio.PluginAPI.ServiceStudio.ESpaceBrowser;
     
     public static partial class DataSetOperations {
         

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             /// Metadata for the table operation that introduces a data source, listing the
             /// properties the editor shows and tracks for it.
             /// </summary>
-            public sealed class Kind : AbstractTableOperationKind<AddSource.Kind>
+            public sealed partial class Kind : AbstractTableOperationKind<AddSource.Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> CustomAttributeDescriptors
                 {
@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
             /// Metadata for the table operation that groups the rows of its source operation and
             /// computes aggregates over them.
             /// </summary>
-            public sealed class Kind : AbstractTableOperationKind<GroupBy.Kind>
+            public sealed partial class Kind : AbstractTableOperationKind<GroupBy.Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> CustomAttributeDescriptors
                 {
@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
             /// Declares no members of its own; every cached scope comes from
             /// AbstractTableOperationScopeCache.
             /// </summary>
-            private class CombineSourcesScopeCache : AbstractTableOperationScopeCache
+            private partial class CombineSourcesScopeCache : AbstractTableOperationScopeCache
             {
             } // CombineSourcesScopeCache
 
@@ -80,7 +80,7 @@ namespace ServiceStudio.Model
             /// Metadata for the table operation that combines sources with joins, calculated
             /// attributes, filters and sorts.
             /// </summary>
-            public sealed class Kind : AbstractTableOperationKind<CombineSources.Kind>
+            public sealed partial class Kind : AbstractTableOperationKind<CombineSources.Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> CustomAttributeDescriptors
                 {

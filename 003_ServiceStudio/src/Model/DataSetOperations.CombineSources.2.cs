@@ -3,31 +3,12 @@ namespace ServiceStudio.Model
     using global::System.Linq;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.Expressions;
-    using global::ServiceStudio.ExceptionHandling;
-    using global::ServiceStudio.FunctionalExceptionHandling;
-    using global::ServiceStudio.ObjectModelExceptions;
-    using global::ServiceStudio.MetadataTypes;
-    using global::ServiceStudio.XssfBuilder;
-    using global::ServiceStudio.TaggingTools;
     using global::ServiceStudio.UserSettings;
     using global::ServiceStudio.WeakReferences;
-    using global::ServiceStudio.MetadataTypes.UIProperties;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Undo;
     using global::ServiceStudio.Model.Interfaces;
-    using global::ServiceStudio.LogicalValidations;
-    using global::ServiceStudio.Model.Mappings;
-    using global::ServiceStudio.BridaNiaPlatformExceptions;
-    using global::ServiceStudio.BridaNiaPlatformExceptions.CodingErrorExceptions;
     using global::System.Collections.Generic;
-    using global::ServiceStudio.LogicalValidations.ObjectValidations.Structures;
-    using global::ServiceStudio.CoverageManager;
-    using global::ServiceStudio.CoverageManager.CoverageRelation;
-    using global::ServiceStudio.CoverageManager.LogicalModelChildren;
-    using global::ServiceStudio.CoverageManager.LogicalModelElements;
-    using global::ServiceStudio.PluginAPI.ModelElements;
-    using global::ServiceStudio.CoverageManager.Server.Messages;
-    using global::ServiceStudio.SharedLinks.Internal;
     using global::BridaNia.ObjectKeys;
     using global::BridaNia.Model;
     using global::BridaNia.Model.Implementation;
@@ -36,15 +17,13 @@ namespace ServiceStudio.Model
     using global::BridaNia.Model.Logic.Aggregates;
     using global::BridaNia.Model.Logic.Aggregates.Full;
     using global::System;
-    using global::ServiceStudio.Model.Regions.ESBrowser;
     using global::ServiceStudio.Model.PropertyDescriptors;
-    using global::ServiceStudio.PluginAPI.Core;
     using global::System.Collections.Generic;
     using global::System.Collections.ObjectModel;
     using global::Util.Specialized;
     
     #region NestedClasses
-    public static class DataSetOperations {
+    public static partial class DataSetOperations {
         #region CombineSources
         public sealed partial class CombineSources : AbstractTableOperation, global::BridaNia.Model.Logic.Aggregates.Full.ICombineSourcesOperation, Interfaces.IObjectWithWritableName {
             #region COLLECTION_METADATA
@@ -160,7 +139,7 @@ namespace ServiceStudio.Model
             /// Descriptor used to create GroupBy instances on load and on merge and to describe its
             /// properties and children.
             /// </summary>
-            public sealed class Kind: AbstractTableOperationKind<Kind> {
+            public sealed partial class Kind: AbstractTableOperationKind<Kind> {
                 public override string TagName { get { return "DataSetOperations.GroupBy"; }}
                 public override string DisplayName { get { return "Group By"; }}
                 /// <summary>

@@ -28,26 +28,16 @@ using BridaNiaModelEnums=BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.MetaModel.Triggers;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.ObjectKeys.Interfaces;
-using BridaNia.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using BridaNia.RuntimeCommon.Attributes;
-using BridaNia.RuntimeCommon.Rules;
 using BridaNia.Internal.Db;
 using BridaNia.Internal.Logic;
-using BridaNia.Model.Logic.Implementation;
-using ServiceStudio.Abbreviations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Serialization.Generation.Attributes;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Metadata;
-using BridaNia.Model.Metadata.SystemAttributes;
 using static System.Linq.Enumerable;
 using BridaNiaExpressions=BridaNia.Model.Expressions;
-using BridaNia.Internal.Db.Local;
 
 namespace ServiceStudio.Model
 {

@@ -14,9 +14,7 @@ using SysAttrs = System.Attributes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Icons;
 using ServiceStudio.Model;
-using ServiceStudio.Model.V1;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -24,18 +22,13 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.PE.TypeSystem;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Visitors;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.NamingRules;
-using BridaNia.ExternalLibraries.SdkWrapper.Extensions.ObjectModel;
 
 using AbstractType = ServiceStudio.Expressions.PE.TypeSystem.AbstractType;
-using PEType = ServiceStudio.Expressions.PE.TypeSystem.Type;
 using TypeKind = BridaNia.RuntimeCommon.TypeKind;
-using Platform = ServiceStudio.PlatformSettings.Platform;
 
 #if (DEBUG)
 using SysDiag = System.Diagnostics;
@@ -49,13 +42,10 @@ using SysConsole = System.Console;
 
 using System.Xml.Linq;
 
-using ServiceStudio.Serialization.Encoding;
 
 using BridaNia.Internal.Db;
 using ServiceStudio.Common.Utils;
-using ServiceStudio.Collection;
 
-using ServiceStudio.Validation;
 using ServiceStudio.Verify;
 
 #endregion

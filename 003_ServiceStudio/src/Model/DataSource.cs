@@ -12,7 +12,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.UserSettings.Pages;
 using ServiceStudio.Common;
 using ServiceStudio.Scope;
 using ServiceStudio.Hashes;

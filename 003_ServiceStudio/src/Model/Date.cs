@@ -3,13 +3,9 @@ using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.RuntimeCommon.Internal;
-using BridaNia.Internal.Db.Attributes;
-using BridaNia.RuntimeCommon.KeyTypes;
 using BridaNia.ObjectKeys;
 using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.SoftwareUnitClassificationProvider.Model;
 
 namespace ServiceStudio.Model
 {
@@ -103,7 +99,7 @@ namespace ServiceStudio.Model
 			/// Scope cache for Date; the override adds no entries beyond those of the constant-type
 			/// base.
 			/// </summary>
-			private class DateScopeCache : AbstractConstantDBType.AbstractConstantDBTypeScopeCache
+			private partial class DateScopeCache : AbstractConstantDBType.AbstractConstantDBTypeScopeCache
 			{
 				/// <summary>
 				/// The cast assumes the cache was built with a Date, which the constructor
@@ -125,7 +121,7 @@ namespace ServiceStudio.Model
 			/// Scope entry tied to a Date owner; the cast on OwnerObject relies on the constructor
 			/// receiving a Date.
 			/// </summary>
-			private class DateScopeEntry : AbstractConstantDBType.AbstractConstantDBTypeScopeEntry
+			private partial class DateScopeEntry : AbstractConstantDBType.AbstractConstantDBTypeScopeEntry
 			{
 				private BasicTypes.Date Owner { get { return (BasicTypes.Date) OwnerObject; } }
 

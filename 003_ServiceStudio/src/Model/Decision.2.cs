@@ -1,4 +1,3 @@
-using ServiceStudio.Model.AttributeManagers;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;

@@ -1,14 +1,11 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Serialization;
-using ServiceStudio.UI.Converters;
 using ServiceStudio.Undo;
 
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model {
@@ -17,7 +14,7 @@ namespace ServiceStudio.Model {
     /// Decision step used in logic flows; its behaviour comes entirely from
     /// AbstractActivityNodeAction.
     /// </summary>
-    public sealed class Decision : AbstractActivityNodeAction {
+    public sealed partial class Decision : AbstractActivityNodeAction {
     }
   }
 }

@@ -1,18 +1,14 @@
 namespace ServiceStudio.Model
 {
     using BridaNia.Model;
-    using BridaNia.Model.Flows;
-    using BridaNia.Model.Logic.Expressions;
     using BridaNia.Model.Processes;
     using BridaNia.Model.Processes.Nodes;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Extensions;
     using ServiceStudio.Import;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.InternalExtensions;
     using ServiceStudio.Model.PropertyDescriptors;
     using System;
     using System.Collections.Generic;

@@ -4,28 +4,22 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
-using BridaNia.Logging;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Assets.Tags;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.References;
-using ServiceStudio.Refactor;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.Controller;
-using ServiceStudio.Compilation;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {

@@ -2,21 +2,12 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.EditorStyles;
-using ServiceStudio.Enumerators;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ShortcutKeys;
-using ServiceStudio.Privacy;
-using ServiceStudio.PropertyValueConverters;
-using ServiceStudio.Reporting;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TableOfContent;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -41,7 +32,7 @@ namespace ServiceStudio.Model
         {
             #region SubTypes Definition
             
-            public sealed class Kind : AbstractNamedProcessActivityKind<Decision.Kind>
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<Decision.Kind>
             {
                 /// <summary>
                 /// Runs once per type before Kind is first used, so all Decision kinds share one
@@ -125,7 +116,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class DecisionScopeEntry : AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeEntry
+            private partial class DecisionScopeEntry : AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeEntry
             {
                 /// <summary>
                 /// Same cast rule as the cache: OwnerObject comes from the Decision passed to the

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using BridaNia.Model;
@@ -10,20 +9,14 @@ using BridaNia.Model.Processes.Nodes;
 using BridaNia.Model.Processes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Validation;
 using BridaNia;
 using ServiceStudio.Import;
-using OptResourceParser;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Search;
-using ServiceStudio.Refactoring;
-using ServiceStudio.PopupWindowAPI;
 
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {

@@ -3,20 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Lock;
-using ServiceStudio.Model.Languages;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using BridaNia.Model;
-using ServiceStudio.Shared;
 using BridaNia.MetaModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Import;
-using ServiceStudio.References;
-using ServiceStudio.Context;
 using ServiceStudio.Merge;
 using ServiceStudio.Commands;
 using Process = global::ServiceStudio.Model.ProcessNodes.Process;
@@ -25,7 +20,6 @@ using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Plugins.Nodes;
 
 namespace ServiceStudio.Model
 {

@@ -4,13 +4,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.ExtensionInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -21,12 +17,12 @@ namespace ServiceStudio.Model {
         /// Class that represents an entity action - in this case, a DeleteAll entity action.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class DeleteAllEntity : AbstractEntityAction, IEntityAction {
+        public sealed partial class DeleteAllEntity : AbstractEntityAction, IEntityAction {
             /// <summary>
             /// Kind for the delete-all action. Like the other kinds, it always exposes inputs,
             /// outputs and metadata, independent of the element type.
             /// </summary>
-            new public sealed class Kind : AbstractEntityActionKind<Kind> {
+            new public sealed partial class Kind : AbstractEntityActionKind<Kind> {
                 public override IEnumerable<CollectionMetadata> CollectionsMetadata {
                     get {
                         // The same three groups appear in the same order as for create and get, so

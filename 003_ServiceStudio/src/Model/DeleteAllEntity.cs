@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
     {
                 public sealed partial class DeleteAllEntity : AbstractEntityAction  
                 {
-                    public sealed class Kind : AbstractEntityActionKind<Kind>
+                    public sealed partial class Kind : AbstractEntityActionKind<Kind>
                     {
                         public override string TagName { get { return "EntityActions.DeleteAllEntity"; } }
                         public override string DisplayName { get { return "Delete All Entity"; } }

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
         /// Built-in delete action. It differs from GetEntityForUpdate only in which collections an
         /// IIntermediateObject gets: here it gets only the metadata collection.
         /// </summary>
-        public sealed class DeleteEntity : AbstractEntityAction
+        public sealed partial class DeleteEntity : AbstractEntityAction
         {
             /// <summary>
             /// Maps a queried element type to the signature collections that can hold it. The match

@@ -1,7 +1,6 @@
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Model
 {

@@ -1,6 +1,5 @@
 using C5;
 using JetBrains.Annotations;
-using BridaNia.Communication.Identity.ObjectIdentity;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
@@ -9,7 +8,6 @@ using BridaNia.SOAP.Introspection;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Diagram;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;

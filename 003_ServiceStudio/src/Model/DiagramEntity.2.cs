@@ -12,27 +12,11 @@ using BridaNia.Model.Logic;
 #region ServiceStudio
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Dependencies;
-using ServiceStudio.Extensions;
-using ServiceStudio.InputOutput;
-using ServiceStudio.Layouts.Helpers;
-using ServiceStudio.Layouts.Nodes;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.DR;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Module;
-using ServiceStudio.PrimitiveTypes.Interfaces;
-using ServiceStudio.PluginAPI.Types;
 using ServiceStudio.Serialization;
-using ServiceStudio.Commands.Types;
-using ServiceStudio.Commands.CommandTargets;
-using ServiceStudio.Finds.Types;
-using ServiceStudio.Finds.Visitors;
-using ServiceStudio.Finds.Visitors.Types;
 using ServiceStudio.CopyPaste;
 #endregion
-using ServiceStudio.ExpressionParser.Expressions;
 namespace ServiceStudio.Model
 {
     partial class Nodes

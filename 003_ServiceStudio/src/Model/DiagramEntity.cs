@@ -13,34 +13,21 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.Implementation;
 	using BridaNia.RuntimeCommon;
 	using BridaNia.ObjectKeys;
-	using BridaNia.Model.FlowTestCases;
 	using BridaNia.Model.Logic.Nodes;
-	using ServiceStudio.Compliance.TransitionRules.ModelAnalysis;
-	using ServiceStudio.Compliance.TransitionRules.ModelAnalysis.Filters;
-	using ServiceStudio.LogicalRefactoringAndAnalysis.Framework;
-	using ServiceStudio.Model.Logic.Nodes;
-	using ServiceStudio.Options;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Telemetry;
 	using C5.Extensions;
-	using ServiceStudio.Model.Features.EntityModelling;
-	using ServiceStudio.MetadataAnalyzer;
 	using ServiceStudio.PluginAPI.DragDrop;
-	using ServiceStudio.Refactorings;
-	using ServiceStudio.Menus.Features.MoveTo;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Commands.Model;
-	using BridaNia.Model.Settings;
-	using ServiceStudio.FileInfo;
 	using BridaNia.Model.Implementation.Keys;
 	using System.Collections.Generic;
 
 	public static partial class Nodes
 	{
-		public sealed class DiagramEntity : AbstractNode
+		public sealed partial class DiagramEntity : AbstractNode
 		{
 			/// <summary>
 			/// Specifies the metadata of the collections of this entity.
@@ -58,7 +45,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Specifies the metadata for the properties of this entity.
 			/// </summary>
-			public new sealed class Kind : AbstractNodeKind<Kind>
+			public new sealed partial class Kind : AbstractNodeKind<Kind>
 			{
 				/// <summary>
 				/// Specifies the TagName of this instance.

@@ -12,7 +12,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Commands;
 	using ServiceStudio.CopyPaste;
 	using ServiceStudio.Import;
-	using ServiceStudio.MetadataAnalyzer;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
@@ -20,18 +19,10 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Telemetry;
 	using ServiceStudio.PluginAPI.DragDrop;
 	using BridaNia.Model.Logic.Nodes;
-	using ServiceStudio.Model.Logic.Nodes;
-	using ServiceStudio.Model.Implementation.DropActions;
 	using ServiceStudio.ExpressionParser;
 	using BridaNia.Model.Logic.Aggregates;
-	using ServiceStudio.FunctionalForms.Expressions;
-	using ServiceStudio.LogicalRefactoringAndAnalysis.Framework;
-	using ServiceStudio.Refactorings;
-	using ServiceStudio.Menus.Features.MoveTo;
 	using ServiceStudio.Undo;
 	using BridaNia.Model.Logic;
-	using ServiceStudio.Commands.Model;
-	using ServiceStudio.Dialogs.MessageBox;
 
 	public static partial class Nodes
 	{
@@ -40,7 +31,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Specifies the metadata for the properties of this entity.
 			/// </summary>
-			public new sealed class Kind : AbstractTerminalNodeKind<Kind>
+			public new sealed partial class Kind : AbstractTerminalNodeKind<Kind>
 			{
 				/// <summary>
 				/// Specifies the TagName of this instance.

@@ -13,22 +13,10 @@ using BridaNia.Model.Logic;
 #endregion
 
 #region ServiceStudio
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Types;
-using ServiceStudio.Commands.CommandTargets;
-using ServiceStudio.Extensions;
-using ServiceStudio.Layouts.Nodes;
-using ServiceStudio.ApplicationSettings;
-using ServiceStudio.Dependencies;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Finds.Types;
-using ServiceStudio.Finds.Visitors;
-using ServiceStudio.Finds.Visitors.Types;
-using ServiceStudio.PluginAPI.Types;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.CopyPaste;
 
@@ -36,12 +24,7 @@ using ServiceStudio.CopyPaste;
 
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.Extensions.BridaNiaTypes;
 
-    using ServiceStudio.InputOutput;
-    using ServiceStudio.Module;
-    using ServiceStudio.Presenters;
-    using ServiceStudio.ProblemsPane.Helpers;
     using ServiceStudio.Model.Interfaces;
     partial class Nodes
     {

@@ -7,9 +7,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Architecture;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic.Actions;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -49,7 +47,7 @@ namespace ServiceStudio.Model
 			/// Scope entry for a download node; it exposes the node's output parameter as its only
 			/// scope property.
 			/// </summary>
-			private class DownloadScopeEntry : ScopeEntry
+			private partial class DownloadScopeEntry : ScopeEntry
 			{
 				#region Construction and Destruction
 
@@ -78,7 +76,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Scope cache whose single root entry is the download node's own scope entry.
 			/// </summary>
-			private class DownloadScopeCache : ScopeCache
+			private partial class DownloadScopeCache : ScopeCache
 			{
 				#region Construction and Destruction
 

@@ -1,16 +1,12 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.Implementation.Concurrency;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Relations;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.PropertyAccessors.PropertyMetadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Images;
 
 namespace ServiceStudio.Model

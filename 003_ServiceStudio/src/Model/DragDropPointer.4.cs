@@ -10,37 +10,20 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Hints;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Properties;
-using ServiceStudio.Properties.DropDowns;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.Tracing;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using IEnumerable = System.Collections.IEnumerable;
 using ReflectionObject = System.Object;
 using SSString = System.String;
-using ServiceStudio.FileSystem;
-using ServiceStudio.FileSystem.RepositoryObjects;
-using ServiceStudio.ModelFeatures.IgnoreConflicts;
-using ServiceStudio.PropertyEditors.AppTestEditors;
-using ServiceStudio.PropertyEditors.Custom;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Events;
-using ServiceStudio.Properties.FormLayout;
-using ServiceStudio.Wires;
-using ServiceStudio.Concurrency;
-using ServiceStudio.Upgrade;
 using Model = ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.CopyPaste.Check;
 
 namespace ServiceStudio.Model
 {
@@ -50,7 +33,7 @@ namespace ServiceStudio.Model
         {
             
             #region Kind
-            public sealed class Kind : AbstractPointerKind<DragDropPointer.Kind>
+            public sealed partial class Kind : AbstractPointerKind<DragDropPointer.Kind>
             {
                 public override string TagName => "ScriptNodes.DragDropPointer";
                 public override string DisplayName => "Drag & Drop Pointer";

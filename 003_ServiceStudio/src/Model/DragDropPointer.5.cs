@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using BridaNia.Model.Common.Dto;
-using BridaNia.Model.Common.Keys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
@@ -16,14 +14,11 @@ using BridaNia.Model.Common;
 using BridaNia.Model.Processes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Scripting;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 
 using ServiceStudio.Expressions;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Serialization.Export;
 
 namespace ServiceStudio.Model
 {
@@ -58,7 +53,7 @@ namespace ServiceStudio.Model
             /// name, icon, allowed parents, property list and child collections shared by every
             /// ExecuteScriptAction.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<ExecuteScriptAction.Kind>
+            public sealed partial class Kind : AbstractNodeKind<ExecuteScriptAction.Kind>
             {
                 static Kind()
                 {

@@ -2,13 +2,11 @@ namespace ServiceStudio.Model
 {
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.Signatures;
-    using ServiceStudio.Model.Verifications;
     using ServiceStudio.Verify;
     using System;
     using System.Collections.Generic;
 
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Descriptors;
     
     using static DescriptorExtensions;
     using static PropertyDescriptorExtensions;

@@ -3,56 +3,19 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Showcase;
-using ServiceStudio.Webs.Accessibility;
 using ServiceStudio.WebReferences;
-using ServiceStudio.Webs.Widgets;
-using ServiceStudio.Webs.Screens;
-using ServiceStudio.Webs.Layout;
-using ServiceStudio.Webs;
-using WidgetsExtensions = ServiceStudio.Webs.Widgets.WidgetsExtensions;
 using Var = ServiceStudio.Variables.Var;
 using ServiceStudio.Variables;
-using ServiceStudio.Wireframes.Elements;
-using ServiceStudio.Wireframes;
-using ServiceStudio.EspaceStructure.Files;
-using ServiceStudio.EspaceStructure.Screens;
-using ServiceStudio.EspaceStructure.Processes;
-using ServiceStudio.EspaceStructure.Screens.Blocks;
-using ServiceStudio.EspaceStructure.Entities;
-using ServiceStudio.EspaceStructure.Widgets;
-using ServiceStudio.EspaceStructure.Preferences;
-using ServiceStudio.EspaceStructure.Actions;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using BridaNia.SOAP.Introspection;
-using ServiceStudio.Icons;
 using BridaNia.C5;
 using BridaNia.Communication;
-using ServiceStudio.EspaceStructure.Blocks;
-using StdBar = ServiceStudio.Webs.Layout.Bars;
 using System.Linq;
 using ElementSize = ServiceStudio.Model.Interfaces.ElementSize;
-using ServiceStudio.ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Extensibility.DragAndDrop;
-using ServiceStudio.Extensions;
 using BridaNia.RuntimeCommon;
 using BridaNia.HubEdition.RuntimePlatform;
-using BridaNia.R1.Infraestructure;
-using BridaNia.R1.Infraestructure.Internal.Db;
-using BridaNia.R1.Infraestructure.Logging;
-using BridaNia.R1.Infraestructure.MetaDataAccess;
-using BridaNia.R1.Infraestructure.StartupOptimizer;
-using BridaNia.RuntimeCommon.VersionControl;
-using BridaNia.ServiceStudio.Extensibility.Interface.Context.Modules;
-using BridaNia.ServiceStudio.Extensibility.Interface.Context.Process;
-using ServiceStudio.ExtensibilityImplementation.Context.Canvas.Espaces;
-using BridaNia.ServiceStudio.Extensibility.Interface.Context.Designers;
-using BridaNia.ServiceStudio.Extensibility.Interface.Context.Designers.Canvases;
-using BridaNia.ServiceStudio.Extensibility.Interface.Core.Layout.Definition.Canvas;
 using ServiceStudio.CrashAPI;
-using BridaNia.Telemetry.Utils;
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace, ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, ITrackableObject,
@@ -60,9 +23,9 @@ namespace ServiceStudio.Model {
         IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsController, IObjectWithTopLevelJsController, IObjectWithCustomizableIcon, IObjectWithInvisibleWebStyleSheet,
         IObjectWithDescription, ITopLevelReferenceableElementParent {
 
-        private static class Upgrader {
+        private static partial class Upgrader {
 
-            private static class ESpaceUpgrader5x {
+            private static partial class ESpaceUpgrader5x {
                 
                 private static void CheckChoiceUsage(WebReference webReference) {
                     // A throwaway unregistered module receives the parsed reference, so parsing

@@ -29,17 +29,17 @@ namespace ServiceStudio.Model
 
         #region StaticData
 
-        static class Upgrader
+        static partial class Upgrader
         {
         }
         #endregion
 
-        private static class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        private static partial class UpgradeSessionUserIdToGetUserIdBuiltInFunction
         {
             /// <summary>
             /// Visitor that generates the expression text, writing the GetUserId function in place of an unresolved Session.UserId.
             /// </summary>
-            internal class ReplaceUserIdVisitor : GenerateTextVisitor
+            internal partial class ReplaceUserIdVisitor : GenerateTextVisitor
             {
                 /// <summary>
                 /// The two trailing false arguments are passed to the base text generator
@@ -321,12 +321,12 @@ namespace ServiceStudio.Model
         /// Class that takes care of the compilation units used in the eSpace. 
         /// </summary>
         [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0002:Avoid constructors that invoke virtual members.", Justification = "existing code")]
-        private sealed class CompilationUnitsManager
+        private sealed partial class CompilationUnitsManager
         {
             /// <summary>
             /// Undo class that adds a compilation unit to the list of used compilation units.
             /// </summary>
-            private class AddCompilationUnitOperation : Operation
+            private partial class AddCompilationUnitOperation : Operation
             {
 
             }
@@ -334,7 +334,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Undo class that removes a compilation unit from the list of the used compilation units.
             /// </summary>
-            private class RemoveCompilationUnitOperation : Operation
+            private partial class RemoveCompilationUnitOperation : Operation
             {
 
             }
@@ -345,19 +345,19 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Class that takes care of the licensed features used by objects in the eSpace.
         /// </summary>
-        public sealed class LicensedFeaturesManager
+        public sealed partial class LicensedFeaturesManager
         {
             /// <summary>
             /// Undo class that adds a licensed feature to the list of used licensed features.
             /// </summary>
-            private class AddLicensedFeatureOperation : Operation
+            private partial class AddLicensedFeatureOperation : Operation
             {
 
             }
             /// <summary>
             /// Undo class that removes a licensed feature from the list of the used licensed features.
             /// </summary>
-            private class RemoveLicensedFeatureOperation : Operation
+            private partial class RemoveLicensedFeatureOperation : Operation
             {
             }
         }
@@ -367,12 +367,12 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Class that manages the lost translations target keys of the eSpace.
         /// </summary>
-        private sealed class LostTranslationsManager
+        private sealed partial class LostTranslationsManager
         {
             /// <summary>
             /// Undo class that adds a translation target key to the list of lost translations target keys.
             /// </summary>
-            private class RegisterOperation : Operation
+            private partial class RegisterOperation : Operation
             {
 
             }
@@ -380,7 +380,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Undo class that removes a translation target key from the list of lost translations target keys.
             /// </summary>
-            private class UnregisterOperation : Operation
+            private partial class UnregisterOperation : Operation
             {
 
             }
@@ -388,7 +388,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Class used when loading lost translations objects from an Oml document.
             /// </summary>
-            private class TranslatedResource : IXmlSerializable
+            private partial class TranslatedResource : IXmlSerializable
             {
                 
             }
@@ -400,13 +400,13 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Class that manages info to rebind references of elements that refer to other elements that have been soft-deleted.
         /// </summary>
-        private sealed class RebindManager
+        private sealed partial class RebindManager
         {
             /// <summary>
             /// Undo class that adds an object to the list of wanted references to rebind.
             /// </summary>
             [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0104:Unused or empty undo class.", Justification = "Unused until we leverage it in Service Studio")]
-            private class AddListenerOperation : Operation
+            private partial class AddListenerOperation : Operation
             {
 
             }
@@ -415,14 +415,14 @@ namespace ServiceStudio.Model
             /// Undo class that removes an object from the list of wanted references to rebind.
             /// </summary>
             [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0104:Unused or empty undo class.", Justification = "Unused until we leverage it in Service Studio")]
-            private class RemoveListenerOperation : Operation
+            private partial class RemoveListenerOperation : Operation
             {
             }
 
             /// <summary>
             /// Undo class that removes objects from the list of wanted references to rebind.
             /// </summary>
-            private class RemoveListenersOperation : Operation
+            private partial class RemoveListenersOperation : Operation
             {
                
             }
@@ -432,16 +432,16 @@ namespace ServiceStudio.Model
         #region Referers Manager
 
         [SuppressMessage("BridaNia.Internal.Analyzers", "OSMA0071:Remove explicit default value assignment", Justification = "Generated")]
-        private sealed class ReferersManager<RefererType, ReferredType> : BridaNia.Model.Implementation.Oml.Referers.ReferersManager
+        private sealed partial class ReferersManager<RefererType, ReferredType> : BridaNia.Model.Implementation.Oml.Referers.ReferersManager
             where RefererType : ServiceStudio.Model.Interfaces.IObject
             where ReferredType : ServiceStudio.Model.Interfaces.IObject
         {
 
-            private class AddRefererOperation : Operation
+            private partial class AddRefererOperation : Operation
             {
 
             }
-            private class RemoveRefererOperation : Operation
+            private partial class RemoveRefererOperation : Operation
             {
             }
         }

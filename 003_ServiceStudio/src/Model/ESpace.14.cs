@@ -14,7 +14,6 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI;
-    using ServiceStudio.PluginAPI.GoldParser;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -5,22 +5,16 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 
-using ServiceStudio.Interactions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Images.Common;
-using ServiceStudio.Interaction;
 using ServiceStudio.Images;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Changes;
-using ServiceStudio.Model.Tools;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -28,14 +22,8 @@ namespace ServiceStudio.Model
     using ServiceStudio.Plugins;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.Dialogs;
-    using ServiceStudio.Editing;
     using ICompoundDataType = Editing.ICompoundDataType;
-    using ServiceStudio.Dialogs.Espaces;
-    using BridaNia.HubEdition.RuntimePlatform.NewModel;
     using Changes = ServiceStudio.Model.Changes;
-    using BridaNia.HubEdition.RuntimePlatform.NewDB;
-    using ServiceStudio.Model.Wiring;
     public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications.IModule, System.IDisposable, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.PluginAPI.Model.IEspace, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
       ServiceStudio.Model.Interfaces.IObjectWithDestinationProperty, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObject,
       ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget,

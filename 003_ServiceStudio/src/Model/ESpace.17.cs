@@ -8,12 +8,10 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.ProcessWatcher;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExpressionParser.Identifiers;
 using System.Text.Json;
 
 namespace ServiceStudio.Model

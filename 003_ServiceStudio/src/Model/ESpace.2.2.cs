@@ -4,22 +4,13 @@ using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Flows;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.Internal.Model;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Commons;
-using ServiceStudio.Commons.Compilation;
-using ServiceStudio.Commons.Compilation.Dependencies;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.NewRuntime;
-using ServiceStudio.Serialization.Implementation;
-using ServiceStudio.Undo.Implementation;
 using System;
 using BridaNia.Internal.Common;
 using PrtObjectChange = BridaNia.Internal.Db.ObjectChange;
-using BridaNia.Model.Composition;
 using DsgObjectCategory = BridaNia.Model.Composition.ObjectCategory;
 using BridaNia.Model.Types;
 using BridaNia.Model.Implementation;
@@ -30,9 +21,7 @@ namespace ServiceStudio.Model
 {
     using ModelBase = BridaNia.Model.Applications.IModule;
     using ServiceStudio.Undo;
-    using ServiceStudio.Model.Tests;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Loading;
 
     /*
   * ESpace

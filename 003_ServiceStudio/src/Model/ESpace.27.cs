@@ -3,27 +3,17 @@ using ServiceStudio;
 using ServiceStudio.Attributes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Environment;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Settings;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.ObjectProperties;
-using ServiceStudio.Resources.Strings;
 using ServiceStudio.Serialization;
-using ServiceStudio.UserInterface;
-using ServiceStudio.UserInterface.Dialogs;
-using ServiceStudio.UserInterface.GenericMessageDialog;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WindowToolbar.AdvancedFeatures.CurrentReferences;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.IView;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -1,28 +1,20 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Extensions;
 using ServiceStudio.Import;
-using ServiceStudio.Language;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Processes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UserSettings.Models;
-using ServiceStudio.ValueObjects;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.SourceControl;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Model.TestStubs;
 
 namespace ServiceStudio.Model
 {

@@ -2,11 +2,8 @@
 
 using System;
 using System.Linq;
-using ServiceStudio.Dependency;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Identification;
-using ServiceStudio.PluginAPI.Import;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
@@ -15,43 +12,15 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Processes;
-using ServiceStudio.Model.Threads;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Translation;
-using ServiceStudio.UIElements.Dialogs;
 using ServiceStudio.Undo;
-using ServiceStudio.XMLBroker;
-using ServiceStudio.ExtensibilityObjects.Workbench;
-using ServiceStudio.Services;
-using ServiceStudio.Dependency.DependencyAndGraph;
 using BridaNia.Internal.Db;
-using BridaNia.Hub.CommunicationContracts;
 using BridaNia.ObjectModel;
-using BridaNia.ObjectModel.Models;
-using ServiceStudio.Dependencies;
-using ServiceStudio.Compilation.Domain;
-using ServiceStudio.ExtensibilityObjects.Threading;
-using ServicesVersioning;
-using ServiceStudio.Winforms.SearchUsages;
-using ServiceStudio.WidgetSetManager;
 using WidgetDescription = BridaNia.ObjectModel.Models.WidgetDescription;
 using System.Collections.Immutable;
 using System.ComponentModel.Composition;
-using BridaNia.ServiceStudio.Filter;
-using BridaNia.ServiceStudio.FilterBuilder.Models;
-using BridaNia.Internal.DynamicWidgets;
-using BridaNia.ServiceStudio.Filter.DependencyViewer;
-using BridaNia.ObjectModel.Database;
-using BridaNia.ObjectModel.Extensions;
-using BridaNia.ObjectModel.Traceability;
-using BridaNia.Refactoring.RT;
 using OSScreen = BridaNia.Internal.Metamodel.Screen;
-using BridaNia.Internal.Metamodel;
-using ServiceStudio.Model.Tables;
-using ServiceStudio.Model.Databases;
 
 namespace ServiceStudio.Model
 {

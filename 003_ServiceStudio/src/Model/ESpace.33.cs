@@ -8,33 +8,18 @@ using ServiceStudio.Properties;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Pipeline;
-using ServiceStudio.Highlight;
-using ServiceStudio.CompositionParts;
 using BridaNia.Serialization;
-using ServiceStudio.Model.Joint;
 using BridaNia.Types;
-using ServiceStudio.Reports;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Assets;
-using ServiceStudio.Extensions;
 using ServiceStudio.Scope;
-using ServiceStudio.IntelliSense.Expressions;
-using BridaNia.Extensions;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Messages;
-using ServiceStudio.Refactoring.ChangeModifier.EvaluationVisitors;
-using ServiceStudio.Validations;
-using ServiceStudio.Model.TopLevelReferenceableElementParentClearanceAPI;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
-using BridaNia.Internal.Db.SessionValidation;
 
 
 
@@ -67,7 +52,7 @@ namespace ServiceStudio.Model
     {
 		// Type descriptor for ESpace. It lists the module's editable properties and child
 		// collections, attaches import data, and holds the shared icon.
-		public sealed class Kind : AbstractObjectKind<ESpace.Kind>
+		public sealed partial class Kind : AbstractObjectKind<ESpace.Kind>
 		{
 			/// <summary>
 			/// Each property descriptor is paired with its metadata, in a fixed order. Consumers
@@ -248,7 +233,7 @@ namespace ServiceStudio.Model
 
         // Name scope for expressions evaluated at module level. It registers global groups,
         // actions, references and built-in functions.
-        private class ESpaceScopeCache : AbstractObjectScopeCache
+        private partial class ESpaceScopeCache : AbstractObjectScopeCache
         {
 			/// <summary>
 			/// The base entries are added first, then the module-wide groups. Every Add passes the
@@ -352,7 +337,7 @@ namespace ServiceStudio.Model
 		}
 
 		// Scope used inside script action flows. It is built from the module alone.
-		private sealed class InsideScriptActionFlowsScopeCache : ScopeCache
+		private sealed partial class InsideScriptActionFlowsScopeCache : ScopeCache
 		{
 			public InsideScriptActionFlowsScopeCache(ESpace owner) : base(owner)
 			{

@@ -9,39 +9,25 @@ using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.DependenciesProviders;
-using BridaNia.Model.MetaDatabase;
-using BridaNia.Model.Modules;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Debugging.Internal.DebugService;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExpressionParser.DataTypes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interop;
-using ServiceStudio.Model.LogicErrors;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Dependencies;
-using ServiceStudio.Serialization.Formatters;
-using ServiceStudio.Services;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Undo;
 using ServiceStudio.Utility;
-using ServiceStudio.Utility.Events;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WindowComponents.MainWindow.Extensions;
-using ServiceStudio.Model.AccessControl;
-using BridaNia.Model.MetaData;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 
@@ -54,7 +40,7 @@ namespace ServiceStudio.Model
         IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies, IObjectWithClientEntities,
         IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
-        private class SignatureDeserializer : Loader<GlobalCompoundKey>
+        private partial class SignatureDeserializer : Loader<GlobalCompoundKey>
         {
             public IEnumerable<Reference> Load(IEnumerable<ObjectKey> referencesToLoad, CancellationToken token = default)
             {

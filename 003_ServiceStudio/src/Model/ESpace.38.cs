@@ -14,7 +14,6 @@ using ServiceStudio.Common.Concurrency;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Framework;
 using System;

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model {
         ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
         // Workarounds
-        private static class Upgrader {
+        private static partial class Upgrader {
             // Style guide upgrade.
             private static void UpgradeOldStyleGuide(ESpace eSpace) {
                 AbstractTheme theme = eSpace.DefaultTheme;

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 
 using C5;
 
-using BridaNia.ExternalLibraries.SdkLog;
 
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
@@ -13,62 +12,36 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.Internal.LowLevel;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.HubEdition.RuntimePlatform.Scripting;
-using BridaNia.Model.Tools;
-using BridaNia.SOAP.Tools.Metadata;
 
 using Object = BridaNia.ObjectKeys.Object;
 using BridaNia.Model;
 
-using BridaNia.ServiceStudio.Properties;
-using ServiceStudio.Analytics;
-using ServiceStudio.ApplicationEditor.ModelTreeSearch;
-using ServiceStudio.ApplicationEditor.ResourceFiles;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.BasicTypes;
-using ServiceStudio.Model.Documentation;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.JavaScript;
 using ServiceStudio.Model.JavaScript.Implementation;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Structures;
-using ServiceStudio.Model.TNamingStrategy;
-using ServiceStudio.Model.TSystemModelGenerator;
-using ServiceStudio.Model.XLT.Components;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Logging;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.ModelTreeSearch;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.UI.Base;
-using ServiceStudio.UI.Core.Dialogs;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 
 using ExpressionParserNamespace = BridaNia.HubEdition.RuntimePlatform.Scripting;
 using ServiceStudio.ExpressionParser;
 
 using BaseElement = ServiceStudio.Model.Interfaces.IModelElementFromReference;
-using ServiceStudio.Model.Preferences;
-using ServiceStudio.ModuleManager.Logging;
-using ServiceStudio.Build;
-using ServiceStudio.CrashReportManager;
 using Permission = BridaNia.Model.V1.Internal.LowLevel.Permission;
-using ServiceStudio.FindAndReferences;
-using ServiceStudio.AntiForgeryTokenVulnerabilityCheck;
-using ServiceStudio.Model.BuiltinFunctions;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class ESpace : AbstractObject, IEspace, ICompoundDataTypeProvider, IReferer, IObjectWithDescription, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithScriptDependencies, IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithInvisibleWebStyleSheet, IObjectWithDestinationProperty, IObjectWithCustomizableIcon
     {
-        private static class Upgrader
+        private static partial class Upgrader
         {
             #region 11.0.0.6260
 

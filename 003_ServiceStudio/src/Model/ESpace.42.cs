@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Helpers that rewrite expression text while building it from the expression tree.
         /// </summary>
-        private static class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        private static partial class UpgradeSessionUserIdToGetUserIdBuiltInFunction
         {
             private static string ReplaceUserIdReferences(AbstractExpression exp)
             {

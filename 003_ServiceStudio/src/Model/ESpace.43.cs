@@ -22,13 +22,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Internal;
 using BridaNia.Model.UI;
-using ODC.Encryption;
 using ServiceStudio.Framework.Model.CommonVersionServices;
-using ServiceStudio.Framework.Net;
-using ServiceStudio.BulkEdit;
-using ServiceStudio.CrashReport;
-using ServiceStudio.Interface;
-using ServiceStudio.Logging;
 using ServiceStudio.Undo;
 using H = ServiceStudio.Hashes;
 using HashTypeStudio = ServiceStudio.Hashes.HashType;
@@ -49,7 +43,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public sealed partial class ESpace : AbstractObject, IModule, ServiceStudio.PluginAPI.Model.IEspace
     {
-        private class ESpaceScopeEntry : AbstractObjectScopeEntry
+        private partial class ESpaceScopeEntry : AbstractObjectScopeEntry
         {
             private ESpace Owner { get => (ESpace)OwnerObject; }
             public ESpaceScopeEntry(ScopeEntry parent, AbstractObject context, ESpace owner)
@@ -284,7 +278,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Visitor to check whether records have a cyclic relation
         /// </summary>
-        internal sealed class GlobalHasRecordCycleVisitor : RecursiveVisitor
+        internal sealed partial class GlobalHasRecordCycleVisitor : RecursiveVisitor
         {
             public GlobalHasRecordCycleVisitor(ESpace espace)
             {

@@ -2,23 +2,12 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Extensions;
-using ServiceStudio.Framework.Undo.TrackableModelObject;
 using ServiceStudio.Import;
-using ServiceStudio.Impl;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelInformation;
-using ServiceStudio.Models.DragDrop;
 using ServiceStudio.Properties;
-using ServiceStudio.PublishedESpaceReferenceValidation;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Metadata;
-using ServiceStudio.Serialization.Metadata.Delta;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.CopyPaste.Modifier;
-using ServiceStudio.Model.Parsers.TTMParsing;
 
 namespace ServiceStudio.Model
 {

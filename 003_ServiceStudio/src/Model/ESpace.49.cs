@@ -5,24 +5,15 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
 using BridaNia.Internal.Db;
-using BridaNia.Internal.DbNew;
 
 using BridaNia.Model;
-using BridaNia.Model.Compatibility;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Concurrency;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Implementation.ObjectDumping;
 using BridaNia.Model.Implementation.Oml;
-using BridaNia.Model.Implementation.Oml.Plugin;
-using BridaNia.Model.Implementation.Plugins.Dispatcher;
-using BridaNia.Model.Implementation.Plugins.Runtime;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Applications;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.MetaModel.Properties;
 
 using BridaNia.ObjectKeys;
 
@@ -31,16 +22,13 @@ using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 
 using BridaNia.ServiceStudio.Encryption;
-using BridaNia.ServiceStudio.FileDownload;
 using ServiceStudio.CrashAPI;
 using BridaNia.ServiceStudio.FeatureManagement;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using BridaNia.ServiceStudio.Undo;
 
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Connectors;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
@@ -52,9 +40,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.Resolution;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.SOAP;
 using System.Threading;
 using System;
 using System.Collections.Concurrent;
@@ -90,7 +76,6 @@ using static ServiceStudio.ProcessWatcher.ProcessesWatching;
 using AbstractAggregateColumn = BridaNia.Model.AbstractAggregateColumn;
 using AbstractOrderByColumn = BridaNia.Model.AbstractOrderByColumn;
 using Process = BridaNia.Model.Implementation.Process;
-using ServiceStudio.Connectors.Scripting;
 using TestFlows;
 using Screen = ServiceStudio.Model.Nodes.Screen;
 using ServiceStudio.Framework.Model.CommonVersionServices;

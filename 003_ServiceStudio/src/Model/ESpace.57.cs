@@ -13,38 +13,24 @@ using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Properties.SpecificDialogs;
 
 using BridaNia.Internal.Db;
 using BridaNia.Internal.Common;
-using BridaNia.Model.Implementation.IO;
 using BridaNia.Model.Implementation.Applications;
-using BridaNia.Model.Implementation.Builders;
-using BridaNia.Model.Implementation.Canonical;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Implementation.Logic;
-using BridaNia.Model.Implementation.Queries;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
-using BridaNia.Model.Implementation.Widgets;
 
 using BridaNia.Model.Applications;
-using BridaNia.Model.Builders;
-using BridaNia.Model.Canonical;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Properties;
-using BridaNia.Model.Queries;
-using BridaNia.Model.Widgets;
 
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.ServiceBrokerSalesforce.Gds2Db.Local;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.SafeAPIWrappers;
 using IEspace = ServiceStudio.PluginAPI.Model.IEspace;
 using ManifestInfo = ServiceStudio.PluginAPI.ManifestInfo;
 using ProductTabId = ServiceStudio.PluginAPI.ProductTabId;
@@ -296,7 +282,7 @@ namespace ServiceStudio.Model
             /// invalid and not-needed entries live in the same dictionary and are never touched
             /// here.
             /// </summary>
-            sealed class ValidSignaturesCollection : ISignaturesCollection<ObjectKey>
+            sealed partial class ValidSignaturesCollection : ISignaturesCollection<ObjectKey>
             {
                 private readonly Dictionary<ObjectKey, SignatureWrapper> signaturesCache;
 

@@ -5,54 +5,28 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 
-using BridaNia.Communication.Identity.Srp.Crypto;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Authentication;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Implementation.Oml;
-using BridaNia.Model.Implementation.Security;
-using BridaNia.Model.Implementation.Services;
 using BridaNia.Model.Implementation.Signatures;
-using BridaNia.Model.Implementation.SolutionConfigurations.XmlData;
-using BridaNia.Model.Implementation.SyncL10n;
-using BridaNia.Model.Services.WebServices;
-using BridaNia.Model.Utilities;
-using BridaNia.Model.Utilities.Comparer;
-using BridaNia.Model.V1.Internal.WebServices;
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.OriginalKeyBuilder;
-using BridaNia.ObjectKeys.Parser;
-using BridaNia.ObjectKeys.Reference;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.Cryptography;
 using BridaNia.RuntimeCommon.Cryptography.Insecure;
 
-using ServiceStudio.Application;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataTags;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces.Remoting;
-using ServiceStudio.ISS;
-using ServiceStudio.ISS.ImportExport;
-using ServiceStudio.ISS.Interfaces;
-using ServiceStudio.Model.EventStrategies;
-using ServiceStudio.Model.EventStrategies.StrategyInterfaces;
-using ServiceStudio.Model.Implementation.UndoOperations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Utilities;
 using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tools;
-using ServiceStudio.Tools.Interfaces;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 
 using CTypeKind = BridaNia.Model.Implementation.Signatures.CompoundTypeKind;
@@ -293,7 +267,7 @@ namespace ServiceStudio.Model {
             private Dictionary<SoftwareUnitClass, int> softwareElemsReferences = new Dictionary<SoftwareUnitClass, int>();
         }
 
-        public class ToolbarCache<DesiredType> where DesiredType : class, Interfaces.IObject {
+        public partial class ToolbarCache<DesiredType> where DesiredType : class, Interfaces.IObject {
         }
 
     }

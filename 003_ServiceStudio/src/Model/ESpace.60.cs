@@ -9,52 +9,34 @@ using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Reports;
-using BridaNia.Model.Security;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Application;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Evaluation;
-using ServiceStudio.Expressions.Evaluation.Targets;
-using ServiceStudio.Forms;
-using ServiceStudio.Forms.Blocks;
-using ServiceStudio.Gridify;
 using ServiceStudio.Import;
-using ServiceStudio.JsModel.Target;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.FlowDocument;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Notification;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Reactive;
-using ServiceStudio.Refactoring;
-using ServiceStudio.Security;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Threading;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings.Settings;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebScreens;
-using ServiceStudio.WebStyles;
 
 namespace ServiceStudio.Model
 {
 	public sealed partial class ESpace : AbstractObject, IModule, IDisposable, BridaNia.Model.IObject, IObjectSignature, IEspace, ICustomCommandTarget, IObjectWithDestinationProperty, IObjectWithPropertiesReferedByName, IReferer, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICompoundDataTypeProvider, ITopLevelReferenceableElementParent, IObjectWithDescription, IObjectWithInvisibleWebStyleSheet, IObjectWithCustomizableIcon, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies, IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
 	{
-		private static class Upgrader
+		private static partial class Upgrader
 		{
-			private static class ESpaceUpgrader10x
+			private static partial class ESpaceUpgrader10x
 			{
 				/// <summary>
 				/// Rewrites one list filter reference action to the newer shape: the source list

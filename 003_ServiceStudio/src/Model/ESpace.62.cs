@@ -3,9 +3,9 @@ using JsonObject = System.Collections.Generic.Dictionary<System.String, System.O
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule {
-        private static class Upgrader {
+        private static partial class Upgrader {
 
-            private static class ESpaceUpgrader11x {
+            private static partial class ESpaceUpgrader11x {
                 static string GeneratedRulesComment = "/*** os-internal: Generated classes (DO NOT MODIFY) ***/";
                 static string NewGeneratedRulesComment = "/*** Generated classes from Style Editor in BridaNia 10 ***/";
                 /// <summary>

@@ -8,69 +8,33 @@ using GoldParser;
 using ServiceStudio.Clone;
 using ServiceStudio.Collections;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.InfoMessages;
 using ServiceStudio.Commands.LegacyIntelliWarp;
-using ServiceStudio.Commands.Message;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExceptionServices;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ActionInvokers;
-using ServiceStudio.Model.Applications;
-using ServiceStudio.Model.Configurations;
-using ServiceStudio.Model.Constants;
-using ServiceStudio.Model.Expressions.Functions.AdvancedQuery;
-using ServiceStudio.Model.Expressions.Functions.AdvancedQuery.Elements;
-using ServiceStudio.Model.Expressions.Functions.SecondaryQuery.Elements;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.Graph;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Navigation;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Tokens;
-using ServiceStudio.Model.UI;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.NavigationHelpers;
-using ServiceStudio.PlaceHolders;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Exceptions;
-using ServiceStudio.MetaModel;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Templates;
-using ServiceStudio.TermExplorerNavigator.Helpers;
-using ServiceStudio.UID;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebScreenNavigation.UI;
-using ServiceStudio.WidgetSupport;
-using ServiceStudio.WidgetSupport.Receivers;
-using ServiceStudio.WidgetSupport.Senders;
 using Constants = ServiceStudio.Model.Constants.Constants;
-using ServiceStudio.SubWindow;
 using ServiceStudio.UserSettings;
 using CustomIconType = ServiceStudio.Model.Constants.CustomIconType;
 using ExceptionResources = ServiceStudio.Model.ExceptionResources;
 using UserSettingsEntry = ServiceStudio.UserSettings.Entries.UserSettingsEntry;
 using UserSettingsType = ServiceStudio.UserSettings.UserSettingsType;
-using ServiceStudio.Commands.SuggestMessage;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Commands.QuickFixes;
-using ServiceStudio.Commands.SuggestMessage.Predefined;
 using ATC = ServiceStudio.Model.ActionTypeConstants;
-using ServiceStudio.GoldParser;
-using ServiceStudio.SOAPIntrospector;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Model;
 using BridaNia.Model.Implementation;
 using Encryption = BridaNia.RuntimeCommon.EncryptionCommon;
 using Action = ServiceStudio.Model.Action;
 using System.Diagnostics;
-using BridaNia.ServiceStudio.Telemetry.Core;
 
 namespace ServiceStudio.Model
 {
@@ -81,14 +45,14 @@ namespace ServiceStudio.Model
         /// its own version check, so a module saved at a later version skips the steps it already
         /// has.
         /// </summary>
-        static class Upgrader
+        static partial class Upgrader
         {
             /// <summary>
             /// The steps run in the order written. Later steps assume the renames and deletions of
             /// earlier steps have been applied, so a new step belongs at the point its version
             /// check implies.
             /// </summary>
-            static class ESpaceUpgrader6x
+            static partial class ESpaceUpgrader6x
             {
                 /// <summary>
                 /// Perform the upgrades needed by this eSpace

@@ -1,19 +1,14 @@
 using C5;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.TrueChange;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
-using BridaNia.Model.Informatics;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Communication.Identity;
-using BridaNia.Messaging;
-using BridaNia.Messaging.SSDL;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using BridaNia.SOAP_Introspection;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Flows;
@@ -23,14 +18,13 @@ using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
 
 using ITrackableObject = ServiceStudio.Undo.ITrackableObject;
-using ServiceStudio.Plugins.Completion;
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule, ITopLevelReferenceableElementParent
     {
-        private static class Upgrader
+        private static partial class Upgrader
         {
-            private static class ESpaceUpgrader8x
+            private static partial class ESpaceUpgrader8x
             {
                 #region Upgrades for 8.x
 

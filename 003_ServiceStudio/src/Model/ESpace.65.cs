@@ -24,7 +24,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
 {
     private static partial class Upgrader
     {
-        private static class ESpaceUpgrader9x
+        private static partial class ESpaceUpgrader9x
         {
             public static void UpgradesFor_9x(ESpace eSpace)
             {
@@ -153,7 +153,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
             }
         }
 
-        private static class AddOnExceptionFlowToOldRuntime
+        private static partial class AddOnExceptionFlowToOldRuntime
         {
             private static readonly int startPositionX = 1000;
             private static readonly int positionY = 1000;
@@ -266,7 +266,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
             }
         }
 
-        private class PermissionAreasToPermissionsExpressionUpgrader : RecursiveVisitor
+        private partial class PermissionAreasToPermissionsExpressionUpgrader : RecursiveVisitor
         {
             public static readonly PermissionAreasToPermissionsExpressionUpgrader Instance = new PermissionAreasToPermissionsExpressionUpgrader();
             /// <summary>
@@ -301,7 +301,7 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
             }
         }
 
-        private class PermissionsToRolesExpressionUpgrader : RecursiveVisitor
+        private partial class PermissionsToRolesExpressionUpgrader : RecursiveVisitor
         {
             public static readonly PermissionsToRolesExpressionUpgrader Instance = new PermissionsToRolesExpressionUpgrader();
             /// <summary>

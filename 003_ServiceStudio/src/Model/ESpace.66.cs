@@ -7,50 +7,23 @@ using Action = System.Action;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ESpaces;
-using ServiceStudio.Expressions.Parser;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Reference;
 using ServiceStudio.Scope;
-using ServiceStudio.Serialization.Converters;
-using ServiceStudio.Serialization.SingleView;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services.Userflow;
-using ServiceStudio.Upgraders;
-using ServiceStudio.Versions;
 using ServiceStudio.WeakReferences;
 
-using BridaNia.ESpaceServices.Compatibility.Properties;
-using BridaNia.ExternalLibraries.SimpleJson;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Implementation.Services;
-using BridaNia.Model.Implementation.V2;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Userflow;
-using BridaNia.Model.V1;
-using BridaNia.Model.V1_Userflow;
-using BridaNia.Model.V2.Utilities.OutlineSummary;
-using BridaNia.Model.V2;
-using BridaNia.Model.Views;
-using BridaNia.Model.Widgets;
-using BridaNia.Model.Widgets.Internal;
-using BridaNia.NetCore.HttpMessageHandlers;
-using BridaNia.RuntimeCommon.JsonHelpers;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.EncryptionAPI;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using BridaNia.UserflowReaderAPI.Services;
-using BridaNia.UserflowServices.API.Services;
-using BridaNia.UserflowServices.API;
 using static BridaNia.Model.V2.Utilities.OutlineSummary.OutlineSummaryConstants;
 
 namespace ServiceStudio.Model;
@@ -97,7 +70,7 @@ public sealed partial class ESpace :
     /// <summary>
     /// Class defining all the methods needed to upgrade an eSpace.
     /// </summary>
-    private static class Upgrader
+    private static partial class Upgrader
     {
         /// <summary>
         /// Online version of the upgrader of the Custom Global Error Handler.
@@ -106,7 +79,7 @@ public sealed partial class ESpace :
         /// If all themes (direct and indirect ones) use the same handler and that handler is one, no specific theme handler is created. The global one is used instead.
         /// If no handlers are used and no reference themes are involved, the global error handler is cleared; otherwise the theme handlers are used.
         /// In all cases the themes' error handling flows are migrated to the themes' exception handlers.
-        private static class SetGlobalErrorHandlerOldRuntime
+        private static partial class SetGlobalErrorHandlerOldRuntime
         {
             private static void InnerUpgrade(ESpace eSpace)
             {

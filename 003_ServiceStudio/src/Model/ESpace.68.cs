@@ -2,39 +2,24 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using ServiceStudio.Blueprint.Fields;
-using ServiceStudio.Blueprint.Fields.Primitives;
-using ServiceStudio.Caching;
 using ServiceStudio.Collections;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataStructures;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Events;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Expressions.Inference;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Loader;
-using ServiceStudio.Loader.UpgraderEvents;
-using ServiceStudio.Model.ESpace_Related.AppStudio;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
-using ServiceStudio.Model.NewRuntime.Interfaces;
-using ServiceStudio.Persistence;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.E2E;
-using ServiceStudio.PluginAPI.Import;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Notifications;
-using ServiceStudio.PluginAPI.Tools;
 using ServiceStudio.Presenter;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tools;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -44,13 +29,7 @@ using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.ArtifactCompilationUnits;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Languages;
-using BridaNia.Model.Implementation.LicensedFeatures;
-using BridaNia.Model.Implementation.Logic.Setup;
-using BridaNia.Model.Implementation.Modularity;
-using BridaNia.Model.Implementation.Modularity.Downgrade;
 using BridaNia.Model.Implementation.Oml.Referers;
 using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Plugins;
@@ -283,7 +262,7 @@ namespace ServiceStudio.Model
                 /// property by name and forces them to rebind, so those references are resolved
                 /// again against the current model.
                 /// </summary>
-                private sealed class ExpressionElementIterationInfoUpgrader : RecursiveVisitor
+                private sealed partial class ExpressionElementIterationInfoUpgrader : RecursiveVisitor
                 {
                     /// <summary>
                     /// The display values of by-name references that trigger a rebind. The match

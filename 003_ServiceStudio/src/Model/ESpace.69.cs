@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
     {
         private static partial class Upgrader
         {
-            private static class ESpaceUpgrader6x
+            private static partial class ESpaceUpgrader6x
             {
                 private static void UpgradeIdentifierToNewRecord(ReferenceEntity ent, ReferenceEntityAttribute attr)
                 {
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model {
                     return prop.SetValue(objWithPropertiesReferedByName, null);
                 }
             }
-            private static class ESpaceUpgrader7x {
+            private static partial class ESpaceUpgrader7x {
                 private static bool FilterTenantDeployAction(AbstractReferenceAction action)
                 {
                     return (action.OriginalKey == FixedKeys.TenantDeploy);
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model {
                     AbstractExpression.SetExpression(expr.GetParent(), expr.AssociatedProperty, regex.Replace(expr.GetText(), "GetEntryEspaceName()"));
                 }
             } 
-            private static class ESpaceUpgrader8x
+            private static partial class ESpaceUpgrader8x
             {
                 private static IEnumerable<AbstractWidget> GetSingleRecordTableCells(WebWidgets.AbstractSingleRecordTable t)
                 {
@@ -381,7 +381,7 @@ namespace ServiceStudio.Model {
                 }
             }
             
-            private static class ESpaceUpgrader9x
+            private static partial class ESpaceUpgrader9x
             {
                 private static bool IsRichWidgetsReference(Reference r)
                 {
@@ -400,7 +400,7 @@ namespace ServiceStudio.Model {
                     }
                 }
             }
-            private static class AddOnExceptionFlowToOldRuntime
+            private static partial class AddOnExceptionFlowToOldRuntime
             {
                 private static bool Check(AbstractNode node)
                 {
@@ -457,7 +457,7 @@ namespace ServiceStudio.Model {
                 }
             }
             
-            private class PermissionAreasToPermissionsExpressionUpgrader : RecursiveVisitor
+            private partial class PermissionAreasToPermissionsExpressionUpgrader : RecursiveVisitor
             {
                 private static bool IsExportedControllerPropertyName(AbstractObject o)
                 {
@@ -465,7 +465,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class PermissionsToRolesExpressionUpgrader : RecursiveVisitor {
+            private partial class PermissionsToRolesExpressionUpgrader : RecursiveVisitor {
                 private static bool IsExportedControllerPropertyName(AbstractObject o)
                 {
                     return o.NameForScope == "Permissions";

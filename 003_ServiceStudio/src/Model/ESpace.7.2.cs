@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
         // Reverts the older NotifyWidget upgrade. Calls to the deprecated NotifyWidget action are
         // redirected to Notify, and calls to the generated "JSNotify" wrapper action are pointed
         // back at NotifyWidget. Service Center itself is skipped.
-        private static class Upgrader
+        private static partial class Upgrader
         {            
             private static void UndoOldNotifyWidgetUpgrade(ESpace eSpace)
             {
@@ -602,7 +602,7 @@ div.Feedback_AjaxWait {
 
         #region Nested types: ESpaceScopeEntry
 
-        private class ESpaceScopeEntry : AbstractObjectScopeEntry
+        private partial class ESpaceScopeEntry : AbstractObjectScopeEntry
         {
             private ESpace Owner
             {

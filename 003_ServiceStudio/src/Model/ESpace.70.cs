@@ -4,64 +4,27 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ServiceStudio.Assets;
-using ServiceStudio.Model.Commit;
-using ServiceStudio.Tasks;
-using ServiceStudio.ReferencesControl;
-using ServiceStudio.FreeMarker;
-using ServiceStudio.Model.ToDoList;
-using ServiceStudio.ExpressionEditor.ContextualSuggestions;
-using ServiceStudio.InformationSharing;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Orm.Dataset;
 using ServiceStudio.Resources;
-using ServiceStudio.TheChecker;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.WeakReferences;
 using System.Xml.Linq;
-using ServiceStudio.ESpaces;
-using ServiceStudio.Orm;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Services.IntegratedScreenTest;
-using ServiceStudio.Model.Filters;
-using ServiceStudio.FindAndReplace.Strategies;
-using ServiceStudio.TheChecker.Strategies.Naming;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Model.ToDoList.Validators;
-using ServiceStudio.TheChecker.Strategies.Entities.CompleteEntities;
-using ServiceStudio.TheChecker.Strategies.Entities;
-using ServiceStudio.TheChecker.Strategies.DataFlow;
-using ServiceStudio.Services;
-using ServiceStudio.TheChecker.Strategies.EspaceReferences;
-using ServiceStudio.TheChecker.Strategies.ConnectionProblems;
-using ServiceStudio.TheChecker.Strategies.TheProperty;
-using ServiceStudio.TheChecker.Strategies.Aggregates;
-using ServiceStudio.TheChecker.Strategies.PromotionChecker;
-using ServiceStudio.TheChecker.Strategies;
-using ServiceStudio.Model.Features.ErrorHandling;
-using ServiceStudio.Orm.Dataset.Features.ReferenceManagement;
-using CdCommon.Orm.Model;
 using ServiceStudio.Model.Properties;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Orm.Dataset.Features;
-using ServiceStudio.WebCommunication;
-using ServiceStudio.PluginAPI.Helpers;
-using ServiceStudio.LayoutStandardization;
-using ServiceStudio.Services.Patterns;
-using ServiceStudio.MessagingSystem;
-using ServiceStudio.Services.Patterns.Skeleton;
 using ServiceStudio.Undo;
 #endregion
 
 namespace ServiceStudio.Model {
     public sealed partial class ESpace : AbstractObject, IModule, IEspace {
 
-        private static class Upgrader {
+        private static partial class Upgrader {
 
             private static partial class SecureInfo {
 
@@ -254,7 +217,7 @@ namespace ServiceStudio.Model {
                 #endregion
             }
 
-            private static class SetGlobalErrorHandlerOldRuntime
+            private static partial class SetGlobalErrorHandlerOldRuntime
             {
                 #region internal static void Upgrade(ESpace eSpace)
                 internal static void Upgrade(ESpace eSpace)
@@ -301,18 +264,18 @@ namespace ServiceStudio.Model {
 
             }
 
-            private static class ESpaceUpgrader10x
+            private static partial class ESpaceUpgrader10x
             {
-                private sealed class ExpressionElementIterationInfoUpgrader : RecursiveVisitor
+                private sealed partial class ExpressionElementIterationInfoUpgrader : RecursiveVisitor
                 {
 
                 }
             }
         }
 
-        internal sealed class VersionsManager
+        internal sealed partial class VersionsManager
         {
-            class VersionOperation : Operation
+            partial class VersionOperation : Operation
             {
 
             }

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Holds state used while the module is cleaned up.
         /// </summary>
-        class CleanupInfo
+        partial class CleanupInfo
         {
         }
         #endregion

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// XML serializer used to save the module document.
         /// </summary>
-        sealed class DocSaver : Serialization.BaseXmlSerializer
+        sealed partial class DocSaver : Serialization.BaseXmlSerializer
         {
         }
     }

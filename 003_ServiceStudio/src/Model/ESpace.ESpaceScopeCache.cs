@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Scope cache for the module; it adds nothing to the inherited cache.
         /// </summary>
-        private class ESpaceScopeCache : AbstractObjectScopeCache
+        private partial class ESpaceScopeCache : AbstractObjectScopeCache
         {
         }
 

@@ -6,7 +6,6 @@ using ServiceStudio.WeakReferences;
 using System.Xml.Linq;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
-using BridaNia.Model.Operations;
 
 namespace ServiceStudio.Model
 {

@@ -1,7 +1,6 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Operations;
 
 namespace ServiceStudio.Model
 {
@@ -10,7 +9,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Base for XML loaders; the compound key type must be a reference type.
         /// </summary>
-        private abstract class Loader<CompoundKeyType> : BaseXmlDeserializer<XElementReader> where CompoundKeyType: class
+        private abstract partial class Loader<CompoundKeyType> : BaseXmlDeserializer<XElementReader> where CompoundKeyType: class
         {
         }
     }

@@ -3,7 +3,6 @@ using System.Text;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
 using ServiceStudio.WeakReferences;
-using BridaNia.Model.Implementation.Oml.Operations;
 using ServiceStudio.Serialization;
 using BridaNia.MetaModel.Enumerations;
 using System.Globalization;

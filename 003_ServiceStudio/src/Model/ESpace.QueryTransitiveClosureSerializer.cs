@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// XML serializer used for the query transitive closure.
         /// </summary>
-        class QueryTransitiveClosureSerializer: Serialization.BaseXmlSerializer
+        partial class QueryTransitiveClosureSerializer: Serialization.BaseXmlSerializer
         {
         }
     }

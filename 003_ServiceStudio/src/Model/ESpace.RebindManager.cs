@@ -3,7 +3,6 @@ using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Implementation.Oml.Operations;
 
 namespace ServiceStudio.Model
 {

@@ -1,4 +1,3 @@
-using BridaNia.Model.Details;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Implementation.Oml.Signatures;

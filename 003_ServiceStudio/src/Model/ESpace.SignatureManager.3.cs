@@ -1,6 +1,5 @@
 #region Imports
 
-using BridaNia.InternalLib.FrameworkExtensions.ExceptionExtensions.Concurrency;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
@@ -16,10 +15,8 @@ using System.Linq;
 using System.Xml.Linq;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Clone;
-using BridaNia.Model.Operations;
 using BridaNia.MetaModel.CompoundKeys;
 using C5;
-using BridaNia.Model.Compiler;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;

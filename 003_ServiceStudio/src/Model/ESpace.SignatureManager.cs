@@ -14,32 +14,18 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 
-using BridaNia.Micro;
 using BridaNia.Internal.Db;
 using BridaNia.Internal.Common;
-using BridaNia.Model.Implementation.IO;
 using BridaNia.Model.Implementation.Applications;
-using BridaNia.Model.Implementation.Builders;
-using BridaNia.Model.Implementation.Canonical;
-using BridaNia.Model.Implementation.Logic;
-using BridaNia.Model.Implementation.Queries;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
-using BridaNia.Model.Implementation.Widgets;
 
 using BridaNia.Model.Applications;
-using BridaNia.Model.Builders;
-using BridaNia.Model.Canonical;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Properties;
-using BridaNia.Model.Queries;
-using BridaNia.Model.Widgets;
 
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Exceptions;
-using BridaNia.RuntimeCommon.ConcurrencyUtils;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
     {
         #region Upgrade
 
-        private static class Upgrader
+        private static partial class Upgrader
         {
             #region Methods
             public static bool NeedsVersionUpgrade(ESpace eSpace, System.Version targetReleaseVersion)

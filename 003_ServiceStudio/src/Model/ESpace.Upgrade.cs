@@ -6,31 +6,15 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry;
 using ServiceStudio.PluginAPI.Commands;
 using C5;
-using BridaNia.C5.Extensions;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
 using ServiceStudio.Serialization;
-using ServiceStudio.LSP.Core.Definitions;
-using ServiceStudio.WidgetDefinitionLanguage;
-using ServiceStudio.Validations;
-using ServiceStudio.Model.Mcp;
-using LSP = ServiceStudio.LSP.Common;
-using BridaNia.Communication.Messaging;
-using ServiceStudio.Communication.EventBus;
-using ServiceStudio.CrashReports.ModelExpansions;
 using BridaNia.Model.Implementation;
 
-using BridaNia.Model.Implementation.RdbmsDataTypes;
-using ServiceStudio.Model.Diagram;
 using BridaNia.Model.Implementation.Enumerations;
 
 using static ServiceStudio.Model.Assignment;
-using BridaNia.Model.Language;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.Language.ActionDependencies;
-using BridaNia.Model.Interfaces.Product;
-using ServiceStudio.CollectionExtensions;
-using ServiceStudio.Serialization.Dependencies;
 
 
 namespace ServiceStudio.Model {

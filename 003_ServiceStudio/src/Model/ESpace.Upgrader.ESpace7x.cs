@@ -1,10 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
-using ServiceStudio.CrashProcessing;
 using ServiceStudio.Expressions;
-using ServiceStudio.Logging;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Tools;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 
 using OM = BridaNia.Model.Implementation;
@@ -22,7 +19,7 @@ namespace ServiceStudio.Model
     {
         private static partial class Upgrader
         {
-            private static class ESpaceUpgrader7x
+            private static partial class ESpaceUpgrader7x
             {
                 static public void UpgradesFor_7x(ESpace eSpace)
                 {

@@ -3,14 +3,7 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using ServiceStudio.Application;
-    using ServiceStudio.Application.Toaster;
-    using ServiceStudio.CommonResources;
-    using ServiceStudio.CommonResources.UserSettings;
-    using ServiceStudio.Framework.Translations;
-    using ServiceStudio.Framework.Versioning;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Commands;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.NewRuntime;
     using ServiceStudio.PluginAPI.Model;

@@ -1,10 +1,8 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Services;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.RuntimeDependencies.Expressions;
 
 namespace ServiceStudio.Model
 {

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
         /// model; most mutate the given ESpace in place and rely on its child collections already
         /// being loaded.
         /// </summary>
-        private static class Upgrader
+        private static partial class Upgrader
         {
             private static void SynchronizeActivityElementActions(ESpace eSpace)
             {

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
     {
         private static partial class Upgrader
         {
-            private static class ESpaceUpgrader5x
+            private static partial class ESpaceUpgrader5x
             {                
                 private static void CheckChoiceUsage(WebReference webReference)
                 {

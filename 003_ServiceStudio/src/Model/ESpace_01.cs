@@ -7,26 +7,16 @@ using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Locks;
 using BridaNia.Model.Implementation.Oml.Upgrader;
-using BridaNia.Model.Implementation.Validation;
-using BridaNia.Model.Implementation.Versions;
-using BridaNia.Model.V1;
-using BridaNia.Model.V1.Internal.Oml.Upgrader;
-using BridaNia.ObjectCache;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
-using ServiceStudio.Enterprise;
-using ServiceStudio.IdeFacadeGenerator;
 using ServiceStudio.Import;
-using ServiceStudio.ExpressionParser.Tree.Validation.Helpers;
 using ModelFlows = ServiceStudio.Model.Flows;
 using ModelNanoFlows = ServiceStudio.Model.NanoFlows;
 using ModelVariables = ServiceStudio.Model.Variables;
 using ModelNRVariables = ServiceStudio.Model.NanoVariables;
 using ModelConnections = ServiceStudio.Model.Connections;
 using ModelNRConnections = ServiceStudio.Model.NanoConnections;
-using GraphConnection = BridaNia.Model.Application.Graph.Connection;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model

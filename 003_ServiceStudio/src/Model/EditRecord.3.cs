@@ -7,10 +7,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.CoreFramework;
-using ServiceStudio.CoreFramework.DragAndDrop;
-using ServiceStudio.DevOps;
-using ServiceStudio.Errors;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
@@ -18,14 +14,10 @@ using ModelScope = ServiceStudio.Model.KnowledgeBase.Scope;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.PluginAPI.PropertyDescriptors;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.ResourceAccess;
 using ServiceStudio.Serialization;
-using ServiceStudio.Session;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

@@ -6,9 +6,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.HtmlModel.Attributes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Search;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
@@ -19,13 +17,10 @@ using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.ExtensibilityPoints;
-using ServiceStudio.Model.Interfaces.Search.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using BridaNia.Translations;
 
 namespace ServiceStudio.Model
 {

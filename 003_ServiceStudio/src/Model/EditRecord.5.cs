@@ -6,17 +6,12 @@ using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Data;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TypeMetadataGeneration.CommonMetadataItems.TableMetadataItems;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Attributes;
-using ServiceStudio.Model.Members;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.ServiceActionDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.TypeLibraries;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web.Widgets;
@@ -34,7 +29,7 @@ public static partial class WebWidgets
         /// Kind metadata for the Edit Record widget: its tag, caption, help ids, property list,
         /// runtime values, child collections and placement rules.
         /// </summary>
-        public sealed class Kind : AbstractSingleRecordTableKind<WebWidgets.EditRecord.Kind>
+        public sealed partial class Kind : AbstractSingleRecordTableKind<WebWidgets.EditRecord.Kind>
         {
             public override string TagName => "WebWidgets.EditRecord";
             public override string DisplayName => "Edit Record";
@@ -186,7 +181,7 @@ public static partial class WebWidgets
         /// <summary>
         /// Scope entry that exposes the widget's runtime values to expressions that reference it.
         /// </summary>
-        class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
+        partial class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
         {
             private EditRecord Owner => (EditRecord)OwnerObject;
 

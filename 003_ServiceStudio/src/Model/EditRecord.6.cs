@@ -1,11 +1,8 @@
 using System;
 using ServiceStudio.Import;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Library;
-using ServiceStudio.Xml;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.AST;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
@@ -33,21 +30,12 @@ using XmlSerializationToken = global::BridaNia.Model.UI.XmlSerializationToken;
 	using global::BridaNia.Model;
 	using global::BridaNia.Model.Concurrency;
 	using global::BridaNia.Model.UI;
-	using global::BridaNia.Model.UI.Descriptors;
 	using global::BridaNia.RuntimeCommon;
 	using global::BridaNia.Model.Implementation;
-	using global::BridaNia.Model.Implementation.Descriptors;
 	using RecordMessageBuilder = global::BridaNia.Model.Implementation.RecordMessageBuilder;
 	
-	using global::BridaNia.Model.UI.Web.ClientMessages;
-	using global::BridaNia.Model.UI.Web.Database;
 	using global::BridaNia.Model.UI.Web.Events;
 	using global::BridaNia.Model.UI.Web.Widgets;
-	using global::BridaNia.Model.Widgets;
-	using global::BridaNia.Model.WebWidgetAppearance;
-	using global::BridaNia.Model.WebWidgetAppearance.Color;
-	using global::BridaNia.Model.WebWidgetAppearance.Font;
-	using global::BridaNia.Model.WebWidgetAppearance.Layout;
 	using System.Diagnostics;
 
 	using ObjectMetadata = ServiceStudio.SSObjectMetadata;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-using Resources = Resources.Resources;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 using BridaNia.RuntimeCommon;
@@ -13,41 +12,29 @@ using BridaNia.Model.Common;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Menus;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.EventHandlers;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebExtendedProperties;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Scope;
 
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Scope;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 
-using ServiceStudio.ExpressionParser.Tokenizer;
-using ServiceStudio.ExpressionParser.Model;
-using ServiceStudio.ExpressionParser.TokenSequences;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Session.Settings;
 using ServiceStudio.Serialization;
-using ServiceStudio.CoordinatedUpdates;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Properties;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Menus;
 
 using CustomWidgetCommonBehaviors;
 using PaletteEntry = ServiceStudio.UserSettings.PaletteEntry;
-using PropertyResolver = ServiceStudio.EA.Model.PropertyResolver;
 using RecordType = ServiceStudio.Model.RecordType;
 using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
 using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
@@ -56,7 +43,7 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
 
         public sealed partial class EditRecord : AbstractSingleRecordTable<EditRecord, EditRecord.Kind, IEditRecord, IEditRecordSignature>, IEditRecord {
-            public sealed class Kind : AbstractSingleRecordTableKind<Kind> {
+            public sealed partial class Kind : AbstractSingleRecordTableKind<Kind> {
 
                 /// <summary>
                 /// Collections of the record-editing form: the shared metadata and extended

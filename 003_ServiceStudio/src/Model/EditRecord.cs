@@ -1,10 +1,8 @@
 using ServiceStudio.Expressions;
-using ServiceStudio.INodeJS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.LegacyMobile;
 using ServiceStudio.Undo;
 using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;

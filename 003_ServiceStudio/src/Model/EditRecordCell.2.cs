@@ -1,27 +1,17 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Dependencies;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CrashReporting;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.MultiMap;
-using ServiceStudio.Reactivity.EventArguments;
-using ServiceStudio.Reactivity.Events;
 using ServiceStudio.Scope;
-using ServiceStudio.Services;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.UndoTransactions;
-using ServiceStudio.Widgets;
-using ServiceStudio.Model.Converters;
 
 namespace ServiceStudio.Model
 {

@@ -4,33 +4,20 @@ using BridaNia.C5;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.Db.ExpressionEvaluation;
 using BridaNia.HubEdition.RuntimePlatform;
 
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Tabs.Tree;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Transforms;
-using ServiceStudio.Trees;
-using ServiceStudio.ValueTypes;
-using ServiceStudio.Model.Resolvers;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Commands;
 using BridaNia.Model.Data;
 
 using Framework = BridaNia.Model.Implementation.Framework;
-using BridaNia.Model.Verification;
-using ServiceStudio.Model.Utilities;
-using ServiceStudio.Model.Implementation.Internal;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.UI.Tabs.UITopologies;
-using ServiceStudio.Model.Implementation;
 using BridaNia.Model.Implementation;
-using BridaNia.Internal.Db.Serialization;
 using BridaNia.Model.Processes;
 using BridaNia.Model.Implementation.Keys;
 
@@ -39,14 +26,14 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Namespace with logic links
     /// </summary>
-    public static class Links
+    public static partial class Links
     {
         /// <summary>
         /// Sequence link.
         /// </summary>
         public sealed partial class Sequence : AbstractLink
         {
-            public sealed class Kind : AbstractLinkKind<Kind>
+            public sealed partial class Kind : AbstractLinkKind<Kind>
             {
                 #region Metadata
 
@@ -205,7 +192,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class True : AbstractLink
         {
-            public sealed class Kind : AbstractLinkKind<Kind>
+            public sealed partial class Kind : AbstractLinkKind<Kind>
             {
                 #region Metadata
 

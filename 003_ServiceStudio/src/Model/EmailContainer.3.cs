@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed class EmailContainer : AbstractContainer, IEmailContainer
+        public sealed partial class EmailContainer : AbstractContainer, IEmailContainer
         {
             #region Static Members
 

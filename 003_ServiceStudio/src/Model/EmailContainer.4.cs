@@ -5,7 +5,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ModelWarnings;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
@@ -24,9 +23,9 @@ namespace ServiceStudio.Model
         /// E-mail container widget; everything but its extended properties comes from the abstract
         /// container.
         /// </summary>
-        public sealed class EmailContainer : AbstractContainer
+        public sealed partial class EmailContainer : AbstractContainer
         {
-            public new sealed class Kind : AbstractContainerKind<EmailContainer.Kind>
+            public new sealed partial class Kind : AbstractContainerKind<EmailContainer.Kind>
             {
                 /// <summary>
                 /// Offers a single extended property, "Id", with the flag set to true and the type

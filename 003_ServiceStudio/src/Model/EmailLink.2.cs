@@ -6,7 +6,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.AI;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -18,9 +17,7 @@ using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Merge.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Runtime.WebWidgets;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 namespace ServiceStudio.Model
 {

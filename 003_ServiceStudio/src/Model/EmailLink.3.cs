@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Instrumentation;
-using ServiceStudio.InterfaceGeneration.Renderers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ModelWarnings;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
@@ -16,11 +13,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Common.Helpers;
-using ServiceStudio.Diagnostics;
-using ServiceStudio.ExtensionMethods;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Widgets;
 using HtmlNode = ServiceStudio.Model.HtmlModel.HtmlNode;
 using IFrameworkModel = BridaNia.Model.IFrameworkModel;
 using IWidget = BridaNia.Model.UI.IWidget;
@@ -36,9 +29,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Link widget used inside e-mails; its kind lists everything the editor offers for it.
         /// </summary>
-        public sealed class EmailLink : AbstractTopLevelWidget
+        public sealed partial class EmailLink : AbstractTopLevelWidget
         {
-            public new sealed class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
+            public new sealed partial class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
             {
                 /// <summary>
                 /// The yield order here is the order in which the collections are handed to the

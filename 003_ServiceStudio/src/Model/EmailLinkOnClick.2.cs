@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
             /// property and, unlike LinkOnClick, declares no Collections, so this event exposes no
             /// arguments or metadata collections.
             /// </summary>
-            public new sealed class Kind : AbstractSubmitWidgetOnClickEventKind<EmailLinkOnClick.Kind>
+            public new sealed partial class Kind : AbstractSubmitWidgetOnClickEventKind<EmailLinkOnClick.Kind>
             {
 
                 #region PropertyMetadataCollection

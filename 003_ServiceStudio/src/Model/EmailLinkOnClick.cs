@@ -5,7 +5,6 @@ using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Plugins;
-using ServiceStudio.Plugins.Attributes;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;

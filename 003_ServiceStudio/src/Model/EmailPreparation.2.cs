@@ -6,9 +6,6 @@ using BridaNia.Model.UI.Web;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.API.Internal;
-using ServiceStudio.Model.API.Internal.Mutator;
-using ServiceStudio.Model.API.Internal.Mutator.UndoNotification;
 
 namespace ServiceStudio.Model
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Security;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
@@ -11,12 +10,11 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Visitors;
 using ServiceStudio.Model.Scope;
 using ServiceStudio.Scope;
-using BridaNia.Tags;
 
 namespace ServiceStudio.Model {
 	public static partial class Flows {
 		public sealed partial class EmailPreparation : AbstractScreenPreparationFlow, IPreparation {
-			public sealed class Kind : AbstractScreenPreparationFlowKind<EmailPreparation.Kind> {
+			public sealed partial class Kind : AbstractScreenPreparationFlowKind<EmailPreparation.Kind> {
 				public override string TagName {  get {
                     return "Flows.EmailPreparation";
 				} }

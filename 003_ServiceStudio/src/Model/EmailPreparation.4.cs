@@ -4,15 +4,9 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI.Web;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using PropertiesMetadata;
     using Actions;
-    using Theming;
-    using ScreenModel;
     using BridaNia.Model.Concurrency;
     using PropertyDescriptors;
-    using IModuleKinds;
-    using ServiceStudio.Per;
-    using IModuleKeys;
     using BridaNia.Serialization;
 
     public static partial class Flows

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
 			/// <summary>
 			/// Describes the Email screen type, web content that is only valid inside a web flow.
 			/// </summary>
-			public sealed class Kind : AbstractWebContentNodeKind<EmailScreen.Kind> {
+			public sealed partial class Kind : AbstractWebContentNodeKind<EmailScreen.Kind> {
 				public override string TagName {
 					get {
 						return "NRNodes.EmailScreen";

@@ -1,21 +1,12 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Launcher;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PropertyEditing;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
-using ServiceStudio.Search;
-using ServiceStudio.MetadataMapping;
-using ServiceStudio.Utilities;
-using BridaNia.NetworkBase;
 using BridaNia.Internal.Db;
 using SkiaSharp;
-using ServiceStudio.Model.Extended;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.RepairBroken;
-using ServiceStudio.PropertyEditing.Internal;
 
 namespace ServiceStudio.Model
 {

@@ -5,7 +5,6 @@ using static ServiceStudio.Model.NRNodes.EmailScreen;
 using System.Collections;
 using System.Collections.Generic;
 
-using ServiceStudio.Model.CacheEntries;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;

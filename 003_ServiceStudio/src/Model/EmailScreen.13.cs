@@ -1,14 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TableDependenciesValidator;
-using ServiceStudio.Model.UI.PropertyViews;
-using ServiceStudio.Modeler.Controller;
-using ServiceStudio.Modeler.UI.PropertyView;
-using ServiceStudio.Modeler.UI.PropertyView.PropertyListViews;
 using CachedExpressions = ServiceStudio.Model.CalculatedProperties.CachedExpressions;
-using EmailScreenModel = BridaNia.ModelRepresentations.EmailScreen;
-using PMInputParameterPropertyMetadataValue = BridaNia.ModelRepresentations.InputParameterPropertyMetadataValue;
 
 namespace ServiceStudio.Model
 {
@@ -22,7 +15,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the email screen node; it passes its own type as the generic
             /// argument, so the base kind class is specific to EmailScreen.Kind.
             /// </summary>
-            public sealed new class Kind : AbstractWebContentNodeKind<EmailScreen.Kind>
+            public sealed new partial class Kind : AbstractWebContentNodeKind<EmailScreen.Kind>
             {
 
                 /// <summary>

@@ -1,118 +1,33 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Collections;
-using ServiceStudio.Exceptions;
 using ServiceStudio.DataTypes;
-using ServiceStudio.Functionality;
-using ServiceStudio.Functionality.Attachables;
-using ServiceStudio.Functionality.Legacy;
-using ServiceStudio.Functionality.DeployStatusReport;
-using ServiceStudio.Functionality.MobileApps;
-using ServiceStudio.Functionality.MobileBuild;
 using ServiceStudio.Import;
-using ServiceStudio.Model.MCP;
-using ServiceStudio.Modelers;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Filters;
-using ServiceStudio.Model.Observers;
-using ServiceStudio.Model.Traits;
-using ServiceStudio.Server;
-using ServiceStudio.Server.SqlGenerator;
-using ServiceStudio.Tools;
-using ServiceStudio.Tools.Factories;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Wiring;
-using ServiceStudio.Wiring.Wires;
-using ServiceStudio.Wiring.ESpacePropertyAssigns.Values;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Debugger;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Badges;
-using ServiceStudio.ImageManipulation;
-using ServiceStudio.UndoUtils;
-using ServiceStudio.Lessons;
-using ServiceStudio.Lessons.CourseWork;
-using ServiceStudio.Lessons.LabWork;
-using ServiceStudio.Lessons.Reminders;
-using ServiceStudio.Lessons.TrophiesDefinition;
-using ServiceStudio.Lessons.TrophiesUpdate;
-using ServiceStudio.Lessons.TrophyData;
-using ServiceStudio.Lessons.TutorialData;
-using ServiceStudio.Lessons.TutorialReminders;
-using ServiceStudio.Lessons.Tutorials;
-using ServiceStudio.Lessons.UserTutorialState;
-using ServiceStudio.Lessons.UserTutorialState.Actions;
-using ServiceStudio.MinimalModel;
-using ServiceStudio.TemporaryObjects;
-using ServiceStudio.ModelNavigator;
-using ServiceStudio.Annotations.Badges;
-using ServiceStudio.ApplicationCommands;
-using ServiceStudio.DragDrop.KindValidators;
-using ServiceStudio.Errors;
-using ServiceStudio.Errors.AbstractErrors;
-using ServiceStudio.Tools.CheckList;
-using ServiceStudio.UnusedSearch;
-using ServiceStudio.UsageSearch;
-using ServiceStudio.PasteAction;
 using BridaNia.MetaModel;
-using ServiceStudio.Functionality.WebContentBuild;
-using ServiceStudio.Topics;
-using ServiceStudio.Topics.ESpaceTopics;
-using ServiceStudio.Utils;
 using ServiceStudio.Model;
-using ServiceStudio.Logging;
-using ServiceStudio.Findings;
-using ServiceStudio.Copilot;
-using ServiceStudio.Model.Context;
-using ServiceStudio.Files;
 using GoldParser;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Operators;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Variables;
-using BridaNia.Model.Nodes;
-using BridaNia.Model.Nodes.Keys;
 using BridaNia.Model.Logic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Model.Widgets;
-using BridaNia.Model.Widgets.Ajax;
-using BridaNia.Model.UI.Styling;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.Internal.Common;
-using BridaNia.ExternalLibraries.SciChart;
-using BridaNia.Hub.Communication;
 using Action = System.Action;
 using ActionNode = BridaNia.Model.Logic.Nodes.Keys.Action;
-using RecordListV1 = BridaNia.Model.Nodes.Keys.RecordList;
-using RecordList = BridaNia.Model.Widgets.Keys.RecordList;
-using Switch = BridaNia.Model.Nodes.Keys.Switch;
-using ValueType = BridaNia.Model.Nodes.Keys.ValueType;
-using VariablesWidget = ServiceStudio.Functionality.Attachables.Variables;
 using System.Linq;
-using ServiceStudio.Logging2.Tracers;
-using ServiceStudio.BridaNiaAI.DataTypes;
-using ServiceStudio.BridaNiaAI.Features.Snapshots;
-using ServiceStudio.MCPServer.Tools;
-using ServiceStudio.MCPServer.Tools.DTOs;
-using ServiceStudio.BridaNiaAI.Features;
-using ServiceStudio.BridaNiaAI.Features.UnitTestingAssistant.Pages;
-using ServiceStudio.BridaNiaAI.Streaming;
-using ServiceStudio.BridaNiaAI.Utils;
-using ServiceStudio.BridaNiaAI.Features.Snapshots.DeveloperPortal;
-using ServiceStudio.BridaNiaAI.Streaming.MCPServer;
-using ServiceStudio.Agents.IntegratedAgents.EditorChatApp;
-using ServiceStudio.BridaNiaAI.Features.CopilotChat;
 namespace ServiceStudio.Model {
 
 	public static partial class Nodes {
@@ -122,7 +37,7 @@ namespace ServiceStudio.Model {
 			// Kind metadata for the e-mail screen: naming, where it may be placed, which widgets
 			// stand for it, its link limits, its compile behaviour and how it is created on
 			// demand.
-			public sealed class Kind : Nodes.AbstractWebContentNodeKind<Nodes.EmailScreen.Kind> {
+			public sealed partial class Kind : Nodes.AbstractWebContentNodeKind<Nodes.EmailScreen.Kind> {
 
 				public override string TagName {
 					get {

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class EmailScreen : AbstractWebContentNode, IContentObject, IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, IInputParametersProvider, IReferedByName, IObjectWithPreparation, IBreakpointable, IObjectWithExtendedProperties, IObjectWithDescription, BridaNia.Model.UI.Web.IWebEmail
         {
-            public new sealed class Kind : AbstractWebContentNodeKind<Kind>
+            public new sealed partial class Kind : AbstractWebContentNodeKind<Kind>
             {
                 static Kind()
                 {

@@ -6,19 +6,11 @@ using System.Collections.Concurrent;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ApplicationBuilder;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.TypesConvertion;
 using ServiceStudio.Undo;
-using ServiceStudio.Constants;
-using ServiceStudio.Threads;
-using ServiceStudio.ExpressionsParser;
-using ServiceStudio.Messages;
-using ServiceStudio.Utils;
 
 using BridaNia.Model.UI;
-using BridaNia.Model.ESpace;
 using BridaNia.Model;
 using BridaNia.Model.UI.Web;
 

@@ -2,7 +2,6 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.API.V1.Internal;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Nodes;
 using BridaNia.Model;
@@ -11,15 +10,11 @@ using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using System.Linq;
 using BridaNia.Model.UI;
-using ServiceStudio.DebugUtils;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
-using ServiceStudio.UIElementSubTypes;
 using BridaNia.ObjectKeys;
 using System.Resources;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.UIElementSubTypes.Mobile;
-using BridaNia.Internal.Util;
 
 namespace ServiceStudio.Model
 {

@@ -1,7 +1,6 @@
 using BridaNia.Model;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;

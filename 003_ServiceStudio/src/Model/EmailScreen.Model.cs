@@ -3,11 +3,7 @@ using System.Collections.Generic;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SaaS;
-using BridaNia.Model.Forms.Roles;
 using BridaNia.RuntimeCommon;
-using BridaNia.Exceptions;
-using BridaNia.Forms.Roles;
 using ServiceStudio.Model.Metadata;
 
 using BridaNia.Model.UI;

@@ -11,7 +11,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Communication;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -27,7 +26,6 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.UI;
 using ConstantDBInput = ServiceStudio.Model.Variables.ConstantDBInputParameter;
 
 namespace ServiceStudio.Model

@@ -1,18 +1,13 @@
 #nullable disable
 namespace ServiceStudio.Model
 {
-    using Communication.Identity;
-    using Environments;
     using HtmlModel;
-    using IM;
     using Import;
     using Interfaces;
     using MetaModel;
     using Serialization;
     using Services;
     using UI;
-    using Validations;
-    using BridaNia.Model.UI.UIExtensionPoint.WebBlock;
     using Interfaces.WebWidgetInterfaces;
     public static partial class WebWidgets
     {
@@ -22,7 +17,7 @@ namespace ServiceStudio.Model
         /// AbstractWebBlockInstance, and the type distinguishes email blocks through
         /// IEmailWebBlockInstance.
         /// </summary>
-        public sealed class EmailWebBlockInstance : AbstractWebBlockInstance, IEmailWebBlockInstance
+        public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance, IEmailWebBlockInstance
         {
         }
     }

@@ -1,22 +1,17 @@
 using System.Collections.Generic;
 using ServiceStudio.Import;
-using ServiceStudio.Instrumentation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ModelWarnings;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Extensions;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Extensions;
 using ServiceStudio.Commands;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Widgets;
 using HtmlNode = ServiceStudio.Model.HtmlModel.HtmlNode;
 using IFrameworkModel = BridaNia.Model.IFrameworkModel;
 using IWidget = BridaNia.Model.UI.IWidget;
@@ -31,9 +26,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Instance of a web block placed inside an e-mail.
         /// </summary>
-        public sealed class EmailWebBlockInstance : AbstractWebBlockInstance
+        public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance
         {
-            public new sealed class Kind : AbstractWebBlockInstanceKind<EmailWebBlockInstance.Kind>
+            public new sealed partial class Kind : AbstractWebBlockInstanceKind<EmailWebBlockInstance.Kind>
             {
                 /// <summary>
                 /// The three argument collections keep the block's plain arguments, placeholder

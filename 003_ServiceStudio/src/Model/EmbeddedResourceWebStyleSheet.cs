@@ -2,14 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.ObjectKeys;
-using BridaNia.RuntimeCommon.Caching;
-using ServiceStudio.ExpressionParser.Expressions;
-using ServiceStudio.Expressions.Ast;
-using ServiceStudio.Expressions.ParserExpressions;
-using ServiceStudio.Model.Data;
-using ServiceStudio.Model.APIDiscovery;
-using ServiceStudio.Model.Services;
-using ServiceStudio.Model.PIL;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 

@@ -7,8 +7,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model;
 using BridaNia.Model.Processes;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.V1;
-using ServiceStudio.Model.Preferences;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
@@ -17,12 +15,8 @@ using BridaNia.ObjectKeys;
 using BridaNia;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
-using OptResourceParser;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Refactoring;
-using ServiceStudio.PopupWindowAPI;
 
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
@@ -32,7 +26,7 @@ namespace ServiceStudio.Model {
             /// Describes the Process End node kind and fixes its tag, name, icon, help topic, doc
             /// entry and editable properties.
             /// </summary>
-            public sealed class Kind : AbstractProcessActivityKind<Kind> {
+            public sealed partial class Kind : AbstractProcessActivityKind<Kind> {
                 static Kind() {
                     // The icon is loaded once in the static constructor and is shared by every End
                     // node.

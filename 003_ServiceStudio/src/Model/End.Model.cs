@@ -4,11 +4,7 @@ using System.Linq;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SaaS;
-using BridaNia.Model.Forms.Roles;
 using BridaNia.RuntimeCommon;
-using BridaNia.Exceptions;
-using BridaNia.Forms.Roles;
 using ServiceStudio.Model.Metadata;
 
 using BridaNia.Model.Logic.Nodes;
@@ -22,7 +18,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class End : AbstractTerminalNode, IEndNode
 		{
-			public sealed class Kind : AbstractTerminalNodeKind<Kind>
+			public sealed partial class Kind : AbstractTerminalNodeKind<Kind>
 			{
 				static Kind()
 				{

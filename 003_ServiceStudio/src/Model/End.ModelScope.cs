@@ -7,7 +7,6 @@ using Common;
 
 using BridaNia.RuntimeCommon;
 
-using Context = Common.AbstractObject;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Logic;
 using ServiceStudio.Model;

@@ -21,17 +21,13 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Logic.Nodes;
 using C5;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validators;
 using System.Collections;
 using BridaNia.Model.Common;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.CopyPaste;
-using BridaNia.Model.WebWidgets;
 using ServiceStudio.Model.API.V1;
 using Variables = ServiceStudio.Model.Variables;
 using Deployment = ServiceStudio.Model.Deployment;
-using ServiceStudio.PluginAPI.Common.Enumerators;
-using ServiceStudio.SanityCheck;
 using BridaNia.Communication.Identity;
 
 namespace ServiceStudio.Model {

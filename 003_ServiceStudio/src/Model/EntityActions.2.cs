@@ -4,21 +4,11 @@ using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Formatting;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Model.ImportTypes.MetaModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
-using ServiceStudio.Session.CrashReport;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.MetaExpr;
-using ServiceStudio.Validation;
-using ServiceStudio.Validation.Messages;
-using ServiceStudio.Validation.Visitors.RuleSet;
 
 namespace ServiceStudio.Model
 {

@@ -11,7 +11,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
@@ -19,9 +18,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Logic;
-using ServiceStudio.Model.Logic.Interfaces;
-using ServiceStudio.Model.ProcessFlow.VisualPropertyPanels;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 

@@ -352,14 +352,14 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class CreateEntity : AbstractCreateEntity, IEntityAction
+        public sealed partial class CreateEntity : AbstractCreateEntity, IEntityAction
         {
             /// <summary>
             /// This kind supplies the fixed metadata for CreateEntity: tag name, display name,
             /// documentation name, signature index and software unit class. It declares no extra
             /// design-time properties and no runtime properties.
             /// </summary>
-            public new sealed class Kind : AbstractCreateEntityKind<CreateEntity.Kind>
+            public new sealed partial class Kind : AbstractCreateEntityKind<CreateEntity.Kind>
             {
                 public override string TagName
                 {

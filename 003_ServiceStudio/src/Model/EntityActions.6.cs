@@ -63,7 +63,7 @@ public static partial class EntityActions
 
     public sealed partial class CreateOrUpdateAllEntity : EntityActions.AbstractCreateEntity, IEntityActionUpdate, IAction, ICallable, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IEntityAction
     {
-        public sealed class Kind : EntityActions.AbstractCreateEntityKind<EntityActions.CreateOrUpdateAllEntity.Kind>
+        public sealed partial class Kind : EntityActions.AbstractCreateEntityKind<EntityActions.CreateOrUpdateAllEntity.Kind>
         {
             public override string TagName
             {

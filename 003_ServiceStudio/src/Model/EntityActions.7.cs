@@ -1,42 +1,22 @@
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.RuntimePattern;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
-using ServiceStudio.ExceptionHandling;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Import.Pre_Import;
-using ServiceStudio.Import.Post_Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
-using ServiceStudio.Conversion;
 using BridaNia.ObjectKeys;
-using ServiceStudio.ActionLogging;
 using static ServiceStudio.Model.EntityActions.ConsistencyCheckerHelper;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Application;
-using BridaNia.MetaModel.ToBeReplaced;
-using BridaNia.MetaModel.Undo;
-using ServiceStudio.ObjectProperty;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Serialization.Exceptions;
-using ServiceStudio.Helpers;
-using ServiceStudio.WidgetLifecycleMessages;
-using ServiceStudio.AccessibilityTags;
-using ServiceStudio.Documentation;
-using ServiceStudio.InputDialog;
-using ServiceStudio.Documentation.AiDocumentation;
-using ServiceStudio.Documentation.AiDocumentation.Model;
-using ServiceStudio.ModelIteration;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Hashing;
 
 namespace ServiceStudio.Model
 {
@@ -44,7 +24,7 @@ namespace ServiceStudio.Model
 	{	
 		public sealed partial class CreateOrUpdateEntity : AbstractCreateEntity
 		{
-			public sealed class Kind : AbstractCreateEntityKind<Kind>
+			public sealed partial class Kind : AbstractCreateEntityKind<Kind>
 			{
 				public override string TagName
 				{
@@ -104,7 +84,7 @@ namespace ServiceStudio.Model
 			}
 
 			#region ScopeEntry
-			private class CreateOrUpdateEntityScopeCache : AbstractCreateEntityScopeCache
+			private partial class CreateOrUpdateEntityScopeCache : AbstractCreateEntityScopeCache
 			{
 				/// <summary>
 				/// The cast throws if the cache was built for anything other than this type; the
@@ -127,7 +107,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			private class CreateOrUpdateEntityScopeEntry : AbstractCreateEntityScopeEntry
+			private partial class CreateOrUpdateEntityScopeEntry : AbstractCreateEntityScopeEntry
 			{
 				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)this.OwnerObject;
 

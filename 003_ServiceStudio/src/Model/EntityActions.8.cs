@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         #region GetEntityForUpdate
 
         ///<summary>The details of the kind GetEntityForUpdate.</summary>
-        public sealed class GetEntityForUpdate: AbstractEntityAction, ServiceStudio.Model.Interfaces.IEntityAction
+        public sealed partial class GetEntityForUpdate: AbstractEntityAction, ServiceStudio.Model.Interfaces.IEntityAction
         {
 
         }
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The Kind of UpdateEntity.
             /// </summary>
-            public sealed class Kind : AbstractEntityActionKind<Kind>
+            public sealed partial class Kind : AbstractEntityActionKind<Kind>
             {
 
                 /// <summary>

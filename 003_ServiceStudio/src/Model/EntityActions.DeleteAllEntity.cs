@@ -1,17 +1,12 @@
 using ServiceStudio.Model.EntityActions.Interfaces;
-using ServiceStudio.Model.Forms;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Metadata;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Checks;
 using ServiceStudio.Undo;
 using ServiceStudio.Variables;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaNia.Model.Implementation.PlatformConstants;
-using Attribute = ServiceStudio.Model.Webblocks.Attributes.Attribute;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 

@@ -1,7 +1,5 @@
 using ServiceStudio.Model.EntityActions.Interfaces;
-using ServiceStudio.Model.Forms;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Metadata;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -11,10 +9,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Attribute = ServiceStudio.Model.Webblocks.Attributes.Attribute;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using BridaNia.MetaModel;
-using BridaNia.Model.Implementation.PlatformConstants;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
@@ -64,7 +60,7 @@ namespace ServiceStudio.Model
             /// Singleton kind describing DeleteEntity for loading, merging, documentation and the
             /// designer.
             /// </summary>
-            public sealed class Kind : AbstractEntityActionKind<Kind>
+            public sealed partial class Kind : AbstractEntityActionKind<Kind>
             {
 
                 public override string TagName { get { return AbstractObject.GetTagName(PlatformClass.DeleteEntity); } }

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model {
     using System.Linq;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
-    using ServiceStudio.Import.FixUps;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;

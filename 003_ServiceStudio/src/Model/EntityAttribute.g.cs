@@ -10,12 +10,10 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.API;
-    using ServiceStudio.Model.Data;
     using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.ModelFeatures;
-    using ServiceStudio.Presenter.ListCollection;
     using ServiceStudio.Serialization;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;
@@ -23,7 +21,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Verify;
     using BridaNia.Model;
     using BridaNia.HubEdition.RuntimePlatform;
-    using BridaNia.HubEdition.RuntimePlatform.Db;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Types;
     using BridaNia.MetaModel.Enumerations;

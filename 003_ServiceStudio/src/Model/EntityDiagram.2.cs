@@ -8,24 +8,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
-using ServiceStudio.MenusAndShortcuts;
-using ServiceStudio.PropertiesWindow;
 using ServiceStudio.Serialization;
-using ServiceStudio.ToolWindows.ErrorDetails;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Dialogs;
 using BridaNia.ObjectKeys;
-using ServiceStudio.DataTransferObjects;
 using ServiceStudio.Import;
-using ServiceStudio.MetaData;
-using ServiceStudio.Model.Interfaces.ObjectReferencesResolution;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.ServiceStudioEspace;
-using BridaNia.RuntimeContracts.Properties;
-using ServiceStudio.DevOpsAPI;
 
 namespace ServiceStudio.Model
 {

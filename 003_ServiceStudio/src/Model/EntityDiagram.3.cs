@@ -2,27 +2,20 @@ using System;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.UI.Converters;
 using ServiceStudio.Undo;
 
 using BridaNia.ObjectKeys;
 using System.ComponentModel;
-using ServiceStudio.Model.Utils;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Screenshot;
-using ServiceStudio.Model.Entities.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
-using BridaNia.Model.DataTypes;
 using ESpaceTree = ServiceStudio.Model.ESpaceTree;
 using System.Linq;
 
 using System.IO;
-using ServiceStudio.Model.Entities;
 
 namespace ServiceStudio.Model {
   public static partial class Flows {

@@ -3,33 +3,18 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Enumerations.Browsers;
-using ServiceStudio.Enumerations.Scope;
-using ServiceStudio.Extensions.DataTypes;
-using ServiceStudio.Filter;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Diagrams;
-using ServiceStudio.Model.ExpressionEditor;
-using ServiceStudio.Model.IconOverlays;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelProviders;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlResources;
 using NRNodes = ServiceStudio.Model.Nodes.NonReactive;
-using BridaNia.ExternalLibraries.SdkApi;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Declarations;
-using ServiceStudio.ExpressionParser.Ast;
-using ServiceStudio.ExpressionParser.AutoComplete;
-using ServiceStudio.ExpressionParser.BindParser;
-using ServiceStudio.Statistics;
 using SkiaSharp;
 using System;
 using System.Collections;
@@ -37,8 +22,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
 using System.Linq;
-using WK = ServiceStudio.TagNames.WebKeys;
-using AstNodes = BridaNia.ExpressionParser.Ast;
 
 namespace ServiceStudio.Model
 {
@@ -75,7 +58,7 @@ namespace ServiceStudio.Model
 			/// Describes the element to the model: its editable properties, runtime properties,
 			/// child collections and icon.
 			/// </summary>
-			public sealed class Kind : AbstractFlowKind<Kind>
+			public sealed partial class Kind : AbstractFlowKind<Kind>
 			{
 				/// <summary>
 				/// The order yielded here is the order the properties are listed in; the folder

@@ -1,29 +1,16 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Entities.Model.Structures;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Annotations;
-using ServiceStudio.Model.Entities.Elements;
-using ServiceStudio.Model.ExtensionActions.Events;
-using ServiceStudio.Model.Facades;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.PropertyAccessors;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Structures;
-using ServiceStudio.Model.ValueObjects;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
-using ServiceStudio.PropertyEditors.Handlers;
 using ServiceStudio.Serialization;
-using ServiceStudio.TreeView;
-using ServiceStudio.TreeView.Flows;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -42,7 +29,7 @@ namespace ServiceStudio.Model
             /// Describes which properties an entity diagram exposes. The base kind is parameterized
             /// by this nested type itself, so each flow kind supplies its own metadata lists.
             /// </summary>
-            public sealed class Kind : AbstractFlowKind<Kind>
+            public sealed partial class Kind : AbstractFlowKind<Kind>
             {
 #line default
 #line hidden
@@ -79,11 +66,11 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Describes the child collections and tracked properties of an activity node.
         /// </summary>
-        public sealed class Activity : AbstractActivityNodeAction
+        public sealed partial class Activity : AbstractActivityNodeAction
         {
 #line default
 #line hidden
-            public sealed class Kind : AbstractActivityNodeActionKind<Kind>
+            public sealed partial class Kind : AbstractActivityNodeActionKind<Kind>
             {
 #line default
 #line hidden
@@ -124,11 +111,11 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Describes a preparation flow for SMS that is not queued.
         /// </summary>
-        public sealed class NonQueueSMSPreparation : Flows.AbstractSMSPreparationFlow
+        public sealed partial class NonQueueSMSPreparation : Flows.AbstractSMSPreparationFlow
         {
 #line default
 #line hidden
-            public sealed class Kind : AbstractSMSPreparationFlowKind<Kind>
+            public sealed partial class Kind : AbstractSMSPreparationFlowKind<Kind>
             {
 #line default
 #line hidden
@@ -174,7 +161,7 @@ namespace ServiceStudio.Model
             /// comes from AbstractContentNodeActionFlowKind, even though the class implements
             /// IObjectWithDescription.
             /// </summary>
-            public sealed class Kind : AbstractContentNodeActionFlowKind<Kind>
+            public sealed partial class Kind : AbstractContentNodeActionFlowKind<Kind>
             {
 #line default
 #line hidden

@@ -1,6 +1,3 @@
-using ServiceStudio.Diagrams;
-using ServiceStudio.Model.AttributeManagers;
-using ServiceStudio.Model.Internal;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;

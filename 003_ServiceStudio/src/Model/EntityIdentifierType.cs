@@ -17,9 +17,7 @@ using BridaNia.Model.Types;
 using BridaNia.Model;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Conformance;
 using BridaNia.Model.Data;
-using ServiceStudio.Localization;
 using ServiceStudio.PluginAPI.Commands;
 
 #endregion

@@ -16,12 +16,10 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using ServiceStudio.SimpleProxies;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Undo.Extensions;
 
 namespace ServiceStudio.Model {
 

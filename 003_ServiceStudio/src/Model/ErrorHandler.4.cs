@@ -7,14 +7,11 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Serialization;
 	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Actions;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
-	using ServiceStudio.DragDrop.Drawing;
 	using ServiceStudio.WeakReferences;
 	using ServiceStudio.Scope;
 	using ServiceStudio.PluginAPI.DragDrop;
-	using ServiceStudio.Exceptions;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
 	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;
@@ -58,7 +55,7 @@ namespace ServiceStudio.Model {
 			}
 
 			[ScopeOwner(true)]
-			private class ErrorHandlerScopeEntry : AbstractNodeScopeEntry {
+			private partial class ErrorHandlerScopeEntry : AbstractNodeScopeEntry {
 
 				public override IEnumerable< ScopeEntry > RuntimeScopeChildren {
 					get {

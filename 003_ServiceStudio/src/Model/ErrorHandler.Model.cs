@@ -4,11 +4,7 @@ using System.Collections.Generic;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SaaS;
-using BridaNia.Model.Forms.Roles;
 using BridaNia.RuntimeCommon;
-using BridaNia.Exceptions;
-using BridaNia.Forms.Roles;
 using ServiceStudio.Model.Metadata;
 
 using BridaNia.Model.Logic.Nodes;
@@ -22,7 +18,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class ErrorHandler : AbstractNode, IExceptionHandlerNode
 		{
-			public sealed class Kind : AbstractNodeKind<Kind>
+			public sealed partial class Kind : AbstractNodeKind<Kind>
 			{
 				static Kind()
 				{

@@ -9,7 +9,6 @@ using Common;
 
 using BridaNia.RuntimeCommon;
 
-using Context = Common.AbstractObject;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Logic;
 using ServiceStudio.Model;
@@ -35,7 +34,7 @@ namespace ServiceStudio.Model
 				}
 			}
 			
-			private class ErrorHandlerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+			private partial class ErrorHandlerScopeEntry : AbstractNode.AbstractNodeScopeEntry
 			{
 				private ServiceStudio.Model.Nodes.ErrorHandler Owner { get { return (ServiceStudio.Model.Nodes.ErrorHandler) OwnerObject; } }
 			

@@ -4,7 +4,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Validators;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Undo;
@@ -25,15 +24,10 @@ using C5;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Common;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Const;
 using ServiceStudio.CopyPaste;
-using BridaNia.Model.WebWidgets;
-using ServiceStudio.ExtensionMethods;
 using ServiceStudio.Model.API.V1;
 using Variables = ServiceStudio.Model.Variables;
 using Deployment = ServiceStudio.Model.Deployment;
-using ServiceStudio.PluginAPI.Common.Enumerators;
-using ServiceStudio.SanityCheck;
 using BridaNia.Communication.Identity;
 
 namespace ServiceStudio.Model {

@@ -1,8 +1,6 @@
 namespace ServiceStudio.Model 
 {
 	using BridaNia.ObjectKeys;
-	using ServiceStudio.Exceptions;
-	using ServiceStudio.Extensions;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Serialization;
 using System;
@@ -14,96 +12,44 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Expressions.ExpressionElements;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Applications;
-using BridaNia.Testing;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Oml;
-using BridaNia.ObjectKeys.Internal;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.ExpressionElementVisitors;
-using ServiceStudio.Expressions.ExpressionVisitors;
-using ServiceStudio.Extensions.Internal;
-using ServiceStudio.General.ActionProcessors;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Diffs;
-using ServiceStudio.Resolvers.ClusterResolvers;
-using ServiceStudio.Resolvers.SystemStructure;
 using ServiceStudio.ScriptFlows;
-using ServiceStudio.Serialization.Internal;
-using ServiceStudio.Serialization.ModelFileFormat;
-using ServiceStudio.Serialization.Reader;
-using ServiceStudio.Verify.PostProcessing;
 using javascript = ServiceStudio.JavascriptExpressions;
 using sql = ServiceStudio.SQLExpressions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FlowObjectCheckins;
-using ServiceStudio.Import.Resolving;
-using ServiceStudio.Import.Visitors;
-using ServiceStudio.IntegratedLanguages;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.ObjectHints;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Utils;
-using ServiceStudio.PluginLoader;
 using ServiceStudio.Properties;
-using ServiceStudio.PublishingStyles;
-using ServiceStudio.References;
-using ServiceStudio.Resolvers;
-using ServiceStudio.Resolvers.ClientVisible;
-using ServiceStudio.Resolvers.Internal;
-using ServiceStudio.Resolvers.NameClashing;
-using ServiceStudio.Resolvers.ViewProperties;
 using ServiceStudio.Scope;
-using ServiceStudio.SegmentLock;
-using ServiceStudio.Serialization.Readers;
-using ServiceStudio.SYM;
-using ServiceStudio.ToDos;
 using ServiceStudio.Verify;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FlowObjectCheckins;
-using ServiceStudio.Import.Resolving;
-using ServiceStudio.Import.Visitors;
-using ServiceStudio.IntegratedLanguages;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.ModelEvents;
-using ServiceStudio.ObjectHints;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Utils;
-using ServiceStudio.PluginLoader;
 using ServiceStudio.Properties;
-using ServiceStudio.PublishingStyles;
-using ServiceStudio.References;
-using ServiceStudio.Resolvers;
-using ServiceStudio.Resolvers.ClientVisible;
-using ServiceStudio.Resolvers.Internal;
-using ServiceStudio.Resolvers.NameClashing;
-using ServiceStudio.Resolvers.ViewProperties;
 using ServiceStudio.Scope;
-using ServiceStudio.SegmentLock;  
 using ServiceStudio.Undo;
-using ServiceStudio.Serialization.Readers;
-using ServiceStudio.SYM;
-using ServiceStudio.ToDos;
 using ServiceStudio.Verify;
-using ServiceStudio.__framework.Internal;
 using BridaNia.Internal.Db;
-using ServiceStudio.Exceptions;
-using BridaNia.ObjectKeys.Internal;
 
 
 /// <summary>
@@ -152,7 +98,7 @@ using BridaNia.ObjectKeys.Internal;
 			}
 		}
 		
-		private class QueryTransitiveClosureSerializer: BaseXmlSerializer
+		private partial class QueryTransitiveClosureSerializer: BaseXmlSerializer
 		{
 		
 			public override bool ShouldSerializeHash(HashType hash, AbstractObject owner)
@@ -395,7 +341,7 @@ using BridaNia.ObjectKeys.Internal;
 			}
 		}
 		
-		private sealed class InsideScriptActionFlowsScopeCache: ScopeCache
+		private sealed partial class InsideScriptActionFlowsScopeCache: ScopeCache
 		{
 			protected override void AddEntries()
 			{
@@ -413,7 +359,7 @@ using BridaNia.ObjectKeys.Internal;
 				});
 			}
 		}
-		private sealed class DocSaver: BaseXmlSerializer
+		private sealed partial class DocSaver: BaseXmlSerializer
 		{
 			public DocSaver(ESpace eSpace, bool addReferers, bool addGeneralHash, bool docSummary, bool includeActivationCode)
 			{

@@ -42,13 +42,13 @@ namespace ServiceStudio.Model
 
         #region static methods and classes
 
-        static class Upgrader
+        static partial class Upgrader
         {
         }
 
-        static class UpgradeSessionUserIdToGetUserIdBuiltInFunction
+        static partial class UpgradeSessionUserIdToGetUserIdBuiltInFunction
         {
-            internal class ReplaceUserIdVisitor : GenerateTextVisitor
+            internal partial class ReplaceUserIdVisitor : GenerateTextVisitor
             {
                 public ReplaceUserIdVisitor(ScopeEntryRoot scope, bool trimFormatting)
                     : base(scope, trimFormatting)
@@ -248,9 +248,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        private sealed class CompilationUnitsManager
+        private sealed partial class CompilationUnitsManager
         {
-            private class AddCompilationUnitOperation : Undo.Operation
+            private partial class AddCompilationUnitOperation : Undo.Operation
             {
             }
         }

@@ -4,10 +4,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 
 
-using ServiceStudio.PluginAPI.DataTypes;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.DataTypes;
-using ServiceStudio.PluginAPI.Model.Languages;
 using ServiceStudio.PluginAPI.Model.UI;
 using PropertyMetadata = ServiceStudio.Plugins.Model.PropertyMetadata;
 #endregion
@@ -27,7 +24,7 @@ namespace ServiceStudio.Model
             /// TriggeringObject, and the only one that sets OutputParameter, so it is not bound to
             /// an owning widget.
             /// </summary>
-            public new sealed class Kind : AbstractAjaxEventKind<EventHandler.Kind>
+            public new sealed partial class Kind : AbstractAjaxEventKind<EventHandler.Kind>
             {
 
                 #region PropertyMetadataCollection

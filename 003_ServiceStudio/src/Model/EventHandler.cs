@@ -5,7 +5,6 @@ using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI.Web.Events;
 
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Plugins.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;

@@ -4,7 +4,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Services;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Identifiers;
@@ -14,25 +13,17 @@ using ServiceStudio.Model.ActionFlow.Nodes.Multi;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Presentation;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XML;
-using ServiceStudio.Services;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using BridaNia.ConnectorsExtensibility.Execution;
 using BridaNia.HubEdition.RuntimeCommon;
-using ServiceStudio.ConnectorsExtensibilityAPI.Model;
-using ServiceStudio.Model.ConnectorsExtensibility;
 using ServiceStudio.Properties;
-using ServiceStudio.Utils;
 using IntNamespace = ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model {
@@ -69,7 +60,7 @@ namespace ServiceStudio.Model {
             /// Describes the node kind once for all instances: file tag, display name, icon, help
             /// pages, properties, children and which targets it may be placed in.
             /// </summary>
-            public sealed class Kind : AbstractExecuteActionKind<Kind> {
+            public sealed partial class Kind : AbstractExecuteActionKind<Kind> {
 
                 /// <summary>
                 /// Retrieves the UniqueName which is used as an element's TagName when it is stored in a file.

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using Nodes = ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.PropertyViews;
-using ServiceStudio.Modeler.Controller;
-using ServiceStudio.Modeler.UI.PropertyView;
-using ClientActionModel = BridaNia.ModelRepresentations.ClientAction;
-using ExecuteClientActionModel = BridaNia.ModelRepresentations.ExecuteClientAction;
 
 
 namespace ServiceStudio.Model
@@ -14,14 +9,14 @@ namespace ServiceStudio.Model
     public static partial class NRNodes
     {
 
-        public sealed class ExecuteClientAction : Nodes.AbstractExecuteAction, BridaNia.Model.Logic.Nodes.IExecuteClientActionNode
+        public sealed partial class ExecuteClientAction : Nodes.AbstractExecuteAction, BridaNia.Model.Logic.Nodes.IExecuteClientActionNode
         {
 
             /// <summary>
             /// Kind metadata for a call to a client-side action. It derives from the execute-action
             /// kind shared by the other action-call nodes.
             /// </summary>
-            public sealed new class Kind : Nodes.AbstractExecuteActionKind<NRNodes.ExecuteClientAction.Kind>
+            public sealed new partial class Kind : Nodes.AbstractExecuteActionKind<NRNodes.ExecuteClientAction.Kind>
             {
 
                 /// <summary>

@@ -5,9 +5,7 @@ using System.Linq;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Logic;
 
 public static partial class NRNodes
 {
@@ -19,7 +17,7 @@ public static partial class NRNodes
         /// Type metadata for the flow node that runs a client action. It is shared by every
         /// instance, which is why the icon is loaded once, in the static constructor.
         /// </summary>
-        public sealed class Kind : Nodes.AbstractExecuteActionKind<Kind>
+        public sealed partial class Kind : Nodes.AbstractExecuteActionKind<Kind>
         {
             private static readonly Icon _icon;
 

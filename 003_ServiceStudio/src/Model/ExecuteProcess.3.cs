@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using ServiceStudio.EspaceMerge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
@@ -12,19 +11,13 @@ using BridaNia.Model.Processes.Nodes;
 using BridaNia.Model.Processes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Validation;
-using ServiceStudio.DocGeneration;
 using BridaNia;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
-using OptResourceParser;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Search;
-using ServiceStudio.PopupWindowAPI;
 
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
@@ -34,7 +27,7 @@ namespace ServiceStudio.Model {
             /// Describes the Execute Process node kind, a node that runs another process and has a
             /// name, a label and arguments.
             /// </summary>
-            public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
                 static Kind() {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Process.ico");
                 }
@@ -120,7 +113,7 @@ namespace ServiceStudio.Model {
             /// Adds nothing beyond the named-activity scope cache. Owner casts the base owner back
             /// to ExecuteProcess.
             /// </summary>
-            private class ExecuteProcessScopeCache : AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeCache
+            private partial class ExecuteProcessScopeCache : AbstractNamedProcessActivity.AbstractNamedProcessActivityScopeCache
             {
                 private ExecuteProcess Owner { get { return (ExecuteProcess)owner; } }
 

@@ -6,18 +6,13 @@ using BridaNia.Model.Processes;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Checks;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.BaseTypes;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Environment;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UtilityClasses;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -38,7 +33,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Entry for execute process
 			/// </summary>
-			private class ExecuteProcessScopeEntry: AbstractNamedProcessActivityScopeEntry
+			private partial class ExecuteProcessScopeEntry: AbstractNamedProcessActivityScopeEntry
 			{
 				/* Properties ===============================================================================*/
 				private new ProcessNodes.ExecuteProcess Owner => (ProcessNodes.ExecuteProcess)this.OwnerObject;
@@ -82,7 +77,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Cache for execute process
 			/// </summary>
-			private class ExecuteProcessScopeCache: AbstractNamedProcessActivityScopeCache
+			private partial class ExecuteProcessScopeCache: AbstractNamedProcessActivityScopeCache
 			{
 				/* Methods ==================================================================================*/
 				protected override void AddEntries()

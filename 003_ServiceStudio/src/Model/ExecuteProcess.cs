@@ -5,12 +5,8 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.Exceptions;
-    using ServiceStudio.Input;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Modularity.Serialization;
-    using ServiceStudio.Searching;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;

@@ -2,7 +2,7 @@ using System; using System.Collections; using System.Collections.Generic; using 
 using ServiceStudio.WeakReferences; using ServiceStudio.Serialization; using ServiceStudio.Undo; using ServiceStudio.Import; using ServiceStudio.Commands; using ServiceStudio.CopyPaste; using ServiceStudio.Merge; using ServiceStudio.Transactions; using ServiceStudio.Services; using ServiceStudio.Model; using ServiceStudio.Model.Interfaces; using ServiceStudio.Model.PropertyDescriptors; using ServiceStudio.Model.Reports; using ServiceStudio.Model.LogicValidation; using ServiceStudio.Attributes; using ServiceStudio.Nodes; using ServiceStudio.Psi; using ServiceStudio.InformationValidation.Nodes; using ServiceStudio.Hashes; 
 using NodeKind=ServiceStudio.Model.Reports.NodeKind;
 namespace ServiceStudio.Model {
-    public static class TestNodes {
+    public static partial class TestNodes {
     /// <summary>
     /// Node for executing a query.
     /// </summary>

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
             /// order they are listed in. It declares no CollectionsMetadata override, so this node
             /// lists no child collections of its own here.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind> {
+            public sealed partial class Kind : AbstractNodeKind<Kind> {
                 internal override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OriginalPropertiesMetadata {
                     get {
                         // The position and disabled-state properties inherited from AbstractNode

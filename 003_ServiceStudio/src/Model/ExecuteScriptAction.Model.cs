@@ -3,7 +3,6 @@ using ServiceStudio.Attributes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model
 {

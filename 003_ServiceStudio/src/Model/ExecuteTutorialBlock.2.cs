@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
             /// property of its own, TutorialBlock, plus the shared position and disabled-state
             /// properties.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind> {
+            public sealed partial class Kind : AbstractNodeKind<Kind> {
                 internal override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OriginalPropertiesMetadata {
                     get {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);

@@ -10,54 +10,29 @@ using BridaNia.RuntimeCommon;
 
 using C5;
 
-using ServiceStudio.ExpressionFlow;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Expressions.ExpressionExceptions;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.CrossBorders.EventCategories;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Refactoring.Renaming;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.FileFormats;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
-using ServiceStudio.Presentation.Icon.Overlays;
-using ServiceStudio.Presentation.Tooltip;
-using ServiceStudio.DependencyManagement;
 using ServiceStudio.Common;
-using ServiceStudio.Platform;
-using ServiceStudio.Threading;
-using ServiceStudio.Transactions;
 using ServiceStudio.Verify;
-using ServiceStudio.Refactoring.DeletingSafely;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Import;
 
 using NRNodes=ServiceStudio.NewRuntime.Nodes;
 using NRWebWidgets=ServiceStudio.NewRuntime.WebWidgets;
-using ServiceStudio.Reaction;
-using BridaNia.Tools.Service.Client;
 using BridaNia.Model.Implementation;
-using ServiceStudio.ManualSynchronization;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.LanguageLevel.Model;
-using ServiceStudio.LanguageLevel;
-using BridaNia.NR;
-using ServiceStudio.Flows.FlowElements;
 using ServiceStudio.Flows;
-using ServiceStudio.OSIntegration.Reference;
-using ServiceStudio.LanguageLevel.Checker.CheckerContext;
 using BridaNia.Internal.Common;
-using BridaNia.MetaModel.Krypton;
-using ServiceStudio.CodeBlocks;
-using ServiceStudio.OSIntegration;
-using ServiceStudio.Model.ES314.MetaModel.Extension;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {

@@ -11,7 +11,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.SerializationProperties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using ModelParameters = ServiceStudio.ModelParameters;
 using BridaNia.RuntimeCommon;
 using Nodes = ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TableDependenciesValidator;
-using ServiceStudio.Modeler.Controller;
-using ServiceStudio.Modeler.UI.PropertyView;
 
 
 namespace ServiceStudio.Model
@@ -20,7 +16,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the feedback message node; it derives straight from the basic node
             /// kind and has no content or action base.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<NRNodes.FeedbackMessage.Kind>
+            public sealed new partial class Kind : AbstractNodeKind<NRNodes.FeedbackMessage.Kind>
             {
 
                 /// <summary>

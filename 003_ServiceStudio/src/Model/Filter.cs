@@ -7,7 +7,6 @@ using System.Linq;
 
 using BridaNia.FrameworkExtensions;
 
-using BridaNia.MetaModel.Base;
 
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;

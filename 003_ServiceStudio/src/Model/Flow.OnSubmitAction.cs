@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using Nodes;
     using System;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.QualityAssurance;
     using BridaNia.Internal.Db;
     using System.Collections.Generic;
     using BridaNia.RuntimeCommon;
@@ -15,15 +14,8 @@ namespace ServiceStudio.Model
     using ServiceStudio.CrashAPI;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Filter;
     using ServiceStudio.Import;
-    using ServiceStudio.Localization;
-    using ServiceStudio.MyPlans;
-    using ServiceStudio.ModuleDependencies;
-    using ServiceStudio.Operations;
-    using ServiceStudio.Patterns;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.XmlTranslators;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model;
@@ -331,7 +323,6 @@ namespace ServiceStudio.Model
     using Nodes;
     using System;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.QualityAssurance;
     using BridaNia.Internal.Db;
     using System.Collections.Generic;
     using BridaNia.RuntimeCommon;
@@ -340,16 +331,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.CrashAPI;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Filter;
     using ServiceStudio.Import;
-    using ServiceStudio.Localization;
-    using ServiceStudio.MyPlans;
-    using ServiceStudio.ModuleDependencies;
-    using ServiceStudio.Operations;
-    using ServiceStudio.Patterns;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.XmlTranslators;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model;
@@ -368,7 +352,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The QueueSMSPreparation flow kind.
             /// </summary>
-            public sealed new class Kind : AbstractSMSPreparationFlowKind<Flows.QueueSMSPreparation.Kind>
+            public sealed new partial class Kind : AbstractSMSPreparationFlowKind<Flows.QueueSMSPreparation.Kind>
             {
                 /// <summary>
                 /// Checks if an instance of this kind is allowed in the given parent kind
@@ -484,7 +468,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class QueueSMSPreparationScopeEntry : AbstractSMSPreparationFlow.AbstractSMSPreparationFlowScopeEntry {
+            private partial class QueueSMSPreparationScopeEntry : AbstractSMSPreparationFlow.AbstractSMSPreparationFlowScopeEntry {
                 /// <summary>
                 /// OwnerObject is cast on every access. The constructor requires a
                 /// QueueSMSPreparation, so the cast holds for entries built here.

@@ -10,19 +10,14 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Import;
-using ServiceStudio.Expressions.TypeDeduction;
 using Variables;
 using ServiceStudio.Expressions;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.PluginsProxy;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Scope;
-using ServiceStudio.Localization;
 using BridaNia.Model.UI;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Properties.Providers;
-using ServiceStudio.Autodocument;
 
 namespace ServiceStudio.Model
 {

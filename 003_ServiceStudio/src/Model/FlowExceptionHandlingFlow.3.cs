@@ -3,39 +3,19 @@ using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using BridaNia.Model.DependencyAnalysis;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Traceability;
 using BridaNia.Model.UI;
-using BridaNia.Model.V1;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.DragInformations;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.Nodes;
-using ServiceStudio.Model.FlowValidator;
-using ServiceStudio.Model.FlowValidator.Decorators;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.NRImplementation;
-using ServiceStudio.NRLoader;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Read;
-using ServiceStudio.Services;
-using ServiceStudio.Services.JSCompiler;
-using ServiceStudio.Services.JSCompiler.Sanitizer;
-using ServiceStudio.Services.JSCompiler.SanitizerRenderer;
-using ServiceStudio.Services.JSCompiler.SanitizerVisitor;
-using ServiceStudio.Services.JSCompiler.Template;
-using ServiceStudio.Services.JSCompiler.Template.Parser;
-using ServiceStudio.Services.JSCompiler.Template.Visitor;
 using ServiceStudio.Undo;
-using ServiceStudio.Util;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Searching;
 using ServiceStudio.Model.Flows.Nodes.DataSetUtils;
-using ServiceStudio.Model.Interfaces.FindUsages;
 
 using static Model.Flows.Nodes.Node;
 using static Model.NRFlows;
@@ -49,7 +29,7 @@ namespace ServiceStudio.Model
         /// Client-side exception-handling flow. It reports which of its metadata collections can
         /// hold elements of a requested kind.
         /// </summary>
-        public sealed class FlowExceptionHandlingFlow : AbstractClientExceptionHandlingFlow, IOnExceptionAction
+        public sealed partial class FlowExceptionHandlingFlow : AbstractClientExceptionHandlingFlow, IOnExceptionAction
         {
 
             /// <summary>

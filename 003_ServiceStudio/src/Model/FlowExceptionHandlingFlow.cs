@@ -6,9 +6,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Merge;
     using System;
     using System.Collections.Generic;
-    using ServiceStudio.Model.BinaryDeserializerExtensions;
     using ServiceStudio.Model.PropertyDescriptors;
-    using BridaNia.Model.API.Internal;
     using ServiceStudio.Model;
     using BridaNia.Model;
     using System.Linq;

@@ -1,20 +1,14 @@
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Localization;
-using ServiceStudio.Utilities;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Common;
 using ServiceStudio.Verify;
-using ServiceStudio.Serialization.SerializationConverters;
 using System;
 using ServiceStudio.DragDrop;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Handoff;
 using ServiceStudio.Merge;
 using ServiceStudio.Flows;
-using ServiceStudio.Provider;
-using ServiceStudio.Utilities.NameValidation;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

@@ -1,42 +1,32 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Formatters;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Uids;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.ESpaceTree;
-using ServiceStudio.Model.References;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.IntegrationStudio;
-using ServiceStudio.Model.Validations;
-using ServiceStudio.MetadataStore;
 using BridaNia.MetaModel;
-using ServiceStudio.MetadataStore.CrossMetadata;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.ChangeLog;
 namespace ServiceStudio.Model {
     public static partial class Flows {
         /// <summary>
         /// Activity callback flow; its shape matches OnSkip, and the nested Kind declares the same
         /// collections and core properties.
         /// </summary>
-        public sealed class OnStart
+        public sealed partial class OnStart
             : ServiceStudio.Model.Flows.AbstractActivityCallback
         {
             /// <summary>
             /// Hides the inherited Kind; the generic argument binds the kind base to this exact
             /// Kind type.
             /// </summary>
-            public new sealed class Kind
+            public new sealed partial class Kind
                 : ServiceStudio.Model.Flows.AbstractActivityCallbackKind<ServiceStudio.Model.Flows.OnStart.Kind>
             {
                 /// <summary>

@@ -12,12 +12,12 @@ namespace ServiceStudio.Model
 		/// Close callback of a window or popup; expressions written inside it resolve names through
 		/// its scope entry.
 		/// </summary>
-		public sealed class OnClose : AbstractActivityCallback
+		public sealed partial class OnClose : AbstractActivityCallback
 		{
 			/// <summary>
 			/// Adds nothing to the base scope entry.
 			/// </summary>
-			private class OnCloseScopeEntry : AbstractActivityCallbackScopeEntry
+			private partial class OnCloseScopeEntry : AbstractActivityCallbackScopeEntry
 			{
 				/// <summary>
 				/// Parent, context and owner go straight to the base constructor unchanged.

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.TreeItemSettings;
 using System.Linq;
 using System.Collections;
 using System;
 using System.Linq.Expressions;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.RuntimeProperties;
 using MC = BridaNia.Model.Implementation.MetaModel.Constants;
 using Flows=ServiceStudio.Model.Flows;
 
@@ -20,7 +18,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        public sealed class OnActivityClose: Flows.AbstractProcessCallback {
+        public sealed partial class OnActivityClose: Flows.AbstractProcessCallback {
             
             /// <summary>
             /// Maps a requested element type to the child collections of this flow that can hold
@@ -245,7 +243,7 @@ namespace ServiceStudio.Model
             /// settings, the loader and merge factories, the tracked properties and the child
             /// collections for this element type.
             /// </summary>
-            public sealed class Kind: Flows.AbstractProcessCallbackKind<Kind> {
+            public sealed partial class Kind: Flows.AbstractProcessCallbackKind<Kind> {
                 public override string TagName {
                     // ReSharper disable once ArrangeMissingParentheses  // Due to backwards compatibility
                     get {

@@ -1,50 +1,29 @@
 namespace ServiceStudio.Model
 {
     using System;
-    using ServiceStudio.Model.Aggregates;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
-    using ServiceStudio.Model.AuthorizationRules;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Modules;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.PluginAPI.Symbols;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.Properties;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Expressions;
     using GoldParser;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Expressions.Variables;
-    using ServiceStudio.Misc;
-    using ServiceStudio.Model.WebBlocks;
-    using ServiceStudio.Model.WebBlocks.ScreenActions;
-    using ServiceStudio.Model.WebBlocks.ScreenContent;
-    using ServiceStudio.Model.WebBlocks.ScreenVariables;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.Undo;
-    using ServiceStudio.WebBlocks.ScreenActions;
-    using ServiceStudio.CRUD;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.Implementation.Index;
-    using BridaNia.Model.Implementation.WebBlocks;
     using BridaNia.Model.Processes;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Exceptions;
     using ServiceStudio.Import;
     using ServiceStudio.Plugins;
-    using ServiceStudio.Interaction;
-    using ServiceStudio.References;
-    using ServiceStudio.Model.FrontBlocks;
-    using ServiceStudio.Interaction.UserSettings;
-    using ServiceStudio.Model.Utils;
 
     public static partial class Flows
     {

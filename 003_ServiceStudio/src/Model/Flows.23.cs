@@ -10,11 +10,8 @@ namespace ServiceStudio.Model {
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Filters;
     using System.Diagnostics.CodeAnalysis;
-    using ServiceStudio.FrameworkExtensions;
     using ServiceStudio.Commands;
-    using ServiceStudio.Model.CommandHandlers;
     using ServiceStudio.Model.Nodes;
 
     public static partial class Flows {

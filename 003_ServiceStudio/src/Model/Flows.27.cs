@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Log;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Integrations;
@@ -17,7 +16,7 @@ namespace ServiceStudio.Model
         // ESpace elements
         ///////////////////////////////////////////////////////////////////
 
-        public class CustomCallbackFlow : AbstractCustomActionFlow, IFlow, IFlowSignature, IObjectSignature, IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, IPluginCallback
+        public partial class CustomCallbackFlow : AbstractCustomActionFlow, IFlow, IFlowSignature, IObjectSignature, IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, IPluginCallback
         {
             #region Properties
 

@@ -1,12 +1,10 @@
 namespace ServiceStudio.Model
 {
-	using BridaNia.CrashAPI;
 	using BridaNia.Model;
 	using BridaNia.Model.Implementation;
 	using BridaNia.Model.Implementation.Keys;
 	using BridaNia.Model.UI;
 	using BridaNia.Model.UI.Web;
-	using BridaNia.Model.V1;
 	using BridaNia.Model.V1.Internal;
 	using ServiceStudio.Model.Links;
 	using ServiceStudio.Model.Nodes;

@@ -1,28 +1,18 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Formatters;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Uids;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.ESpaceTree;
-using ServiceStudio.Model.References;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.IntegrationStudio;
-using ServiceStudio.Model.Validations;
-using ServiceStudio.MetadataStore;
 using BridaNia.MetaModel;
-using ServiceStudio.MetadataStore.CrossMetadata;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.ChangeLog;
 namespace ServiceStudio.Model {
     public static partial class Flows {
         public sealed partial class ServerFlowExceptionHandlingFlow
@@ -32,7 +22,7 @@ namespace ServiceStudio.Model {
             /// Hides the inherited Kind; the generic argument binds the exception-handling kind
             /// base to this exact Kind type.
             /// </summary>
-            public new sealed class Kind
+            public new sealed partial class Kind
                 : ServiceStudio.Model.Flows.AbstractServerExceptionHandlingFlowKind<ServiceStudio.Model.Flows.ServerFlowExceptionHandlingFlow.Kind>
             {
                 /// <summary>

@@ -5,10 +5,10 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Queued variant of the SMS preparation flow.
         /// </summary>
-        public sealed class QueueSMSPreparation : AbstractSMSPreparationFlow {
+        public sealed partial class QueueSMSPreparation : AbstractSMSPreparationFlow {
 
             #region ScopeEntry
-            private class QueueSMSPreparationScopeEntry : AbstractSMSPreparationFlowScopeEntry
+            private partial class QueueSMSPreparationScopeEntry : AbstractSMSPreparationFlowScopeEntry
             {
                 /// <summary>
                 /// Passes parent, context and owner straight to the base entry, so this flow's

@@ -13,12 +13,12 @@ namespace ServiceStudio.Model {
     /// This static class only groups the callback implementations by name. It holds no state of its
     /// own.
     /// </summary>
-    public static class Flows {
+    public static partial class Flows {
         #region OnActivitySkip
         /// <summary>
         /// Implementation of the OnActivitySkip delegate.
         /// </summary>
-        public sealed class OnActivitySkip : AbstractProcessCallback, BridaNia.Model.Logic.ICallback {
+        public sealed partial class OnActivitySkip : AbstractProcessCallback, BridaNia.Model.Logic.ICallback {
             /// <summary>
             /// DebuggerNonUserCode makes the debugger step over this long chain of type tests.
             /// </summary>

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
         /// Sealed, so the set of collections reported for this callback cannot be changed by a
         /// subclass.
         /// </summary>
-        public sealed class OnActivityStart : AbstractProcessCallback, ICallback, IObject, IObjectSignature
+        public sealed partial class OnActivityStart : AbstractProcessCallback, ICallback, IObject, IObjectSignature
         {
 
             /// <summary>

@@ -3,12 +3,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ES;
-using ServiceStudio.Model.PathManipulators.Components;
-using ServiceStudio.Model.References;
-using State = BridaNia.Model.Visugram.State.State;
-using ContextProvider = BridaNia.Model.Visugram.State.ContextProvider;
-using SyntaxValidationResult = ServiceStudio.Validators.Mappers.ChoosedItemSyntaxValidator.SyntaxValidationResult;
 
 
 namespace ServiceStudio.Model {
@@ -18,7 +12,7 @@ namespace ServiceStudio.Model {
 		/// Callback run when a flow activity closes; it reports which of the flow's collections may
 		/// hold children of a given element type.
 		/// </summary>
-		public sealed class OnClose: AbstractActivityCallback, ICallback {
+		public sealed partial class OnClose: AbstractActivityCallback, ICallback {
 
 			/// <summary>
 			/// Matching uses exact type equality, not assignability. A subtype or implementing

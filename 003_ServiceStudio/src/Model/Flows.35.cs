@@ -6,32 +6,13 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Argument;
-using BridaNia.Helpers;
-using BridaNia.Exceptions;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Utility.Keys;
-using ServiceStudio.ExpressionParser.Types;
-using ServiceStudio.Model.Events;
-using ServiceStudio.Model.Environment;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Widgets;
-using ServiceStudio.Core.Utility;
-using ServiceStudio.MetaData.Reference;
 using SystemConstants = BridaNia.RuntimeCommon.Constants;
-using ServiceStudio.Model.Models;
-using ServiceStudio.Model.Model.ChangeOperations;
-using ServiceStudio.Model.Menus;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Telemetry.Models;
-using ServiceStudio.Model.Events.MetadataEvents;
-using ServiceStudio.Exceptions.EExternalCode;
 using ServiceStudio.Utility;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Core.Extensions;
-using ServiceStudio.Core.ChangeOperations.ChangeOperationHelpers;
 
 
 namespace ServiceStudio.Model
@@ -43,7 +24,7 @@ namespace ServiceStudio.Model
         /// The start callback of a flow; the override below maps a requested element kind to the
         /// child collections that can hold it.
         /// </summary>
-        public sealed class OnStart : AbstractActivityCallback
+        public sealed partial class OnStart : AbstractActivityCallback
         {
             /// <summary>
             /// Marked as non-user code, so the debugger steps over this lookup by default.

@@ -7,17 +7,13 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
-using ServiceStudio.DataSetOperations.Serialization;
 using ServiceStudio.DataSetOperations;
-using ServiceStudio.Utilities;
 using ServiceStudio.Model.Nodes.Exceptions;
-using ServiceStudio.Model.Serialization.Exceptions;
 using ServiceStudio.Model.Nodes.Flow;
-using ServiceStudio.Styles;
 
 namespace ServiceStudio.Model {
 
-    public static class Flows {
+    public static partial class Flows {
 
         /// <summary>
         /// This sealed flow lists, for each element type, the child collections of this flow that
@@ -25,7 +21,7 @@ namespace ServiceStudio.Model {
         /// the project tree. A collection that is not listed for a type is not visited for that
         /// type, so leaving one out hides matching elements from those searches.
         /// </summary>
-        public sealed class ServerFlowExceptionHandlingFlow : AbstractServerExceptionHandlingFlow {
+        public sealed partial class ServerFlowExceptionHandlingFlow : AbstractServerExceptionHandlingFlow {
 
             /// <summary>
             /// The suppressions apply to the CA2301 and CA2302 analysis rules. Their reason is

@@ -5,10 +5,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Swimlane;
-using BridaNia.Model.Screen;
-using BridaNia.Model.WebScreen;
-using BridaNia.Model.Mobile;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Telemetry;
@@ -17,54 +13,24 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DataTypes.Variables;
-using ServiceStudio.DataTypes.Variables.SpecialValues;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expressions.Nodes;
-using ServiceStudio.Expressions.TypedAst;
-using ServiceStudio.Expressions.TypedAst.Variables;
-using ServiceStudio.Expressions.TypedAst.TypeReferences;
-using ServiceStudio.Expressions.Enums;
-using ServiceStudio.Expressions.Serialization;
-using ServiceStudio.Factory;
 using ServiceStudio.Import;
-using ServiceStudio.MasterElements;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.ActionInterface.Sources;
 using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Model.Eventing;
-using ServiceStudio.Model.Eventing.EventArgs;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Interfaces.Phases.ElementPhases;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Payload;
-using ServiceStudio.PluginAPI.Consumers;
-using ServiceStudio.PropertiesDialog;
-using ServiceStudio.Renderers;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Synchronizer;
 using ServiceStudio.Undo;
-using ServiceStudio.UserFlows;
-using ServiceStudio.UserInterface;
-using ServiceStudio.UserInterface.ESpace.TreeOptions;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using static BridaNia.Model.Implementation.Keys.ModelObjectKeys;
 using static ServiceStudio.Expressions.EsNumberSigned;
-using ServiceStudio.Validation;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Enumerations;
-using BridaNia.MetaModel.ModelStorage;
 using BridaNia.FrameworkExtensions;
 using ServiceStudio.Model.API;
-using ServiceStudio.Refactor;
-using ServiceStudio.Model.Interfaces.Extensions;
-using ServiceStudio.DataProcessing;
 using ServiceStudio.UserSettings;
-using ServiceStudio.ESpace.Elements;
-using ServiceStudio.Model.ActionInterface.Sources.Entries;
-using ServiceStudio.Model.API.ESpace;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
@@ -519,7 +485,7 @@ namespace ServiceStudio.Model {
         /// This service action exposes its flow and action data to the model API through explicit
         /// interface members. Each member forwards to the existing model member.
         /// </summary>
-        public sealed class ServiceAPIMethod : Flows.AbstractServiceAPIMethod
+        public sealed partial class ServiceAPIMethod : Flows.AbstractServiceAPIMethod
             , global::BridaNia.Model.Logic.IServiceAction {
 
             #region AbstractFlow Interface

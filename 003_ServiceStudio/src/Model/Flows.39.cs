@@ -8,27 +8,21 @@ namespace ServiceStudio.Model
   using BridaNia.Model;
   using BridaNia.Model.Logic;
   using BridaNia.RuntimeCommon;
-  using BridaNia.Windows;
 
-  using ServiceStudio.Application;
   using ServiceStudio.Commands;
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
-  using ServiceStudio.Gui;
   using ServiceStudio.Import;
   using ServiceStudio.Model.API.V1;
   using ServiceStudio.Model.Interfaces;
   using ServiceStudio.Model.Nodes;
-  using ServiceStudio.Model.Processes;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.UIElements;
   using ServiceStudio.Model.Variables;
   using ServiceStudio.PluginAPI.DragDrop;
   using ServiceStudio.Properties;
   using ServiceStudio.Serialization;
   using ServiceStudio.Undo;
   using ServiceStudio.Verify;
-  using ServiceStudio.ConversationPlugins;
   using AbstractObjectInspector = Gui.AbstractObjectInspector;
   using BridaNia.Model.Plugins;
   using ServiceStudio.Shortcuts;

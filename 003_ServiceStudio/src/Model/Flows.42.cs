@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
     #region Flows
     public static partial class Flows
     {
-        public sealed class UserAction
+        public sealed partial class UserAction
             : AbstractUserAction
         {
             #region GetCollectionsThatMayHaveChildrenOfType

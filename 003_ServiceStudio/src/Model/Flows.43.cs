@@ -12,29 +12,14 @@ namespace ServiceStudio.Model {
   using ServiceStudio.Commands;
   using ServiceStudio.DragDrop;
   using ServiceStudio.Import;
-  using ServiceStudio.Model.Attributes;
-  using ServiceStudio.Model.Commands;
-  using ServiceStudio.Model.DragDrop;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.Model.Import;
-  using ServiceStudio.Model.Logic.Nodes;
   using ServiceStudio.Model.Nodes;
-  using ServiceStudio.Model.BridaNiaAPI.v1;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.Service.Common;
-  using ServiceStudio.Model.Service.Reference;
-  using ServiceStudio.Model.ToNodes;
-  using ServiceStudio.Model.UX;
-  using ServiceStudio.Model.Validators;
   using ServiceStudio.Scope;
-  using ServiceStudio.Search;
   using ServiceStudio.Serialization;
-  using ServiceStudio.Service;
-  using ServiceStudio.StyleComponents;
   using ServiceStudio.Undo;
   using ServiceStudio.Verify;
   using ServiceStudio.WeakReferences;
-  using ServiceStudio.Xml;
   using C5 = global::BridaNia.C5;
 
   public static partial class Flows {

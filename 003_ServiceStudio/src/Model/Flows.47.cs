@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using ServiceStudio.Merge;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.General;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Eventing;
 
 namespace ServiceStudio.Model
 {

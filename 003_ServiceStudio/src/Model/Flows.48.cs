@@ -5,32 +5,23 @@ using System.Linq;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo.Serialization;
-using ServiceStudio.Serialization.Utils;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
-using ZenLib;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Merge;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Languages;
-using ServiceStudio.Model.Debugging;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
-using ServiceStudio.Model.SimpleAttributes;
 using ServiceStudio.Model.Concurrency;
-using ServiceStudio.Undo.Serialization.Exceptions;
-using ServiceStudio.Verify.Interfaces;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Expressions;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.ServerCommunications.API;
 
 namespace ServiceStudio.Model
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ServiceStudio.Model
 {
 
-	public static class Flows
+	public static partial class Flows
 	{
 		public sealed partial class Activity : Flows.AbstractActivityNodeAction
 		{

@@ -6,8 +6,6 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.SchedulerV1;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
 
@@ -21,7 +19,7 @@ namespace ServiceStudio.Model  {
         /// type must visit. Collections never listed for a type are skipped, so a type added to a
         /// collection's content needs its branch here updated too.
         /// </summary>
-        public sealed class NonQueueSMSPreparation : AbstractSMSPreparationFlow {
+        public sealed partial class NonQueueSMSPreparation : AbstractSMSPreparationFlow {
 
             /// <summary>
             /// Marks the method as non-user code, so the debugger steps over this long run of type

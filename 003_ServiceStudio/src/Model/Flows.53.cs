@@ -6,20 +6,14 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using System.Collections;
 using System.Resources;
-using ServiceStudio.Canvas;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Constants;
-using ServiceStudio.Services.Log;
-using ServiceStudio.Tracing;
 using System.Diagnostics;
 
 using Links = ServiceStudio.Model.Flows.Links;
 using Model = ServiceStudio.Model;
 using Nodes = ServiceStudio.Model.Flows.Nodes;
-using ServiceStudio.Services;
-using ServiceStudio.CopyPaste.Operations;
 using ServiceStudio.Import;
 
 namespace ServiceStudio.Model {
@@ -30,7 +24,7 @@ namespace ServiceStudio.Model {
 	/// listed for a type marks a collection worth searching for elements of that type. A descriptor
 	/// left out means that collection is skipped for that type.
 	/// </summary>
-	public sealed class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature {
+	public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature {
 		[DebuggerNonUserCode]
 		public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
 			// Every branch ends in yield break. Without it, enumeration would fall through to the

@@ -9,41 +9,21 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Import;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Expressions;
-    using ServiceStudio.Operations;
     using ServiceStudio.Serialization;
     using ServiceStudio.Telemetry;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Undo;
-    using ServiceStudio.Util;
     using ServiceStudio.DataTypes;
-    using ServiceStudio.Util.Pool;
-    using ServiceStudio.Factories;
-    using ServiceStudio.Converters;
-    using ServiceStudio.Membership;
-    using ServiceStudio.Model.Callbacks;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.SystemApplication;
-    using ServiceStudio.SystemApplication.Callbacks;
     using BridaNia.C5;
     using BridaNia.Communication.Identity;
     using BridaNia.FrameworkExtensions;
     using BridaNia.ObjectKeys;
-    using BridaNia.Model.Old;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Scope;
-    using ServiceStudio.DataTypes.Persistence;
-    using ServiceStudio.DataTypes.Scope;
-    using ServiceStudio.Serialization.Json;
     using ServiceStudio.Common;
-    using ServiceStudio.DocGenParser;
-    using ServiceStudio.Model.NonExportableAttributes;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.FlowRuntime;
-    using ServiceStudio.Model.Util;
-    using ServiceStudio.Model.Util.Pool;
-    using ServiceStudio.Model.Util.Collections.MultiListElements;
-    using ServiceStudio.Util.Collections;
 
     public static partial class Flows {
         [SuppressMessageAttribute("Microsoft.Usage", "CA1801:ReviewUnusedParameters", MessageId = "type")]

@@ -10,16 +10,13 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.Model;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Tools.Profiler;
 using BridaNia.RuntimeCommon;
 using System.Diagnostics;
-using ServiceStudio.Validations;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Nodes;
 using BridaNia.Model.Processes;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Plugins;
 using BridaNia.Model.Plugins;
 using System.ComponentModel;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -29,49 +26,24 @@ using System.Collections.Concurrent;
 using System.Collections.Generic.Extensions;
 using System.Linq.Extensions;
 using ServiceStudio.Model.ProcessActions;
-using ServiceStudio.Model.Page;
 using System.Reactive.Linq;
-using ServiceStudio.Commands.Groups;
-using Core.GoldParser;
-using ServiceStudio.Reports;
 using ServiceStudio.Model.API;
-using ServiceStudio.Navigation;
-using ServiceStudio.WindowsManagement;
-using ServiceStudio.UserInterfaceFramework;
-using BridaNia.RuntimeCommon.Extensions;
-using ServiceStudio.Extensions;
-using BridaNia.Communication.Identity.Model;
-using ServiceStudio.Search;
 using System.Collections.Generic.Extensions;
-using BridaNia.RuntimeCommon.Extensions;
-using BridaNia.Communication.Identity.Model;
 using Newtonsoft.Json;
 using SkiaSharp;
-using ServiceStudio.Model.UI;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.ServerCommunications.API;
-using BridaNia.Communication.Identity.Resources;
-using ServiceStudio.Constants;
-using ServiceStudio.UserInterfaceFramework.Observable;
-using ServiceStudio.WindowsManagement.Panes;
-using ServiceStudio.Feedback;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.DragDrop.Customization;
-using ServiceStudio.Export;
-using ServiceStudio.Extensions;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Validations;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
-using BridaNia.RuntimeCommon.WebSvc;
-using ServiceStudio.WindowsManagement;
 
 namespace ServiceStudio.Model
 {
-    public static class Flows
+    public static partial class Flows
     {
         public sealed partial class Process : AbstractFlowWithScope,
             // --- API ---
@@ -95,7 +67,7 @@ namespace ServiceStudio.Model
                 get { return SkiaExtensions.ProcessImageProvider; }
             }
 
-            private sealed class Kind : Flows.AbstractFlowWithScopeKind<Kind>
+            private sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Kind>
             {
                 public override String TagName { get { return "Processes.Process"; } }
                 public override String DisplayName { get { return Constants.ServerFlow_Kind_DisplayName; } }

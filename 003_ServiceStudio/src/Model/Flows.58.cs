@@ -1,6 +1,5 @@
 using Queries = ServiceStudio.Model.Queries;
 using ServiceStudio.Commands;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -10,13 +9,10 @@ using Ext = BridaNia.FrameworkExtensions;
 using ModelUI = BridaNia.Model.UI;
 using ModelWeb = BridaNia.Model.UI.Web;
 using ServiceStudio.CopyPaste;
-using SpreadsheetBlocks = ServiceStudio.Services.Spreadsheets.Blocks;
 using ServiceStudio.Metadata;
 using BridaNia.C5;
-using BridaNia.ExternalLibraries.Sai;
 using ServiceStudio.Common;
 using Sources;
-using Sources.TreeWalking;
 
 namespace ServiceStudio.Model
 {

@@ -1,8 +1,6 @@
-using ServiceStudio.Helpers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.OperationHandlers;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;

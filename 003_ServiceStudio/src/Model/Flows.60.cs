@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class OnActivityClose : AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
-            public sealed class Kind : AbstractProcessCallbackKind<Kind>
+            public sealed partial class Kind : AbstractProcessCallbackKind<Kind>
             {
                 public override string TagName
                 {

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
 
         // ---------- Internal types ----------
 
-        public sealed class OnActivityOpen : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class OnActivityOpen : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
         }
 

@@ -16,11 +16,11 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Callback executed on Activity Start.
 		/// </summary>
-		public sealed class OnActivityStart : AbstractProcessCallback
+		public sealed partial class OnActivityStart : AbstractProcessCallback
 		{
 			#region Nested Classes
 			// Nested class for representing Callback Scope Entry
-			private class OnActivityStartScopeEntry : AbstractProcessCallbackScopeEntry
+			private partial class OnActivityStartScopeEntry : AbstractProcessCallbackScopeEntry
 			{
 				//-------------------
 				// constructors

@@ -2,8 +2,8 @@
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
-        public sealed class OnClose : AbstractActivityCallback, BridaNia.Model.Logic.ICallback {
-            public sealed class Kind : AbstractActivityCallbackKind<Kind> {
+        public sealed partial class OnClose : AbstractActivityCallback, BridaNia.Model.Logic.ICallback {
+            public sealed partial class Kind : AbstractActivityCallbackKind<Kind> {
                 public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
                     get {
                         // Returns an empty sequence rather than null, so callers can enumerate it
@@ -25,7 +25,7 @@ namespace ServiceStudio.Model {
                 public Kind() {
                 }
             }
-            private class OnCloseScopeEntry : AbstractActivityCallbackScopeEntry {
+            private partial class OnCloseScopeEntry : AbstractActivityCallbackScopeEntry {
                 private OnClose Owner {
                     get {
                         // The cast throws if OwnerObject is not an OnClose; the constructor passes

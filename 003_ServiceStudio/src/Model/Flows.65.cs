@@ -33,7 +33,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 			/// <exclude/>
-			public new sealed class Kind : AbstractProcessCallbackKind<Kind> {
+			public new sealed partial class Kind : AbstractProcessCallbackKind<Kind> {
 
 				/// <exclude/>
 				public override string TagName {

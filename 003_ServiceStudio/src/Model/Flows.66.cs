@@ -4,17 +4,8 @@ using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
 using Properties = ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.Internal.Compatibility;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.V2;
-using ServiceStudio.PluginAPI.Utils;
-using BridaNia.HubEdition.ServiceStudio.Plugins.API.Utils;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Base;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Interactions;
-using ServiceStudio.Tooltips;
-using ServiceStudio.Serialization.V1.Composition.Exceptions;
 using static ServiceStudio.Model.TestableNodeUtils;
 
 namespace ServiceStudio.Model
@@ -27,7 +18,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for OnSkip: holds the tag, display name, help and documentation
             /// settings, which parents may hold it, its properties and its child collections.
             /// </summary>
-            public sealed class Kind : AbstractActivityCallbackKind<Flows.OnSkip.Kind>
+            public sealed partial class Kind : AbstractActivityCallbackKind<Flows.OnSkip.Kind>
             {
                 public override string TagName
                 {

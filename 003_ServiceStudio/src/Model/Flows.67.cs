@@ -4,54 +4,18 @@
 using System;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Dialogs;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Clustering;
-using BridaNia.Internal.Logging;
 using BridaNia.Model.Common;
-using BridaNia.Model.Common.BuildErrors;
-using BridaNia.Model.Common.BuildWarnings;
-using BridaNia.Model.Common.IntrospectionWarnings;
-using BridaNia.Model.Common.Conditions;
-using BridaNia.Model.Common.DataEntities;
-using BridaNia.Model.Common.Menus;
-using BridaNia.Model.Common.SiteProperties;
-using BridaNia.Model.Common.FunctionalTests;
-using BridaNia.Model.Common.Events;
-using BridaNia.Model.Db;
 using BridaNia.Model.Data;
-using BridaNia.Model.FunctionalTests;
-using BridaNia.Model.JsonDeserializeMetadata;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Operations.IntegratedSecurity;
-using BridaNia.Model.Operations.JsWidgets;
-using BridaNia.Model.Operations.TableAutomations;
-using BridaNia.Model.Presentation;
-using BridaNia.Model.Rubber;
-using BridaNia.Model.Rubber.Presentation;
 using BridaNia.Model.Types;
 using BridaNia.Model.UI;
-using BridaNia.Model.Widget;
-using BridaNia.Model.Wiring;
-using BridaNia.Model.TimeZonePreference;
 using BridaNia.Model;
-using BridaNia.Model.Validation;
-using BridaNia.Model.Providers;
-using BridaNia.Model.Rendering;
-using BridaNia.Model.Styling;
-using BridaNia.Internal.Db.Traceability;
-using BridaNia.Model.ClientIntermediate;
-using BridaNia.Model.PerformanceDx;
-using BridaNia.Model.PerformanceDx.Presentation;
-using BridaNia.Model.PerformanceDx.Execution;
-using ServiceStudio.Model.JsonDeserializeData;
-using BridaNia.Model.Rendering.Implementation;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.NodeProperties;
 
@@ -61,13 +25,13 @@ using ServiceStudio.Model.Nodes.NodeProperties;
 
 namespace ServiceStudio.Model
 {
-    public static class Flows
+    public static partial class Flows
     {
         /// <summary>
         /// This callback has no members of its own, so all of its behaviour comes from the base
         /// class.
         /// </summary>
-        public sealed class OnStart : AbstractActivityCallback, BridaNia.Model.Logic.ICallback
+        public sealed partial class OnStart : AbstractActivityCallback, BridaNia.Model.Logic.ICallback
         {
         }
         
@@ -80,7 +44,7 @@ namespace ServiceStudio.Model
             /// Kind holds the per-type metadata and factory methods for the exception handling flow
             /// element.
             /// </summary>
-            public sealed class Kind : AbstractServerExceptionHandlingFlowKind<Kind>
+            public sealed partial class Kind : AbstractServerExceptionHandlingFlowKind<Kind>
             {
                 public override string TagName {
                     get {

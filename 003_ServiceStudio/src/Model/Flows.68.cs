@@ -6,7 +6,7 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model
 {
-    public static class Flows
+    public static partial class Flows
     {
         #region ServerExceptionHandlingFlow
 
@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         /// Sealed, so no further subclasses; all behaviour comes from
         /// AbstractServerExceptionHandlingFlow.
         /// </summary>
-        public sealed class ServerFlowExceptionHandlingFlow : AbstractServerExceptionHandlingFlow
+        public sealed partial class ServerFlowExceptionHandlingFlow : AbstractServerExceptionHandlingFlow
         {
         }
         #endregion

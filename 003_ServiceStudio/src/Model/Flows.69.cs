@@ -10,18 +10,15 @@ namespace ServiceStudio.Model {
 	using BridaNia.Model.UI;
 	using BridaNia.Model.Logic;
 	using BridaNia.Model.Extensions;
-	using BridaNia.Model.Model.Keys;
 	using BridaNia.Model.Metadata;
 	using PluginKeys = BridaNia.Model.Plugins.Keys;
 
 	using ServiceStudio.PluginAPI;
-	using ServiceStudio.PluginAPI.DataStructs;
 	using ServiceStudio.PluginAPI.DragDrop;
 
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Actions;
-	using ServiceStudio.Model.Attributes;
 	using ServiceStudio.Model.Expressions;
 	using ServiceStudio.Model.Variables;
 	using ServiceStudio.UserSettings;
@@ -31,30 +28,13 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Commands;
 	using ServiceStudio.CopyPaste;
 	using ServiceStudio.DragDrop;
-	using ServiceStudio.Migration;
-	using ServiceStudio.Deployment;
-	using ServiceStudio.ChangeHandling;
-	using ServiceStudio.Documentation;
-	using ServiceStudio.I18n;
 
 	using BridaNia.ObjectKeys;
 	using BridaNia.Internal.Db;
 	using BridaNia.Model.Common;
 	using BridaNia.Model.Metadata;
-	using ServiceStudio.CodeGenerationTagWriter;
-	using ServiceStudio.CodeGenerationTagWriter.Attributes;
-	using ServiceStudio.CodeGenerationTagWriter.Values;
 	using ServiceStudio.ExpressionParser;
-	using ServiceStudio.ExpressionParser.NodeTypes;
-	using ServiceStudio.ExpressionParser.Types;
-	using ServiceStudio.Generators.Entity_Models;
-	using ServiceStudio.Model.Helpers;
 
-	using ServiceStudio.Generators;
-	using ServiceStudio.Generators.CodeGeneration;
-	using ServiceStudio.Generators.Entity_Models.ExpressionGenerator;
-	using ServiceStudio.Generators.Entity_Models.FlowGenerator;
-	using ServiceStudio.Generators.Entity_Models.FlowGenerator.CategoryLists;
 	using ServiceStudio.Model.Interfaces;
 	using VariableDeclarationList = System.Collections.Generic.List<VariableDeclaration>;
 
@@ -70,7 +50,7 @@ namespace ServiceStudio.Model {
 		/// Lists which collections of a server exception-handling flow hold elements of a given
 		/// type. This lets a type-scoped operation visit only those collections.
 		/// </summary>
-		public sealed class ServerFlowExceptionHandlingFlow : Flows.AbstractServerExceptionHandlingFlow {
+		public sealed partial class ServerFlowExceptionHandlingFlow : Flows.AbstractServerExceptionHandlingFlow {
 
 			#region Methods
 
@@ -361,7 +341,7 @@ namespace ServiceStudio.Model {
 		/// display name, creation and paste rules, and the nested conversion handles import from
 		/// another module.
 		/// </summary>
-		public sealed class ServiceAPIMethod : Flows.AbstractServiceAPIMethod, IServiceAction {
+		public sealed partial class ServiceAPIMethod : Flows.AbstractServiceAPIMethod, IServiceAction {
 
 			#region FromServiceAPIMethodToReferenceConversion definition
 
@@ -396,7 +376,7 @@ namespace ServiceStudio.Model {
 
 			#region Kind definition
 
-			public sealed class Kind : Flows.AbstractServiceAPIMethodKind<Flows.ServiceAPIMethod.Kind> {
+			public sealed partial class Kind : Flows.AbstractServiceAPIMethodKind<Flows.ServiceAPIMethod.Kind> {
 
 				/// <summary>
 				/// A module is a valid paste target only when it is a service module. Every other

@@ -9,29 +9,13 @@ using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
-using ServiceStudio.ESpaceExplorer;
 using ServiceStudio.Metadata;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Dialogs;
-using ServiceStudio.Configuration;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Referencing;
 using ServiceStudio.Commands;
-using Chords = ServiceStudio.ShortcutKeys.ShortcutKeysAPI.Chords;
-using ServiceStudio.UIHelpers;
-using ServiceStudio.Model.Menus;
 using ServiceStudio.Undo;
-using NodeCommands = ServiceStudio.ESpaceExplorer.ESpaceTreeView.NodeCommands;
-using ServiceStudio.Utils;
-using ServiceStudio.ESpace.Helper;
-using ServiceStudio.Model.TypeUsage;
-using ServiceStudio.CrashHandler;
-using ServiceStudio.Analytics;
-using ServiceStudio.EventHandlers;
-using ServiceStudio.AsIs;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.PluginAPI;
 
 namespace ServiceStudio.Model {
@@ -41,7 +25,7 @@ namespace ServiceStudio.Model {
         /// Service action element. Collection metadata below says, for each kind of model element,
         /// which of this action's collections can hold it.
         /// </summary>
-        public sealed class ServiceAPIMethod : Flows.AbstractServiceAPIMethod, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature, BridaNia.Model.IShareable<BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature>, BridaNia.Model.IShareable, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking {
+        public sealed partial class ServiceAPIMethod : Flows.AbstractServiceAPIMethod, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature, BridaNia.Model.IShareable<BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature>, BridaNia.Model.IShareable, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking {
 
             #region Collection Metadata
 

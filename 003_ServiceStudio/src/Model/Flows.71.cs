@@ -1,11 +1,5 @@
 using BridaNia.Model;
-using ServiceStudio.Model.ConsumedElements;
-using ServiceStudio.Model.ExceptionTypes;
-using ServiceStudio.Model.HelperTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.OutputTypes;
-using ServiceStudio.Model.Providers;
-using ServiceStudio.Model.TypesPT;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -21,7 +15,7 @@ namespace ServiceStudio.Model {
         public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod {
 #else
         [BridaNiaExtension]
-        public sealed class ServiceAPIMethod : AbstractServiceAPIMethod {
+        public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod {
 #endif
 
             #region Collection Metadata

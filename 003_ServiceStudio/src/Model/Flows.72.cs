@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        public sealed class ServiceAPIMethod : AbstractServiceAPIMethod, BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature
+        public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod, BridaNia.Model.Logic.IServiceAction, BridaNia.Model.Logic.IServiceActionSignature
         { 
             /// <summary>
             /// Child collections of a service action, listing text resources first and the flow
@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
         }
         public sealed partial class UserAction : AbstractUserAction, BridaNia.Model.Logic.IServerAction, BridaNia.Model.Logic.IServerActionSignature, IObjectWithModelFolder, IReferer
         {
-            public sealed class Kind : AbstractUserActionKind<UserAction.Kind>
+            public sealed partial class Kind : AbstractUserActionKind<UserAction.Kind>
             {
                 /// <summary>
                 /// Returns the action that a referer is converted into: either a handler for a

@@ -1,19 +1,11 @@
-using BridaNia.Model.ESpace;
 using BridaNia.Model.UI.Web;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Global;
-using ServiceStudio.Global.Commons;
-using ServiceStudio.Global.Structures;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.ESpace;
-using ServiceStudio.Model.Factories;
-using ServiceStudio.Model.UI;
-using ServiceStudio.Model.Servers;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.BusinessLogic;
 using BridaNia.Model.Service;
 using ServiceStudio.Model.Variables;
 
@@ -25,7 +17,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents a Web Preparation
         /// </summary>
-        public sealed class WebPreparation : AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class WebPreparation : AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
             /// <summary>
             /// Returns the collection metadata used to show elements of a given type in the ES tree.

@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
         }
 
 
-        public abstract class AbstractServerExceptionHandlingFlow : AbstractExceptionHandlingFlow
+        public abstract partial class AbstractServerExceptionHandlingFlow : AbstractExceptionHandlingFlow
         {
             /// <summary>
             /// Adds nothing beyond the base exception-handling scope; entries come only from the
@@ -153,7 +153,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Decision : AbstractActivityNodeAction
         {
-            public sealed class Kind : AbstractActivityNodeActionKind<Kind>
+            public sealed partial class Kind : AbstractActivityNodeActionKind<Kind>
             {
                 public Kind()
                 {

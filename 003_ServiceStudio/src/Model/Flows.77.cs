@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
         /// The only member here is a static lookup keyed by a compile-time type argument. It reads
         /// no instance state, so it gives the same answer for every Decision object.
         /// </summary>
-        public sealed class Decision : AbstractActivityNodeAction
+        public sealed partial class Decision : AbstractActivityNodeAction
         {
 /// <summary>Get an IEnumerable of <see cref="CollectionMetadata" /> for the collections that can hold elements of type <typeparamref name="Type"/> (its' lazy) </summary>
             public static IEnumerable<CollectionMetadata> GetCollectionsMetadataForType<Type>()

@@ -3,23 +3,17 @@ using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Forms;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
-using ServiceStudio.Scripting;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XML;
 using BridaNia.Pipeline;
-using BridaNia.Pipeline.Build;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Documentation;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.TimerRecorder;
 
 namespace ServiceStudio.Model
 {

@@ -1,42 +1,32 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Formatters;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Uids;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.ESpaceTree;
-using ServiceStudio.Model.References;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.IntegrationStudio;
-using ServiceStudio.Model.Validations;
-using ServiceStudio.MetadataStore;
 using BridaNia.MetaModel;
-using ServiceStudio.MetadataStore.CrossMetadata;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.ChangeLog;
 namespace ServiceStudio.Model {
     public static partial class Flows {
         /// <summary>
         /// Activity callback flow; its shape is declared entirely by the nested Kind, which lists
         /// the collections and core properties this flow carries.
         /// </summary>
-        public sealed class OnSkip
+        public sealed partial class OnSkip
             : ServiceStudio.Model.Flows.AbstractActivityCallback
         {
             /// <summary>
             /// Hides the inherited Kind so this type gets its own metadata; the generic argument
             /// ties the kind base to this exact Kind type.
             /// </summary>
-            public new sealed class Kind
+            public new sealed partial class Kind
                 : ServiceStudio.Model.Flows.AbstractActivityCallbackKind<ServiceStudio.Model.Flows.OnSkip.Kind>
             {
                 /// <summary>

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model {
       /// Only property pairs are overridden here; collection metadata comes from the base kind,
       /// unlike the other kinds below, which list their collections explicitly.
       /// </summary>
-      public sealed class Kind : AbstractContentNodeActionFlowKind<Kind> {
+      public sealed partial class Kind : AbstractContentNodeActionFlowKind<Kind> {
         public override global::System.Collections.Generic.IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> EnumeratePropertyMetadataPairs() {
           yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
           yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractActionFlow.CreatedByPropertyDescriptor, AbstractActionFlow.CreatedByPropertyMetadata);
@@ -28,8 +28,8 @@ namespace ServiceStudio.Model {
     /// inherited through AbstractActionFlow, so the designer exposes no such properties for this
     /// flow.
     /// </summary>
-    public sealed class QueueSMSPreparation : AbstractSMSPreparationFlow {
-      public sealed class Kind : AbstractSMSPreparationFlowKind<Kind> {
+    public sealed partial class QueueSMSPreparation : AbstractSMSPreparationFlow {
+      public sealed partial class Kind : AbstractSMSPreparationFlowKind<Kind> {
         /// <summary>
         /// The same three flow collections are listed by every kind in this file that overrides
         /// collections; a kind omitting one would have that collection left out of what the
@@ -60,8 +60,8 @@ namespace ServiceStudio.Model {
     /// Unlike the action flows, this screen flow takes its audit pairs from AbstractScreenFlow and
     /// adds name, description and folder, so it can be named and placed in a folder.
     /// </summary>
-    public sealed class SMSFlow : AbstractServerScreenFlow {
-      public sealed class Kind : AbstractServerScreenFlowKind<Kind> {
+    public sealed partial class SMSFlow : AbstractServerScreenFlow {
+      public sealed partial class Kind : AbstractServerScreenFlowKind<Kind> {
         public override global::System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> EnumerateCollectionMetadata() {
           yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
           yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
@@ -93,7 +93,7 @@ namespace ServiceStudio.Model {
       /// Only collections are overridden; the property pairs this action exposes are whatever the
       /// base kind yields.
       /// </summary>
-      public sealed class Kind : AbstractScreenActionFlowKind<Kind> {
+      public sealed partial class Kind : AbstractScreenActionFlowKind<Kind> {
         public override global::System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> EnumerateCollectionMetadata() {
           yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
           yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;

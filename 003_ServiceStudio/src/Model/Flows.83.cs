@@ -4,7 +4,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Sealed, adds no members; all behavior comes from AbstractProcessCallback.
         /// </summary>
-        public sealed class OnActivitySkip : AbstractProcessCallback {
+        public sealed partial class OnActivitySkip : AbstractProcessCallback {
         }
     }
 }

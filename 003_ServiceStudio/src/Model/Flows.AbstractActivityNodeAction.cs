@@ -10,7 +10,6 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Helpers;
 using ServiceStudio.Merge;
 using BridaNia.RuntimeCommon;
 

@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using SS.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.ExpressionsV3;
 using ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Processes;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Expressions.Tokens;
-using ServiceStudio.Model.Languages;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.NamingConventions;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model {
@@ -28,7 +22,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Nested kind for custom action flows; it only supplies the conversion list below.
             /// </summary>
-            private class Kind {
+            private partial class Kind {
 
                 /// <summary>Returns the enumerable sequence of object kind conversions.</summary>
                 public IEnumerable<IKindConversion> GetConversions() {

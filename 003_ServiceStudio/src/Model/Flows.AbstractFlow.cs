@@ -1,6 +1,5 @@
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using SS.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.ProcessNodes;
@@ -12,7 +11,7 @@ namespace ServiceStudio.Model
         
         public abstract partial class AbstractFlowWithScope : AbstractFlow
         {
-            protected class NodeVerifier : AbstractFlow.NodeInFlowVerifier {
+            protected partial class NodeVerifier : AbstractFlow.NodeInFlowVerifier {
 
                 /// <summary>
                 /// All four arguments go straight to the base verifier; this subclass adds only the

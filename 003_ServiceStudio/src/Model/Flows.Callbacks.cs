@@ -10,13 +10,13 @@ namespace ServiceStudio.Model
         /// OnClose declares properties but no collections, so unlike OnOpen and OnReady it adds no
         /// nodes, metadata or local variables of its own; only the base kind's collections apply.
         /// </summary>
-        public sealed class OnClose : AbstractActivityCallback
+        public sealed partial class OnClose : AbstractActivityCallback
         {
             /// <summary>
             /// OnSkip.Kind is left empty while the other activity kinds override both lists, so
             /// whatever it reports comes from the base kind and not from anything in this file.
             /// </summary>
-            public new sealed class Kind : AbstractActivityCallbackKind<OnClose.Kind>
+            public new sealed partial class Kind : AbstractActivityCallbackKind<OnClose.Kind>
             {
                 /// <summary>
                 /// Each pair joins a descriptor with its metadata from the same owning type. The
@@ -39,9 +39,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class OnOpen : AbstractActivityCallback
+        public sealed partial class OnOpen : AbstractActivityCallback
         {
-            public new sealed class Kind : AbstractActivityCallbackKind<OnOpen.Kind>
+            public new sealed partial class Kind : AbstractActivityCallbackKind<OnOpen.Kind>
             {
                 /// <summary>
                 /// Open, ready and process start each yield these four collections in the same
@@ -74,14 +74,14 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class OnProcessStart : AbstractProcessCallback
+        public sealed partial class OnProcessStart : AbstractProcessCallback
         {
             /// <summary>
             /// OnProcessStart derives from the process callback base, not the activity one, yet
             /// lists the same collections and properties as OnOpen and OnReady; changes meant for
             /// every callback kind must be made here as well.
             /// </summary>
-            public new sealed class Kind : AbstractProcessCallbackKind<OnProcessStart.Kind>
+            public new sealed partial class Kind : AbstractProcessCallbackKind<OnProcessStart.Kind>
             {
                 protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
                 {
@@ -103,9 +103,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class OnReady : AbstractActivityCallback
+        public sealed partial class OnReady : AbstractActivityCallback
         {
-            public new sealed class Kind : AbstractActivityCallbackKind<OnReady.Kind>
+            public new sealed partial class Kind : AbstractActivityCallbackKind<OnReady.Kind>
             {
                 protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
                 {
@@ -130,9 +130,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Skip callbacks are an activity callback kind with no overrides.
         /// </summary>
-        public sealed class OnSkip : AbstractActivityCallback
+        public sealed partial class OnSkip : AbstractActivityCallback
         {
-            public new sealed class Kind : AbstractActivityCallbackKind<OnSkip.Kind>
+            public new sealed partial class Kind : AbstractActivityCallbackKind<OnSkip.Kind>
             {
             }
         }

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
             /// editable properties and child collections. Every SMS flow object is created and
             /// described through this singleton kind.
             /// </summary>
-            public sealed class Kind : AbstractServerScreenFlowKind<SMSFlow.Kind>
+            public sealed partial class Kind : AbstractServerScreenFlowKind<SMSFlow.Kind>
             {
                 public override string TagName { get { return "Flows.SMSFlow"; } }
 

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Properties.Input;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -19,12 +18,9 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Properties.Scope;
 using ServiceStudio.Properties;
-using ServiceStudio.Properties.Input;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Directives;
 
 namespace ServiceStudio.Model
 {

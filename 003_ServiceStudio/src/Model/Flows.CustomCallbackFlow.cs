@@ -18,7 +18,7 @@ public static partial class Flows
     /// Flow of class <c>CustomCallbackFlow</c>.
     /// </summary>
     [Obsolete("This type should only be used on plugins code, in the context of a plugin callback flow.")]
-    public class CustomCallbackFlow : AbstractCustomActionFlow, BridaNia.Model.Logic.Integrations.IPluginCallback
+    public partial class CustomCallbackFlow : AbstractCustomActionFlow, BridaNia.Model.Logic.Integrations.IPluginCallback
     {
         string BridaNia.Model.IFlow.CreatedBy { get => CreatedBy; set => CreatedBy = value; }
         string BridaNia.Model.IFlow.Description { get => Description; set => Description = value; }

@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using SS.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.ExpressionsV3;
 using ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Processes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Expressions.Tokens;
-using ServiceStudio.Model.Languages;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.NamingConventions;
 using System.Linq;
 
 namespace ServiceStudio.Model {

@@ -4,21 +4,15 @@ using System.ComponentModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using SS.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Processes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Entities;
-using ServiceStudio.NamingConventions;
-using ServiceStudio.Model.ServerEntities;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Model.Languages;
 using System.Linq;
 
 namespace ServiceStudio.Model {

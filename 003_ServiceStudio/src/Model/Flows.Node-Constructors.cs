@@ -3,10 +3,7 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Document;
-using ServiceStudio.Model.Document.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic.Nodes;
 using ServiceStudio.Scope;
 using Nodes=ServiceStudio.Model.Logic.Nodes;
 

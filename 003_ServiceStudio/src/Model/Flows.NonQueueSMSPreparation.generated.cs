@@ -10,14 +10,11 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.Common;
-using ServiceStudio.Effects;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using ServiceStudio.Model.Core;
 using ServiceStudio.Model.Scope;
-using EsAPI = ServiceStudio.ExpressionEngine.EsAPI;
 using CoreServices = ServiceStudio.Model.Core.CoreServices;
 
 #pragma warning disable 0414
@@ -26,7 +23,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        public sealed class NonQueueSMSPreparation : AbstractSMSPreparationFlow
+        public sealed partial class NonQueueSMSPreparation : AbstractSMSPreparationFlow
         {
             /// <summary>
             /// Maps a requested element type to the child collections of this flow that may hold

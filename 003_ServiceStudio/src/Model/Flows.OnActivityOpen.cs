@@ -11,7 +11,6 @@ using BridaNia.Model.Logic.Nodes;
 
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Translations;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model

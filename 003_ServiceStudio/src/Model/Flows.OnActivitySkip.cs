@@ -1,25 +1,9 @@
 namespace ServiceStudio.Model
 {
   using ServiceStudio.Common;
-  using ServiceStudio.Crash;
-  using ServiceStudio.FrameworkExtensions;
-  using ServiceStudio.Lib.Debug;
-  using ServiceStudio.Lib.DependenciesAPI;
-  using ServiceStudio.Lib.ESpace;
-  using ServiceStudio.Lib.Expressions.Ast;
-  using ServiceStudio.Lib.FeedbackAPI;
-  using ServiceStudio.Lib.ModelDependenciesAPI;
-  using ServiceStudio.Lib.Plugin;
-  using ServiceStudio.Lib.ProjectCacheControllerAPI;
-  using ServiceStudio.Lib.PushNotificationsAPI;
-  using ServiceStudio.Lib.RESTAPI;
-  using ServiceStudio.Lib.SearchAPI;
-  using ServiceStudio.Lib.SOAPAPI;
   using ServiceStudio.Model.API;
   using ServiceStudio.Model.API.V1;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.ProgressController;
-  using ServiceStudio.PropertyViewModel;
   using ServiceStudio.Scope;
   using ServiceStudio.Undo;
   using ServiceStudio.UserSettings;

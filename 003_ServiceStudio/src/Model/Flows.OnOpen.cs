@@ -4,12 +4,7 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Common;
-using BridaNia.ObjectKeys.ESpaceExport;
-using BridaNia.Internal.PropertyExport;
 using BridaNia.Model.Logic;
-using ServiceStudio.Serializers.SchemaVersionSerializers;
-using ServiceStudio.Serializers.PropertiesSerializers;
-using ServiceStudio.Serializers.ModelSerializers;
 
 #pragma warning disable 1591
 
@@ -23,7 +18,7 @@ namespace ServiceStudio.Model
         /// Callback for a screen or flow opening. It lists which of its collections can hold
         /// elements of a requested kind, so an element picker knows where to search.
         /// </summary>
-        public sealed class OnOpen : Flows.AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class OnOpen : Flows.AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
             /// <summary>
             /// The generic parameter is named Type, so inside this method Type means the caller's

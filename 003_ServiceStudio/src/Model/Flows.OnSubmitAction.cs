@@ -3,7 +3,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataAccess;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;

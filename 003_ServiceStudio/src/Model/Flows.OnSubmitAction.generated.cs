@@ -10,15 +10,11 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.Common;
-using ServiceStudio.Effects;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using ServiceStudio.Model.Core;
 using ServiceStudio.Model.Scope;
-using LocalVariablesDS = ServiceStudio.Model.CollectionWrappers.AbstractFlowWrapper.LocalVariablesDataset;
-using EsAPI = ServiceStudio.ExpressionEngine.EsAPI;
 using CoreServices = ServiceStudio.Model.Core.CoreServices;
 using ServiceStudio.Model;
 
@@ -37,7 +33,7 @@ namespace ServiceStudio.Model
             /// Metamodel description of the On Submit flow: its tag, display name, allowed parent,
             /// properties and child collections.
             /// </summary>
-            public sealed class Kind : AbstractContentNodeActionFlowKind<Kind>
+            public sealed partial class Kind : AbstractContentNodeActionFlowKind<Kind>
             {
                 public override string TagName
                 {

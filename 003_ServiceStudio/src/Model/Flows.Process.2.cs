@@ -8,68 +8,27 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Processes;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.Internal.Types;
-using BridaNia.Model.V1.IO;
 using BridaNia.ObjectKeys;
-using BridaNia.Telemetry.Activities;
-using ServiceStudio.CommandLine.Commands.Helpers;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Documentation;
-using ServiceStudio.Export;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.File.ExtendedActions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Rules;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Visitors;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Keys;
-using ServiceStudio.Model.Dependencies.NonPersisted;
-using ServiceStudio.Common.ActivityTracking;
 using ServiceStudio.Telemetry;
-using BridaNia.Model.V1.Internal.Exceptions;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.Logger;
 using DependencyList = ServiceStudio.Model.Keys.DependencyList;
 using Action = System.Action;
-using BridaNia.Model.V1.Internal.Types.Converters;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Versioning;
-using ServiceStudio.Events;
-using ServiceStudio.Model.ServerVersionMapper;
-using ServiceStudio.Model.Visitors.XmlSerializer;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
 using BridaNia.Communication;
 using ServiceStudio.Common;
-using ServiceStudio.Common.SecureConstantSettings;
-using ServiceStudio.XmlParser;
-using ServiceStudio.ExpressionParser.AbstractSyntaxTree.FlowNode;
 using System.Xml.Linq;
-using ServiceStudio.ExpressionParser.ExpressionParser;
-using ServiceStudio.ExpressionParser.HelperClasses;
-using ServiceStudio.ExpressionParser.Identifiers;
-using ServiceStudio.PluginAPI.IconProvider;
-using ServiceStudio.ExpressionParser.ASTAdapter;
-using ServiceStudio.Model.ProcessFlow;
-using ServiceStudio.Model.Dependencies.NPDelegates;
-using ServiceStudio.ExpressionParser.AbstractSyntaxTree;
-using ServiceStudio.CommandLine;
-using ServiceStudio.ExpressionParser.Symbol;
-using ServiceStudio.Model.Database.Replication;
-using ServiceStudio.Model.DBSeed.Xml.Dependency;
-using ServiceStudio.Database;
-using ServiceStudio.Model.ArtifactResolvers;
-using ServiceStudio.Model.RestApiV2.RestApiResources;
-using BridaNia.RuntimeCommon.RestApiV2.ERSOpenApi;
 
 
 namespace ServiceStudio.Model
@@ -77,7 +36,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// This is a container type for flows.
     /// </summary>
-    public static class Flows
+    public static partial class Flows
 
     {
        

@@ -16,7 +16,6 @@ using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NameClashing;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
         /// element is picked from; the nodes it names are split between the collection shown in the
         /// eSpace tree and the one that is not.
         /// </summary>
-        public sealed class QueueSMSPreparation : AbstractSMSPreparationFlow
+        public sealed partial class QueueSMSPreparation : AbstractSMSPreparationFlow
         {
             #region Element Selector
 

@@ -3,9 +3,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.Compilation;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Keyboard;
 using ServiceStudio.Serialization;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
@@ -15,37 +13,25 @@ using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Properties;
-using ServiceStudio.ToolWindows.Dialogs;
-using ServiceStudio.ToolWindows.ESpace;
 using ServiceStudio.Undo;
-using ServiceStudio.Xml;
-using ServiceStudio.NRModel;
-using ServiceStudio.NRModel.UIComposition;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
-using NRService;
 using System.Xml.XPath;
-using ServiceStudio.Model.DataSets;
 using BridaNia.HubEdition.RuntimeCommon;
-using ServiceStudio.Model.Records;
-using ServiceStudio.PluginAPI.Model.DataSets;
-using ServiceStudio.ServerCommunications.API.Proxies.Deprecations;
-using ServiceStudio.ToolWindows;
 using ServiceStudio.UserSettings;
 using ClientFlow = ServiceStudio.PluginAPI.Model.UI.ClientFlow;
 using ControlLayout = ServiceStudio.Model.WebWidgets.ControlLayout;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Commands;
 using System.Linq;
-using ServiceStudio.Tabbing;
 using System;
 using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model {
     public static partial class Flows
     {
-        public sealed class WebFlow : AbstractServerScreenFlow,
+        public sealed partial class WebFlow : AbstractServerScreenFlow,
             ServiceStudio.PluginAPI.Model.UI.IWebFlow,
             ServiceStudio.Model.Interfaces.IWebFlow
         {

@@ -1,17 +1,11 @@
 using ServiceStudio.Common;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Exceptions;
-using ServiceStudio.FileSystem;
-using ServiceStudio.Model.Helpers;
-using ServiceStudio.Model.SimpleActions;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.UI;
 using System.Drawing;
-using ServiceStudio.Model.Transferring;
 using BridaNia.Model.Plugins;
 using System.Diagnostics.CodeAnalysis;
 

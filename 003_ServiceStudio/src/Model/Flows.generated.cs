@@ -9,49 +9,6 @@ namespace ServiceStudio.Model {
  using ServiceStudio.Undo;
  using BridaNia.Model.Logic;
  using BridaNia.Model.Logic.Nodes;
- using BridaNia.Model.Logic.Nodes.Errors;
- using BridaNia.Model.Logic.Nodes.Errors.InternalFaults;
- using BridaNia.Model.Logic.Nodes.Errors.ValidationFaults;
- using BridaNia.Model.Logic.Nodes.Errors.Faults;
- using BridaNia.Model.Logic.Nodes.Getters;
- using BridaNia.Model.Logic.Nodes.Setters;
- using BridaNia.Model.Logic.Nodes.Iterators;
- using BridaNia.Model.Logic.Nodes.Iterators.StreamIterators;
- using BridaNia.Model.Logic.Nodes.Search;
- using BridaNia.Model.Logic.Nodes.Search.ConditionalOperators;
- using BridaNia.Model.Logic.Nodes.Search.ConditionalOperators.ComplexOperators;
- using BridaNia.Model.Logic.Nodes.Search.ConditionalOperators.ComparisonOperators;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators.Internal;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators.Unary;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators.Binary;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators.Binary.Absorving;
- using BridaNia.Model.Logic.Nodes.Search.LogicalOperators.Binary.Neutral;
- using BridaNia.Model.Logic.Nodes.Assignments;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListConcatOperators;
- using BridaNia.Model.Logic.Nodes.Assignments.NumberOperators;
- using BridaNia.Model.Logic.Nodes.Assignments.NumberOperators.Binary;
- using BridaNia.Model.Logic.Nodes.Assignments.NumberOperators.Binary.Neutral;
- using BridaNia.Model.Logic.Nodes.Assignments.NumberOperators.Binary.NonNeutral;
- using BridaNia.Model.Logic.Nodes.Assignments.NumberOperators.Unary;
- using BridaNia.Model.Logic.Nodes.Assignments.BinaryOperators;
- using BridaNia.Model.Logic.Nodes.Assignments.BinaryOperators.Binary;
- using BridaNia.Model.Logic.Nodes.Assignments.BinaryOperators.Binary.Neutral;
- using BridaNia.Model.Logic.Nodes.Assignments.BinaryOperators.Binary.NonNeutral;
- using BridaNia.Model.Logic.Nodes.Assignments.BinaryOperators.Unary;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators.Binary;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators.Binary.Neutral;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators.Binary.NonNeutral;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators.Unary;
- using BridaNia.Model.Logic.Nodes.Assignments.TextOperators.Ternary;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators.Binary;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators.Binary.Neutral;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators.Binary.NonNeutral;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators.Unary;
- using BridaNia.Model.Logic.Nodes.Assignments.RecordListOperators.Ternary;
- using ServiceStudio.Telemetry.EventRecords;
  
  public static partial class Flows {
   /// <summary>
@@ -458,13 +415,10 @@ namespace ServiceStudio.Model {
 namespace ServiceStudio.Model {
  
  using System; 
- using ServiceStudio.Model.ExpressionValidation;
- using BridaNia.Model.RichText;
  using BridaNia.Internal.Db;
  using ServiceStudio.Model.Variables;
  using Expressions = ServiceStudio.ExpressionParser.Expressions;
  using ExpressionNamespace = ServiceStudio.Model.Expressions;
- using ServiceStudio.Model.AttributesMetadata;
  
  public static partial class Flows {
   public sealed partial class OnActivityStart : AbstractProcessCallback {

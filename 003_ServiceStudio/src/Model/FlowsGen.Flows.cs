@@ -10,7 +10,7 @@ namespace ServiceStudio.Model {
 		
 		public sealed partial class OnStart : Flows.AbstractActivityCallback {
 
-			public new sealed class Kind : Flows.AbstractActivityCallbackKind<Kind> {
+			public new sealed partial class Kind : Flows.AbstractActivityCallbackKind<Kind> {
 
 				public override string TagName {
 					[global::System.Diagnostics.DebuggerStepThrough]
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
 			/// Exists only to expose the owner as OnStart; the cast fails if the entry's owner
 			/// object is of another type.
 			/// </summary>
-			private class OnStartScopeEntry : Flows.AbstractActivityCallback.AbstractActivityCallbackScopeEntry {
+			private partial class OnStartScopeEntry : Flows.AbstractActivityCallback.AbstractActivityCallbackScopeEntry {
 
 				private new ServiceStudio.Model.Flows.OnStart Owner {
 					[global::System.Diagnostics.DebuggerStepThrough]

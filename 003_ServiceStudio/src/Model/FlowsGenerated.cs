@@ -5,18 +5,14 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Eventing;
-using ServiceStudio.Functional;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Telemetry;
 using ServiceStudio.Model;
-using ServiceStudio.ExpressionParser.Model;
 using TimerTaskRelease = ServiceStudio.Model.Interfaces.ITimerTaskStart;
 using OptimizedQueryRecords = ServiceStudio.Model.AdvancedQueryRecords;
 using OrderByStatement = ServiceStudio.Model.AdvancedQueryOrderByStatement;
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.Model.Attributes;
     public static partial class Flows
     {
         public sealed partial class SMSScreenAction

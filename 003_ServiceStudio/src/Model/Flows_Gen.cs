@@ -6,11 +6,10 @@ using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using System.Diagnostics;
-using ServiceStudio.Model.Flow.Collections;
 
 namespace ServiceStudio.Model {
 	public static partial class Flows {
-		public sealed class OnActivityReady : AbstractProcessCallback {
+		public sealed partial class OnActivityReady : AbstractProcessCallback {
 			/// <summary>
 			/// The debugger steps over this method, so breakpoints set inside it may not be hit
 			/// when stepping. Set them in the caller instead.

@@ -8,23 +8,12 @@ using System.Runtime.CompilerServices;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.LocalAbstractTypes;
-using ServiceStudio.DataSetInterface;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Export;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.References;
-using ServiceStudio.Model.Unification;
-using ServiceStudio.Server;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
-using ServiceStudio.StringTools;
-using ServiceStudio.StringTools.ResourceEditor;
-using ServiceStudio.TreeView;
-using ServiceStudio.Warnings;
 using ServiceStudio.WeakReferences;
 
 
@@ -34,7 +23,7 @@ namespace ServiceStudio.Model {
     #region WebPreparation
     public sealed partial class WebPreparation: AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation {
       #region Kind
-      public sealed class Kind: AbstractScreenPreparationFlowKind<Kind> {
+      public sealed partial class Kind: AbstractScreenPreparationFlowKind<Kind> {
         public override string TagName {
           get {
             // The tag name has to stay stable, since it names this kind of flow.

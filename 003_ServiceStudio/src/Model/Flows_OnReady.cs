@@ -4,13 +4,10 @@ using System.Diagnostics;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ObjectKeys.Switchable;
-using BridaNia.ObjectKeys.Switchable.SO;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Metadata;
-using ServiceStudio.Model.UndoStack;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
@@ -19,7 +16,7 @@ namespace ServiceStudio.Model {
         /// Per-callback table of which child collections of an "on ready" flow can hold elements of
         /// a given kind, so element searches skip collections that cannot contain a match.
         /// </summary>
-        public sealed class OnReady : Flows.AbstractActivityCallback, ICallback {
+        public sealed partial class OnReady : Flows.AbstractActivityCallback, ICallback {
             
             /// <summary>
             /// Marked as non-user code so the debugger steps over this long chain of type tests.

@@ -1,9 +1,3 @@
-using ServiceStudio.Model.Assets;
-using ServiceStudio.Model.Enumerations;
-using ServiceStudio.Model.Database;
-using ServiceStudio.Model.Graphics;
-using ServiceStudio.Model.Layout;
-using ServiceStudio.Model.Link;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
 using System;

@@ -8,7 +8,6 @@ using static ServiceStudio.Undo.Operations;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Commands.Outbox.CommandDefinitions;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel;
@@ -23,12 +22,9 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using Identifier = ServiceStudio.Expressions.Identifier;
-using ServiceStudio.Model.Compatibilities;
-using ServiceStudio.Extensions;
 using static ServiceStudio.ModelFeatures.ModelFeatures;
 using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Interfaces.Exceptions;
 
 namespace ServiceStudio.Model
 {

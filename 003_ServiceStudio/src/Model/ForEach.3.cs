@@ -6,14 +6,11 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Serialization;
 	using ServiceStudio.DataTypes;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Actions;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.DragDrop;
-	using ServiceStudio.DragDrop.Drawing;
 	using ServiceStudio.WeakReferences;
 	using ServiceStudio.Scope;
 	using ServiceStudio.PluginAPI.DragDrop;
-	using ServiceStudio.Exceptions;
 	using RuntimeCommon = global::BridaNia.RuntimeCommon;
 	using RuntimeInternal = global::BridaNia.Internal.Db;
 	using RuntimeExtensions = global::BridaNia.RuntimeCommon.Extensions;

@@ -9,39 +9,26 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Clipboard;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Expressions.Validation;
 using ServiceStudio.Import;
-using ServiceStudio.Logging;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Cache;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Snippets;
 using ServiceStudio.Telemetry;
-using ServiceStudio.UI;
-using ServiceStudio.UI.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.Cache;
-using ServiceStudio.Verify.LocalTasks;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Profiler.API;
 
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Model.CopyPaste;
-using ServiceStudio.ToolWindows.Problems.Operations;
-using ServiceStudio.Parsers;
 
 namespace ServiceStudio.Model
 {

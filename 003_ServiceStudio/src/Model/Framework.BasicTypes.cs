@@ -11,14 +11,14 @@ namespace ServiceStudio.Model {
 /// designer how instances are created, where they may live and which properties and children they
 /// list, with a scope cache and a scope entry for name lookup.
 /// </summary>
-public static class BasicTypes {
+public static partial class BasicTypes {
 #pragma warning disable 0612, 0618
 #region BasicTypes namespace implementation
     #region Type.LongIntegerIdentifier
 
     #region LongIntegerIdentifier implementation and main descriptors
     public sealed partial class LongIntegerEntityIdentifier : AbstractConstantDBType, ServiceStudio.Model.Interfaces.IEntityReferenceType {
-        public sealed class Kind: AbstractConstantDBTypeKind<Kind> {
+        public sealed partial class Kind: AbstractConstantDBTypeKind<Kind> {
             public override string TagName { 
                 get {
                     return "BasicTypes.LongIntegerEntityIdentifier";
@@ -145,7 +145,7 @@ public static class BasicTypes {
     #region LongInteger implementation and main descriptors
     public sealed partial class LongInteger : AbstractConstantDBType {
 
-        public sealed class Kind: AbstractConstantDBTypeKind<Kind> {
+        public sealed partial class Kind: AbstractConstantDBTypeKind<Kind> {
             override public bool ExcludeFromAutoDoc {
                 get {
                     return true;
@@ -244,7 +244,7 @@ public static class BasicTypes {
 
         #region Metamodel constructor
 
-        public sealed class Kind: AbstractTypeKind<Kind> {
+        public sealed partial class Kind: AbstractTypeKind<Kind> {
             override public string TagName { 
                 get {
                     return "BasicTypes.Object";

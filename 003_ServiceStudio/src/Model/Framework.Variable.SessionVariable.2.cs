@@ -3,8 +3,6 @@ namespace ServiceStudio.Model
 	#pragma warning disable
 	using System;
 	using BridaNia.Internal.Db;
-	using BridaNia.Json;
-	using BridaNia.Data;
 	#pragma warning restore
 
 	using System.Collections.Generic;
@@ -15,26 +13,17 @@ namespace ServiceStudio.Model
 	using System.Linq;
 	using ServiceStudio.Common.FeatureManagement;
 	using ServiceStudio.Verify;
-	using ServiceStudio.InAppHelp;
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.Model.Dependencies;
-	using ServiceStudio.Model.ImplicitDependencies;
-	using ServiceStudio.Model.Troubleshooter;
-    using ServiceStudio.PropertiesClassification;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Undo;
 	using ServiceStudio.Scope;
-	using ServiceStudio.Reactive.Errorable;
-	using ServiceStudio.CopyId;
-	using ServiceStudio.Events;
 	using ServiceStudio.Telemetry;
     using ServiceStudio.Serialization;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.ProgressReporter;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Metadata;
 	

@@ -3,17 +3,13 @@ namespace ServiceStudio.Model
 	#pragma warning disable
 	using System;
 	using BridaNia.Internal.Db;
-	using BridaNia.Json;
-	using BridaNia.Data;
 	
 	using System.Collections.Generic;
 	using BridaNia.ObjectKeys;
 	using BridaNia.RuntimeCommon;
 	using ServiceStudio.Verify;
-	using ServiceStudio.InAppHelp;
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.PropertiesClassification;
 	using ServiceStudio.Import;
 	using ServiceStudio.Merge;
 	using ServiceStudio.Undo;

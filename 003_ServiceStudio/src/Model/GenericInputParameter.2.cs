@@ -4,28 +4,19 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.PropertyTypeConstraints;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validation;
-using ServiceStudio.Validation.Validators;
-using ServiceStudio.Language.Identifiers;
 using FlowState = ServiceStudio.Expressions.FlowState;
 using ServiceStudio.Merge;
-using ServiceStudio.Diff;
-using ServiceStudio.Diff.Comparers;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.HTA.Hashes;
-using ServiceStudio.HTA;
-using ServiceStudio.Diff.UI.Labels;
 using BridaNia.Model.V1.Internal; 
 
 namespace ServiceStudio.Model {

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model {
             
             // Kind descriptor for generic input parameters. It takes part in sibling creation but
             // copies no properties to new siblings.
-            public sealed class Kind : Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind : Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>, IHasSiblingCreationCommandKind {
                 
                 /// <summary>
                 /// Overrides the inherited collection list with exactly two entries, test attribute

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.Serialization;
-using ServiceStudio.Visitor;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;

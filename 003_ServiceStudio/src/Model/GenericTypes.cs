@@ -11,14 +11,9 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Logic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Refactorings;
 using ServiceStudio.Serialization;
-using ServiceStudio.UpdateReferences;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Validation.Messages;
-using ServiceStudio.Model.Validation.Messages;
 
 
 namespace ServiceStudio.Model {

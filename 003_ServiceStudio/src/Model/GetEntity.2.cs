@@ -4,19 +4,10 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.Extensibility.Help;
-using ServiceStudio.Extensibility.Model;
-using ServiceStudio.ExtensionInterfaces;
-using ServiceStudio.ExtensionInterfaces.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Runtime;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Validator;
 using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model {
@@ -25,12 +16,12 @@ namespace ServiceStudio.Model {
         /// Class that represents an entity action - in this case, a get entity action.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class GetEntity : AbstractEntityAction, IExecuteScriptActionTarget {
+        public sealed partial class GetEntity : AbstractEntityAction, IExecuteScriptActionTarget {
             /// <summary>
             /// Kind for the get action. It offers the same three groups as create and update,
             /// always in the order inputs, outputs, metadata.
             /// </summary>
-            new public sealed class Kind : AbstractEntityActionKind<Kind> {
+            new public sealed partial class Kind : AbstractEntityActionKind<Kind> {
                 public override IEnumerable<CollectionMetadata> CollectionsMetadata {
                     get {
                         // This sequence does not depend on the element type, so every get action

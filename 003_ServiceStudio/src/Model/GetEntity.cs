@@ -7,27 +7,21 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.AST;
 using ServiceStudio.Serialization;
-using ServiceStudio.PluginAPI.Conversions;
-using ServiceStudio.Expressions.Sugar;
 using Variables;
-using ServiceStudio.DocGeneration;
 using ServiceStudio.DataTypes;
 using ServiceStudio.Scope;
-using BridaNia.Model.Plugins.Tenants.Properties;
-using BridaNia.MetaModel.Types;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model {
     public static partial class EntityActions {
-        public sealed class GetEntity : AbstractEntityAction, IEntityAction {
+        public sealed partial class GetEntity : AbstractEntityAction, IEntityAction {
             /// <summary>
             /// Describes the GetEntity element type to the model: its tag, names, signature index,
             /// unit class and allowed children.
             /// </summary>
-            public sealed class Kind : AbstractEntityActionKind<GetEntity.Kind> {
+            public sealed partial class Kind : AbstractEntityActionKind<GetEntity.Kind> {
                 public override string TagName {
                     get { return "EntityActions.GetEntity"; }
                 }

@@ -133,7 +133,7 @@ namespace ServiceStudio.Model
             /// Singleton-style descriptor for the action type. It supplies the serialization tag,
             /// the display text, the signature key and the factories that the loader and merge use.
             /// </summary>
-            public sealed class Kind : AbstractEntityActionKind<Kind>
+            public sealed partial class Kind : AbstractEntityActionKind<Kind>
             {
                 /// <summary>
                 /// Tag name used to identify this element kind. Renaming it breaks matching for any

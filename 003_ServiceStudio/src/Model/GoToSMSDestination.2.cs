@@ -12,18 +12,11 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
-    using ServiceStudio.StyleGuide;
-    using ServiceStudio.Validation;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Properties;
     using ServiceStudio.Undo;
-    using ServiceStudio.Wires;
-    using ServiceStudio.Wires.Pins;
-    using ServiceStudio.Text;
 
-    using DropoffHotspotLinkCallback = ServiceStudio.Wires.DropoffHotspotLinkCallback;
 
-    using Labels = ServiceStudio.StyleGuide.Labels;
 
     static partial class Nodes
     {
@@ -40,7 +33,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind of a Link Destination
             /// </summary>
-            public sealed class Kind :
+            public sealed partial class Kind :
                 AbstractGoToDestinationNodeKind<Kind>
             {
                 /// <summary>

@@ -1,35 +1,18 @@
-using ServiceStudio.Core;
-using ServiceStudio.Menus;
-using ServiceStudio.Misc;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validations;
 using ServiceStudio.Model;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using Interfaces = ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.ExpressionParser.ParsedExpressions;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.ModelFeatures.DynamicRedirect;
 using RuntimeKind = BridaNia.MetaModel.Enumerations.RuntimeKind;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.ObjectImpactAnalysis;
-using ServiceStudio.Services;
 using ServiceStudio.Scope;
 using ISSReader = ServiceStudio.Serialization.ISSReader;
 using ISSWriter = ServiceStudio.Serialization.ISSWriter;
-using ServiceStudio.Services.Utility;
 using ServiceStudio.Common;
-using ServiceStudio.Misc.Background;
-using ServiceStudio.Misc.Jobs;
 using ServiceStudio.Import;
-using ServiceStudio.Undo.Actions;
-using BridaNia.Model.Work;
-using BridaNia.Parser.ControlFlowParser.Models;
-using ServiceStudio.ModelFeatures.DesignPatterns;
-using ServiceStudio.ModelFeatures.MakeItNativeableFilters;
 using ServiceStudio.ProcessWatcher;
 using BridaNia.RuntimeCommon;
 
@@ -45,7 +28,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the go-to node inside SMS flows; it shares the base go-to kind
             /// behaviour and adds SMS placement and runtime kind.
             /// </summary>
-            public sealed class Kind : AbstractGoToDestinationNodeKind<Nodes.GoToSMSDestination.Kind>
+            public sealed partial class Kind : AbstractGoToDestinationNodeKind<Nodes.GoToSMSDestination.Kind>
             {
                 public override string TagName => "Nodes.GoToSMSDestination";
                 public override string DisplayName => "Go To SMS Destination";

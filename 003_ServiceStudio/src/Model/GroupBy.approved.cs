@@ -408,7 +408,7 @@ namespace ServiceStudio.Model
 				}
 			}
 			
-			public sealed class Kind : ServiceStudio.Model.AbstractTableOperationKind<AddSource.Kind>
+			public sealed partial class Kind : ServiceStudio.Model.AbstractTableOperationKind<AddSource.Kind>
 			{
 				public override string TagName
 				{

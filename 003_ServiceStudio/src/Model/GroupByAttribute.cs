@@ -28,7 +28,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.Verify;
     using ServiceStudio.Merge;
-    using ServiceStudio.PluginAPI.Commands.AutoDoc;
     using ServiceStudio.UserSettings;
     using MetaModel.Enumerations;
     using DataSetOperations = Nodes.DataSetOperations;

@@ -2,7 +2,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -27,7 +26,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the type information associated with a HighlightContainer.
             /// </summary>
-            public sealed class Kind : AbstractContainerKind<Kind>
+            public sealed partial class Kind : AbstractContainerKind<Kind>
             {
                 static Kind()
                 {
@@ -130,7 +129,7 @@ namespace ServiceStudio.Model
             /// Scope cache for a HighlightContainer; it adds no names of its own beyond those of a
             /// plain container.
             /// </summary>
-            private class HighlightContainerScopeCache : AbstractContainerScopeCache
+            private partial class HighlightContainerScopeCache : AbstractContainerScopeCache
             {
                 /// <summary>
                 /// Hides the base Owner to give a typed view; the cast holds because the
@@ -157,7 +156,7 @@ namespace ServiceStudio.Model
             /// Scope entry for a HighlightContainer; lookup behaviour is inherited unchanged from
             /// AbstractContainerScopeEntry.
             /// </summary>
-            private class HighlightContainerScopeEntry : AbstractContainerScopeEntry
+            private partial class HighlightContainerScopeEntry : AbstractContainerScopeEntry
             {
                 private new HighlightContainer Owner
                 {
@@ -187,7 +186,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the type information associated with a Icon.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 #region Loader
 

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
             /// Static description of the node type: its editable properties, runtime values, child
             /// collections and icon.
             /// </summary>
-            public sealed class Kind : AbstractNamedProcessActivityKind<HumanActivity.Kind>
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<HumanActivity.Kind>
             {
                 /// <summary>
                 /// Order of this list sets the order in which the editable properties are
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model
             /// Scope entry used when expressions look inside this node: inherited children, the
             /// runtime properties, and the visible output parameters.
             /// </summary>
-            class HumanActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
+            partial class HumanActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
             {
                 private new HumanActivity Owner { get { return (HumanActivity)OwnerObject; } }
 

@@ -1,11 +1,6 @@
 using ServiceStudio.Collections;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Extensions;
-using ServiceStudio.Localization;
-using ServiceStudio.Messages;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using System;

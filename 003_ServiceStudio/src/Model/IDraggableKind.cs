@@ -1,6 +1,5 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Presenter;
-using ServiceStudio.Recorder.Implementations;
 
 namespace ServiceStudio.Model
 {

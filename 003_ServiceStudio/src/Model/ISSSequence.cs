@@ -1,6 +1,5 @@
 using System;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 

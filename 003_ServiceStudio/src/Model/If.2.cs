@@ -1,14 +1,10 @@
 #nullable disable
 namespace ServiceStudio.Model
 {
-    using Communication.Identity;
     using ComponentModel;
-    using Environments;
     using HtmlModel;
-    using IM;
     using Import;
     using Interfaces;
-    using Merges;
     using MetaModel;
     using Expressions;
     using Scope;
@@ -19,9 +15,7 @@ namespace ServiceStudio.Model
     using System.Linq.Expressions;
     using BridaNia.ObjectKeys;
     using BridaNia.Model.Implementation.Extensions;
-    using BridaNia.Model.UI.Web.Attributes;
     using ServiceStudio.WeakReferences;
-    using BridaNia.MetaModel.Attributes;
     using System.Collections.Generic;
     using System.Linq;
     using BridaNia.RuntimeCommon;
@@ -32,7 +26,7 @@ namespace ServiceStudio.Model
         
         public sealed partial class If : AbstractTopLevelWidget, IIf
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
             {
                 /// <summary>
                 /// Loaded once and shared by every Kind instance.
@@ -187,7 +181,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class IfScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class IfScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 private If Owner
                 {

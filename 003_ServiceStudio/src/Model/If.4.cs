@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ModelWarnings;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
@@ -23,9 +22,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Conditional widget whose content lives in its branches collection.
         /// </summary>
-        public sealed class If : AbstractTopLevelWidget
+        public sealed partial class If : AbstractTopLevelWidget
         {
-            public new sealed class Kind : AbstractTopLevelWidgetKind<If.Kind>
+            public new sealed partial class Kind : AbstractTopLevelWidgetKind<If.Kind>
             {
                 /// <summary>
                 /// Only metadata and branches are declared, so this widget offers no child widgets

@@ -21,47 +21,29 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using System.ComponentModel;
-using BridaNia.Model.Services;
-using BridaNia.Model.Db;
-using BridaNia.MetaModel.Commands;
-using BridaNia.MetaModel.Export;
-using BridaNia.Exceptions;
 using BridaNia.HubEdition.RuntimeCommon;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Exceptions.Localization;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.PropertyValues.ActionParameters;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
-using ServiceStudio.UserSettings.SettingKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Repository;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ErrorReporting;
 using ServiceStudio.Common;
-using ServiceStudio.RegularExpressions;
-using ServiceStudio.Exceptions.BL;
-using ServiceStudio.Tracing;
 // We add references to interfaces that are going be used for loading old model versions
-using IObjectWithWritableLabel15 = ServiceStudio.Model.V15.Interfaces.IObjectWithWritableLabel;
 using AbstractNode14 = ServiceStudio.Model.V14.AbstractNode;
 using AbstractNode18 = ServiceStudio.Model.V18.AbstractNode;
 using AbstractNode27 = ServiceStudio.Model.V27.AbstractNode;
 using AbstractNode29 = ServiceStudio.Model.V29.AbstractNode;
 using AbstractNode31 = ServiceStudio.Model.V31.AbstractNode;
 using ServiceStudio.DataTypes;
-using ServiceStudio.Expressions.Parser;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {
@@ -76,7 +58,7 @@ namespace ServiceStudio.Model {
             /// placed, how many outgoing links it has, and which properties and child collections
             /// it exposes.
             /// </summary>
-            public sealed class Kind : ServiceStudio.Model.AbstractNodeKind<Nodes.If.Kind>
+            public sealed partial class Kind : ServiceStudio.Model.AbstractNodeKind<Nodes.If.Kind>
             {
                 /// <summary>
                 /// Gets the icon to represent this if.

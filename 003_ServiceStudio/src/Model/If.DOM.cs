@@ -1,6 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.PropertyDescriptors;
-using ServiceStudio.Settings;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;

@@ -4,21 +4,13 @@ namespace ServiceStudio.Model
 {
     using C5;
     using GoldParser;
-    using BridaNia.FrameworkExtensions.System;
-    using BridaNia.FrameworkExtensions.System.Collections.Generic;
-    using BridaNia.Model.API;
     using BridaNia.Model.Implementation;
-    using ServiceStudio.API;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.Ide.UI;
-    using ServiceStudio.Print;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.UpgradeModel;
-    using ServiceStudio.Validation;
     using ServiceStudio.WeakReferences;
     using System;
     using System.Collections.Generic;

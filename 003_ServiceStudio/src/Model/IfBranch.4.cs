@@ -9,12 +9,9 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DeclareProperties;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PreviewGeneration;
-using ServiceStudio.Programming.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -26,7 +23,7 @@ using BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.Model;
 
-public static class SMSWidgets
+public static partial class SMSWidgets
 {
     #region Classes
 

@@ -7,7 +7,6 @@ using GoldParser;
 using BridaNia.Model.Implementation;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Util;
 using ServiceStudio.WeakReferences;
 using C5;
 using ServiceStudio.Merge;

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     using System.Linq;
     using System.Text;
     
-    using BridaNia.Annotations;
     using BridaNia.Internal;
     
     using BridaNia.Model;
@@ -19,19 +18,13 @@ namespace ServiceStudio.Model
     
     using BridaNia.Model.Extensions;
     
-    using BridaNia.Model.Technology;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.Collections;
     using BridaNia.Model.UI.Common;
     using BridaNia.Model.UI.Web.Widgets;
     
-    using BridaNia.Model.Legacy;
     
-    using BridaNia.Model.UI.Web.Widgets.Generated;
     using BridaNia.MetaModel;
     
-    using BridaNia.Model.Legacy.Generated;
-    using BridaNia.Model.Generated;
     using BridaNia.Model.UI.Common.Generated;
     
     

@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.DataTypes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Web.Widgets.Theming;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Misc;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Legacy;
-using ServiceStudio.Tools;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model {

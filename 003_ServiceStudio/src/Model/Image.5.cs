@@ -1,10 +1,5 @@
 #region Auto Generated Code
 
-using ServiceStudio.Analytics;
-using ServiceStudio.Communication.BPTypes;
-using ServiceStudio.Communication.ExpressionEditor;
-using ServiceStudio.PluginAPI.Backend;
-using ServiceStudio.ProviderServices.Backend;
 using ServiceStudio.Telemetry;
 using ServiceStudio.UserSettings;
 using System;
@@ -14,50 +9,16 @@ using System.Linq;
 using System.Runtime.Versioning;
 
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Utils;
 using ServiceStudio.Undo;
-using ServiceStudio.ApplicationController;
-using ServiceStudio.BrowserIntegration;
-using ServiceStudio.Diagnostics;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DiskIO;
-using ServiceStudio.Factories;
-using ServiceStudio.Communication.Backend;
-using ServiceStudio.Evaluation.Backend;
-using ServiceStudio.Expiration.Backend;
-using ServiceStudio.Expressions.Backend;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Aspects;
-using ServiceStudio.Model.ClientContracts;
-using ServiceStudio.Model.Experience;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Plugins;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyTypeEditors;
-using ServiceStudio.Model.PropertyValidator;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.Model.UI;
-using ServiceStudio.Renamer;
-using ServiceStudio.Renamer.Backend;
-using ServiceStudio.Model.Filtering;
-using ServiceStudio.ModuleDependency.Backend;
-using ServiceStudio.Palette;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
-using ServiceStudio.Retargeting;
-using ServiceStudio.Retargeting.Backend;
-using ServiceStudio.Rollout.Backend;
-using ServiceStudio.References.Backend;
-using ServiceStudio.SolutionExplorer;
-using ServiceStudio.StateMachine;
-using ServiceStudio.Tasks;
-using ServiceStudio.ToolBoxWindow.Controls;
-using ServiceStudio.ToolElementVisibility;
-using ServiceStudio.ToolElementVisibility.Backend;
 using ServiceStudio.Model;
-using ServiceStudio.UIFilters;
 using ServiceStudio.Serialization;
 using ServiceStudio;
 using BridaNia.RuntimeCommon;
@@ -71,12 +32,12 @@ namespace ServiceStudio.Model
     /// Kind lazily builds and caches the sequences of property descriptors, property metadata and
     /// collection metadata the editor uses.
     /// </summary>
-    public static class TutorialWidgets
+    public static partial class TutorialWidgets
     {
         /// <summary>
         /// An image.
         /// </summary>
-        public sealed class Image : TutorialWidgets.AbstractTopLevelWidget, IImageWidget
+        public sealed partial class Image : TutorialWidgets.AbstractTopLevelWidget, IImageWidget
         {
             #region Constructors Definition
             /// <summary>
@@ -99,7 +60,7 @@ namespace ServiceStudio.Model
             /// Describes the Image widget to the editor. It adds ActualImage, Width and Height to
             /// the inherited properties and keeps the collections of its base.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.Image.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.Image.Kind>
             {
                 #region Fields Definition
                 private IEnumerable<PropertyDescriptor> _propertyDescriptors;
@@ -164,7 +125,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// An inline expression (a value containing an expression).
         /// </summary>
-        public sealed class InlineExpression : TutorialWidgets.AbstractTopLevelWidget, IInlineExpressionWidget
+        public sealed partial class InlineExpression : TutorialWidgets.AbstractTopLevelWidget, IInlineExpressionWidget
         {
             #region Constructors Definition
             /// <summary>
@@ -187,7 +148,7 @@ namespace ServiceStudio.Model
             /// Describes the InlineExpression widget. It adds Value, Style and Example to the
             /// inherited properties and the metadata collection to the inherited collections.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.InlineExpression.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.InlineExpression.Kind>
             {
                 #region Fields Definition
                 private IEnumerable<PropertyDescriptor> _propertyDescriptors;
@@ -267,7 +228,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// A link.
         /// </summary>
-        public sealed class Link : TutorialWidgets.AbstractLink
+        public sealed partial class Link : TutorialWidgets.AbstractLink
         {
             #region Constructors Definition
             /// <summary>
@@ -291,7 +252,7 @@ namespace ServiceStudio.Model
             /// to the inherited properties and the metadata collection to the inherited
             /// collections.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
             {
                 #region Fields Definition
                 private IEnumerable<PropertyDescriptor> _propertyDescriptors;
@@ -369,7 +330,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// An unordered list (&lt;ul>).
         /// </summary>
-        public sealed class List : TutorialWidgets.AbstractTopLevelWidget
+        public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget
         {
             #region Constructors Definition
             /// <summary>
@@ -391,7 +352,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Describes the List widget. Only its collections differ from those of its base.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
             {
                 #region Fields Definition
                 /// <summary>
@@ -430,7 +391,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// A list item (&lt;li>).
         /// </summary>
-        public sealed class ListItem : AbstractTutorialWidget, ITopLevelTutorialWidgetParent
+        public sealed partial class ListItem : AbstractTutorialWidget, ITopLevelTutorialWidgetParent
         {
             #region Constructors Definition
             /// <summary>
@@ -452,7 +413,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Describes the ListItem widget. Only its collections differ from those of its base.
             /// </summary>
-            public sealed class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
+            public sealed partial class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
             {
                 #region Fields Definition
                 /// <summary>

@@ -3,30 +3,16 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Web.WidgetInterfaces;
-using ServiceStudio.PluginAPI.CrashAPI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.MobileUIWidgets;
-using BridaNia.Internal.RIENamespace;
-using BridaNia.Internal.Screens;
-using BridaNia.Internal.Themes;
-using BridaNia.Internal.WebPageWidgets;
-using BridaNia.Internal.WebSkinWidgets;
-using BridaNia.Internal.WebWidgets;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Widgets;
-using BridaNia.R17;
-using BridaNia.Romp.Common;
 using BridaNia.RuntimeCommon;
-using BridaNia.WebExpressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ReferenceHelpers;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets

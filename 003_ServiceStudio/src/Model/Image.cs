@@ -11,7 +11,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Retriever;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API.V1;
@@ -27,7 +26,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Merge.SkipPropertyBehaviors;
 using ImageFormat = BridaNia.Model.UI.ImageFormat;
 
 namespace ServiceStudio.Model {

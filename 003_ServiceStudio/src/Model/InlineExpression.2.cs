@@ -11,61 +11,29 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using ServiceStudio.Commands;
     using ServiceStudio.Properties;
-    using ServiceStudio.Forms.MessageEditor;
     using Action = System.Action;
-    using ServiceStudio.BrowserActivity;
-    using ServiceStudio.BrowserActivity.DataManaged;
-    using ServiceStudio.BrowserActivity.DataManaged.Commands;
-    using ServiceStudio.BrowserActivity.DataManaged.Events;
-    using ServiceStudio.BrowserActivity.Hints;
-    using ServiceStudio.Forms.ModalDialogs.PropertyEditors;
-    using ServiceClientInfoParameters = ServiceStudio.Forms.DataDiagram.ServiceParameterEditors.ServiceClientInfoParameters;
     using ScopedValue = ServiceStudio.Scope.ScopedValue;
     using ServiceStudio.Scope;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Expressions.Targets;
     using ServiceStudio.Metadata;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Commands.ActionHandlers;
-    using ServiceStudio.CodeNavigation;
     using Type = System.Type;
-    using ServiceStudio.DataModel;
     using ServiceStudio.Model.Interfaces;
     using CoreWebWidgetsResources = Resources;
     using LegacyResources = LegacyResources;
-    using ServiceStudio.Usage;
-    using ServiceStudio.Availability;
-    using ServiceStudio.Notification;
-    using ServiceStudio.Forms.I18n;
     using System.CodeDom.Compiler;
-    using ServiceStudio.DesignerMessages;
-    using ServiceStudio.Interfaces;
-    using ServiceStudio.Exceptions;
-    using ServiceStudio.HtmlExtendedProperties;
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.Web.Widgets.ExtendedProperties;
-    using BridaNia.Model.PropertyValue;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Forms.RefactorDialog;
-    using ServiceStudio.AccessibilityAnalyzer;
-    using ServiceStudio.Accessibility;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.Plugins.ImplementationAPI;
-    using ServiceStudio.Hover;
-    using ServiceStudio.Model.HtmlModel.DependentObjects;
-    using ServiceStudio.Style.Utils;
-    using ServiceStudio.Style;
-    using ServiceStudio.Dialogs;
-    using BridaNia.RuntimeCommon.Validations;
 
     public static partial class WebWidgets {
 		public sealed partial class InlineExpression : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, WebWidgetInterfaces.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.Legacy.IInlineExpression, INonReferenceInlineExpressionWidget, IObjectThatMayContainJavaScript, IObjectWithWritableName {
                 /// <summary>
                 /// Scope entry for an inline expression. It yields only the runtime Id property.
                 /// </summary>
-                private class InlineExpressionScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+                private partial class InlineExpressionScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
                     public override IEnumerable<ScopeEntry> AllEntries {
                         get {
                             // Id is created with motionProperty set to true, the same as
@@ -82,7 +50,7 @@ namespace ServiceStudio.Model {
                 /// Designer metadata for the Input widget: its metadata collections, its editable
                 /// atom properties in display order, and its output variables.
                 /// </summary>
-                public sealed class Kind : AbstractInputKind<Input.Kind> {
+                public sealed partial class Kind : AbstractInputKind<Input.Kind> {
                         /// <summary>
                         /// Input has three collections: generic metadata, extended properties, and
                         /// OnChange. InputFilename yields only the first two, so it has no OnChange
@@ -157,7 +125,7 @@ namespace ServiceStudio.Model {
                 /// Scope entry for a text input. It adds TypedValue as a runtime property on top of
                 /// whatever AbstractInputScopeEntry supplies.
                 /// </summary>
-                private class InputScopeEntry : AbstractInput.AbstractInputScopeEntry {
+                private partial class InputScopeEntry : AbstractInput.AbstractInputScopeEntry {
                         public override IEnumerable<ScopeEntry> AllEntries {
                             get {
                                 // TypedValue is created with motionProperty set to true, the same
@@ -176,7 +144,7 @@ namespace ServiceStudio.Model {
                 /// every other member of the Kind uses what
                 /// AbstractTopLevelWidgetWithParentEditRecordKind provides.
                 /// </summary>
-                public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<InputFilename.Kind> {
+                public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<InputFilename.Kind> {
                         public override IEnumerable<CollectionMetadata> Collections {
                             get {
                                 yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;

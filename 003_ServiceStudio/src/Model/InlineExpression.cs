@@ -14,8 +14,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Misc;
-using ServiceStudio.Model.UI.Legacy;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Serialization;
 
@@ -150,7 +148,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 			
-			private class InlineExpressionScopeEntry : AbstractTopLevelWidgetScopeEntry {
+			private partial class InlineExpressionScopeEntry : AbstractTopLevelWidgetScopeEntry {
 				private InlineExpression Owner 
 				{
 					get { return (InlineExpression)OwnerObject; }

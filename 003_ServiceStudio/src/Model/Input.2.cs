@@ -6,7 +6,6 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Serialization;
 using BridaNia.Model;
 using System.Collections;
-using ServiceStudio.Model.ExpressionValidator;
 using C5;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
@@ -24,7 +23,7 @@ namespace ServiceStudio.Model
 			/// Type descriptor for the Input widget: it names the widget, builds instances and
 			/// lists the properties the designer shows, in order.
 			/// </summary>
-			public sealed class Kind : AbstractInputKind<Input.Kind>
+			public sealed partial class Kind : AbstractInputKind<Input.Kind>
 			{
 				public override string TagName
 				{

@@ -5,9 +5,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Analytics.Exceptions;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Helpers;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
@@ -20,8 +18,6 @@ using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Compatibility;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Undo;
 
 using GoldParser;
@@ -31,7 +27,6 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using static ServiceStudio.Styles.StylesExtensions;
-using ServiceStudio.Services;
 using BridaNia.Model.UI;
 
 namespace ServiceStudio.Model
@@ -85,7 +80,7 @@ namespace ServiceStudio.Model
     // Scope entry that offers the uploaded file's Content, Type and Filename to expressions. Each
     // of the three is yielded on its own, so a screen can hide any one of them without hiding the
     // others.
-    private class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry
+    private partial class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry
     {
       public InputFilenameScopeEntry(InputFilename owner, Context context) : base(owner, context) { }
 
@@ -105,7 +100,7 @@ namespace ServiceStudio.Model
 
     // Kind metadata for InputFilename. It lists the editable properties, the owned collections and
     // the serialized runtime fields in the order they are yielded.
-    new public sealed class Kind : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordKind<WebWidgets.InputFilename.Kind>
+    new public sealed partial class Kind : WebWidgets.AbstractTopLevelWidgetWithParentEditRecordKind<WebWidgets.InputFilename.Kind>
     {
       /// <summary>
       /// Pairs each property descriptor with its metadata. Name, Width, the two margins and the two
@@ -222,7 +217,7 @@ namespace ServiceStudio.Model
 
     // Kind metadata for InputPassword. It only overrides the collection list. Properties and
     // serialized fields come unchanged from AbstractInputKind.
-    new public sealed class Kind : WebWidgets.AbstractInputKind<WebWidgets.InputPassword.Kind>
+    new public sealed partial class Kind : WebWidgets.AbstractInputKind<WebWidgets.InputPassword.Kind>
     {
       /// <summary>
       /// The same three collections as InputFilename, but two of the owners differ, as noted on the

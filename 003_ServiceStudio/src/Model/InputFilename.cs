@@ -3,18 +3,15 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using BridaNia.Refactoring;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Visitors.Validation;
     using ServiceStudio.Visitors;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Verify;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.PluginAPI.Metadata;
     using BridaNia.Model.Common;
     using BridaNia.Model;
     using BridaNia.Model.UI.Web.Widgets;

@@ -11,17 +11,14 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.InternalProperties;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ScriptNodes = ServiceStudio.Model.ServerSideScript.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ServerSideScript.Nodes;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using C5;
 
 namespace ServiceStudio.Model

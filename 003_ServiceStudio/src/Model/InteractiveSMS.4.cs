@@ -11,24 +11,14 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.DragDrop;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Model.Builder;
-    using ServiceStudio.Model.Generation;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Properties;
-    using ServiceStudio.Styles;
-    using ServiceStudio.StyleGuide;
-    using ServiceStudio.Tools.Interfaces;
-    using ServiceStudio.Tools.VEED;
-    using ServiceStudio.Text;
     using ServiceStudio.WeakReferences;
     using VeedMigration = Styles.VeedMigration;
 
     using ILabel = Interfaces.ILabel;
-    using VEDModelMigration = Tools.VEED.VeedMigration;
-    using ServiceStudio.UndoRedo;
     using ServiceStudio.Undo;
-    using ServiceStudio.Model.Transactions;
 
     static partial class Nodes
     {
@@ -44,7 +34,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind of an Interactive SMS
             /// </summary>
-            public sealed class Kind :
+            public sealed partial class Kind :
                 AbstractNonQueueSMSContentNodeKind<Kind>
             {
                 /// <summary>

@@ -3,28 +3,13 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
-using ServiceStudio.Reporting;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Commands.Notifications;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.PropertyGridUtils;
 using ServiceStudio.Import;
-using ServiceStudio.Clipboard;
-using ServiceStudio.DependencyAnalysis;
-using ServiceStudio.REST;
-using ServiceStudio.Reporting.Utils;
-using ServiceStudio.Reporting.Tokens;
-using ServiceStudio.Windows.Settings;
 using ServiceStudio.Common;
-using ServiceStudio.Commands.Actions;
-using BridaNia.ServiceStudio.Observability;
 using BridaNia.ObjectModel;
-using ServiceStudio.DependencyAnalysis.Output;
-using ServiceStudio.Image;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Expressions;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model
 {
@@ -33,7 +18,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents an interactive SMS content
         /// </summary>
-        public sealed class InteractiveSMS : Nodes.AbstractNonQueueSMSContentNode, Interfaces.ISMSDestination
+        public sealed partial class InteractiveSMS : Nodes.AbstractNonQueueSMSContentNode, Interfaces.ISMSDestination
         {
             #region Constructors
             /// <summary>

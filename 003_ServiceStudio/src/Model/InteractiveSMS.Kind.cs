@@ -5,13 +5,10 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.CopyPaste;
-using ServiceStudio.WebIDE.Extensibility;
-using ServiceStudio.Identification;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
-using ServiceStudio.Extensibility;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 
@@ -19,17 +16,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyValues;
-using ServiceStudio.Model.PropertyValues.Strings;
-using ServiceStudio.Model.PropertyValues.Collections;
-using ServiceStudio.Model.PropertyValues.References;
-using ServiceStudio.MetaEntities.DataElements;
-using ServiceStudio.MetaEntities.DataElements.Strings;
-using ServiceStudio.MetaEntities.DataElements.Collections;
-using ServiceStudio.MetaEntities.DataElements.References;
-using ServiceStudio.Model.PropertyAssignments;
 
 namespace ServiceStudio.Model
 {
@@ -41,7 +28,7 @@ namespace ServiceStudio.Model
             /// Kind lists the editable properties and child collections of an InteractiveSMS node,
             /// each paired with the metadata that goes with it.
             /// </summary>
-            public sealed class Kind : AbstractNonQueueSMSContentNodeKind<Kind>
+            public sealed partial class Kind : AbstractNonQueueSMSContentNodeKind<Kind>
             {
                 /// <summary>
                 /// Yields each property descriptor with its metadata, in a fixed order. Inherited

@@ -9,24 +9,18 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.Model;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Settings;
 using System.Xml.Serialization;
 using ServiceStudio.Model.Interfaces;
 using GoldParser.Model;
 using Language = GoldParser.Language;
 using System.Diagnostics;
-using ServiceStudio.Nodes;
-using ServiceStudio.SystemIntermediateModel;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Services.Atom;
-using ServiceStudio.Services;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 using System.Security;
-using ServiceStudio.Model.KeysProvider;
 
 namespace ServiceStudio.Model
 {

@@ -4,7 +4,6 @@ namespace ServiceStudio.Model {
   using System;
   using System.Xml;
   using ServiceStudio.PluginAPI.Commands;
-  using ServiceStudio.Nls;
   
   using ServiceStudio.PluginAPI.DragDrop;
   using BridaNia.RuntimeCommon;
@@ -29,7 +28,7 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
   /// Encapsulates some general information about the object, such as its display name, icon, and tag name
   /// as well as information about its serialization properties, serializable properties, sequences and links
   /// </summary>
-  public sealed class Kind : AbstractNodeKind<JSONDeserialize.Kind> {
+  public sealed partial class Kind : AbstractNodeKind<JSONDeserialize.Kind> {
     static Kind() {
       _icon = ModelExtensions.ToIcon(@"ServiceStudio.Framework/Images/DeserializeJSON.ico");
     }
@@ -80,7 +79,7 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
     }
     
   }
-  private class JSONDeserializeScopeEntry: AbstractNodeScopeEntry {
+  private partial class JSONDeserializeScopeEntry: AbstractNodeScopeEntry {
     private JSONDeserialize Owner { get { return (JSONDeserialize) this.OwnerObject; } }
     public JSONDeserializeScopeEntry(ScopeEntry parent, AbstractObject context, JSONDeserialize owner):
       base (parent, context, owner) {}

@@ -17,47 +17,25 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
-using BridaNia.Model.Db;
-using BridaNia.Model.Services;
-using BridaNia.MetaModel.Commands;
-using BridaNia.MetaModel.Export;
 using BridaNia.Internal.Db;
-using BridaNia.Exceptions;
 using BridaNia.HubEdition.RuntimeCommon;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Exceptions.Localization;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Actions;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.Expressions.Text;
-using ServiceStudio.Functions;
 using ServiceStudio.Import;
-using ServiceStudio.Layout;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
-using ServiceStudio.UserSettings.SettingKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Repository;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ErrorReporting;
 using ServiceStudio.Common;
-using ServiceStudio.RegularExpressions;
-using ServiceStudio.Exceptions.BL;
-using ServiceStudio.Tracing;
 // We add references to interfaces that are going be used for loading old model versions
-using IReferer30 = ServiceStudio.Model.V30.Interfaces.IReferer;
 using AbstractNode27 = ServiceStudio.Model.V27.AbstractNode;
-using IReferer26 = ServiceStudio.Model.V26.Interfaces.IReferer;
 using AbstractNode18 = ServiceStudio.Model.V18.AbstractNode;
 using AbstractNode14 = ServiceStudio.Model.V14.AbstractNode;
 using AbstractNode9 = ServiceStudio.Model.V9.AbstractNode;
@@ -75,7 +53,7 @@ namespace ServiceStudio.Model {
             /// Catalogue metadata for the JSON Deserialize node, which is marked as an advanced
             /// element.
             /// </summary>
-            public sealed class Kind : ServiceStudio.Model.AbstractNodeKind<ServiceStudio.Model.Nodes.JSONDeserialize.Kind>
+            public sealed partial class Kind : ServiceStudio.Model.AbstractNodeKind<ServiceStudio.Model.Nodes.JSONDeserialize.Kind>
             {
                 public override string TagName { get { return "Nodes.JSONDeserialize"; } }
                 public override string DisplayName { get { return "JSON Deserialize"; } }

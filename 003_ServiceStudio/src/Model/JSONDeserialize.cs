@@ -5,11 +5,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Collectors;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Properties;
 using System.Linq;
-using ServiceStudio.Model.Compatibility;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model

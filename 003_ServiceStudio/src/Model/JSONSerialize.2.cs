@@ -21,7 +21,7 @@ public   sealed partial class JSONSerialize : AbstractNode, IActionNode, IJSONSe
   /// Encapsulates some general information about the object, such as its display name, icon, and tag name
   /// as well as information about its serialization properties, serializable properties, sequences and links
   /// </summary>
-  public new sealed class Kind : AbstractNodeKind<JSONSerialize.Kind> { 
+  public new sealed partial class Kind : AbstractNodeKind<JSONSerialize.Kind> { 
   /// <summary>
   /// This fixed label is shown to users in place of any name derived from the type.
   /// </summary>

@@ -13,12 +13,9 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Factories;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Presentation;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
 
@@ -29,7 +26,7 @@ namespace ServiceStudio.Model {
             /// Kind for the step that turns a record into JSON text, available only inside action
             /// flows and listed as an advanced step.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Nodes.JSONSerialize.Kind> {
+            public sealed partial class Kind : AbstractNodeKind<Nodes.JSONSerialize.Kind> {
                 static Kind() {
                     _icon = "ServiceStudio.Framework/Images/SerializeJSON.ico".ToIcon();
                 }
@@ -165,7 +162,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class JSONSerializeScopeEntry : AbstractNodeScopeEntry {
+            private partial class JSONSerializeScopeEntry : AbstractNodeScopeEntry {
                 private Nodes.JSONSerialize Owner => (Nodes.JSONSerialize) OwnerObject;
 
                 public JSONSerializeScopeEntry(ScopeEntry parent, AbstractObject context, Nodes.JSONSerialize owner)

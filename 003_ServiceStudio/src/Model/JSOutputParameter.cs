@@ -12,9 +12,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using ServiceStudio.Commands;
-using ServiceStudio.Watch;
-using ServiceStudio.Export;
-using ServiceStudio.Export.Components;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -24,13 +21,8 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Common;
-using ServiceStudio.Services.Events;
 using NRNodes;
 using C5;
-using ServiceStudio.Serialization.Metadata;
-using ServiceStudio.Diagnostics;
-using ServiceStudio.Model.Menus;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Model
 {

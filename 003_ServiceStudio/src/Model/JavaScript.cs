@@ -29,7 +29,6 @@ using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Scope;
 using BridaNia.MetaModel;
-using BridaNia.RuntimeCommon.ECMAScript;
 
 
 namespace ServiceStudio.Model

@@ -17,18 +17,14 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 
-using ServiceStudio.Export;
 using System.Collections;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Export.ExportSpecifications;
-using ServiceStudio.Diagrams;
 using ServiceStudio.Import;
 using BridaNia.Model.Logic.Nodes;
 using ExportContentId = BridaNia.RuntimeCommon.Pair<string, ServiceStudio.Model.AbstractObject>;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
-using ServiceStudio.Serialization.SerializationProperties;
 using ServiceStudio.Model.Collections;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;

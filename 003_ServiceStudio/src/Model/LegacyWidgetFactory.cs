@@ -4,22 +4,14 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using BridaNia.RuntimeCommon;
-    using BridaNia.Model.V1;
-    using PluginAPI.Exceptions;
     using WebWidgets;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Model.Interfaces;
-    using PluginAPI.Collaboration.LivingDesign;
-    using ServiceStudio.PluginAPI.Log;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.RuntimeCommon.Cryptography;
     using ServiceStudio;
-    using ServiceStudio.ExpressionParser.Parser.ExpressionTree;
-    using ServiceStudio.ExpressionParser.Parser.ExpressionTree.TreeVisitors;
     using ServiceStudio.Identifiers;
-    using ServiceStudio.PropertyExpressions;
     using PluginAPI.Model;
-    using PluginAPI.Plugins;
     
     using IfWidget = WebWidgets.IfWidget;
     using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;

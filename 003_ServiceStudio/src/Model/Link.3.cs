@@ -5,18 +5,12 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Expressions.Validators.PropertyValidation;
-using ServiceStudio.Model.Extensions.Validation;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.HtmlModel.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.WarningValidation;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ToolTips;
-using ServiceStudio.Model.ToolTips.Builders;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -31,7 +25,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class TutorialWidgets 
 	{
-		public sealed class Link	: AbstractLink
+		public sealed partial class Link	: AbstractLink
 		{
 			public IEnumerable<CollectionMetadata> SerializedCollectionMetadata {
 				get {
@@ -48,7 +42,7 @@ namespace ServiceStudio.Model
 			
 		public sealed partial class List	: AbstractTopLevelWidget, IHtmlElementWidget
 		{
-			public sealed class Kind : AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<TutorialWidgets.List.Kind>
 			{
 				public override string TagName {
 					get {
@@ -200,7 +194,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class ListItem	: AbstractTutorialWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent
 		{
-			public sealed class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
+			public sealed partial class Kind : AbstractTutorialWidgetKind<TutorialWidgets.ListItem.Kind>
 			{
 				public override string TagName {
 					get {

@@ -27,12 +27,8 @@ using global::ServiceStudio.PluginAPI.Model.UI.Legacy;
 using System.ComponentModel;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using BridaNia.Model.BuiltInActions;
-using BridaNia.Model.V1.Services;
-using ServiceStudio.Model.BuiltInActions;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.TextObjects;
 
 
 # endregion

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
             /// Method, Validation and ConfirmationMessage. It is triggered by the event owner and
             /// runs on both server and client.
             /// </summary>
-            public new sealed class Kind : AbstractSubmitWidgetOnClickEventKind<LinkOnClick.Kind>
+            public new sealed partial class Kind : AbstractSubmitWidgetOnClickEventKind<LinkOnClick.Kind>
             {
 
                 #region PropertyMetadataCollection

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model {
     /// This is a static container grouping the concrete link classes and their kinds, so each type
     /// can be used as Links.X.
     /// </summary>
-    public static class Links {
+    public static partial class Links {
 
         public sealed partial class Relationship : AbstractLink
                     , BridaNia.Model.IConnector
@@ -694,7 +694,7 @@ namespace ServiceStudio.Model {
             void BridaNia.Model.IConnector.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
-            public sealed class Kind : AbstractLinkKind<Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override string TagName {
                     get {
                         return "Links.Comment";

@@ -1,36 +1,25 @@
 using System;
 using System.Collections;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Base;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FilteredViews;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.SorterDescriptors;
-using ServiceStudio.AutoDoc;
-using ServiceStudio.QA;
-using ServiceStudio.Exceptions;
-using ServiceStudio.UsageChecking;
 using ServiceStudio.Import;
-using ServiceStudio.TypeSystem;
-using ServiceStudio.Usages;
 using System.Linq;
-using ServiceStudio.Validation;
 using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model
 {
 	public static partial class Links
 	{
-		public sealed class Navigation : AbstractLink, BridaNia.Model.IConnector, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature,
+		public sealed partial class Navigation : AbstractLink, BridaNia.Model.IConnector, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature,
 			BridaNia.Model.Logic.IActionConnector, BridaNia.Model.Processes.IProcessConnector
 		{
 			public new static IEnumerable<CollectionMetadata> TextResources
@@ -57,7 +46,7 @@ namespace ServiceStudio.Model
 		public sealed partial class Otherwise : AbstractSwitchLink, BridaNia.Model.IConnector, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature,
 			BridaNia.Model.Logic.IActionConnector, BridaNia.Model.Processes.IProcessConnector
 		{
-			public sealed class Kind : AbstractSwitchLinkKind<Otherwise.Kind>
+			public sealed partial class Kind : AbstractSwitchLinkKind<Otherwise.Kind>
 			{
 				public override string TagName {
 					get {
@@ -184,7 +173,7 @@ namespace ServiceStudio.Model
 		public sealed partial class Relationship : AbstractLink, BridaNia.Model.IConnector, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature,
 			BridaNia.Model.Logic.IActionConnector, BridaNia.Model.Processes.IProcessConnector
 		{
-			public sealed class Kind : AbstractLinkKind<Relationship.Kind>
+			public sealed partial class Kind : AbstractLinkKind<Relationship.Kind>
 			{
 				public override string TagName {
 					get {

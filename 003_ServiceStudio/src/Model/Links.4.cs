@@ -1,7 +1,6 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
@@ -22,7 +21,7 @@ namespace ServiceStudio.Model
         #region Link
 
         #region Navigation
-        public sealed class Navigation : AbstractLink, IActionConnector, IProcessConnector
+        public sealed partial class Navigation : AbstractLink, IActionConnector, IProcessConnector
         {
 
             #region Kind
@@ -31,7 +30,7 @@ namespace ServiceStudio.Model
             /// Lists what the editor draws for a navigation link: the shared metadata collection,
             /// the target node, then the status.
             /// </summary>
-            public sealed class Kind : AbstractLinkKind<Navigation.Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Navigation.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     // Every kind in this file yields the same single metadata collection from
@@ -65,12 +64,12 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Named
-        public sealed class Named : AbstractLink, IActionConnector, IProcessConnector, IDecisionConnector, ServiceStudio.Model.Interfaces.IReferedByName, IObjectWithWritableName
+        public sealed partial class Named : AbstractLink, IActionConnector, IProcessConnector, IDecisionConnector, ServiceStudio.Model.Interfaces.IReferedByName, IObjectWithWritableName
         {
 
             #region Kind
 
-            public sealed class Kind : AbstractLinkKind<Named.Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Named.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     yield return AbstractLink.MetadataCollectionMetadata; 
@@ -102,7 +101,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Cycle
-        public sealed class Cycle : AbstractLink, IActionConnector, IProcessConnector
+        public sealed partial class Cycle : AbstractLink, IActionConnector, IProcessConnector
         {
 
             #region Kind
@@ -110,7 +109,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A cycle link shows only its target node; it declares no properties of its own.
             /// </summary>
-            public sealed class Kind : AbstractLinkKind<Cycle.Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Cycle.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     yield return AbstractLink.MetadataCollectionMetadata; 
@@ -132,7 +131,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region False
-        public sealed class False : AbstractLink, IActionConnector, IProcessConnector
+        public sealed partial class False : AbstractLink, IActionConnector, IProcessConnector
         {
 
             #region Kind
@@ -141,7 +140,7 @@ namespace ServiceStudio.Model
             /// Like Cycle, a false link shows only its target node and the shared metadata
             /// collection.
             /// </summary>
-            public sealed class Kind : AbstractLinkKind<False.Kind> {
+            public sealed partial class Kind : AbstractLinkKind<False.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     yield return AbstractLink.MetadataCollectionMetadata; 
@@ -172,7 +171,7 @@ namespace ServiceStudio.Model
 
             #region Kind
 
-            public sealed class Kind : AbstractSwitchLinkKind<Condition.Kind> {
+            public sealed partial class Kind : AbstractSwitchLinkKind<Condition.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     yield return AbstractLink.MetadataCollectionMetadata; 
@@ -197,7 +196,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Otherwise
-        public sealed class Otherwise : AbstractSwitchLink, IActionConnector, IProcessConnector
+        public sealed partial class Otherwise : AbstractSwitchLink, IActionConnector, IProcessConnector
         {
 
             #region Kind
@@ -206,7 +205,7 @@ namespace ServiceStudio.Model
             /// Declares no graphical properties, unlike Condition, so an otherwise link has no
             /// index, label or target node listed here.
             /// </summary>
-            public sealed class Kind : AbstractSwitchLinkKind<Otherwise.Kind> {
+            public sealed partial class Kind : AbstractSwitchLinkKind<Otherwise.Kind> {
                 public IEnumerable<CollectionMetadata> GraphicalCollections {
                 get {                    
                     yield return AbstractLink.MetadataCollectionMetadata; 

@@ -1,14 +1,8 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Facilitators;
-using ServiceStudio.Graph;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Runtime;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Tracking;
 using ServiceStudio.Properties;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
 using ServiceStudio.Utility;
@@ -20,9 +14,7 @@ using BridaNia.Model;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Processes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Tracking.ImportExport;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Import.EntityOptimizer;
 
 namespace ServiceStudio.Model {
     public static partial class Links {
@@ -31,8 +23,8 @@ namespace ServiceStudio.Model {
         /// Otherwise derives from AbstractSwitchLink rather than AbstractLink, so its Kind builds
         /// on AbstractSwitchLinkKind.
         /// </summary>
-        public sealed class Otherwise : AbstractSwitchLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
-            public sealed class Kind : AbstractSwitchLinkKind<Kind> {
+        public sealed partial class Otherwise : AbstractSwitchLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed partial class Kind : AbstractSwitchLinkKind<Kind> {
                 /// <summary>
                 /// Casting to PropertyDescriptor lets every pair share the element type
                 /// Pair&lt;PropertyDescriptor, PropertyMetadata&gt;.
@@ -49,7 +41,7 @@ namespace ServiceStudio.Model {
         }
 
         public sealed partial class Relationship : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
-            public sealed class Kind : AbstractLinkKind<Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Kind> {
                 /// <summary>
                 /// Each enumeration yields exactly one collection, the metadata collection; the
                 /// iterator is lazy, so it is rebuilt on every read.
@@ -68,8 +60,8 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public sealed class Sequence : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
-            public sealed class Kind : AbstractLinkKind<Kind> {
+        public sealed partial class Sequence : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 
@@ -83,8 +75,8 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// True keeps the same metadata as Sequence: one metadata collection and the target node.
         /// </summary>
-        public sealed class True : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
-            public sealed class Kind : AbstractLinkKind<Kind> {
+        public sealed partial class True : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+            public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> LinkPropertyMetadata { 

@@ -1,5 +1,4 @@
 using ServiceStudio.Hashes;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;

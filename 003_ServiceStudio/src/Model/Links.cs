@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model {
 
-    public static class Links {
+    public static partial class Links {
 
         #region ABC : AbstractLinkKind and Subclasses
         /// <summary>

@@ -2,29 +2,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using ServiceStudio.Check;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.SelfCheck;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Conversions.Unidirectional;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.HtmlEditor.ContextItems;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.UI.Specific;
-using ServiceStudio.PluginAPI.View.PrototypeRendering.UI;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.ExpressionReferences;
 using ServiceStudio.Undo;
-using ServiceStudio.Verification;
-using ServiceStudio.Verification.ResultMessages;
-using ServiceStudio.View.PrototypeRendering.UI;
-using ServiceStudio.Widgets.HelpLegend;
-using ServiceStudio.WidgetSearch;
-using ServiceStudio.WidgetWrapper.Wrapper;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 
@@ -59,7 +46,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Scope entry that exposes the inherited children plus the ListBox runtime List.
             /// </summary>
-            private class ListBoxScopeEntry : AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry {
+            private partial class ListBoxScopeEntry : AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry {
                 private ListBox Owner {
                     get {
                         return (ListBox)OwnerObject;

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model {
             /// Kind holds the per-type metadata shared by every ListBox instance: editable
             /// properties, runtime values, child collections and icon.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<Kind> {
+            public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<Kind> {
                 /*<AutoRegisteredKindConversions>*/
                 /*</AutoRegisteredKindConversions>*/
                 /*<RegisteredAggregateInfoComponents apply="false">*/

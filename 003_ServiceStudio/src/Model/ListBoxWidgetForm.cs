@@ -1,16 +1,9 @@
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.CommandsManagement;
 using ServiceStudio.Properties;
-using ServiceStudio.Documentation.Tutorials;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.ExternalLibraries.SdK;
-using ServiceStudio.MessageBox;
-using ServiceStudio.Localization;
-using ServiceStudio.ConversionWizard.Widgets;
 using BridaNia.Model.UI.Web.Widgets;
 
 

@@ -14,8 +14,6 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.CSharp;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,12 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ServiceStudio.Model.Interfaces.SimpleWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.OnScreenMessages;
-using ServiceStudio.PluginAPI.DAL.Builtin;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

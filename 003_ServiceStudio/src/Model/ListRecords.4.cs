@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         [TypeScopeInterface(typeof(ScopeInterfaces.DataSourceWidgetInterface))]
         public sealed partial class ListRecords : AbstractTopLevelWidget, Interfaces.ITopLevelWebWidgetParent, Interfaces.IRecordListCompositeWidget, Interfaces.IWidgetWithDataSource, Interfaces.IWidgetWithDesignMode, Interfaces.WebWidgetInterfaces.IListRecords, Interfaces.IServerWidget, Interfaces.IObjectWithTypeDependentOnRecordDefinition
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
             {
                 /// <summary>
                 /// Editable properties of the record list, yielded in the order they are listed;
@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind of the Placeholder.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, IWidgetKind, IDraggableType
             {
                 /// <summary>
                 /// Editable properties of the placeholder, paired with their metadata. The

@@ -1,15 +1,9 @@
 using System.Windows.Forms;
-using BridaNia.ExternalLibraries.SdK;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Common;
-using ServiceStudio.Documentation.Tutorials;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Localization;
-using ServiceStudio.MessageBox;
-using ServiceStudio.CommandsManagement;
 using ServiceStudio.Properties;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.PluginAPI.Model.UI;
 

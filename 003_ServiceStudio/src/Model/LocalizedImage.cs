@@ -8,7 +8,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.ExpressionParser.Ast;
 using ServiceStudio.Merge;
 using C5;
 using ServiceStudio.WeakReferences;
@@ -26,8 +25,6 @@ using Locale = ServiceStudio.Model.DataStructures.Locale;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.RuntimeCommon;
-using ServiceStudio.MetaModel;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using ServiceStudio.Import;

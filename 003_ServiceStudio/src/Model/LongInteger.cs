@@ -4,27 +4,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ServiceStudio.Communications.API;
-using ServiceStudio.Extensions;
-using ServiceStudio.Filters;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Aspects;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WeakReferences.API;
 using BridaNia.Communication;
-using BridaNia.Communication.API;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using Constants = BridaNia.Model.Constants;
 using BridaNia.Model.Types;
-using BridaNia.Model.Common.Debug;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Messages;
 
 namespace ServiceStudio.Model
 {

@@ -12,12 +12,10 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Structures;
 using BridaNia.MetaModel;
 using ServiceStudio.Hashes;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.RuntimeCommon.Extensions;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Merge;
 

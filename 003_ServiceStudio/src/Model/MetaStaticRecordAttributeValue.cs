@@ -3,8 +3,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Serialization;
 	using System;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.Model.Merge;
-	using ServiceStudio.Model.References;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Scope;
 	using BridaNia.ObjectKeys;
@@ -16,19 +14,15 @@ namespace ServiceStudio.Model
 	using System.Collections.Generic;
 	using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 	using KindIndex = BridaNia.Model.Implementation.KindIndex;
-	using ServiceStudio.Portability;
 	using BridaNia.Model.Implementation;
 	using BridaNia.Model;
-	using BridaNia.ObjectKeys.Merging;
 	using System.Linq;
 	using System.Reactive.Linq;
 	using BridaNia.RuntimeCommon;
-	using BridaNia.Internal.Commons;
 	using ServiceStudio.Properties;
 	using static ServiceStudio.Common.FeatureManagement.FeaturesProvider;
 	using BridaNia.Internal.Db;
 	using BridaNia.MetaModel.Enumerations;
-	using ServiceStudio.MetaModelUtils;
 
 	/// <summary>
 	/// Represents an attribute value on a static record

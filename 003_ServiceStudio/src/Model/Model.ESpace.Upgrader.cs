@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
             /// Runs each 5.x model upgrade step in ascending version order, so every step sees the
             /// model as left by all earlier steps; reordering blocks changes what later steps find.
             /// </summary>
-            private static class ESpaceUpgrader5x
+            private static partial class ESpaceUpgrader5x
             {
                 /// <summary>
                 /// The purpose of this method is to perform all the upgrades for a given eSpace that are impacting the 5.x version

@@ -18,18 +18,10 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CustomSyntaxValidators;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WeakReferences.Empty;
-using ServiceStudio.Model.ValueProviders;
-using ServiceStudio.EzSyntax;
 using ServiceStudio.Resources;
-using ServiceStudio.EzSyntax.Ast;
-using ServiceStudio.EzSyntax.Parser;
-using ServiceStudio.EzSyntax.Visitors;
 using ServiceStudio.Plugins;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Implementation.Empty;
 
 namespace ServiceStudio.Model
 {
@@ -41,7 +33,7 @@ namespace ServiceStudio.Model
             /// Reference block instances add no properties of their own; they expose only the
             /// descriptors that the reference top-level widget kind supplies.
             /// </summary>
-            public sealed class Kind : NRWebWidgets.AbstractReferenceTopLevelWidgetKind<Kind> {
+            public sealed partial class Kind : NRWebWidgets.AbstractReferenceTopLevelWidgetKind<Kind> {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesDescriptors {
                     get {
                         //Component properties
@@ -55,7 +47,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IClientWebBlockInstanceWidget, IPlaceholdersConsumer, IWidgetWithDesignMode {
 
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind> {
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
                 /// <summary>
                 /// Block instances carry the shared metadata collection plus three of their own,
                 /// for arguments, placeholder arguments and custom event handlers, and these are
@@ -104,7 +96,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget {
 
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind> {
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
 
                 /// <summary>
                 /// Custom style is yielded before name, value and style, so the base widget
@@ -149,7 +141,7 @@ namespace ServiceStudio.Model
             /// This scope entry sets what expressions may reference on a Text widget; it lists no
             /// properties other than Id.
             /// </summary>
-            private class TextScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+            private partial class TextScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
                 public override IEnumerable<ScopeEntry> Properties {
                     get {
                         // Each Text widget exposes exactly one runtime value to expressions, "Id",

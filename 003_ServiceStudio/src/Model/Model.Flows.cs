@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ServiceStudio.Model;
-using ServiceStudio.DataProvider;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.JSONDesignerDataProvider;
 
 namespace ServiceStudio.Model
 {
@@ -16,7 +13,7 @@ namespace ServiceStudio.Model
         /// Decision is sealed, and its override of the collection lookup is sealed too, so this
         /// mapping is the one the designer always sees for a decision step.
         /// </summary>
-        public sealed class Decision : AbstractActivityNodeAction
+        public sealed partial class Decision : AbstractActivityNodeAction
         {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()

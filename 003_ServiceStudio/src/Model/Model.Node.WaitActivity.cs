@@ -1,32 +1,17 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Compilation.Objects;
-using ServiceStudio.Compilation.Objects.ModelObject;
-using ServiceStudio.Compilation.Objects.Variables;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Commands;
-using ServiceStudio.ExpressionsCommands;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Import.ChangeSets.Commands;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.AttributeCallBacks;
-using ServiceStudio.Model.AuxObjects.TypeEditor;
-using ServiceStudio.Model.Entities;
-using ServiceStudio.Model.Entities.Types;
-using ServiceStudio.Model.FlowNodeSignature;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.ReferenceWaitActivity;
-using ServiceStudio.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Commands;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XMLDocumentation;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,7 +25,7 @@ using TriggerKind = BridaNia.Model.Implementation.Enumerations.Trigger;
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IWaitNode {
-            public sealed class Kind : AbstractNamedProcessActivityKind<WaitActivity.Kind> {
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<WaitActivity.Kind> {
                 public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.ProcessWait; } }
                 /// <summary>
                 /// The order of these pairs is the order the property descriptors are produced;
@@ -139,7 +124,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Adds the output parameters to the cached scope of a wait activity.
             /// </summary>
-            private class WaitActivityScopeCache : AbstractNamedProcessActivityScopeCache {
+            private partial class WaitActivityScopeCache : AbstractNamedProcessActivityScopeCache {
                 private WaitActivity Owner { get { return (WaitActivity)owner; } }
 
                 public WaitActivityScopeCache(WaitActivity owner) : base(owner) {
@@ -159,7 +144,7 @@ namespace ServiceStudio.Model {
             /// Scope entry that lets expressions read this step's runtime values and visible output
             /// parameters.
             /// </summary>
-            private class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry {
+            private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry {
                 private WaitActivity Owner { get { return (WaitActivity)OwnerObject; } }
 
 

@@ -9,7 +9,7 @@ using ServiceStudio.Model.Interfaces;
 namespace ServiceStudio.Model
 {
     //--------------------------------------------------
-    public static class TestFlows
+    public static partial class TestFlows
     {
         public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName
         {

@@ -17,21 +17,14 @@ using ServiceStudio.WeakReferences;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.Model.Parents;
-using BridaNia.Model.Children;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.Types.Implementation;
-using BridaNia.MetaModel.Implementation;
 using BridaNia.ObjectKeys;
 using System.ComponentModel.Design;
 using Side = ServiceStudio.Common.Plugins.Side;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.ExpressionParser.TokenSets;
-using ServiceStudio.ExpressionParser.AST;
 using ServiceStudio.Common;
-using ServiceStudio.Common.LanguageAssistApi;
 
 namespace ServiceStudio.Model
 {

@@ -5,15 +5,12 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Common.Analytics;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Export;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.MetaModel;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -29,7 +26,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Search;
 namespace ServiceStudio.Model
 {
 partial class WebWidgets

@@ -4,7 +4,6 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.BuiltinWidgetsCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -15,15 +14,8 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.EditInplace;
-using ServiceStudio.Import.Extensions;
 using BridaNia.Model.Implementation.Enumerations;
 using System.Collections;
-using BridaNia.ObjectKeys.Generic;
-using BridaNia.RuntimeCommon.InstallationHandlersManagement;
-using BridaNia.MetaModel.ERDiagramSimpleConcepts;
-using BridaNia.MetaModel.ERDiagramSimpleConcepts.Versions;
-using ServiceStudio.Migrate.Versions;
 
 namespace ServiceStudio.Model
 {

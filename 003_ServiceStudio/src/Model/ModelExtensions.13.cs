@@ -1,22 +1,15 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Localization;
 using Drawing = System.Drawing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Version1.Model;
-using ServiceStudio.ModelNodeBuilders;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
 using ScriptNodes = ServiceStudio.Model.ScriptNodes;
 using Nodes = ServiceStudio.Model.Nodes;
-using BridaNia.CompilerOptions;
 using BridaNia.Internal.Db;
 using ExpressionParser;
-using ServiceStudio.ExpressionParser.Binder.Nodes;
-using ServiceStudio.ExpressionParser.Ast;
 
 namespace ServiceStudio.Model
 {

@@ -10,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Framework.DataTypesServices;
 using ServiceStudio.Commands;
 using ServiceStudio.Framework;
 using ServiceStudio.Telemetry;

@@ -3,7 +3,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Holds only constants and nested constant groups, and has no state.
     /// </summary>
-    public static class ModelFrameworkConstants
+    public static partial class ModelFrameworkConstants
     {
         /// <summary>
         /// Each constant maps one kind of model element, or one editor state, to an image path or a

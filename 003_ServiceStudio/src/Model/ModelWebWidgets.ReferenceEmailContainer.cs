@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
         /// Declares nothing of its own, so all behavior comes from the reference container base,
         /// and implementing IEmailContainer marks it for email use.
         /// </summary>
-        public sealed class ReferenceEmailContainer : AbstractReferenceContainer, WebWidgetInterfaces.IEmailContainer
+        public sealed partial class ReferenceEmailContainer : AbstractReferenceContainer, WebWidgetInterfaces.IEmailContainer
         {
         }
     }

@@ -3,21 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.C5;
 using BridaNia.Model;
-using BridaNia.MetaModel.Properties;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Plugins;
-using ServiceStudio.Model.PopupAPI;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Services.References;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.RuntimeCommon.Serialization;
-using ServiceStudio.Common.Managers;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.ReadersWriters;
 using ServiceStudio.Common;
 using BridaNia.Model.UI.Mobile.Events;
 
@@ -33,7 +25,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class OnRender : AbstractLifecycleEvent, IUILifeCycleEvent
         {
-            public sealed class Kind : NREvents.AbstractLifecycleEventKind<Kind>
+            public sealed partial class Kind : NREvents.AbstractLifecycleEventKind<Kind>
             {
                 public override string TagName
                 {

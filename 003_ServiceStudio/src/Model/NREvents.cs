@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 

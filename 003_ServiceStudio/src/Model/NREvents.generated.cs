@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
             /// Type descriptor for the initialize lifecycle event. Apart from the names and the
             /// SoftwareUnitClass, it matches the OnDestroy kind.
             /// </summary>
-            public sealed class Kind : AbstractLifecycleEventKind<Kind>
+            public sealed partial class Kind : AbstractLifecycleEventKind<Kind>
             {
                 public override string TagName
                 {
@@ -252,7 +252,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class OnInitializeScopeCache : AbstractLifecycleEvent.AbstractLifecycleEventScopeCache
+            private partial class OnInitializeScopeCache : AbstractLifecycleEvent.AbstractLifecycleEventScopeCache
             {
                 private OnInitialize Owner
                 {
@@ -274,7 +274,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class OnInitializeScopeEntry : AbstractLifecycleEvent.AbstractLifecycleEventScopeEntry
+            private partial class OnInitializeScopeEntry : AbstractLifecycleEvent.AbstractLifecycleEventScopeEntry
             {
                 private OnInitialize Owner
                 {

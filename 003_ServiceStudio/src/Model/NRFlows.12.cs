@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.SSAttributes;
 using ServiceStudio.Properties;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Model.Keys;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Import;
-using ServiceStudio.CrashReportAPI;
-using ServiceStudio.Model.CopyPaste;
 
 namespace ServiceStudio.Model
 {

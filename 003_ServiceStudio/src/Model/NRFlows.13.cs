@@ -8,25 +8,17 @@ using Variables;
 using ServiceStudio.Expressions;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
-using ServiceStudio.ExpressionParser.Tokens;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.PluginsProxy;
 using ServiceStudio.Scope;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.UI.Mobile.Impl;
 using static BridaNia.RuntimeCommon.RuntimeConstants;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Commands.Implementations;
-using ServiceStudio.Messaging;
-using ServiceStudio.Model.Properties.Providers;
 using ScreenActions;
-using BridaNia.Model.Communication;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Autodocument;
 
 namespace ServiceStudio.Model
 {

@@ -1,55 +1,25 @@
 using System.Drawing;
 using BridaNia.Model;
-using BridaNia.Model.DependencyAnalysis;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Traceability;
 using BridaNia.Model.UI;
-using BridaNia.Model.V1;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DependencyAnalysis;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.DragInformations;
-using ServiceStudio.Events;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.Nodes;
-using ServiceStudio.Model.FlowValidator;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.NRImplementation;
-using ServiceStudio.NRLoader;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Read;
-using ServiceStudio.Services;
-using ServiceStudio.Services.JsBridge;
-using ServiceStudio.Services.JSCompiler;
-using ServiceStudio.Services.JSCompiler.Sanitizer;
-using ServiceStudio.Services.JSCompiler.SanitizerRenderer;
-using ServiceStudio.Services.JSCompiler.SanitizerVisitor;
-using ServiceStudio.Services.JSCompiler.Template;
-using ServiceStudio.Services.JSCompiler.Template.Parser;
-using ServiceStudio.Services.JSCompiler.Template.Parser.TemplateLargeExpressionOperatorVisitors;
-using ServiceStudio.Services.JSCompiler.Template.Visitor;
-using ServiceStudio.Settings;
 using ServiceStudio.Undo;
-using ServiceStudio.Util;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Searching;
 using ServiceStudio.Model.Flows.Nodes.DataSetUtils;
 using ServiceStudio.Model.Flows.StartFlowSecurity;
 using ServiceStudio.Model.Flows.StartFlowSecurity.ValidationContainer;
-using ServiceStudio.Model.FlowValidator.Decorators;
-using ServiceStudio.Services.ExpressionConstants;
 using static Model.Flows.Nodes.Node;
 using static Model.NRFlows;
 using ServiceStudio.Model.Flows.Nodes.ForEach;
-using ServiceStudio.FindUsages;
-using ServiceStudio.FindUsages.FUDataProviders;
 using ServiceStudio.Model.Flows.Nodes.DataSetUtils.Async;
 using ServiceStudio.Model.Flows.Nodes.DataSetUtils.Async.Base;
-using ServiceStudio.Model.Interfaces.FindUsages;
-using ServiceStudio.Model.Interfaces.Asyncs;
 using ServiceStudio.Model.Flows.NetworkConstraints;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Flows.Nodes.FilterNode;
@@ -64,7 +34,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for UI flows. It supplies the tag, display name and icon, and builds
             /// a WebFlow for a given object key when loading or merging.
             /// </summary>
-            public sealed class Kind : AbstractScreenFlowKind<WebFlow.Kind>
+            public sealed partial class Kind : AbstractScreenFlowKind<WebFlow.Kind>
             {
                 #region Implementation specific members
 

@@ -1,36 +1,14 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DownloadAndOpen;
-using ServiceStudio.Dump;
-using ServiceStudio.Events;
-using ServiceStudio.Files;
-using ServiceStudio.Finder;
 using ServiceStudio.Help;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Updaters;
-using ServiceStudio.IntelliSense;
-using ServiceStudio.IntelliSense.CodeEditor;
-using ServiceStudio.JavaScriptParsers.Models;
-using ServiceStudio.Logs;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Exceptions.ModelConsistency;
-using ServiceStudio.Model.Exceptions.OpenFile;
-using ServiceStudio.Model.Help;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NR.UI.Mobile;
-using ServiceStudio.Model.NR.UI.Reactive.Nodes;
-using ServiceStudio.Model.NR.UI.Web.Nodes;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.UI.Mobile.Nodes;
-using ServiceStudio.Model.UI.Nodes;
-using ServiceStudio.Model.UI.Web.Nodes;
 using ServiceStudio.Scope;
-using ServiceStudio.Serialization.TextResources;
 using ServiceStudio.WeakReferences;
 using Common = ServiceStudio.Model.Common;
-using NRNodes = ServiceStudio.Model.NR.UI.Nodes;
 using AppOrigin = BridaNia.Internal.ESpaceOrigin;
-using ConnectorFolder = ServiceStudio.Model.NR.Connector.ConnectorFolder;
 using NRWarnings = ServiceStudio.Model.Warning.NR;
 
 namespace ServiceStudio.Model

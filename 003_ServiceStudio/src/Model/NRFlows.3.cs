@@ -8,35 +8,10 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Concurrency;
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Diagnostic;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Brave.NR.Nodes;
-using ServiceStudio.Model.Brave.NR.Variables;
-using ServiceStudio.Model.Threading;
-using ServiceStudio.ShortcutKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using NRQuery = ServiceStudio.Model.Brave.NR.Nodes.AbstractQuery;
-using NRQueryRecord = ServiceStudio.Model.Brave.NR.Variables.AbstractQueryRecord;
-using ServiceStudio.Common.Bus;
-using ServiceStudio.Analytics;
-using ServiceStudio.Shared.EventLog;
-using ServiceStudio.Model.FileSystem;
 using static ServiceStudio.SourceControl.BridaniaSourceControl;
-using ServiceStudio.Model.Brave.NR;
-using ServiceStudio.Framework.EventLogs.V2;
-using ServiceStudio.Model.Brave.NR.Nodes.Refactorings;
-using ServiceStudio.Model.ModelTraversal;
-using ServiceStudio.Model.NodeCategories;
-using ServiceStudio.Brave.Private.Archiving;
-using ServiceStudio.Model.Refactorings;
-using ServiceStudio.RegularExpressions;
-using ServiceStudio.Model.ChangesTracking;
-using ServiceStudio.Model.Brave.NR.Nodes.SamplingHelper;
-using ServiceStudio.Session;
-using ServiceStudio.Undo.UndoActions;
-using ServiceStudio.XRef;
-using ScopedXRefKey = ServiceStudio.Model.Brave.NR.Nodes.ScopedXRefKey;
 
 #endregion
 
@@ -45,7 +20,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Holds the flow model types; the partial class below supplies the per-type collection lookup.
     /// </summary>
-    public static class NRFlows
+    public static partial class NRFlows
     {
         public sealed partial class ClientActionFlow : AbstractClientActionFlow
         {

@@ -10,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.UI;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;

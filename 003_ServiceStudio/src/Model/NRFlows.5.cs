@@ -14,8 +14,8 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Model {
-  public static class NRFlows {
-            public sealed class ClientScreenActionFlow : NRFlows.AbstractClientScreenActionFlow, IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs, IExecuteActionClientSideTarget, IModelObjectWithName {
+  public static partial class NRFlows {
+            public sealed partial class ClientScreenActionFlow : NRFlows.AbstractClientScreenActionFlow, IExecutableWebDestination, IExecutableWebDestinationWithNoOutputs, IExecuteActionClientSideTarget, IModelObjectWithName {
 
       protected override List<IPropertyDescriptor> SpecificPropertyCollection {
         get {
@@ -516,7 +516,7 @@ namespace ServiceStudio.Model {
             }
             ISSSequence<Variables.LocalVariable> IAction.LocalVariables { get { return LocalVariables; } }
     }
-            public sealed class DataScreenActionFlow : NRFlows.AbstractServerScreenActionFlow, IDataAction, IServerAPIWithSignature, IWatchable, IReferedInScope, IViewDataSourceWithDataFetchStatus, IObjectWithOnAfterFetch  {
+            public sealed partial class DataScreenActionFlow : NRFlows.AbstractServerScreenActionFlow, IDataAction, IServerAPIWithSignature, IWatchable, IReferedInScope, IViewDataSourceWithDataFetchStatus, IObjectWithOnAfterFetch  {
               string IFlow.CreatedBy {
                 get {
                   return CreatedBy;

@@ -17,18 +17,9 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.UI.Mobile;
 	using BridaNia.Model.UI.Mobile.Events;
 	using BridaNia.Model.Implementation.Enumerations;
-	using BridaNia.Model.Implementation.Logic.Nodes;
-	using BridaNia.Model.Implementation.Logic.Variables;
-	using BridaNia.Model.Implementation.UI.Mobile;
-	using BridaNia.Model.Implementation.UI.Mobile.Events;
-	using ServiceStudio.Model.Implementation;
-	using ServiceStudio.Model.Implementation.UI;
-	using IVariableInImplementationBase = BridaNia.Model.Implementation.Logic.Variables.IVariableBase;
 	using IVariableInModelBase = BridaNia.Model.Logic.Variables.IVariableBase;
 	using Variables = ServiceStudio.Model.Implementation.Logic.Variables;
-	using ILocalVariableInImplementation = BridaNia.Model.Implementation.Logic.Variables.ILocalVariable;
 	using ILocalVariableInModel = BridaNia.Model.Logic.Variables.ILocalVariable;
-	using AbstractLocalVariable = ServiceStudio.Model.Implementation.Logic.Variables.AbstractLocalVariable;
 
 	public static partial class NRFlows
 	{

@@ -6,28 +6,23 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using ServiceStudio.Commands;
     using ServiceStudio.Common;
-    using ServiceStudio.Common.Interfaces;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.Flows;
-    using ServiceStudio.Model.Functions.MetaDescriptions;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Import;
     using ServiceStudio.ExpressionParser;
-    using ServiceStudio.Model.Plugins.Design;
     using ServiceStudio.Model.Flows.Links;
     using ServiceStudio.Model.Flows.Nodes;
     using ServiceStudio.Model.Flows.NREvents;
     using ServiceStudio.Model.Flows.Variables;
     using ServiceStudio.Model.Flows.Variables.InputOutputVariables;
     using System.CodeDom.Compiler;
-    using ServiceStudio.Model.Functions;
     using ServiceStudio.Model.Impl;
-    using ServiceStudio.Model.Plugins;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
 

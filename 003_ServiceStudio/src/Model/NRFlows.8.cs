@@ -1,51 +1,28 @@
 using System;
 using System.Collections.Generic;
-using Components.JavaScript.JavaScriptTokenizer;
 using BridaNia.C5;
 using BridaNia.ObjectKeys;
-using ServiceStudio.AutoComplete;
-using ServiceStudio.ESpace.Framework.Commands;
-using ServiceStudio.ESpace.Framework.IntelliSense;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.TagDefinitions;
 using BridaNia.Model.UI;
-using BridaNia.Tracing;
 using ServiceStudio.Commands;
-using ServiceStudio.CrashDetection;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.Forge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.ShortcutMenu;
-using ServiceStudio.TagDefinitions;
 using ServiceStudio.Undo;
-using ServiceStudio.UX.Forms;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utils;
-using ServiceStudio.UX;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Commands.Check;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Refactoring;
-using ServiceStudio.ModelBrowser;
-using ServiceStudio.CodeEditors;
 using ServiceStudio.Import;
 using ServiceStudio.Help;
 using ModelRefType = ServiceStudio.Model.Serialization.ModelRefType;
 using System.Reactive.Disposables;
 using IDesktopEspace = ServiceStudio.PluginAPI.Forge.IDesktopEspace;
-using ServiceStudio.Extensibility;
-using ServiceStudio.EnvironmentManagement;
-using BridaNia.ObjectKeys.Builder;
-using BridaNia.ObjectKeys.Description;
 
 namespace ServiceStudio.Model {
-  public static class NRFlows {
-    public sealed class FlowExceptionHandlingFlow : AbstractClientExceptionHandlingFlow {
+  public static partial class NRFlows {
+    public sealed partial class FlowExceptionHandlingFlow : AbstractClientExceptionHandlingFlow {
       [global::System.Diagnostics.DebuggerNonUserCode]
       public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
         // Each test is an exact type match, not an assignability test. A concrete subtype that is

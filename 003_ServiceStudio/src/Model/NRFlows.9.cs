@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
         /// A flow invoked automatically when an exception occurs in any action in the scope of the
         /// service, in any screen or client block.
         /// </summary>
-        public abstract class AbstractClientExceptionHandlingFlow : Flows.AbstractExceptionHandlingFlow, IClientActionFlow
+        public abstract partial class AbstractClientExceptionHandlingFlow : Flows.AbstractExceptionHandlingFlow, IClientActionFlow
         {
             /// <inheritdoc />
             internal override void OnAfterLoad()

@@ -9,21 +9,16 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
 using BridaNia.Internal.Db;
-using BridaNia.Metadata;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 
-using ServiceStudio.Validations;
-using ServiceStudio.Model.SupportClasses;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Services;
 using Collections = ServiceStudio.Model.SupportClasses.Collections;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Project;
 using System.Xml;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             /// base property list with "new", so callers typed as the base kind get the base list
             /// instead.
             /// </summary>
-            public new sealed class Kind : NRFlows.AbstractClientExceptionHandlingFlowKind<NRFlows.FlowExceptionHandlingFlow.Kind>
+            public new sealed partial class Kind : NRFlows.AbstractClientExceptionHandlingFlowKind<NRFlows.FlowExceptionHandlingFlow.Kind>
             {
                 #region Public IEnumerable properties
                 /// <summary>

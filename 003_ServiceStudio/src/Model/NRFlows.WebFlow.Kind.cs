@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
             /// type decides which list a caller gets. A caller holding this as the base kind sees
             /// the base lists, not these.
             /// </summary>
-            public new sealed class Kind : Flows.AbstractScreenFlowKind<NRFlows.WebFlow.Kind>
+            public new sealed partial class Kind : Flows.AbstractScreenFlowKind<NRFlows.WebFlow.Kind>
             {
                 #region Public IEnumerable properties
                 /// <summary>

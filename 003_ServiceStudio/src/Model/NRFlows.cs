@@ -1,10 +1,5 @@
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.ExpressionParser.AstElements.Variables;
-using ServiceStudio.ExpressionParser.AstElements.Variables.VariableDeclarationInfos;
-using ServiceStudio.ExpressionParser.VariablesDetector;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Squiggles;
-using ServiceStudio.SearchUsageOut;
 using ServiceStudio.UserInteraction;
 using System;
 

@@ -8,27 +8,14 @@ using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.TypesHelpers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Interfaces.DependencyResolver;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Plugins.Widgets;
-using ServiceStudio.PluginAPI.Model.Databases;
-using ServiceStudio.PluginAPI.Model.BPs;
-using ServiceStudio.PluginAPI.Model.SOAP;
-using ServiceStudio.PluginAPI.Model.REST;
-using ServiceStudio.PluginAPI.Model.SOAP.Custom;
-using ServiceStudio.Enumerations;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Search;
-using ServiceStudio.FindUsages;
 
 namespace ServiceStudio.Model
 {

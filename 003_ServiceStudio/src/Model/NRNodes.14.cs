@@ -4,12 +4,10 @@ namespace ServiceStudio.Model
   using ServiceStudio;
   using ServiceStudio.Commands;
   using ServiceStudio.CopyPaste;
-  using ServiceStudio.ExportFormats;
   using ServiceStudio.Import;
   using ServiceStudio.Model.PropertyDescriptors;
   using ServiceStudio.Scope;
   using ServiceStudio.PluginAPI.Commands;
-  using ServiceStudio.PluginAPI.Events;
   using ServiceStudio.PluginAPI.Model.UI;
   using ServiceStudio.Hashes;
   using ServiceStudio.Undo;

@@ -11,32 +11,16 @@ using Newtonsoft.Json;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Dialogs;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Import;
-using ServiceStudio.ImportResolve;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.NRTypes;
-using ServiceStudio.Model.Props;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Media;
-using ServiceStudio.PropertyGrid;
 using ServiceStudio.Scope;
-using ServiceStudio.SqlQuery.Antlr;
-using ServiceStudio.SqlQuery.Antlr.Items.Base;
-using ServiceStudio.SqlQuery.Antlr.Items.Complex;
-using ServiceStudio.SqlQuery.Antlr.Items.Complex.Base;
-using ServiceStudio.SqlQuery.Antlr.Items.Simple;
-using ServiceStudio.SqlQuery.Antlr.Items.Simple.PathElements;
-using ServiceStudio.Studio;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Utils.EventLogging;
-using ServiceStudio.WebProjectCompiling;
-using ServiceStudio.XmlCodeGen;
 using ServiceStudio.Serialization;
 using ServiceStudio.Framework.DependencyInjection;
 
@@ -44,7 +28,6 @@ using C5Extensions = BridaNia.FrameworkExtensions.C5Extensions;
 using Control = System.Windows.Forms.Control;
 using Encoding = System.Text.Encoding;
 using File = System.IO.File;
-using Identifier = ServiceStudio.SqlQuery.Antlr.Items.Base.Identifier;
 using Image = System.Drawing.Image;
 using Path = System.IO.Path;
 using Point = System.Drawing.Point;
@@ -64,9 +47,9 @@ using PSE = ServiceStudio.Expressions.ParenthesesStructExpression;
 #endregion
 
 namespace ServiceStudio.Model {
-	public static class NRNodes {
+	public static partial class NRNodes {
 		public sealed partial class EmailScreen {
-			public sealed class Kind : AbstractWebContentNodeKind<Kind> {
+			public sealed partial class Kind : AbstractWebContentNodeKind<Kind> {
 				static Kind() {
 					_icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/EmailScreen.ico");
 				}

@@ -8,50 +8,32 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Concurrency;
     using BridaNia.Model.Logic.Nodes;
     using BridaNia.Model.Plugins;
-    using BridaNia.Model.Repository.Communication;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.ModelFeatures;
-    using BridaNia.MetaModel.Types;
     using C5;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.EditorSystem;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Generics;
-    using ServiceStudio.Messages;
-    using ServiceStudio.Model.Attributes;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.ModelFeatures.ESpaceElements;
-    using ServiceStudio.ModelFeatures.ModelValidation;
-    using ServiceStudio.UIComponents.Properties;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.Xml;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Import;
-    using BridaNia.XALWrapper;
-    using ServiceStudio.ExceptionHandling;
-    using ServiceStudio.Model.Helpers;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.PropertyDescriptors.Columns;
-    using ServiceStudio.Model.Repository.Communication;
-    using ServiceStudio.Utils;
-    using ServiceStudio.Utils.FilterTreeView;
-    using ModelUtils = ServiceStudio.Utils.Model.ModelUtils;
 
-    public static class NRNodes {
+    public static partial class NRNodes {
         #region Exported Types
         /// <summary>
         /// A flow step that runs a client-side action; its argument, metadata and link collections
         /// come from the shared execute-action base.
         /// </summary>
-        public sealed class ExecuteClientAction : Nodes.AbstractExecuteAction {
+        public sealed partial class ExecuteClientAction : Nodes.AbstractExecuteAction {
             #region Collection Metadata
 
             /// <summary>
@@ -270,7 +252,7 @@ namespace ServiceStudio.Model {
 
             #endregion // Constructors
 
-            public sealed class Kind : AbstractNodeKind<FeedbackMessage.Kind> {
+            public sealed partial class Kind : AbstractNodeKind<FeedbackMessage.Kind> {
 
                 /// <summary>
                 /// The icon is loaded once per type, on first use of this kind, and shared by every

@@ -7,40 +7,22 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Processes;
-using BridaNia.Model.Implementation.Screens;
-using BridaNia.Model.Logic.API;
-using BridaNia.Model.Logic.API.Nodes;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.Logic.RuleConditions;
-using BridaNia.Model.Logic.Screens;
-using BridaNia.Model.Logic.Scripts;
-using BridaNia.Model.Logic.UIFlows;
-using BridaNia.Model.Logic.Verification;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.AccessTokens;
-using ServiceStudio.ActionAPI;
 using ServiceStudio.Annotations;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.History;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.MQs;
-using ServiceStudio.Patching;
-using ServiceStudio.PluginAPI.Actions;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -52,7 +34,7 @@ namespace ServiceStudio.Model
             /// Metadata for the send-email node: name, icon, help topic, where it may be placed,
             /// and the order of its properties and child collections.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind>	{
+            public sealed partial class Kind : AbstractNodeKind<Kind>	{
 
                 static Kind()
                 {

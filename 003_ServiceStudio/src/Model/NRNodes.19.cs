@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.ExpressionCompiler.ExpressionAbstraction;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
@@ -39,7 +38,7 @@ namespace ServiceStudio.Model
         public sealed partial class TriggerEvent : AbstractNode, IActionNode, ITriggerNode, IObjectThatTriggersEvent, IObjectWithDescription
         {
             #region * Kind
-            public sealed class Kind : AbstractNodeKind<TriggerEvent.Kind>
+            public sealed partial class Kind : AbstractNodeKind<TriggerEvent.Kind>
             {
                 /// <summary>
                 /// The tag name is the kind's identifier, so changing it affects every place that

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     /// Holds the abstract kinds for screen content nodes. Each kind exists once, as the static
     /// Instance of its generic subclass.
     /// </summary>
-    public static class NRNodes {
+    public static partial class NRNodes {
 
         public abstract class AbstractContentNodeKind : AbstractNodeKind, ICommonContentNodeKind {
             protected AbstractContentNodeKind() {}

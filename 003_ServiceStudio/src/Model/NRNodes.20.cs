@@ -7,34 +7,17 @@ using System.Diagnostics;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.ContextMenu;
-using ServiceStudio.Configuration;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataModelTools;
-using ServiceStudio.Data;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Helpers;
 using ServiceStudio.Import;
-using ServiceStudio.Logs;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Testability;
-using ServiceStudio.Testability.Legacy;
-using ServiceStudio.TestabilityManifest;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
-using ServiceStudio.DesignerReload;
-using ServiceStudio.Utils;
 using ServiceStudio.Framework;
-using ServiceStudio.Menus.UserSettings;
-using ServiceStudio.Framework.PluginActions;
-using ServiceStudio.Widgets.Layout;
 
-using ServiceStudio.Model.Components;
 using System.Linq.Expressions;
 
 namespace ServiceStudio.Model

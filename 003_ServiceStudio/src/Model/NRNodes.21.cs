@@ -1,45 +1,22 @@
-using BridaNia.Communication.Identity.SalesForce.Model;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Database;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
-using BridaNia.QEP;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Intellisense;
-using ServiceStudio.Model.ContentPlaceholders;
-using ServiceStudio.Model.Factories;
-using ServiceStudio.Model.Helpers;
-using ServiceStudio.Model.Implementation.Factories;
-using ServiceStudio.Model.Info;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Internal;
-using ServiceStudio.Model.ModelFeatures;
-using ServiceStudio.Model.ModelFeatures.Internal;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Links;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Scripting;
-using ServiceStudio.Model.TypeSystem;
-using ServiceStudio.Model.TypeSystem.Internal;
-using ServiceStudio.Model.TypeSystem.TypeSystemDetails;
-using ServiceStudio.Model.UI.Mobile;
-using ServiceStudio.Model.UI.Widgets.WidgetsMetadata;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Help;
-using ServiceStudio.PluginAPI.Model.HTMLPreview;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.UI.Icons;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServiceStudioCore;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -82,7 +59,7 @@ namespace ServiceStudio.Model {
         }
         public sealed partial class WebExternalSite : AbstractNode, IExternalSite, IClientSideDestination, IDestination, IUIFlowNode {
             #region Kind
-            public sealed class Kind : AbstractNodeKind<WebExternalSite.Kind> {
+            public sealed partial class Kind : AbstractNodeKind<WebExternalSite.Kind> {
                 private static readonly Icon _icon;
                 public override string TagName {
                     get {

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
         {
             // Direct page to page-reference conversion; all behaviour comes from the generic base,
             // parameterized by this type itself.
-            public sealed class FromWebScreenToReferenceWebScreenConversion : ServiceStudio.Import.FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<NRNodes.WebScreen.FromWebScreenToReferenceWebScreenConversion>
+            public sealed partial class FromWebScreenToReferenceWebScreenConversion : ServiceStudio.Import.FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<NRNodes.WebScreen.FromWebScreenToReferenceWebScreenConversion>
             {
                 public FromWebScreenToReferenceWebScreenConversion() { }
             }

@@ -10,19 +10,13 @@ using System.Xml;
 using System.Xml.XPath;
 using Xml = BridaNia.Internal.Db.Xml;
 using BridaNia.Model;
-using BridaNia.Model.Helpers;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Implementation.Keys.Messages;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Aggregates;
-using BridaNia.Model.Logic.Structures;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Caching;
 using BridaNia.Model.UI.Mobile;
-using BridaNia.Properties;
 using C5;
-using BridaNia.Model.Exceptions;
 
 namespace ServiceStudio.Model
 {

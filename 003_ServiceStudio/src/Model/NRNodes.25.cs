@@ -14,7 +14,7 @@ using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.Model
 {
-  public static class NRNodes
+  public static partial class NRNodes
   {
     public sealed partial class WebBlock : AbstractWebInteractiveContentNode
     {

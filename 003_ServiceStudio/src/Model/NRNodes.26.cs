@@ -1,39 +1,28 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceStudio.Importers;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExtensibilityPoints;
 using BridaNia.Internal.Db;
-using ServiceStudio.Serializers;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Properties;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Agile;
-using ServiceStudio.Agile.Model;
-using ServiceStudio.Agile.Events;
 using ServiceStudio.Model.Interfaces;
 using System.Numerics;
-using ServiceStudio.Agile.Managed.Bindings.Widget;
-using ServiceStudio.EditorSystems.Canvas.Implementation.Widget;
-using ServiceStudio.EditorSystems.Canvas.Implementation;
-using ServiceStudio.EditorSystems.Canvas;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.Model
 {
-    public static class NRNodes
+    public static partial class NRNodes
     {
         public sealed partial class WebScreenDataSet : Nodes.AbstractDataSet, BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, IObjectWithOnAfterFetch
         {
             #region Kind
 
-            public sealed class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
+            public sealed partial class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
             {
                 /// <summary>
                 /// Yields every editable property of the node as a descriptor paired with its

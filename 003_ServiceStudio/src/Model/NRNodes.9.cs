@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Merge;
-using ServiceStudio.Merge.Diff.Textual;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.UserSettings.API;
 
 namespace ServiceStudio.Model {
     public static partial class NRNodes {

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the script step kind; the two static methods below list its child
             /// collections and editable properties in a fixed order.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<Kind>, Interfaces.IObjectWithLightweightExpressionsKind {
+            public sealed new partial class Kind : AbstractNodeKind<Kind>, Interfaces.IObjectWithLightweightExpressionsKind {
 
                 /// <summary>
                 /// Yields the child collections in a fixed sequence, so anything that walks them

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the email step kind; unlike the script kind it implements no extra kind
             /// interface.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<Kind> {
+            public sealed new partial class Kind : AbstractNodeKind<Kind> {
 
                 /// <summary>
                 /// Yields the email step's child collections in a fixed order, with the shared

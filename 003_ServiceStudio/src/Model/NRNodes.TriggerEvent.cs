@@ -10,7 +10,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the event-raising step kind; only collection metadata is declared here,
             /// with no property list.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<Kind> {
+            public sealed new partial class Kind : AbstractNodeKind<Kind> {
 
                 /// <summary>
                 /// Yields the shared links collection first, then the arguments and metadata

@@ -5,7 +5,6 @@ using BridaNia.Internal.Db;
 
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.AttributeConstraints;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
@@ -25,7 +24,7 @@ namespace ServiceStudio.Model
 			/// Describes a web external site node kind to the tool, which shows, edits and stores
 			/// only the properties listed here.
 			/// </summary>
-			public sealed class Kind : AbstractNodeKind<WebExternalSite.Kind>
+			public sealed partial class Kind : AbstractNodeKind<WebExternalSite.Kind>
 			{
 				/// <summary>
 				/// The list starts with the position and disabled flag shared by all nodes, then

@@ -6,8 +6,6 @@ using BridaNia.Internal.Db;
 
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.AttributeConstraints;
-using ServiceStudio.Model.Infrastructure.CommandTargets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
@@ -31,7 +29,7 @@ namespace ServiceStudio.Model
 			/// Describes a web screen node kind, merging members inherited from the node, content,
 			/// web content and interactive content bases with the screen's own.
 			/// </summary>
-			public sealed class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
+			public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
 			{
 				/// <summary>
 				/// Child collections run from the most general base kind to the most specific,
@@ -105,7 +103,7 @@ namespace ServiceStudio.Model
 			/// Describes a data set fetched for a web screen; its settings live in child
 			/// collections rather than simple properties.
 			/// </summary>
-			public sealed class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
+			public sealed partial class Kind : Nodes.AbstractDataSetKind<WebScreenDataSet.Kind>
 			{
 				/// <summary>
 				/// Links comes from the node base, the next three from the shared query and data

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.Json.Serialization;
 using System.Xml.Serialization;
-using BridaNia.ExternalLibraries.SdkDotNet;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -16,12 +15,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Model;
-using ServiceStudio.Expressions.Util;
 using ServiceStudio.Import;
-using ServiceStudio.Interface.PropertiesList;
-using ServiceStudio.Interface.PropertiesList.Editors;
-using ServiceStudio.Interface.SmartCenters;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Base;
 using ServiceStudio.Model.Exceptions;
@@ -33,7 +27,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UserIO;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model

@@ -1,6 +1,5 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Framework.Expressions;
-using ServiceStudio.Framework.ModelUI;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;

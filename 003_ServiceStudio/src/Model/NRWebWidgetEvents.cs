@@ -32,7 +32,6 @@ using ModelV1 = BridaNia.Model.V1;
 using ModelInternalV1 = BridaNia.Model.V1.Internal;
 using ServiceStudio.UIProviders;
 using BridaNia.Model.UI.Mobile;
-using BridaNia.Model.UI.Mobile.Clauses;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Model.NRWebWidgets.Messages;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ScreenAdaptation.PropertyProviders;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Commands;
@@ -22,7 +19,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Util;
 using static ServiceStudio.Model.ModelExtensions;
 using ServiceStudio.Model;
 
@@ -37,7 +33,7 @@ namespace ServiceStudio.Model {
     , ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIfBranch
     {
 
-      public sealed class Kind : AbstractNRWebWidgetKind<ServiceStudio.Model.NRWebWidgets.IfBranch.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind {
+      public sealed partial class Kind : AbstractNRWebWidgetKind<ServiceStudio.Model.NRWebWidgets.IfBranch.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind {
 
         private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
         

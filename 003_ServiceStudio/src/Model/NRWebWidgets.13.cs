@@ -2,7 +2,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
-using BridaNia.Model.Widgets.Definition;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -14,7 +13,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using Expressions = ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
-using BridaNia.RuntimeCommon.CodeAnalysis;
 using ServiceStudio.PluginAPI.Descriptors;
 
 namespace ServiceStudio.Model

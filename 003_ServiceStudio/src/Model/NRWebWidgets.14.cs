@@ -18,25 +18,13 @@ using KeyManagement = BridaNia.Model.Implementation.Keys;
    using ServiceStudio.Model.API;
 
 using ServiceStudio.Model.API.V1;  
-using ServiceStudio.Model.API.ModelBuilder;
-    using ServiceStudio.Model.Derived;
         using BridaNia.Model;
-    using BridaNia.Model.SafeCSharp;
     using BridaNia.RuntimeCommon;   
-    using ServiceStudio.Model.Implementation;
-    using ServiceStudio.Model.Implementation.ToBeMoved;
-    using ServiceStudio.Model.ManagedObjects;
     using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.SafeCSharp;
-    using ServiceStudio.Model.Verification;
-    using ServiceStudio.Model.WeakReferences;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Events;
     using ServiceStudio.Help;
-    using ServiceStudio.Metrics;
-    using ServiceStudio.PerformanceTips.Impl;
     using ServiceStudio.Undo;
     using ContentWidgetKind = ServiceStudio.Model.ContentWidgetKind;
   using Oil = ServiceStudio.Model.Oil;  using ServiceStudio.Verify;
@@ -46,21 +34,15 @@ using AbstractParameterLocation = ServiceStudio.Model.Legacy.AbstractParameterLo
     using ServiceStudio.Import;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-    using ServiceStudio.Model.ManagedObjects.NRWidgetsByKind;
-    using ServiceStudio.Model.Server.SourceCode;
-    using ServiceStudio.Model.VersionSpecific;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.PluginAPI.Serialization;
     using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.ObjectReferences;
     using IRow = ServiceStudio.Model.Interfaces.IRow;  
     using Telemetry = ServiceStudio.Telemetry;
 
-using ServiceStudio.Model.PropertyDescriptors.Builtin;  
   using ServiceStudio.Model.HtmlModel;
     public static partial class NRWebWidgets 
     {

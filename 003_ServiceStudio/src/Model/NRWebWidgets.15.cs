@@ -4,13 +4,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Framework.Extensions.Merge;
-using ServiceStudio.Framework.Interfaces.Merge;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.Diagnostics;
 using System.Linq;
 namespace ServiceStudio.Model
 {

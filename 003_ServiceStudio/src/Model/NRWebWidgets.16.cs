@@ -207,7 +207,7 @@ public abstract partial class AbstractTopLevelWidget :
 {
 #region Scope
 
-    protected class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, ServiceStudio.Model.Interfaces.IScopeEntryWithCustomParent
+    protected partial class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, ServiceStudio.Model.Interfaces.IScopeEntryWithCustomParent
     {
         private AbstractTopLevelWidget Owner => (AbstractTopLevelWidget)this.OwnerObject;
 

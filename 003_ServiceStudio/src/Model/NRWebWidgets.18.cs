@@ -8,7 +8,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model {
 

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using ServiceStudio.Modifiers;
 using ServiceStudio.Serialization;
 using ServiceStudio.ComponentModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ComplexTypesAPI;
-using Constants=ServiceStudio.Modifiers.CustomSortConstants;
 using NRWebWidgetInterfaces=ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using CustomWidgetCommonBehaviors = CustomWidgetCommon.ICustomWidgetCommon;
-using EnableCustomWidgetTransforms = CustomWidgetCommon.EnableTransformsAttribute;
 #pragma warning disable 1591
 namespace ServiceStudio.Model
 {

@@ -16,15 +16,9 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Serialization;
-using ServiceStudio.MetaModel;
 using NRNodes;
-using NRWebWidgets.RESTMethods.Settings;
-using NRWebWidgets.SOAPMethods.Settings;
 using ServiceStudio.PluginAPI.DragDrop;
 using Expressions = ServiceStudio.Expressions;
-using InvalidUpdateContext = ServiceStudio.Exceptions.InvalidUpdateContext;
-using ServiceStudio.Crash.Exceptions;
-using ServiceStudio.IDE.UI.Icons;
 
 namespace ServiceStudio.Model {
 	public static partial class NRWebWidgets {		public sealed partial class Text : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.IMobileWidget, BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature, BridaNia.Model.UI.Mobile.Widgets.ITextWidget, BridaNia.Model.UI.Mobile.Widgets.ITextWidgetSignature, ServiceStudio.Model.Interfaces.ITextWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IWidgetWithEditableText, ServiceStudio.Model.Interfaces.IWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IText, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractNRWebWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IText, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName {

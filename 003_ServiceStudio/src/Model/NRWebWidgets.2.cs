@@ -4,76 +4,39 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Geometry;
-using ServiceStudio.CrashReporter;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Errors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Datasource;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WidgetConstants;
-using ServiceStudio.Windows.Model;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.Optimizations;
-using ServiceStudio.ExpressionResolver;
 using ServiceStudio.Undo.Operations.UI;
-using ServiceStudio.UI;
-using ServiceStudio.UI.Selection;
-using ServiceStudio.UI.Tools;
-using ServiceStudio.UI.Worksheet;
-using ServiceStudio.UI.Worksheet.Helpers;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Properties;
 using ServiceStudio.Common.Utils;
-using ServiceStudio.ExpressionStates;
-using ServiceStudio.ExpressionStates.WebExpressions;
-using ServiceStudio.Filters;
-using ServiceStudio.Forms.Datasource;
 using ServiceStudio.Model.Flows.Variables;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.PluginAPI.UI.UIEditor;
 using ServiceStudio.Verify;
-using ServiceStudio.Serialization.V1;
-using ServiceStudio.TypeAnnotations;
-using ServiceStudio.UI.EditorGallery;
-using ServiceStudio.UI.RenderingEngine;
-using ServiceStudio.UI.Rendering.Datasource;
-using ServiceStudio.UI.Rendering.Helpers;
-using ServiceStudio.WebWidgetsHelper;
 using ServiceStudio.Scope;
-using ServiceStudio.ExtensionMethods;
-using ServiceStudio.UI.WidgetTooltips;
-using ServiceStudio.UserSettingsConstants;
-using ServiceStudio.Windows.UI;
-using ServiceStudio.Windows.UI.Containers;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExpressionStates.WebExpressions.PropertyTypes;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.RapidFlows;
-using ServiceStudio.PropertiesPane.Functions;
-using ServiceStudio.UI.AnchorsManagement;
 
 namespace ServiceStudio.Model;
 
-public static class NRWebWidgets
+public static partial class NRWebWidgets
 {
-    public abstract class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, IAbstractTopLevelWidget,
+    public abstract partial class AbstractReferenceTopLevelWidget : AbstractReferenceNRWebWidget, IAbstractTopLevelWidget,
                                                             BridaNia.Model.UI.IWidgetSignature,
                                                             BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature
     {
@@ -156,7 +119,7 @@ public static class NRWebWidgets
     /// Class representing an AbstractTopLevelWidget. A top level widget is one that can be placed
     /// directly under Web blocks/Custom placeholder widgets/Placeholders/If branches.
     /// </summary>
-    public abstract class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, IAbstractTopLevelWidget,
+    public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget, IAbstractTopLevelWidget,
                                                    BridaNia.Model.UI.IWidget,
 
                                                    //Mobile specific interfaces

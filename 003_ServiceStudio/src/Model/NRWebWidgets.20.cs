@@ -25,28 +25,20 @@ namespace ServiceStudio.Model
   using global::System.Net;
   using global::System.Net.Http;
   using global::System.Security.Cryptography;
-  using global::ServiceStudio.Model.UI;
-  using global::ServiceStudio.Publish;
   using global::ServiceStudio.UserSettings;
-  using global::ServiceStudio.Publish.UpdateResolution;
   using global::System.Threading;
-  using global::ServiceStudio.Utils;
   using global::ServiceStudio.Import;
   using global::ServiceStudio.Expressions;
-  using global::ServiceStudio.FileExport;
   using global::ServiceStudio.WeakReferences;
   using global::ServiceStudio.Serialization;
   using global::System.Collections.Generic;
   using global::ServiceStudio.Commands;
   using global::ServiceStudio.Undo;
   using global::ServiceStudio.CopyPaste;
-  using global::ServiceStudio.Extensibility;
   using global::ServiceStudio.Properties;
   using global::ServiceStudio.CrashAPI;
   using global::ServiceStudio.DragDrop;
-  using global::ServiceStudio.Model.Layout;
   using BridaNia.RuntimeCommon;
-  using BridaNia.R3.Helpers;
   using global::ServiceStudio.PluginAPI.Commands;
 
   /// <summary>
@@ -221,7 +213,7 @@ namespace ServiceStudio.Model
       /// Kind descriptor for If. TagName is the key written to and read from the model, so changing
       /// it breaks loading of existing models.
       /// </summary>
-      public sealed class Kind : AbstractTopLevelWidgetKind<If.Kind> {
+      public sealed partial class Kind : AbstractTopLevelWidgetKind<If.Kind> {
         private static readonly global::ServiceStudio.Icon _icon;
 
         public override string TagName {

@@ -4,31 +4,19 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.Commands;
-using ServiceStudio.Context;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Enums;
-using ServiceStudio.Globalization;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CodeGeneration;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.NRWebWidgetsInterfaces;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.KnowledgeBase;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Validators;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.Automation;
-using ServiceStudio.Utils.ImageManager;
-using ServiceStudio.Validators;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -40,7 +28,7 @@ namespace ServiceStudio.Model
         /// sealed, so no other widget can derive from it, and it gets its top-level behavior from
         /// AbstractTopLevelWidget while other code can reach it through IIf.
         /// </summary>
-        public sealed class If : AbstractTopLevelWidget, IIf
+        public sealed partial class If : AbstractTopLevelWidget, IIf
         {
         }
     }

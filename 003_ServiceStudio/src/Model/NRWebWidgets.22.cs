@@ -17,7 +17,7 @@ using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Model
 {
-    public static class NRWebWidgets
+    public static partial class NRWebWidgets
     {
         public sealed partial class Placeholder : AbstractTopLevelWidget, IHtmlElementWidget, IPlaceholder, ICommandTarget, IDraggableObject, IObjectWithExtendedEvents, ICustomCommandTarget
         {

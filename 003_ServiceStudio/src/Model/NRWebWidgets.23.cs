@@ -5,17 +5,11 @@ using ServiceStudio.Commands.Menu;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CrashableObjects;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Model.Implementation;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Serialization.XmlNodes;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.OutsideProcessServices;
-using ServiceStudio.Model.PropertyDescriptors.MiscPropertyDescriptors;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.PluginAPI.Model;
@@ -24,7 +18,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed class PlaceholderArgument : AbstractNRWebWidget, IClientPlaceholderArgumentWidget
+        public sealed partial class PlaceholderArgument : AbstractNRWebWidget, IClientPlaceholderArgumentWidget
         {
             /// <summary>
             /// Each attribute names an element kind that the child widgets collection is declared

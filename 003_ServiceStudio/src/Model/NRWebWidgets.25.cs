@@ -5,24 +5,16 @@ using System.Drawing.Imaging;
 using System.Text;
 using C5;
 using SkiaSharp;
-using BridaNia.ExternalLibraries.SdkBridge.ServiceStudio.Interface;
 using ServiceStudio.Expressions;
-using ServiceStudio.Helpers;
-using ServiceStudio.Messaging;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.WidgetExtensionsPreview;
-using ServiceStudio.PropertyTransporter;
 using ServiceStudio.Serialization;
-using ServiceStudio.UI.Dialogs;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.FrameworkExtensions.Collections;
-using ServiceStudio.Model.Implementation.Enumerations;
 using WidgetValidationMode = ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.WidgetValidationMode;
 
 namespace ServiceStudio.Model {
@@ -33,7 +25,7 @@ namespace ServiceStudio.Model {
 			/// Describes the placeholder element for the palette, help and scripting; it counts as
 			/// a software unit of the web block class.
 			/// </summary>
-			public class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
+			public partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
 				public override string TagName { get { return "NRWebWidgets.ReferencePlaceholder"; } }
 				public override string DisplayName { get { return "Placeholder"; } }
 				public override int HelpId { get { return 17137; } }
@@ -343,7 +335,7 @@ namespace ServiceStudio.Model {
 			/// Describes the content that fills a placeholder; its software unit class is
 			/// PlaceholderContent rather than WebBlock.
 			/// </summary>
-			public sealed class Kind : AbstractReferenceNRWebWidgetKind<Kind> {
+			public sealed partial class Kind : AbstractReferenceNRWebWidgetKind<Kind> {
 				public override string TagName { get { return "NRWebWidgets.ReferencePlaceholderArgument"; } }
 				public override string DisplayName { get { return "Placeholder Content"; } }
 				public override int HelpId { get { return 17141; } }

@@ -6,23 +6,13 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Internal.ApplicationDeployment;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Data;
-using ServiceStudio.Data.PseudoEntities;
-using ServiceStudio.DependenciesAnalyzer;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces.Build;
-using ServiceStudio.Interfaces.Generation;
-using ServiceStudio.Model.Generators.ClientGeneration;
-using ServiceStudio.Model.Generators.ServerGeneration;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Layouts.WebResponsive;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Web;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -31,13 +21,9 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlReaders;
-using ServiceStudio.Commands.CommandHandlers;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Diagnostics;
 using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model
@@ -143,10 +129,10 @@ namespace ServiceStudio.Model
         #endregion WebBlockInstance
 
         #region AbstractTopLevelWidget
-        public abstract class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget
+        public abstract partial class AbstractTopLevelWidget : AbstractNRWebWidget, IReferableWidget
         {
             #region AbstractTopLevelWidgetScopeEntry
-            protected class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, IScopeEntryWithCustomParent
+            protected partial class AbstractTopLevelWidgetScopeEntry : AbstractNRWebWidgetScopeEntry, IScopeEntryWithCustomParent
             {
                 /// <summary>
                 /// The custom parent is the widget's ScopeParent rather than its structural parent,
@@ -163,7 +149,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public new sealed class Kind : AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>
+            public new sealed partial class Kind : AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>
             {
                 /// <summary>
                 /// Placeholders report the metadata collection before their child widgets.
@@ -189,11 +175,11 @@ namespace ServiceStudio.Model
         #endregion CustomPlaceholderWidget
 
         #region CustomWidget
-        public class CustomWidget : AbstractTopLevelWidget, ICustomWidget, IWebCustomWidget, ICustomWidgetCommon
+        public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget, IWebCustomWidget, ICustomWidgetCommon
         {
             #region Kind
 
-            public new class Kind : AbstractTopLevelWidgetKind<CustomWidget.Kind>, ICustomObjectKind, IDiscoverable
+            public new partial class Kind : AbstractTopLevelWidgetKind<CustomWidget.Kind>, ICustomObjectKind, IDiscoverable
             {
                 /// <summary>
                 /// Reports exactly the collections of the base kind, in the same order, and adds

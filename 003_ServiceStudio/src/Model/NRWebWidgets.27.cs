@@ -3,12 +3,8 @@ using System.Collections;
 using System;
 using System.IO;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.CollectionUtils;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UserSettingsUtils;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.PluginAPI.Model.Messages;
-using WebWidgetCommon;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using CollectionSignature = BridaNia.Model.CollectionSignature;
@@ -17,28 +13,12 @@ using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Commands.Platform;
-using BridaNia.Enumerator;
-using BridaNia.Model.Wrappers;
-using BridaNia.Model.Wrappers.Implementation;
-using ServiceStudio.PluginAPI.History;
-using ServiceStudio.Model.Changes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.PluginAPI.Native;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.IDEExtension.Enumerators;
-using ServiceStudio.Model.Rename;
-using ServiceStudio.PluginAPI.Model.Interfaces;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.ObjectKeys.Implementation;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.DAL.Interfaces;
-using ServiceStudio.PluginAPI.Model.WebUIRuntimeEvents;
-using ServiceStudio.PluginAPI.Model.RIASnippets;
-using ServiceStudio.Model.IntegrityCheck;
-using ServiceStudio.Model.Interfaces.ModelTrees;
 using ServiceStudio.Import;
 
 namespace ServiceStudio.Model
@@ -47,7 +27,7 @@ namespace ServiceStudio.Model
     {
         public partial class CustomWidget : NRWebWidgets.AbstractTopLevelWidget, Interfaces.NRWebWidgetInterfaces.ICustomWidget
         {
-            private class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class CustomWidgetScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 /// <summary>
                 /// Scope entries for a custom widget: one per runtime property, with its resolved

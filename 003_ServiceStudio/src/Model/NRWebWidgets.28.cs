@@ -1,52 +1,27 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CodeGen;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Enums;
 using ServiceStudio.Import;
-using ServiceStudio.ExpressionParser.Model;
-using ServiceStudio.ExpressionParser.Model.Literals;
-using ServiceStudio.Localization;
 using ServiceStudio.Model;
-using ServiceStudio.Model.CssRenderers;
-using ServiceStudio.Model.HtmlModel.EventListeners;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.JsonRenderers;
-using ServiceStudio.Model.MasterDataModel;
-using ServiceStudio.Model.Modifiers;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.RenderModel;
-using ServiceStudio.Model.RenderModel.Errors;
-using ServiceStudio.Model.Searchable;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Utilities;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Css;
-using ServiceStudio.Serialization.Json;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Actions;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Services;
-using ServiceStudio.Utilities.Enum;
-using ServiceStudio.Utilities.Strings;
-using ServiceStudio.Utilities.Xml;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.KeyboardShortcuts;
 using ServiceStudio.CrashAPI;
 using BridaNia.SOAP.Introspection;
-using ServiceStudio.Model.Singletons.QuickPublishModel;
-using ServiceStudio.Model.SpecialElements;
-using ServiceStudio.Model.WidgetAdapters;
 
 namespace ServiceStudio.Model
 {
-    public static class NRWebWidgets
+    public static partial class NRWebWidgets
     {
         public sealed partial class If : AbstractTopLevelWidget, IIfWidget {
             public sealed partial class Kind : AbstractTopLevelWidgetKind<If.Kind>, IBuiltinWidgetKind {

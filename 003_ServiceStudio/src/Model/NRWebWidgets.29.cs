@@ -7,9 +7,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ObjectMerging;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Layouts;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
@@ -19,7 +17,7 @@ namespace ServiceStudio.Model {
 
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, IWidgetSignature, ICustomWidget, IWebCustomWidget, ICustomWidgetCommon {
 
-            public new class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind {
+            public new partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind {
 
                 /// <summary>
                 /// Each pair couples a descriptor with its metadata, and the yield order is the
@@ -65,9 +63,9 @@ namespace ServiceStudio.Model {
 
         }
 
-        public sealed class ReferenceIfBranch : AbstractReferenceNRWebWidget, IWidgetSignature, IIfBranch {
+        public sealed partial class ReferenceIfBranch : AbstractReferenceNRWebWidget, IWidgetSignature, IIfBranch {
 
-            public sealed new class Kind : AbstractReferenceNRWebWidgetKind<Kind> {
+            public sealed new partial class Kind : AbstractReferenceNRWebWidgetKind<Kind> {
 
                 /// <summary>
                 /// This also hides the base list, so a branch reference exposes only its custom

@@ -4,26 +4,21 @@ namespace ServiceStudio.Model {
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using C5;
-    using ErrorHandling;
     using Interfaces;
     using Model;
     using Model.HtmlModel;
     using Model.PropertyDescriptors;
-    using Model.PropertyProviders;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using Serialization;
-    using EntityModel;
     using WeakReferences;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Commands.CommandLike;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.Searching;
     using ServiceStudio.Verify;
     using Visitors;
     using BridaNia.Model;
@@ -32,11 +27,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.RuntimeCommon;
     using CustomWidgetCommonBehaviors;
-    using ServiceStudio.Rules;
     using ServiceStudio.Model.Properties;
-    using ServiceStudio.Tasks;
-    using ServiceStudio.Model.PropertyDescriptors.Exceptions;
-    using ServiceStudio.LiveSessions;
     using EventHandler = NRWebWidgetEvents.EventHandler;
 
     public static partial class NRWebWidgets {

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of ReferencePlaceholder
             /// </summary>
-            public new sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, Interfaces.IReferencePlaceholderKind
+            public new sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, Interfaces.IReferencePlaceholderKind
             {
                 /// <summary>
                 /// Property metadata for the reference placeholder kind, yielded lazily as
@@ -57,7 +57,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of ReferencePlaceholderArgument
             /// </summary>
-            public new sealed class Kind : AbstractReferenceNRWebWidgetKind<Kind>
+            public new sealed partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
             {
                 /// <summary>
                 /// The argument container owns only the child widgets collection, which holds the
@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of ReferenceText
             /// </summary>
-            public new sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public new sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// The text kind owns the extended properties collection but no child widgets, so a
@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of ReferenceWebBlockInstance
             /// </summary>
-            public new sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public new sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// A block instance owns two separate collections: the argument values and the

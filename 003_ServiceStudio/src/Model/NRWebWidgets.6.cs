@@ -3,37 +3,21 @@ using System.Collections.Generic;
 using C5;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionParser;
-using ServiceStudio.Expressions.ExpressionValidator;
-using ServiceStudio.Export;
 using ServiceStudio.Import;
-using ServiceStudio.IndexedDB;
-using ServiceStudio.Model.CrossLookupAccess;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.StyleProperties;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.UI.Concurrency;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.ActionParameters;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Aggregates;
 using BridaNia.Model.Implementation.Attributes;
-using BridaNia.Model.Implementation.Controls;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.ModelFeatures;
-using BridaNia.Model.Implementation.Structures;
-using BridaNia.Model.Implementation.UI.Mobile.Widgets;
-using BridaNia.Model.Implementation.UI.Widgets;
-using BridaNia.Model.Implementation.UI.Widgets.IntrospectionWidgetHasProperty;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.UI.Widgets;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal.SupportExpr;
 
 
 namespace ServiceStudio.Model {

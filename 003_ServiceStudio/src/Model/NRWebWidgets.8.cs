@@ -13,39 +13,20 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.Widgets;
-using BridaNia.Model.ServiceGateways;
-using BridaNia.Model.UI.ActionInterface;
-using BridaNia.Model.UI.Events;
-using BridaNia.Model.Implementation.SourceCodeSkeleton;
-using BridaNia.Model.Resources;
-using BridaNia.SOAP.Introspection.UI;
 using ServiceStudio.UserSettings;
 
 using ServiceStudio.Common;
-using ServiceStudio.Common.Features;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
-using ServiceStudio.IndirectCacheDependencies;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.CrashDataPrinter;
-using ServiceStudio.Model.FileSystemImport;
-using ServiceStudio.Model.Hardwired;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.ModelVersionControl;
-using ServiceStudio.Model.ModelVerify;
-using ServiceStudio.Model.TechnologyModel;
-using ServiceStudio.Model.XmlSerialization;
-using ServiceStudio.NRWeb.Controls;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Reference;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.UserDocumentation;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.Model;
@@ -57,11 +38,10 @@ using ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Model.ExpressionParser;
 
 namespace ServiceStudio.Model
 {
-	public static class NRWebWidgets
+	public static partial class NRWebWidgets
 	{
 		
 		/// <summary>

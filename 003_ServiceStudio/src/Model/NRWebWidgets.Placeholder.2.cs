@@ -4,9 +4,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using BridaNia.Model;
-using BridaNia.Model.IDE;
-using BridaNia.Conversion;
-using BridaNia.ContentModel;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
@@ -17,18 +14,12 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Mobile;
-using ServiceStudio.Scope.Provider;
 using ServiceStudio.PluginAPI.Model;
-using BridaNia.Metadata.Messages;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
-using ServiceStudio.MetadataMessages;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Logging;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.ExpressionParser.MobileModel;
-using ServiceStudio.Rebind;
 using BridaNia.Model.UI;
 
 namespace ServiceStudio.Model

@@ -5,18 +5,10 @@ using System.Linq.Expressions;
 using Newtonsoft.Json;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Model.MetadataKeys;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.V1;
-using ServiceStudio.Model.V1.Internal;
 using ModelExtensions = ServiceStudio.Model.Implementation.ModelExtensions;
-using BridaNia.Model.Web;
 using NoInterface = BridaNia.Model.Implementation.Types.NoInterface;
-using HttpMethod = BridaNia.Model.Implementation.Types.HttpServices.HttpMethod;
-using HttpConstraint = BridaNia.Model.Implementation.Types.HttpServices.HttpConstraint;
-using HttpProtocol = BridaNia.Model.Implementation.Types.HttpServices.HttpProtocol;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 //======================= UserCodeBlockStart:USINGS_TOP - insert custom code here ========================

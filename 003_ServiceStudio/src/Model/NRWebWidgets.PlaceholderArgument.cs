@@ -1,38 +1,23 @@
 using C5;
-using BridaNia.Conversion;
-using BridaNia.Messages;
 using BridaNia.Model;
-using BridaNia.Model.Common.Annotations;
-using BridaNia.Model.IDE;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Metadata.Messages;
-using BridaNia.Model.Reader;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Scripting;
-using BridaNia.Environment;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExpressionParser.MobileModel;
 using ServiceStudio.Import;
-using ServiceStudio.MetadataMessages;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Undo;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Rebind;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Provider;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
-using ServiceStudio.UserFeedback;
-using ServiceStudio.ValueStack;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
@@ -46,7 +31,7 @@ namespace ServiceStudio.Model
   {
     public sealed partial class PlaceholderArgument : AbstractNRWebWidget, IPlaceholderArgument, IObjectThatCanBeUnused, IClientPlaceholderArgumentWidget
     {
-		public sealed class Kind : AbstractNRWebWidgetKind<Kind>, IBuiltinWidgetKind
+		public sealed partial class Kind : AbstractNRWebWidgetKind<Kind>, IBuiltinWidgetKind
         {
             private static readonly Icon _icon;
 

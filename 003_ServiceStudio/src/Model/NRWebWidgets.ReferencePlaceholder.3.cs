@@ -376,7 +376,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Kind of the object
                 /// </summary>
-                public sealed class Kind : AbstractReferenceTopLevelWidgetKind<ReferencePlaceholder.Kind>, IReferencePlaceholderKind
+                public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferencePlaceholder.Kind>, IReferencePlaceholderKind
                 {
                     private static readonly Icon _icon;
 

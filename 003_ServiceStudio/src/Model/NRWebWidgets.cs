@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
 {
     // ---------- NRWebWidgets ---------------
 
-    public static class NRWebWidgets {
+    public static partial class NRWebWidgets {
 
         /// <summary>
         /// Reference variants of top-level widgets. They are allowed only under reference

@@ -2,9 +2,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Enumerations;
 using ServiceStudio.Expressions;
-using ServiceStudio.ExtensibilityHelpers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
@@ -24,7 +22,7 @@ using HelpId = ServiceStudio.HelpWindow.HelpId;
 
 namespace ServiceStudio.Model
 {
-  public static class NRWebWidgets
+  public static partial class NRWebWidgets
   {
     public sealed partial class Placeholder : AbstractTopLevelWidget, Interfaces.NRWebWidgetInterfaces.IPlaceholder, Interfaces.IClientPlaceholderWidget, Interfaces.IPlaceholderWidget, Interfaces.IArgumentParameter, IGridChildWidgetWithHeight, IObjectWithExtendedEvents, IObjectWithDescription, IObjectWithWritableName, IBuiltinWidget
     {

@@ -4,7 +4,6 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.FormatConversion.Mobilizer;
 using BridaNia.Model.Implementation.Expressions;
 
 namespace ServiceStudio.Model {

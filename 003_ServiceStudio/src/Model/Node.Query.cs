@@ -17,8 +17,6 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.Model.MetaData.Properties;
-    using ServiceStudio.Model.MetaData.Structures;
     using ServiceStudio.Model.Variables;
 
     public static partial class Nodes

@@ -6,12 +6,9 @@ using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Navigation;
-using ServiceStudio.Navigation.Support;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Usages;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
@@ -27,7 +24,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Model.FeatureFlags.ConfigurationFeatureFlags;
 using IPluginModelNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
 
 
@@ -35,7 +31,6 @@ namespace ServiceStudio.Model
 {
     using Expressions;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.Model.Validations;
     /// <summary>
     /// The Email Screen Node 
     /// </summary>

@@ -2,19 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CoreCDN;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Backup;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Operations;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.UserInterface.Theming;
-using ServiceStudio.UserInterface.Theming.Converters;
-using ServiceStudio.Utils;
-using ServiceStudio.WeakReferences.ModelBackup;
 
 namespace ServiceStudio.Model {
 	public static partial class NRNodes {

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
 
     using BridaNia.Internal.Db;
     using BridaNia.ObjectKeys;
-    using BridaNia.Ssdl;
     using ServiceStudio.Import;
     using ServiceStudio.Scope;
     using ServiceStudio.Verify;

@@ -12,11 +12,9 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.PrepareModel;
 using C5;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
-using ServiceStudio.Validators;
 using ServiceStudio.Import;
 using NRWidgetModelMappings = ServiceStudio.Model.NRWidgetModelMappings;
 using NRNodes = ServiceStudio.Model.NRNodes;
@@ -24,13 +22,9 @@ using NRWidgets = ServiceStudio.Model.NRWidgets;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Common;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Const;
 using IBreakpointable = ServiceStudio.Model.Interfaces.IBreakpointable;
 using ServiceStudio.CopyPaste;
-using BridaNia.Model.WebWidgets;
 using Variables = ServiceStudio.Model.Variables;
-using ServiceStudio.PluginAPI.Common.Enumerators;
-using ServiceStudio.SanityCheck;
 using BridaNia.Communication.Identity;
 
 namespace ServiceStudio.Model {

@@ -1,5 +1,4 @@
 using C5;
-using BridaNia.Abstractions;
 using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -17,12 +16,9 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Tracking;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.StructuredTextResources.Api;
-using ServiceStudio.UserSettings.Utilities;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;

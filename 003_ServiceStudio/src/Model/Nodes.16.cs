@@ -7,7 +7,6 @@ using System.ComponentModel;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
-using BridaNia.ComponentContracts;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Common;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.CodeGen;
 
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
@@ -16,13 +15,9 @@ using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
-using ServiceStudio.CodeGen;
-using ServiceStudio.Export;
 using ServiceStudio.Common;
-using ServiceStudio.Usage;
 
 using FormReplaceType = ServiceStudio.Common.FormReplaceType;
-using ServiceStudio.Scripting;
 
 namespace ServiceStudio.Model
 {

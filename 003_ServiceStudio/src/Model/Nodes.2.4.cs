@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Infrastructure;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -16,17 +15,8 @@ using BridaNia.Internal.Common;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using BridaNia.HubEdition.RuntimeCommon;
-using ServiceStudio.Model.Implementation.Locking;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Expressions.Taxonomy;
-using ServiceStudio.Model.Taxonomy;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Layout;
-using ServiceStudio.Model.Infrastructure.Tableau;
-using ServiceStudio.Model.Infrastructure.DBReport;
-using ServiceStudio.Expressions.Taxonomy;
-using ServiceStudio.Model.Infrastructure.Genie;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model;
 using BridaNia.Model.Logic.Nodes;
 namespace ServiceStudio.Model

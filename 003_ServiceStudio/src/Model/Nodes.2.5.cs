@@ -1,18 +1,13 @@
-using ServiceStudio.Chunks;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FindAndReplaceServices;
 using ServiceStudio.Identifiers;
-using ServiceStudio.ModelExtensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SimpleTypes;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model

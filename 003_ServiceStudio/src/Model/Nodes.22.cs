@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.CodeGen;
 
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
@@ -19,19 +18,11 @@ using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
-using ServiceStudio.Localization;
-using ServiceStudio.CodeGen;
-using ServiceStudio.Export;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Usage;
-using ServiceStudio.Model.Interfaces.Variables;
-using ServiceStudio.Model.Interfaces.Variables.Collections;
-using ServiceStudio.Model.Interfaces.Variables.RecordLists;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.WeakReferences;
 using FormReplaceType = ServiceStudio.Common.FormReplaceType;
-using ServiceStudio.Scripting;
 
 namespace ServiceStudio.Model
 {

@@ -10,7 +10,6 @@ using ServiceStudio.WeakReferences;
 using System;
 using ServiceStudio.Common.Utils;
 using ServiceStudio.Serialization;
-using ServiceStudio.Transactions;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;

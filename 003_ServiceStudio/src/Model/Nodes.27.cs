@@ -2,9 +2,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ChildrenWithAlias;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -23,7 +21,7 @@ namespace ServiceStudio.Model
     {
         #region SMSScreen
 
-        public sealed class SMSScreen : AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNodeWithLabeledNavigationLinks
+        public sealed partial class SMSScreen : AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNodeWithLabeledNavigationLinks
         {
             /// <summary>
             /// The debugger treats this member as non-user code, so stepping passes over this long

@@ -228,7 +228,7 @@ namespace ServiceStudio.Model
             /// Scope entry for a query node, exposing its regular children plus runtime properties
             /// for expressions and debugging.
             /// </summary>
-            protected class AbstractQueryScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            protected partial class AbstractQueryScopeEntry : AbstractNode.AbstractNodeScopeEntry
             {
                 private global::ServiceStudio.Model.Nodes.AbstractQuery Owner
                 {

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
-using BridaNia.ComponentContracts;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Common;
 

@@ -1,23 +1,15 @@
-using ServiceStudio.Chunks;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FindAndReplaceServices;
 using ServiceStudio.Identifiers;
-using ServiceStudio.LogicalExpressions;
-using ServiceStudio.ModelExtensions;
-using ServiceStudio.Model.EventArguments;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SimpleTypes;
 using ServiceStudio.Undo;
-using ServiceStudio.UserInterface;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model

@@ -5,7 +5,7 @@ using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         public abstract partial class AbstractQuery : AbstractNode,
 ServiceStudio.Model.Interfaces.IQueryInstanceProvider,

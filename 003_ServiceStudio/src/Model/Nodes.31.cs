@@ -235,7 +235,7 @@ public static partial class Nodes
         /// TagName is the identifier this node kind is known by. DisplayName is the text shown to
         /// users, so only DisplayName can be reworded without affecting the identifier.
         /// </summary>
-        public new sealed class Kind : AbstractNodeKind<Kind>
+        public new sealed partial class Kind : AbstractNodeKind<Kind>
         {
             public override string TagName
             {

@@ -54,7 +54,7 @@ namespace ServiceStudio.Model {
 
         public sealed partial class GoToWebDestination : AbstractGoToDestinationNode, IWebDestination, IObjectWithPropertiesReferedByName {
 
-            public sealed class Kind : AbstractGoToDestinationNodeKind<GoToWebDestination.Kind> {
+            public sealed partial class Kind : AbstractGoToDestinationNodeKind<GoToWebDestination.Kind> {
                 /// <summary>
                 /// The icon is loaded once and shared by every instance of this kind.
                 /// </summary>

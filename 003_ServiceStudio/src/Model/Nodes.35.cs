@@ -21,7 +21,7 @@ using Icon = ServiceStudio.Model.Icon;
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         #region Start
 
@@ -328,7 +328,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class ConditionsSequence : BridaNia.Model.ISequence<BridaNia.Model.Logic.Nodes.ISwitchCondition>
+            private partial class ConditionsSequence : BridaNia.Model.ISequence<BridaNia.Model.Logic.Nodes.ISwitchCondition>
             {
                 private readonly Switch owner;
 

@@ -5,12 +5,10 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Db;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Extensions;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Types;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI;
 
@@ -30,7 +28,7 @@ namespace ServiceStudio.Model
         {
             #region Kind Class
 
-            public sealed class Kind : AbstractWebInteractiveContentNodeKind<Kind>, IWebBlockKind
+            public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<Kind>, IWebBlockKind
             {
                 #region Singleton
 
@@ -388,7 +386,7 @@ namespace ServiceStudio.Model
 
             #region ScopeEntry
 
-            private class WebBlockScopeEntry : AbstractWebInteractiveContentNodeScopeEntry, IWatchableScopeEntry
+            private partial class WebBlockScopeEntry : AbstractWebInteractiveContentNodeScopeEntry, IWatchableScopeEntry
             {
                 #region Properties
 

@@ -1,17 +1,12 @@
-using ServiceStudio.Chunks;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FindAndReplaceServices;
 using ServiceStudio.Identifiers;
-using ServiceStudio.ModelExtensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SimpleTypes;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 
 namespace ServiceStudio.Model
 {

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model {
 			/// Metadata for this node kind: which property descriptors and child collections the
 			/// tool exposes for it. The icon is loaded once, in the static constructor.
 			/// </summary>
-			public sealed class Kind : Nodes.AbstractNonQueueSMSContentNodeKind<Nodes.InteractiveSMS.Kind> {
+			public sealed partial class Kind : Nodes.AbstractNonQueueSMSContentNodeKind<Nodes.InteractiveSMS.Kind> {
   				/// <summary>
   				/// Yields the pairs in a fixed order, inherited position and name properties first
   				/// and this type's own three last. Consumers that walk this sequence see them in

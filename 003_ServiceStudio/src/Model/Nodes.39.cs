@@ -1,22 +1,11 @@
 using ServiceStudio.Serialization;
 using System.Xml.Serialization;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.Expressions.Nodes;
 using ServiceStudio.Common;
 using ServiceStudio.Identifiers;
-using ServiceStudio.Commands.Notifications;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Reporting;
-using ServiceStudio.Reporting.Utils;
-using ServiceStudio.Reporting.Tokens;
-using ServiceStudio.Consistency.Utils;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DependencyAnalysis;
-using ServiceStudio.DependencyAnalysis.Output;
-using ServiceStudio.Image;
-using BridaNia.ServiceStudio.Observability;
 
 namespace ServiceStudio.Model
 {
@@ -48,7 +37,7 @@ namespace ServiceStudio.Model
         [XmlInclude(typeof(Widgets.SmsSelectWidget))]
         [XmlInclude(typeof(Widgets.SmsTextWidget))]
         [XmlInclude(typeof(Widgets.PlaceholderHtmlElementWidget))]
-        public abstract class AbstractSMSContentNode : Nodes.AbstractContentNode
+        public abstract partial class AbstractSMSContentNode : Nodes.AbstractContentNode
         {
             /// <summary>
             /// Hides the base member with 'new' rather than overriding it, because static members

@@ -11,14 +11,10 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.Integration;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Services;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tools;
 
 
 namespace ServiceStudio.Model {

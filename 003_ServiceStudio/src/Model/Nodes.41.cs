@@ -10,62 +10,33 @@ namespace ServiceStudio.Model
     using SkiaSharp;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using BridaNia.ServiceStudio.Drawing;
     using BridaNia.Internal.Db;
     using CrashAPI;
     using BridaNia.Model;
-    using BridaNia.Model.Implementation.KeyClasses;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Keys;
     using BridaNia.Model.Plugins;
     using ServiceStudio;
-    using ServiceStudio.Builder.SyntaxTree;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.DesignSystemsUtils;
     using ServiceStudio.DragDrop;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Hashes;
     using ServiceStudio.Import;
-    using ServiceStudio.Socket;
-    using ServiceStudio.Taxonomy;
     using ServiceStudio.Undo;
     using PluginAPI.DragDrop;
-    using PluginAPI.Export.V2;
     using PluginAPI.Model;
     using MetaModel;
     using ServiceStudio.Commands;
-    using ServiceStudio.Compilation;
-    using ServiceStudio.Controls;
-    using ServiceStudio.Expressions.Compilation;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.ObjectHash;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.Ordering;
-    using ServiceStudio.RecordedEvent;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Signatures.Interfaces;
-    using ServiceStudio.Tracing;
-    using ServiceStudio.Utilities;
-    using ServiceStudio.ViewModel;
     using ServiceStudio.WeakReferences;
-    using BridaNia.ServiceStudio.ExternalEditorActions;
-    using BridaNia.ServiceStudio.Undo;
-    using BridaNia.ServiceStudio.WebCore;
     using ServiceStudio.Common.FeatureManagement;
     using ServiceStudio.Scope;
-    using ServiceStudio.DataSources;
-    using ServiceStudio.ExtendedProperties;
     using ServiceStudio.Flows;
     using ServiceStudio.Model.Collections;
-    using ServiceStudio.Preparation;
-    using ServiceStudio.Screens;
-    using ServiceStudio.Servers;
-    using ServiceStudio.Services;
-    using ServiceStudio.Services.Implementation;
-    using ServiceStudio.Themes;
-    using ServiceStudio.Translations;
     using ServiceStudio.Variables;
 
     public static partial class Nodes
@@ -78,7 +49,7 @@ namespace ServiceStudio.Model
             /// Describes the node type to the designer: which properties it has, which child
             /// collections it owns, and its icon.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
                 {

@@ -7,11 +7,11 @@ using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {  
-        public abstract class AbstractQuery : AbstractNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName, IReferer
+        public abstract partial class AbstractQuery : AbstractNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName, IReferer
         {
-            protected class AbstractQueryScopeEntry : AbstractNodeScopeEntry
+            protected partial class AbstractQueryScopeEntry : AbstractNodeScopeEntry
             {
                 /// <summary>
                 /// These are the runtime values a query exposes to expressions; each property is
@@ -31,9 +31,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class AdvancedQuery : AbstractQuery, IInputParametersProvider, IReferedByName, IBreakpointable
+        public sealed partial class AdvancedQuery : AbstractQuery, IInputParametersProvider, IReferedByName, IBreakpointable
         {        
-            public sealed class Kind : AbstractQueryKind<Kind>
+            public sealed partial class Kind : AbstractQueryKind<Kind>
             {
                 /// <summary>
                 /// This yields the properties an advanced query owns, one descriptor and metadata
@@ -97,9 +97,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class AjaxRefresh : AbstractNode, IBreakpointable, IObjectWithPropertiesReferedByName, IReferer
+        public sealed partial class AjaxRefresh : AbstractNode, IBreakpointable, IObjectWithPropertiesReferedByName, IReferer
         {
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 /// <summary>
                 /// A refresh step owns only links and metadata, with no parameters or arguments.

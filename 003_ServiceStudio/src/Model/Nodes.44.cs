@@ -1,14 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Compiler;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.ReflectionExtensions;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -21,7 +17,7 @@ public static partial class Nodes
         /// Describes the ForEach node kind through its property list alone; unlike the other kinds
         /// shown, it adds no entries to AdditionalCollectionMetadata here.
         /// </summary>
-        public sealed class Kind : AbstractNodeKind<ForEach.Kind>
+        public sealed partial class Kind : AbstractNodeKind<ForEach.Kind>
         {
             /// <summary>
             /// Yields seven pairs, three shared and then Label, RecordList, StartIndex and Maximum.
@@ -55,7 +51,7 @@ public static partial class Nodes
         /// Inherits from the go-to-destination kind base, while the other kinds here derive
         /// directly from AbstractNodeKind.
         /// </summary>
-        public sealed class Kind : AbstractGoToDestinationNodeKind<GoToWebDestination.Kind>
+        public sealed partial class Kind : AbstractGoToDestinationNodeKind<GoToWebDestination.Kind>
         {
             public override IEnumerable<CollectionMetadata> AdditionalCollectionMetadata
             {
@@ -91,7 +87,7 @@ public static partial class Nodes
         /// Describes the If node kind: links and its own metadata collection, plus Label and
         /// Condition after the shared properties.
         /// </summary>
-        public sealed class Kind : AbstractNodeKind<If.Kind>
+        public sealed partial class Kind : AbstractNodeKind<If.Kind>
         {
             public override IEnumerable<CollectionMetadata> AdditionalCollectionMetadata
             {
@@ -123,7 +119,7 @@ public static partial class Nodes
         /// Describes the JSONDeserialize node kind, which adds the most properties of the kinds
         /// shown: Name, Description, JSON, Type and DateFormat.
         /// </summary>
-        public sealed class Kind : AbstractNodeKind<JSONDeserialize.Kind>
+        public sealed partial class Kind : AbstractNodeKind<JSONDeserialize.Kind>
         {
             public override IEnumerable<CollectionMetadata> AdditionalCollectionMetadata
             {

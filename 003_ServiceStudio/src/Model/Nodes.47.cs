@@ -1,52 +1,25 @@
 using System;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Localization;
-using ServiceStudio.DataSources;
 using ServiceStudio.Metadata;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.DeprecatedIndicator;
 using System.Collections.Generic;
-using ServiceStudio.Externalizer;
 using BridaNia.C5;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.UserInterface;
-using ServiceStudio.Model.NodeIndirections;
 using Newtonsoft.Json;
-using ServiceStudio.Model.TapHandling;
-using ServiceStudio.Model.AutomaticRedirects;
-using ServiceStudio.Widgets;
-using ServiceStudio.Multimedia;
 using BridaNia.SOAP.Introspection;
 using ArgumentException = System.ArgumentException;
-using ServiceStudio.ProcessHandling;
-using ServiceStudio.ExpressionParser.QueryPlan;
-using ServiceStudio.Exports;
-using ServiceStudio.Scope.PlugIns;
-using ServiceStudio.Model.PagePlaceholder;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Concurrency;
 using BridaNia.ServiceStudio.Encryption;
-using WorkFlows;
 using System.Security.Cryptography;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Scope.ActionScope;
-using ServiceStudio.WebServices;
-using Browsers;
-using ServiceStudio.Forms;
-using ServiceStudio.ConcurrencyConflicts;
-using ServiceStudio.BigList;
-using Drawing;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.DatabaseCommunications;
-using ServiceStudio.Interface.Resources;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Scope.Service;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {
@@ -104,7 +77,7 @@ namespace ServiceStudio.Model {
             /// Declared but empty, so it adds no member of its own to ScopeCache. It is private, so
             /// only code inside SimpleQuery can create it or name it as a type.
             /// </summary>
-            private class InsideQueryScopeCache : ScopeCache {
+            private partial class InsideQueryScopeCache : ScopeCache {
             }
         }
         public sealed partial class SMSDestination : AbstractDestinationNode, IObjectWithPropertiesReferedByName, IReferer {

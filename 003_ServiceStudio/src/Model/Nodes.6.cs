@@ -1,12 +1,9 @@
 namespace ServiceStudio.Model {
 	using System;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.OperationTransform;
 	using ServiceStudio.Commands;
-	using ServiceStudio.ErrorHandling;
 	using ServiceStudio.DragDrop;
 	using ServiceStudio.CopyPaste;
-	using ServiceStudio.Download;
 	using Conversions = BridaNia.Internal.Db.Conversions;
 	using EnumConversions = BridaNia.Internal.Db.EnumConversions;
 	using BridaNia.ObjectKeys;

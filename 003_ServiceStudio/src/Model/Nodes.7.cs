@@ -30,7 +30,7 @@ using IContentObject = ServiceStudio.Model.Interfaces.IContentObject;
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         public abstract partial class AbstractWebContentNode : Nodes.AbstractContentNode, IServerWebContentNode, IWidgetOwner, ITopLevelWidgetParent, IContentObject, IObjectWithWebStyleSheet, ITopLevelWebWidgetParent, IServerScreenFlowNodeWithNavigationLinks, IContentNode
         {

@@ -1,48 +1,26 @@
 #nullable disable
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.IndependentWidgets;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.Reports.Layout;
 using BridaNia.Model.Types;
-using BridaNia.ModuleCommunication.Generation_Log.Apply_Configuration;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.CodeGeneration;
 using ServiceStudio.Commands;
-using ServiceStudio.Encryption.InformationTypes;
-using ServiceStudio.Extensibility.Definition;
-using ServiceStudio.InformationTypes.Specific;
-using ServiceStudio.Log;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Layout;
 using ServiceStudio.Plugins;
-using ServiceStudio.Serialization.Xml;
-using ServiceStudio.Statements;
-using ServiceStudio.Structures;
-using ServiceStudio.TidyUp;
-using ServiceStudio.Types.Char;
-using ServiceStudio.UIElements;
-using ServiceStudio.UserInteractionEvents;
-using ServiceStudio.VariableReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
-using IPlacementRule = ServiceStudio.UIElements.IPlacementRule;
-using PluginTextResources = ServiceStudio.UIElements.TextResources;
 using System.Collections.Generic;
 using System.Linq;
 using IFlowNode = BridaNia.Model.IFlowNode;
 using BridaNia.Model.Concurrency;
 using PluginAPI = ServiceStudio.PluginAPI;
-using ServiceStudio.Log.Events;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Plugins.Handlers;
 using ServiceStudio.Variables;
 namespace ServiceStudio.Model
 {

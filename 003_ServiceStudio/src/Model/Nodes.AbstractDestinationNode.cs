@@ -4,18 +4,12 @@ using System.Linq;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Metrics;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Common;
-using ServiceStudio.Model.Compilers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Internal;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Profiler.Ipc.InBoundMessages;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -28,7 +22,6 @@ using EnumerationUtils = ServiceStudio.PluginAPI.Model.EnumerationUtils;
 namespace ServiceStudio.Model
 {
     using BridaNia.ObjectKeys;
-    using BridaNia.Model.Logic.Operations;
     using Metadata;
     using System.Collections.Immutable;
     using Commands;

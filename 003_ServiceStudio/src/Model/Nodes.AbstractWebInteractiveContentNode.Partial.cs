@@ -14,7 +14,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Attributes;
 using BridaNia.ObjectKeys;
 using C5;
 using BridaNia.RuntimeCommon;

@@ -6,31 +6,21 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
-using ServiceStudio.Forms;
-using ServiceStudio.Framework.Model.Interfaces;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.SystemStructure.Forms;
-using ServiceStudio.Model.UsageRecords;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.PluginAPI.Model.History;
-using ServiceStudio.PluginAPI.Service;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
-using ServiceStudio.VersionControl;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.WebWidgets;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Utils;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Localization.message;
 using Flows = ServiceStudio.Model.Flows;
 using Resources = ServiceStudio.Properties.Resources;
 using SystemModels = ServiceStudio.Model.SystemStructure;
@@ -39,11 +29,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Logic.Nodes;
-using BridaNia.Model.V1;
-using ServiceStudio.Model.CopyPaste;
-using ServiceStudio.Import.Exceptions;
 using Properties = ServiceStudio.Properties;
-using O11vOutputManagement;
 
 namespace ServiceStudio.Model
 {
@@ -60,7 +46,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for AjaxRefresh: one shared instance holds placement rules, help
             /// identity, icon and property metadata for every node of this type.
             /// </summary>
-            public new sealed class Kind : AbstractNodeKind<AjaxRefresh.Kind>
+            public new sealed partial class Kind : AbstractNodeKind<AjaxRefresh.Kind>
             {
                 static Kind()
                 {

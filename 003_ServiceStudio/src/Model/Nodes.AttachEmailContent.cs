@@ -7,24 +7,17 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.PluginAPI.FindUsages;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Window;
     using ServiceStudio.Import;
-    using ServiceStudio.ExceptionManagement;
-    using ServiceStudio.Diagnostics;
-    using ServiceStudio.Model.Configurations;
     using ServiceStudio.Properties;
-    using ServiceStudio.Data.Conversion;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model;
     using BridaNia.Model.Logic;
     using BridaNia.Model.Logic.Nodes;
     using NodeSig = BridaNia.Model.Logic.Nodes.IAttachFileNode;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.Backoffice.Nodes;
 
     public static partial class Nodes
     {

@@ -8,17 +8,11 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.PluginAPI.FindUsages;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Window;
     using ServiceStudio.Import;
-    using ServiceStudio.ExceptionManagement;
-    using ServiceStudio.Diagnostics;
-    using ServiceStudio.Model.Configurations;
     using ServiceStudio.Properties;
-    using ServiceStudio.Data.Conversion;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model;
     using BridaNia.Model.Logic;
@@ -28,15 +22,8 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web;
     using BridaNia.Model.Data;
-    using BridaNia.Model.Misc;
-    using BridaNia.Model.UI.Web.Attributes;
-    using BridaNia.Model.Misc.Attributes;
     using BridaNia.Model.UI.Mobile;
     using BridaNia.Model.Processes.Nodes;
-    using ServiceStudio.ObjectBuilder.Processes.Nodes;
-    using ServiceStudio.ObjectBuilder.Logic.Nodes;
-    using ServiceStudio.ObjectBuilder.UI.Web;
-    using ServiceStudio.ObjectBuilder.UI.Mobile;
 
     public static partial class Nodes
     {
@@ -46,7 +33,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for Comment nodes. The icon is loaded once in the static constructor
             /// and shared by every instance of this kind.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 static Kind()
                 {

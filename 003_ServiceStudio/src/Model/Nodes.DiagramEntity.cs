@@ -9,9 +9,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.DesignContext;
-    using ServiceStudio.Private.Common;
-    using ServiceStudio.Private.Common.Containers;
     using BridaNia.Model.Implementation;
     using MetaModel = BridaNia.MetaModel;
     using ServiceStudio.Merge;

@@ -8,14 +8,9 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.DesignContext;
-    using ServiceStudio.Evaluator;
     using MetaModel = BridaNia.MetaModel;
     using ModelFeatures = BridaNia.MetaModel.ModelFeatures;
-    using ServiceStudio.Private.Common;
-    using ServiceStudio.Private.Common.Containers;
     using BridaNia.Model.Implementation;
-    using Nullability;
     using ServiceStudio.Merge;
 
     public static partial class Nodes

@@ -4,26 +4,19 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Implementation.Support;
 using NodeValidation = ServiceStudio.Model.Nodes.Validation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.UI.Implementation;
-using BridaNia.Model.UI.Implementation.Support;
 using BridaNia.Model.UI.Web;
-using BridaNia.Model.UI.Implementation.Web;
-using BridaNia.Model.UI.Implementation.Web.Support;
-using ServiceStudio.Model.Implementation.Web.Support;
 using NodesWeb = ServiceStudio.Model.Nodes.Web;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using BridaNia.Model.MetaType;
 using BridaNia.FrameworkExtensions;
 using PluginAPI = ServiceStudio.PluginAPI;
 
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         public sealed partial class EmailScreen : AbstractWebContentNode, BridaNia.Model.UI.IEmail, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent, ServiceStudio.Model.Interfaces.IInputParametersProvider
         {

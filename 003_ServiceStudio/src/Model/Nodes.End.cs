@@ -1,37 +1,18 @@
-using BridaNia.Communication.WebService.Dto.Entity;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.ContextMenu;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataTypes;
-using ServiceStudio.DiagramResources;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dialogs.Breakpoints.Events;
-using ServiceStudio.Dialogs.Debugger;
-using ServiceStudio.FindUsages;
-using ServiceStudio.FlowVisualizations;
 using ServiceStudio.Import;
-using ServiceStudio.LogAndRefactoring.RefactorEngine;
-using ServiceStudio.Models.StyleSheets;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Plugins;
-using ServiceStudio.Model.PluginsAPI;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
-using ServiceStudio.ServerRoute;
 using ServiceStudio.Serialization;
-using ServiceStudio.ToolWindows;
-using ServiceStudio.TypeRepositories;
-using ServiceStudio.ValidationEngine;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using System.Collections.Generic;
 
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Services.UserSettings;
-using ServiceStudio.DiagramPlugin.ShortcutKeys;
-using ServiceStudio.Presentation;
 
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI;
@@ -43,8 +24,6 @@ using BridaNia.Telemetry;
 using BridaNia.Internal.Db;
 using BridaNia.HubEdition.RuntimeCommon;
 
-using ServiceStudio.WebServer;
-using ServiceStudio.IDE.Properties;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {

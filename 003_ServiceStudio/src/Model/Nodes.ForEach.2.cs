@@ -2,17 +2,11 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CopyPaste;
 using Resources = ServiceStudio.Properties.Resources;
 using ServiceStudio;
-using BridaNia.RuntimeCommon.Helpers;
 using ServiceStudio.Expressions;
 using System.Linq;
-using ServiceStudio.Model.CodeModelBuilders;
-using ServiceStudio.Model.CodeModelBuilders.XmlSerialization;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.RefactoringTool;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Verify;
 using System.Collections.Generic;
-using ServiceStudio.Messages;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -22,27 +16,15 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
     using BridaNia.Model.Data;
-    using BridaNia.Model.Data.Aggregates;
-    using BridaNia.Model.Data.SqlScripts;
-    using BridaNia.Model.Helpers;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Logic;
-    using BridaNia.Model.Logic.Nodes.Processing;
-    using BridaNia.Model.Logic.Nodes.Processing.AggregationSQL;
-    using BridaNia.Model.Security;
     using BridaNia.Model.Service.Rest;
     using BridaNia.Model.Service.Soap;
     using BridaNia.Model.Service.BusinessComponents;
-    using BridaNia.Model.Web;
-    using BridaNia.Model.Wsdl;
-    using BridaNia.Model.WAF;
-    using BridaNia.Model.UI.ElementsSA;
     using BridaNia.Model.Extensions;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Validators;
     using ServiceStudio.Properties;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Tags;
     using ServiceStudio.Undo;
 #if !FEATURE_56721_REMOVEMETHODTAG
 #pragma warning disable 618

@@ -3,40 +3,24 @@ using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.UI.ScreenContent;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ServerCommunication;
-using ServiceStudio.Git;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Analytics.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.ModelCreation;
-using ServiceStudio.Model.ModelValidation;
 using ServiceStudio.Scope;
-using ServiceStudio.Analytics;
-using ServiceStudio.GUIDsChangeTracker;
-using ServiceStudio.Settings;
-using ServiceStudio.Extensions;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Complexity;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.Diagrams;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensions.Strings;
 using ServiceStudio.AI;
-using ServiceStudio.UI;
-using ServiceStudio.Extensions.System.Object;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.Logic.UserResources;
 using NodeStatus = ServiceStudio.PluginAPI.NodeStatus;
 using NodeExtensions = BridaNia.Model.UI.Web.NodeExtensions;
 
@@ -100,7 +84,7 @@ namespace ServiceStudio.Model {
       : AbstractDestinationNode {
 
       #region Kind
-      public sealed class Kind
+      public sealed partial class Kind
         : AbstractDestinationNodeKind<Nodes.WebDestination.Kind> {
         /// <summary>
         /// Every per-instance collection this destination owns is listed here; a collection left
@@ -153,7 +137,7 @@ namespace ServiceStudio.Model {
       , IObjectWithWritableName {
 
       #region Kind
-      public sealed class Kind
+      public sealed partial class Kind
         : AbstractNodeKind<Nodes.WebEntry.Kind> {
         /// <summary>
         /// Unlike the destination and the external site, the entry's metadata collection is its
@@ -205,7 +189,7 @@ namespace ServiceStudio.Model {
       , IWebDestinationWithUrl {
 
       #region Kind
-      public sealed class Kind
+      public sealed partial class Kind
         : AbstractNodeKind<Nodes.WebExternalSite.Kind> {
         /// <summary>
         /// The input parameters collection sits between links and metadata, so it is part of every

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Generic;
 using ServiceStudio.Model.Interfaces;
 using System.Collections;
 using BridaNia.Model.Implementation;

@@ -7,41 +7,13 @@ namespace ServiceStudio.Model {
   using BridaNia.Model.Common;
   using BridaNia.RuntimeCommon;
   using ServiceStudio;
-  using ServiceStudio.Model.Art;
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
-  using ServiceStudio.ExpressionElements.Commands;
-  using ServiceStudio.ExpressionElements.CopyPaste;
-  using ServiceStudio.ExpressionElements.UseExpression;
-  using ServiceStudio.FetchTimestamps;
   using ServiceStudio.Model;
-  using ServiceStudio.Model.Art;
-  using ServiceStudio.Class.ModelServices;
-  using ServiceStudio.Forge;
   using ServiceStudio.Import;
-  using ServiceStudio.JustMyCodeFilters;
   using ServiceStudio.Model;
-  using ServiceStudio.Model.AsyncExecution;
-  using ServiceStudio.Model.CodeInsights;
-  using ServiceStudio.Model.Names;
-  using ServiceStudio.Model.Preview;
-  using ServiceStudio.Model.Representations;
-  using ServiceStudio.ModelServices;
-  using ServiceStudio.ModelServices.Info;
-  using ServiceStudio.ModelServices.Navigation;
-  using ServiceStudio.ModelServices.Overrides;
-  using ServiceStudio.ModelServices.WebstylesheetCompiler;
-  using ServiceStudio.ProjectItems;
-  using ServiceStudio.ProjectServices;
-  using ServiceStudio.ProjectSystem;
-  using ServiceStudio.ProjectSystem.PublishedModule;
-  using ServiceStudio.ReferenceResolution;
-  using ServiceStudio.References;
-  using ServiceStudio.RuntimeLogs.Models;
   using ServiceStudio.Scope;
   using ServiceStudio.Serialization;
-  using ServiceStudio.ServiceCommunications;
-  using ServiceStudio.Transactions;
   using ServiceStudio.Undo;
   using ServiceStudio.WeakReferences;
 
@@ -50,7 +22,7 @@ namespace ServiceStudio.Model {
     public sealed partial class UpdateScreen : Nodes.AbstractTerminalNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.Nodes.IActionNode, BridaNia.Model.Logic.Nodes.IEndNode, Interfaces.IBreakpointable, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
       
       /// <summary>Kind for Nodes.UpdateScreen nodes.</summary>
-      public new sealed class Kind : Nodes.AbstractTerminalNodeKind<Nodes.UpdateScreen.Kind> {
+      public new sealed partial class Kind : Nodes.AbstractTerminalNodeKind<Nodes.UpdateScreen.Kind> {
         /// <summary>
         /// The tag name is the serialized identity of this node kind. Changing it would stop saved
         /// models from mapping back to this kind.

@@ -9,11 +9,7 @@ using System.Collections.Immutable;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Restore.Problems;
-using ServiceStudio.Reorganizer;
-using ServiceStudio.Serialization.Extraction;
 using BridaNia.Model.Plugins;
 
 #pragma warning disable CA1062

@@ -4,41 +4,13 @@ namespace ServiceStudio.Model {
   using BridaNia.Model.Common;
   using BridaNia.RuntimeCommon;
   using ServiceStudio;
-  using ServiceStudio.Model.Art;
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
-  using ServiceStudio.ExpressionElements.Commands;
-  using ServiceStudio.ExpressionElements.CopyPaste;
-  using ServiceStudio.ExpressionElements.UseExpression;
-  using ServiceStudio.FetchTimestamps;
   using ServiceStudio.Model;
-  using ServiceStudio.Model.Art;
-  using ServiceStudio.Class.ModelServices;
-  using ServiceStudio.Forge;
   using ServiceStudio.Import;
-  using ServiceStudio.JustMyCodeFilters;
   using ServiceStudio.Model;
-  using ServiceStudio.Model.AsyncExecution;
-  using ServiceStudio.Model.CodeInsights;
-  using ServiceStudio.Model.Names;
-  using ServiceStudio.Model.Preview;
-  using ServiceStudio.Model.Representations;
-  using ServiceStudio.ModelServices;
-  using ServiceStudio.ModelServices.Info;
-  using ServiceStudio.ModelServices.Navigation;
-  using ServiceStudio.ModelServices.Overrides;
-  using ServiceStudio.ModelServices.WebstylesheetCompiler;
-  using ServiceStudio.ProjectItems;
-  using ServiceStudio.ProjectServices;
-  using ServiceStudio.ProjectSystem;
-  using ServiceStudio.ProjectSystem.PublishedModule;
-  using ServiceStudio.ReferenceResolution;
-  using ServiceStudio.References;
-  using ServiceStudio.RuntimeLogs.Models;
   using ServiceStudio.Scope;
   using ServiceStudio.Serialization;
-  using ServiceStudio.ServiceCommunications;
-  using ServiceStudio.Transactions;
   using ServiceStudio.Undo;
   using ServiceStudio.WeakReferences;
 
@@ -47,7 +19,7 @@ namespace ServiceStudio.Model {
     public sealed partial class WebBlock : Nodes.AbstractWebInteractiveContentNode, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.IUIFlowNodeSignature, BridaNia.Model.UI.IBlock, BridaNia.Model.UI.IBlockSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.IBlock, BridaNia.Model.UI.IBlockSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IWebFlowNodeSignature, BridaNia.Model.UI.Web.IWebBlock, BridaNia.Model.UI.Web.IWebBlockSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Web.IWebBlock, BridaNia.Model.UI.Web.IWebBlockSignature>, Interfaces.IServerWebBlock, Interfaces.IServerScreenFlowNode, Interfaces.IScreenFlowNode, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, Interfaces.IServerPlaceholdersProvider, Interfaces.IReferedByName, Interfaces.IWebBlock, Interfaces.IInputParametersProvider, Interfaces.IPlaceholdersProvider, Interfaces.IWebWidgetOwner, Interfaces.IWidgetOwner, Interfaces.ITopLevelWidgetParent, Interfaces.IContentObject, Interfaces.IObjectWithWebStyleSheet, Interfaces.ITopLevelWebWidgetParent, Interfaces.INodeWithFlowInNameUsedInReference, Interfaces.IReferenceParametersProvider, Interfaces.IObjectWithSizeProperties, Interfaces.ICustomEventsProvider, Interfaces.IReferedInScope, Interfaces.ITopLevelReferenceableElement, Interfaces.IUserVisibleReferenceableElement, Interfaces.IReferenceableElement, Interfaces.IObjectWithWritableName, Interfaces.IObjectWithDescription, Interfaces.IDownloadAndOpenTarget, Interfaces.IObjectWithChangeTracking, Interfaces.IAjaxRefreshTarget, Interfaces.IReferableWidget, Interfaces.IObjectWithCustomizableIcon, Interfaces.IValidationWidget, ServiceStudio.PluginAPI.Model.UI.IWebBlock, ServiceStudio.PluginAPI.Model.UI.IContentNode, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets, ServiceStudio.PluginAPI.Model.IObjectWithInputParameters, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IContentNode>, Interfaces.IObjectWithUnusedParametersWarning {
       
       /// <summary>Kind for Nodes.WebBlock nodes.</summary>
-      public new sealed class Kind : Nodes.AbstractWebInteractiveContentNodeKind<Nodes.WebBlock.Kind>, ServiceStudio.Model.Interfaces.IWebBlockKind {
+      public new sealed partial class Kind : Nodes.AbstractWebInteractiveContentNodeKind<Nodes.WebBlock.Kind>, ServiceStudio.Model.Interfaces.IWebBlockKind {
         /// <summary>
         /// The tag name is the serialized identity of this kind. Renaming it would break loading of
         /// saved web blocks.

@@ -7,20 +7,17 @@ using System.Collections.Generic;
 using System.Collections;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Persistence;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 using System.Linq;
 using C5;
@@ -31,10 +28,8 @@ using ServiceStudio.Common.FeatureManagement;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Enumerations;
 
 
 namespace ServiceStudio.Model

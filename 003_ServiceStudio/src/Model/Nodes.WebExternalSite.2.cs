@@ -8,13 +8,8 @@ using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Restore.Problems;
-using ServiceStudio.References.Collections;
-using ServiceStudio.Reorganizer;
-using ServiceStudio.Serialization.Extraction;
 using BridaNia.Model.Plugins;
 
 #pragma warning disable CA1062

@@ -1,7 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.ReadOnly;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Variables;
@@ -20,9 +19,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using ServiceStudio.Commands;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Algorithms.QualityMetrics;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.QualityLinks;
     using ServiceStudio.Scope;
 
     public static partial class Nodes

@@ -1,16 +1,9 @@
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Expressions.Verification;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ReferenceExpressions;
-using ServiceStudio.Model.Sources;
-using ServiceStudio.Model.Verification;
-using ServiceStudio.SearchUsageOut;
-using ServiceStudio.Tools;
 using ServiceStudio.UserInteraction;
 using System;
 using System.Linq;

@@ -8,14 +8,9 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using BridaNia.Model.App;
 using BridaNia.Model.Common;
 using BridaNia.Model.Data;
-using BridaNia.Model.Db;
-using BridaNia.Model.Extensibility;
-using BridaNia.Model.Integration;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Webflows;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -23,10 +18,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Interactions;
 using ServiceStudio.Import;
-using ServiceStudio.ErrorHandling.UserInterface.ErrorList;
-using ServiceStudio.Services;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
@@ -104,7 +96,7 @@ namespace ServiceStudio.Model
             /// </summary>
             partial void UpgradeWarning_HasPropertiesUpgradeFailedPropertyUpdated(bool newValue, bool oldValue);
 
-            private class JSONDeserializeScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            private partial class JSONDeserializeScopeEntry : AbstractNode.AbstractNodeScopeEntry
             {
                 /// <summary>
                 /// The scope entry ties this node into the debugger scope tree under the given
@@ -183,7 +175,7 @@ namespace ServiceStudio.Model
 
             partial void UpgradeWarning_HasPropertiesUpgradeFailedPropertyUpdated(bool newValue, bool oldValue);
 
-            private class JSONSerializeScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            private partial class JSONSerializeScopeEntry : AbstractNode.AbstractNodeScopeEntry
             {
                 /// <summary>
                 /// Same wiring as the deserialize entry, but with the serialize context.

@@ -7,7 +7,7 @@ using ServiceStudio.Model.API.V1;
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         public sealed partial class JSONSerialize : AbstractNode, BridaNia.Model.Logic.Nodes.IJSONSerializeNode, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IWatchable
         {

@@ -1,25 +1,9 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.Encryption;
-using BridaNia.ServiceStudio.UserSettings;
-using ServiceStudio.ConnectionsPreferences.Presentation;
-using ServiceStudio.Diagram.Automaton;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Behaviors;
-using ServiceStudio.Model.Dependencies;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Icons;
-using ServiceStudio.Model.Index;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Layout.Plugins;
-using ServiceStudio.Model.NameValidation;
-using ServiceStudio.Model.TextModification;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.Model.Validations;
-using ServiceStudio.ModuleReferenceses;
-using ServiceStudio.PlatformServices;
-using ServiceStudio.Preferences.Presentation;
-using ServiceStudio.ServicesPreferences.Presentation;
 using ServiceStudio.Telemetry;
 
 namespace ServiceStudio.Model {

@@ -1,22 +1,14 @@
 #pragma warning disable CS0162
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Documenter;
-using ServiceStudio.Metadata.Objects;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Configurations;
 using ServiceStudio.DataTypes;
-using ServiceStudio.Model.Plugins;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Crashes;
-using ServiceStudio.Services.Layouts;
 using ServiceStudio.Scope;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model
 {
@@ -26,7 +18,7 @@ namespace ServiceStudio.Model
         {
             
 
-            public new sealed class Kind : AbstractSMSPreparationFlowKind<Kind>
+            public new sealed partial class Kind : AbstractSMSPreparationFlowKind<Kind>
             {
                 #region Public Methods
 

@@ -16,7 +16,6 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
 
-    using ServiceStudio.Model.Attributes;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;

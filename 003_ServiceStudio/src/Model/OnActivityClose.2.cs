@@ -4,12 +4,8 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using PropertiesMetadata;
     using Actions;
     using ServiceStudio.Properties;
-    using IModuleKinds;
-    using ServiceStudio.Per;
-    using IModuleKeys;
     using PropertyDescriptors;
 
     public static partial class Flows

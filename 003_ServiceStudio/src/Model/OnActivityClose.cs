@@ -5,9 +5,6 @@ using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.API.Internal;
-using ServiceStudio.Model.API.Internal.Mutator;
-using ServiceStudio.Model.API.Internal.Mutator.UndoNotification;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

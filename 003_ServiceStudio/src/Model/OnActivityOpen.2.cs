@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
             /// Kind descriptor for OnActivityOpen: supplies tag, names, factories, documentation
             /// flags and the property and child layout the editor uses.
             /// </summary>
-            public new sealed class Kind : AbstractProcessCallbackKind<Flows.OnActivityOpen.Kind> {
+            public new sealed partial class Kind : AbstractProcessCallbackKind<Flows.OnActivityOpen.Kind> {
 
                 /// <summary>
                 /// Tag name used to identify this kind; changing it affects how stored objects are

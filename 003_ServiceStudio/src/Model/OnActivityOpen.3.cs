@@ -4,13 +4,9 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Logic;
     using BridaNia.Model;
     using System.Collections.Generic;
-    using PropertiesMetadata;
     using Actions;
     using ServiceStudio.Properties;
     using PropertyDescriptors;
-    using IModuleKinds;
-    using ServiceStudio.Per;
-    using IModuleKeys;
 
     public static partial class Flows
     {

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
         /// Callback flow that runs when a process activity starts; it declares only node and
         /// metadata collections, with no local variables or text resources.
         /// </summary>
-        public sealed class OnActivityStart : AbstractProcessCallback
+        public sealed partial class OnActivityStart : AbstractProcessCallback
         {
             #region " Collections "
 

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
 			/// names, the editable properties, the child collections and how instances are built
 			/// during load and merge.
 			/// </summary>
-			public sealed class Kind : NRFlows.AbstractSystemClientActionKind<OnApplicationReady.Kind> {
+			public sealed partial class Kind : NRFlows.AbstractSystemClientActionKind<OnApplicationReady.Kind> {
 	
 	
 	

@@ -1,6 +1,4 @@
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Messages;
-using BridaNia.Dss;
 using System.Collections.Generic;
 using System.Data;
 using BridaNia.Model.Metadata;
@@ -19,7 +17,7 @@ namespace ServiceStudio.Model
 		/// System client action run on app resume. It exposes the same flow, signature, object and
 		/// system-event contracts as the other system client actions.
 		/// </summary>
-		public sealed class OnApplicationResume : AbstractSystemClientAction,
+		public sealed partial class OnApplicationResume : AbstractSystemClientAction,
 			BridaNia.Model.IFlow,
 			BridaNia.Model.IFlowSignature,
 			BridaNia.Model.IObjectSignature,

@@ -1,6 +1,5 @@
 namespace ServiceStudio.Model {
   #nullable enable
-  using ServiceStudio.Model.Attributes.Implementation;
   using ServiceStudio.Model.Flows;
   #pragma warning disable 109
   public static partial class SystemActions {

@@ -2,23 +2,15 @@ using System.Runtime.CompilerServices;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Properties;
 using BridaNia.Model.UI.Web.Events;
 using SR = BridaNia.Internal.Db.ObjectMeta.SoftwareResources;
 
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.UI.Web.Constants;
-using BridaNia.Model.UI.Web.WidgetInputTags;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Caching;
-using ServiceStudio.Comparer;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Web;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.Doc;
 using ServiceStudio.Scope;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Properties;
@@ -29,7 +21,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class OnChange : WebWidgetEvents.AbstractBuiltinAjaxEvent, IOnChange
 		{
-			public sealed class Kind : WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnChange.Kind>
+			public sealed partial class Kind : WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnChange.Kind>
 			{
 				public override string TagName {
 					get {
@@ -143,7 +135,7 @@ namespace ServiceStudio.Model
 			}
 			
 			
-			private class OnChangeScopeCache : WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeCache
+			private partial class OnChangeScopeCache : WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeCache
 			{
 				
 				
@@ -168,7 +160,7 @@ namespace ServiceStudio.Model
 			}
 			
 			
-			private class OnChangeScopeEntry : WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeEntry
+			private partial class OnChangeScopeEntry : WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeEntry
 			{
 				
 				

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
             /// property, plus the Metadata and Arguments collections. It is owned by the triggering
             /// widget and runs on server and client.
             /// </summary>
-            public new sealed class Kind : AbstractBuiltinAjaxEventKind<OnChange.Kind>
+            public new sealed partial class Kind : AbstractBuiltinAjaxEventKind<OnChange.Kind>
             {
 
                 #region PropertyMetadataCollection

@@ -1,36 +1,19 @@
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils;
 using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Compiler;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.UIGeneration.WidgetsBuiltIn;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Serialization.PersistenceInformation;
-using ServiceStudio.Model.PropertyDescriptors.V1;
-using ServiceStudio.Model.Provenance;
-using ServiceStudio.PluginAPI.CodeGeneration._AbstractLanguage;
-using ServiceStudio.PluginAPI.Compiler.Lifetime;
 using ServiceStudio.Properties;
-using ServiceStudio.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.PersistenceInformation.Normalized;
-using ServiceStudio.Services.Indexer;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.MetaModel.ValidationRules;
-using ServiceStudio.Model.Definitions;
-using ServiceStudio.Model.Provenance.Actions;
-using ServiceStudio.Model.Provenance.Flows.Actions;
-using ServiceStudio.Utils._EnumExtensions;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using C5;
 using ServiceStudio.PluginAPI.Commands;
 
@@ -41,11 +24,11 @@ namespace ServiceStudio.Model {
 		/// <summary>
         /// OnChange buit-in event
         /// </summary>
-	    public sealed class OnChange : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnChange {
+	    public sealed partial class OnChange : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnChange {
 	        /// <summary>
 	        /// OnChange Scope Entry
 	        /// </summary>
-	        private sealed class OnChangeScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
+	        private sealed partial class OnChangeScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
 	            /// <summary>
 	            /// The cast only holds because the constructors take the owner as an OnChange; it
 	            /// gives nested code typed access to its event.
@@ -59,7 +42,7 @@ namespace ServiceStudio.Model {
 	        /// Builds the expression scope for the event; it adds nothing of its own beyond what
 	        /// the base ajax cache supplies.
 	        /// </summary>
-	        private sealed class OnChangeScopeCache : AbstractBuiltinAjaxEventScopeCache {
+	        private sealed partial class OnChangeScopeCache : AbstractBuiltinAjaxEventScopeCache {
 	            private OnChange Owner => (OnChange) owner;
 
 	            public OnChangeScopeCache(OnChange owner) : base(owner) { }

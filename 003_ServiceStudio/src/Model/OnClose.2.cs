@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.ApplicationAPI;
-using ServiceStudio.Localization;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
@@ -72,7 +70,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the close callback: its tag, naming, documentation and tracked
             /// properties.
             /// </summary>
-            public sealed class Kind : AbstractActivityCallbackKind<Flows.OnClose.Kind>
+            public sealed partial class Kind : AbstractActivityCallbackKind<Flows.OnClose.Kind>
             {
                 public override string TagName
                 {

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Sealed marker type; all behaviour comes from AbstractActivityCallback.
         /// </summary>
-        public sealed class OnClose : AbstractActivityCallback, ICallback
+        public sealed partial class OnClose : AbstractActivityCallback, ICallback
         {
         }
     }

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
             /// other lifecycle kinds; adding a property only here would make this kind differ from
             /// them.
             /// </summary>
-            public sealed class Kind : AbstractLifecycleEventKind<Kind>
+            public sealed partial class Kind : AbstractLifecycleEventKind<Kind>
             {
                 /// <summary>
                 /// Each descriptor stays paired with its own metadata. The destination descriptor

@@ -16,9 +16,9 @@ namespace ServiceStudio.Model {
 		/// Lifecycle event that may only sit under a web block, not a screen. It carries a
 		/// destination and a scalability warning and owns text resources, arguments and metadata.
 		/// </summary>
-		public sealed class OnInitialize: AbstractLifecycleEvent, IUILifeCycleEvent {
+		public sealed partial class OnInitialize: AbstractLifecycleEvent, IUILifeCycleEvent {
 			new 
-			public  sealed class Kind: AbstractLifecycleEventKind<OnInitialize.Kind> {
+			public  sealed partial class Kind: AbstractLifecycleEventKind<OnInitialize.Kind> {
 
 				public override string TagName { 
 					get {
@@ -172,7 +172,7 @@ namespace ServiceStudio.Model {
 			/// Adds nothing to the base scope entries. Override AddEntries and keep the base call
 			/// first to extend it.
 			/// </summary>
-			private class OnInitializeScopeCache: AbstractLifecycleEventScopeCache {
+			private partial class OnInitializeScopeCache: AbstractLifecycleEventScopeCache {
 				new private OnInitialize Owner {
 					get {
 						return (OnInitialize)owner;
@@ -191,7 +191,7 @@ namespace ServiceStudio.Model {
 			/// Exposes the owner as this event type. The cast fails if the owning object is of
 			/// another type.
 			/// </summary>
-			private class OnInitializeScopeEntry : AbstractLifecycleEventScopeEntry {
+			private partial class OnInitializeScopeEntry : AbstractLifecycleEventScopeEntry {
 				new private OnInitialize Owner {
 					get {
 						return (OnInitialize) OwnerObject;

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model {
       /// kind per system action type, passed as its own generic argument so the base returns this
       /// exact kind.
       /// </summary>
-      public sealed class Kind:  global::ServiceStudio.Model.Flows.AbstractSystemServerActionKind< global::ServiceStudio.Model.SystemActions.OnMobileOriginatedMessage.Kind>  {
+      public sealed partial class Kind:  global::ServiceStudio.Model.Flows.AbstractSystemServerActionKind< global::ServiceStudio.Model.SystemActions.OnMobileOriginatedMessage.Kind>  {
 
         public override string TagName {
           // The tag names this element in stored models, so changing it stops existing files from

@@ -2,22 +2,14 @@ using System.Runtime.CompilerServices;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Properties;
 using BridaNia.Model.UI.Web.Events;
 using SR = BridaNia.Internal.Db.ObjectMeta.SoftwareResources;
 
 using System.ComponentModel;
-using BridaNia.Model.UI.Web.Constants;
-using BridaNia.Model.UI.Web.WidgetInputTags;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Caching;
-using ServiceStudio.Comparer;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Web;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.Doc;
 using ServiceStudio.Scope;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Properties;
@@ -28,7 +20,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class OnNotify : WebWidgetEvents.AbstractBuiltinAjaxEvent, IOnNotify
 		{
-			public sealed class Kind : WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnNotify.Kind>
+			public sealed partial class Kind : WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnNotify.Kind>
 			{
 				public override string TagName {
 					get {

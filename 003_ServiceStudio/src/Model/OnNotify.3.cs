@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
             /// differs only in unique name, icon and event type. The unique_name
             /// "BridaNiaUI$OnNotify" must stay distinct from the other kinds.
             /// </summary>
-            public new sealed class Kind : AbstractBuiltinAjaxEventKind<OnNotify.Kind>
+            public new sealed partial class Kind : AbstractBuiltinAjaxEventKind<OnNotify.Kind>
             {
 
                 #region PropertyMetadataCollection

@@ -1,45 +1,24 @@
 using System.Collections.Generic;
-using ServiceStudio.Diagnostics;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils;
 using BridaNia.Model.UI.Web.Events;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Compiler;
 using ServiceStudio.Undo;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.UIGeneration.WidgetsBuiltIn;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Serialization.PersistenceInformation;
-using ServiceStudio.Model.PropertyDescriptors.V1;
-using ServiceStudio.Model.Provenance;
-using ServiceStudio.PluginAPI.CodeGeneration._AbstractLanguage;
-using ServiceStudio.PluginAPI.Compiler.Lifetime;
 using ServiceStudio.Properties;
-using ServiceStudio.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.PersistenceInformation.Normalized;
-using ServiceStudio.Services.Indexer;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.MetaModel.ValidationRules;
-using ServiceStudio.Model.Definitions;
-using ServiceStudio.Model.Provenance.Actions;
-using ServiceStudio.Model.Provenance.Flows.Actions;
-using ServiceStudio.Utils._EnumExtensions;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using C5;
 using ServiceStudio.PluginAPI.Commands;
 using System;
 using System.Linq;
-using ServiceStudio.Model.Resources.ModelResources;
-using ServiceStudio.Model.UIGeneration;
-using ServiceStudio.Text;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgetEvents {
@@ -47,7 +26,7 @@ namespace ServiceStudio.Model {
         /// OnNotify buiten-in event
         /// </summary>
         public sealed partial class OnNotify : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnNotify {
-            private sealed class OnNotifyScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
+            private sealed partial class OnNotifyScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
                 private OnNotify Owner => (OnNotify)OwnerObject;
 
                 /// <summary>
@@ -58,7 +37,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private sealed class OnNotifyScopeCache : AbstractBuiltinAjaxEventScopeCache {
+            private sealed partial class OnNotifyScopeCache : AbstractBuiltinAjaxEventScopeCache {
                 private OnNotify Owner => (OnNotify)owner;
 
                 public OnNotifyScopeCache(OnNotify owner) : base(owner) { }

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
         /// requested type, and in what order to search them. The collection metadata comes from
         /// AbstractFlow and AbstractStandaloneActionFlow.
         /// </summary>
-        public sealed class OnOpen : AbstractActivityCallback, ICallback
+        public sealed partial class OnOpen : AbstractActivityCallback, ICallback
         {
             /// <summary>
             /// Gets the sequence of the collections that can contain child elements of the specified type.

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 			#region Kind
 
 			/// <exclude/>
-			public sealed class Kind : AbstractActivityCallbackKind<Kind>
+			public sealed partial class Kind : AbstractActivityCallbackKind<Kind>
 			{
 
 				#region Abstract implementation

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             /// Kind for the parameters changed event. Its properties and collections match the
             /// other lifecycle kinds exactly, so they are edited the same way whatever the event.
             /// </summary>
-            public sealed class Kind : AbstractLifecycleEventKind<Kind>
+            public sealed partial class Kind : AbstractLifecycleEventKind<Kind>
             {
                 /// <summary>
                 /// Yields destination, then scalability warning. Each descriptor is paired with the

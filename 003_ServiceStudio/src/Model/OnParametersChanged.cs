@@ -16,9 +16,9 @@ namespace ServiceStudio.Model {
 		/// Lifecycle event that may only sit under a web block. It differs from On Initialize only
 		/// in its software unit class, which carries destination parameters.
 		/// </summary>
-		public sealed class OnParametersChanged: AbstractLifecycleEvent, IUILifeCycleEvent {
+		public sealed partial class OnParametersChanged: AbstractLifecycleEvent, IUILifeCycleEvent {
 			new 
-			public  sealed class Kind: AbstractLifecycleEventKind<OnParametersChanged.Kind> {
+			public  sealed partial class Kind: AbstractLifecycleEventKind<OnParametersChanged.Kind> {
 
 				public override string TagName { 
 					get {

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Action Callback that runs when a process is starting.
         /// </summary>
-        public sealed class OnProcessStart : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class OnProcessStart : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
             /// <summary>
             /// The method is an iterator, so nothing in its body runs when it is called, only when

@@ -16,9 +16,9 @@ namespace ServiceStudio.Model {
 		/// Lifecycle event allowed under any web interactive content node, so both screens and
 		/// blocks accept it.
 		/// </summary>
-		public sealed class OnReady: AbstractLifecycleEvent, IUILifeCycleEvent {
+		public sealed partial class OnReady: AbstractLifecycleEvent, IUILifeCycleEvent {
 			new 
-			public  sealed class Kind: AbstractLifecycleEventKind<OnReady.Kind> {
+			public  sealed partial class Kind: AbstractLifecycleEventKind<OnReady.Kind> {
 
 				public override string TagName { 
 					get {

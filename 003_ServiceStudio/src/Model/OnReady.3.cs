@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             /// Kind for the ready event. It has the same property and collection set as the other
             /// lifecycle kinds, so every change has to be made in all of them.
             /// </summary>
-            public sealed class Kind : AbstractLifecycleEventKind<Kind>
+            public sealed partial class Kind : AbstractLifecycleEventKind<Kind>
             {
                 /// <summary>
                 /// Destination comes first, then the scalability warning; each descriptor is kept

@@ -1,13 +1,9 @@
 namespace ServiceStudio.Model
 {
-    using BridaNia.MetaModel.Core;
     using BridaNia.Model;
     using BridaNia.Model.Logic;
     using ProcessNodes;
-    using ServiceStudio.Change;
-    using ServiceStudio.Model.Events;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Properties.API;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;
     using System;

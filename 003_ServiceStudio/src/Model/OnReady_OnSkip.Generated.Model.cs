@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	using BridaNia.RuntimeCommon;
 	using ServiceStudio.Properties;
-	using ServiceStudio.Tooltips;
 	using Properties = ServiceStudio.Model.PropertyDescriptors;
 	using static ServiceStudio.Model.TestableNodeUtils;
 
@@ -16,7 +15,7 @@ namespace ServiceStudio.Model
         /// Callback of a workflow activity; this part only says which of the flow's child
         /// collections the element browser walks for each element type.
         /// </summary>
-        public sealed class OnReady : AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class OnReady : AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
 		{
 			#region ESpaceElementSelector
 

@@ -11,7 +11,7 @@ public static partial class SystemActions
 		///     Attributes of OnSessionStart.
 		/// </summary>
 		[BridaNia.Model.Implementation.Attributes.OriginalNameAttribute(@"ea45e2d453e840f3b52e6e66fc704778")]
-		public new sealed class Kind: Flows.AbstractSystemServerActionKind<OnSessionStart.Kind>
+		public new sealed partial class Kind: Flows.AbstractSystemServerActionKind<OnSessionStart.Kind>
 		{
 			/// <summary>
 			///     Gets the name of the XML node used to identify this object.

@@ -1,10 +1,6 @@
-using ServiceStudio.Base.Actions;
-using ServiceStudio.Base.Translations;
-using ServiceStudio.ElementRegister;
 using ServiceStudio.Metadata;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Placeholders;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 
@@ -15,7 +11,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// The "System" action that is triggered when a session is started.
         /// </summary>
-        public sealed class OnSessionStart : AbstractSystemServerAction, BridaNia.Model.Logic.ISystemEvent
+        public sealed partial class OnSessionStart : AbstractSystemServerAction, BridaNia.Model.Logic.ISystemEvent
         {
         }
     }

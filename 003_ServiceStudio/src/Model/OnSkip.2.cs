@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
 		/// Tells callers which of a skip callback's child collections can hold elements of a
 		/// requested kind, so a search for that kind can skip the collections that never hold it.
 		/// </summary>
-		public sealed class OnSkip : Flows.AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+		public sealed partial class OnSkip : Flows.AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
 		{
 			/// <summary>
 			/// The method only lazily yields static collection metadata, so stepping into it while

@@ -3,7 +3,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Logic;
     using ProcessNodes;
-    using ServiceStudio.Change;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.Interfaces;

@@ -1,11 +1,9 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Services;
 namespace ServiceStudio.Model {
   public static class OrderingExtensions {
 

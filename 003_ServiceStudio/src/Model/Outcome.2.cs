@@ -17,19 +17,16 @@ namespace ServiceStudio.Model {
     using ServiceStudio.WeakReferences;
     using BridaNia.Model.Common;
     using ServiceStudio.Serialization;
-    using WD = ServiceStudio.Model.Plugins.Web.Definition;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Parsing;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Scope;
     using ServiceStudio.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using RuntimeNodes = BridaNia.Model.Logic.Nodes;
-    using ServiceStudio.Expressions.Serialization;
     using RuntimeDataTypes = BridaNia.Model.DataType;
 
     public static partial class Nodes {

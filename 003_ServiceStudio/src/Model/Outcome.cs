@@ -11,18 +11,12 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Factories;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Presentation;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Narratives;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
-using ServiceStudio.Presentation;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Scope;
 
@@ -33,7 +27,7 @@ namespace ServiceStudio.Model {
             /// Kind for a named branch of a decision; as a terminal node it ends its path within
             /// the decision.
             /// </summary>
-            public sealed class Kind : AbstractTerminalNodeKind<Nodes.Outcome.Kind> {
+            public sealed partial class Kind : AbstractTerminalNodeKind<Nodes.Outcome.Kind> {
                 static Kind() {
                     _icon = "ServiceStudio.Framework/Images/ProcessDecisionOutcome.ico".ToIcon();
                 }

@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using global::System.Collections.Generic;
     using global::BridaNia.MetaModel;
     using global::BridaNia.MetaModel.Enumerations;
-    using global::BridaNia.MetaModel.Implementation;
     using global::BridaNia.MetaModel.ModelFeatures;
     using global::BridaNia.Model;
     using global::BridaNia.Model.Implementation;
@@ -16,22 +15,13 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Common.FeatureManagement;
     using global::ServiceStudio.CopyPaste;
     using global::ServiceStudio.DataTypes;
-    using global::ServiceStudio.Generation;
     using global::ServiceStudio.DragDrop;
-    using global::ServiceStudio.HtmlParser;
     using global::ServiceStudio.Import;
-    using global::ServiceStudio.Infrastructure;
     using global::ServiceStudio.Merge;
     using global::ServiceStudio.Model.DataTypes;
-    using global::ServiceStudio.Model.ESPaceStructure;
-    using global::ServiceStudio.Model.Feedback;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using global::ServiceStudio.Model.PropertyDescriptors;
-    using global::ServiceStudio.Model.HtmlModel.PropertyDescriptors;
-    using global::ServiceStudio.Persistence;
-    using global::ServiceStudio.Prototyping;
-    using global::ServiceStudio.Refactoring;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.Serialization;
     using global::ServiceStudio.Undo;
@@ -41,7 +31,6 @@ namespace ServiceStudio.Model
     using global::System.Collections;
     using global::ServiceStudio.PluginAPI.DragDrop;
     using global::ServiceStudio.PluginAPI.Commands;
-    using global::ServiceStudio.ExpressionParser.Feedback;
     using DeleteItem = global::ServiceStudio.PluginAPI.Commands.DeleteItem;
 
     public static partial class TutorialWidgets

@@ -7,7 +7,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Navigator;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
@@ -27,11 +26,8 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.ExpressionParser.Model;
 using ServiceStudio.Hashes;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Extension_Points;
-using ServiceStudio.ImportExport;
 
 namespace ServiceStudio.Model {
     public sealed partial class Permission: AbstractObject, IIntermediateObject, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer {

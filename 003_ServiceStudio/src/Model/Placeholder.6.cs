@@ -12,8 +12,6 @@ using SSConcurrency::BridaNia.Internal;
 using SSConcurrency::BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.UI;
-using BridaNia.Model.TM;
-using BridaNia.MetaModel.Widgets;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio;
 

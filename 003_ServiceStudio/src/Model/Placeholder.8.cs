@@ -7,22 +7,14 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.BacklogCommands;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Modules;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Model.Serialization.HtmlModel;
-using ServiceStudio.Model.Util;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Placeholders;
 using ServiceStudio.Undo;
 
 using ExtendedPropertyCategories = ServiceStudio.Model.ExtendedPropertyDescriptors.ExtendedPropertyCategories;
@@ -50,7 +42,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for the element that fills a block instance's content slot; the tag
             /// name, display name and document name it defines are kept as separate strings.
             /// </summary>
-            public sealed class Kind : AbstractServerWebWidgetKind<WebWidgets.PlaceholderArgument.Kind>
+            public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.PlaceholderArgument.Kind>
             {
                 public override string TagName
                 {

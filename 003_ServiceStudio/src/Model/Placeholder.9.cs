@@ -1,29 +1,17 @@
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model;
-using BridaNia.Model.CodeAnnotations;
-using BridaNia.Model.Reactive;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Values;
-using BridaNia.Model.UI.Web.Styles;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.V1;
-using BridaNia.Model.V1.Internal.Legacy.MonitorModel;
 using BridaNia.RuntimeCommon;
-using BridaNia.Scripting;
-using BridaNia.WindowManagement.Screens;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.ExtensionPoints.UIRendering;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Web;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Legacy;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
@@ -49,7 +37,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Scope entry that puts the placeholder's runtime values into expression scope.
 			/// </summary>
-			private class PlaceholderScopeEntry : WebWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
+			private partial class PlaceholderScopeEntry : WebWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
 				public PlaceholderScopeEntry(IScopeContext context, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent widgetParent) : base(context, widgetParent) { }
 
 				/// <summary>

@@ -3,19 +3,16 @@ using System;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using System.Linq;
-using BridaNia.Model.Abstractions.Concurrency;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyValues;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.HtmlModel;
 using C5;
-using ServiceStudio.Interfaces;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Verify;
@@ -23,12 +20,9 @@ using ServiceStudio.Import;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.CommunityEdition;
-using ServiceStudio.Model.Deprecated;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.UI.Mobile.Widgets.Placeholders;
 
 namespace ServiceStudio.Model {
 	public static partial class NRWebWidgets {

@@ -5,7 +5,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Generation;
 using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.Model.Interfaces;
 
@@ -35,7 +34,7 @@ namespace ServiceStudio.Model
             #region Kind
 
             /// <exclude/>
-            public sealed new class Kind : AbstractNRWebWidgetKind<Kind>
+            public sealed new partial class Kind : AbstractNRWebWidgetKind<Kind>
             {
                 /// <exclude/>
                 public override string TagName

@@ -3,18 +3,12 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.ModelConvert.Actions;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Properties.Attributes;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Service;
-using ServiceStudio.PluginAPI.UI.Commands;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using BridaNia.Collections;
 using BridaNia.Model;
 #pragma warning disable 419
 namespace ServiceStudio.Model;
@@ -25,7 +19,7 @@ public static partial class NRWebWidgets
     {
         // The kind object describes what a PlaceholderArgument holds and which properties it
         // edits. The designer reads these lists, not the widget instance.
-        public sealed class Kind : AbstractNRWebWidgetKind<PlaceholderArgument.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+        public sealed partial class Kind : AbstractNRWebWidgetKind<PlaceholderArgument.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
         {
             /// <summary>
             /// These containers are added to the ones the base kind declares. Leaving one out means

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.CrashReportAPI;
 using ServiceStudio;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
@@ -10,8 +9,6 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.DataStructures;
-using ServiceStudio.Analytics;
-using ServiceStudio.PluginAPI.Analytics;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.RuntimeCommon;

@@ -4,28 +4,18 @@ using ServiceStudio.Commands;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
-using ServiceStudio.Import.ImportResults;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Export;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.XmlComparer;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Widgets.TemporaryWidgets;
 using BridaNia.Communication;
 using System;
-using ServiceStudio.Communications;
-using ServiceStudio.Dialogs.Delete;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using static BridaNia.Model.UI.Mobile.Widgets.MobileWidgetConstants;
 using System.Collections.Generic;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Data;
-using ServiceStudio.RecursiveVisitor;
-using ServiceStudio.Model.Plugins;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Linq;
-using ServiceStudio.Common.WCF;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
             /// the Metadata collection are taken from AbstractPointer, while the rest are Pointer's
             /// own properties.
             /// </summary>
-            public sealed class Kind : ScriptNodes.AbstractPointerKind<Kind> {
+            public sealed partial class Kind : ScriptNodes.AbstractPointerKind<Kind> {
                 internal override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OriginalPropertiesMetadata {
                     get {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);

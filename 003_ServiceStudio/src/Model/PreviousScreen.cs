@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.CompileTimeData;
 
 namespace ServiceStudio.Model {
     /// <summary>

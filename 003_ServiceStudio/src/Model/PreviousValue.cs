@@ -1,5 +1,4 @@
 using ServiceStudio.Common.Observability;
-using ServiceStudio.Model.References;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.MetaModel;

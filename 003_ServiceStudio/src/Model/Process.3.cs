@@ -9,41 +9,27 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Processes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.BusinessCalendars;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.BusinessCalendars;
-using ServiceStudio.Model.Diagram;
-using ServiceStudio.Model.General.Entities;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Internal;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Timers;
-using ServiceStudio.NodeCache;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebPublishWizard;
-using ServiceStudio.Mobile.StyleSheets;
-using ServiceStudio.Utils.Extensions;
-using ServiceStudio.DevOps;
-using ServiceStudio.Utils.Extensions.LoadingOperations;
-using LoadOperationState = ServiceStudio.Utils.LoadOperationState;
 
 #endregion
 
 namespace ServiceStudio.Model
 {
-    public static class Flows
+    public static partial class Flows
     {
         public sealed partial class Process : Flows.AbstractFlowWithScope,
             ServiceStudio.Model.API.V1.ITriggerOwner,

@@ -6,7 +6,6 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.ExternalLibraries.SqlParser;
 using BridaNia.Internal.Common;
 
 using BridaNia.Model.Implementation;
@@ -20,18 +19,11 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Search;
 
 using Logic = BridaNia.Model.Logic;
-using ServiceStudio.Model.Expressions.KnownVariables;
 using ServiceStudio.Model.API.V1;
-using BridaNia.Model.V1;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.Model.Client;
 using ServiceStudio.Import;
-using ServiceStudio.DependenciesUpdate;
-using Symbol = ServiceStudio.Search.Symbol;
-using BridaNia.Model.Client.Flow;
 
 namespace ServiceStudio.Model
 {

@@ -12,23 +12,17 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Properties;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Solution;
     using ServiceStudio.Scope;
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
     using ServiceStudio.Undo;
-    using ServiceStudio.Filters;
     using ServiceStudio.Expressions;
-    using ServiceStudio.ClusterExport;
-    using ServiceStudio.Execution.Debugger;
-    using ServiceStudio.TreeManagement;
     using ServiceStudio.Hashes;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model.Processes;
     using BridaNia.Model;
     using BridaNia.MetaModel.Enumerations;
-    using BridaNia.MetaModel.UserFaults;
 
     #pragma warning disable 1591
 

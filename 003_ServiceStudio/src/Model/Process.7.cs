@@ -5,23 +5,11 @@ using C5;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Enumerations;
 using Newtonsoft.Json;
-using BridaNia.Historicity;
-using BridaNia.Model.Debug;
-using BridaNia.Model.INode;
-using BridaNia.Model.Input;
-using BridaNia.Model.NameClashing;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.SystemNames;
-using BridaNia.Model.WebCore;
-using BridaNia.Model.Triggers;
-using BridaNia.Model.Debug.ScenarioTests;
-using BridaNia.Model.SystemActions;
-using BridaNia.Model.ExpressionParser.LibDefinitions;
 using BridaNia.Model.Implementation.Extensions;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.SuggestionReferences;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
 
@@ -31,7 +19,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Process : Flows.AbstractFlowWithScope, ServiceStudio.Model.API.V1.ITriggerOwner, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Processes.IProcess, BridaNia.Model.Processes.IProcessSignature, BridaNia.Model.IShareable<BridaNia.Model.Processes.IProcess, BridaNia.Model.Processes.IProcessSignature>, BridaNia.Model.IShareable, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent, ServiceStudio.Model.Interfaces.IProcess, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IEventConsumer, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithExtendedActions, ServiceStudio.Model.Interfaces.IObjectWithEntities, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IObjectWithModelFolder
         {
-            public sealed class Kind : AbstractFlowWithScopeKind<Flows.Process.Kind>
+            public sealed partial class Kind : AbstractFlowWithScopeKind<Flows.Process.Kind>
             {
                 /// <summary>
                 /// The order of these pairs is the order the properties are yielded to the editor.
@@ -123,7 +111,7 @@ namespace ServiceStudio.Model
 
             // Scope cache for a process: besides the inherited entries it exposes the process
             // inputs, outputs and "ProcessId" to expressions written inside it.
-            private class ProcessScopeCache : Flows.AbstractFlowWithScope.AbstractFlowWithScopeScopeCache
+            private partial class ProcessScopeCache : Flows.AbstractFlowWithScope.AbstractFlowWithScopeScopeCache
             {
                 /// <summary>
                 /// Cast is valid because the constructor only accepts a Flows.Process, so the
@@ -188,7 +176,7 @@ namespace ServiceStudio.Model
 
             // Scope entry that represents the process itself when it is referred to; its children
             // add "ProcessId" to the inherited members.
-            private class ProcessScopeEntry : AbstractFlowWithScope.AbstractFlowWithScopeScopeEntry
+            private partial class ProcessScopeEntry : AbstractFlowWithScope.AbstractFlowWithScopeScopeEntry
             {
                 private Flows.Process Owner => ((Flows.Process)(this.OwnerObject));
 

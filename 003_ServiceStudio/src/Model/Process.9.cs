@@ -3,20 +3,14 @@ using Newtonsoft.Json.Linq;
 using System.IO;
 
 using BridaNia.Internal.Db;
-using BridaNia.ExternalLibraries.SdkBase;
-using BridaNia.Internal.Grids;
 
-using ServiceStudio.Model.Enums;
 using ServiceStudio.Serialization;
-using ServiceStudio.ProcessWatcher.Watcher;
-using ServiceStudio.PluginAPI.Mapping;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Common;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.ExpressionParser.ExceptionBehavior;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Runtime;
 using System.Net.Http;
@@ -116,13 +110,13 @@ namespace ServiceStudio.Model
             /// Scope cache for a process. It only forwards the flow and context to the base cache
             /// and adds no state.
             /// </summary>
-            private class ProcessScopeCache : AbstractFlowWithScopeScopeCache
+            private partial class ProcessScopeCache : AbstractFlowWithScopeScopeCache
             {
                 public ProcessScopeCache(Process flow, Scope.Context context): base(flow, context)
                 { }
             }
 
-            private class ProcessScopeEntry : AbstractFlowWithScopeScopeEntry
+            private partial class ProcessScopeEntry : AbstractFlowWithScopeScopeEntry
             {
                 /// <summary>
                 /// Gives "ProcessId" to the scope. Its type comes from a lambda, so

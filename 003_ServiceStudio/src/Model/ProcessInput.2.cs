@@ -14,7 +14,6 @@ using BridaNia.MetaModel;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Scope;
 using ServiceStudio.Common.Extensions;
-using ServiceStudio.Model.Common.Linq;
 using ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model

@@ -6,48 +6,32 @@ using System.Linq;
 using System;
 using System.Diagnostics;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Utils;
-using BridaNia.StructurePersistence;
 
 using BridaNia.Internal.Db;
-using ServiceStudio.Compilation.Sourcecode;
 
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataWrapping;
-using ServiceStudio.DocMode;
-using ServiceStudio.Main;
-using ServiceStudio.Model.Aggregation;
-using ServiceStudio.Model.Loading;
-using ServiceStudio.PluginAPI.Events;
-using ServiceStudio.PluginAPI.Events.DebugInfo;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Messages;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using BridaNia.Model;
-using BridaNia.Internal.BusinessComponents;
 using BridaNia.HubEdition.RuntimeCommon;
-using ServiceStudio.PluginAPI.Enums;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Model.Loading;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.DragDrop;
-using BridaNia.Model.PropertyMetadata;
 
 namespace ServiceStudio.Model {
-    public static class Variables {    
-        public sealed class ProcessInput : AbstractProcessInput {
+    public static partial class Variables {    
+        public sealed partial class ProcessInput : AbstractProcessInput {
         }
 
         public sealed partial class ProcessOutput : AbstractProcessOutput {
-            public sealed class Kind : AbstractProcessOutputKind<Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind : AbstractProcessOutputKind<Kind>, IHasSiblingCreationCommandKind {
                 public override string TagName => "Variables.ProcessOutput";
                 public override string DisplayName => "Output Parameter";
 

@@ -6,9 +6,7 @@ using System.Linq;
 
 using BridaNia.ObjectKeys;
 
-using ServiceStudio.Core;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.RichDescriptions;
 using BridaNia.Internal.Common;
 using BridaNia.Internal.Db;
 using ServiceStudio.Undo;
@@ -12,21 +11,17 @@ using BridaNia.Model.Processes.Nodes;
 using SSProcessActivity = ServiceStudio.Model.ProcessNodes.AbstractProcessActivity;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
-using ServiceStudio.Importer;
 using OlString = BridaNia.Internal.Db.OlString;
 using ServiceStudio.Properties;
 using BridaNia.Model.Common;
 using BridaNia.Model.Processes;
-using BridaNia.Model.TableKind;
 using ServiceStudio.Model.PropertyDescriptors;
 using AbstractTrigger = ServiceStudio.Model.TriggerNodes.AbstractTrigger;
-using ServiceStudio.ExpressionParser.Expressions;
 using Expression = ServiceStudio.ExpressionParser.Expressions.Expression;
 using ConditionalStart = ServiceStudio.Model.ProcessNodes.ConditionalStart;
 using Gene = BridaNia.Internal.Db.Gene;
 using CoralVisualSettings = ServiceStudio.Model.Visual.CoralVisualSettings;
 using Decision = ServiceStudio.Model.ProcessNodes.Decision;
-using BridaNia.Model.Common.Flows;
 using ServiceStudio.Model.API.V1;
 using SimpleExpression = ServiceStudio.ExpressionParser.Expressions.SimpleExpression;
 using ComplexExpression = ServiceStudio.ExpressionParser.Expressions.ComplexExpression;
@@ -36,7 +31,7 @@ namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {
 
 		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, ITriggerWithFiltersOwner {
-			public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
                     /// <summary>
                     /// Lists ConditionalStart's editable properties in the order they are
                     /// enumerated: position, disabled flag, audit fields, then description and
@@ -78,7 +73,7 @@ namespace ServiceStudio.Model {
 			/// ActivityId as well; a runtime value added to ScopeEntries needs a matching
 			/// RuntimeProperty here to get a concrete type.
 			/// </summary>
-			private class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry {
+			private partial class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry {
 				public override IEnumerable<ScopeEntry> Entries {
 					get {
 						// The StartedBy type is worked out lazily from the owner each time it is
@@ -92,7 +87,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class Decision : AbstractNamedProcessActivity, IDecisionNode, ServiceStudio.Model.Interfaces.INodeWithFlow {
-                public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+                public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
                     public override IEnumerator<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetEnumerator() {
                         yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) XPropertyDescriptor, XPropertyMetadata);
                         yield return Pair.Create((PropertyDescriptors.PropertyDescriptor) YPropertyDescriptor, YPropertyMetadata);
@@ -140,7 +135,7 @@ namespace ServiceStudio.Model {
 			/// Only ClosedInstant is produced here; ActivityId from the kind's ScopeEntries has no
 			/// RuntimeProperty in this class.
 			/// </summary>
-			private class DecisionScopeEntry : AbstractNamedProcessActivityScopeEntry {
+			private partial class DecisionScopeEntry : AbstractNamedProcessActivityScopeEntry {
 				public override IEnumerable<ScopeEntry> Entries {
 					get {
 						yield return new RuntimeProperty(this, context, "ClosedInstant", true, TypeKind.DateTime);
@@ -149,9 +144,9 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		public sealed class End : AbstractProcessActivity, IEndNode {
+		public sealed partial class End : AbstractProcessActivity, IEndNode {
 
-			public sealed class Kind : AbstractProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractProcessActivityKind<Kind> {
 
 				/// <summary>
 				/// End owns only Links and Metadata, with no Flow collection, since nothing follows

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Service;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
@@ -13,46 +12,23 @@ using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Validations;
-using ServiceStudio.Common.Text;
-using ServiceStudio.Common.Interfaces;
-using ServiceStudio.Common.Reference;
-using ServiceStudio.Common.Properties;
-using ServiceStudio.Common.Comparers;
-using ServiceStudio.Common.Csv;
-using ServiceStudio.Common.Plugins;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Properties;
-using ServiceStudio.PluginAPI.Native;
-using ServiceStudio.PluginAPI.Native.API;
-using ServiceStudio.PluginAPI.BPM;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Telemetry;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.C5;
 using BridaNia.Model;
-using BridaNia.Model.V1;
 using M1 = BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation;
 using M = BridaNia.Model.V1.Internal;
 using PA = BridaNia.Model.Processes.Activities;
 using PF = BridaNia.Model.Processes.Flows;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Processes.Actions;
-using BridaNia.Model.Usage;
-using BridaNia.Model.DataTypes;
-using BridaNia.Model.Properties;
-using BridaNia.Model.Nodes;
 using ServiceStudio.ProcessWatcher;
-using BridaNia.Model.IntrospectionIntegration;
-using ServiceStudio.ServiceStudio.Model.Trust;
-using ServiceStudio.Monitoring;
-using BridaNia.SOAP.SOAPIntrospection;
-using ServiceStudio.Model.Plugins;
 using BridaNia.Model.Processes;
 using BridaNia.Model.UI;
 
@@ -61,13 +37,13 @@ namespace ServiceStudio.Model {
 		//
 		// ProcessNodes.Start
 		//
-		public sealed class Start : AbstractProcessActivity, BridaNia.Model.Processes.Nodes.IStartNode {
+		public sealed partial class Start : AbstractProcessActivity, BridaNia.Model.Processes.Nodes.IStartNode {
 			/// <summary>
 			/// Metadata for the process start node. It adds no properties of its own: it lists only
 			/// the position, disabled flag and authoring/merge stamps every process activity has,
 			/// plus the links and metadata collections.
 			/// </summary>
-			public sealed class Kind : AbstractProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractProcessActivityKind<Kind> {
 				/// <summary>
 				/// Declared with new, so this hides the base kind's static list instead of
 				/// overriding it; callers see these collections only when they reach the member
@@ -108,7 +84,7 @@ namespace ServiceStudio.Model {
 			/// Metadata for the send-email node. It declares no CollectionsMetadata of its own, so
 			/// lookups through this type resolve to whatever the base kind exposes.
 			/// </summary>
-			public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
 				/// <summary>
 				/// Order is shared node properties, then the named-activity Description and Label,
 				/// then the e-mail fields.
@@ -163,7 +139,7 @@ namespace ServiceStudio.Model {
 			/// Metadata for the wait node; besides the shared collections it owns output
 			/// parameters, callbacks, actions and event filters.
 			/// </summary>
-			public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
 				public static new IEnumerable<CollectionMetadata> CollectionsMetadata {
 					get {
 						yield return AbstractNode.LinksCollectionMetadata;

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             /// Kind describes the editable and runtime-visible shape of every WaitActivity; it
             /// holds no per-instance state.
             /// </summary>
-            public sealed class Kind :
+            public sealed partial class Kind :
                 AbstractNamedProcessActivityKind<WaitActivity.Kind>
             {
                 /// <summary>
@@ -73,7 +73,7 @@ namespace ServiceStudio.Model
             /// Runtime values that other steps can reference on a wait step, all exposed as public;
             /// the names must stay in step with SimpleEntitiesProperties.
             /// </summary>
-            private class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
+            private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry
             {
                 public override IEnumerable<ScopeEntry> AllScopeEntries
                 {

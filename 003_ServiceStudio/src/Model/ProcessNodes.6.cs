@@ -12,30 +12,17 @@ namespace ServiceStudio.Model
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Scope;
-    using ServiceStudio.Error;
-    using ServiceStudio.Tree;
-    using ServiceStudio.Exceptions;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.SharingAndMerging;
     using ServiceStudio.Model.Properties;
-    using ServiceStudio.Model.PropertyHelpers;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Providers;
-    using ServiceStudio.Model.Errors;
-    using ServiceStudio.Model.Errors.Validations;
-    using ServiceStudio.Model.Helpers;
-    using ServiceStudio.Model.Providers.ESpaceElementsSelector;
     
     using BridaNia.RuntimeCommon;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Plugins;
-    using BridaNia.Model.SearchAndReplace;
     using BridaNia.Internal.Db;
-    using POOSettings = ServiceStudio.Services.POOSettings;
     using BridaNia.Internal.Common;
-    using BridaNia.Model.WithTypes;
 
     public static partial class ProcessNodes
     {
@@ -248,7 +235,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents a ConditionalStart in the scope, including its runtime properties.
             /// </summary>
-            private class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry
+            private partial class ConditionalStartScopeEntry : AbstractNamedProcessActivityScopeEntry
             {
                 private ConditionalStart Owner { get { return (ConditionalStart)OwnerObject; } }
 

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Annotations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.RulesChecking;
 using ServiceStudio.Scope;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
-using BridaNia.Model.Grammars.ExpressionParser;
-using BridaNia.Model.Grammars.ExpressionParser.Scope;
 using BridaNia.Model.Processes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Flows;
@@ -23,9 +19,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using System.Diagnostics;
 using System.Drawing;
-using ServiceStudio.Model.Enumerations;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Annotations;
 
 namespace ServiceStudio.Model
 {
@@ -35,7 +29,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public sealed class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind>
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind>
             {
 
                 /// <summary>

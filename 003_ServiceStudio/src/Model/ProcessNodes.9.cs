@@ -8,18 +8,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using System.Collections;
 using BridaNia.Model.Implementation;
-using BridaNia.MetaModel.Business;
 using System.Linq;
 
 using ServiceStudio;
-using ServiceStudio.Automation;
 using ServiceStudio.Commands;
-using ServiceStudio.Console;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CriticalErrorsAnalysis;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Behaviors;
-using ServiceStudio.FileIO;
 using ServiceStudio.Import;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;

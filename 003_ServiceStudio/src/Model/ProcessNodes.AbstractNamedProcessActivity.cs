@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
 			/// Builds the scope entries a named process activity contributes to its process, adding
 			/// the ActivityId runtime value after the entries inherited from the base cache.
 			/// </summary>
-			protected class AbstractNamedProcessActivityScopeCache : AbstractProcessActivityScopeCache {
+			protected partial class AbstractNamedProcessActivityScopeCache : AbstractProcessActivityScopeCache {
 				private AbstractNamedProcessActivity Owner {
 					get { return (AbstractNamedProcessActivity)this.owner; }
 				}
@@ -41,7 +41,7 @@ namespace ServiceStudio.Model {
 			/// Scope tree node for a named activity; its children are the inherited ones followed
 			/// by the ActivityId runtime property.
 			/// </summary>
-			protected class AbstractNamedProcessActivityScopeEntry : AbstractProcessActivityScopeEntry {
+			protected partial class AbstractNamedProcessActivityScopeEntry : AbstractProcessActivityScopeEntry {
 				private AbstractNamedProcessActivity Owner {
 					get { return (AbstractNamedProcessActivity)this.OwnerObject; }
 				}

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model {
 			/// Kind metadata for the automatic activity: its tag, display name, icon, help topic,
 			/// editable properties, runtime values and child collections.
 			/// </summary>
-			public sealed class Kind : AbstractNamedProcessActivityKind<Kind> {
+			public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind> {
 				public override string TagName {
 					get {
 						// The tag name identifies this kind when stored, so changing it would stop
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
 					}
 				}
 			}
-			private class ActivityScopeEntry : AbstractNamedProcessActivityScopeEntry {
+			private partial class ActivityScopeEntry : AbstractNamedProcessActivityScopeEntry {
 				private Activity Owner {
 					get { return (Activity)this.OwnerObject; }
 				}

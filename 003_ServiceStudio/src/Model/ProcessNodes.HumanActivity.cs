@@ -3,16 +3,11 @@ using System;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.RuntimeCommon.Activities;
 
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Processes.Flows;
-using BridaNia.Model.V1;
 
 using ServiceStudio.Import;
 using ServiceStudio.Expressions;
-using ServiceStudio.Messaging;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
@@ -20,7 +15,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Error;
 
 using GeneratedPropertyMetadata = ServiceStudio.Model.GeneratedPropertyMetadata;
 

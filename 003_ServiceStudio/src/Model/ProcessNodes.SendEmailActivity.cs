@@ -5,22 +5,15 @@ using GoldParser;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Serialization.API;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Modeling;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.DataTypes;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translations;
 using ServiceStudio.Verify;
-using ServiceStudio.CollectionElementSelectors;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.UI.Dialogs;
 
 using System;
 using System.Collections.Generic;
@@ -30,13 +23,11 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Undo;
 using Signatures = ServiceStudio.Model.Signatures.Signatures;
-using ExpressionTranslationBehaviorChecker = ServiceStudio.Translations.ExpressionTranslationBehaviorChecker;
 using OperationType = ServiceStudio.ModelFeatures.OperationType;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using BridaNia.Model.API;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.Processes;
 using EnterpriseModelAPI = ServiceStudio.Model.API;

@@ -708,7 +708,7 @@ namespace ServiceStudio.Model
 
             #region WaitActivityScopeEntry
 
-            private class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry<WaitActivity>
+            private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry<WaitActivity>
             {
                 public WaitActivityScopeEntry(ScopeEntry parent, AbstractObject context, WaitActivity activity) 
                     : base(parent, context, activity)
@@ -720,7 +720,7 @@ namespace ServiceStudio.Model
 
             #region WaitActivityScopeCache
 
-            private class WaitActivityScopeCache : AbstractNamedProcessActivityScopeCache
+            private partial class WaitActivityScopeCache : AbstractNamedProcessActivityScopeCache
             {
                 public WaitActivityScopeCache(AbstractNamedProcessActivity namedObj)
                     : base(namedObj)

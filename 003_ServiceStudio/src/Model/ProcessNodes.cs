@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model
 {
-    public static class ProcessNodes
+    public static partial class ProcessNodes
     {
         /// <summary>
         /// Business process activity nodes. They are allowed only directly inside a process flow.

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model {
             /// through the base type gets the base kind instead.
             /// </summary>
             [Kind(true)]
-            public new sealed class Kind : AbstractNamedProcessActivityKind<HumanActivity.Kind> {
+            public new sealed partial class Kind : AbstractNamedProcessActivityKind<HumanActivity.Kind> {
 
                 /// <summary>
                 /// The order of these pairs is the order the kind exposes its properties in. The
@@ -102,7 +102,7 @@ namespace ServiceStudio.Model {
             /// see it.
             /// </summary>
             [Kind(true)]
-            public new sealed class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind> {
+            public new sealed partial class Kind : AbstractNamedProcessActivityKind<SendEmailActivity.Kind> {
 
                 /// <summary>
                 /// The child collections of a send-e-mail step are links, metadata and the step's

@@ -1,47 +1,28 @@
 using System;
 using BridaNia.C5;
-using BridaNia.MetaModel.Types;
 using BridaNia.Model;
-using BridaNia.Model.Apis.Web;
-using BridaNia.Model.Apis.Web.Widgets;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.ESpaces;
-using BridaNia.Model.Implementation.Logic;
-using BridaNia.Model.Implementation.Types;
-using BridaNia.Model.Implementation.UI;
-using BridaNia.Model.Implementation.UI.Web;
-using BridaNia.Model.Implementation.UI.Web.Widgets;
-using BridaNia.Model.Keys;
 using BridaNia.Model.Logic;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Application;
-using ServiceStudio.Binding;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensibility.UI;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.BlockInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.CSS;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.HTML;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.Widget;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Services.Application;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
@@ -51,7 +32,7 @@ namespace ServiceStudio.Model
     {
         public partial class CustomWidget : WebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IReferenceableCustomObject, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IGridChildWidget, ServiceStudio.Model.Interfaces.IObjectWithSizeProperties, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IWebCustomWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IAbstractServerWebWidget, ServiceStudio.Model.Interfaces.IServerWidget, ServiceStudio.Model.Interfaces.IAbstractWebWidget, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.Legacy.ILegacyCustomWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers, ServiceStudio.Model.Interfaces.IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting
         {
-            public class Kind : WebWidgets.AbstractTopLevelWidgetKind<WebWidgets.CustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+            public partial class Kind : WebWidgets.AbstractTopLevelWidgetKind<WebWidgets.CustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
             {
                 public Kind()
                 {

@@ -1,7 +1,6 @@
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Verifiers;
 
 namespace ServiceStudio.Model
 {

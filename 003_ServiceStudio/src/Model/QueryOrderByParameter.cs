@@ -22,7 +22,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 

@@ -4,7 +4,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Telemetry.API.EventVault;
 using ServiceStudio.Undo;
 using System.Collections.Generic;
 using System.Drawing;
@@ -14,14 +13,10 @@ using System.Drawing;
 namespace ServiceStudio.Model
 {
     using System;
-    using BridaNia.MetaModel.Implementation;
     using ServiceStudio.Verify;
     using BridaNia.C5;
     using BridaNia.Model.Implementation;
-    using ServiceStudio.Interfaces;
-    using ServiceStudio.Model.Implementation.Enforcers;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Notifications;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.ServerCommunications.API;
@@ -32,15 +27,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.Commands;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
-    using ServiceStudio.Languages.DictionaryOperations;
-    using ServiceStudio.Languages.Serializers;
-    using ServiceStudio.Localization;
     using ServiceStudio.Properties;
-    using ServiceStudio.ServiceStudioOnTheCloud;
-    using ServiceStudio.Utils;
     using Action = System.Action;
     using Color = System.Drawing.Color;
-    using ServiceStudio.Extensions;
     
     
     #pragma warning disable CS1591

@@ -2,32 +2,19 @@ namespace ServiceStudio.Model
 {
     using ServiceStudio.Undo;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Exceptions;
     using ServiceStudio.Serialization;
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio.Expressions;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.ErrorHandling;
-    using ServiceStudio.Lookup;
-    using BridaNia.NCalc;
-    using ServiceStudio.ThirdParty.GoldParser.Analyzer;
-    using ServiceStudio.ThirdParty.GoldParser.Semantic;
-    using ServiceStudio.ThirdParty.GoldParser.Semantic.ActionHandler;
     using DragDrop;
     using System.Runtime.CompilerServices;
-    using ServiceStudio.Model.Implementation.Keys;
     using BridaNia.Model.Implementation.Enumerations;
     using ExpressionParser;
-    using ExpressionParser.AST;
-    using ExpressionParser.Parser;
     using ElementPath = ServiceStudio.Model.ErrorHandling.ElementPath;
     using BridaNia.Model.Implementation;
-    using ServiceStudio.ThirdParty.OSExpressionParser.Core;
-    using ServiceStudio.ThirdParty.OSExpressionParser.Core.LexGenModel.SymbolTableModel;
     using AssetIconSets = UIKit.AssetIconSets;
-    using ServiceStudio.Model.Framework;
 
     public static partial class Nodes
     {
@@ -99,7 +86,7 @@ namespace ServiceStudio.Model
             /// Kind passes itself as the generic argument, so the base class is a separate closed
             /// type for each node kind, with its own static members.
             /// </summary>
-            public sealed class Kind : Nodes.AbstractQueueSMSContentNodeKind<Nodes.QueueBulkSMS.Kind>
+            public sealed partial class Kind : Nodes.AbstractQueueSMSContentNodeKind<Nodes.QueueBulkSMS.Kind>
             {
                 /// <summary>
                 /// Runs once, before Kind is first used. Because the base is closed over this Kind,

@@ -1,22 +1,16 @@
 using ExpressionModel = ServiceStudio.ExpressionParser.Model;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tools;
-using ServiceStudio.Tools.Extensions;
 using ServiceStudio.Commands;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.CustomXMLSerializers;
 using ServiceStudio.Flows;
-using ServiceStudio.Props;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Properties;
 using ServiceStudio.Import;
-using ServiceStudio.Model.XMLPersistency;
 using ServiceStudioLangRes = ServiceStudio.Properties.Resources;
-using BridaNia.ExternalLibraries.SdkTranslations;
 
 namespace ServiceStudio.Model
 {
@@ -30,7 +24,7 @@ namespace ServiceStudio.Model
         /// </summary>
         [SDKName("FlowBuilder.SmsContentQueueBulkNode.TextEN", LocalizationScope = "FlowBuilderTexts", SkipPhraseExtraction = true)]
         [SDKDescription("SmsContentQueueNode.QueueBulkSMSNodeDescription", LocalizationScope = LocalizationScope.Variable)]
-        public sealed class QueueBulkSMS : AbstractQueueSMSContentNode
+        public sealed partial class QueueBulkSMS : AbstractQueueSMSContentNode
         {
         }
     }

@@ -4,19 +4,9 @@ using System.Reactive;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.DataAccessEngine;
 using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.Penpals;
-using ServiceStudio.SMSManager;
-using ServiceStudio.Statements;
-using ServiceStudio.Translation;
-using ServiceStudio.Migration;
-using ServiceStudio.Exceptions;
-using ServiceStudio.ProjectCommunications;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlToReferenceResolvers;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 

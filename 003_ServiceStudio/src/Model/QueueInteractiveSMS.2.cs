@@ -9,7 +9,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Expressions;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.ServerCommunications.MM.Diff;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
@@ -18,11 +17,7 @@ using ServiceStudio.Import;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Connections;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.DocIds;
-using BridaNia.Model.V1.Implementation;
-using ServiceStudio.Model.Cache;
 using BridaNia.Model.V1.Internal;
 
 namespace ServiceStudio.Model

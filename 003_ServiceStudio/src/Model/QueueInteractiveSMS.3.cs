@@ -3,19 +3,14 @@ namespace ServiceStudio.Model
     using C5;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Common.Resources;
     using ServiceStudio.Expressions;
     using ServiceStudio.ModelFeatures;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Translation;
-    using ServiceStudio.Types;
-    using ServiceStudio.Util.Reader;
     using ServiceStudio.WeakReferences;
     using System.Collections.Generic;
     using ServiceStudio.Undo;
-    using ServiceStudio.ModelFeatures.Analytics;
     using BridaNia.Model;
     using ServiceStudio.Plugins;
 

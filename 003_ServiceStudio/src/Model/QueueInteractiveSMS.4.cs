@@ -7,14 +7,9 @@ using BridaNia.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.ServiceStudio.Shortcuts;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.RepositoryIntegration;
-using ServiceStudio.Utilities;
-using BridaNia.Introspection;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ObjectNames;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
@@ -22,11 +17,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Internal.Db;
 using GoldParser.AST;
-using ServiceStudio.Scope.Providers;
-using ServiceStudio.Findings;
 using ServiceStudio.Attributes;
-using ServiceStudio.Localization.Translations;
-using ServiceStudio.Localization;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model

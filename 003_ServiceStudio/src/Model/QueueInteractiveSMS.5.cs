@@ -2,19 +2,8 @@ using System.Collections.Generic;
 
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Composition;
-using ServiceStudio.DataAccessEngine;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.Penpals;
-using ServiceStudio.SMSManager;
-using ServiceStudio.Statements;
-using ServiceStudio.Translation;
-using ServiceStudio.Exceptions;
-using ServiceStudio.FlowChart.View;
-using ServiceStudio.ProjectCommunications;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlToReferenceResolvers;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 

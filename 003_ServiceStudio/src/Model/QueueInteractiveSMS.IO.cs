@@ -3,21 +3,13 @@ namespace ServiceStudio.Model
     using C5;
     using System;
     using System.Collections.Generic;
-    using ServiceStudio.Common.Resources;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;
-    using BridaNia.Model.Interfaces;
-    using BridaNia.Model.Tree.Internal;
-    using BridaNia.Model.Internal.SiteSettingsUsage;
     using BridaNia.Model.Internal;
     using BridaNia.Model;
-    using ServiceStudio.CodeCoverage;
-    using BridaNia.Expression;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using BridaNia.ExternalLibraries.SdkTools.Serialization;
-    using ServiceStudio.ModelFeatures.Analytics;
 
     public static partial class Nodes
     {

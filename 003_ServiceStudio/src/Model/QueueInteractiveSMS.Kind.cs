@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
     {
     public sealed partial class QueueInteractiveSMS
         {
-            public sealed class Kind : AbstractNodeKind<QueueInteractiveSMS.Kind>
+            public sealed partial class Kind : AbstractNodeKind<QueueInteractiveSMS.Kind>
             {
                 /// <summary>
                 /// Editor property order: position, disabled flag, name, number, message, then the

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using BridaNia.Model.Implementation;
-using ServiceStudio.ModelExtensions;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Merge;

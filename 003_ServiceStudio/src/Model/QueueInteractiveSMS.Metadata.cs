@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Properties;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.ModelFeatures.Analytics;
     using BridaNia.Model;
 
     public static partial class Nodes

@@ -3,21 +3,11 @@ namespace ServiceStudio.Model
     using C5;
     using ServiceStudio.Model;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Model.Dependencies;
     using ServiceStudio.Undo;
     using BridaNia.Internal.Db;
-    using ServiceStudio.CoverageReports;
-    using ServiceStudio.ExpressionEditor.ExpressionTree;
-    using ServiceStudio.Common.Resources;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.Model.ModelTree;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common;
-    using ServiceStudio.Util.Reader;
-    using BridaNia.Model.WeakReferences;
-    using ServiceStudio.CodeCoverage;
-    using BridaNia.ExternalLibraries.SdkTools;
-    using BridaNia.Internal.IDE;
     using ServiceStudio.Serialization;
 
     public static partial class Nodes

@@ -4,24 +4,17 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common;
-    using ServiceStudio.Common.Resources;
     using ServiceStudio.Expressions;
     using ServiceStudio.ModelFeatures;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Translation;
-    using ServiceStudio.Types;
-    using ServiceStudio.Util.Reader;
     using ServiceStudio.WeakReferences;
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio.Undo;
-    using ServiceStudio.ModelFeatures.Analytics;
     using BridaNia.Model;
     using ServiceStudio.Plugins;
-    using ServiceStudio.CodeCoverage;
-    using ServiceStudio.CoverageReports;
     using BridaNia.Internal.Db;
 
     public static partial class Nodes

@@ -3,9 +3,7 @@ namespace ServiceStudio.Model
     using C5;
     using BridaNia.Internal.Db;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.CodeCoverage;
     using ServiceStudio.Common;
-    using ServiceStudio.Model.Dependencies;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;

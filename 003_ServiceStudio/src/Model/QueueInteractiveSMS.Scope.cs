@@ -1,7 +1,6 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensions;
 using ServiceStudio.PluginAPI;
 
 

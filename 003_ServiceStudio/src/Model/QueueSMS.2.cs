@@ -9,26 +9,17 @@ using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.ServiceStudio.Shortcuts;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.RepositoryIntegration;
-using ServiceStudio.Utilities;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ObjectNames;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using GoldParser.AST;
-using ServiceStudio.Scope.Providers;
-using BridaNia.Introspection;
-using ServiceStudio.Findings;
 using ServiceStudio.Attributes;
-using ServiceStudio.Localization.Translations;
-using ServiceStudio.Localization;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model
@@ -41,7 +32,7 @@ namespace ServiceStudio.Model
             /// Describes the Send Message element kind: its tag, display name, icon, where it may
             /// be placed, link limits and the properties and collections it exposes.
             /// </summary>
-            public sealed new class Kind: AbstractQueueSMSContentNodeKind<QueueSMS.Kind>
+            public sealed new partial class Kind: AbstractQueueSMSContentNodeKind<QueueSMS.Kind>
             {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/SMSScreen.ico");
 
@@ -198,7 +189,7 @@ namespace ServiceStudio.Model
             /// Scope entry for this node; the Owner cast holds because the constructor only accepts
             /// a QueueSMS as owner.
             /// </summary>
-            private class QueueSMSScopeEntry: AbstractQueueSMSContentNodeScopeEntry
+            private partial class QueueSMSScopeEntry: AbstractQueueSMSContentNodeScopeEntry
             {
                 private QueueSMS Owner => (QueueSMS)OwnerObject;
 

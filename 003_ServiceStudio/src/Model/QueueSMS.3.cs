@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Generated class that represents the QueueSMS node
         /// </summary>
-        public sealed class QueueSMS : AbstractQueueSMSContentNode
+        public sealed partial class QueueSMS : AbstractQueueSMSContentNode
         {
         }		
     }    

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Tokens;
-using ServiceStudio.Model.Events;
-using ServiceStudio.Model.Expressions.Validation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Reactive;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils.Error;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

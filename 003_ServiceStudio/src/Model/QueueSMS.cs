@@ -1,15 +1,8 @@
 using ServiceStudio;
-using ServiceStudio.DeploymentLog;
 using ServiceStudio.Expressions;
-using ServiceStudio.Helpers;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Tools;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Plugins.BuildRelatedTypes;
-using BridaNia.Model.Plugins.Migration;
-using BridaNia.Model.V1;
-using BridaNia.Model.V1.Internal.Services;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
 

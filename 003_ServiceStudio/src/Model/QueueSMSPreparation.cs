@@ -6,28 +6,10 @@ namespace ServiceStudio.Model {
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.CompilerServices;
     using System.IO;
-    using ClientEditor;
-    using ClientEditor.Common;
     using CrashAPI;
-    using BridaNia.Internal.Log;
-    using BridaNia.Metamodel;
-    using BridaNia.Metamodel.Commons;
-    using BridaNia.Metamodel.DataTypes;
-    using BridaNia.Metamodel.Extensions;
-    using BridaNia.Metamodel.Logic;
-    using BridaNia.Metamodel.MetaInfo;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using BridaNia.Utils;
-    using BridaNia.ExternalLibraries.SdkUtils.Commons;
-    using BridaNia.ExternalLibraries.SdkUtils.Parser;
-    using Framework.Serialization;
-    using ServiceStudio.Utils.Collections;
-    using ServiceStudio.Extensions;
-    using ServiceStudio.Model.ExpressionParser;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.RunPlugins;
-    using ServiceStudio.Utils;
     using Directory = System.IO.Directory;
 
     public static partial class Flows {
@@ -35,7 +17,7 @@ namespace ServiceStudio.Model {
         /// A text-message queuing preparation flow. Its element lists are the shown and not-shown
         /// node lists, plus the metadata list, which is reported only for IIntermediateObject.
         /// </summary>
-        public sealed class QueueSMSPreparation :
+        public sealed partial class QueueSMSPreparation :
         AbstractSMSPreparationFlow {
             /// <summary>
             /// With this attribute the debugger steps over this method. Breakpoints are needed to

@@ -1,34 +1,21 @@
 using System.Collections;
 using System.Collections.Generic;
-using Model.Menu;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.GlobalResources;
-using ServiceStudio.ImageComponents;
-using ServiceStudio.Model.Compilation.WebService;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.ExtractionWizard;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.LowCodeModel;
-using ServiceStudio.Model.LowCodeModel.BackgroundImageLayerTO;
-using ServiceStudio.Model.LowCodeModel.StyleBox;
-using ServiceStudio.Model.LowCodeModel.ThemeSystem;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.InlineStyleDescriptors;
-using ServiceStudio.Model.RestApi;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.Properties.ToolsMenu;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using WidgetItemsEditor;
 
 namespace ServiceStudio.Model;
 
@@ -38,8 +25,8 @@ public static partial class WebWidgets
     /// Radio button widget; its Kind lists the layout properties and default extended properties
     /// shown for it on web screens.
     /// </summary>
-    public sealed class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, IRadioButtonWidget {
-        public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
+    public sealed partial class RadioButton : AbstractTopLevelWidgetWithParentEditRecord, IRadioButtonWidget {
+        public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
             public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> SpecificPropertiesAndMetadata {
                 get {
                     // Unlike the reference widgets, the custom style descriptor is built here, so

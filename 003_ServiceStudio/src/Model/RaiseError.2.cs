@@ -3,13 +3,7 @@ using System.ComponentModel.Composition;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.BreakpointValues;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WeakReferenceVariables;
-using ServiceStudio.MVVM.CommandHandlers;
-using ServiceStudio.MVVM.Commands;
-using ServiceStudio.PluginAPI.Commands.CommandTargets;
-using ServiceStudio.Serialization.Parameters;
 
 namespace ServiceStudio.Model
 {

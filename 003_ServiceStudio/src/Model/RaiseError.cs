@@ -18,19 +18,16 @@ namespace ServiceStudio.Model {
     using ServiceStudio.WeakReferences;
     using BridaNia.Model.Common;
     using ServiceStudio.Serialization;
-    using WD = ServiceStudio.Model.Plugins.Web.Definition;
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Parsing;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Scope;
     using ServiceStudio.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
     using RuntimeNodes = BridaNia.Model.Logic.Nodes;
-    using ServiceStudio.Expressions.Serialization;
     using RuntimeDataTypes = BridaNia.Model.DataType;
 
     public static partial class Nodes {
@@ -38,7 +35,7 @@ namespace ServiceStudio.Model {
 
             #region OBJECT KIND
 
-            public sealed class Kind : AbstractTerminalNodeKind<RaiseError.Kind> {
+            public sealed partial class Kind : AbstractTerminalNodeKind<RaiseError.Kind> {
 
                 #region PROPERTIES
 

@@ -14,9 +14,7 @@ using BridaNia.Internal.Db;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Model.Logic;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Expressions.Taxonomy;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Infrastructure;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Expressions;
 namespace ServiceStudio.Model

@@ -4,8 +4,6 @@ using ServiceStudio.Flows;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.NRFlows;
-using ServiceStudio.Services;
-using ServiceStudio.TimerActions;
 
 namespace ServiceStudio.Model
 {

@@ -5,10 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Verify;
-using ServiceStudio.Errors;
-using ServiceStudio.JavaScript;
 using ServiceStudio.Serialization;
-using ServiceStudio.Core;
 using BridaNia.RuntimeCommon;
 
 using BridaNia.Internal.Db;
@@ -22,17 +19,15 @@ using System.Linq.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Microflows;
 using ServiceStudio.DragDrop;
 using BridaNia.MetaModel.Enumerations;
-using SourceFormatContainerBase = ServiceStudio.Model.MicroflowImpl.SourceFormat.Container;
 using ServiceStudio.CopyPaste;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class Reference : AbstractObject, ITopLevelReferenceElementParent, IReferer
     {
-        public sealed class Kind : AbstractObjectKind<Kind>
+        public sealed partial class Kind : AbstractObjectKind<Kind>
         {
             static Kind()
             {

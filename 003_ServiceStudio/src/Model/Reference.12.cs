@@ -1,16 +1,11 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.EditorSupport;
 using ServiceStudio.Import;
-using ServiceStudio.Internationalization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PersistenceProvider;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.SO_Validations;
 using ServiceStudio.Undo;
-using ServiceStudio.Uml.Tools_Diagrams.Diagram_Objects;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;

@@ -2,13 +2,10 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
-using ServiceStudio.Undo.MetaActions;
 using ServiceStudio.Import;
 using System.IO;
 using System.Xml.Serialization;
@@ -23,9 +20,6 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Queries;
-using BridaNia.ExternalLibraries.SdkBinding.Implementation;
-using ServiceStudio.Tools.Expressions;
 
 #endregion
 
@@ -99,7 +93,7 @@ public sealed partial class Reference : AbstractObject, IReference
 	/// Per-type metadata for Reference: the collections that take part in merging and the editable
 	/// properties with their metadata.
 	/// </summary>
-	public sealed class Kind : AbstractObjectKind<Kind>
+	public sealed partial class Kind : AbstractObjectKind<Kind>
 	{
 		/// <summary>
 		/// Same entries and same order as the outer list, sentinel included. The two lists must

@@ -1,26 +1,17 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using C5;
-using ServiceStudio.CopyPasteDependencies;
-using ServiceStudio.DragDropDependencies;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Metadata;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.WeakReferences;
 using ISearcher = ServiceStudio.Model.Interfaces.ISearcher;
-using ServiceStudio.Utils;
-using ServiceStudio.TRACE;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Exceptions;
-using ServiceStudio.Git;
 using ISearchFilter = ServiceStudio.Model.Interfaces.ISearchFilter;
 using ISearchParams = ServiceStudio.Model.Interfaces.ISearchParams;
 using ISink = ServiceStudio.Model.Interfaces.ISink;
 using ISink_Sink = ServiceStudio.Model.Interfaces.ISink_Sink;
-using ServiceStudio.Model.TableValuedFunctions;
-using ServiceStudio.Model.Views;
 using ServiceStudio.Model.NewRuntime;
 
 
@@ -28,7 +19,6 @@ using ServiceStudio.Serialization;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Keys.Serialization;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Internal.Common;
 

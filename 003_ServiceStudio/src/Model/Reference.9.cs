@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.AttributeValueProviders;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.NodeDesigner;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Actions;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.Extensions;
-using BridaNia.MetaModel.Utility;
-using BridaNia.MetaModel.ViewFilters;
 using BridaNia.MetaModel.Components;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -19,8 +13,6 @@ using BridaNia.RuntimeCommon.Collections;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Presenter.NodeDichotomy;
-using ServiceStudio.ExtensionMethods;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -28,11 +20,6 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.PropertyValues;
-using BridaNia.MetaModel.ViewFilters.OperationalInterface;
-using ServiceStudio.PluginAPI.Presenter.NodeDesigner;
-using ServiceStudio.Presenter.Browser;
-using BridaNia.MetaModel.Enumerations.UI;
 using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model
@@ -44,7 +31,7 @@ namespace ServiceStudio.Model
     {
         #region Kind
 
-        public new sealed class Kind : AbstractObjectKind<Kind>
+        public new sealed partial class Kind : AbstractObjectKind<Kind>
         {
             #region Properties
 

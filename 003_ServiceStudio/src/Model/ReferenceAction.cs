@@ -7,10 +7,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI;
-using BridaNia.PluginAPI.Properties;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Communication;
-using ServiceStudio.Communication.NamingConventions;
 using ServiceStudio.Merge;
 using ServiceStudio.Telemetry;
 using ServiceStudio.WeakReferences;
@@ -19,10 +16,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Verify;
-using ServiceStudio.Model.Events;
-using ServiceStudio.Model.Hashes;
 using ServiceStudio.ModelFeatures;
 
 namespace ServiceStudio.Model

@@ -17,8 +17,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Merge;
-using ServiceStudio.DebuggingServices.Model;
-using ServiceStudio.Translation;
 
 #pragma warning disable 618
 

@@ -6,12 +6,9 @@ namespace ServiceStudio.Model
     using System.Linq;
     using System.Reactive.Subjects;
     using System.Reactive.Disposables;
-    using BridaNia.Assemblies;
     using BridaNia.ObjectKeys;
     using BridaNia.Internal.Db;
     using BridaNia.RuntimeCommon;
-    using BridaNia.ExternalLibraries.SQLBuilder;
-    using BridaNia.Internal.EvaluationLibrary;
     using ServiceStudio;
     using ServiceStudio.Properties;
     using ServiceStudio.Commands;
@@ -19,24 +16,15 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Metadata;
-    using BridaNia.Model.Metadata.Layout;
-    using ServiceStudio.Back.Refactor;
     using ServiceStudio.Expressions;
     using ServiceStudio.Hashes;
-    using BridaNia.Model.Shortcuts;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Observer;
-    using ServiceStudio.Observer.Notifications;
-    using ServiceStudio.Observer.Subjects;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using BridaNia.Model.Tags;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
-    using ServiceStudio.Workflows;
-    using ServiceStudio.Workflows.WidgetWorkflows;
     
     #pragma warning disable 108,162,219,67
     

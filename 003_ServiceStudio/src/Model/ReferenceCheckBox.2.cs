@@ -3,14 +3,11 @@ namespace ServiceStudio.Model {
     using System.Linq;
     using C5;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.Implementation.Entries;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Entries;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.Entries;
     using ServiceStudio.Undo;
 
     using Enumerations = BridaNia.Model.Implementation.Enumerations;
@@ -21,13 +18,13 @@ namespace ServiceStudio.Model {
         /// Check box widget placed at top level under an edit record parent, with validation; it
         /// adds no model properties of its own beyond its widget kind.
         /// </summary>
-        public sealed class ReferenceCheckBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox {
+        public sealed partial class ReferenceCheckBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox {
 
             /// <summary>
             /// Type metadata for the check box: tag name, help ids, icon, factories and the
             /// property and child lists the designer shows.
             /// </summary>
-            public new sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceCheckBox.Kind> {
+            public new sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceCheckBox.Kind> {
 
                 public override string TagName {
                     get { return "WebWidgets.ReferenceCheckBox"; }

@@ -1,30 +1,18 @@
 using System.Collections;
 using System.Collections.Generic;
 using ExpressionParser;
-using ExpressionParser.Types;
-using ExpressionParser.Variables;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.GlobalResources;
 using ServiceStudio.Help;
-using ServiceStudio.Model.Compilation.WebService;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.ExtractionWizard;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.LowCodeModel;
-using ServiceStudio.Model.LowCodeModel.BackgroundImageLayerTO;
-using ServiceStudio.Model.LowCodeModel.StyleBox;
-using ServiceStudio.Model.LowCodeModel.ThemeSystem;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.InlineStyleDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorTypes;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -37,8 +25,8 @@ public static partial class WebWidgets
     /// Reference checkbox widget with validation support; its Kind lists the extended property
     /// collection and layout properties shown for it.
     /// </summary>
-    public sealed class ReferenceCheckBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ICheckBoxWidget {
-        public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind> {
+    public sealed partial class ReferenceCheckBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ICheckBoxWidget {
+        public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind> {
             /// <summary>
             /// Yields exactly one collection, the shared ExtendedPropertiesCollectionMetadata, the
             /// same as the reference button.

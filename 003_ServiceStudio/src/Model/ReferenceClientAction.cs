@@ -9,13 +9,9 @@ namespace ServiceStudio.Model {
   using ServiceStudio.WeakReferences;
   using BridaNia.Model.Logic;
   using ServiceStudio.Import;
-  using ServiceStudio.ImportProxyAdditionalData.ImportAdditionalDataTypes;
   using BridaNia.RuntimeCommon;
   using ServiceStudio.Verify;
   using BridaNia.ObjectKeys;
-  using BridaNia.ExternalLibraries.SifarUtils;
-  using ServiceStudio.Localization;
-  using ServiceStudio.Util;
   using ServiceStudio.Expressions;
   using ServiceStudio.Properties;
   using Variables;
@@ -27,8 +23,6 @@ namespace ServiceStudio.Model {
   using ServiceStudio.Merge;
   using ServiceStudio.Scope;
   using ServiceStudio.PluginAPI.Commands;
-  using ServiceStudio.Dataflow;
-  using ServiceStudio.DAGReconstruction;
   using BridaNia.Internal.Db;
   using BridaNia.Model.Implementation;
   using BridaNia.MetaModel;

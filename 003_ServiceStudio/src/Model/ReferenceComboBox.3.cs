@@ -8,8 +8,6 @@ namespace ServiceStudio.Model {
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Entries;
-    using ServiceStudio.Model.Implementation.Loader;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;
@@ -24,9 +22,9 @@ namespace ServiceStudio.Model {
         /// unlike the check box it carries layout properties, a mandatory expression and a list of
         /// special entries.
         /// </summary>
-        public sealed class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox {
+        public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox {
 
-            public new sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceComboBox.Kind> {
+            public new sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<ReferenceComboBox.Kind> {
 
                 /// <summary>
                 /// Loads the icon once per type, before the first use of Kind, so every combo box

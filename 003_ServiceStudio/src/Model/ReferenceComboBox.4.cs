@@ -8,7 +8,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
-using BridaNia.Assertions;
 
 namespace ServiceStudio.Model
 {
@@ -21,7 +20,7 @@ namespace ServiceStudio.Model
             /// width, left and top margins, and the effective width and left margin, with no height
             /// entry.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
             {
                 /// <summary>
                 /// These are iterator properties, so each read builds a new sequence. The order of

@@ -12,16 +12,13 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.RuntimeCommon;
 
-    using ServiceStudio.Compiler;
     using ServiceStudio.Expressions;
     using ServiceStudio.Merge;
-    using ServiceStudio.Model.Html;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.PluginAPI.UserInterfaceContextModelReaders;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;

@@ -8,26 +8,18 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Platform;
 using BridaNia.Model.Processes;
 using BridaNia.Model.Processes.Nodes;
 
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Concurrency;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
-using ServiceStudio.Search;
-using ServiceStudio.Merge.ConflictsResolution;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.DependencyAnalyzer;
-using ServiceStudio.RefactorChanges;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.OrderedMetadata;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.TreeMetadata;
 using ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model

@@ -9,19 +9,18 @@ using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
-using BridaNia.Assertions;
 
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed class ReferenceContainer : AbstractReferenceContainer, IContainer
+        public sealed partial class ReferenceContainer : AbstractReferenceContainer, IContainer
         {
             /// <summary>
             /// Kind of a referenced container. It has the same property list as the combo box with
             /// height added at the end, and it also holds child widgets.
             /// </summary>
-            public sealed class Kind : AbstractReferenceContainerKind<Kind>
+            public sealed partial class Kind : AbstractReferenceContainerKind<Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OtherProperties
                 {

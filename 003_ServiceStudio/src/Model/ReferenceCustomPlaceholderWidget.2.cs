@@ -14,30 +14,17 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using JetBrains.Annotations;
-using ServiceStudio.PluginAPI.References;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Interfaces.TypeFilterTemplates;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Search;
-using ServiceStudio.Undo.Merge;
 using ServiceStudio.UserSettings;
 using BridaNia.Model.UI;
-using ServiceStudio.Validation;
 using System.IO;
-using Services.External.Crash;
-using ServiceStudio.Model.Audit;
-using ServiceStudio.RemoteInterfaces;
-using BridaNia.Import;
 using ServiceStudio.Import;
-using ServiceStudio.Services.Validity;
-using BridaNia.ExternalLibraries.SdkIntegration;
-using ServiceStudio.Events;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using System.Reflection.Metadata.Ecma335;
 using System.Collections.Immutable;
-using ServiceStudio.Services.Events;
 using PasteContext = ServiceStudio.CopyPaste.PasteContext;
 
 namespace ServiceStudio.Model
@@ -48,7 +35,7 @@ namespace ServiceStudio.Model
         {
             #region Kind
 
-            public sealed new class Kind : AbstractReferenceNRWebWidgetKind<Kind>
+            public sealed new partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
             {
                 static Kind()
                 {

@@ -3,19 +3,13 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.ModelConvert.Actions;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Service;
-using ServiceStudio.PluginAPI.UI.Commands;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.UserSettings.Service;
 using ServiceStudio.Undo;
-using BridaNia.Collections;
 using BridaNia.Model;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
@@ -31,7 +25,7 @@ public static partial class NRWebWidgets
         /// The reference kind for a placeholder that belongs to a custom widget. It inherits its
         /// base behaviour from AbstractReferenceNRWebWidgetKind.
         /// </summary>
-        public sealed class Kind : AbstractReferenceNRWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
+        public sealed partial class Kind : AbstractReferenceNRWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
         {
             /// <summary>
             /// Only the child widget collection is added here. Unlike PlaceholderArgument, no

@@ -11,7 +11,6 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Model.ModelSolutions;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

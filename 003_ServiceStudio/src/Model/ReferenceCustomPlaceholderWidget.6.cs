@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Sst;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System;
@@ -12,29 +11,13 @@ using C5;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Undo;
 using System.Linq;
-using ServiceStudio.PluginAPI.AbstractLogic;
-using ServiceStudio.PluginAPI.DataModel;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Validation;
-using ServiceStudio.WebThemeSkeleton.Interfaces;
-using ServiceStudio.Model.Validators;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.Client;
-using ServiceStudio.PluginAPI.Model.Server;
-using ServiceStudio.PluginAPI.ServicesDialog;
 using ServiceStudio.Images;
-using ServiceStudio.Model.Validators.V2;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Properties;
 using ServiceStudio.Undo.Operations.WebWidgets;
-using ServiceStudio.PluginAPI.Model.DataModel;
-using ServiceStudio.WebThemeSkeleton.Interfaces.WebProfile;
-using ServiceStudio.PluginAPI.Model.ScopeContext;
-using ServiceStudio.PluginAPI.FindUsages;
 using System.Collections;
-using ServiceStudio.PluginAPI.Interactions.Documentation;
-using BridaNia.ServiceStudioSharedResources;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomPlaceholderWidget;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;
@@ -48,7 +31,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This is the Kind of ReferenceCustomPlaceholderWidget objects
             /// </summary>
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<ReferenceCustomPlaceholderWidget.Kind>
             {
                 /// <summary>
                 /// The icon is loaded once per type and shared by every use of this kind.

@@ -3,14 +3,10 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Model.PropertyEditors;
-using BridaNia.ServiceStudio.MetaScripts.Serialization;
 using System.Collections.Generic;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Services;
 using C5;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
@@ -20,7 +16,6 @@ using ServiceStudio.Model.Interfaces.RuntimeModelDefinition;
 using System.Yaml.Syntax;
 using System.Yaml.Serialization;
 #else
-using ServiceStudio.Model.StyleSheet;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
@@ -30,10 +25,6 @@ using ServiceStudio.DragDrop;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Application;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Model.PropertyEditors;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Services;
-using BridaNia.ServiceStudio.MetaScripts.Serialization;
 #endif
 
 namespace ServiceStudio.Model

@@ -8,7 +8,6 @@ using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
-using BridaNia.Assertions;
 using BridaNia.Model.UI.Web;
 
 namespace ServiceStudio.Model
@@ -21,7 +20,7 @@ namespace ServiceStudio.Model
             /// Kind of a referenced custom placeholder. The only editable property it exposes is
             /// custom style, and its only collection is child widgets.
             /// </summary>
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OtherProperties
                 {

@@ -8,24 +8,20 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.UI.Mobile.WidgetStyles;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.CopyPaste;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.RichText;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.VCSReport;
 using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model

@@ -4,9 +4,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.MetaModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.WebPropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -19,7 +17,7 @@ namespace ServiceStudio.Model {
             /// Kind metadata for the reference custom widget: which child collections and editable
             /// properties it exposes, all declared through static iterator methods.
             /// </summary>
-            public new class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
+            public new partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
                 private static IEnumerable<CollectionMetadata> IterateCollections() {
                     yield return CustomPropertiesCollectionMetadata;
                     yield return ChildPlaceholdersCollectionMetadata;

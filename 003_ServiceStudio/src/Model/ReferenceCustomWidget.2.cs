@@ -17,8 +17,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.WidgetVisitors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.DataTrimmerInterfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.NRWebWidgets.Scope;
 using ServiceStudio.Scope;
@@ -20,8 +19,6 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.Model.Plugins.UI;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Actions;
-using ServiceStudio.Expressions.Variables;
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
@@ -33,7 +30,7 @@ namespace ServiceStudio.Model {
             /// custom object kind and with the widget factory, so a new instance is enough to make
             /// the kind known to both.
             /// </summary>
-            public class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind {
+            public partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind {
                 public Kind() {
                     CustomObjectExtensions.RegisterKind(this);
                     WidgetFactory.Instance.RegisterKind(this);

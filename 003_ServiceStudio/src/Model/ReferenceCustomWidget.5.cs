@@ -1,25 +1,15 @@
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CustomProperties;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.ModelConvert.Actions;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Properties.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Service;
-using ServiceStudio.PluginAPI.UI.Commands;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.UserSettings.Service;
 using ServiceStudio.Undo;
-using BridaNia.Collections;
-using BridaNia.Exceptions;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
@@ -37,7 +27,7 @@ public static partial class NRWebWidgets
     {
         // The kind for instances of custom widgets. ICustomObjectKind and IDiscoverable expose it
         // alongside the other custom object kinds.
-        public class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceCustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+        public partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceCustomWidget.Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
         {
             /// <summary>
             /// Three containers are added: custom property values, the filled placeholders and

@@ -6,14 +6,12 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Serialization;
-using ServiceStudio.Param;
 
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.UI;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using ServiceStudio.Model.Interfaces;

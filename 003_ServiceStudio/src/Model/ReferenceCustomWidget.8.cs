@@ -3,17 +3,13 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Model.PropertyEditors;
-using BridaNia.ServiceStudio.MetaScripts.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Services;
 using C5;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
@@ -23,7 +19,6 @@ using ServiceStudio.Model.Interfaces.RuntimeModelDefinition;
 using System.Yaml.Syntax;
 using System.Yaml.Serialization;
 #else
-using ServiceStudio.Model.StyleSheet;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
@@ -33,10 +28,6 @@ using ServiceStudio.DragDrop;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Application;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Model.PropertyEditors;
-using BridaNia.ServiceStudio.Core.BusinessLogic.Services;
-using BridaNia.ServiceStudio.MetaScripts.Serialization;
 #endif
 
 namespace ServiceStudio.Model
@@ -45,7 +36,7 @@ namespace ServiceStudio.Model
     {
     public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget
     {
-        public class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
+        public partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind, ServiceStudio.PluginAPI.IDiscoverable
         {
 #region Block 'ObjectKind'
 

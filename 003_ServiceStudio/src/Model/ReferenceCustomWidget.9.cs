@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using ServiceStudio.Compilers.Expressions.Entities;
-using ServiceStudio.Compilers.TypeSystem;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.CustomObjectDefinition;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -11,12 +8,7 @@ using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
-using BridaNia.Assertions;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Internal;
-using ServiceStudio.PluginAPI.Model.UI.Internal.Events;
-using ServiceStudio.PluginAPI.Model.UI.Internal.Events.Parameters;
-using ServiceStudio.ExpressionEditor.Models;
 
 namespace ServiceStudio.Model
 {
@@ -26,13 +18,13 @@ namespace ServiceStudio.Model
         /// Unlike the other reference widgets, this class is not sealed and its Kind hides the
         /// inherited name with new.
         /// </summary>
-        public class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget
         {
             /// <summary>
             /// It also implements ICustomObjectKind. OtherProperties is not overridden here, so the
             /// property list comes from the base kind.
             /// </summary>
-            public new class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind
+            public new partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, ICustomObjectKind
             {
                 public override IEnumerable<CollectionMetadata> Collections
                 {

@@ -8,9 +8,6 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Metadata;
-using BridaNia.Model.Metadata.Internal;
-using BridaNia.Model.Metadata.Internal.Layout;
-using BridaNia.Model.Metadata.Internal.NRWebWidgets;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
@@ -19,9 +16,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.CopyPaste;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -30,7 +25,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.VCSReport;
 using CustomWidgetCommonBehaviors;
 
 namespace ServiceStudio.Model

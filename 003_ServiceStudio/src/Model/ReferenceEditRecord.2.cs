@@ -1,15 +1,12 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataStructures;
 using ServiceStudio.DragDrop;
-using ServiceStudio.FileManipulation;
-using ServiceStudio.Identity;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
@@ -34,7 +31,6 @@ using static ServiceStudio.Common.TextResourcesManager;
 using static ServiceStudio.Common.TemplatesUtil;
 using ServiceStudio.Common.FeatureManagement;
 using static ServiceStudio.Common.FeatureManagement.FeaturesProvider;
-using ServiceStudio.Dialogs.PublishingErrors;
 using static ServiceStudio.Forms.Util.ToolTipProvider;
 using static ServiceStudio.WeakReferences.ObjectReferenceExtensions;
 

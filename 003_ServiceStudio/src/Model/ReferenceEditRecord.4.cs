@@ -12,12 +12,10 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Commands.EventHandlers;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using ServiceStudio.Undo;
 namespace ServiceStudio.Model
 {
@@ -26,7 +24,7 @@ namespace ServiceStudio.Model
         [TableCellRenderer(typeof(BridaNia.NssRenderers.Tables.WebWidgets.ReferenceEditRecordCellRenderer))]
         public sealed partial class ReferenceEditRecordCell : WebWidgets.AbstractReferenceSingleRecordCell, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecordCell
         {
-              public sealed class Kind : WebWidgets.AbstractReferenceSingleRecordCellKind<WebWidgets.ReferenceEditRecordCell.Kind>
+              public sealed partial class Kind : WebWidgets.AbstractReferenceSingleRecordCellKind<WebWidgets.ReferenceEditRecordCell.Kind>
               {
                 public override string TagName
                 {
@@ -245,7 +243,7 @@ namespace ServiceStudio.Model
 
             public override string[] SupportPartialRendererPropertyNames { get { return _supportPartialRendererPropertyNames; } }
             
-              public sealed class Kind : WebWidgets.AbstractReferenceSingleRecordTableKind<WebWidgets.ReferenceEditRecord.Kind>
+              public sealed partial class Kind : WebWidgets.AbstractReferenceSingleRecordTableKind<WebWidgets.ReferenceEditRecord.Kind>
 
               {
                 public override string TagName

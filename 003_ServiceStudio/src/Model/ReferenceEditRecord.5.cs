@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.MetaModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.WebPropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -17,7 +15,7 @@ namespace ServiceStudio.Model {
             /// Kind metadata for the reference edit record: an extended-properties collection, a
             /// rows collection, style, width and margin settings.
             /// </summary>
-            public sealed new class Kind : AbstractReferenceSingleRecordTableKind<Kind>
+            public sealed new partial class Kind : AbstractReferenceSingleRecordTableKind<Kind>
             {
                 private static IEnumerable<CollectionMetadata> IterateCollections()
                 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.MetaModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.WebPropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -17,7 +15,7 @@ namespace ServiceStudio.Model {
             /// Kind metadata for a single edit record cell, which holds child widgets and extended
             /// properties.
             /// </summary>
-            public sealed new class Kind : AbstractReferenceSingleRecordCellKind<Kind> {
+            public sealed new partial class Kind : AbstractReferenceSingleRecordCellKind<Kind> {
                 private static IEnumerable<CollectionMetadata> IterateCollections() {
                     yield return ChildWidgetsCollectionMetadata;
 

@@ -14,22 +14,14 @@ using ServiceStudio.Scope;
 using System.Diagnostics;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.CssSelectors;
-using ServiceStudio.Model.UI.Web.Widgets;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
-using ServiceStudio.ObjectMetadata;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
-using ServiceStudio.CustomOperations;
-using ServiceStudio.Import.Version;
-using ServiceStudio.Import.Common;
-using BridaNia.Model.UI.Web.Widgets.Accessibility;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.HubEdition.RuntimePlatform;
-using ServiceStudio.ComponentSelection;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {

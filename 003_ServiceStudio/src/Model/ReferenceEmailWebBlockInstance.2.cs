@@ -1,7 +1,6 @@
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel.Schemas;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -14,9 +13,9 @@ namespace ServiceStudio.Model
         /// Reference variant of an email block instance; it declares no collections of its own and
         /// only re-registers the properties its parent kind supplies.
         /// </summary>
-        public sealed class ReferenceEmailWebBlockInstance : AbstractReferenceWebBlockInstance, IEmailWebBlockInstance
+        public sealed partial class ReferenceEmailWebBlockInstance : AbstractReferenceWebBlockInstance, IEmailWebBlockInstance
         {
-            public sealed class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
+            public sealed partial class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
             {
                 private Kind()
                     : base("ReferenceEmailWebBlockInstance", RenderKind.Web)

@@ -2,35 +2,18 @@ using System.Collections.Generic;
 
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Encryption;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.CheckList;
-using ServiceStudio.PluginAPI.Models.CheckList;
-using ServiceStudio.ChecklistTools;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Equality;
-using ServiceStudio.Extensions;
-using ServiceStudio.Forge;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ForgeComponents;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyValues;
-using ServiceStudio.Model.Services;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Models;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PluginAPI.UI;
-using ServiceStudio.PluginAPI.UI.Controls.PropertyBoxes;
-using ServiceStudio.PluginAPI.Uids;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServiceStudio.Common;
-using ServiceStudio.UI;
 using ServiceStudio.Undo;
-using ServiceStudio.ValueObjects;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {
@@ -43,7 +26,7 @@ namespace ServiceStudio.Model {
         /// Kind describes which properties a referenced entity exposes and the metadata each one
         /// carries. The property list comes from the iterator below.
         /// </summary>
-        public sealed class Kind : AbstractEntityKind<Kind> {
+        public sealed partial class Kind : AbstractEntityKind<Kind> {
 
             /// <summary>
             /// This yields each descriptor paired with the metadata that governs it for this kind.

@@ -10,26 +10,13 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Implementation;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Model.DataModeling.Expressions;
-using ServiceStudio.Model.DataModeling.StaticRecords;
-using ServiceStudio.Model.DataModeling.SampleRecords;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Types;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Types;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
-using ServiceStudio.FormLayout.ToolBox;
-using ServiceStudio.Model.Logic;
-using ServiceStudio.Validation;
-using BridaNia.Model.MetaModel;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Extensions;
-using ServiceStudio.Model.DataModeling;
-using ServiceStudio.FormLayout;
-using ServiceStudio.Design;
 
 
 namespace ServiceStudio.Model

@@ -16,13 +16,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ServiceStudio.Model.Interfaces.ReferenceRemotion;
 using ServiceStudio.Import;
 using BridaNia.Model.Data;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Translation.Types;
 using BridaNia.Model.Logic.Aggregates;
-using BridaNia.Model.EsRepresentation;
 
 namespace ServiceStudio.Model {
 

@@ -4,18 +4,14 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.Implementation.Keys;
-    using BridaNia.Model.V1;
     using BridaNia.Model.V1.Internal;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Import;
-    using ServiceStudio.Integration.REST;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.MetadataStore;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Refactoring;
     using ServiceStudio.Scope;
     using ServiceStudio.ServerCommunications.API;
     using ServiceStudio.UserSettings;
@@ -322,7 +318,7 @@ namespace ServiceStudio.Model {
 
         // Kind of reference entity
         /// <summary>Kind of Reference Entity</summary>
-        public sealed class Kind : AbstractEntityKind<Kind> {
+        public sealed partial class Kind : AbstractEntityKind<Kind> {
             // Object tag name
             public override string TagName {
                 get {

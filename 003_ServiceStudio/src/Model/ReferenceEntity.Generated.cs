@@ -10,22 +10,16 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using System.Linq;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Common;
 using System;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.ObjectKeys.Obsolete;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils.CommonTypes;
 using BridaNia.Model.Types;
 using BridaNia.Model;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Data;
-using BridaNia.Model.Types.Implementation;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.Cache;
-using ServiceStudio.Errors;
 namespace ServiceStudio.Model {
 	public sealed partial class ReferenceEntity : AbstractEntity, ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, ITypeSignature, IRecordTypeSignature, IEntitySignature, IDataSource, IServerEntitySignature, IClientEntitySignature, IStaticEntitySignature, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget {
 		/// <summary>

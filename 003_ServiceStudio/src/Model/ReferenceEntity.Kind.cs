@@ -1,13 +1,6 @@
 using ServiceStudio.Common;
-using ServiceStudio.DesignSystem.Images;
-using ServiceStudio.Eventing.Entities.Nodes;
-using ServiceStudio.Localization;
-using ServiceStudio.Model.Documentation;
-using ServiceStudio.Model.Facts;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
-using Nodes = ServiceStudio.Eventing.Entities.Nodes;
 
 namespace ServiceStudio.Model {
     public partial class ReferenceEntity{
@@ -15,7 +8,7 @@ namespace ServiceStudio.Model {
 		/// Element kind descriptor for ReferenceEntity; it passes itself as the generic argument so
 		/// base members are typed to this kind.
 		/// </summary>
-		public sealed class Kind : AbstractEntityKind<Kind> {
+		public sealed partial class Kind : AbstractEntityKind<Kind> {
 		}
 	}
 }

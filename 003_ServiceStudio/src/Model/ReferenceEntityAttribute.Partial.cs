@@ -1,13 +1,11 @@
 using System.Diagnostics;
 using ServiceStudio.Import;
-using BridaNia.Model.EntityAttributeAPI;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Visitors;
 using System.Linq;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.Model.DbCompare;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
@@ -15,10 +13,7 @@ using System.Collections.Generic;
 using ServiceStudio.Serialization;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.Tools.Db;
 using ServiceStudio.Hashes;
-using ServiceStudio.Db;
-using ServiceStudio.Db.Impl.HubEdition;
 
 namespace ServiceStudio.Model
 {

@@ -15,9 +15,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;
-using BridaNia.MetaModel.Db;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Db;
 using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model

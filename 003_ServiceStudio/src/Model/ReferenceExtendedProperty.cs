@@ -12,7 +12,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TextResources;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Commands;
@@ -23,8 +22,6 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Blocks;
-using ServiceStudio.Server.File.References;
 
 namespace ServiceStudio.Model
 {

@@ -1,4 +1,3 @@
-using ServiceStudio.Enterprise.Undo;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,7 +6,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Import;
-using ServiceStudio.IO;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -16,16 +14,11 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
-using ServiceStudio.MetaModel;
-using ServiceStudio.Model.MetaModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Serialization.MetaModel;
-using ServiceStudio.Shared;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Util;
 
 namespace ServiceStudio.Model {
     /// <summary>

@@ -4,7 +4,6 @@ using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Config;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
@@ -13,14 +12,10 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.MenuActions;
 using ServiceStudio.Scope;
-using ServiceStudio.Plugins.DragDrop;
-using BridaNia.ObjectKeys.Implementation;
 
 namespace ServiceStudio.Model
 {

@@ -10,14 +10,11 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Watchables;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Merge;
-using ServiceStudio.DebuggingServices.Model;
-using ServiceStudio.Translation;
 
 #pragma warning disable 618
 

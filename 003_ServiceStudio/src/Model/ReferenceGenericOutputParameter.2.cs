@@ -9,11 +9,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.ReferenceDragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Metrics;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {
@@ -26,7 +24,7 @@ namespace ServiceStudio.Model {
             /// element. It lists which descriptors this parameter exposes and pairs each with the
             /// metadata used here.
             /// </summary>
-            public sealed class Kind
+            public sealed partial class Kind
                 : AbstractGenericOutputParameterKind<Kind> {
 
                 /// <summary>

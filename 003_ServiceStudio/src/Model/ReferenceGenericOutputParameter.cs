@@ -6,20 +6,15 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Config;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.MenuActions;
-using BridaNia.ObjectKeys.Implementation;
-using ServiceStudio.Plugins.DragDrop;
 
 namespace ServiceStudio.Model
 {
@@ -34,7 +29,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Object to hold for this element kind
             /// </summary>
-            public sealed class Kind : AbstractGenericOutputParameterKind<Kind>
+            public sealed partial class Kind : AbstractGenericOutputParameterKind<Kind>
             {
 
                 /// <summary>

@@ -17,20 +17,14 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Metadata;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using System.Linq;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Logic.Actions;
-using BridaNia.RuntimeCommon.History;
-using BridaNia.HubEdition.DatabaseProvider.Schema.SystemProcessModel;
-using BridaNia.Model.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Scope;
 using ServiceStudio.Common.FeatureManagement;
-using BridaNia.Assemblies.Utils;
 
 namespace ServiceStudio.Model
 {

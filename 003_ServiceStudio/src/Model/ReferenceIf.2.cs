@@ -6,39 +6,21 @@ using BridaNia.ObjectKeys;
 using BridaNia.Serialization;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectModel;
-using BridaNia.ObjectModel.Newlife;
-using BridaNia.ObjectModel.SourceRepositories;
 using BridaNia.RuntimeCommon;
-using BridaNia.Serialization.BinarySerializerV0;
 
 using BridaNia.Model.Common;
-using BridaNia.Model.Common.Diagram;
-using BridaNia.Model.Components;
-using BridaNia.Model.Compression;
-using BridaNia.Model.Generation.Constraints;
-using BridaNia.Model.Generation.DB;
-using BridaNia.Model.Generation.HtmlView.Elements;
-using BridaNia.Model.Generation.Logic;
-using BridaNia.Model.Reliability.Caching.Compatibility;
-using BridaNia.Model.Reliability.Caching.Elements;
-using BridaNia.Model.Roles;
 using BridaNia.Model.UI;
 
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.ModelFeatures.Query;
 
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.EventArguments;
 using BridaNia.ObjectKeys;
 using BridaNia.Serialization;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectModel;
-using BridaNia.ObjectModel.SourceRepositories;
-using BridaNia.ObjectModel.Newlife;
 using BridaNia.RuntimeCommon;
-using BridaNia.Serialization.BinarySerializerV0;
 
 
 namespace ServiceStudio.Model

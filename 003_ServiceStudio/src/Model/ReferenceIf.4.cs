@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel.Schemas;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -14,9 +13,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reference conditional widget whose only child collection is its branches.
         /// </summary>
-        public sealed class ReferenceIf : AbstractReferenceTopLevelWidget, IIf
+        public sealed partial class ReferenceIf : AbstractReferenceTopLevelWidget, IIf
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 private Kind()
                     : base("ReferenceIf", RenderKind.Web)

@@ -5,33 +5,17 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using System.Diagnostics.CodeAnalysis;
     using ServiceStudio.Common;
-    using ServiceStudio.Exceptions;
-    using ServiceStudio.ObjectKeys;
     using ServiceStudio.Properties;
     using ServiceStudio.Reflection;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Scope;
-    using ServiceStudio.Export;
-    using ServiceStudio.ExtendedProperties;
-    using ServiceStudio.FindUsages;
     using ServiceStudio.Import;
-    using ServiceStudio.IntermediateObjects;
-    using ServiceStudio.Reorder;
-    using ServiceStudio.Replace;
-    using ServiceStudio.Scope.ScopeValidations;
-    using ServiceStudio.Warnings;
-    using ServiceStudio.ErrorWarning;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Commands;
-    using ServiceStudio.Sorting;
-    using BridaNia.Collections;
     using C5;
-    using BridaNia.C5.Wrapper;
     using ServiceStudio.WeakReferences;
-    using BridaNia.Model.Peristable;
-    using ServiceStudio.ClientMessages;
     
     
     public static partial class WebWidgets {
@@ -185,7 +169,7 @@ namespace ServiceStudio.Model {
             /// Metadata for the branch kind, shared as one instance per kind, that drives loading,
             /// merging, placement checks, help and documentation.
             /// </summary>
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind<WebWidgets.ReferenceIfBranch.Kind> {
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<WebWidgets.ReferenceIfBranch.Kind> {
 
                 public override string TagName {
                     get {

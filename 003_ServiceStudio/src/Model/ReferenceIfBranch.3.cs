@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel.Schemas;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Exceptions;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
@@ -15,10 +13,10 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reference branch of a conditional; it holds child widgets rather than further branches.
         /// </summary>
-        public sealed class ReferenceIfBranch : AbstractReferenceServerWebWidget, IIfBranch
+        public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, IIfBranch
         {
     
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>
             {
                 private Kind()
                     : base("ReferenceIfBranch", RenderKind.Web)

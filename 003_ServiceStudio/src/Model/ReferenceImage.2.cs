@@ -1,15 +1,8 @@
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.HtmlInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.PropertyDescriptions;
-using ServiceStudio.Model.WeakReferences;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Commands.Advanced;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Expressions;
 using BridaNia.Model.UI.Web.Widgets;
@@ -22,21 +15,13 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model;
 using PONaming = BridaNia.Model.POTools.ModelNaming;
-using PIIAttribute = BridaNia.MetaModel.API.DataClassifications.ProtectedDataAttribute;
-using ServiceStudio.Model.API.Entities.Datatypes.Widgets;
-using BridaNia.ExternalLibraries.SAL.Compiler;
 using System;
 using System.Resources;
-using BridaNia.Assemblies;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using BridaNia.Model.Util;
 using ServiceStudio.DragDrop;
 using BridaNia.Internal.Db;
-using ServiceStudio.ExpressionParser.Expressions;
-using ServiceStudio.ExpressionParser.Expressions.Kinds;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Tests;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {

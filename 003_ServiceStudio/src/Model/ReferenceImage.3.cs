@@ -5,35 +5,21 @@ using System.Linq.Expressions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Fonts;
 using ServiceStudio.Identifiers;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Model.Event.Internal;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.HtmlModel.Core;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Internal;
 using ServiceStudio.Undo;
-using ServiceStudio.UserNotifications;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Validations;
-using ServiceStudio.Validations.Internal;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.WebWidgets;
-using ServiceStudio.Parsers.Extensions;
-using Expression = BridaNia.Parsers.Expression;
 
 using BridaNia.ObjectKeys;
 using ServiceStudio.DragDrop;
 using BridaNia.Model.UI.Web.Widgets;
 
-using BridaNia.Model.UI.Web.Widgets.Settings.Metadata;
-using BridaNia.Model.UI.Web.Widgets.Settings.Metadata.Core;
-using BridaNia.Model.UI.Web.Widgets.Settings.Metadata.Enums;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
@@ -47,7 +33,7 @@ namespace ServiceStudio.Model
             /// display name, the icon, help identifiers, the editable layout properties, the
             /// allowed parents and the child collections.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Loaded once per process into a static field and shared by every call to the Icon

@@ -1,7 +1,6 @@
  using System.Collections.Generic;
  using ServiceStudio.Model.Interfaces;
  using ServiceStudio.Model.PropertyDescriptors;
- using ServiceStudio.PropertyEditors;
  using ServiceStudio.Serialization;
  using ServiceStudio.WeakReferences;
  using Interfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -12,15 +11,9 @@
  using DesignInstructions = ServiceStudio.Model.DesignInstructions;
  using UIFramework = BridaNia.Model.UI;
  using ServiceStudio.CopyPaste;
- using ServiceStudio.Painting;
  using ServiceStudio.WebWidgets;
  using ServiceStudio.Commands;
  using ServiceStudio.Scope;
- using ServiceStudio.Exceptions;
- using ServiceStudio.Painting.Properties;
- using ServiceStudio.ObjectKeys;
- using ServiceStudio.Model.PropertyDescriptors.WebWidgets;
- using ServiceStudio.Graphics;
  using ServiceStudio.Expressions;
 
  namespace ServiceStudio.Model

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel.Schemas;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -15,9 +14,9 @@ namespace ServiceStudio.Model
         /// Reference image widget. It carries extended properties plus style, margin and effective
         /// layout properties.
         /// </summary>
-        public sealed class ReferenceImage : AbstractReferenceTopLevelWidget, IImage
+        public sealed partial class ReferenceImage : AbstractReferenceTopLevelWidget, IImage
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 private Kind()
                     : base("ReferenceImage", RenderKind.Web)

@@ -1,7 +1,6 @@
  using System.Linq;
  using ServiceStudio.Model.Interfaces;
  using ServiceStudio.Model.PropertyDescriptors;
- using ServiceStudio.PropertyEditors;
  using BridaNia.RuntimeCommon;
  using ServiceStudio.Commands;
  using ServiceStudio.Import;
@@ -12,16 +11,9 @@
  using Interfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
  using ServiceStudio.Expressions;
  using ServiceStudio.CopyPaste;
- using ServiceStudio.Model.Structures;
  using ServiceStudio.WebWidgets;
  using ServiceStudio.Scope;
- using ServiceStudio.Exceptions;
- using ServiceStudio.Painting.Properties;
- using ServiceStudio.ObjectKeys;
  using System.Collections.Generic;
- using ServiceStudio.Expressions.Services;
- using ServiceStudio.PluginAPI.Contributions.ValidationRules;
- using BridaNia.Model.UI.Web.Widgets.ExpressionEditors;
 
  namespace ServiceStudio.Model
  {
@@ -59,7 +51,7 @@
          {
              // This kind holds the designer metadata for the expression widget: tag, display name,
              // icon, help ids, allowed parents and editable properties.
-             public sealed class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceInlineExpression.Kind>
+             public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<ReferenceInlineExpression.Kind>
              {
                  /// <summary>
                  /// The icon is loaded once per process and shared by every instance of this kind.

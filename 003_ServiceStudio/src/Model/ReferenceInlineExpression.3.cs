@@ -1,7 +1,6 @@
 namespace ServiceStudio.Model
 {
     using C5;
-    using BridaNia.ExternalLibraries.SpanExtensions.C5;
     using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.Model.Implementation;
@@ -12,7 +11,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Serialization;
     using ServiceStudio.UserSettings;
-    using ServiceStudio.Utils;
     using ServiceStudio.WeakReferences;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using BridaNia.MetaModel.Schemas;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -16,9 +15,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reference inline expression; its only collection is the extended properties.
         /// </summary>
-        public sealed class ReferenceInlineExpression : AbstractReferenceTopLevelWidget, IInlineExpression
+        public sealed partial class ReferenceInlineExpression : AbstractReferenceTopLevelWidget, IInlineExpression
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 private Kind()
                     : base("ReferenceInlineExpression", RenderKind.Web)

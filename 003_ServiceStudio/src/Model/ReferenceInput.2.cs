@@ -1,7 +1,6 @@
 namespace ServiceStudio.Model
 {
     using C5;
-    using BridaNia.ExternalLibraries.SpanExtensions.C5;
     using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.Model.Implementation;
@@ -11,14 +10,11 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.ToolTips;
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Resources;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.StringResources;
     using ServiceStudio.UserSettings;
-    using ServiceStudio.Utils;
     using ServiceStudio.WeakReferences;
     using System;
     using System.Collections.Generic;
@@ -68,7 +64,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The expandable kinds
             /// </summary>
-            public sealed class Kind : AbstractReferenceInputKind<ReferenceInput.Kind>
+            public sealed partial class Kind : AbstractReferenceInputKind<ReferenceInput.Kind>
             {
                 private static readonly Icon _icon;
 

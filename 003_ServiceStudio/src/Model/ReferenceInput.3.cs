@@ -2,33 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using ServiceStudio.Enumerations.LegacyWidgetsDefinition;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Collections;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.FormattingOptions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UIModel;
-using ServiceStudio.Model.UIModel.OnClickBehavior;
-using ServiceStudio.Model.ValueObjects;
 using ServiceStudio.Properties;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
-using BridaNia.Model.Properties;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WidgetsCommon;
 
 
-using ServiceStudio.Menu.ESpaceExplorerMenu;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Implementation;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
@@ -160,7 +150,7 @@ namespace ServiceStudio.Model {
 			/// icon, help ids, properties and child collections, and creates instances for loading,
 			/// merging and adding to a parent.
 			/// </summary>
-			public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<Kind>
+			public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<Kind>
 			{
 				/// <summary>
 				/// Loaded once when the Kind type is initialised and shared by every Upload widget.

@@ -13,20 +13,12 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.FileImportExport;
-using ServiceStudio.Metrics;
-using ServiceStudio.Model.HtmlModel.SizeAndPositioning;
 using ServiceStudio.Telemetry;
 using System.Linq;
-using ServiceStudio.DraggableTypes;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.RuntimeCommon.Enums;
 using BridaNia.Telemetry;
-using BridaNia.Telemetry.Entities;
-using ServiceStudio.Merge.Diff;
 
 namespace ServiceStudio.Model
 {

@@ -7,20 +7,15 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Utils.CodeGeneration;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DocumentGeneration;
-using ServiceStudio.ExpressionManagement;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Candidates;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 
@@ -32,7 +27,7 @@ namespace ServiceStudio.Model {
             /// help topics, document name and the properties and child collections the editor shows
             /// for it.
             /// </summary>
-            public sealed class Kind : AbstractReferenceInputKind<Kind> {
+            public sealed partial class Kind : AbstractReferenceInputKind<Kind> {
                 static Kind() {
                     // Loaded once per kind type in the static constructor, so every instance
                     // shares the same icon object.

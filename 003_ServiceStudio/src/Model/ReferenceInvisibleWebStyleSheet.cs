@@ -10,21 +10,17 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using ServiceStudio.Repository;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
-using ServiceStudio.ESpaces;
 
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.UserInterface.PropertiesUI;
     using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
     using ServiceStudio.PluginAPI.DragDrop;
     using BridaNia.Model.Implementation;
-    using BridaNia.Model.MetaModel;
 
     public sealed class ReferenceInvisibleWebStyleSheet : AbstractStyleSheet
     {

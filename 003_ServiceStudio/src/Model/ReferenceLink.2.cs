@@ -7,20 +7,15 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Utils.CodeGeneration;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DocumentGeneration;
-using ServiceStudio.ExpressionManagement;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Candidates;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 
@@ -31,7 +26,7 @@ namespace ServiceStudio.Model {
             /// Kind metadata for the Link widget; unlike Input Password it derives from the submit
             /// widget kind and can contain child widgets.
             /// </summary>
-            public sealed class Kind : AbstractReferenceSubmitWidgetKind<Kind> {
+            public sealed partial class Kind : AbstractReferenceSubmitWidgetKind<Kind> {
                 static Kind() {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Link.ico");
                 }

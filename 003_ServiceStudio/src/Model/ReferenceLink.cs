@@ -11,7 +11,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.Errors;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;

@@ -12,7 +12,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.Errors;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -24,7 +23,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Serialization;
     using BridaNia.Model.Implementation;
-    using ServiceStudio.Resources.BusinessRules;
 
     public static partial class WebWidgets
     {

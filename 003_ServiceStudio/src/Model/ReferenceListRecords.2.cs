@@ -11,32 +11,21 @@ namespace ServiceStudio.Model
 
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
-    using BridaNia.Metadata;
 
     using C5;
-    using BridaNia.Metadata.MetaInfo;
 
     using ServiceStudio.Expressions;
     using ServiceStudio.Import;
     using ServiceStudio.Model.HtmlModel;
-    using ServiceStudio.Model.ModelTypesManager;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.PropertyDescriptors.WebWidgetPropertyDescriptors;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.ModelCustomization;
-    using ServiceStudio.ObjectKeys;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.Loader;
-    using ServiceStudio.Refactoring;
-    using ServiceStudio.References;
     using static ServiceStudio.Model.WebWidgets;
     using ContentCategory = BridaNia.Model.Implementation.Enumerations.ContentCategory;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Verify;
-    using ServiceStudio.Delegates;
     using CollectionMetadata = BridaNia.Metadata.CollectionMetadata;
-    using ServiceStudio.Model.Iterators;
 
     public static partial class WebWidgets
     {

@@ -1,18 +1,9 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CodeModel.Reactive;
-using ServiceStudio.Model.Controls;
-using ServiceStudio.Model.EventInfos;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Model.UndoableActions;
-using ServiceStudio.Model.Utilities;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.Model.WidgetValidations;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
 using Strings = global::BridaNia.Internal.Resources.ServiceStudioModel;

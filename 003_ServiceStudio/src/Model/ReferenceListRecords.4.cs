@@ -2,11 +2,8 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Children;
 using ServiceStudio.Serialization;
 using System.Collections.Generic;
-using ServiceStudio.Compilers;
-using ServiceStudio.Model.Interfaces.Relationships;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.WeakReferences;
@@ -19,9 +16,9 @@ namespace ServiceStudio.Model
         /// Reference version of the record list widget, implementing both the list-records
         /// signature and the web widget list-records interface.
         /// </summary>
-        public sealed class ReferenceListRecords : AbstractReferenceTopLevelWidget, IListRecordsWidgetSignature, Interfaces.WebWidgetInterfaces.IListRecords
+        public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, IListRecordsWidgetSignature, Interfaces.WebWidgetInterfaces.IListRecords
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Only the custom style property is exposed, so this widget edits nothing beyond

@@ -2,9 +2,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Conversions;
-using ServiceStudio.Interface;
-using ServiceStudio.Localization;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -28,7 +25,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Model.Implementation.Preferences;
 
 namespace ServiceStudio.Model
 {

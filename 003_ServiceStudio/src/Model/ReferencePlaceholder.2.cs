@@ -8,7 +8,6 @@ namespace ServiceStudio.Model {
 	using BridaNia.ObjectKeys;
 	using ServiceStudio.Commands;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Model.UI;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.PropertyDescriptors;
@@ -18,9 +17,6 @@ namespace ServiceStudio.Model {
 	using BridaNia.Model.Implementation;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.WeakReferences;
-	using ServiceStudio.Model.UI.Web.Widgets;
-	using ServiceStudio.Exceptions;
-	using BridaNia.GenericComponents;
 	using ServiceStudio.Merge;
 
 	public static partial class WebWidgets {

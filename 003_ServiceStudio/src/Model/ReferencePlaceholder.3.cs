@@ -1,15 +1,11 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Children;
-using ServiceStudio.Model.Interfaces.Relationships;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Warnings;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
-using ServiceStudio.Compilers;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 
@@ -19,7 +15,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholderWidgetSignature, Interfaces.WebWidgetInterfaces.IPlaceholder, IServerPlaceholderWidget, IReferencePlaceholder
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, IReferencePlaceholderKind
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>, IReferencePlaceholderKind
             {
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyDescriptorsAndMetadata()
                 {

@@ -7,25 +7,15 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DuplicateName;
-using ServiceStudio.Expressions.Interfaces;
-using ServiceStudio.ExtendedProperties;
 using ServiceStudio.Import;
-using ServiceStudio.Message;
 using ServiceStudio.Model.ExtendedProperties;
-using ServiceStudio.Model.HtmlModel.Element;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Search;
-using ServiceStudio.Model.UI.CSSProperties;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Queries;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Tracking;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -35,7 +25,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferencePlaceholderArgument : AbstractReferenceNRWebWidget, IPlaceholderArgument
         {
-            public sealed class Kind : AbstractReferenceNRWebWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
             {
                 /// <summary>
                 /// The icon is loaded once per type, when Kind is first used.

@@ -2,28 +2,18 @@ using System;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
-using BridaNia.PathKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.CoreServices;
 using BridaNia.Model.UI;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using BridaNia.RestServiceConsumers;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ESpaceExchange;
 using ServiceStudio.Scope;
-using ServiceStudio.Functions;
-using ServiceStudio.HtmlParser;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Process;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CodeEditor;
-using ServiceStudio.Analyzer;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Xif.Syntax.SemanticAnalysis;
 
 namespace ServiceStudio.Model
 {

@@ -335,7 +335,7 @@ namespace ServiceStudio.Model
 		{
 			// Describes the radio button widget kind for the model: its serialized tag, the name
 			// shown to users, its icon, and how instances are built.
-			public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<ReferenceRadioButton.Kind>
+			public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<ReferenceRadioButton.Kind>
 			{
 				/// <summary>
 				/// Tag name used to identify this kind; renaming it would break matching against

@@ -1,5 +1,4 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Children;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using BridaNia.Model.UI;
@@ -7,11 +6,8 @@ using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
-using ServiceStudio.Compilers;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.ReferedByName;
-using ServiceStudio.Model.Interfaces.ReferedByName.Internal;
 
 namespace ServiceStudio.Model
 {
@@ -23,7 +19,7 @@ namespace ServiceStudio.Model
             /// Kind for the reference placeholder content widget, which derives from the server web
             /// widget kind and not from the top-level one.
             /// </summary>
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind<Kind>
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>
             {
                 /// <summary>
                 /// A public property, not an interface implementation, holding only the child

@@ -1,11 +1,6 @@
 using ServiceStudio.Import;
-using ServiceStudio.Datatypes;
-using ServiceStudio.Model.Internal;
 using ServiceStudio.Model.NameClashing;
-using ServiceStudio.TransactionTypes;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Transactions;
-using ServiceStudio.Undo.Util;
 using System;
 
 

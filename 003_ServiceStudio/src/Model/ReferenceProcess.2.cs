@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio;
-    using ServiceStudio.Bundling;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
@@ -13,8 +12,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.References;
-    using ServiceStudio.Refresh;
     using ServiceStudio.Undo;
     using ServiceStudio.Variables;
     using ServiceStudio.WeakReferences;

@@ -1,15 +1,8 @@
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Datatypes;
-using ServiceStudio.Model.ESpaceExplorer;
-using ServiceStudio.Model.Internal;
 using ServiceStudio.Model.NameClashing;
-using ServiceStudio.Model.Toolbox;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Transactions;
-using ServiceStudio.Undo.Util;
-using ServiceStudio.Validation;
 using System;
 
 using System.Collections.Generic;

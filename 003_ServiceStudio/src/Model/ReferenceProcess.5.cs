@@ -294,7 +294,7 @@ namespace ServiceStudio.Model
         /// Metadata for the ReferenceProcess kind: tag name, tree placement, help ids, allowed
         /// parents, and how instances are made on load, merge and import.
         /// </summary>
-        public sealed class Kind : AbstractObjectKind<Kind>
+        public sealed partial class Kind : AbstractObjectKind<Kind>
         {
             static Kind()
             {

@@ -5,22 +5,16 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Config;
-using ServiceStudio.Helpers;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.MenuActions;
 using ServiceStudio.Scope;
-using ServiceStudio.Plugins.DragDrop;
-using BridaNia.ObjectKeys.Implementation;
 
 namespace ServiceStudio.Model
 {
@@ -35,7 +29,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Class that holds all information of the ReferenceProcessInput object kind
             /// </summary>
-            public sealed class Kind : AbstractProcessInputKind<Kind>
+            public sealed partial class Kind : AbstractProcessInputKind<Kind>
             {
                 #region Instance Overrides
 

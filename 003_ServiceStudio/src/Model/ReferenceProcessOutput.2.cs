@@ -2,21 +2,15 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Config;
-using ServiceStudio.Helpers;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.MenuActions;
 using ServiceStudio.Scope;
-using ServiceStudio.Plugins.DragDrop;
-using BridaNia.ObjectKeys.Implementation;
 
 namespace ServiceStudio.Model
 {
@@ -27,7 +21,7 @@ namespace ServiceStudio.Model
         /// Sealed, and only the tag and display name are overridden here; parents, properties and
         /// creators all come from the base output kind.
         /// </summary>
-        public sealed class ReferenceProcessOutput : AbstractProcessOutput
+        public sealed partial class ReferenceProcessOutput : AbstractProcessOutput
         {
 
             #region Kind class
@@ -35,7 +29,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Class that holds all information of the ReferenceProcessOutput object kind
             /// </summary>
-            public sealed class Kind : AbstractProcessOutputKind<Kind>
+            public sealed partial class Kind : AbstractProcessOutputKind<Kind>
             {
                 #region Instance Overrides
 

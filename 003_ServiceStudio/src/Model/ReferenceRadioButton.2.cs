@@ -8,7 +8,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.Serialization;
 using BridaNia.Types;
-using BridaNia.ServiceStudio.Core;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
@@ -16,7 +15,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Equalities;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

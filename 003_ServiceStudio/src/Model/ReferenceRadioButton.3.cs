@@ -5,8 +5,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
-using ServiceStudio.Model.Interfaces.Children;
-using ServiceStudio.Compilers;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model;
@@ -19,9 +17,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Reference radio button, built on the top-level base that carries a parent edit record.
         /// </summary>
-        public sealed class ReferenceRadioButton : AbstractReferenceTopLevelWidgetWithParentEditRecord, IRadioButtonWidgetSignature, Interfaces.WebWidgetInterfaces.IRadioButton
+        public sealed partial class ReferenceRadioButton : AbstractReferenceTopLevelWidgetWithParentEditRecord, IRadioButtonWidgetSignature, Interfaces.WebWidgetInterfaces.IRadioButton
         {
-            public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordKind<Kind>
             {
                 /// <summary>
                 /// Exposes extended properties as its only collection; it has no child widgets

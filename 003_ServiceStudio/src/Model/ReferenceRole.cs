@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using BridaNia.Extensions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

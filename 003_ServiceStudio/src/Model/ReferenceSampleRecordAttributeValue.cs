@@ -19,22 +19,13 @@ using ServiceStudio.Properties;
 using ServiceStudio.WeakReferences;
 using Operations = ServiceStudio.Undo.Operations;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ErrorManagement;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using BridaNia.ObjectKeys;
-using BridaNia.Observer;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.EnterpriseModel.Interfaces;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Text_Search;
-using ServiceStudio.Text_Search.Implementors;
-using ServiceStudio.Utils;
-using ServiceStudio.Model.Representations;
-using ServiceStudio.Telemetry.Interfaces;
 
 namespace ServiceStudio.Model
 {

@@ -4,23 +4,12 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Debug;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Instrumentation;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.Properties;
-using ServiceStudio.Render;
-using ServiceStudio.Renderers.ChangedCallbacks;
-using ServiceStudio.Renderers.CssBuilder;
-using ServiceStudio.Renderers.Decorators;
-using ServiceStudio.Renderers.Decorators.AcceleratorKey;
-using ServiceStudio.Renderers.Decorators.CssClasses;
-using ServiceStudio.Renderers.Decorators.HtmlWrapper;
-using ServiceStudio.Renderers.ValueConverters;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -30,7 +19,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.JsonNS;
 
 namespace ServiceStudio.Model
 {

@@ -8,9 +8,7 @@ using System.Drawing.Design;
 using BridaNia.Internal.Db;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
-using ServiceStudio.FileHandlers;
 using ServiceStudio.WeakReferences;
-using BridaNia.Helpers;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
@@ -20,29 +18,20 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Builtin;
 
 using BridaNia.Internal.Db;
-using ServiceStudio.CrashReport;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Tools.Diff;
-using ServiceStudio.Model.MenuHandlers;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
-using ExpressionTerminals = ServiceStudio.ExpressionParser.BridaNia.ExpressionParser.ExpressionTerminals;
-using ServiceStudio.Tools.Diff;
 using ServiceStudio.Undo;
-using ServiceStudio.Exceptions;
-using ServiceStudio.External;
 using ServiceStudio.Model.TextResources;
 using ServiceStudio.Common;
-using ServiceStudio.Tools.Refactor;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

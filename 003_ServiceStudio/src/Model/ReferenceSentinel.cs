@@ -9,9 +9,7 @@ using BridaNia.Internal.Db;
 using ServiceStudio.DragDrop;
 
 using BridaNia.ObjectKeys;
-using ServiceStudio.FileHandlers;
 using ServiceStudio.WeakReferences;
-using BridaNia.Helpers;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Commands;
@@ -21,30 +19,19 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
-using BridaNia.Model.Builtin;
 
 using BridaNia.Internal.Db;
-using ServiceStudio.CrashReport;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Tools.Diff;
-using ServiceStudio.Model.MenuHandlers;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
-using ExpressionTerminals = ServiceStudio.ExpressionParser.BridaNia.ExpressionParser.ExpressionTerminals;
 using ServiceStudio.Model;
-using ServiceStudio.ApplicationModel;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Properties;
-using ServiceStudio.Tools.Diff;
-using ServiceStudio.Controls;
-using ServiceStudio.Tools.Snb;
-using ServiceStudio.EditEvents;
 
 namespace ServiceStudio.Model
 {

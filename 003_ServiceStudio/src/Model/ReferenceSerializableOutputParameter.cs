@@ -9,11 +9,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.ReferenceDragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Metrics;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {
@@ -25,7 +23,7 @@ namespace ServiceStudio.Model {
             /// Property kind for a serializable output parameter that references another module's
             /// element. It pairs each exposed descriptor with its metadata.
             /// </summary>
-            public sealed class Kind
+            public sealed partial class Kind
                 : AbstractSerializableOutputParameterKind<Kind> {
 
                 /// <summary>

@@ -9,7 +9,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.Serialization;
 using BridaNia.Types;
-using BridaNia.ServiceStudio.Core;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
@@ -17,7 +16,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Equalities;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

@@ -5,7 +5,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.CopyPaste;
-using ServiceStudio.HtmlParser;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
@@ -142,7 +141,7 @@ namespace ServiceStudio.Model
 			/// Describes the cell kind: how it is loaded and merged, where it may be placed, and
 			/// which properties and children it has.
 			/// </summary>
-			public sealed class Kind : AbstractReferenceSingleRecordCellKind<ReferenceShowRecordCell.Kind>
+			public sealed partial class Kind : AbstractReferenceSingleRecordCellKind<ReferenceShowRecordCell.Kind>
 			{				
 				public override string TagName
 				{

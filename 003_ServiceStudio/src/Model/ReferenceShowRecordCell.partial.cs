@@ -2,7 +2,6 @@ using BridaNia.RuntimeCommon;
 
 using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.DocumentationGeneration;
 
 namespace ServiceStudio.Model
 {

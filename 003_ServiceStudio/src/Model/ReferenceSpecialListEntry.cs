@@ -11,13 +11,11 @@ using System.ComponentModel;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.IDE.FileHandlers;
 
 using BridaNia.Model;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using BridaNia.Model.Builtin;
 using BridaNia.Model.Common;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
@@ -25,11 +23,8 @@ using FRAMEWORKWidgets = ServiceStudio.Model.WebWidgets;
 using VariableSharedKey = System.Tuple<ServiceStudio.Model.AbstractObject, BridaNia.ObjectKeys.ObjectKey>;
 using System.Drawing.Design;
 using System.ComponentModel;
-using ServiceStudio.DataModel;
 using ServiceStudio.ComponentModel;
-using ServiceStudio.System;
 using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
-using ExpressionTerminals = ServiceStudio.ExpressionParser.BridaNia.ExpressionParser.ExpressionTerminals;
 
 namespace ServiceStudio.Model
 {

@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.ExternalReferences;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

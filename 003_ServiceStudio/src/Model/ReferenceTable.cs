@@ -7,38 +7,25 @@ namespace ServiceStudio.Model
     using System.ComponentModel;
     using BridaNia.Model;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.ContentWidgets;
     using BridaNia.Model.UI.Web;
-    using BridaNia.Model.UI.Web.EventWidgets;
-    using BridaNia.Model.UI.Web.ServerWidgets;
     using BridaNia.Model.UI.Web.Widgets;
-    using BridaNia.Model.UI.Web.Widgets.Actions;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using ServiceStudio.Model.HtmlModel;
     using BridaNia.MetaModel;
     using ServiceStudio.Serialization;
-    using BridaNia.Model.Implementation.Themes;
-    using BridaNia.Model.UI.Web.Widgets.Events;
-    using BridaNia.Model.Unified;
-    using BridaNia.Model.UI.ContentWidgets.EventWidgets;
     using BridaNia.C5;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Undo;
-    using ServiceStudio.ModelException;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.Serialization.XML;
     using ServiceStudio.Merge;
-    using ServiceStudio.Model.PageCache;
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.Common.Widgets;
     using ServiceStudio.Commands;
-    using ServiceStudio.Common.Colors;
     using ServiceStudio.Scope;
 
     public static partial class WebWidgets {

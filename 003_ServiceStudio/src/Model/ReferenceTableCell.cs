@@ -6,10 +6,7 @@ using System;
 using System.Xml.Serialization;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Internal;
-using ServiceStudio.Model.ModelAPI;
 using ServiceStudio.Serialization;
-using BridaNia.ServiceStudio.WidgetsRepository.Service;
 using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Undo;
@@ -19,21 +16,12 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using BridaNia.FrameworkExtensions;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PluginAPI.UI;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
 using Newtonsoft.Json;
-using BridaNia.ServiceStudio.Core;
 using BridaNia.ServiceStudio.Encryption;
-using ServiceStudio.API.UserSettings;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.SmartServices.Tasks;
-using ServiceStudio.Tooltips;
-using ServiceStudio.Munging;
-using BridaNia.ServiceStudio.Plugin.DownloadToClient;
 using ServiceStudio.Verify;
-using BridaNia.ServiceStudio.Logging;
-using ServiceStudio.Merge.Shared;
 
 namespace ServiceStudio.Model {
 	/// <summary>

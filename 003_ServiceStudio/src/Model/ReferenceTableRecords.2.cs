@@ -1,18 +1,10 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.CodeEditor;
-using ServiceStudio.CodeEditor.DataModel.BlockAttributes;
-using ServiceStudio.CodeEditor.Lexer;
 using ServiceStudio.Common;
-using ServiceStudio.Model.ExpressionBuilder;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Model.UserInterface;
-using ServiceStudio.Model.XmlPatterns;
 using ServiceStudio.Serialization;
-using ServiceStudio.UndoRedo;
 using ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
-    using BridaNia.ExternalLibraries.SilverlightToNet;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Serialization;

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
-    using BridaNia.ExternalLibraries.SilverlightToNet;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.HtmlModel;
@@ -35,7 +34,7 @@ namespace ServiceStudio.Model
         /// members it exposes the cell signature, visitor hooks, child-collection lookups and scope
         /// entries.
         /// </summary>
-        public sealed class ReferenceTableRecordsDataCell : AbstractReferenceTableRecordsCell, ITableRecordsDataCell
+        public sealed partial class ReferenceTableRecordsDataCell : AbstractReferenceTableRecordsCell, ITableRecordsDataCell
         {
             #region Signature
 
@@ -78,7 +77,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The kind marker for this cell type, used through the shared generic Instance below.
             /// </summary>
-            public new sealed class Kind : AbstractReferenceTableRecordsCellKind<Kind>
+            public new sealed partial class Kind : AbstractReferenceTableRecordsCellKind<Kind>
             {
 
 #region Constructors
@@ -463,7 +462,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scope cache for this cell; all of its behavior comes from the base cell scope cache.
             /// </summary>
-            public sealed class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
+            public sealed partial class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
             {
                 public ReferenceTableRecordsDataCellScopeCache(WebWidgets.ReferenceTableRecordsDataCell owner)
                     : base(owner)
@@ -477,7 +476,7 @@ namespace ServiceStudio.Model
             /// Scope entry that presents the cell in scope lookups. It implements
             /// ITableRecordsDataCell so scope users can read its width and style.
             /// </summary>
-            public sealed class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry, ITableRecordsDataCell
+            public sealed partial class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry, ITableRecordsDataCell
             {
                 public ReferenceTableRecordsDataCellScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, WebWidgets.ReferenceTableRecordsDataCell element)
                     : base(parent, context, element)

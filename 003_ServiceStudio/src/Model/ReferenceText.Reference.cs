@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.PathKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.UI;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;
-using BridaNia.ObjectKeys.ObjectCreationInfo;
-using BridaNia.Xif;
 
 namespace ServiceStudio.Model
 {

@@ -1,10 +1,5 @@
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Analyzer;
-using ServiceStudio.ESpaceExchange;
-using ServiceStudio.Functions;
-using ServiceStudio.HtmlParser;
-using ServiceStudio.Model.DatabaseEditor;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model {
 		/// Text widget taken from another module; only its collection list is declared here,
 		/// everything else comes from AbstractReferenceTopLevelWidget.
 		/// </summary>
-		public sealed class ReferenceText : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ITextWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IText {
+		public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.ITextWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IText {
 			#region CollectionMetadata Objects
 
 			/// <summary>
@@ -41,7 +41,7 @@ namespace ServiceStudio.Model {
 			/// Metadata for a web block used from another module; it supplies the tag, display
 			/// name, properties, child collections and the factories for new instances.
 			/// </summary>
-			public sealed class Kind : AbstractReferenceWebBlockInstanceKind<ReferenceWebBlockInstance.Kind> {
+			public sealed partial class Kind : AbstractReferenceWebBlockInstanceKind<ReferenceWebBlockInstance.Kind> {
 				#region AbstractObject Members
 
 				public override string TagName {
@@ -233,7 +233,7 @@ namespace ServiceStudio.Model {
 			/// Metadata for the single-record display widget; loading from a key is the only
 			/// instance factory declared here.
 			/// </summary>
-			public sealed class Kind : AbstractSingleRecordTableKind<ShowRecord.Kind> {
+			public sealed partial class Kind : AbstractSingleRecordTableKind<ShowRecord.Kind> {
 				#region AbstractObject Members
 
 				public override string TagName {

@@ -3,41 +3,17 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Image;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Interfaces.DataModel;
-using ServiceStudio.Actions;
-using ServiceStudio.WebWidgets.Visitor;
 using ServiceStudio.WebWidgets;
 using ServiceStudio.Properties;
-using ServiceStudio.Widgets;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Drawing;
-using ServiceStudio.AutoEventsGeneration;
 using ServiceStudio.Plugins;
-using ServiceStudio.Validations;
-using ServiceStudio.Utils.Collections;
-using CommunitySupport;
-using ServiceStudio.Events;
-using ServiceStudio.Model.Combos;
-using ServiceStudio.BluePrintWorkflows;
-using ServiceStudio.CustomCode;
-using ServiceStudio.ExternalProcessWatchers;
-using ServiceStudio.FormFactorBreakpoints;
-using ServiceStudio.Logging;
-using ServiceStudio.Model.BusinessComponents;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.RefactoringEngine;
-using ServiceStudio.Switches;
-using ServiceStudio.Taskings;
-using ServiceStudio.Undo.TrackableCollection;
-using ServiceStudio.Utils.Extensions;
-using ServiceStudio.Widgets.Placeholders;
 
 
 
@@ -305,7 +281,7 @@ namespace ServiceStudio.Model {
         /// Kind exposes the same nine collections as the static
         /// ReferenceWebBlock.CollectionMetadataMembers, in the same order.
         /// </summary>
-        public sealed class Kind : AbstractReferenceWebBlockKind<ReferenceWebBlock.Kind> {
+        public sealed partial class Kind : AbstractReferenceWebBlockKind<ReferenceWebBlock.Kind> {
             /// <summary>
             /// Instance counterpart of the static list on the outer class. The two lists are kept
             /// separately and must be edited together, or code reading the collections through Kind

@@ -8,18 +8,8 @@ using JetBrains.Annotations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Serialization;
-using ServiceStudio.Entities;
-using ServiceStudio.EntityStores;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Model.Entities.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.ValueProviders;
-using ServiceStudio.Model.RuleCheckers;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.PluginAPI.Analytics;
-using ServiceStudio.Screenshot;
-using ServiceStudio.Tracing;
 
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceWebBlock: AbstractReferenceWebBlock {
@@ -27,7 +17,7 @@ namespace ServiceStudio.Model {
         /// Property table for the reference web block kind: each entry pairs a descriptor with the
         /// metadata that goes with it.
         /// </summary>
-        public sealed class Kind: AbstractReferenceWebBlockKind<Kind> {
+        public sealed partial class Kind: AbstractReferenceWebBlockKind<Kind> {
             [NotNull]
             [ItemNotNull]
             public IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {

@@ -15,8 +15,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Internal;
 using BridaNia.MetaModel.ModelFeatures;
 using System.ComponentModel;
-using ServiceStudio.Placeholders.ModelElements;
-using ServiceStudio.Themes;
 
 #endregion
 

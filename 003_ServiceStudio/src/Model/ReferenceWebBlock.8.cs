@@ -4,42 +4,27 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Common;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Display;
 using ServiceStudio.Presenter.Editors;
-using ServiceStudio.Presenter.Images;
-using ServiceStudio.Presenter.ReferencesAndDependencies;
-using ServiceStudio.PropertiesPresenter.Editors;
 using Action= ServiceStudio.Model.Actions.Action;
 using ModelResources = ServiceStudio.Model.Resources;
 using ServiceStudio.Import;
-using ServiceStudio.ThridPartyConversions;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Privacy;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Wordings;
-using ServiceStudio.Model.Wordings.Controls;
 using ServiceStudio.Serialization;
-using ServiceStudio.Search;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
-using ServiceStudio.Notifications;
-using ServiceStudio.Validations;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.Common.Data.Query.PropertyValues;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Import.ExtensibilityDescriptor;
-using ServiceStudio.Common.AdvantageDatabase;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 
 
@@ -48,7 +33,7 @@ namespace ServiceStudio.Model
 {
 	#nullable restore
 
-	public sealed class ReferenceWebBlock : AbstractReferenceWebBlock,
+	public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock,
 
 		//Interface-specific
 		ITopLevelReferenceElement,
@@ -468,7 +453,7 @@ namespace ServiceStudio.Model
 
         #region Kinds
 
-		public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+		public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
 		{
 			public override string TagName
 			{
@@ -648,7 +633,7 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		public sealed class FromReferenceWebBlockToReferenceConversion
+		public sealed partial class FromReferenceWebBlockToReferenceConversion
 			 : FromTopLevelReferenceElementToReferenceConversion<FromReferenceWebBlockToReferenceConversion>
 		{
 			public override AbstractObjectKind SourceKind

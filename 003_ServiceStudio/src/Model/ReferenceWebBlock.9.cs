@@ -1,35 +1,18 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Actions;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Enums;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Values;
-using ServiceStudio.Model.Values.MessageParts;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Formatter;
-using ServiceStudio.Services.DeepCopy;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils.DeepCopy;
-using ServiceStudio.WebBlockDrawing;
-using ServiceStudio.WebBlockDrawing.Preview;
-using ServiceStudio.WebBlockDrawing.RecursionProtectors.Cached;
-using ServiceStudio.WebBlockDrawing.Snapshot;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using ServiceStudio.WebWidgets;
-using ServiceStudio.WebWidgets.Responsive;
-using ServiceStudio.WebWidgets.Validation;
-using ServiceStudio.Xml;
-using ServiceStudio.XmlSerialization;
-using WidgetUtilities = ServiceStudio.Widgets.Utilities;
 
 namespace ServiceStudio.Model
 {
@@ -40,7 +23,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Converts an imported top-level reference into a reference web block.
         /// </summary>
-        public sealed class FromReferenceWebBlockToReferenceConversion : FromTopLevelReferenceElementToReferenceConversion<FromReferenceWebBlockToReferenceConversion>
+        public sealed partial class FromReferenceWebBlockToReferenceConversion : FromTopLevelReferenceElementToReferenceConversion<FromReferenceWebBlockToReferenceConversion>
         {
             /// <summary>
             /// The conversion reports the AbstractReferenceWebBlockKind instance for Kind as its

@@ -1,22 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Backups;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Drawing;
 using ServiceStudio.Expressions;
-using ServiceStudio.Merge.Hierarchical;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.TagDeserializers;
-using ServiceStudio.Serialization.TagSerializers;
-using ServiceStudio.TabMessaging;
 using ServiceStudio.Undo;
 using ServiceStudio.Variables;
 using ServiceStudio.Verify;
-using ServiceStudio.Worksheet;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
@@ -24,8 +17,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Import.ImportResults;
-using ServiceStudio.WebStylesheetResources;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

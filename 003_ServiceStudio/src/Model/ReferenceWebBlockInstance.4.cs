@@ -8,13 +8,8 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.IO;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.UI;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.Common.Client;
-using ServiceStudio.Model.Interfaces.Common.Server;
-using ServiceStudio.Model.Interfaces.Common.Shared;
 using ServiceStudio.Model.HtmlModel;
 using Icon = BridaNia.Internal.UI.Icon;
 

@@ -2,19 +2,14 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.PathKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.UI;
 using ServiceStudio.WeakReferences;
-using BridaNia.Internal.Db.Concrete;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Functions;
-using BridaNia.Xif;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

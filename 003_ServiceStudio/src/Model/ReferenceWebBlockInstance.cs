@@ -17,15 +17,10 @@ namespace ServiceStudio.Model
 	using global::ServiceStudio.Model.Interfaces;
 	using global::ServiceStudio.ExpressionParser;
 	using global::ServiceStudio.DragDrop;
-	using global::ServiceStudio.Model.PropertyEditors;
 	using global::BridaNia.Model;
 	using global::BridaNia.Model.Internal;
 	using global::BridaNia.Model.Implementation;
 	using global::BridaNia.Model.Implementation.Enumerations;
-	using global::BridaNia.Model.Implementation.UI;
-	using global::BridaNia.Model.Implementation.UI.Mobile;
-	using global::BridaNia.Model.Implementation.UI.Mobile.Widgets;
-	using global::BridaNia.Model.Implementation.UI.Widgets;
 	using global::BridaNia.RuntimeCommon;
 	using global::ServiceStudio.Verify;
 	

@@ -1,11 +1,9 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
 using ServiceStudio.Serialization;
 using BridaNia.Model.UI;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.ServerSettings;
 using BridaNia.Model.UI.Web;
 
 namespace ServiceStudio.Model

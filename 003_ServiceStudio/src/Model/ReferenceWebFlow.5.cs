@@ -146,7 +146,7 @@ namespace ServiceStudio.Model
             FlowExceptionHandler = null;
         }
 
-        public sealed class Kind : AbstractObjectKind<Kind>
+        public sealed partial class Kind : AbstractObjectKind<Kind>
         {
             public override string TagName { get { return "ReferenceWebFlow"; } }
             public override string DisplayName { get { return "UI Flow"; } }

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validators;
 using ServiceStudio.Serialization;
-using ServiceStudio.UndoStoredObjects;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WidgetManifestSystem;
 
 using CollectionMetadata = ServiceStudio.Undo.CollectionMetadata;
 using ServiceAction = ServiceStudio.Model.ServerWeb.ServiceAction;
@@ -16,7 +13,7 @@ namespace ServiceStudio.Model
 {
     public sealed partial class ReferenceWebFlow : AbstractObject, BridaNia.Model.UI.Web.IWebFlowSignature, IPassiveTopLevelReferenceElement, ITopLevelReferenceElementParent, IObjectWithDescription, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IObjectWithWritableName, IObjectWithChangeTracking, IScreenFlow, IReferenceWebFlow, IObjectWithModelFolder, IReferer
     {
-        public sealed class Kind : AbstractObjectKind<ReferenceWebFlow.Kind>
+        public sealed partial class Kind : AbstractObjectKind<ReferenceWebFlow.Kind>
         {
             /// <summary>
             /// Kind-level copy of the collection list; keep it in the same order as the static

@@ -1,34 +1,24 @@
-using ServiceStudio.Enumerations;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Incomplete;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Graphics;
-using ServiceStudio.References;
 
 using ModelTypes = BridaNia.Model.Logic.Nodes;
 using XmlNames = BridaNia.Internal.Db;
 using XmlValues = BridaNia.Internal.Db;
 using System;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Logic.Nodes;
 using System.Collections.Generic;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Utils;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Logic.Links;
 using BridaNia.Model.Common;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using System.Linq;
-using ServiceStudio.Utils.PluginStats;
-using ServiceStudio.Node;
 
 namespace ServiceStudio.Model
 {

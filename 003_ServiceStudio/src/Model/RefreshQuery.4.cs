@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RefreshQuery : AbstractNode, IBreakpointable
         {
-            public sealed class Kind : AbstractNodeKind<RefreshQuery.Kind>
+            public sealed partial class Kind : AbstractNodeKind<RefreshQuery.Kind>
             {
                 /// <summary>
                 /// Loaded once and shared by every instance; the per-object icons in

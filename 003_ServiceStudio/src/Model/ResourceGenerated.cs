@@ -33,13 +33,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.ModelFeatures;
     using PluginAPI.DragDrop;
     using PluginAPI.Model;
-    using SaveAsServices;
     using ObjectKeys;
     using Commands;
     using LightweightExpressions;
     using Serialization;
-    using Verify.VerifyItems;
-    using ServiceStudio.Framework.SimplePropertiesMigration;
     using ServiceStudio.Framework.ModelFeatures.Extensions;
     using ServiceStudio.Model.PropertyDescriptors;
     using API;

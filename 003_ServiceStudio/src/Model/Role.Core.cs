@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.CodeGeneration;
 using ServiceStudio.Import;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
@@ -12,8 +11,6 @@ using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CustomOperations.Common_1300_01;
-using ServiceStudio.Toolbox;
 using ServiceStudio.Serialization;
 using Action = ServiceStudio.Model.Actions.Action;
 

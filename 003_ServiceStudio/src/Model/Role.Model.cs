@@ -1,25 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Exports;
-using ServiceStudio.HtmlGeneration;
 using ServiceStudio.Import;
-using ServiceStudio.Common.Localization;
-using ServiceStudio.CustomOperations.Common_1300_01;
 using ServiceStudio.Model;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Undo;
-using ServiceStudio.SiteProperties;
 using ServiceStudio.Common;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;
 
 using DateTime = System.DateTime;
-using ServiceStudio.Model.API.V1.Extensions;
 
 namespace ServiceStudio.Model
 {

@@ -9,14 +9,8 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Hashes.PartialClassesSupport;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Types;
-using ServiceStudio.Globalization;
-using ServiceStudio.ContentManager;
 using GoldParser;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.Internal.IDE.Controls.BindingEditors;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Verify;
@@ -28,11 +22,9 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.Encryption;
-using BridaNia.ServiceStudio.Encryption.SensitiveData;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Diagnostics;
-using ServiceStudio.Configuration;
 
 using BridaNia.Model.Logic;
 
@@ -40,12 +32,8 @@ using BridaNia.Model.Logic;
 
 
 using BridaNia.Model;
-using BridaNia.Model.API;
-using BridaNia.Model.Documentation;
-using BridaNia.Model.Implementation.Constructors;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.PluginAPI;
 
 namespace ServiceStudio.Model
 {

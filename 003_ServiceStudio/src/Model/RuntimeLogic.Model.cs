@@ -14,13 +14,12 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Vagueness;
 	using ServiceStudio.Verify;
 	using ServiceStudio.WeakReferences;
 	using System.Collections;
 	using WeakMetadata = ServiceStudio.Properties.StringsWeakMetadata.Model;
 
-	public static class Nodes
+	public static partial class Nodes
 	{
 		#region Nodes
 

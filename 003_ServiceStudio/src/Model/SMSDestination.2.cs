@@ -2,16 +2,10 @@ using BridaNia.Model;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Serialization;
-using ServiceStudio.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using ServiceStudio.PluginAPI.Scope;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using C5;
-using BridaNia.Compiler.CompilationInterface;
-using ServiceStudio.Model.Diagnostics;
-using ServiceStudio.Model.DynamicWidgets.Actions;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.Model

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
         /// Describes which child collections an SMS flow exposes, both per element type and as a
         /// whole.
         /// </summary>
-        public sealed class SMSFlow : AbstractServerScreenFlow
+        public sealed partial class SMSFlow : AbstractServerScreenFlow
         {
             /// <summary>
             /// Maps an element type to the collections of this flow that can hold elements of that

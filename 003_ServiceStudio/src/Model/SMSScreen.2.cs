@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
 
     using C5;
     using BridaNia.Model.Implementation.Enumerations;
-    using ServiceStudio.Model.Implementation;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.Interfaces;
     using BridaNia.ObjectKeys;

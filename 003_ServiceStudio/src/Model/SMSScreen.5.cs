@@ -1,18 +1,12 @@
 using System.Linq;
-using ServiceStudio.Collections.Generics;
 using ServiceStudio.Commands;
-using ServiceStudio.CrossPlatform;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Repository;
 using ServiceStudio.Serialization;
-using ServiceStudio.Trees;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.Variables;
 using BridaNia.C5;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Types;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Properties;
 using NamespacedHash = BridaNia.C5.HashDictionary<string, BridaNia.C5.HashDictionary<string, bool>>;
@@ -31,7 +25,7 @@ namespace ServiceStudio.Model
         /// interfaces only mark this node as an SMS destination with a URL and as a server screen
         /// flow node.
         /// </summary>
-        public sealed class SMSScreen : AbstractNonQueueSMSContentNode, ISMSDestinationWithUrl, IServerScreenFlowNode
+        public sealed partial class SMSScreen : AbstractNonQueueSMSContentNode, ISMSDestinationWithUrl, IServerScreenFlowNode
         {
         }
     }

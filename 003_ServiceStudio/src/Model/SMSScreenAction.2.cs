@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
     using System.Diagnostics;
     using System.Linq;
 
-	public static class Flows
+	public static partial class Flows
     {
 		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination
 		{

@@ -3,9 +3,6 @@ using System.Linq;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Attributes;
-using ServiceStudio.Model.PropertyDescriptors.Interfaces;
-using ServiceStudio.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -21,7 +18,7 @@ namespace ServiceStudio.Model {
 			/// <summary>
 			/// Kind of a SMS screen action flow node
 			/// </summary>
-			new public sealed class Kind : AbstractScreenActionFlowKind<Kind> {
+			new public sealed partial class Kind : AbstractScreenActionFlowKind<Kind> {
 
 				/// <summary>
 				/// Describes SMS screen action flow properties which can be assigned.

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PluginAPI.Core;
-using ServiceStudio.Entities.Aggregation.QueryTypeInfoAggregation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
@@ -24,7 +22,7 @@ namespace ServiceStudio.Model
            )]
         [ESpaceElementSelector(Category = "Actions", RootNames = new string[] { "SendSMS_Action" })]
         [CanBePrimaryKey(Yes = true)]
-        public sealed class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination
+        public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination
         {
             // Maps a requested child type to the collections of this action that may hold it,
             // yielded in the order they should be searched. Callers that stop at the first hit

@@ -4,7 +4,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using BridaNia.OML.Designers;
     using BridaNia.SOAP.Introspection;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
@@ -77,7 +76,7 @@ namespace ServiceStudio.Model
         /// Base class for elements that can be created directly inside a parent. Text and If derive
         /// from it, while IfBranch derives from the plain SMS widget base.
         /// </summary>
-        public abstract class AbstractTopLevelWidget : AbstractSMSWidget {
+        public abstract partial class AbstractTopLevelWidget : AbstractSMSWidget {
 
             protected class AbstractTopLevelWidgetScopeCache : AbstractSMSWidgetScopeCache {
 
@@ -109,7 +108,7 @@ namespace ServiceStudio.Model
             /// Describes an IfBranch for the designer: its tag, names, icon, help entry, properties
             /// and allowed children.
             /// </summary>
-            public new sealed class Kind: AbstractSMSWidgetKind<IfBranch.Kind>
+            public new sealed partial class Kind: AbstractSMSWidgetKind<IfBranch.Kind>
             {
                 public sealed override string TagName
                 {
@@ -258,7 +257,7 @@ namespace ServiceStudio.Model
             /// Describes an If element for the designer. Its children are branches, and each branch
             /// holds nested elements.
             /// </summary>
-            public new sealed class Kind: AbstractTopLevelWidgetKind<If.Kind>
+            public new sealed partial class Kind: AbstractTopLevelWidgetKind<If.Kind>
             {
                 public sealed override string TagName
                 {

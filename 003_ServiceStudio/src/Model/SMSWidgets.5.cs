@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class Paragraph
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// The icon is loaded once per type in the static constructor, so every Paragraph

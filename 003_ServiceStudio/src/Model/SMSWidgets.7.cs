@@ -3,12 +3,10 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Constraints;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Helpers;
 
 namespace ServiceStudio.Model
 {
@@ -17,7 +15,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Defines a record list.
         /// </summary>
-        public sealed class ListRecords : AbstractTopLevelWidget, IRecordListCompositeWidget
+        public sealed partial class ListRecords : AbstractTopLevelWidget, IRecordListCompositeWidget
         {
             #region Serializable Properties
 
@@ -44,7 +42,7 @@ namespace ServiceStudio.Model
             /// Supplies the runtime values that expressions can read from a record list while it
             /// renders each item.
             /// </summary>
-            private class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 protected override IEnumerable<ScopeEntry> GetDerivedProperties()
                 {
@@ -75,7 +73,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Defines text paragraph container
         /// </summary>
-        public sealed class Paragraph : AbstractTopLevelWidget
+        public sealed partial class Paragraph : AbstractTopLevelWidget
         {
             #region Serializable Properties
 
@@ -92,7 +90,7 @@ namespace ServiceStudio.Model
             #region Widget Kind
 
             [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// A paragraph exposes only custom style and name as promoted properties.
@@ -120,7 +118,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Defines record details
         /// </summary>
-        public sealed class ShowRecord : AbstractTopLevelWidget, IRecordCompositeWidget, IWidgetWithDataSource
+        public sealed partial class ShowRecord : AbstractTopLevelWidget, IRecordCompositeWidget, IWidgetWithDataSource
         {
             #region Serializable Properties
 
@@ -204,7 +202,7 @@ namespace ServiceStudio.Model
             /// The nested Kind type must stay public because the widget kind pattern relies on it.
             /// </summary>
             [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Exposes one spoken property named "Record". The false value is passed as given.
@@ -256,7 +254,7 @@ namespace ServiceStudio.Model
                 #endregion
             }
 
-            private class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 /// <summary>
                 /// Each runtime property's type is computed by a delegate, so the current Type of
@@ -281,7 +279,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Defines text
         /// </summary>
-        public sealed class Text : AbstractTopLevelWidget, ITextWidget
+        public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
         {
             #region Serializable Properties
 
@@ -300,7 +298,7 @@ namespace ServiceStudio.Model
             #region Widget Kind
 
             [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Would prevent the whole Kind pattern from working.")]
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 #region Promotions
 

@@ -7,22 +7,10 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Import;
-using ServiceStudio.Import.LegacyModelParser;
-using ServiceStudio.Import.Processors;
-using ServiceStudio.Import.Processors.Legacy;
-using ServiceStudio.ModelLegacy;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelLegacy.UI;
-using ServiceStudio.ModelLegacy.UI.Layout;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Sims.Bpt;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Model.Conditional;
-using ServiceStudio.ExpressionParser.FunctionParsing;
 using ServiceStudio.PluginAPI.Commands;
 
 #endregion
@@ -41,7 +29,7 @@ namespace ServiceStudio.Model
             /// Designer metadata for the If widget: its editable properties and the collections it
             /// owns.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Properties in editor order: custom style, then Condition, then DesignMode.

@@ -3,17 +3,11 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Commands.Binary;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Overloading;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.ESpaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Tokenizing;
-using ServiceStudio.ESpaces;
-using ServiceStudio.TableModel;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
 

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the inline expression, which has no child widget collection, so it
             /// can never contain other widgets.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<SMSWidgets.InlineExpression.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<SMSWidgets.InlineExpression.Kind>
             {
                 public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
                     get {

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
             /// Scope entry that exposes the record list to expressions on the screen as List,
             /// LineCount and StartIndex.
             /// </summary>
-            private class ListRecordsScopeEntry : SMSWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            private partial class ListRecordsScopeEntry : SMSWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
             {
                 public override System.Collections.Generic.IEnumerator<ServiceStudio.Scope.ScopeEntry> Properties {
                     get {
@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the record list: the shared metadata collection plus its own child
             /// widgets, and the editable properties listed below.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<SMSWidgets.ListRecords.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<SMSWidgets.ListRecords.Kind>
             {
                 public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
                     get {

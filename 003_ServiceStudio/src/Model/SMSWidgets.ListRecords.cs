@@ -11,45 +11,27 @@ using BridaNia.Model.Implementation.Attributes;
 using BridaNia.Model.Implementation.Enumerations;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Binary;
-using ServiceStudio.Commands.StaticTargets;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Overloading;
-using ServiceStudio.Expressions.Validator;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.MultilanguageResources;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.CommonConstants;
-using ServiceStudio.PluginAPI.ESpaces;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Helpers;
-using ServiceStudio.PluginAPI.Model.Selectors;
-using ServiceStudio.PluginAPI.Model.SDTScope;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Views;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Tokenizing;
-using ServiceStudio.ESpaces;
-using ServiceStudio.TableModel;
 using ServiceStudio.Undo;
-using ServiceStudio.UtilPackages;
-using ServiceStudio.ESpaces.AdvancedQueries;
 
 using StringBinding = ServiceStudio.PluginAPI.Model.UI.StringBinding;
-using Label = ServiceStudio.PluginAPI.Model.Implementation.Server.Label;
 
 namespace ServiceStudio.Model {
 
     public static partial class SMSWidgets {
         public sealed partial class ListRecords : AbstractTopLevelWidget, ITopLevelWidgetParent, IRecordListCompositeWidget, Interfaces.IWidgetWithDataSource {
 
-            public new sealed class Kind : AbstractTopLevelWidgetKind<Kind> {
+            public new sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ListRecords.ico");
 
                 public override string TagName { get { return "SMSWidgets.ListRecords"; } }
@@ -145,7 +127,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry {
+            private partial class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry {
                 private ListRecords Owner { get { return (ListRecords)OwnerObject; } }
 
                 public ListRecordsScopeEntry(ScopeEntry parent, AbstractObject context, ListRecords owner) : base(parent, context, owner) {}

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the conditional branch; it has no Name property, so unlike the
             /// other two widgets it declares nothing that can be renamed.
             /// </summary>
-            public sealed class Kind : AbstractSMSWidgetKind<SMSWidgets.IfBranch.Kind>
+            public sealed partial class Kind : AbstractSMSWidgetKind<SMSWidgets.IfBranch.Kind>
             {
                 public override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildrenCollections {
                     get {

@@ -5,30 +5,18 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Processors;
-using ServiceStudio.ModelLegacy;
-using ServiceStudio.Model.Conditional;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelLegacy.UI;
-using ServiceStudio.ModelLegacy.UI.Layout;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Sims;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.ExpressionParser.FunctionParsing;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.CommandExecution;
-using ServiceStudio.Model.SOData;
 
 #endregion
 

@@ -6,30 +6,19 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Processors;
-using ServiceStudio.Util.LpsdgConsoleAPI;
-using ServiceStudio.ModelLegacy;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelLegacy.UI;
-using ServiceStudio.ModelLegacy.UI.Layout;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Widgets.HtmlElement;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Scope.Parsing;
 
 #endregion
 
@@ -47,7 +36,7 @@ namespace ServiceStudio.Model
 			/// Designer metadata for the Text widget. It gives the tag name, display name, icon,
 			/// editable properties and owned collections, and creates instances.
 			/// </summary>
-			public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
 			{
 				private static readonly Icon _icon;
 

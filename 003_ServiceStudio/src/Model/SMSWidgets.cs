@@ -1,6 +1,5 @@
 namespace ServiceStudio.Model
 {
-	using Framework.Model.Implementations;
 	using BridaNia.MetaModel;
 	using BridaNia.MetaModel.Enumerations;
 	using BridaNia.MetaModel.ModelFeatures;
@@ -9,29 +8,19 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	using BridaNia.RuntimeCommon;
 	using BridaNia.SOAP.Introspection;
-	using ServiceStudio.Common.Validations;
 	using ServiceStudio.CopyPaste;
 	using ServiceStudio.DragDrop;
 	using ServiceStudio.Expressions;
 	using ServiceStudio.Import;
-	using ServiceStudio.Model.Comparisons;
-	using ServiceStudio.Model.Compositions;
-	using ServiceStudio.Model.Dependencies;
 	using ServiceStudio.Model.Exceptions;
 	using ServiceStudio.Model.HtmlModel;
-	using ServiceStudio.Model.UIGeneration;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.SMS.Nodes;
-	using ServiceStudio.Model.SMS.Widgets;
-	using ServiceStudio.Model.SMS.WidgetsValidations;
 	using ServiceStudio.Model.SMSWidgets.CrossChannelDifferences;
 	using ServiceStudio.PluginAPI;
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.PluginAPI.DragDrop;
-	using ServiceStudio.PluginAPI.Model.Elements;
 	using ServiceStudio.PluginAPI.Model.UI;
-	using ServiceStudio.Screens;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Verify;
@@ -41,7 +30,7 @@ namespace ServiceStudio.Model
 	using System.Collections.Generic;
 	using System.ComponentModel;
 
-	public static class SMSWidgets
+	public static partial class SMSWidgets
 	{
 
 		///<summary>

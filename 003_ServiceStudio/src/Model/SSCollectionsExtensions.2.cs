@@ -6,7 +6,7 @@ using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model
 {
-    public static class SSCollectionsExtensions
+    public static partial class SSCollectionsExtensions
     {
         /// <summary>
         /// Returns the correspondent type of a foreign element in the local eslapace.

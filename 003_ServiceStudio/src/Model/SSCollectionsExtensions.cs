@@ -5,12 +5,11 @@ using System.Linq;
 using C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelDiffing;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model {
-	public static class SSCollectionsExtensions {
+	public static partial class SSCollectionsExtensions {
 		/// <summary>
 		/// A null collection is treated as empty and the action is not called.
 		/// </summary>

@@ -23,7 +23,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Undo.Operations;
-    using ServiceStudio.VariableCreation;
     using ServiceStudio.WeakReferences;
 
     public sealed partial class SampleRecord : AbstractSampleRecord

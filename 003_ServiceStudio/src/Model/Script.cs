@@ -13,7 +13,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using ServiceStudio.Serialization;
     using ServiceStudio.Commands;
-    using ServiceStudio.Model.UI;
     using ServiceStudio.Undo;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Merge;
@@ -24,11 +23,8 @@ namespace ServiceStudio.Model
     using ServiceStudio.Verify;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
-    using ServiceStudio.MetaModel;
-    using ServiceStudio.Model.RuntimeProperties;
     using ServiceStudio.Presenter;
     using BridaNia.Model;
-    using ServiceStudio.Model.Common;
     using ServiceStudio.DragDrop;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.WeakReferences;
@@ -36,11 +32,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.DragDrop;
     using IModelObject = ServiceStudio.PluginAPI.Model.IModelObject;
     using IPropertyMetadata = BridaNia.MetaModel.IPropertyMetadata;
-    using ServiceStudio.PluginAPI.Verify;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.Model.TreeViewFilter;
-    using ServiceStudio.BindingNavigator;
-    using ServiceStudio.Model.Maintenance;
 
     //----------------------------------------------------------------
     using System.Text;

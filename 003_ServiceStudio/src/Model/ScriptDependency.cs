@@ -18,7 +18,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Scope;
-using ServiceStudio.CodeModel;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model {

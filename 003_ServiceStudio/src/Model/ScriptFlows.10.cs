@@ -1,34 +1,15 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DependencyAPI;
-using ServiceStudio.Diagrams;
 using ServiceStudio.Encryption;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Loader;
-using ServiceStudio.Localization.Exceptions;
-using ServiceStudio.Logging;
-using ServiceStudio.Media;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.ModelExtensions.Exceptions;
-using ServiceStudio.Nodes;
-using ServiceStudio.ObjectSearch;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.DiagramBuilder;
-using ServiceStudio.Presenter.DiagramBuilder.Blocks;
-using ServiceStudio.Presenter.History;
-using ServiceStudio.Presenter.Layouts;
-using ServiceStudio.Presenter.Lookup;
-using ServiceStudio.Presenter.PropertiesBrowser;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
-using ServiceStudio.ScriptingSupport;
 using ServiceStudio.Serialization;
-using ServiceStudio.SoftwareUnitTestsSupport;
-using ServiceStudio.TokenAnalyzer;
 using ServiceStudio.Undo;
-using ServiceStudio.UsagesBuilder.TokenAnalyzer;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -41,7 +22,7 @@ using System.Threading.Tasks;
 /// </summary>
 namespace ServiceStudio.Model
 {
-    public static class ScriptFlows
+    public static partial class ScriptFlows
     {
         #region Public Types
 
@@ -50,7 +31,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Scripting Tutorial data model object.
         /// </summary>
-        public sealed class Tutorial : AbstractTutorial, IObjectWithModelFolder
+        public sealed partial class Tutorial : AbstractTutorial, IObjectWithModelFolder
         {
             #region Nested Class Definitions
 
@@ -58,7 +39,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scripting Tutorial data model object kind.
             /// </summary>
-            public sealed class Kind : AbstractTutorialKind<Kind>
+            public sealed partial class Kind : AbstractTutorialKind<Kind>
             {
                 #region Constructors
 
@@ -400,7 +381,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the data model of a Tutorial Block.
         /// </summary>
-        public sealed class TutorialBlock : AbstractTaskFlow, IReferedByName, IObjectWithWritableName, IObjectWithModelFolder
+        public sealed partial class TutorialBlock : AbstractTaskFlow, IReferedByName, IObjectWithWritableName, IObjectWithModelFolder
         {
             #region Nested Types
 
@@ -494,7 +475,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scripting TutorialBlock data model object kind.
             /// </summary>
-            public sealed class Kind : AbstractTaskFlowKind<Kind>
+            public sealed partial class Kind : AbstractTaskFlowKind<Kind>
             {
                 #region Constructors
 

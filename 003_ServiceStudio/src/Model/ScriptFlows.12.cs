@@ -4,30 +4,17 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Aspects;
-using ServiceStudio.Model.CreateNewChildNode;
-using ServiceStudio.Model.Dependencies;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelHandlers.Interfaces;
-using ServiceStudio.Model.ModelHandlers.Mappings;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.ScriptNodes;
-using ServiceStudio.Model.Tabs;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.PluginAPI.DevelopmentData;
 using ServiceStudio.Serialization;
-using ServiceStudio.Test;
-using ServiceStudio.Tool.TestingTool.FlowTester;
-using ServiceStudio.UI;
-using ServiceStudio.UI.Cache;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Common.BusinessLogic.DataModel.FindUsages;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Model
 {
@@ -243,9 +230,9 @@ else if (typeof(Type) == typeof(AbstractVariable))
          }
       }
 
-      public sealed class AppliesTo : AbstractTaskValidations
+      public sealed partial class AppliesTo : AbstractTaskValidations
       {
-         public sealed class Kind : AbstractTaskValidationsKind<AppliesTo.Kind>
+         public sealed partial class Kind : AbstractTaskValidationsKind<AppliesTo.Kind>
          {
             /// <summary>
             /// Rule kinds have no parameter collections. Nodes, metadata and local variables are

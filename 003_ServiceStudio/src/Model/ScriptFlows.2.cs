@@ -8,7 +8,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SubModel;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using System.Diagnostics;

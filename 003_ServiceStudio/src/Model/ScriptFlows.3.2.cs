@@ -1,26 +1,19 @@
 using System.Collections.Generic;
 using System.Collections;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PluginAPI.ContextMenu;
 
-using ServiceStudio.Model.ServiceModel;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Commands;
 
 using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Properties;
-using ServiceStudio.Serialization.Implementation.SSRepository;
-using ServiceStudio.Interfaces;
 
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Common.Implementation;
-using ServiceStudio.Model.Logic.Pipes.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

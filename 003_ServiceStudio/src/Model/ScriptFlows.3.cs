@@ -4,26 +4,15 @@ using System.Linq;
 using BridaNia.Internal.Db;
 using ServiceStudio;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Extensions;
-using ServiceStudio.Search;
-using ServiceStudio.ServiceStudioPlugin.CopyPaste;
-using ServiceStudio.ServiceStudioPlugin.Undo;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
-using ServiceStudio.Util;
-using ServiceStudio.Util.ConcurrentDictionary;
 using ServiceStudio.WeakReferences;
 using System.Diagnostics;
 using System.ComponentModel;
-using ServiceStudio.Threads;
 using ServiceStudio.Verify;
-using ServiceStudio.UpdateChecker;
-using ServiceStudio.UpdateChecker.Util;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Runtime;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
@@ -35,12 +24,12 @@ using StaticDataUtils = BridaNia.Model.StaticDataUtils;
 
 namespace ServiceStudio.Model
 {
-    public static class ScriptFlows
+    public static partial class ScriptFlows
     {
         /// <summary>
         /// Task validation type whose only property of its own is the message descriptor.
         /// </summary>
-        public sealed class TaskValidations : AbstractTaskValidations
+        public sealed partial class TaskValidations : AbstractTaskValidations
         {
 
             /// <summary>
@@ -114,7 +103,7 @@ namespace ServiceStudio.Model
         /// returns early, with no lock, no undo record and no update event. A changed value records
         /// an undo entry, stores the value and raises the update, all under the write lock.
         /// </summary>
-        public sealed class Tutorial : AbstractTutorial
+        public sealed partial class Tutorial : AbstractTutorial
         {
             
             public sealed override AbstractTutorialKind AbstractTutorialKind

@@ -1,17 +1,12 @@
 using BridaNia.Model;
-using BridaNia.Model.Dependencies.Implementation;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.ExpressionsSupport;
-using ServiceStudio.FeatureFlags;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logs;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using System;
 using System.Collections.Generic;
 

@@ -1,14 +1,11 @@
-using ServiceStudio.Compilation.Visitors;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Merge;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translatables;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
@@ -17,7 +14,6 @@ using System.Text;
 using BridaNia.RuntimeCommon;
 using ScriptFlows = ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Compilation.Expressions;
 using ServiceStudio.Model.Visitors;
 // Generated code
 namespace ServiceStudio.Model

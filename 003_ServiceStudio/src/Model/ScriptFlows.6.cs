@@ -8,7 +8,7 @@ namespace ServiceStudio.Model {
         /// the eSpace tree, nodes not shown there, metadata) can hold elements of a requested kind.
         /// Callers can skip groups that are not listed when they search for that kind.
         /// </summary>
-        public sealed class AppliesTo : AbstractTaskValidations {
+        public sealed partial class AppliesTo : AbstractTaskValidations {
 
             /// <summary>
             /// Matching uses exact type equality, not assignability. A subclass or an interface not

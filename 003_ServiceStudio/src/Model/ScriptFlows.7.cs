@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ServiceStudio.Graphics;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Services;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.Interfaces;
 
 namespace ServiceStudio.Model {
     #region Script Flows
@@ -27,7 +23,7 @@ namespace ServiceStudio.Model {
             /// Descriptor for the validation task flow element: lists its editable properties, its
             /// runtime properties and its child collections in the order they are yielded.
             /// </summary>
-            public sealed class Kind : AbstractTaskValidationsKind<Kind> {
+            public sealed partial class Kind : AbstractTaskValidationsKind<Kind> {
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
                     get {

@@ -3,44 +3,21 @@ using System.ComponentModel;
 using System.Linq;
 using ServiceStudio.Attributes;
 using ServiceStudio.Commands;
-using ServiceStudio.Controls.Menu;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Xml;
-using ServiceStudio.Type;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlRepository;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ESpaceTreeViewer;
-using ServiceStudio.Model.References;
-using ServiceStudio.Events;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Language;
-using ServiceStudio.Model.Language.Validations;
-using BridaNia.Model.Language;
-using BridaNia.Model.Language.References;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using ServiceStudio.Model.PropertyDescriptors.ValidationRules;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Layout;
-using ServiceStudio.Profiler;
-using ServiceStudio.Profiler.Builder;
-using ServiceStudio.Model.Workarounds;
 using ServiceStudio.CopyPaste;
-using BridaNia.Model.SourceControl;
-using ServiceStudio.SourceControl;
-using ServiceStudio.Toakaster;
-using ServiceStudio.Search;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Registry;
-using ServiceStudio.PluginAPI.PropertyGridSearch;
 using BridaNia.Model.Implementation;
 
 // ReSharper disable CheckNamespace
@@ -54,7 +31,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Tutorial task validations, with nothing added beyond the inherited ones.
         /// </summary>
-        public sealed class TaskValidations : AbstractTaskValidations
+        public sealed partial class TaskValidations : AbstractTaskValidations
         {
             
         }
@@ -65,7 +42,7 @@ namespace ServiceStudio.Model
             /// Describes the tutorial element: its tag, display name, where it may be placed, where
             /// it appears in the tree, and its editable properties in order.
             /// </summary>
-            public new sealed class Kind: AbstractTutorialKind<Kind>
+            public new sealed partial class Kind: AbstractTutorialKind<Kind>
             {
                 /// <summary>
                 /// Tag used to identify tutorial elements when the model is saved and loaded;

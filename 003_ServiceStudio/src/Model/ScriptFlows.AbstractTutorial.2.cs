@@ -1,13 +1,10 @@
 using BridaNia.HubEdition.RuntimeCommon;
-using BridaNia.MetaModel.BusinessTypes.Records.MetaAttributes;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelFeatures;
-using ServiceStudio.Model.ModelFeatures.PropertyFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;

@@ -2,27 +2,17 @@ using System;
 using System.Windows.Forms;
 using GoldParser.Semantic;
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.DTO;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.CrossPlatform;
-using ServiceStudio.DataAccess;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Variables;
-using ServiceStudio.Grammar;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Refactoring.Engine;
-using ServiceStudio.UI.ESpace.WaterMark;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using DataAccess = ServiceStudio.DataAccess;
 using SerializationNodes = ServiceStudio.Serialization.Nodes;
-using DataSchemas = ServiceStudio.DataAccess.Schemas;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
 using static BridaNia.RuntimeCommon.PatternsHelper;
-using ServiceStudio.Serialization.Nodes;
 
 namespace ServiceStudio.Model
 {

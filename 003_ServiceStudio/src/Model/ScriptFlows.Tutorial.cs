@@ -6,15 +6,8 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Undo.Interfaces;
 using ServiceStudio.Undo;
 using BridaNia.Model;
-using ServiceStudio.Serialization.Implementation;
 using ServiceStudio.WeakReferences;
 using JetBrains.Annotations;
-using ServiceStudio.Telemetry.API;
-using ServiceStudio.Serialization.Implementation.SerializableValueElements;
-using ServiceStudio.CrawlerAPI;
-using BridaNia.Model.Wiki;
-using ServiceStudio.StackWrappers.Escapables;
-using BridaNia.Properties;
 using static ServiceStudio.Resources.Messages;
 
 namespace ServiceStudio.Model

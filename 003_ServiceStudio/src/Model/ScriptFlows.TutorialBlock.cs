@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.DataModel;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -16,11 +14,9 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Telemetry.MetricReporters;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Utils;
 using BridaNia.Internal.Db;
 
 namespace ServiceStudio.Model

@@ -2,25 +2,14 @@ using GoldParser.Semantic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataAccess;
-using ServiceStudio.DataAccess.Schemas;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ErrorHandling.Contexts;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Variables;
-using ServiceStudio.Grammar;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PropertiesWindow;
-using ServiceStudio.Refactoring.Engine;
-using ServiceStudio.Resolution;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Nodes;
-using ServiceStudio.UI;
-using ServiceStudio.UI.ESpace.WaterMark;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
@@ -40,7 +29,7 @@ namespace ServiceStudio.Model
 			/// Schema kind for Tutorial; lists the child collections the schema exposes for this
 			/// node type.
 			/// </summary>
-			public new sealed class Kind : AbstractTutorialKind<Tutorial.Kind>
+			public new sealed partial class Kind : AbstractTutorialKind<Tutorial.Kind>
 			{
 				public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
 				{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Applications;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -7,12 +6,8 @@ using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.QueryEditor;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.Types;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
         public sealed partial class UserScriptAction : AbstractScriptActionFlow, IObjectWithWritableName,
             IObjectWithModelFolder
         {
-            public sealed class Kind : AbstractScriptActionFlowKind<Kind>
+            public sealed partial class Kind : AbstractScriptActionFlowKind<Kind>
             {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Action.ico");
 

@@ -1,13 +1,10 @@
-using ServiceStudio.Compilation.Visitors;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Merge;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translatables;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using System;
@@ -15,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ScriptFlows = ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Compilation.Expressions;
 using ServiceStudio.Model.Visitors;
 // Generated code
 namespace ServiceStudio.Model

@@ -1,9 +1,6 @@
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.Basics;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.PluginAPI.Model.PropertyDescriptors;
-    using ServiceStudio.StringKeys;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -15,10 +12,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Import;
-    using ServiceStudio.DoubleDispatch.Generator;
     using ServiceStudio.Verify;
-    using ServiceStudio.StringKeys.Common;
-    using ServiceStudio.Migration;
     using ServiceStudio.Scope;
 
     #endregion

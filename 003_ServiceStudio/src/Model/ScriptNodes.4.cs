@@ -9,36 +9,20 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 
-using ServiceStudio.ExpressionParser.Model.Structure;
-using ServiceStudio.ExpressionParser.Services;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.InlineEditor;
-using ServiceStudio.Navigation;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ModelExports;
-using ServiceStudio.PropertiesWindow;
-using ServiceStudio.Ordering;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets.Button;
-using ServiceStudio.Widgets.ModalDialog;
-using ServiceStudio.Actions.Controls;
-using ServiceStudio.Actions.Controls.Buttons;
-using ServiceStudio.Activities.Controls;
 
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Properties;
 
-using BridaNia.Communication.Api.UsageProfileV1;
-using BridaNia.StructuredProperties;
-using ServiceStudio.Common.FeatureFlags;
 using ServiceStudio.Common.FeatureManagement;
 using Nodes = ServiceStudio.Model.Nodes;
 using SystemTypes = ServiceStudio.Model.SystemTypes;
@@ -51,35 +35,10 @@ using ESpaceNodes = ServiceStudio.Model.ESpaceNodes;
 using ServiceStudio.Common;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Services;
-using ServiceStudio.Apps;
-using ServiceStudio.UI.Services;
 using ServiceStudio.Plugins;
-using ServiceStudio.Platforms;
-using ServiceStudio.Model.ScopeSupport;
-using ServiceStudio.Error;
-using ScriptTasksServices = ServiceStudio.Services.ScriptTasks;
 using static ServiceStudio.Services.ScriptPasteServices;
-using ESpaceServices = ServiceStudio.Services.ESpaces;
-using ServiceStudio.ObjectImpact;
-using ServiceStudio.Util.MultiProject;
-using ServiceStudio.Widgets.Clock;
-using ServiceStudio.Widgets.ClockFormat;
-using ServiceStudio.Widgets.ScriptBlock;
-using ServiceStudio.Widgets.ServerCommunication;
 
-using StructureTree = ServiceStudio.ViewModels.ProjectItems.Tree.StructureTree;
-using Homescreen = ServiceStudio.ViewModels.ProjectItems.Tree.Homescreen;
-using ServiceStudio.TopLayouts.FlowEditor.Widgets;
-using ServiceStudio.TopLayouts.FlowEditor.Model;
-using ServiceStudio.ResourcesManagement;
-using ServiceStudio.ResourcesManagement.Projects;
-using ServiceStudio.ErrorServices;
-using ServiceStudio.ExpressionParser.Model.Lexical.Records;
-using ServiceStudio.ExpressionParser.Ast.Nodes;
-using ServiceStudio.Model.Provider;
 using ServiceStudio.FeatureManagement;
-using ServiceStudio.Factories;
 
 namespace ServiceStudio.Model
 {

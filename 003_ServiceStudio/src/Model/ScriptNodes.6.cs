@@ -4,14 +4,10 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PropertyDescriptors;
-using ServiceStudio.Compilation;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PositionManagement;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
@@ -21,7 +17,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Properties;
 using System.Xml.Serialization;
-using ServiceStudio.Evaluator;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
@@ -79,7 +74,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Represents the kind of a ClearPointers instance.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<Kind> {
+            public sealed new partial class Kind : AbstractNodeKind<Kind> {
 
                 /// <summary>
                 /// Gets the metadata of the properties and actions contained in this class.
@@ -122,7 +117,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Represents the kind of a DragDropPointer instance.
             /// </summary>
-            public sealed new class Kind : AbstractPointerKind<Kind> {
+            public sealed new partial class Kind : AbstractPointerKind<Kind> {
 
                 /// <summary>
                 /// Gets the metadata of the properties and actions contained in this class.
@@ -179,7 +174,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Represents the kind of a ExecuteScriptAction instance.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<Kind> {
+            public sealed new partial class Kind : AbstractNodeKind<Kind> {
 
                 /// <summary>
                 /// Gets the metadata of the collections contained in this class.

@@ -3,35 +3,17 @@ using System.Collections.Immutable;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 
-using ServiceStudio.Model.KeyTerminals;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Model.ValidationErrors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ScreenFlows;
-using ServiceStudio.ScreenFlows.ScriptController;
-using ServiceStudio.ServerCommunications.Refactor;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validators;
-using ServiceStudio.DataSetQueryBuilder;
-using ServiceStudio.Interaction.Model;
-using ServiceStudio.Model.Queries;
 using ServiceStudio.Common;
-using ServiceStudio.Api;
 using ServiceStudio.Commands;
-using ServiceStudio.Compositions;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Error;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Compositions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Queries.ColumnReferences;
-using ServiceStudio.Model.ServerRestAPI;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.ScreenFlows.ScriptPreset;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
@@ -42,7 +24,7 @@ namespace ServiceStudio.Model
         {
             #region Supporting Types
 
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 #region IDatabaseCollectionDescriptorProvider Members
 
@@ -94,7 +76,7 @@ namespace ServiceStudio.Model
         {
             #region Supporting Types
 
-            public sealed class Kind : Nodes.AbstractContentNodeKind<Kind>
+            public sealed partial class Kind : Nodes.AbstractContentNodeKind<Kind>
             {
                 #region IDatabasePropertyDescriptorProvider Members
 

@@ -4,12 +4,9 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using SSU = ServiceStudio.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using ServiceStudio.Facade;
-using ServiceStudio.Preview;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model

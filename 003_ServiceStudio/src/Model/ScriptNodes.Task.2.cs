@@ -2,22 +2,15 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.Ressources;
-using ServiceStudio.PluginAPI.Api.Definition;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Nodes;
 using BridaNia.Model.Common;
-using ServiceStudio.Model.Content;
 using ServiceStudio.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Validator;
-using BridaNia.Hub.Common;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.TutorialWidgets;
 
 namespace ServiceStudio.Model
 {

@@ -1,18 +1,10 @@
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Compiler.CodeGeneration;
-using ServiceStudio.Declarations;
 using ServiceStudio.DragDrop;
-using ServiceStudio.HoveringInfo;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Preview;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ToolBox;
-using ServiceStudio.Model.Util;
-using ServiceStudio.Preview;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -23,15 +15,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
-using ServiceStudio.Facade;
-using SSU = ServiceStudio.Utilities;
-using ServiceStudio.Download;
-using ServiceStudio.Git;
-using ServiceStudio.Cache;
 using System.Runtime.CompilerServices;
-using ServiceStudio.DependencyRetrieval;
-using ServiceStudio.Refactoring;
-using ServiceStudio.WeakReferences.Parsing;
 using ServiceStudio.Expressions.Visitors;
 
 namespace ServiceStudio.Model

@@ -1,33 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Communication;
-using ServiceStudio.Dom.Analysis;
-using ServiceStudio.Dom.Analysis.CSharp;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.References;
-using ServiceStudio.RenameElements;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Entries;
-using ServiceStudio.Tools;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.ScriptingTypeResolvers;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Model.References;
 using ServiceStudio.Commands;
-using ServiceStudio.Highlight;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Preferences;
-using ServiceStudio.Tools.Wizards.Wizards2;
 
 namespace ServiceStudio.Model
 {
@@ -83,7 +70,7 @@ namespace ServiceStudio.Model
             #region Kind
 
             [Kind]
-            public new sealed class Kind : AbstractGenericOutputParameterKind<Kind>
+            public new sealed partial class Kind : AbstractGenericOutputParameterKind<Kind>
             {
                 public override String TagName { get { return "Variables.ScriptTaskOutputParameter"; } }
                 public override String DisplayName { get { return "Output Parameter"; } }

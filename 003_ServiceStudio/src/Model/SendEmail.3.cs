@@ -3,27 +3,21 @@ using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using System.Linq;
-using ServiceStudio.Boxes;
 using ServiceStudio.Commands;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Persistence.VersionControl;
-using BridaNia.Lambda;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Common;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
@@ -33,7 +27,7 @@ using ServiceStudio.ServerCommunications;
 
 namespace ServiceStudio.Model
 {
-	public static class Nodes
+	public static partial class Nodes
 	{
 		public sealed partial class SendEmail : AbstractNode, ISendEmailNode
 		{

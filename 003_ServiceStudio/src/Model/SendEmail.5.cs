@@ -1,33 +1,14 @@
 using System.Collections.Generic;
-using BridaNia.ConsumptionModel.Common;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ErrorsAndWarnings;
-using ServiceStudio.ErrorsAndWarnings.Logging;
-using ServiceStudio.ErrorsAndWarnings.Resolvers;
-using ServiceStudio.ErrorsAndWarnings.Visitors;
-using ServiceStudio.Functionalities.StellarTrace;
-using ServiceStudio.GenericToolTip.GenericToolTipContents;
-using ServiceStudio.GenericToolTip.GenericToolTipTemplates;
-using ServiceStudio.Model.BreakpointValues;
-using ServiceStudio.Model.ConsolidateCommands;
-using ServiceStudio.Model.Dependencies;
 using ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Specs;
-using ServiceStudio.Model.WeakReferenceVariables;
-using ServiceStudio.MVVM;
-using ServiceStudio.MVVM.CommandHandlers;
-using ServiceStudio.MVVM.Commands;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Commands.CommandTargets;
-using ServiceStudio.Serialization.Parameters;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Model
 {

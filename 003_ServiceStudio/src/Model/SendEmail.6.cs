@@ -14,31 +14,20 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UserScreens;
-using ServiceStudio.Search;
-using ServiceStudio.ESpaces;
-using ServiceStudio.ESpaces.Presentation;
 using ServiceStudio.Merge;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Expressions.Parser;
-using ServiceStudio.Expressions.Parser.Exceptions;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Expressions.Serialization;
-using ServiceStudio.Serializer;
-using ServiceStudio.Expressions.TypeConverter;
-using ServiceStudio.Expressions.TypeConverter.Contracts;
 using ServiceStudio.Flows;
 
-using SR = Strings.Framework;
 using URL = ServiceStudio.PluginAPI.UIRenderer.URL;
 
 namespace ServiceStudio.Model
 {
-    public static class NRNodes
+    public static partial class NRNodes
     {
         public sealed partial class SendEmail
             : AbstractNode,

@@ -1,32 +1,20 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Compilation;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Interoperability.Commons;
-using ServiceStudio.Interoperability.Parsers;
-using ServiceStudio.Interoperability.Serializers;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using System.Collections.Generic;
-using ServiceStudio.Errors;
-using BridaNia.Communication.IdentityModel;
 using System.ComponentModel;
 using System.Linq;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Commands.RelationComposition;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NodeFeatures;
-using ServiceStudio.Misc;
-using ServiceStudio.EspaceStructure;
-using ServiceStudio.Utils;
 using ModelExtensions = BridaNia.Model.ModelExtensions;
 using System.Collections;
 using System.Reactive.Linq;
-using ServiceStudio.Appearance;
 namespace ServiceStudio.Model  {
 public static partial class Nodes {
 #region SendEmail
@@ -239,7 +227,7 @@ public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes
   }
   #endregion
   #region Kind
-  public sealed class Kind : AbstractNodeKind<SendEmail.Kind> {
+  public sealed partial class Kind : AbstractNodeKind<SendEmail.Kind> {
     public override string TagName {
       get { return "Nodes.SendEmail"; }
     }
@@ -329,7 +317,7 @@ public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes
   }
   #endregion
   #region ScopeEntry
-  private class SendEmailScopeEntry : AbstractNodeScopeEntry {
+  private partial class SendEmailScopeEntry : AbstractNodeScopeEntry {
     #region Owner
     private SendEmail Owner { get { return (SendEmail)OwnerObject; }}
     #endregion

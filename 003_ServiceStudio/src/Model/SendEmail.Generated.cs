@@ -7,24 +7,17 @@
 using System;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using ServiceStudio.Deployment;
-using ServiceStudio.Enumerations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
 using ServiceStudio.Expressions;
-using ServiceStudio.UserInterface;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Services;
 using System.Linq.Expressions;
-using ServiceStudio.Badges;
 using ServiceStudio.Properties;
 #endregion
 #region Custom Usings
-using BridaNia.Model.Usage;
 using System.Linq.Expressions;
 #endregion
 

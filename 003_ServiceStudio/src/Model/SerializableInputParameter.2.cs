@@ -1,5 +1,3 @@
-using BridaNia.StructureDesigner.Helpers;
-using StructureDesigner.Extensibility;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataTypes;
 using ServiceStudio.Import;
@@ -49,7 +47,7 @@ namespace ServiceStudio.Model {
             /// This kind describes output parameters of web service methods. It also supplies the
             /// command that creates a new parameter next to an existing one.
             /// </summary>
-            public sealed class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind {
                 public override string TagName {
                     get { return "Variables.SerializableOutputParameter"; }
                 }

@@ -1,38 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Communication;
-using ServiceStudio.Dom;
-using ServiceStudio.Dom.Analysis;
-using ServiceStudio.Dom.Analysis.CSharp;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Plugin;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.References;
-using ServiceStudio.RenameElements;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Entries;
-using ServiceStudio.Tools;
 using ServiceStudio.Undo;
-using BridaNia.ObjectKeys.ParsingUtils;
-using ServiceStudio.Model.References;
 using ServiceStudio.Commands;
-using ServiceStudio.Highlight;
 using ServiceStudio.Import;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Model.ScriptingTypeResolvers;
 using ServiceStudio.Model;
-using ServiceStudio.Preferences;
-using ServiceStudio.Tools.Wizards.Wizards2;
 using System.IO;
 
 namespace ServiceStudio.Model
@@ -76,7 +61,7 @@ namespace ServiceStudio.Model
             /// </summary>
             [Kind("InputParameter")]
             [DocVisibility(DocMode.ForModelWithDoc)][DocPropertyOrder(0, DocMode.ForModelWithDoc)]
-            public new sealed class Kind : AbstractSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public new sealed partial class Kind : AbstractSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 public override String TagName { get { return "Variables.SerializableInputParameter"; } }
 

@@ -79,7 +79,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Object Kind instance of a <see cref="ServerFlowExceptionHandlingFlow"/>.
             /// </summary>
-            public sealed class Kind : Flows.AbstractServerExceptionHandlingFlowKind<Flows.ServerFlowExceptionHandlingFlow.Kind> {
+            public sealed partial class Kind : Flows.AbstractServerExceptionHandlingFlowKind<Flows.ServerFlowExceptionHandlingFlow.Kind> {
                 
                 /// <summary>
                 /// Property descriptors and respective Meta-data for <see cref="ServerFlowExceptionHandlingFlow"/>.

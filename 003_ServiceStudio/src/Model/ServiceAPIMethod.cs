@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// <summary>
             ///   Class that describes a ServiceAPIMethod kind.
             /// </summary>
-            public new sealed class Kind : AbstractServiceAPIMethodKind<ServiceAPIMethod.Kind>
+            public new sealed partial class Kind : AbstractServiceAPIMethodKind<ServiceAPIMethod.Kind>
             {
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind)
                 {

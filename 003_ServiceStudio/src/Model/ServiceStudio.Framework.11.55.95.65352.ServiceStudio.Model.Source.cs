@@ -4,7 +4,7 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
-	public static class WebWidgets
+	public static partial class WebWidgets
 	{
 		public sealed partial class Placeholder : ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IWebWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget, BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IPlaceholderWidget, ServiceStudio.Model.Interfaces.IServerPlaceholderWidget, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
 		{

@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        public sealed class OnActivitySkip : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
+        public sealed partial class OnActivitySkip : Flows.AbstractProcessCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
         {
             /// <summary>
             /// Lists which child collections of this callback can hold an element whose kind is
@@ -366,7 +366,7 @@ namespace ServiceStudio.Model
                 protected override void AddEntries() { base.AddEntries(); }
             }
 
-            private class OnActivityStartScopeEntry : Flows.AbstractProcessCallback.AbstractProcessCallbackScopeEntry
+            private partial class OnActivityStartScopeEntry : Flows.AbstractProcessCallback.AbstractProcessCallbackScopeEntry
             {
                 /// <summary>
                 /// The cast throws InvalidCastException if OwnerObject is not an OnActivityStart.

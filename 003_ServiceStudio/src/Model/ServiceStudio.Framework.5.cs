@@ -7,34 +7,18 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Events;
-using BridaNia.Model.UI.Events.Data;
 using BridaNia.Model.UI.Web.Events;
-using BridaNia.Model.UI.Web.Events.Data;
-using BridaNia.ServiceStudio.Undo;
-using BridaNia.ServiceStudio.WeakReferences;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Diagnostics;
-using ServiceStudio.Common.Proto;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CopyPaste.Packets;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Cache;
-using ServiceStudio.Model.ExpressionModel;
-using ServiceStudio.Model.Generic;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Reference;
-using ServiceStudio.Reference.NetObjectModel;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.ValidationService;
-using ServiceStudio.ValidationService.Messages;
-using ServiceStudio.VersionControl.ElementModel;
 
 public static partial class WebWidgets {
     public sealed partial class EditRecordRow : AbstractSingleRecordRow, IEditRecordRow {

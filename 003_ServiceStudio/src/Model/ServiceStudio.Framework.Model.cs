@@ -1,12 +1,12 @@
 namespace ServiceStudio.Model {
-	public static class Flows {
+	public static partial class Flows {
 		#region global::ServiceStudio.Model.Flows.OnActivityOpen
 		/// <summary>
 		/// Sealed, so no subclass of this flow kind can widen or narrow the set of collections
 		/// searched per element type. Any change to what this flow can contain has to be reflected
 		/// in the table below.
 		/// </summary>
-		public sealed class OnActivityOpen : global::ServiceStudio.Model.Flows.AbstractProcessCallback {
+		public sealed partial class OnActivityOpen : global::ServiceStudio.Model.Flows.AbstractProcessCallback {
 			#region Region: GetCollectionsThatMayHaveChildrenOfType<Type>
 			/// <summary>
 			/// This method is used to obtain the list of collections that can have children of the type passed as parameter. The method will return the metadata of those collections. This helpful to recursive

@@ -4,15 +4,12 @@
 #nullable enable
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
-using ServiceStudio.Export;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Reports;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Xml;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Collections.Generic;
 using Collections = ServiceStudio.Serialization.Collections;

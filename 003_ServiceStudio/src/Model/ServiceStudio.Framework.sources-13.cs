@@ -183,7 +183,7 @@ namespace ServiceStudio.Model
         public sealed partial class TaskPreparation : AbstractScriptActionFlow, ServiceStudio.Model.Interfaces.IPreparationFlow
         {
             // The definition of the module kind: ScriptFlows.TaskPreparation
-            public sealed class Kind : AbstractScriptActionFlowKind<Kind>
+            public sealed partial class Kind : AbstractScriptActionFlowKind<Kind>
             {
                 private static readonly Icon _icon;
 

@@ -242,7 +242,7 @@ namespace ServiceStudio.Model
             /// Describes the Decision element type to the model: its tag, display name, icon,
             /// creation rules and documentation and help settings.
             /// </summary>
-            public sealed class Kind : AbstractNamedProcessActivityKind<Kind>
+            public sealed partial class Kind : AbstractNamedProcessActivityKind<Kind>
             {
                 #region AbstractObjectKind Prop overrides
 

@@ -1,12 +1,9 @@
 using ServiceStudio.Common;
-using ServiceStudio.Layout;
-using ServiceStudio.CacheInvalidation;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ScreenService;
 using ServiceStudio.Model.HtmlModel;
 using System.Linq.Expressions;
 #pragma warning disable CS0109

@@ -1,41 +1,29 @@
 namespace ServiceStudio.Model {
     using ServiceStudio;
 
-    using ServiceStudio.Converters;
 
-    using ServiceStudio.DataConversion;
 
-    using ServiceStudio.Launcher;
 
     using ServiceStudio.Model;
 
-    using ServiceStudio.Model.Attributes;
 
-    using ServiceStudio.Model.Commands;
 
-    using ServiceStudio.Model.FieldWalkers;
 
     using ServiceStudio.Model.HtmlModel;
 
     using ServiceStudio.Model.Interfaces;
 
-    using ServiceStudio.Model.Interfaces.CssInterfaces;
 
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.WebWidgetEvents;
 
-    using ServiceStudio.Model.Menu;
 
-    using ServiceStudio.Model.SignatureDescriptors;
 
-    using ServiceStudio.Model.VariablesList;
 
     using ServiceStudio.Model.Visitors;
 
-    using ServiceStudio.Performance;
 
-    using ServiceStudio.MyModel.Helpers;
 
     using ServiceStudio.Undo;
 

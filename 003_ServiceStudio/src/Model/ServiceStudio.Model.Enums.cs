@@ -8,14 +8,14 @@ namespace ServiceStudio.Model {
     /// <summary>
     /// Static container grouping the metadata classes for system actions and events.
     /// </summary>
-    public static class SystemActions {
+    public static partial class SystemActions {
 
         /// <summary>
         /// Metadata holder for the system event run at the start of each web request. Its
         /// element-selector mapping below combines collections from the system-action base, the
         /// standalone-action flow (local variables) and the generic flow (nodes).
         /// </summary>
-        public sealed class OnBeginWebRequest : Flows.AbstractSystemServerAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+        public sealed partial class OnBeginWebRequest : Flows.AbstractSystemServerAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
 
             /// <summary>
             /// Yields the collections of this system event that can hold elements of type Type.

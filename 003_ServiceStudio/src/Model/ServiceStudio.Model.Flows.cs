@@ -13,7 +13,6 @@ using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Internal;
 using BridaNia.Model.Logic;
-using BridaNia.NodeActions;
 using BridaNia.C5;
 
 using ServiceStudio.Model.Interfaces;
@@ -31,7 +30,7 @@ namespace ServiceStudio.Model
         /// telling element searches and tree views which of the flow's collections can hold
         /// children of a given type, so they can skip the rest.
         /// </summary>
-        public sealed class OnActivityClose : Flows.AbstractProcessCallback
+        public sealed partial class OnActivityClose : Flows.AbstractProcessCallback
         {
             /// <summary>
             /// The body is an iterator, so nothing runs until the result is enumerated. The

@@ -11,18 +11,14 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Plugins;
     using BridaNia.Model.Concurrency;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.Web.Forms;
-    using BridaNia.Model.UI.Web.Pages;
     using BridaNia.Model.UI.Web.Widgets;
     using ServiceStudio.Serialization;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.PluginAPI.Constants;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Commands;
     using ServiceStudio.Undo;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.SearchAndReplace;
     using System.Diagnostics.CodeAnalysis;
     using UserWidgets = ServiceStudio.Model.UserWidgets;
 
@@ -30,7 +26,7 @@ namespace ServiceStudio.Model
     /// Nested types give each legacy web widget its own design-time metadata, and each Kind is
     /// declared partial so its descriptors can be completed elsewhere.
     /// </summary>
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public sealed partial class CheckBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICheckBox
         {

@@ -6,8 +6,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Configuration;
-using ServiceStudio.Serialization.Configuration.ReferenceCutPoints;
 using ServiceStudio.WeakReferences;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +24,7 @@ namespace ServiceStudio.Model
       /// Describes the Assign node type to the editor by listing its child collections and editable
       /// properties.
       /// </summary>
-      public sealed class Kind : AbstractNodeKind<Assign.Kind>
+      public sealed partial class Kind : AbstractNodeKind<Assign.Kind>
       {
         /// <summary>
         /// Collection metadata for an assignment step. The links collection from AbstractNode
@@ -61,7 +59,7 @@ namespace ServiceStudio.Model
       /// Describes the step that attaches content to an e-mail; it has no child collection beyond
       /// links and metadata.
       /// </summary>
-      public sealed class Kind : AbstractNodeKind<AttachEmailContent.Kind>
+      public sealed partial class Kind : AbstractNodeKind<AttachEmailContent.Kind>
       {
         protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
         {
@@ -90,7 +88,7 @@ namespace ServiceStudio.Model
     #nullable enable
     AbstractNode, BridaNia.Model.Logic.Nodes.ICommentNode, IActionNode, BridaNia.Model.UI.IUIFlowNode, BridaNia.Model.UI.Web.IWebFlowNode, BridaNia.Model.UI.Web.IComment, BridaNia.Model.UI.Mobile.IMobileFlowNode, BridaNia.Model.UI.Mobile.IComment, BridaNia.Model.Processes.Nodes.IProcessNode, BridaNia.Model.Processes.Nodes.ICommentNode, IObjectWithChangeTracking
     {
-      public sealed class Kind : AbstractNodeKind<Comment.Kind>
+      public sealed partial class Kind : AbstractNodeKind<Comment.Kind>
       {
         /// <summary>
         /// Comment keeps only the shared links collection and its own metadata collection, the same
@@ -134,7 +132,7 @@ namespace ServiceStudio.Model
       /// Unlike the other kinds this one derives from AbstractDataSetKind instead of
       /// AbstractNodeKind.
       /// </summary>
-      public sealed class Kind : AbstractDataSetKind<DataSet.Kind>
+      public sealed partial class Kind : AbstractDataSetKind<DataSet.Kind>
       {
         protected override IEnumerable<CollectionMetadata> GetCollectionsMetadata()
         {

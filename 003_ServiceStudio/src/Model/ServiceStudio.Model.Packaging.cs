@@ -1,26 +1,14 @@
-using ServiceStudio.Faults;
-using ServiceStudio.Model.Factories;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.SmartDeletion;
 using ServiceStudio.Undo;
 using System.Collections;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WidgetToolbar;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.API;
-using ServiceStudio.ApiToWebWidgetMapping;
-using ServiceStudio.Widgets;
-using ServiceStudio.PluginAPI.Model.UI.AdvancedFormatting;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.Model.UI.Plugin;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.DependencyAnnotations.Dependencies;
-using ServiceStudio.TextResources;
-using ServiceStudio.Model.Enums;
 
 namespace ServiceStudio.Model
 {

@@ -4,20 +4,15 @@ using ServiceStudio.Undo;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Utils;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Tools;
-using ServiceStudio.Model.Contracts;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Reorderings;
 using ServiceStudio.Metadata;
 using ServiceStudio.Model.Links;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
-using BridaNia.ServiceStudio.Core;
 
 
 namespace ServiceStudio.Model

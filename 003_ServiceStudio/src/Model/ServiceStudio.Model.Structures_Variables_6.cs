@@ -15,9 +15,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Serialization;
     using ServiceStudio.ExpressionParser;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Xsl;
-    using ServiceStudio.MetaData;
-    using ServiceStudio.UpdateDependencies;
     using BridaNia.HubEdition.RuntimeCommon;
     using BridaNia.RuntimeCommon;
 

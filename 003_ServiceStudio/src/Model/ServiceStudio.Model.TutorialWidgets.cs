@@ -6,28 +6,20 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
 using System.Xml.Serialization;
-using ServiceStudio.FileMerge;
-using ServiceStudio.ObjectReferences;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Metadata;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
-using ServiceStudio.SdmFeatures;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Annotations;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Loading;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.DevDoc;
-using ServiceStudio.Model.LayoutModel;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model
@@ -100,7 +92,7 @@ namespace ServiceStudio.Model
 
         #region AbstractTopLevelWidget
 
-        public abstract class AbstractTopLevelWidget : AbstractTutorialWidget
+        public abstract partial class AbstractTopLevelWidget : AbstractTutorialWidget
         {
             #region Nested classes
 
@@ -165,7 +157,7 @@ namespace ServiceStudio.Model
         {
             #region Nested classes
 
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 static Kind()
                 {
@@ -420,11 +412,11 @@ namespace ServiceStudio.Model
 
         #region High Containers
 
-        public sealed class HighlightContainer : AbstractContainer
+        public sealed partial class HighlightContainer : AbstractContainer
         {
             #region Nested classes
 
-            public sealed class Kind : AbstractContainerKind<Kind>
+            public sealed partial class Kind : AbstractContainerKind<Kind>
             {
                 #region AbstractObjectKind overrides
 

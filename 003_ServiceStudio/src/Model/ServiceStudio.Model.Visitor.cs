@@ -4,7 +4,7 @@ namespace ServiceStudio.Model {
         /// Built-in server action for delivery-report events. Its only override fixes the data
         /// types of its input parameters.
         /// </summary>
-        public sealed class OnDeliveryReport : Flows.AbstractSystemServerAction {
+        public sealed partial class OnDeliveryReport : Flows.AbstractSystemServerAction {
             /// <summary>
             /// Pins the input parameters of this system action to constant types, so the
             /// signature's types never depend on user edits. The fifteen lookups are independent of

@@ -11,17 +11,14 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.TypeEngine;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model.UI.Web.Widgets;
 using Expression = ServiceStudio.Expressions.Expression;
 using ServiceStudio.PluginAPI.Model.UI;
-using Common = ServiceStudio.RunTimeSharedConstants.Common;
 using IConcreteTopLevelWebWidget = ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IConcreteTopLevelWebWidget;
 using IContentWidget = ServiceStudio.Model.Interfaces.IContentWidget;
 using ValidationReferences = BridaNia.Model.UI.IWidgetSignature.ValidationReferences;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Object;
 using ServiceStudio.Scope;
 
 
@@ -35,7 +32,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for this widget; hides the inherited Kind so lookups through
             /// WebBlockInstance resolve to this concrete kind.
             /// </summary>
-            public new sealed class Kind : AbstractWebBlockInstanceKind<Kind>, IBuiltinWidgetKind, IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+            public new sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>, IBuiltinWidgetKind, IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
             {
 
                 /// <summary>

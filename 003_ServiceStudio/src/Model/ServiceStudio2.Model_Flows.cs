@@ -8,14 +8,10 @@ using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using GoldParser;
 using BridaNia.C5;
-using BridaNia.C5.LockingCollections;
 using System.Reactive.Subjects;
 using BridaNia.ObjectKeys;
 using System.Runtime.CompilerServices;
-using BridaNia.PropertiesPersistence;
 using ServiceStudio.Model.Nodes;
-using BridaNia.JWT;
-using ServiceStudio.Db;
 using BridaNia.Model.Concurrency;
 
 namespace ServiceStudio.Model{

@@ -2,43 +2,17 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Expressions.ExpressionElements;
 using System;
 using System.Linq;
-using ServiceStudio.Data;
 using System.Collections.Generic;
-using ServiceStudio.Modules;
-using BridaNia.Symbols;
-using BridaNia.Model.Native;
-using ServiceStudio.Model.Native;
-using ServiceStudio.Model.Expressions.Statements;
-using ServiceStudio.ServiceStudioIcons;
-using ServiceStudio.Processes.Compare.ProcessLogic;
-using ServiceStudio.Processes.Compare;
-using ServiceStudio.Generators.Common;
-using ServiceStudio.Generators;
-using ServiceStudio.Generators.Traits;
 using DataTypeElement= ServiceStudio.Model.Structures.DataTypeElement;
 using System.Security.Policy;
-using ServiceStudio.Model.Entities.States.StatesManager;
 using System.Security.Principal;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Entities;
-using ServiceStudio.Model.Entities.Dependency.EntityDependencies;
 using System.Xml.XPath;
 using System.Security.Cryptography;
-using ServiceStudio.Model.Queries.Search;
-using BridaNia.Model.Forms.Internal;
-using ServiceStudio.Model.Entities.Relationships;
-using ServiceStudio.Model.Entities.Traits;
-using ServiceStudio.Widgets.Common;
 
-using BridaNia.Symbols;
-using ServiceStudio.Model.Provider;
-using ServiceStudio.Settings;
 
 using Ste=BridaNia.MetaModel.Enumerations.SqlTypeEnum;
 using Cp = BridaNia.Model.Implementation.CoreProperty;
-using BridaNia.Symbols;
-using ServiceStudio.Modules;
-using ServiceStudio.Modules.Cli;
 using ServiceStudio.Expressions.ExpressionElements;
 using NumericExpression = ServiceStudio.Expressions.ExpressionElements.NumericLiteral;
 using StringExpression = ServiceStudio.Expressions.ExpressionElements.TextLiteral;
@@ -47,41 +21,17 @@ using VariableType = ServiceStudio.Model.Signatures.RuleTypeSignature;
 
 using SymbolMap = System.Collections.Generic.Dictionary<BridaNia.Symbols.Symbol, BridaNia.Symbols.Symbol>;
 using MobileChunkSet = System.Collections.Generic.HashSet<ServiceStudio.Modules.Cli.IMobileChunk>;
-using ServiceStudio.Expressions.Trees.Windows;
-using ServiceStudio.Data.Interface;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Generators;
-using ServiceStudio.Localization;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Model.Abstractions;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
 using System.Linq;
-using ServiceStudio.Model.Entities.Traits;
-using ServiceStudio.Model.Entities.Dependency.EntityDependencies;
-using ServiceStudio.Model.Expressions.OrderElements;
-using ServiceStudio.Model.Expressions.BlockStatements;
-using ServiceStudio.Model.Expressions.Statements;
-using ServiceStudio.Model.Queries;
-using ServiceStudio.Model.Queries.Search;
-using ServiceStudio.Model.Entities;
-using ServiceStudio.Model.Entities.States.StatesManager;
-using ServiceStudio.Model.Structures;
 using StructureElement=ServiceStudio.Model.Structures.DataTypeElement;
-using ServiceStudio.Model.Native;
-using ServiceStudio.Model.AuxClasses;
-using ServiceStudio.Model.Processes;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Traits;
-using ServiceStudio.Model.Forms;
-using ServiceStudio.Model.Processes.LoopControlFlows;
-using ServiceStudio.Model.Processes.Nodes;
 using BridaNia.RuntimeCommon;
-using BridaNia.Symbols;
-using ServiceStudio.Model.Authorization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
@@ -94,7 +44,7 @@ namespace ServiceStudio.Model
 
 		private static partial class Upgrader
 		{
-			private static class SessionVariableExceptionMessage
+			private static partial class SessionVariableExceptionMessage
 			{
 				/// <summary>
 				/// Only the old runtime has the session ExceptionMessage variable to migrate;

@@ -8,7 +8,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Internal;
 using BridaNia.Model;
 using BridaNia.Model.Data;
-using BridaNia.MetaModel.Internal;
 using BridaNia.MetaModel.Enumerations;
 
 using ServiceStudio.Model.PropertyDescriptors;
@@ -24,7 +23,7 @@ namespace ServiceStudio.Model {
 			/// Describes the session variable element type: its tag, names, icon, help topics,
 			/// where it may be placed and which properties the editor shows.
 			/// </summary>
-			public sealed class Kind : AbstractGlobalVariableKind<Kind> {
+			public sealed partial class Kind : AbstractGlobalVariableKind<Kind> {
 				public override string TagName {
 					get { return "Variables.SessionVariable"; }
 				}
@@ -191,7 +190,7 @@ namespace ServiceStudio.Model {
 			/// property list, runtime properties or children here, so those come from the base kind
 			/// or another part of the class.
 			/// </summary>
-			public sealed class Kind : AbstractGlobalVariableKind<Kind> {
+			public sealed partial class Kind : AbstractGlobalVariableKind<Kind> {
 				public override string TagName {
 					get { return "Variables.SiteProperty"; }
 				}

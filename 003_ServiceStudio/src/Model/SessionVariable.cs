@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.MetaModel;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.MetaModel.Implementation;
-using BridaNia.Model.V1;
-using BridaNia.Model.V1.Implementation;
 using BridaNia.Model.V1.Internal;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Merge;
 using ServiceStudio.Telemetry;
-using ServiceStudio.IO;
 using JetBrains.Annotations;
 using BridaNia.Internal.Db;
 using ServiceStudio.CopyPaste;
@@ -23,19 +18,14 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Diagnostics.Messages.Error;
-using ServiceStudio.MetaModel.V1.Entities.ContentDefinitions;
-using ServiceStudio.Model.ErrorManagement;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 
-using BridaNia.Connect;
 using BridaNia.Model.Data;
 
 using BridaNia.ServiceStudio;
-using ServiceStudio.Model.Dependencies;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {

@@ -1,22 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GeneratedGarbageLogic;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Model.Data.Multilayer;
-using ServiceStudio.Helpers;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Conditions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Representations;
-using ServiceStudio.PatternServer.PatterProcessing;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
@@ -24,7 +18,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Expressions;
-using BridaNia.Model.Expressions.FunctionCallExpressions;
 using BridaNia.Model.Types;
 using ExpressionFlags = ServiceStudio.Model.ExpressionsTable.ExpressionFlags;
 using ExpressionFormat = ServiceStudio.Model.ExpressionsTable.ExpressionFormat;
@@ -37,7 +30,7 @@ using ESpaceReferencePrefix = BridaNia.Internal.Db.ESpaceReferencePrefix;
 using BooleanWithInheritance = BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance;
 namespace ServiceStudio.Model
 {
-	public static class Variables
+	public static partial class Variables
 	{
 		public sealed partial class SessionVariable : AbstractGlobalVariable, IWatchable
 		{

@@ -4,10 +4,7 @@ using BridaNia.SOAP.Introspection;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CodeCompletion;
-using ServiceStudio.Model.Menus;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.References;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
@@ -26,7 +23,7 @@ namespace ServiceStudio.Model {
             /// Kind metadata for setup flows: tag, icon, allowed parents, serialized properties and
             /// child collections.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind> {
+            public sealed partial class Kind : AbstractTestFlowKind<Kind> {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Action.ico");
                 
                 public override string TagName => "TestFlows.Setup";

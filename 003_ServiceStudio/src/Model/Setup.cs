@@ -2,12 +2,6 @@ using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.AcceptableActions.AcceptableActions;
-using ServiceStudio.Model.Interfaces.CommonInterfaces;
-using ServiceStudio.Model.Queries.Interfaces;
-using ServiceStudio.Model.Types;
-using ServiceStudio.Model.Watchers;
-using ServiceStudio.Model.Widgets.Interfaces;
 using System.Collections.Generic;
 using System.Diagnostics;
 
@@ -19,7 +13,7 @@ namespace ServiceStudio.Model
         /// The setup step of a test flow. Its override below reports which child collections a
         /// search for a given element type has to visit, and in what order.
         /// </summary>
-        public sealed class Setup : AbstractTestFlow
+        public sealed partial class Setup : AbstractTestFlow
         {
             /// <summary>
             /// The debugger steps over this method, because it is only a long type dispatch.

@@ -6,7 +6,6 @@ using BridaNia.Serialization;
 
 using System.ComponentModel;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Dependencies;
 using ServiceStudio.Import;
 using PluginInterfaces = ServiceStudio.PluginAPI;
 
@@ -26,7 +25,7 @@ namespace ServiceStudio.Model
             /// property list, runtime properties and child collections from here rather than from
             /// instances.
             /// </summary>
-            public sealed class Kind : AbstractSingleRecordTableKind<Kind>
+            public sealed partial class Kind : AbstractSingleRecordTableKind<Kind>
             {
                 static Kind()
                 {
@@ -174,7 +173,7 @@ namespace ServiceStudio.Model
             /// Scope node for a ShowRecord. It exposes the widget's runtime properties under the
             /// base children.
             /// </summary>
-            private class ShowRecordScopeEntry : AbstractSingleRecordTable.AbstractSingleRecordTableScopeEntry
+            private partial class ShowRecordScopeEntry : AbstractSingleRecordTable.AbstractSingleRecordTableScopeEntry
             {
                 private new ShowRecord Owner { get { return (ShowRecord)OwnerObject; } }
                 public ShowRecordScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ShowRecord owner) : base(parent, context, owner) { }

@@ -1,48 +1,30 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Data.Exceptions;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Properties;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
-using ServiceStudio.Generator;
-using ServiceStudio.PluginAPI.DeployValidation;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.ReferenceKeepers;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.SSXml;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
-using ServiceStudio.DragDrop.Helpers;
-using ServiceStudio.QuickActions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Icons;
-using ServiceStudio.Util;
-using ServiceStudio.Model.Parsers;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.RestApi;
-using ServiceStudio.Model.WebPatterns;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Options;
-using ServiceStudio.Model.WebNamedCss;
-using ServiceStudio.Commands.Help;
 using System;
 using System.CodeDom;
 using System.Drawing;
 using System.Collections;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Properties.Notifications;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets 
+    public static partial class WebWidgets 
     {
 
 		#region Classes
@@ -53,12 +35,12 @@ namespace ServiceStudio.Model
 		/// Design-time model of a widget that shows one record as a table with a caption column and
 		/// a value column.
 		/// </summary>
-		public sealed class ShowRecord : AbstractSingleRecordTable, IWidget, IWebWidget, IWebWidgetSignature, IShowRecordWidget, IShowRecordWidgetSignature, ISingleRecordTable, IWidgetSignature
+		public sealed partial class ShowRecord : AbstractSingleRecordTable, IWidget, IWebWidget, IWebWidgetSignature, IShowRecordWidget, IShowRecordWidgetSignature, ISingleRecordTable, IWidgetSignature
         {
 
             #region Kinds
 
-            public sealed class Kind : AbstractSingleRecordTableKind<WebWidgets.ShowRecord.Kind>
+            public sealed partial class Kind : AbstractSingleRecordTableKind<WebWidgets.ShowRecord.Kind>
             {
 
             	#region Static properties
@@ -147,7 +129,7 @@ namespace ServiceStudio.Model
             /// Scope entry for a ShowRecord widget. It adds the Record runtime property to the
             /// entries that the base single-record table scope entry supplies.
             /// </summary>
-            private class ShowRecordScopeEntry : AbstractSingleRecordTableScopeEntry
+            private partial class ShowRecordScopeEntry : AbstractSingleRecordTableScopeEntry
             {
 
                 // Overriden methods
@@ -198,12 +180,12 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// One cell of a ShowRecord table. It can hold child widgets.
 		/// </summary>
-		public sealed class ShowRecordCell : AbstractSingleRecordCell, IWidget, IWebWidget, IWebWidgetSignature, ICellWidget, ICellWidgetSignature, IShowRecordCell, IAbstractSingleRecordCell, IAbstractCell, IObjectWithWidgets
+		public sealed partial class ShowRecordCell : AbstractSingleRecordCell, IWidget, IWebWidget, IWebWidgetSignature, ICellWidget, ICellWidgetSignature, IShowRecordCell, IAbstractSingleRecordCell, IAbstractCell, IObjectWithWidgets
         {
 
             #region Kinds
 
-            public sealed class Kind : AbstractSingleRecordCellKind<WebWidgets.ShowRecordCell.Kind>
+            public sealed partial class Kind : AbstractSingleRecordCellKind<WebWidgets.ShowRecordCell.Kind>
             {
 
             	#region Static properties

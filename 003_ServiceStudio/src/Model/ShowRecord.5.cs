@@ -9,19 +9,12 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Designers;
 using ServiceStudio.Expressions;
-using ServiceStudio.Iml;
-using ServiceStudio.Iml.Collections;
-using ServiceStudio.InspectorFactories;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Mappings;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TreeExplorers;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 
 public static partial class SMSWidgets
@@ -32,7 +25,7 @@ public static partial class SMSWidgets
         /// Describes the Show Record widget kind: its tag, icon, help, allowed parents, property
         /// list and child collections.
         /// </summary>
-        public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+        public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
         {
             private static readonly Icons.Icon _icon = "ServiceStudio.Framework/Images/ShowRecord.ico"
                 .ToIcon();
@@ -149,7 +142,7 @@ public static partial class SMSWidgets
         /// <summary>
         /// Scope entry that makes the bound record visible to expressions inside the widget.
         /// </summary>
-        private class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
+        private partial class ShowRecordScopeEntry : AbstractTopLevelWidgetScopeEntry
         {
             private new ShowRecord Owner => (ShowRecord)OwnerObject;
             

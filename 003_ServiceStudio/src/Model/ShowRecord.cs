@@ -4,7 +4,6 @@ using System.Linq;
 
 using C5;
 
-using BridaNia.Model.Attributes;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 
@@ -13,7 +12,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
@@ -22,7 +20,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.Model.V1.WidgetDescriptors;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model

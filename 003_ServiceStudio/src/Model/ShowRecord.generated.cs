@@ -1,7 +1,6 @@
 using System;
 using BridaNia.RuntimeCommon;
 using BridaNia.Serialization;
-using ServiceStudio.Dependencies;
 
 namespace ServiceStudio.Model
 {

@@ -6,14 +6,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
-using ServiceStudio.Repositories;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.ContextActions;
-using ServiceStudio.Model.HelpContextSensitive;
-using ServiceStudio.Model.ToltipTip;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Forms;
-using ServiceStudio.DynamicsTags.Expressions;
 
 namespace ServiceStudio.Model
 {
@@ -29,7 +24,7 @@ namespace ServiceStudio.Model
         /// "content" (property) mode to reference data and select actions depending 
         /// on your form.
         /// </summary>
-        public sealed class ShowRecordRow : AbstractSingleRecordRow, IShowRecordRow, IWebWidget
+        public sealed partial class ShowRecordRow : AbstractSingleRecordRow, IShowRecordRow, IWebWidget
         {
             /// <summary>
             /// Lists the child collections a ShowRecordRow holds, so each is metadata from the

@@ -1,30 +1,16 @@
 namespace ServiceStudio.Model
 {
-    using BridaNia.Logical;
     using BridaNia.Model;
-    using BridaNia.Model.DatabaseEntities;
     using BridaNia.Model.UI.Web;
     using ServiceStudio.Commands;
-    using ServiceStudio.Compilation;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Esp.UIModelProvider;
-    using BridaNia.ExternalLibraries.SecurityLibrary;
     using ServiceStudio.Import;
-    using ServiceStudio.Reports;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.API;
-    using ServiceStudio.Model.Architecture;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.ObjectEventSystemAPI;
-    using ServiceStudio.RecordLock;
-    using ServiceStudio.References;
-    using ServiceStudio.Search;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Validation;
-    using ServiceStudio.Visits;
-    using ServiceStudio.LiveUpdater.ListenerCallbacks;
     using ServiceStudio.Common;
     using ServiceStudio.Common.FeatureManagement;
     using System.Collections.Generic;
@@ -33,7 +19,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using FeatureFlagStates = BridaNia.ExternalLibraries.Common.FeatureFlagStates;
     using ServiceStudio.Model.HtmlModel;
-    using ServiceStudio.SmartFinds;
     using C5;
 
 	public static partial class WebWidgets

@@ -2,14 +2,7 @@ using System.Collections.Generic;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
-using ServiceStudio.Utils.Exceptions;
-using ServiceStudio.Expressions.Tokens;
-using ServiceStudio.Model.Types;
-using ServiceStudio.Model.Expressions.Validation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelProviders;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Reactive;
 
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -26,7 +19,7 @@ namespace ServiceStudio.Model
 			/// Describes the SimpleQuery node type: its name, icon, help ids, editable properties,
 			/// runtime outputs, child collections and the flows it may be placed in.
 			/// </summary>
-			public sealed class Kind : AbstractQueryKind<Kind>
+			public sealed partial class Kind : AbstractQueryKind<Kind>
 			{
 				private static readonly Icon _icon;
 

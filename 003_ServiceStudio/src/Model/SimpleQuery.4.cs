@@ -1,26 +1,20 @@
 #region Auto generation usings
-using ServiceStudio.Command;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
-using ServiceStudio.TypeExpander;
 using ServiceStudio.Undo;
-using ServiceStudio.UIAnalysis;
 using ServiceStudio.Variables;
 using BridaNia;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Diff;
 using System;
 using System.Collections.Generic;
 using C5;
 
-using ServiceStudio.AbstractHolders;
 
 using System.Collections.Generic.Extensions;
 using System.Collections.Generic;
@@ -67,7 +61,7 @@ namespace ServiceStudio.Model
 			/// Scope cache for expressions inside the query: a closed scope holding the query
 			/// parameters and records only.
 			/// </summary>
-			private class InsideQueryScopeCache : ScopeCache
+			private partial class InsideQueryScopeCache : ScopeCache
 			{
 				private readonly SimpleQuery ownerNode;
 

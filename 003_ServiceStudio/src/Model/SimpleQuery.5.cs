@@ -158,7 +158,7 @@ namespace ServiceStudio.Model
             /// Designer description of the SMS destination element: its names, icon, where it may
             /// be placed, its editable properties and its child collections.
             /// </summary>
-            public new sealed class Kind : AbstractDestinationNodeKind<Kind>
+            public new sealed partial class Kind : AbstractDestinationNodeKind<Kind>
             {
                 private static readonly Icon _icon;
 

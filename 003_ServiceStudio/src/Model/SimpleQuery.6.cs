@@ -3,18 +3,10 @@ using System.Linq.Expressions;
 
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Composition;
 using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.ExpressionWalkers;
-using ServiceStudio.Penpals;
-using ServiceStudio.Translation;
-using ServiceStudio.Exceptions;
-using ServiceStudio.ProjectCommunications;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlToReferenceResolvers;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 

@@ -6,15 +6,11 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Signature;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Interop;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
-using BridaNia.Assemblies;
 using System.Collections;
-using ServiceStudio.VerifyHelperAPI;
 using static BridaNia.RuntimeCommon.CheckedDowncastExtensions;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 

@@ -1,6 +1,5 @@
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.ESpacePredefined;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
@@ -11,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ServiceStudio.Tools.Entities;
 
 namespace ServiceStudio.Model
 {

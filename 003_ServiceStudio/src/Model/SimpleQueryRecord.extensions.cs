@@ -1,6 +1,5 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.ESpacePredefined;
 using System.Linq;
 
 namespace ServiceStudio.Model

@@ -1,20 +1,14 @@
 using System;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.UI.Properties;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
-using ServiceStudio.History;
 using ServiceStudio.Hashes;
-using ServiceStudio.ModelExplorer.ActionList;
-using ServiceStudio.ModelExplorer.ActionList.ContextHints;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.ModelErrors.Rename;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
@@ -23,12 +17,9 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Common.FeatureManagement.InMemoryFeatures;
 using BridaNia.C5;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ApplicationExplorer;
-using ServiceStudio.Serialization.SSSchemas;
 using BridaNia.Model.Implementation.Keys;
 
 namespace ServiceStudio.Model

@@ -1,35 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.CrashAPICustomInformation;
-using ServiceStudio.Model.DataTypeParsers;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serializable;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using Properties = ServiceStudio.Application.Properties;
-using ServiceStudio.FolderDependencyChecker;
-using ServiceStudio.Model.SearchStrategies;
-using ServiceStudio.Model.CrashAPICustomInformation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
-using ServiceStudio.Tooltip;
-using ServiceStudio.Application;
-using ServiceStudio.Build;
-using ServiceStudio.Exceptions;
-using BridaNia.ExternalLibraries.SDK;
-using ServiceStudio.Project;
-using ServiceStudio.Services;
-using ServiceStudio.Services.EnvironmentDependency;
-using ServiceStudio.Services.Strategies;
-using ServiceStudio.Services.Strategies.Naming;
-using ServiceStudio.Services.Strategies.References;
 using System.Windows;
 using NRFlows;
 
@@ -44,7 +25,7 @@ namespace ServiceStudio.Model
     : AbstractGlobalVariable
     , ISiteProperty
     {
-      public sealed class Kind : AbstractGlobalVariableKind<Kind>
+      public sealed partial class Kind : AbstractGlobalVariableKind<Kind>
         {
           /// <summary>
           /// The icon is loaded once, when the Kind type is first initialized, and shared by all

@@ -1,6 +1,4 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Tracker;
-using ServiceStudio.Model.Range;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
 using BridaNia.RuntimeCommon;
@@ -13,7 +11,7 @@ namespace ServiceStudio.Model
     /// - Creating source att
     /// - Getting information about source atts
     /// </summary>
-    internal static class SourceAttributeHelper
+    internal static partial class SourceAttributeHelper
     {
     }
 }

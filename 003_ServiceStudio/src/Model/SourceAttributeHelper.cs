@@ -11,7 +11,7 @@ using Collections = ServiceStudio.Model.Collections;
 using BasicTypes = ServiceStudio.Model.BasicTypes;
 
 namespace ServiceStudio.Model {
-	internal static class SourceAttributeHelper {
+	internal static partial class SourceAttributeHelper {
 		/// <summary>
 		/// Yields each named record reachable from a record list element, paired with the name
 		/// under which it is reached.

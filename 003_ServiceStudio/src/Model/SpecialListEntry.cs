@@ -1,17 +1,14 @@
 using C5;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.EspaceDescription.ESpaceDependencies;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Matching;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.PropertyMetadata;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.Visiting;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
@@ -19,7 +16,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.MetaModel.Model;
 
 using System;
 using System.Collections.Generic;

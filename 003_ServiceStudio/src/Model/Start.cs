@@ -6,44 +6,11 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.TextResources.DifferenceAlgorithm;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Resources;
 using ServiceStudio.Expressions;
-using ServiceStudio.Filters;
-using ServiceStudio.Analyzers.ESpaceAnalyzer;
-using ServiceStudio.Analyzers.ESpaceAnalyzer.Flow;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Readers;
-using ServiceStudio.Serialization.Writers;
-using ServiceStudio.ToolWindowItems;
-using ServiceStudio.UndoRedo;
-using ServiceStudio.Configuration.Options;
-using ServiceStudio.Configuration.Logging;
-using ServiceStudio.Server.Connection.Session.Watcher;
-using ServiceStudio.ESCE;
-using ServiceStudio.Resources.Localization;
-using ServiceStudio.ESpace.Deployment.BeginDeployment.Deployers;
-using ServiceStudio.ExceptionWindows;
-using ServiceStudio.Flows.Errors;
-using ServiceStudio.BPT;
-using ServiceStudio.Server.Connection.BreakPoints;
-using ServiceStudio.SolutionPackage.Client;
-using ServiceStudio.Utilities;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Analyzers.Check.References;
-using ServiceStudio.Analyzers.Check.References.DependencyGraphs;
-using ServiceStudio.Plugins.BuildPackage;
-using ServiceStudio.Notifications.ExtensionMethods;
-using ServiceStudio.NotificationsMessages.ESpaceConsistency;
-using ServiceStudio.Analyzers.Check.References.Dependencies;
-using ServiceStudio.CodeGenerationPhysicalDataTypes;
-using ServiceStudio.Analyzers.Check.References.DependencyGraphs.Index;
-using ServiceStudio.Plugins.BpmTaskManager;
-using ServiceStudio.WidgetEDE.Attributes;
-using ServiceStudio.WidgetEDE.PropertyGrid;
-using Widget = ServiceStudio.WidgetEDE.WidgetAPI.Widget;
 using System.Xml.Serialization;
-using ServiceStudio.Tab.BPT;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
@@ -53,19 +20,13 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
-using ServiceStudio.Messaging;
 using BridaNia.HubEdition.RuntimeCommon;
-using ServiceStudio.Analyzers.Check.References.CycleDetections;
-using ServiceStudio.Discovery;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
 using static BridaNia.Internal.Db.DataTypeMapping;
-using ServiceStudio.FrameworkTelemetry;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.PluginAPI.Actions;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Extensions.ESCE;
-using ServiceStudio.PluginAPI.ConfigurationOptions;
 namespace ServiceStudio.Model
 {
 public static partial class Nodes
@@ -79,7 +40,7 @@ public static partial class Nodes
         /// Kind descriptor for the flow start node. It creates Start instances when a node is
         /// loaded and when one is merged.
         /// </summary>
-        public sealed class Kind : AbstractNodeKind<Start.Kind>
+        public sealed partial class Kind : AbstractNodeKind<Start.Kind>
         {
             /// <summary>
             /// For general purposes within the Studio, the tag allows for a quick comparison to distinguish an AbstractObject

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using C5;
-using BridaNia.ClassLibrary;
 using BridaNia.HubEdition.RuntimePlatform;
 using BridaNia.Model;
 using BridaNia.Model.Data;
@@ -17,9 +16,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Metadata;
-using ServiceStudio.Metadata.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.List;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Structure;
 using ServiceStudio.Scope;
@@ -27,7 +24,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Enumerable = System.Linq.Enumerable;
-using FrameworkServiceServices = ServiceStudio.Functionalities.Services.ServiceServices;
 using IDynamicObject = ServiceStudio.Model.Interfaces.IDynamicObject;
 
 namespace ServiceStudio.Model

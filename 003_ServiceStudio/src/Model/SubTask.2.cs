@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 		/// Tutorial step that can be referenced by name within its scope; sealed, so no other
 		/// tutorial widget derives from it.
 		/// </summary>
-		public sealed class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName
+		public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName
 		{
 		}
 		#endregion class SubTask

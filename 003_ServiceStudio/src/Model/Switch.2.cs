@@ -5,26 +5,19 @@ using BridaNia.Internal.Db;
 using BridaNia.Model;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Enumerations;
 
-using Visitor = ServiceStudio.Model.Logic.Visitors.Visitor;
 
 using ServiceStudio.Scope;
-using ServiceStudio.Tracing;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.TextResources;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.WebWidgets.Interfaces.API;
 
-using InterfaceAggregator = ServiceStudio.Model.Logic.API.InterfaceAggregator;
 using Nodes = ServiceStudio.Model.Logic.Nodes;
 
 namespace ServiceStudio.Model

@@ -17,7 +17,7 @@ using AbstractNRNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContent
 
 namespace ServiceStudio.Model
 {
-    public static class Nodes
+    public static partial class Nodes
     {
         [LoadObjects]
         public sealed partial class Switch : AbstractNode, BridaNia.Model.Logic.Nodes.ISwitchNode, IObjectWithWritableLabel

@@ -27,10 +27,7 @@ using BridaNia.Model.Implementation;
 using static ServiceStudio.Merge.Contexts.RefreshReason;
 using ServiceStudio.Merge.Contexts;
 using ServiceStudio.Hashes;
-using ServiceStudio.Model.CreationHooks;
-using ServiceStudio.AlternateCache;
 using static ServiceStudio.Model.API.V1.ModelExtensions;
-using ServiceStudio.Model.Factories.ApiShortcuts;
 using BridaNia.Model.Logic.Nodes;
 
 namespace ServiceStudio.Model {

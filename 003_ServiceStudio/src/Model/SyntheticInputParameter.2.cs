@@ -1,39 +1,23 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ServiceStudio.Project;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Commands;
 using Properties = ServiceStudio.Application.Properties;
-using ServiceStudio.Model.SearchStrategies;
 using Guid = ServiceStudio.WeakReferences.Guid;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Application;
-using ServiceStudio.Model.DataTypeParsers;
-using ServiceStudio.Build;
-using ServiceStudio.Model.CrashAPICustomInformation;
-using ServiceStudio.Localization;
-using BridaNia.SOAP.Discovery.Contracts.WSDL1;
-using ServiceStudio.Services.Strategies;
 using BridaNia.Internal.Common;
 using ServiceStudio.Telemetry;
-using ColumnUsageNotificationProxies;
 using BridaNia.RuntimeCommon;
 using NRFlows;
 using BridaNia.Telemetry;
-using ServiceStudio.Model.NameValidation;
 using System.Windows;
-using ServiceStudio.Comparator.Attributes;
-using ServiceStudio.Model.Folder;
-using ServiceStudio.Services.Strategies.Naming;
-using ServiceStudio.Model.Data_Validations;
-using ServiceStudio.Services.Strategies.References;
 using BridaNia.Model;
 
 namespace ServiceStudio.Model
@@ -53,7 +37,7 @@ namespace ServiceStudio.Model
       /// Kind descriptor for synthetic input parameters; it supplies tag name, display name,
       /// allowed parents and the property list shown for this element.
       /// </summary>
-      public sealed class Kind : AbstractInputParameterKind<Kind>
+      public sealed partial class Kind : AbstractInputParameterKind<Kind>
       {
         public override string TagName
         {

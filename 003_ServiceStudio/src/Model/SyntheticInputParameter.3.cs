@@ -16,7 +16,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Undo.Impl;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Hashes;
 
@@ -27,7 +26,7 @@ namespace ServiceStudio.Model {
         /// Stands in for a concrete input parameter, which it exposes as a root node, and owns its
         /// own metadata children.
         /// </summary>
-        public sealed class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject {
+        public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject {
 
             private class SyntheticInputParameterScopeEntry : AbstractInputParameterScopeEntry {
                 private SyntheticInputParameter Owner {

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Infra;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Logic.Statements;
-using ServiceStudio.Model.NodeProps;
-using ServiceStudio.Model.Notifications;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Supports.Properties;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Variables.Expressions;
 using ServiceStudio.Scope;
@@ -21,16 +15,14 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Implementation;
-using BridaNia.RuntimeCommon.Annotations;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectKeys.IdProviders;
 using BridaNia.Model.Concurrency;
 using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model {
-  public static class SystemActions {
+  public static partial class SystemActions {
     
-    public sealed class OnMobileTerminatedMessage : Flows.AbstractSystemServerAction {
+    public sealed partial class OnMobileTerminatedMessage : Flows.AbstractSystemServerAction {
       
       /// <summary>
       /// Builds the signature: one structure "SMSMT" with its attributes, then the "SmsIn" and
@@ -264,7 +256,7 @@ namespace ServiceStudio.Model {
       /// Metadata describing this system event kind: its tag name, display and help data, runtime
       /// kind, property list and child collections.
       /// </summary>
-      public sealed class Kind :
+      public sealed partial class Kind :
         Flows.AbstractSystemServerActionKind<SystemActions.OnBeginWebRequest.Kind>
       {
         

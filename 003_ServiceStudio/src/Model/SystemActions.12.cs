@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     /// This is a static container for built-in action declarations, so nested actions are referred
     /// to through it, for example SystemActions.OnDeliveryReport.
     /// </summary>
-    static public class SystemActions
+    static public partial class SystemActions
     {
         /// <summary>
         /// The name given to the attribute is a separate string from the class name. Renaming the
@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
         /// the class.
         /// </summary>
         [SystemServerActionModel("OnDeliveryReport", ViewIconType.ProvidedExternalActionBlock, MetaDescription = SystemActionsModel.OnDeliveryReportDescription)]
-        public sealed class OnDeliveryReport : AbstractSystemServerAction
+        public sealed partial class OnDeliveryReport : AbstractSystemServerAction
         {
             /// <summary>
             /// The generic parameter is named Type, so inside this method it hides System.Type, and

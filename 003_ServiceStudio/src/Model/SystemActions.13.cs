@@ -4,11 +4,10 @@ using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Translations;
 using ServiceStudio.UserSettings;
 namespace ServiceStudio.Model {
-	public static class SystemActions {
-		public sealed class OnDeliveryReport: Flows.AbstractSystemServerAction {
+	public static partial class SystemActions {
+		public sealed partial class OnDeliveryReport: Flows.AbstractSystemServerAction {
             /// <summary>
             /// Yields the metadata of every child collection of this action that may hold elements
             /// of the requested kind; an empty result means no collection here holds that kind.

@@ -3,14 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 namespace ServiceStudio.Model
 {
-    public static class SystemActions
+    public static partial class SystemActions
     {
         /// <summary>
         /// This is the built-in server action for incoming mobile messages. The only member shown
         /// here is the static lookup from an element kind to the collections of this action that
         /// may contain it.
         /// </summary>
-        public sealed class OnMobileOriginatedMessage : ServiceStudio.Model.Flows.AbstractSystemServerAction
+        public sealed partial class OnMobileOriginatedMessage : ServiceStudio.Model.Flows.AbstractSystemServerAction
         {
             /// <summary>
             /// Returns the metadata of the collections in this action that can hold elements of the

@@ -1,25 +1,5 @@
-using ServiceStudio.Expressions.ExpressionTree.ExpressionNodes.TemporaryMockingNodes;
-using ServiceStudio.Expressions.Parser.AbstractExpressions;
-using ServiceStudio.Interaction.MobileBundle.ModelElement;
-using ServiceStudio.MetaData;
-using ServiceStudio.Model.Authentications;
-using ServiceStudio.Model.Authentications.BasicPassword;
-using ServiceStudio.Model.Database;
-using ServiceStudio.Model.Diagnostics;
-using ServiceStudio.Model.Diagnostics.Logs;
-using ServiceStudio.Model.REST;
-using ServiceStudio.Model.REST.Exceptions;
-using ServiceStudio.Model.SMS;
 using System;
-using ServiceStudio.Model.Behaviour;
 using System.Collections.Generic;
-using ServiceStudio.Interaction.Services.Role;
-using ServiceStudio.Serialization.SystemSerialization;
-using ServiceStudio.ExpressionSelectors.ExpressionTreeSelectors;
-using ServiceStudio.Model.CrossPlatform.Bundle.PackageResources;
-using ServiceStudio.Model.CrossPlatform.Bundle;
-using ServiceStudio.Model.CrossPlatform.ConsumedNativeFunctionality;
-using ServiceStudio.Model.CrossPlatform.Bundle.Properties;
 namespace ServiceStudio.Model
 {
     public static partial class SystemActions

@@ -7,9 +7,9 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace ServiceStudio.Model {
-	public static class SystemActions {
+	public static partial class SystemActions {
 
-		public sealed class OnMobileTerminatedMessage : ServiceStudio.Model.Flows.AbstractSystemServerAction {
+		public sealed partial class OnMobileTerminatedMessage : ServiceStudio.Model.Flows.AbstractSystemServerAction {
 			public static IEnumerable<CollectionMetadata> MetadataCollectionsList {
 				get {
 					// Unlike the other three actions, this list sits directly on the action class
@@ -31,13 +31,13 @@ namespace ServiceStudio.Model {
 		/// Server-side system event action for the start of a web request. Its Kind declares the
 		/// child collections and owned properties that the model uses for this action type.
 		/// </summary>
-		public sealed class OnBeginWebRequest : ServiceStudio.Model.Flows.AbstractSystemServerAction, IFlow, ISystemEvent, IFlowSignature, IObjectSignature, IObject {
+		public sealed partial class OnBeginWebRequest : ServiceStudio.Model.Flows.AbstractSystemServerAction, IFlow, ISystemEvent, IFlowSignature, IObjectSignature, IObject {
 		
 			/// <summary>
 			/// Per-type metadata for this action. The generic argument is this Kind itself, so the
 			/// base class is tied to exactly this type.
 			/// </summary>
-			public sealed class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnBeginWebRequest.Kind> {
+			public sealed partial class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnBeginWebRequest.Kind> {
 				/// <summary>
 				/// Child collections of the action, starting with the flow's node collections and
 				/// ending with the parameter and structure collections. The three sibling Kinds
@@ -87,13 +87,13 @@ namespace ServiceStudio.Model {
 		/// Server-side system event action for the start of a session. Its metadata is identical to
 		/// OnBeginWebRequest, so keep the two in step when either changes.
 		/// </summary>
-		public sealed class OnSessionStart : ServiceStudio.Model.Flows.AbstractSystemServerAction, IFlow, ISystemEvent, IFlowSignature, IObjectSignature, IObject {
+		public sealed partial class OnSessionStart : ServiceStudio.Model.Flows.AbstractSystemServerAction, IFlow, ISystemEvent, IFlowSignature, IObjectSignature, IObject {
 		
 			/// <summary>
 			/// Per-type metadata Kind for OnSessionStart. The self-referencing generic argument
 			/// ties the base class to this type.
 			/// </summary>
-			public sealed class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnSessionStart.Kind> {
+			public sealed partial class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnSessionStart.Kind> {
 				public static IEnumerable<CollectionMetadata> MetadataCollectionsList {
 					get {
 						yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
@@ -129,13 +129,13 @@ namespace ServiceStudio.Model {
 		/// Delivery report action. Unlike OnBeginWebRequest and OnSessionStart, it does not list
 		/// the flow and signature interfaces itself and relies on the base class alone.
 		/// </summary>
-		public sealed class OnDeliveryReport : ServiceStudio.Model.Flows.AbstractSystemServerAction {
+		public sealed partial class OnDeliveryReport : ServiceStudio.Model.Flows.AbstractSystemServerAction {
 			
 			/// <summary>
 			/// Per-type metadata Kind for OnDeliveryReport, with the same collections and owned
 			/// properties as the session and web request Kinds.
 			/// </summary>
-			public sealed class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnDeliveryReport.Kind> {
+			public sealed partial class Kind : ServiceStudio.Model.Flows.AbstractSystemServerActionKind<OnDeliveryReport.Kind> {
 				public static IEnumerable<CollectionMetadata> MetadataCollectionsList {
 					get {
 						yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;

@@ -9,19 +9,19 @@ namespace ServiceStudio.Model
 	/// Each nested action class carries its own sealed Kind, which passes itself as the generic
 	/// argument of AbstractSystemServerActionKind.
 	/// </summary>
-	public static class SystemActions
+	public static partial class SystemActions
 	{
 		/// <summary>
 		/// Invoke this action to process the **Delivery Report** sent by **SMSC** (**Short Message Service Centre**).
 		/// </summary>
-		public sealed class OnDeliveryReport : AbstractSystemServerAction
+		public sealed partial class OnDeliveryReport : AbstractSystemServerAction
 		{
 			
 			/// <summary>
 			/// This kind overrides only PropertiesDefinition and declares no CollectionsDefinition,
 			/// unlike the two message actions below.
 			/// </summary>
-			public sealed class Kind : AbstractSystemServerActionKind<SystemActions.OnDeliveryReport.Kind>
+			public sealed partial class Kind : AbstractSystemServerActionKind<SystemActions.OnDeliveryReport.Kind>
 			{
 				
 				
@@ -54,10 +54,10 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Invoke this action to process an incoming SMS (Short Message Service) message.
 		/// </summary>
-		public sealed class OnMobileOriginatedMessage : AbstractSystemServerAction
+		public sealed partial class OnMobileOriginatedMessage : AbstractSystemServerAction
 		{
 			
-			public sealed class Kind : AbstractSystemServerActionKind<SystemActions.OnMobileOriginatedMessage.Kind>
+			public sealed partial class Kind : AbstractSystemServerActionKind<SystemActions.OnMobileOriginatedMessage.Kind>
 			{
 				
 				
@@ -109,10 +109,10 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Invoke this action to send an SMS (Short Message Service) message.
 		/// </summary>
-		public sealed class OnMobileTerminatedMessage : AbstractSystemServerAction
+		public sealed partial class OnMobileTerminatedMessage : AbstractSystemServerAction
 		{
 			
-			public sealed class Kind : AbstractSystemServerActionKind<SystemActions.OnMobileTerminatedMessage.Kind>
+			public sealed partial class Kind : AbstractSystemServerActionKind<SystemActions.OnMobileTerminatedMessage.Kind>
 			{
 				
 				

@@ -13,13 +13,13 @@ namespace ServiceStudio.Model {
     /// child collections can hold a given element type, so that a tree search only walks
     /// collections that can contain a match.
     /// </summary>
-    public static class SystemActions {
+    public static partial class SystemActions {
 
         /// <summary>
         /// Built-in event that runs when a user session starts. Its answers cover parameters, local
         /// variables, structures, flow nodes and, for intermediate objects only, metadata.
         /// </summary>
-        public sealed class OnSessionStart : AbstractSystemServerAction, ISystemEvent
+        public sealed partial class OnSessionStart : AbstractSystemServerAction, ISystemEvent
 
         {
             /// <summary>

@@ -7,7 +7,6 @@ using System.IO.Compression;
 using Flows;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.StructureElements;
 
 namespace ServiceStudio.Model {
     /// <summary>
@@ -15,13 +14,13 @@ namespace ServiceStudio.Model {
     /// coupling warning is turned off.
     /// </summary>
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    public static class SystemActions {
+    public static partial class SystemActions {
         #region ESpaceElementSelector -> Action Definitions
         /// <summary>
         /// This nested type fixes, for the delivery report action, the child collections in which
         /// each kind of element can occur.
         /// </summary>
-        public sealed class OnDeliveryReport : AbstractSystemServerAction {
+        public sealed partial class OnDeliveryReport : AbstractSystemServerAction {
             /// <summary>
             /// The debugger treats this method as non-user code, so stepping passes over its long
             /// chain of type tests.

@@ -4,13 +4,13 @@ using System.Diagnostics;
 
 namespace ServiceStudio.Model
 {
-	public static class SystemActions
+	public static partial class SystemActions
 	{
 		/// <summary>
 		/// For this built-in server action, maps each requested element type to the child
 		/// collections that may hold elements of it, listed in the order they are yielded.
 		/// </summary>
-		public sealed class OnMobileOriginatedMessage : Flows.AbstractSystemServerAction
+		public sealed partial class OnMobileOriginatedMessage : Flows.AbstractSystemServerAction
 		{
 			/// <summary>
 			/// Built once on first use and shared by all instances. Lazy defaults to thread-safe

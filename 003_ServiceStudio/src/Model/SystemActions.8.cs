@@ -13,12 +13,12 @@ using BridaNia.RuntimeCommon;
 
 
 namespace ServiceStudio.Model {
-public static class SystemActions {
+public static partial class SystemActions {
     /// <summary>
     /// An incoming-message system action. Its signature is fixed after loading rather than taken
     /// from the stored parameter types.
     /// </summary>
-    public sealed class OnMobileOriginatedMessage : Flows.AbstractSystemServerAction {
+    public sealed partial class OnMobileOriginatedMessage : Flows.AbstractSystemServerAction {
         /// <summary>
         /// Both signature parameters are set to text. Each one is looked up on its own, so a
         /// missing input does not stop the output from being typed.

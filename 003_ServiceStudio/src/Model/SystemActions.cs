@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
     /// Static holder for the built-in system actions. Each nested class describes one such action
     /// to the element model.
     /// </summary>
-    public static class SystemActions
+    public static partial class SystemActions
     {
         /// <summary>
         /// Model of the system event that runs at the start of each web request. This class only
@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
         /// five candidates: shown nodes, not-shown nodes, local variables, input and output
         /// parameters, and structures. Metadata is a sixth, offered for only one kind.
         /// </summary>
-        public sealed class OnBeginWebRequest : Flows.AbstractSystemServerAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent
+        public sealed partial class OnBeginWebRequest : Flows.AbstractSystemServerAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent
         {
             /// <summary>
             /// The debugger steps over this method, so a breakpoint inside it is not hit when

@@ -4,18 +4,13 @@ using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using System.Reactive;
 using BridaNia.Model;
-using BridaNia.MetaModel.List;
 using BridaNia.ObjectKeys;
-using BridaNia.Storage;
 using BridaNia.Internal.Db;
-using BridaNia.Cluster;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Passivation;
 using Flows = BridaNia.Model.Implementation.Flows;
-using BridaNia.MetaModel.Entity;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model
@@ -43,7 +38,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of <see cref="OnMobileTerminatedMessage" />.
             /// </summary>
-            public sealed class Kind : Flows.AbstractSystemServerActionKind<OnMobileTerminatedMessage.Kind>
+            public sealed partial class Kind : Flows.AbstractSystemServerActionKind<OnMobileTerminatedMessage.Kind>
             {
 
                 public override string TagName

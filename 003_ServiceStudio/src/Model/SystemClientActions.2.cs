@@ -1,12 +1,12 @@
 namespace ServiceStudio.Model {
 	// OnApplicationReady
-	public static class SystemClientActions {
+	public static partial class SystemClientActions {
 		/// <summary>
 		/// Nested in the static SystemClientActions class and sealed, so this event type cannot be
 		/// subclassed. Its only override here answers which child collections of the event may hold
 		/// elements of a requested kind.
 		/// </summary>
-		public sealed class OnApplicationReady : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+		public sealed partial class OnApplicationReady : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
 			[System.Diagnostics.DebuggerNonUserCode]
 			sealed public override System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {
 				// Each test compares types with ==, an exact match. A subclass or implementer of a

@@ -18,13 +18,11 @@ using Types = ServiceStudio.Model.Types;
 using Data = ServiceStudio.Model.Data;
 using Nodes = ServiceStudio.Model.Nodes;
 using SettingsManager = ServiceStudio.Model.SettingsManager;
-using BridaNia.Metadata;
-using BridaNia.MetaModel.Repository;
 #endregion
 
 namespace ServiceStudio.Model {
-    public static class SystemClientActions {
-        public sealed class OnApplicationReady : NRFlows.AbstractSystemClientAction, ISystemEvent {
+    public static partial class SystemClientActions {
+        public sealed partial class OnApplicationReady : NRFlows.AbstractSystemClientAction, ISystemEvent {
             /// <summary>
             /// Lists which collections of this event can hold elements of the type argument. The
             /// test is exact type equality, not assignability, so a subtype or implementer that has

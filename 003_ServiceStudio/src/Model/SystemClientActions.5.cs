@@ -4,7 +4,7 @@ namespace ServiceStudio.Model {
         /// Ready event declares no members of its own and takes all behaviour from its base type,
         /// unlike the resume event below.
         /// </summary>
-        public sealed class OnApplicationReady: NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+        public sealed partial class OnApplicationReady: NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
         }
         
         public sealed partial class OnApplicationResume: NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
             /// Metadata kind describing the resume event to the model: names, collections,
             /// properties and how instances are created.
             /// </summary>
-            public sealed class Kind: NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind> {
+            public sealed partial class Kind: NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind> {
                 /// <summary>
                 /// Returns the value of TagName metadata property.
                 /// </summary>

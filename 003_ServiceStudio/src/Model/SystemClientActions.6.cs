@@ -4,28 +4,26 @@ using System.Collections;
 using System.Collections.Generic;
 
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Caching;
 using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Logic;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model {
-    public static class SystemClientActions {
+    public static partial class SystemClientActions {
         /// <summary>
         /// Built-in client event raised once the application is ready. Its editable properties and
         /// child collections are declared by the nested Kind.
         /// </summary>
-        public sealed class OnApplicationReady : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+        public sealed partial class OnApplicationReady : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
             /// <summary>
             /// Metadata descriptor for OnApplicationReady. The type argument names this Kind
             /// itself, so the base class is specialised per event.
             /// </summary>
-            public sealed class Kind : NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationReady.Kind> {
+            public sealed partial class Kind : NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationReady.Kind> {
                 /// <summary>
                 /// Each property is yielded as a descriptor paired with its metadata, and the pairs
                 /// come out in the order written here. The first six are inherited flow and audit
@@ -68,7 +66,7 @@ namespace ServiceStudio.Model {
         /// Built-in client event raised when the application resumes. Its Kind declares the same
         /// properties and collections as OnApplicationReady.Kind, in the same order.
         /// </summary>
-        public sealed class OnApplicationResume : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+        public sealed partial class OnApplicationResume : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
             /// <summary>
             /// This outer list differs from the Kind's own list: it adds text resources first and
             /// orders the children differently. Nothing shown ties the two orders together, so
@@ -90,7 +88,7 @@ namespace ServiceStudio.Model {
             /// entry for entry, so a property or collection added to one event's Kind must also be
             /// added here by hand.
             /// </summary>
-            public sealed class Kind : NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind> {
+            public sealed partial class Kind : NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind> {
                 private static IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata () {
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor, AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(Flows.AbstractActionFlow.CreatedByPropertyDescriptor, Flows.AbstractActionFlow.CreatedByPropertyMetadata);

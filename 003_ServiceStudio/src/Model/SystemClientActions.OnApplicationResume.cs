@@ -3,11 +3,11 @@ using BridaNia.Model;
 using BridaNia.Model.Logic;
 
 namespace ServiceStudio.Model {
-    public static class SystemClientActions {
+    public static partial class SystemClientActions {
         /// <summary>
         /// The OnApplicationResume system client action
         /// </summary>
-        public sealed class OnApplicationResume : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
+        public sealed partial class OnApplicationResume : NRFlows.AbstractSystemClientAction, BridaNia.Model.IFlow, BridaNia.Model.IFlowSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, BridaNia.Model.Logic.ISystemEvent {
 
             /// <summary>
             /// Marked as non-user code, so the debugger steps over this method and its repetitive

@@ -10,23 +10,14 @@ using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Widget.Legacy;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.CollectionOperations.Builders;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.Widgets.Builders;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web;
-using ServiceStudio.Docs;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Viewer;
 using ServiceStudio.Model.API;
-using BridaNia.Model.Implementation.CollectionOperations;
-using ServiceStudio.Model.API.CollectionOperations;
-using ServiceStudio.AxonCodeGenerator.ReactUI;
-using Model.Plugins;
 using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model

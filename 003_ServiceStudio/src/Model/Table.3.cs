@@ -7,35 +7,18 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Interface.Windows;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Help;
 using ServiceStudio.Import;
 using System.ComponentModel;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Interface.TabControls;
-using ServiceStudio.Model.ChangeActions;
-using ServiceStudio.Interface.HtmlEditor;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.UndoInterfaces;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.Exceptions;
-using ServiceStudio.Model.Lab;
-using ServiceStudio.DynamicsTags.Expressions;
-using ServiceStudio.Messaging;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ChangeHandlers;
-using ServiceStudio.DynamicsTags;
 using ServiceStudio.CrashAPI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Forms;
-using ServiceStudio.Model.ContextActions;
-using ServiceStudio.Model.HelpContextSensitive;
-using ServiceStudio.Model.ToltipTip;
-using ServiceStudio.DynamicsTags.Components;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
@@ -55,7 +38,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This class represents the Table entry in the Toolbox categories in the Widgets section.
             /// </summary>
-            public sealed class Kind : AbstractTableKind<Table.Kind>
+            public sealed partial class Kind : AbstractTableKind<Table.Kind>
             {
                 /// <summary>
                 /// Tag under which this kind is identified; renaming it changes how existing tables

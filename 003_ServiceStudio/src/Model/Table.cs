@@ -19,17 +19,14 @@ namespace ServiceStudio.Model
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Exceptions;
-    using ServiceStudio.Model.HtmlAttributes;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Providers;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Tasks;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
 

@@ -3,15 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Conversion;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ESpaces.Processes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
@@ -25,16 +22,8 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 
-using BridaNia.Model.ODC.ServiceStudio;
-using ServiceStudio.Model.ESpaces.Connections;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.ODC;
-using ServiceStudio.Model.Validations.ODC;
-using ServiceStudio.Model.ESpaces.ObjectValidations;
-using ServiceStudio.Model.Validations.GenericGeneration;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Diagnostics.ServerSide;
-using ServiceStudio.Model.ESpaces.ProcessFlow;
 using BridaNia.Model.UI.Web.Widgets; 
 
 namespace ServiceStudio.Model
@@ -47,7 +36,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Native Kind class for TableCell
             /// </summary>
-            public sealed class Kind : WebWidgets.AbstractCellWithColumnAndRowSpanKind<Kind>
+            public sealed partial class Kind : WebWidgets.AbstractCellWithColumnAndRowSpanKind<Kind>
             {
                 public override string TagName
                 {

@@ -15,23 +15,16 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Builders;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.Widgets.Builders;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Scope;
-using ServiceStudio.Docs;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.FlashMessages;
-using ServiceStudio.Editors;
-using Model.Plugins;
 
 namespace ServiceStudio.Model
 {

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class TableRecords : AbstractTable, ITableRecordsWidget, ITableRecordsWidgetSignature, Interfaces.WebWidgetInterfaces.ITableRecords
         {
-            public sealed class Kind : WebWidgets.AbstractTableKind<TableRecords.Kind>               
+            public sealed partial class Kind : WebWidgets.AbstractTableKind<TableRecords.Kind>               
             {
                 /// <summary>
                 /// The order of yielded pairs is the order the properties are listed in; the
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class TableRecordsScopeEntry : WebWidgets.AbstractTable.AbstractTableScopeEntry
+            private partial class TableRecordsScopeEntry : WebWidgets.AbstractTable.AbstractTableScopeEntry
             {
                 private WebWidgets.TableRecords Owner
                 {

@@ -5,13 +5,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Modeling.Expressions;
     using ServiceStudio.Undo;
     using ServiceStudio.Scope;
     using System;
     using System.Collections.Generic;
-    using ServiceStudio.Modeling;
-    using ServiceStudio.Model.Interfaces.Complex;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
 
@@ -25,7 +22,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for the records table; it is a sealed singleton-style kind built on
             /// AbstractTableKind, hiding the base table's Kind.
             /// </summary>
-            public sealed new class Kind : AbstractTableKind<Kind>
+            public sealed new partial class Kind : AbstractTableKind<Kind>
             {
                 /// <summary>
                 /// The table itself declares no child collections, so this yields nothing; any
@@ -85,7 +82,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scope entry that exposes the table's runtime values to expressions inside its scope.
             /// </summary>
-            private class TableRecordsScopeEntry : AbstractTable.AbstractTableScopeEntry {
+            private partial class TableRecordsScopeEntry : AbstractTable.AbstractTableScopeEntry {
 
                 /// <summary>
                 /// Only List, LineCount and StartIndex are offered here; Id from GetDataActions is

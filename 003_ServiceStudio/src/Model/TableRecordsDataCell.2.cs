@@ -1,22 +1,12 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.CrossCutting;
-using ServiceStudio.Identification;
-using ServiceStudio.ImportWizard.Automation;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.PluginAPI.CopyPaste;
 using ServiceStudio.Properties;
-using ServiceStudio.Reference;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.XmlSerialization;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExpressionParser.AbstractTree;
-using ServiceStudio.ExpressionParser.AbstractTree.Util;
 using ServiceStudio.Import;
 using System.Collections.Generic;
 using System.Reflection;
@@ -30,7 +20,7 @@ public static partial class WebWidgets
         /// The kind of a data cell in a records table: it lists the editable properties, the
         /// runtime properties and the child collections.
         /// </summary>
-        public sealed class Kind : AbstractTableRecordsCellKind<Kind>
+        public sealed partial class Kind : AbstractTableRecordsCellKind<Kind>
         {
             public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties 
             {

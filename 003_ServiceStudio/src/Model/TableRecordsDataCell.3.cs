@@ -175,7 +175,7 @@ namespace ServiceStudio.Model
 			/// Kind descriptor for a data row. It holds the serialization tag, the display and doc
 			/// names, the allowed parents, the properties and the child collections.
 			/// </summary>
-			public sealed class Kind : AbstractTableRecordsRowKind<TableRecordsDataRow.Kind>
+			public sealed partial class Kind : AbstractTableRecordsRowKind<TableRecordsDataRow.Kind>
 			{
 				#region Public Data Members
 

@@ -6,12 +6,8 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Modeling.Expressions;
-    using ServiceStudio.Model.Modeling.Expressions;
     using ServiceStudio.Metadata;
     using ServiceStudio.Undo;
-    using ServiceStudio.Modeling;
-    using ServiceStudio.Model.Interfaces.Complex;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.Model;
 
@@ -21,11 +17,11 @@ namespace ServiceStudio.Model
         /// Data cell of a records table; unlike the table, it exposes child collections and
         /// declares no properties of its own.
         /// </summary>
-        public sealed class TableRecordsDataCell : AbstractTableRecordsCell, ITableRecordsDataCell {
+        public sealed partial class TableRecordsDataCell : AbstractTableRecordsCell, ITableRecordsDataCell {
 
             #region Kind
 
-            public sealed new class Kind : AbstractTableRecordsCellKind<Kind>
+            public sealed new partial class Kind : AbstractTableRecordsCellKind<Kind>
             {
                 /// <summary>
                 /// Order of collections yielded here: metadata, child widgets, then extended

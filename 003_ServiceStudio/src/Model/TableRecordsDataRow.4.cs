@@ -22,7 +22,7 @@ public static partial class WebWidgets
 
 	public sealed partial class TableRecordsHeaderCell: AbstractTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderCell, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets{
 		// Kind.
-		public sealed class Kind: WebWidgets.AbstractTableRecordsCellKind< WebWidgets.TableRecordsHeaderCell.Kind>{
+		public sealed partial class Kind: WebWidgets.AbstractTableRecordsCellKind< WebWidgets.TableRecordsHeaderCell.Kind>{
 			// TagName.
 			public override string TagName{
 				get {

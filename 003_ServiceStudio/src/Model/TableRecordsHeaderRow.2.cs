@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Expressions;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Registries;
-using ServiceStudio.Model.UI.Widgets;
-using ServiceStudio.Model.UI.Widgets.Interfaces;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
@@ -21,7 +17,7 @@ namespace ServiceStudio.Model
             /// Scope cache for a header row. It adds no entries beyond those of the base row cache,
             /// so a header row exposes the same scope entries as any records-table row.
             /// </summary>
-            private sealed class TableRecordsHeaderRowScopeCache
+            private sealed partial class TableRecordsHeaderRowScopeCache
                 :
                     AbstractRowScopeCache
             {
@@ -37,7 +33,7 @@ namespace ServiceStudio.Model
             // Note: the entries for extended properties are not supported for compatibility reasons.
             // This way we don't need to change the compilation of previous models (because we would need to add normal variables to the entries).
             // This only means that view mockups cannot reference the extended properties of a row.
-            private class TableRecordsHeaderRowScopeEntry
+            private partial class TableRecordsHeaderRowScopeEntry
                 :
                     AbstractRowScopeEntry
             {
@@ -63,7 +59,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for the header row: its tag, names, allowed parents, properties,
             /// runtime properties and child collections.
             /// </summary>
-            public sealed class Kind
+            public sealed partial class Kind
                 :
                     AbstractRowKind<TableRecordsHeaderRow.Kind>
             {

@@ -1,10 +1,5 @@
-using ServiceStudio.Interfaces.CodeGenService;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.Model.MetaModel;
-using ServiceStudio.Commands.Utils;
-using ServiceStudio.Model.Interfaces.MetaModel;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.ServerCommunication;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;

@@ -15,7 +15,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Import;
-    using ServiceStudio.JsonSerialization;
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Expressions;
@@ -23,8 +22,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.PropertyDescriptors.Helpers;
-    using ServiceStudio.Repository.ChangeSets.Changes;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -5,12 +5,8 @@ using RuntimeCommon = BridaNia.RuntimeCommon;
 
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Expressions;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Registries;
-using ServiceStudio.Model.UI.Widgets;
-using ServiceStudio.Model.UI.Widgets.Interfaces;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
@@ -38,7 +34,7 @@ namespace ServiceStudio.Model
             // Note: the entries for extended properties are not supported for compatibility reasons.
             // This way we don't need to change the compilation of previous models (because we would need to add normal variables to the entries).
             // This only means that view mockups cannot reference the extended properties of a row.
-            private class TableRowScopeEntry
+            private partial class TableRowScopeEntry
                 :
                     AbstractRowScopeEntry
             {
@@ -66,7 +62,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind descriptor for a plain table row.
             /// </summary>
-            public sealed class Kind
+            public sealed partial class Kind
                 :
                     AbstractRowKind<TableRow.Kind>
             {

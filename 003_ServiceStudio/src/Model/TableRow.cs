@@ -6,7 +6,6 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.Model.Merge;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;
@@ -17,10 +16,8 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
-    using BridaNia.Model.UI.Web.Internal;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model;
-    using BridaNia.Model.Grammar;
     using ServiceStudio.Model.API;
     using ServiceStudio.Serialization;
     using ServiceStudio.WeakReferences;
@@ -28,12 +25,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Commands;
-    using ServiceStudio.Common.Drawing.WindowsUI;
-    using ServiceStudio.Model.Printing;
-    using ServiceStudio.Intents;
     using BridaNia.Model.Metadata;
-    using BridaNia.Model.Grammar.Guards;
-    using BridaNia.Model.Grammar.Actions;
 
     public static partial class WebWidgets
     {

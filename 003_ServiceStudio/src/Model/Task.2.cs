@@ -1,37 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Expressions;
-using ServiceStudio.Functionalities.Scripting;
-using ServiceStudio.Functionalities.ServiceHints;
-using ServiceStudio.Functionalities.Statistics;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Formatters.Tutorials;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
-using ServiceStudio.ScriptEditor;
-using ServiceStudio.Selector;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validator;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using ServiceStudio.Model;
-using ServiceStudio.Container.API;
-using ServiceStudio.Functionalities.Reuse.Tutorials;
-using ServiceStudio.Functionalities.Scripting.CodeGeneration;
-using ServiceStudio.UsageInformation;
-using ServiceStudio.Formatters;
 using ServiceStudio.Scope;
-using ServiceStudio.Functionalities.Scripting.InteractionScript;
 using BridaNia.Model.Implementation;
-using ServiceStudio.ComponentOverrides;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Functionalities.Styles;
-using ServiceStudio.Exceptions;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.WidgetsForeign;
-using ServiceStudio.Expressions.Widgets;
 using System.Xml.Serialization;
 using ServiceStudio.UserSettings;
 using BridaNia.Model;
@@ -39,24 +20,13 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Variables;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Debugging.Logging;
-using I18Npack;
-using BridaNia.Debugging.Data;
-using ServiceStudio.Tools;
-using ServiceStudio.I18n;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.WAT;
 using BridaNia.Model.Types;
-using ServiceStudio.Timers;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.ComponentOverrides.Widgets.Enums;
-using BridaNia.Model.Attributes;
-using ServiceStudio.Functionalities.Reuse;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Modules;
 
 namespace ServiceStudio.Model
 {
@@ -77,7 +47,7 @@ namespace ServiceStudio.Model
         /// This kind describes the Task node. It fixes its tag, icon, tree tab, where it may be
         /// placed, and which tutorial widgets it uses for each generic widget role.
         /// </summary>
-        public sealed class Kind : Nodes.AbstractContentNodeKind<Kind>
+        public sealed partial class Kind : Nodes.AbstractContentNodeKind<Kind>
         {
             static Kind()
             {

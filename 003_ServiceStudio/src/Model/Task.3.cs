@@ -12,7 +12,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Identifiers.Types;
 using ServiceStudio.ModelFeatures;
 namespace ServiceStudio.Model
 {

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model {
             /// AbstractContentNodeKind, so Name, LocalVariables and Metadata come from
             /// AbstractContentNode, and everything else is declared on Task.
             /// </summary>
-            public sealed class Kind : Nodes.AbstractContentNodeKind<Kind> {
+            public sealed partial class Kind : Nodes.AbstractContentNodeKind<Kind> {
                 internal override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> OriginalPropertiesMetadata {
                     get {
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Flow that also serves as a preparation flow; all behaviour comes from the abstract base.
         /// </summary>
-        public sealed class TaskPreparation : AbstractScriptActionFlow, IPreparationFlow
+        public sealed partial class TaskPreparation : AbstractScriptActionFlow, IPreparationFlow
         {
         }
     }

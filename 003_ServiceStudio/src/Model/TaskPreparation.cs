@@ -9,14 +9,12 @@ using ScriptNodes = ServiceStudio.Model.TutorialNodes;
 using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
 using TutorialWindowsModel = ServiceStudio.Model.TutorialWindows;
 using ServiceStudio.Scope;
-using ServiceStudio.ESpaceStructure;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
 using TutorialWidgets = ServiceStudio.Model.TutorialWidgets;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
-using BridaNia.ObjectKeys.CopyPaste.TypeHeuristics;
 
 namespace ServiceStudio.Model
 {

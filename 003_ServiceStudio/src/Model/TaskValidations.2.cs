@@ -1,20 +1,11 @@
 using BridaNia.Model;
-using BridaNia.Model.V1;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Actions;
-using ServiceStudio.Actions.RoutedActions;
-using ServiceStudio.Menus;
-using ServiceStudio.I18N;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Properties.DataEditors;
-using ServiceStudio.Model.Properties.Customizations;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.apps;
-using ServiceStudio.PluginAPI.Utility;
 
 namespace ServiceStudio.Model
 {
@@ -26,7 +17,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Represents the kind of the TaskValidations.
             /// </summary>
-            public sealed class Kind : AbstractTaskValidationsKind<Kind>
+            public sealed partial class Kind : AbstractTaskValidationsKind<Kind>
             {
                 /// <summary>
                 /// Fixed tag that identifies this kind; changing it alters how saved elements are

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ESpaceStructure;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -18,7 +17,6 @@ using Expressions = ServiceStudio.Expressions;
 using BridaNia.ObjectKeys;
 using ModelConstructorAttribute = BridaNia.RuntimeCommon.ModelAPIConstructorAttribute;
 using ServiceStudio.CopyPaste;
-using BridaNia.ObjectKeys.CopyPaste.TypeHeuristics;
 
 namespace ServiceStudio.Model
 {

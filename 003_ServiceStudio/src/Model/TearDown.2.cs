@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
         /// collections a search has to visit, so a search for one kind can skip collections that
         /// never hold it.
         /// </summary>
-        public sealed class TearDown : AbstractTestFlow
+        public sealed partial class TearDown : AbstractTestFlow
         {
             /// <summary>
             /// The debugger steps over this method, so a breakpoint inside it is hit but stepping

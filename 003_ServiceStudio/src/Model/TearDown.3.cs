@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 		/// Sealed teardown step of a test flow. Its scope behaviour comes from the nested entry
 		/// below, which supplies the owning-flow scope that AbstractTestFlow's entry provides.
 		/// </summary>
-		public sealed class TearDown : AbstractTestFlow
+		public sealed partial class TearDown : AbstractTestFlow
 		{
 			#region Scopes
 			

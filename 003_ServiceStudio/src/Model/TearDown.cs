@@ -9,7 +9,6 @@ namespace ServiceStudio.Model
 	using global::System.Threading;
 	using ObjectKey = global::BridaNia.ObjectKeys.ObjectKey;
 	using global::ServiceStudio.Attributes;
-	using global::ServiceStudio.UndoService;
 	using TearDown = global::ServiceStudio.Model.TestFlows.TearDown;
 
 	public static partial class TestFlows

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.WebBlocks;
 using ContainerWidget = ServiceStudio.Model.Interfaces.ContainerWidget;
 using IUiFlow = ServiceStudio.Model.Interfaces.IUiFlow;
 

@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Interchange;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;

@@ -9,7 +9,6 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 
 using BridaNia.Internal.Db;
-using BridaNia.FrameworkExtensions.Base;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
@@ -33,7 +32,7 @@ namespace ServiceStudio.Model
             /// Per-type metadata for TestCase: lists the editable properties and child collections
             /// that the model framework reads for this element type.
             /// </summary>
-            public new sealed class Kind : AbstractTestCaseKind<Kind>
+            public new sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
                 /// <summary>
                 /// Each pair joins a property descriptor with its metadata. The order of the yields
@@ -112,7 +111,7 @@ namespace ServiceStudio.Model
             /// Scope cache for a TestCase. It adds no entries of its own beyond those of
             /// AbstractTestCaseScopeCache.
             /// </summary>
-            private class TestCaseScopeCache : AbstractTestCase.AbstractTestCaseScopeCache
+            private partial class TestCaseScopeCache : AbstractTestCase.AbstractTestCaseScopeCache
             {
                 /// <summary>
                 /// The cast holds because the constructor only accepts a TestCase.
@@ -134,7 +133,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class TestCaseScopeEntry : AbstractTestCase.AbstractTestCaseScopeEntry
+            private partial class TestCaseScopeEntry : AbstractTestCase.AbstractTestCaseScopeEntry
             {
                 /// <summary>
                 /// The cast holds only while OwnerObject is the TestCase passed to the constructor.

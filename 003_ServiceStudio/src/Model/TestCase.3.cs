@@ -4,19 +4,14 @@ using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Compiler;
 using ServiceStudio.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.OptionalReferences;
-using ServiceStudio.Models;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using NotNull = BridaNia.RuntimeCommon.NotNullParameterAttribute;
 using ObjectKeys = BridaNia.ObjectKeys;
-using BridaNia.Abstractions;
 
 namespace ServiceStudio.Model
 {
@@ -26,7 +21,7 @@ namespace ServiceStudio.Model
         /// Standalone test case; unlike the folder variant it also owns a screen template, which
         /// must be reachable through the subtree.
         /// </summary>
-        public sealed class TestCase : AbstractTestCase, IObjectWithModelFolder
+        public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder
         {
             #region Children
             public override IEnumerable<AbstractObject> Subtree

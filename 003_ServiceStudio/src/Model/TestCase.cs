@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
         /// reports which of them a given element kind may live in, so a search by kind can skip
         /// collections that can never hold it.
         /// </summary>
-        public sealed class TestCase : AbstractTestCase, IObjectWithModelFolder, IReferer
+        public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder, IReferer
         {
             /// <summary>
             /// The debugger steps over this method. Every branch yields each collection at most

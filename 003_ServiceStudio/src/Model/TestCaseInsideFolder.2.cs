@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
 {
     public static partial class TestFlows
     {
-        public sealed class TestCaseInsideFolder : AbstractTestCase
+        public sealed partial class TestCaseInsideFolder : AbstractTestCase
         {
             /// <summary>
             /// Maps a requested element type to the child collections of this test case that can

@@ -6,19 +6,14 @@ using ServiceStudio.Undo;
 using ServiceStudio.Common;
 using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Compiler;
 using ServiceStudio.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.OptionalReferences;
-using ServiceStudio.Models;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using NotNull = BridaNia.RuntimeCommon.NotNullParameterAttribute;
 using ObjectKeys = BridaNia.ObjectKeys;
-using BridaNia.Abstractions;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
@@ -29,11 +24,11 @@ namespace ServiceStudio.Model
         /// Test case that lives inside a test folder; its kind restricts placement to that folder
         /// kind.
         /// </summary>
-        public sealed class TestCaseInsideFolder : AbstractTestCase
+        public sealed partial class TestCaseInsideFolder : AbstractTestCase
         {
             #region Serialization
 
-            public sealed class Kind : AbstractTestCaseKind<Kind>
+            public sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
                 public override string TagName
                 {

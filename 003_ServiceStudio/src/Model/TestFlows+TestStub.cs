@@ -1,23 +1,15 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Analytics;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataInterface;
 using ServiceStudio.DataSetOperations;
-using ServiceStudio.Expression;
-using ServiceStudio.Menus;
 using ServiceStudio.Commands;
-using ServiceStudio.Controls;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Nodes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ValidationRules;
 using ServiceStudio.Variables;
-using ServiceStudio.Widgets;
 
 namespace ServiceStudio.Model
 {

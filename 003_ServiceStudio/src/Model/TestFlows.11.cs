@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
 {
     public static partial class TestFlows
     {
-        public sealed class TestCaseInsideFolder: AbstractTestCase
+        public sealed partial class TestCaseInsideFolder: AbstractTestCase
         {
             /// <summary>
             /// Lists, in order, the collections of a test case inside a folder that can hold

@@ -1,31 +1,27 @@
 using ServiceStudio.CrashAPI;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Model.Enumerations;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.WebSiteView;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Signature;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.ActionFlows;
 using Newtonsoft.Json;
 using ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model {
-    public static class TestFlows {
-        public sealed class TestStub : AbstractTestFlow {
+    public static partial class TestFlows {
+        public sealed partial class TestStub : AbstractTestFlow {
 
             public TestStub(Action action, TestStub previousTestStub, Target target)
                 : base(action, previousTestStub, target) {}

@@ -79,7 +79,7 @@ namespace ServiceStudio.Model{
             /// Descriptor for Setup flows. It lists the same collections and properties as
             /// TearDown.Kind, so a change meant for both must be made in both.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
                 /// <summary>
                 /// Setup stores only nodes, metadata and local variables; unlike a stub it has no
@@ -126,7 +126,7 @@ namespace ServiceStudio.Model{
             /// <summary>
             /// Descriptor for TearDown flows; its lists match Setup.Kind one for one.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
                 protected override IEnumerable<CollectionMetadata> CollectionMetadataEnumerable
                 {
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model{
             /// Adds nothing to its base kind, so test cases take all their collection and property
             /// metadata from AbstractTestCaseKind.
             /// </summary>
-            public sealed class Kind : AbstractTestCaseKind<Kind>
+            public sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
             }
             #endregion Kind

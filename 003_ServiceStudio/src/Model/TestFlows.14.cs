@@ -4,18 +4,9 @@ namespace ServiceStudio.Model
 {
     using BridaNia.RuntimeCommon;
     using ServiceStudio.DataTypes;
-    using ServiceStudio.Model.EventArgs;
-    using ServiceStudio.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Undo;
-    using ServiceStudio.Undo.TrackedOperations;
-    using ServiceStudio.Undo.UndoActions;
-    using ServiceStudio.UserInterface;
-    using ServiceStudio.UserInterface.ESpaces;
-    using ServiceStudio.UserInterface.ModelBrowser;
-    using ServiceStudio.UserInterface.ModelTree;
-    using ServiceStudio.UserInterface.Properties;
     using System.Collections.Generic;
 
     public static partial class TestFlows
@@ -27,7 +18,7 @@ namespace ServiceStudio.Model
             /// same as TestCaseInsideFolder's, and its properties add Folder after the rest. Keep
             /// the two lists aligned when a shared entry is added or removed.
             /// </summary>
-            public sealed class Kind : AbstractTestCaseKind<Kind>
+            public sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
                 #region *** GetCollections ***
 
@@ -92,7 +83,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for a test case that sits inside a folder. It matches TestCase.Kind
             /// entry for entry, except that it has no Folder property.
             /// </summary>
-            public sealed class Kind : AbstractTestCaseKind<Kind>
+            public sealed partial class Kind : AbstractTestCaseKind<Kind>
             {
                 #region *** GetCollections ***
 
@@ -145,7 +136,7 @@ namespace ServiceStudio.Model
             /// AbstractTestCaseKind, so it has no Setup or TearDown collections and no Name
             /// property. It has input and output parameters and an Action reference instead.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
                 #region *** GetCollections ***
 

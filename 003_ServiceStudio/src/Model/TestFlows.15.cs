@@ -5,17 +5,12 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
-    using ServiceStudio.IDE;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Services;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Properties;
-    using ServiceStudio.Repository;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Services;
-    using ServiceStudio.Services.PropertyEditor;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
 
@@ -25,9 +20,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Sealed test case type for test flows.
         /// </summary>
-        public sealed class TestCase : AbstractTestCase, ITrackableObject, IObjectWithIdentifier, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IObjectWithModelFolder, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer
+        public sealed partial class TestCase : AbstractTestCase, ITrackableObject, IObjectWithIdentifier, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IObjectWithModelFolder, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer
         {
-            private class TestCaseScopeCache : AbstractTestCaseScopeCache
+            private partial class TestCaseScopeCache : AbstractTestCaseScopeCache
             {
                 protected override void AddEntries()
                 {
@@ -38,7 +33,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class TestCaseScopeEntry : AbstractTestCaseScopeEntry
+            private partial class TestCaseScopeEntry : AbstractTestCaseScopeEntry
             {
                 /// <summary>
                 /// The cast assumes the base stores the owner passed to the constructor as

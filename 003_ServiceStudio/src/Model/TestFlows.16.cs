@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
             /// Scope entry that a test case opens for the elements declared inside it; it adds
             /// nothing of its own, so name lookup behaves exactly as in the base entry.
             /// </summary>
-            private class TestCaseScopeEntry : AbstractTestCaseScopeEntry
+            private partial class TestCaseScopeEntry : AbstractTestCaseScopeEntry
             {
                 /// <summary>
                 /// The parent links this scope into the enclosing one, and the owner is the test

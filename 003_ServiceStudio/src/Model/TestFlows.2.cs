@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.DependencyAnalyzer;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Icons;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
@@ -13,18 +10,11 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.TestNodes;
-using ServiceStudio.Model.ViewModels.ESpaceTree;
-using ServiceStudio.Model.Widgets.Properties;
 using ServiceStudio.Resources;
-using ServiceStudio.ResourceTypes;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TextBoxExpressions;
 using ServiceStudio.Undo;
-using ServiceStudio.Usages;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets.TypeEditor;
 
 #nullable restore
 namespace ServiceStudio.Model

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
       /// Stub flow that answers, for each model type, which of its child collections can hold
       /// elements of that type, so a search by type only walks those collections.
       /// </summary>
-      public sealed class TestStub : AbstractTestFlow, ITestableAction
+      public sealed partial class TestStub : AbstractTestFlow, ITestableAction
       {
          /// <summary>
          /// The debugger treats this method as non-user code, so stepping into a type lookup skips

@@ -2,9 +2,9 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public static class TestFlows
+    public static partial class TestFlows
     {
-        public sealed class TestStub
+        public sealed partial class TestStub
             : AbstractTestFlow
             , Interfaces.ITestableAction
         {

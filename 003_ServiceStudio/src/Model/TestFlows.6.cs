@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Debugging;
-using ServiceStudio.Diff;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
@@ -17,7 +15,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
@@ -26,7 +23,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
-using BridaNia.ObjectKeys.EncryptedObjects;
 
 namespace ServiceStudio.Model
 {

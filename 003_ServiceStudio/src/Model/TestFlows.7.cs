@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using ServiceStudio;
-using ServiceStudio.Diagnostics;
 
 using BridaNia.ObjectKeys;
 using ServiceStudio.Properties;
-using BridaNia.ExternalLibraries.SIS.CU;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 
@@ -19,7 +17,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class TestFlows
     {
-        public sealed class Setup : AbstractTestFlow
+        public sealed partial class Setup : AbstractTestFlow
         {
             /// <summary>
             /// Maps a model element kind to the flow collections that may hold elements of that

@@ -4,16 +4,14 @@ using System.Linq;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using ServiceStudio.PluginAPI.ComponentService.ValidationEntities;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Serializer.Model;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model
 {
-    public static class TestFlows
+    public static partial class TestFlows
     {
-        public sealed class Setup : AbstractTestFlow
+        public sealed partial class Setup : AbstractTestFlow
         {
             /// <summary>
             /// Lists the collections a set-up step is allowed to change: text resources, local
@@ -32,9 +30,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed class TearDown : AbstractTestFlow
+        public sealed partial class TearDown : AbstractTestFlow
         {
-            public sealed new class Kind : AbstractTestFlowKind<Kind>
+            public sealed new partial class Kind : AbstractTestFlowKind<Kind>
             {
                 public override string TagName { get { return "TestFlows.TearDown"; } }
                 public override string DisplayName { get { return "Tear Down"; } }

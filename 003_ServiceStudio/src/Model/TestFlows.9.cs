@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
         /// Teardown flow of a test. The only member shown is the per-kind collection map that the
         /// element picker relies on.
         /// </summary>
-        public sealed class TearDown : AbstractTestFlow
+        public sealed partial class TearDown : AbstractTestFlow
         {
             /// <summary>
             /// Lists the collections of this teardown flow that can hold elements of the requested

@@ -1,23 +1,16 @@
 #pragma warning disable 612,618
 #pragma warning disable 109
 
-using ServiceStudio.Diagnostics;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.DependencyAnalysis;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Localization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
-using ServiceStudio.MetaModel;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Icons;
-using ServiceStudio.PluginAPI.SearchInUsages;
-using ServiceStudio.PluginAPI.Versioning;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using OSDataStruct = BridaNia.Internal.Db.BridaNia_Internal_Db_ODataList;
@@ -30,7 +23,7 @@ namespace ServiceStudio.Model {
 	/// Static container whose nested classes are the model element types of this module; it holds
 	/// no state of its own, so members are reached through the nested types.
 	/// </summary>
-	public static class TestFlows {
+	public static partial class TestFlows {
 		/// <summary>
 		/// The number passed to ModelObject identifies this element type to the metamodel, so
 		/// changing it would stop existing models from resolving to this class. Being sealed,
@@ -40,7 +33,7 @@ namespace ServiceStudio.Model {
 		[ModelObject(
 			15798,
 			typeof(IObjectWithModelFolder))]
-		public sealed class TestCase : AbstractTestCase, IObjectWithModelFolder {
+		public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder {
 			#region Model Properties
 			#endregion
 

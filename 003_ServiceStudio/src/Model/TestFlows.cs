@@ -15,7 +15,7 @@ namespace ServiceStudio.Model {
     /// Container for the test-case and tear-down flow types; it holds only nested types and no
     /// state of its own.
     /// </summary>
-    public static class TestFlows {
+    public static partial class TestFlows {
 
         public sealed partial class TestCase : AbstractTestCase, IObjectWithModelFolder {
 

@@ -9,35 +9,19 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Plugins;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.DataModel;
-    using ServiceStudio.DataModel.Eligibility;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Helpers;
-    using ServiceStudio.Exceptions;
     using ServiceStudio.Import;
-    using BridaNia.Communication.Rest.Builders;
-    using BridaNia.Communication.Rest.Builders.Http;
-    using BridaNia.ServiceStudio.CrashAPI.Setup;
     using BridaNia.Communication.Rest;
     using System.Net.Http;
-    using ServiceStudio.RestCommunications.API;
-    using ServiceStudio.LifeTime;
     using BridaNia.ServiceStudio;
-    using SimpleJSON;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using System.ComponentModel;
     using ServiceStudio.Identifiers;
-    using ServiceStudio.ManagedImports;
-    using ServiceStudio.ManagedImports.APICover;
-    using ServiceStudio.ManagedImports.StackExchange.APICover;
-    using ServiceStudio.ManagedImports.TypeMappings.Kinds;
     using ServiceStudio.ServerCommunications.API;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Actions;
     using ServiceStudio.ModelEvents;
-    using ServiceStudio.GitServices;
     #region Imports
     #endregion
     #pragma warning disable // Disable all warnings
@@ -48,7 +32,7 @@ namespace ServiceStudio.Model {
             /// Kind descriptor for TestCase: supplies its tag, display name, tree folder and the
             /// parent kinds it may sit under, and builds instances for the loader and for merges.
             /// </summary>
-            public sealed class Kind : AbstractTestCaseKind<TestCase.Kind> {
+            public sealed partial class Kind : AbstractTestCaseKind<TestCase.Kind> {
                 public override string TagName {
                     get {
                         // This tag is the identity of the kind when the model is stored and read

@@ -3,50 +3,31 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using C5;
-using BridaNia.Internal.Design;
 using BridaNia.Model;
 using BridaNia.Model.Types;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Study.WeakIsolatedStorage;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.GraphDefinition;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Object;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Expression;
-using BridaNia.MetaModel.Types;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.ApplicationGenerator;
-using ServiceStudio.PluginAPI.Compiler;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Flows;
-using ServiceStudio.Compiler;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Imaging;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Compiler;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Support;
-using ServiceStudio.Modeler;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Settings;
-using ServiceStudio.Serialization.Settings.Verify;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Telemetry.API;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
-	public static class TestNodes
+	public static partial class TestNodes
 	{
 		public sealed partial class DataAssert : AbstractAssert
 		{

@@ -1,11 +1,9 @@
-using ServiceStudio.Nodes.ObjectKinds;
 using ServiceStudio.Scope;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
-using ServiceStudio.Nodes;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -16,7 +14,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-	public static class TestNodes
+	public static partial class TestNodes
 	{
 		[HasScope]
 		public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope

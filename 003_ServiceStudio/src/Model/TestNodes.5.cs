@@ -13,12 +13,9 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Validators;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tagging;
-using BridaNia.Metadata;
 
 namespace ServiceStudio.Model
 {

@@ -1,9 +1,5 @@
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Mappings;
-using ServiceStudio.Expressions.TypeSystem;
-using ServiceStudio.Expressions.TypeSystem.BuiltInTypes;
 using ServiceStudio.Import;
-using ServiceStudio.Migrations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Resources;
 using System;
@@ -14,14 +10,14 @@ namespace ServiceStudio.Model
 {
     public static partial class TestNodes
     {      
-        public sealed class DataAssert : AbstractAssert
+        public sealed partial class DataAssert : AbstractAssert
         {
         }
 
         public sealed partial class ExecuteQuery : AbstractNode, IBreakpointable, IWatchable, IObjectWithTypeDependentOnRecordDefinition, IObjectWithCalculatedName, IReferedInScope, IReferedByName, IObjectWithWritableName
         {
             #region Kind Properties and Methods
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 public override string TagName => "TestNodes.ExecuteQuery";
                 public override string DisplayName => "Execute Query";
@@ -165,7 +161,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            class ExecuteQueryScopeEntry : AbstractNodeScopeEntry
+            partial class ExecuteQueryScopeEntry : AbstractNodeScopeEntry
             {
                 private ExecuteQuery Owner => (ExecuteQuery)OwnerObject;
 

@@ -1,24 +1,18 @@
-using BridaNia.ExternalLibraries.SaaS;
 using ServiceStudio.Serialization;
-using ServiceStudio.DataSource.Types;
 using BridaNia.ObjectKeys;
 
 using PropertyDescriptors = ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
-using ServiceStudio.Functions.ObjectSignature;
 using ServiceStudio.Model;
 using System.Collections;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Properties;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Undo;
-using ServiceStudio.Image;
-using ServiceStudio.SIE;
 using BridaNia.Model;
 using BridaNia.Internal.Db;
 using System.Text.Json;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.PropertyValues;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {
@@ -32,7 +26,7 @@ namespace ServiceStudio.Model {
             /// The metadata kind for the query node. It lists the collections this node owns: its
             /// links, then its arguments, then its metadata.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<ExecuteQuery.Kind>
+            public sealed partial class Kind : AbstractNodeKind<ExecuteQuery.Kind>
             {
                 /// <summary>
                 /// The order is fixed by the yields; anything that walks the collections by
@@ -80,7 +74,7 @@ namespace ServiceStudio.Model {
         }
         public sealed partial class Assert : TestNodes.AbstractAssert
         {
-            public sealed class Kind : TestNodes.AbstractAssertKind<TestNodes.Assert.Kind>
+            public sealed partial class Kind : TestNodes.AbstractAssertKind<TestNodes.Assert.Kind>
             {
                 /// <summary>
                 /// Each descriptor is paired with its metadata. The cast lets descriptors of
@@ -116,7 +110,7 @@ namespace ServiceStudio.Model {
         }
         public sealed partial class DataAssert : TestNodes.AbstractAssert, IReferer, IObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, BridaNia.Model.IObjectSignature
         {
-            public sealed class Kind : TestNodes.AbstractAssertKind<TestNodes.DataAssert.Kind>
+            public sealed partial class Kind : TestNodes.AbstractAssertKind<TestNodes.DataAssert.Kind>
             {
                 public static IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> PropertyMetadatas
                 {

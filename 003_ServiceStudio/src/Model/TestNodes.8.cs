@@ -1,35 +1,22 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.PluginAPI.Impl.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validation;
-using ServiceStudio.Utils;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
-using ServiceStudio.Utils.ActionParsing;
 using RuntimeTypeKind = BridaNia.RuntimeCommon.TypeKind;
 using PropertyMetadata = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.PropertyMetadata;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using PropertyValue = ServiceStudio.Model.PropertyDescriptors.PropertyValue;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils.ContextualSearch;
 using ServiceStudio.Wizards;
-using ServiceStudio.Utils.ServiceStudio;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
-using ServiceStudio.ApplicationModel;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Import;
-using ISymbol=ServiceStudio.Validation.ISymbol;
 using BridaNia.Internal.Common;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.Ast;
-using ServiceStudio.Common.Configuration;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Utils.ActionParsingFilters;
-using BridaNia.ExternalLibraries.SDK;
-using ServiceStudio.Model.Db;
 
 namespace ServiceStudio.Model {
 	public static partial class TestNodes {
@@ -37,7 +24,7 @@ namespace ServiceStudio.Model {
 		public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope, IReferedByName {
 
 			#region Kind
-			public sealed class Kind : AbstractNodeKind<Kind> {
+			public sealed partial class Kind : AbstractNodeKind<Kind> {
 				/// <summary>
 				/// Yields each editable property descriptor with its metadata; the position and
 				/// disabled flag come first, then the query-specific ones.
@@ -67,7 +54,7 @@ namespace ServiceStudio.Model {
 			#endregion
 			
 			
-		  private class ExecuteQueryScopeEntry : AbstractNodeScopeEntry {
+		  private partial class ExecuteQueryScopeEntry : AbstractNodeScopeEntry {
 
 			#region Public Methods
 

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
             /// Describes the test stub element kind: its names, its tree folder, where it may be
             /// placed and what it may import.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
                 public override string TagName
                 {

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TestStub : AbstractTestFlow
         {
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {
 #pragma warning disable CS0109 // Es posible que el miembro no utilice new. 
                 /// <summary>

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             /// Passes itself as the generic argument, so all kind behavior comes from
             /// AbstractTestFlowKind unchanged.
             /// </summary>
-            public sealed class Kind : AbstractTestFlowKind<Kind>
+            public sealed partial class Kind : AbstractTestFlowKind<Kind>
             {   
             }
         }

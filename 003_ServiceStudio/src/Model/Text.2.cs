@@ -13,25 +13,14 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
-using BridaNia.VssWrapper;
 
-using ServiceStudio.Finder;
-using ServiceStudio.Glyms;
 using ServiceStudio.Import;
-using ServiceStudio.MetaDataBuilder;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.MVC;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Import;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.XmlSerializers;
-using ServiceStudio.SolutionMigration;
-using ServiceStudio.Utils;
-using ServiceStudio.Validation;
-using ServiceStudio.Window;
 using ServiceStudio.Expressions;
 
 #endregion
@@ -53,7 +42,7 @@ namespace ServiceStudio.Model
       /// Kind.Instance.
       /// </summary>
       [SuppressMessage("Microsoft", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "Kind instantiation should not pass null")]
-      public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+      public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
       {
         private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Text.ico");
 
@@ -132,7 +121,7 @@ namespace ServiceStudio.Model
       /// <summary>
       /// Scope entry that exposes the widget's runtime properties alongside the inherited children.
       /// </summary>
-      private class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
+      private partial class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
       {
         private new Text Owner { get { return (Text)OwnerObject; } }
 

@@ -1,6 +1,5 @@
 using ServiceStudio.Commands;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Memento;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.DragDrop;
@@ -12,7 +11,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
 
-using ServiceStudio.Tokens;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Linq;

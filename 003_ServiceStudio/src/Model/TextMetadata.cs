@@ -1,25 +1,16 @@
-using ServiceStudio.Communication;
 using ServiceStudio.Merge;
 using ServiceStudio.Verify;
-using ServiceStudio.Debugging;
-using ServiceStudio.Decorations;
 using ServiceStudio.Serialization;
 using System.Linq;
 using ServiceStudio.Undo;
-using ServiceStudio.UIDecoration;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System;
-using DataModelType = BridaNia.RuntimeTypes.DataModel.Type; // Needed to avoid confusion between model's Type and C# System.Type
-using BridaNia.RuntimeCommon.Logging;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Enumerations;
-using ServiceStudio.Reporting;
-using BridaNia.MetaDomain.Test;
 
 namespace ServiceStudio.Model
 {

@@ -8,10 +8,8 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Ssdt.Common.Utilities;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Serialization;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

@@ -8,17 +8,14 @@ namespace ServiceStudio.Model
 
     using BridaNia.Internal.Db;
     using BridaNia.Model;
-    using BridaNia.Model.Designer;
     using BridaNia.Model.Implementation;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
 
-    using ServiceStudio.CommandMerge;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
-    using ServiceStudio.JsonSerialization;
     using ServiceStudio.Merge;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Expressions;
@@ -26,13 +23,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.PropertyDescriptors.Helpers;
-    using ServiceStudio.Preview;
-    using ServiceStudio.Repository.ChangeSets.Changes;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Util;
     using ServiceStudio.Verify;
 
     using Expression = Model.Expressions.Expression;

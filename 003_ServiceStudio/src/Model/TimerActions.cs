@@ -13,8 +13,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.Logic;
-	using ServiceStudio.Model.CrossSearchables;
 	using ServiceStudio.Model.Nodes;
 
 	using IInputParameter = Variables.AbstractInputParameter;
@@ -85,12 +83,9 @@ namespace ServiceStudio.Model {
     using BridaNia.ObjectKeys;
     using ServiceStudio.Scope;
     using ServiceStudio.UserSettings;
-    using ServiceStudio.UserSettings.Configuration;
     using ServiceStudio.Undo;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Logic;
-    using ServiceStudio.Model.CrossSearchables;
     using ServiceStudio.Model.Nodes;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;

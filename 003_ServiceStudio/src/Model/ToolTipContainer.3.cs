@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Container widget whose child collections are decided by type checks in Children.
         /// </summary>
-        public sealed class ToolTipContainer : AbstractContainer
+        public sealed partial class ToolTipContainer : AbstractContainer
         {
             public override IEnumerable<CollectionMetadata> Children {
                 get { 

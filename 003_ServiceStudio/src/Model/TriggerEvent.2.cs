@@ -11,16 +11,13 @@ namespace ServiceStudio.Model
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Search;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
     using static ServiceStudio.ModelFeatures.ModelFeatures;
-    using ServiceStudio.Refactoring;
 
     public static partial class NRNodes
     {

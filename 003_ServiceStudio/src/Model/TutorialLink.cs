@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// Metadata for TutorialLink: tag, display name, icon, factories, editable properties
             /// and child collections.
             /// </summary>
-            public sealed class Kind: AbstractLinkKind<Kind>
+            public sealed partial class Kind: AbstractLinkKind<Kind>
             {
                 private static readonly Icon _icon;
 

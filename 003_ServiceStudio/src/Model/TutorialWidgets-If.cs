@@ -3,33 +3,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Collections;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.PropertyValues;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.PasteBind;
-using BridaNia.Internal.Security;
 using BridaNia.Internal;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataAccess;
-using ServiceStudio.Export;
 using ServiceStudio.Import;
-using ServiceStudio.Model.DataParsing;
-using ServiceStudio.Model.DiagramZoom.Interfaces;
-using ServiceStudio.Model.DirtyCalculator;
-using ServiceStudio.Model.Errors;
-using ServiceStudio.Model.GenAI.Prompt;
-using ServiceStudio.Model.Helpers;
-using ServiceStudio.Model.Interfaces.ChildReorderHandlers;
-using ServiceStudio.Model.Interfaces.Designers;
-using ServiceStudio.Model.Interfaces.Middleware;
-using ServiceStudio.Model.Keys;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyEvaluation;
-using ServiceStudio.Model.PropertyValues;
-using ServiceStudio.Model.PublishWarnings;
-using ServiceStudio.Model.QualityRules;
-using ServiceStudio.Model.Rendering.RenderRepresentations;
-using ServiceStudio.Model.Utility;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
@@ -116,7 +95,7 @@ namespace ServiceStudio.Model {
 			Interfaces.ITopLevelTutorialWidgetParent, Interfaces.IIfBranchWidget, Interfaces.IExpandableWidget, Serialization.IXmlSerializable {
 			#region Kind
 
-			public new sealed class Kind : AbstractTutorialWidgetKind<Kind> {
+			public new sealed partial class Kind : AbstractTutorialWidgetKind<Kind> {
 				/// <summary>
 				/// Static, so the icon is loaded once and shared by all branch kinds.
 				/// </summary>

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
             /// properties, the runtime properties and the child collections the editor shows for
             /// this widget, and supplies its icon.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.InlineExpression.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractTopLevelWidgetKind<TutorialWidgets.InlineExpression.Kind>
             {
                 public Kind()
                 {
@@ -125,7 +125,7 @@ namespace ServiceStudio.Model
             /// Kind is the per-type descriptor for Link: it supplies the tag name, display name,
             /// icon, creation factories, properties and child collections.
             /// </summary>
-            public sealed class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
+            public sealed partial class Kind : TutorialWidgets.AbstractLinkKind<TutorialWidgets.Link.Kind>
             {
                 public Kind()
                 {

@@ -4,46 +4,26 @@ using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using ServiceStudio.Properties;
 using ServiceStudio.Commands;
-using ServiceStudio.ToolWindows;
-using ServiceStudio.ToolWindows.Search;
-using ServiceStudio.ToolWindows.HelpText;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Dynamic;
-using ServiceStudio.Model.Activation;
 using System.Linq;
-using BridaNia.ObjectKeys.Internal;
-using BridaNia.Internal.CopyPaste;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServerCommunications.API.Session;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.WindowComponents;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Behavior;
 using ServiceStudio.Model.TextResources;
-using BridaNia.Model.Internal.Db;
-using ServiceStudio.ToolWindows.CrossReferences;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.CanonicalNames;
-using ServiceStudio.AutoDocumentation;
 using Colors = ServiceStudio.Model.WebStyles.Colors;
 using Font = ServiceStudio.Model.WebStyles.Font;
 using BridaNia.Model.Implementation;
-using ServiceStudio.TutorialPanel;
-using ServiceStudio.Placeholders;
-using BridaNia.Internal.Resettable;
 using C5;
-using BridaNia.Extensions;
-using BridaNia.Collections.Generic;
-using BridaNia.Tracer;
 using BridaNia.Model;
 using BridaNia.Model.Internal;
 
@@ -183,7 +163,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Class to describe this object kind.
             /// </summary>
-            public sealed class Kind: TutorialWidgets.AbstractLinkKind<TutorialWidgets.PDFLink.Kind>
+            public sealed partial class Kind: TutorialWidgets.AbstractLinkKind<TutorialWidgets.PDFLink.Kind>
             {
                 static Kind()
                 {
@@ -386,7 +366,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Class to describe this object kind.
             /// </summary>
-            public sealed class Kind: AbstractTutorialWidgetKind<TutorialWidgets.SubTask.Kind>
+            public sealed partial class Kind: AbstractTutorialWidgetKind<TutorialWidgets.SubTask.Kind>
             {
                 static Kind()
                 {

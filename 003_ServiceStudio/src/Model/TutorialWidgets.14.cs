@@ -1,6 +1,5 @@
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.ImportExport.Xml;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Visitors;
@@ -15,24 +14,10 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Communications;
-using ServiceStudio.Serialization.FileSystem;
-using ServiceStudio.Serialization.Versions;
-using ServiceStudio.ServerCommunications.Services;
-using ServiceStudio.Analytics;
-using ServiceStudio.Communications;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Preprocessors;
-using ServiceStudio.PackageManagement;
-using ServiceStudio.Preferences.Settings;
-using ServiceStudio.Serialization.FileSystem;
-using ServiceStudio.Translations;
-using ServiceStudio.ServerCommunications.Services.Testing;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.History;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 
 namespace ServiceStudio.Model
@@ -132,7 +117,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Text : AbstractTopLevelWidget, ITextWidget
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// Loaded once per process and shared by every Text kind lookup.

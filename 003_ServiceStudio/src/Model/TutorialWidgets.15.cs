@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PropertiesWindow;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.HtmlModel.Interfaces;
 using ServiceStudio.Collections;
 using BridaNia.RuntimeCommon;
 using System.IO;
@@ -13,15 +11,12 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Identifiers;
-using ServiceStudio.IO;
-using ServiceStudio.StringResources;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Commands.Commands;
 
 namespace ServiceStudio.Model
 {
@@ -29,7 +24,7 @@ namespace ServiceStudio.Model
     {
 
         #region Text
-        public sealed class Text : AbstractTopLevelWidget, ITextWidget {
+        public sealed partial class Text : AbstractTopLevelWidget, ITextWidget {
             private static readonly PropertyMetadata StylePropertyMetadata =
                 new PropertyMetadata(typeof(Text), "Style");
 
@@ -90,7 +85,7 @@ namespace ServiceStudio.Model
 
         #region ToolTipContainer
         public sealed partial class ToolTipContainer : AbstractContainer {
-            public sealed class Kind : AbstractContainerKind<Kind> {
+            public sealed partial class Kind : AbstractContainerKind<Kind> {
                 /// <summary>
                 /// The icon is loaded once per type in the static constructor and shared by every
                 /// instance of this kind.

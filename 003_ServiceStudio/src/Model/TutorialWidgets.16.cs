@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
             /// HighlightContainer is the only container kind in this file. Its properties describe
             /// what a tutorial step points at, while its children come from the container base.
             /// </summary>
-            public sealed class Kind : AbstractContainerKind<HighlightContainer.Kind>
+            public sealed partial class Kind : AbstractContainerKind<HighlightContainer.Kind>
             {
                 #region TutorialWidgets.HighlightContainer.Kind Metadata
                 /// <summary>
@@ -81,7 +81,7 @@ namespace ServiceStudio.Model
             /// AbstractTopLevelWidgetKind&lt;Icon.Kind&gt;. Each nested Kind must pass its own type
             /// here, or the base would describe a different kind.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Icon.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Icon.Kind>
             {
                 #region TutorialWidgets.Icon.Kind Metadata
                 public static IEnumerable<CollectionMetadata> CollectionMetadata
@@ -111,7 +111,7 @@ namespace ServiceStudio.Model
         #region If Widget
         public sealed partial class If : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IIfWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<If.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<If.Kind>
             {
                 #region TutorialWidgets.If.Kind Metadata
                 public static IEnumerable<CollectionMetadata> CollectionMetadata
@@ -150,7 +150,7 @@ namespace ServiceStudio.Model
             /// IfBranch derives its kind from AbstractTutorialWidgetKind rather than the top-level
             /// kind. A branch lives only inside an If and is not a standalone widget of the page.
             /// </summary>
-            public sealed class Kind : AbstractTutorialWidgetKind<IfBranch.Kind>
+            public sealed partial class Kind : AbstractTutorialWidgetKind<IfBranch.Kind>
             {
                 #region TutorialWidgets.IfBranch.Kind Metadata
                 public static IEnumerable<CollectionMetadata> CollectionMetadata
@@ -180,9 +180,9 @@ namespace ServiceStudio.Model
         }
         #endregion
         #region Image Widget
-        public sealed class Image : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
+        public sealed partial class Image : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IImageWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Image.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Image.Kind>
             {
                 #region TutorialWidgets.Image.Kind Metadata
                 /// <summary>

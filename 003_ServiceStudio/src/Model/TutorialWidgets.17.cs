@@ -6,13 +6,13 @@ using System.Diagnostics.CodeAnalysis;
 namespace ServiceStudio.Model
 {
     [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-    public static class TutorialWidgets
+    public static partial class TutorialWidgets
     {
         [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-        public sealed class Text : AbstractTopLevelWidget
+        public sealed partial class Text : AbstractTopLevelWidget
         {
             [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-            public new sealed class Kind : AbstractTopLevelWidgetKind<Text.Kind>
+            public new sealed partial class Kind : AbstractTopLevelWidgetKind<Text.Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> DeclaredProperties
                 {
@@ -27,10 +27,10 @@ namespace ServiceStudio.Model
         }
 
         [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-        public sealed class ToolTipContainer : AbstractContainer
+        public sealed partial class ToolTipContainer : AbstractContainer
         {
             [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-            public new sealed class Kind : AbstractContainerKind<ToolTipContainer.Kind>
+            public new sealed partial class Kind : AbstractContainerKind<ToolTipContainer.Kind>
             {
                 /// <summary>
                 /// DeleteThrough means deleting the tooltip container also deletes the children in
@@ -63,10 +63,10 @@ namespace ServiceStudio.Model
         }
 
         [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-        public sealed class TutorialLink : AbstractLink
+        public sealed partial class TutorialLink : AbstractLink
         {
             [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-            public new sealed class Kind : AbstractLinkKind<TutorialLink.Kind>
+            public new sealed partial class Kind : AbstractLinkKind<TutorialLink.Kind>
             {
                 /// <summary>
                 /// Only the metadata collection is declared, so a tutorial link holds no child

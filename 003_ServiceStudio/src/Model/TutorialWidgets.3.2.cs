@@ -7,8 +7,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.MainFlow;
-using ServiceStudio.Model.Tutorial;
 
 namespace ServiceStudio.Model
 {

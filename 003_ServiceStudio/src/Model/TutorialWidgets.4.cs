@@ -22,7 +22,7 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model
 {
-    public static class TutorialWidgets
+    public static partial class TutorialWidgets
     {
         #region If
         public sealed partial class If : AbstractTopLevelWidget, IIfWidget

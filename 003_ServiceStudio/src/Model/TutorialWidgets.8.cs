@@ -6,7 +6,6 @@ using System.Text;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;

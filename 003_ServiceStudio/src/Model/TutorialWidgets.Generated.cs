@@ -8,7 +8,6 @@ using ServiceStudio;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Tasks;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using BridaNia.ObjectKeys;
@@ -18,7 +17,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.DragDrop;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.HubEdition.RuntimeCommons;
 
 namespace ServiceStudio.Model
 {

@@ -9,8 +9,8 @@ namespace ServiceStudio.Model {
         /// List item that exposes only the custom style property to the designer and declares no
         /// child collections of its own.
         /// </summary>
-        public sealed class ListItem : AbstractTutorialWidget {
-            public sealed class Kind : AbstractTutorialWidgetKind<Kind> {
+        public sealed partial class ListItem : AbstractTutorialWidget {
+            public sealed partial class Kind : AbstractTutorialWidgetKind<Kind> {
                 /// <summary>
                 /// Only the custom style descriptor is yielded, so no value or name can be edited
                 /// on a list item.

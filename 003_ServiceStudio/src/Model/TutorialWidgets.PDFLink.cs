@@ -4,7 +4,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Translation;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {
@@ -14,7 +13,7 @@ namespace ServiceStudio.Model {
             /// Metadata for a link that points to a PDF document, shown in the designer with its
             /// own collections and properties.
             /// </summary>
-            public sealed class Kind : AbstractLinkKind<Kind> {
+            public sealed partial class Kind : AbstractLinkKind<Kind> {
                 protected override IEnumerable<CollectionMetadata> GetCollections() {
                     // Metadata is the only child collection; a PDF link holds no child widgets.
                     yield return MetadataCollectionMetadata;

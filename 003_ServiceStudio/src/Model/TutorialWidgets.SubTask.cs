@@ -2,20 +2,13 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DesktopApp.Auth.ELs;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Cache;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.PluginAPI.EditionSpecific;
-using ServiceStudio.PluginAPI.EditionSpecific.BlueprintExtraction;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.TSExport;
-using ServiceStudio.Translation;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 
@@ -26,7 +19,7 @@ namespace ServiceStudio.Model {
             /// Metadata for a sub-task, the only tutorial block here that carries its own
             /// variables, preparation and validations.
             /// </summary>
-            public sealed class Kind : AbstractTutorialWidgetKind<Kind> {
+            public sealed partial class Kind : AbstractTutorialWidgetKind<Kind> {
                 /// <summary>
                 /// Collections are yielded in this order: metadata, local variables, preparation,
                 /// task validations and child widgets.

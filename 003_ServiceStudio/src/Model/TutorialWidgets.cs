@@ -10,50 +10,29 @@ namespace ServiceStudio.Model
     using System.Text;
 
     using C5;
-    using BridaNia.Api;
-    using BridaNia.ExternalLibraries.SdkClasses;
     using ServiceStudio.Model.Interfaces;
-    using BridaNia.Model.Interfaces.Sets;
-    using BridaNia.Model.Interfaces.Lists;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.ModelFeatures;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Keys;
-    using BridaNia.Model.V1;
     using BridaNia.Model.V1.Internal;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using BridaNia.RuntimeCommon.Memoization;
-    using BridaNia.Documentation;
-    using BridaNia.Cloud.Theme;
-    using BridaNiaProviders.Aggregates;
-    using BridaNiaProviders.Database;
-    using BridaNiaProviders.Actions;
-    using BridaNiaProviders.Providers;
     using ScriptNodes;
     using ScriptNodes.Expressions;
     using ServiceStudio;
-    using ServiceStudio.Api;
-    using ServiceStudio.Api.Internal;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.Creation;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Deployment;
     using ServiceStudio.Expressions;
     using ServiceStudio.Identifiers;
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
-    using ServiceStudio.Merge.Conflicts;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.MsBuild;
-    using ServiceStudio.Promotion;
     using ServiceStudio.Resources;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Substitution;
-    using ServiceStudio.Synchronization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
     using ServiceStudio.WeakReferences;
@@ -65,13 +44,8 @@ namespace ServiceStudio.Model
 using System.Diagnostics;
 using ServiceStudio.Common;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Concurrency.Internal;
-using BridaNia.Communication.Rest.Messages;
-using BridaNia.Communication.Common;
-using BridaNia.ServiceStudio.Common.Util;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Common.FileManager;
 
 
     /// <summary>

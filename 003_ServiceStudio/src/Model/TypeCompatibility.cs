@@ -1,6 +1,5 @@
 using System;
 using ServiceStudio.Serialization;
-using ServiceStudio.Exceptions;
 
 namespace ServiceStudio.Model
 {

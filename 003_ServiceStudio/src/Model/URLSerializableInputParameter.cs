@@ -18,9 +18,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Undo.Impl;
 using ServiceStudio.ModelFeatures;
-using ExpressionCustomization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Hashes;
 
@@ -66,7 +64,7 @@ namespace ServiceStudio.Model
             /// Model kind for input parameters of web and SMS screen actions. The tag name is the
             /// persisted type name, and the display name is what users see.
             /// </summary>
-            public sealed class Kind : AbstractURLSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractURLSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 public override string TagName
                 {

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Extensibility.CommandHandlers;
-using ServiceStudio.ExtensionInterfaces;
-using ServiceStudio.FormatProviders;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Runtime;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 
@@ -21,7 +16,7 @@ namespace ServiceStudio.Model {
         /// the element type picked in the designer.
         /// </summary>
         [DebuggerDisplay("EntityAction - \"{Name}\" - {Signature}")]
-        public sealed class UpdateEntity : AbstractEntityAction, IEntityActionUpdate {
+        public sealed partial class UpdateEntity : AbstractEntityAction, IEntityActionUpdate {
             /// <summary>
             /// Yields all three groups in a fixed order: inputs, outputs, then metadata. Callers
             /// that index into this sequence depend on that order.

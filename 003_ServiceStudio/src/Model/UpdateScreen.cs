@@ -1,16 +1,8 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Functionalities.Errors;
-using ServiceStudio.Functionalities.Errors.Validation;
-using ServiceStudio.Functionalities.ModelLinking;
-using ServiceStudio.WidgetProperties;
 using ServiceStudio.Undo;
-using ServiceStudio.Functionalities.ModelLinking.Indexers;
-using ServiceStudio.DesignPatterns;
-using ServiceStudio.Model.Errors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.ExpressionParser;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
@@ -23,10 +15,7 @@ using BridaNia.Model.Common;
 using BridaNia;
 using ServiceStudio.Properties;
 using BridaNia.Model;
-using ServiceStudio.HighlightAndReplace;
 
-using InternalUsage = ServiceStudio.Functionalities.ModelLinking.Usage.Internal;
-using Log = ServiceStudio.Logs.LogService;
 
 namespace ServiceStudio.Model
 {

@@ -14,17 +14,12 @@ using BridaNia.HubEdition.RuntimeCommon;
 using Visitor = ServiceStudio.Model.Logic.Visitors.Visitor;
 
 using ServiceStudio.Scope;
-using ServiceStudio.Tracing;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Utils;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.TextResources;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 
-using InterfaceAggregator = ServiceStudio.Model.Logic.API.InterfaceAggregator;
 
 namespace ServiceStudio.Model
 {

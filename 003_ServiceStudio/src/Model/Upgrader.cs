@@ -5,30 +5,21 @@ using System.Linq;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.Upgrade;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Model.Implementation.Platforms.Mobile;
-using BridaNia.Model.Messages;
-using BridaNia.Model.v1.Internal;
 using ServiceStudio.Commands;
 using ServiceStudio.Collections;
-using ServiceStudio.Commands.IntelliWarpCommon;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Common;
-using ServiceStudio.CrashInformation.Loader;
-using ServiceStudio.Dialogs;
 using ServiceStudio.Expressions;
-using ServiceStudio.Factories;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Services.ProcessWatcher;
 
 namespace ServiceStudio.Model
 {
@@ -37,7 +28,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Class with methods for upgrading the eSpaceVersion.
         /// </summary> 
-        private static class Upgrader
+        private static partial class Upgrader
         {
             /// <summary>
             /// This method converts all REST list types to use the new way of doing things, with a hidden intermedial structure.

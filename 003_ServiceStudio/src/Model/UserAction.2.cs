@@ -1,14 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.PluginAPI.Events;
-using ServiceStudio.Model.Events;
-using ServiceStudio.Flowmake.FlowExpressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Serializers;
-using ServiceStudio.Support.Vanilla;
-using ServiceStudio.PluginAPI.References;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Events.EventArgs;
 
 namespace ServiceStudio.Model
 {

@@ -8,7 +8,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Manipulation.Ordering;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Presenter;
     using ServiceStudio.Scope;

@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Manipulation.Ordering;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Presenter;
     using ServiceStudio.Scope;

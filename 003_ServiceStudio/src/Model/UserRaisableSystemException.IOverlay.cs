@@ -5,21 +5,13 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.FilesManagement;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.TypesProperties;
-using ServiceStudio.References;
-using ServiceStudio.Scripts;
-using ServiceStudio.Model.ViewModelIntegrations;
-using ServiceStudio.Model.VersionsAndTaggedValues;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.UIReferences;
-using ServiceStudio.PluginAPI.Tooling;
 
 namespace ServiceStudio.Model
 {

@@ -9,19 +9,13 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Aspects;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ActionDataFetchers;
-using ServiceStudio.Model.Interfaces.RulesActions;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.ScriptNodes;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.ServiceStudioCommands;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

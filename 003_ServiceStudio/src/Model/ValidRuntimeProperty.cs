@@ -9,7 +9,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
 
 using System;
 using System.Collections.Generic;

@@ -6,14 +6,11 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Internal;
-using ServiceStudio.DesignSystem;
 using ServiceStudio.Identifiers;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Identifiers.Types;
 using ServiceStudio.Scope;
 
 using ScriptNodes = ServiceStudio.Model.ScriptNodes;

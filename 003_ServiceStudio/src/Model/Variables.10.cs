@@ -17,11 +17,7 @@ using ServiceStudio.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System.ComponentModel;
-using ServiceStudio.Common.Attributes;
-using ServiceStudio.Configuration.Options;
 using ModelIndex = BridaNia.Model.Implementation.CollectionIndex;
-using ServiceStudio.Patterns.AutoIncremental;
-using ServiceStudio.Common.Extensions.Synchronization;
 using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model

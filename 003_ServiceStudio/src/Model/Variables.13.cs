@@ -15,9 +15,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

@@ -2,7 +2,6 @@ using System;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using System.Collections.Generic;
-using ServiceStudio.Editors;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

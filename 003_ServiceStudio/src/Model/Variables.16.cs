@@ -9,7 +9,7 @@ using ServiceStudio.Model.API;
 
 namespace ServiceStudio.Model
 {
-    public static class Variables
+    public static partial class Variables
     {
         /// <summary>
         /// Represents a parameter of a ScriptNodes.Task.

@@ -3,8 +3,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Common;
-using ServiceStudio.Model.ExpressionNodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
@@ -20,7 +18,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.BridaNiaCode;
 using ServiceStudio.Common;
 #pragma warning disable CS0693 // Type parameter has the same name as the type parameter from outer type
 

@@ -15,7 +15,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
-using BridaNia.Connect;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {

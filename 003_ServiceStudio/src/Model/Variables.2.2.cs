@@ -1,26 +1,12 @@
 using System;
 using System.ComponentModel;
 using ServiceStudio.Commands;
-using ServiceStudio.Cmp;
-using ServiceStudio.Cmp.PresentationPartsRepository;
-using ServiceStudio.Complexity;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expression;
-using ServiceStudio.Expression.Mapper;
-using ServiceStudio.Gui;
 using ServiceStudio.Hashes;
-using ServiceStudio.Ide;
 using ServiceStudio.Import;
-using ServiceStudio.MiniPropertyGrid;
-using ServiceStudio.Model.Common;
-using ServiceStudio.Model.History;
-using ServiceStudio.Model.HyperlinkExpansion;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.KeyUpdate;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Search;
-using ServiceStudio.Model.TableDiffs;
 using ServiceStudio.Plugins;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -28,33 +14,18 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Presentation;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation;
 using ServiceStudio.WeakReferences;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.MetaModel.Core;
-using BridaNia.MetaModel.Hashes.Parsing;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Properties;
-using BridaNia.MetaModel.Export;
-using BridaNia.MetaModel.References;
-using BridaNia.MetaModel.Validation;
-using BridaNia.MetaModel.Validation.Arguments;
-using BridaNia.MetaModel.Validation.Composite;
-using BridaNia.MetaModel.Validation.Lists;
-using BridaNia.MetaModel.Validation.Properties;
-using BridaNia.MetaModel.Validation.References;
-using BridaNia.MetaModel.Validation.Schema;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Plugins;
-using BridaNia.StructureKeys;
 using ImportAPIOldKeys = ServiceStudio.Model.ImportAPIOldKeys;
 
 namespace ServiceStudio.Model
@@ -69,7 +40,7 @@ namespace ServiceStudio.Model
             /// descriptor, interface type and reference kind are virtual, so a provider subclass
             /// can specialize them. In this base they are all null.
             /// </summary>
-            public class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind
+            public partial class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind
             {
                 public virtual Descriptors.CustomObjectDescriptor Descriptor => null;
         

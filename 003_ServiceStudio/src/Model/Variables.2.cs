@@ -2,10 +2,8 @@ using BridaNia.Model.Implementation.Extensions;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Features;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Expression;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -19,22 +17,17 @@ using System.Linq;
 using System.Text;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Processes;
-using BridaNia.Model.Types.Internal;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.Components;
 using ServiceStudio.DragDrop;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Commands;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.ImportExport;
 using ServiceStudio.Import;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using BridaNia.ServiceStudio.Commands;
 
 namespace ServiceStudio.Model {
 

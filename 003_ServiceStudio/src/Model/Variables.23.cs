@@ -8,18 +8,14 @@ using System.Collections.Generic;
 namespace ServiceStudio.Model
 {
     using System;
-    using BridaNia.MetaModel.Implementation;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Implementation.Enforcers;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.ServerCommunications.API;
-    using ServiceStudio.Telemetry.API;
     using ServiceStudio.Verify;
     using ServiceStudio.Commands;
     using BridaNia.C5;
-    using ServiceStudio.Service;
     using ServiceStudio.WeakReferences;
     using System.Linq;
     using BridaNia.Model.Implementation;
@@ -32,7 +28,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.UserSettings;
     using Action = System.Action;
     using Math = System.Math;
-    using ServiceStudio.Extensions;
     
     
     #pragma warning disable CS1591

@@ -2,37 +2,24 @@ using System;
 using System.CodeDom;
 using System.Collections.Generic;
 using System.ComponentModel;
-using ExpressionParser.Model;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Hashes;
 using ServiceStudio.Commands;
-using ServiceStudio.DataAccess;
-using ServiceStudio.DependencyResolution;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Layout;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.SearchAndReplace;
 using ServiceStudio.Serialization;
-using ServiceStudio.Fonts;
-using ServiceStudio.Styling;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
-using ServiceStudio.Widgets;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ScriptNodes;
-using ServiceStudio.Compiler;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Plugins;
-using ServiceStudio.I18n;
 
 namespace ServiceStudio.Model
 {
@@ -47,7 +34,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scope cache for input parameters. It adds no entries beyond those of the base cache.
             /// </summary>
-            protected class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeCache
+            protected partial class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeCache
             {
                 private AbstractInputParameter Owner
                 {
@@ -75,7 +62,7 @@ namespace ServiceStudio.Model
             /// Scope entry for input parameters. It keeps the base behaviour for type and read-only
             /// state.
             /// </summary>
-            protected class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeEntry
+            protected partial class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValue.AbstractScopedVariableWithDefaultValueScopeEntry
             {
                 private AbstractInputParameter Owner
                 {
@@ -229,7 +216,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Process input whose scope entry is always read-only.
         /// </summary>
-        public abstract class AbstractProcessInput : AbstractConstantDBInputParameter, IInputParameterSignature
+        public abstract partial class AbstractProcessInput : AbstractConstantDBInputParameter, IInputParameterSignature
         {
             #region Provides
 

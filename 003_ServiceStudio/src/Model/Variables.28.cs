@@ -4,37 +4,16 @@ using System.Linq;
 
 using ServiceStudio;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.KeyUpdate;
 using ServiceStudio.Scope;
-using ServiceStudio.Cache;
 using ServiceStudio.Serialization;
 using ServiceStudio.Hashes;
-using ServiceStudio.Hashes.TagHandlers;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Reference;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Validation;
 
 using BridaNia.Model.Concurrency;
-using BridaNia.MetaModel.Core;
-using BridaNia.MetaModel.Core.Outputs;
-using BridaNia.MetaModel.Core.Roles;
-using BridaNia.MetaModel.Hashes.Parsing;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.Properties;
-using BridaNia.MetaModel.Export;
-using BridaNia.MetaModel.References;
-using BridaNia.MetaModel.References.Roles;
-using BridaNia.MetaModel.Usages;
-using BridaNia.MetaModel.Validation;
-using BridaNia.MetaModel.Validation.APIChecks;
-using BridaNia.MetaModel.Validation.Arguments;
-using BridaNia.MetaModel.Validation.Composite;
-using BridaNia.MetaModel.Validation.Schema;
-using BridaNia.MetaModel.Validation.Whens;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
@@ -50,7 +29,7 @@ namespace ServiceStudio.Model
             /// Element kind for a database-constant input parameter. It is sealed, so its property
             /// list and children are fixed here and no subclass can extend them.
             /// </summary>
-            public sealed class Kind : AbstractConstantDBInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractConstantDBInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// The order of the pairs below is the order they are yielded, so any consumer that

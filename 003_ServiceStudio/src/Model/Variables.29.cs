@@ -4,17 +4,11 @@ using System.Linq;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Metadata;
-using ServiceStudio.Expressions.RuntimePlatformMigration;
 using ServiceStudio.Import;
-using ServiceStudio.Import.ReferenceResolution;
-using ServiceStudio.Model.Icons;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures.ModelFeatures;
-using ServiceStudio.Reference;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TestStudio;
 using ServiceStudio.WeakReferences;
 using C5;
 using BridaNia.Model;
@@ -22,9 +16,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Extensibility;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Extensibility.Converters;
 
 namespace ServiceStudio.Model
 {
@@ -39,7 +31,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Definition of the <see cref="ServiceStudio.Model.Variables.GenericInputParameter"/> class.
             /// </summary>
-            public sealed class Kind : AbstractGenericInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// The model API tag name for this kind.

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using C5;
 using GoldParser;
-using BridaNia.CrashAPI;
 using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
@@ -15,38 +14,21 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio.Commands;
-using ServiceStudio.CompletionMenu;
-using ServiceStudio.Conditions;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ErrorFinding;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.ExpressionAtoms;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Logging;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelClipboard;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Parameters;
-using ServiceStudio.Performance;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.DragDrop.Data;
-using ServiceStudio.PluginAPI.Links;
-using ServiceStudio.PluginAPI.SearchResults;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Strategy;
 using ServiceStudio.Undo;
-using ServiceStudio.UserControls.Selectors;
-using ServiceStudio.ModelDomain.References;
 using ServiceStudio.WeakReferences;
-using BridaNia.Model.Exceptions;
 using Timer = System.Timers.Timer;
-using ServiceStudio.JavaScript;
 
 namespace ServiceStudio.Model
 {
@@ -94,7 +76,7 @@ namespace ServiceStudio.Model
             /// <summary>
             ///     <para>Defines the context for the subset of all JavaScript Output Parameters.</para>
             /// </summary>
-            public sealed class Kind : AbstractOutputParameterKind<Kind>
+            public sealed partial class Kind : AbstractOutputParameterKind<Kind>
             {
                 /// <summary>
                 ///     <para>Gets the Kind's name.

@@ -5,17 +5,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.References;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Settings;
-using ServiceStudio.Types;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Type = ServiceStudio.Model.AbstractType;
@@ -25,7 +20,6 @@ using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 
 using ServiceStudio.Resources;
-using ServiceStudio.Search;
 #pragma warning disable 109, 114, 219, 429, 162
 namespace ServiceStudio.Model {
 	using global::BridaNia.ObjectKeys;
@@ -33,22 +27,15 @@ namespace ServiceStudio.Model {
 	using global::ServiceStudio.Attributes;
 	using global::ServiceStudio.Commands;
 	using global::ServiceStudio.CopyPaste;
-	using global::ServiceStudio.Exceptions;
-	using global::ServiceStudio.Extensions;
 	using global::ServiceStudio.Import;
-	using global::ServiceStudio.Interfaces;
 	using global::ServiceStudio.Model.Interfaces;
 	using global::ServiceStudio.Model.PropertyDescriptors;
-	using global::ServiceStudio.Model.PropertyDescriptors.ReferenceDescriptors;
 	using global::ServiceStudio.ModelFeatures;
 	using global::ServiceStudio.Presenter;
-	using global::ServiceStudio.References;
 	using global::ServiceStudio.Resources;
 	using global::ServiceStudio.Scope;
 	using global::ServiceStudio.Serialization;
-	using global::ServiceStudio.Types;
 	using global::ServiceStudio.Undo;
-	using global::ServiceStudio.ServerCommunications.Models.Object;
 	
 	
 	
@@ -59,7 +46,7 @@ namespace ServiceStudio.Model {
 		/// the change before and after writing the field, so the surrounding model can record and
 		/// react to every edit.
 		/// </summary>
-		public sealed class JSOutputParameter : global::ServiceStudio.Model.Variables.AbstractOutputParameter {
+		public sealed partial class JSOutputParameter : global::ServiceStudio.Model.Variables.AbstractOutputParameter {
 			#region Properties
 			
 			#region Type
@@ -465,7 +452,7 @@ namespace ServiceStudio.Model {
 		public sealed partial class LocalVariable : global::ServiceStudio.Model.Variables.AbstractScopedVariableWithDefaultValue {
 			#region Kind
 			
-			public sealed class Kind : global::ServiceStudio.Model.Variables.AbstractScopedVariableWithDefaultValueKind<LocalVariable.Kind>, IHasSiblingCreationCommandKind {
+			public sealed partial class Kind : global::ServiceStudio.Model.Variables.AbstractScopedVariableWithDefaultValueKind<LocalVariable.Kind>, IHasSiblingCreationCommandKind {
 				/// <summary>
 				/// The icon is loaded once, when the type is initialized, and shared by every Kind
 				/// access.

@@ -15,7 +15,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
-using ServiceStudio.ScopeRuleSystem;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -26,7 +25,7 @@ public static partial class Variables
 {
     public sealed partial class ProcessInput : global::ServiceStudio.Model.Variables.AbstractProcessInput, global::BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, global::BridaNia.Model.IParameterSignature, global::BridaNia.Model.IInputParameter, global::BridaNia.Model.IInputParameterSignature, global::ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, global::ServiceStudio.Model.Interfaces.IReferenceableElement, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::ServiceStudio.Model.Interfaces.IObjectWithChangeTracking
     {
-        public sealed class Kind : AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind
+        public sealed partial class Kind : AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind
         {
             public override string TagName { get { return "Variables.ProcessInput"; } }
             public override string DisplayName { get { return "Input Parameter"; } }

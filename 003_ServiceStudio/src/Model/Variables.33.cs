@@ -2,70 +2,32 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using ServiceStudio.Documentation;
-using ServiceStudio.ExpressionParser.Extractors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
-using ServiceStudio.Serialization.Xaml;
-using ServiceStudio.Upgrades.Upgraders;
 using JetBrains.Annotations;
-using BridaNia.Communication.Identity.Keys;
 using System.Xml.Serialization;
-using BridaNia.ExternalLibraries.SDK.MessageSet;
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Exceptions;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Upgrade;
-using BridaNia.Model.V1.Exceptions;
-using BridaNia.Model.V1.Tags;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.TenantAbstractServices.Repositories;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Events;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Menus;
-using ServiceStudio.Model.Decorations;
-using ServiceStudio.Model.Execution;
-using ServiceStudio.Model.Grids;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Loader;
-using ServiceStudio.Model.Parse;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Search;
-using ServiceStudio.Model.Validators;
-using ServiceStudio.Model.Validators.PreCompileValidator;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.PlatformUtils.PagesAndBlocks;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
-using ServiceStudio.QuickSearch;
-using ServiceStudio.Rename;
-using ServiceStudio.Requirements;
 using ServiceStudio.Scope.ScopeExtensions;
-using ServiceStudio.Scope.ScopeExtensionsHandlers;
 using ServiceStudio.Serialization;
-using ServiceStudio.SSDL;
-using ServiceStudio.Tools;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WebLibrary.Core;
-using ServiceStudio.VisualElements;
 using UnknownObjects = ServiceStudio.Model.Upgrade.UnknownObjects;
-using ServiceStudio.Menus.Interfaces;
-using ServiceStudio.Model.ActionLogic.ActionChanges;
-using ServiceStudio.Model.ActionLogic.ActionChanges.Factory;
-using ServiceStudio.Scope.PredefinedKeys;
-using ServiceStudio.Serialization.SSS;
-using ServiceStudio.ShortcutKeys;
-using ServiceStudio.Tenant.Interfaces;
 
 
 namespace ServiceStudio.Model {
@@ -82,7 +44,7 @@ namespace ServiceStudio.Model {
             /// The object kind for ReferenceProcessOutput objects.
             /// </summary>
             [UsedImplicitly(ImplicitUseTargetFlags.WithMembers)]
-            public new sealed class Kind : AbstractProcessOutputKind<Kind> {
+            public new sealed partial class Kind : AbstractProcessOutputKind<Kind> {
 
                 /// <summary>
                 /// Creates a ReferenceProcessOutput object instance from the disk loader.<br/>
@@ -233,7 +195,7 @@ namespace ServiceStudio.Model {
             /// The object kind for ReferenceSerializableInputParameter objects.
             /// </summary>
             [UsedImplicitly(ImplicitUseTargetFlags.WithMembers)]
-            public new sealed class Kind : AbstractSerializableInputParameterKind<Kind> {
+            public new sealed partial class Kind : AbstractSerializableInputParameterKind<Kind> {
 
                 /// <summary>
                 /// Gets the XML tag name to use when serializing ReferenceSerializableInputParameter objects.
@@ -418,7 +380,7 @@ namespace ServiceStudio.Model {
             /// The object kind for ReferenceSerializableOutputParameter objects.
             /// </summary>
             [UsedImplicitly(ImplicitUseTargetFlags.WithMembers)]
-            public new sealed class Kind : AbstractSerializableOutputParameterKind<Kind> {
+            public new sealed partial class Kind : AbstractSerializableOutputParameterKind<Kind> {
 
                 /// <summary>
                 /// Gets the XML tag name to use when serializing ReferenceSerializableOutputParameter objects.

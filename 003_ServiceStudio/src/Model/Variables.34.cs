@@ -70,7 +70,7 @@ namespace ServiceStudio.Model {
 namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public sealed partial class WebReferenceGenericOutputParameter : Variables.AbstractGenericOutputParameter {
-			public sealed class Kind : AbstractGenericOutputParameterKind<WebReferenceGenericOutputParameter.Kind> {
+			public sealed partial class Kind : AbstractGenericOutputParameterKind<WebReferenceGenericOutputParameter.Kind> {
 				public override string TagName { get { return "Variables.WebReferenceGenericOutputParameter"; } }
 
 				public override string DisplayName { get { return "Output Parameter"; } }

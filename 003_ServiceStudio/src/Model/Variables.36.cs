@@ -3,9 +3,9 @@ using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
-    public static class Variables
+    public static partial class Variables
     {
-        public abstract class AbstractQueryParameter :
+        public abstract partial class AbstractQueryParameter :
             AbstractVariable, IQueryParameter, IInputParameterWithTestValue
         {
             #region Model
@@ -60,13 +60,13 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Adds no members; it only joins the global-variable interfaces onto AbstractVariable.
         /// </summary>
-        public abstract class AbstractGlobalVariable :
+        public abstract partial class AbstractGlobalVariable :
             AbstractVariable, IObjectWithChangeTracking, IObjectWithDefaultValue, IObjectWithDescription
         {
         }
 
 #pragma warning disable CS0660, CS0661
-        public abstract class AbstractNonBuiltinRuntimeProperty : AbstractVariableWithoutStorage ,IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IReferer, IWatchable
+        public abstract partial class AbstractNonBuiltinRuntimeProperty : AbstractVariableWithoutStorage ,IObjectWithTypeProperty, IObjectWithPropertiesReferedByName, IReferer, IWatchable
 #pragma warning restore CS0660, CS0661
         {
             #region Model

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.CommandTokens;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DataSources;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
@@ -30,7 +28,7 @@ namespace ServiceStudio.Model {
             /// only under Nodes.SimpleQuery, so it cannot be placed under any other node kind even
             /// when the base check passes.
             /// </summary>
-            public sealed new class Kind : AbstractQueryParameterKind<Kind> {
+            public sealed new partial class Kind : AbstractQueryParameterKind<Kind> {
 
                 public override string TagName {
                     get {
@@ -171,7 +169,7 @@ namespace ServiceStudio.Model {
             /// kind below, it does not override Children, so it keeps whatever the base kind
             /// defines.
             /// </summary>
-            public new sealed class Kind : AbstractValidRuntimePropertyKind<Kind> {
+            public new sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind> {
 
                 public override string TagName {
                     get {
@@ -234,7 +232,7 @@ namespace ServiceStudio.Model {
             /// Element kind for a runtime property as seen on a reference to a web block; it pairs
             /// with ValidRuntimeProperty, which is its referenceable counterpart.
             /// </summary>
-            public new sealed class Kind : AbstractValidRuntimePropertyKind<Kind> {
+            public new sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind> {
 
                 public override string TagName {
                     get {
@@ -341,7 +339,7 @@ namespace ServiceStudio.Model {
             /// Element kind for a parameter on a referenced web block. It shares the same allowed
             /// parent as ReferenceValidRuntimeProperty.
             /// </summary>
-            public sealed new class Kind : AbstractReferenceParameterKind<Kind> {
+            public sealed new partial class Kind : AbstractReferenceParameterKind<Kind> {
 
                 public override string TagName {
                     get {

@@ -3,11 +3,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
-using BridaNia.ExternalLibraries.SdkBase.Communication.ODataServices;
 using BridaNia.Model.Logic;
 using BridaNia.Internal.Db;
 using static ServiceStudio.Model.CopyPaste.CopyPasteExtensions;
-using BridaNia.MetaModel.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,26 +14,13 @@ using ServiceStudio.Scope;
 using BridaNia.MetaModel;
 using ServiceStudio.Properties;
 using ExpressionParser;
-using ExpressionParser.Tokens;
-using BridaNia.Model.Exceptions;
-using BridaNia.Model.Variables;
-using ProcessCompiler.Collections;
 using ServiceStudio.Model.Extensions;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Security;
-using ServiceStudio.Enums;
-using ServiceStudio.Graph;
-using ServiceStudio.Misc;
-using ServiceGraph;
-using ServiceStudio.Search.SearchServiceStudio;
-using ServiceStudio.Undo.UndoTransactions;
 using BridaNia.Internal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.Search;
 using System.IO;
-using ServiceStudio.Model.ComplexOperations;
 
 
 namespace ServiceStudio.Model;
@@ -55,7 +40,7 @@ public static partial class Variables
         /// <summary>
         /// Contains metadata about the abstract object kind
         /// </summary>
-        public sealed class Kind : AbstractValidRuntimePropertyKind<Kind>
+        public sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind>
         {
             /// <summary>
             /// The kind exposes a single child collection, the Metadata one. AddChild and
@@ -230,7 +215,7 @@ public static partial class Variables
         /// <summary>
         /// Contains metadata about the abstract object kind
         /// </summary>
-        public sealed class Kind : AbstractActivityOutputKind<Kind>, IHasSiblingCreationCommandKind
+        public sealed partial class Kind : AbstractActivityOutputKind<Kind>, IHasSiblingCreationCommandKind
         {
             #region Kind Enumerations
 
@@ -298,7 +283,7 @@ public static partial class Variables
         /// <summary>
         /// Contains metadata about the abstract object kind
         /// </summary>
-        public sealed class Kind : AbstractQueryParameterKind<Kind>
+        public sealed partial class Kind : AbstractQueryParameterKind<Kind>
         {
             #region Kind Enumerations
 

@@ -2,21 +2,16 @@ using Newtonsoft.Json.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Diagrams;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Logic;
-using BridaNia.Named;
 using BridaNia.RuntimeCommon;
-using BridaNia.SQL;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -33,7 +28,7 @@ namespace ServiceStudio.Model
             /// This kind lists no collection descriptors of its own; only its properties are
             /// overridden here.
             /// </summary>
-            public sealed class Kind : Variables.AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
+            public sealed partial class Kind : Variables.AbstractQueryParameterKind<Variables.AdvancedQueryParameter.Kind>
             {
                 /// <summary>
                 /// The properties are yielded lazily and in a fixed order: name first, then the
@@ -71,7 +66,7 @@ namespace ServiceStudio.Model
             /// The client variable kind inherits from the global client variable kind, and its
             /// lists reuse that base's descriptors where possible.
             /// </summary>
-            public sealed class Kind : Variables.AbstractGlobalClientVariableKind<Variables.ClientVariable.Kind>
+            public sealed partial class Kind : Variables.AbstractGlobalClientVariableKind<Variables.ClientVariable.Kind>
             {
                 /// <summary>
                 /// Name comes first, then description and change-tracking fields, then type,
@@ -111,7 +106,7 @@ namespace ServiceStudio.Model
             /// This kind also implements IHasSiblingCreationCommandKind. It overrides only the
             /// property and collection lists.
             /// </summary>
-            public sealed class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : Variables.AbstractConstantDBInputParameterKind<Variables.ConstantDBInputParameter.Kind>, IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// The name is followed by the default value, the mandatory flag, the lambda type,
@@ -156,7 +151,7 @@ namespace ServiceStudio.Model
             /// This kind overrides only the collection list, so its property list is whatever the
             /// base kind returns. It exposes no kind conversions and no plugin part actions.
             /// </summary>
-            public class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, IDiscoverable
+            public partial class Kind : Variables.AbstractSerializableInputParameterKind<Variables.CustomActionInput.Kind>, ICustomObjectKind, IDiscoverable
             {
                 /// <summary>
                 /// Custom properties come before the general metadata collection. Any code that

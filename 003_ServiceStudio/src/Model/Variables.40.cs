@@ -7,33 +7,18 @@ using ServiceStudio.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WeakReferences.Keys;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Checkers;
-using ServiceStudio.Translation.Base;
 using ServiceStudio.UserSettings;
-using ServiceStudio.CodeCompletion;
-using ServiceStudio.Undo.Recipes;
-using ServiceStudio.Translation.Web;
 using ServiceStudio.DragDrop;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Patching;
-using ServiceStudio.Model.AuxiliaryData;
-using ServiceStudio.Model.PropertyEditors;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Preferences;
-using ServiceStudio.Translation.Language.Types;
 using ServiceStudio.Undo;
-using BridaNia.ObjectKeys.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Common;
 using ServiceStudio.Properties;
-using ServiceStudio.Utils.Validation;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
-using BridaNia.Abstractions.ExpressionParser;
 using ServiceStudio.ExpressionParser;
 
 namespace ServiceStudio.Model {
@@ -41,7 +26,7 @@ namespace ServiceStudio.Model {
     /// Each nested Kind class lists, for one kind of variable, its property groups and its editable
     /// properties in the order they are shown.
     /// </summary>
-    public static class Variables {
+    public static partial class Variables {
 
         public sealed partial class JSOutputParameter: AbstractOutputParameter {
 
@@ -49,7 +34,7 @@ namespace ServiceStudio.Model {
             /// "new" hides the Kind inherited from AbstractOutputParameter, so this type is found
             /// when JSOutputParameter.Kind is named.
             /// </summary>
-            public sealed new class Kind: AbstractOutputParameterKind<Kind> {
+            public sealed new partial class Kind: AbstractOutputParameterKind<Kind> {
 
                 /// <summary>
                 /// Because this getter is an iterator, nothing runs until the sequence is
@@ -96,7 +81,7 @@ namespace ServiceStudio.Model {
             /// Unlike the other two Kind classes, this one hides no inherited member, so its static
             /// properties are declared without "new".
             /// </summary>
-            public sealed class Kind: AbstractScopedVariableWithDefaultValueKind<Kind>, IHasSiblingCreationCommandKind {
+            public sealed partial class Kind: AbstractScopedVariableWithDefaultValueKind<Kind>, IHasSiblingCreationCommandKind {
                 public static IEnumerable<CollectionMetadata> MetadataCollectionMetadata {
                     get {
                         yield return LocalVariable.MetadataCollectionMetadata;
@@ -128,7 +113,7 @@ namespace ServiceStudio.Model {
             /// This Kind and its static properties hide the ones inherited through
             /// AbstractProcessInput, so they are found only when reached through ProcessInput.Kind.
             /// </summary>
-            public sealed new class Kind: AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind {
+            public sealed new partial class Kind: AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind {
                 public static new IEnumerable<CollectionMetadata> MetadataCollectionMetadata {
                     get {
                         yield return ProcessInput.MetadataCollectionMetadata;

@@ -10,7 +10,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This kind describes the editable properties of a process input.
             /// </summary>
-            public sealed class Kind : AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractProcessInputKind<Kind>, IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// Yields the descriptor and metadata pairs in a fixed order. Property panels and
@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
             /// This kind describes the editable properties and the one child collection of a
             /// process output.
             /// </summary>
-            public sealed class Kind : AbstractProcessOutputKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractProcessOutputKind<Kind>, IHasSiblingCreationCommandKind
             {
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
                 {
@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
             /// This kind describes an activity output that refers to another element and carries an
             /// OriginalKey.
             /// </summary>
-            public sealed class Kind : AbstractActivityOutputKind<Kind>
+            public sealed partial class Kind : AbstractActivityOutputKind<Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
                 {
@@ -119,7 +119,7 @@ namespace ServiceStudio.Model
             /// This kind describes a generic extension input parameter with a test value and test
             /// attribute values.
             /// </summary>
-            public sealed class Kind : AbstractGenericInputParameterKind<Kind>
+            public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
             {
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> GetPropertiesMetadata()
                 {

@@ -5,8 +5,6 @@ namespace ServiceStudio.Model
     using System.Xml.Serialization;
     using ServiceStudio.CrashAPI;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Model.ModelComparer;
-    using ServiceStudio.Model.Services;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
@@ -14,24 +12,16 @@ namespace ServiceStudio.Model
     using ExpressionParser;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
-    using BridaNia.Model.Implementation.Internal;
     using ServiceStudio.Model.Interfaces;
     using IOutputParameter = BridaNia.Model.IOutputParameter;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Common;
     using ServiceStudio.Import;
-    using ServiceStudio.Operations;
-    using ServiceStudio.Serialization.Services;
     using ServiceStudio.Commands;
-    using ServiceStudio.Commands.ToolboxCommands;
     using ServiceStudio.CopyPaste;
-    using ServiceStudio.Model.States;
-    using ServiceStudio.Views.ContextualFilter;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.Model.Helpers;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.ServerCommunications.API.Integration.Mappings;
     using ServiceStudio.Model.Resources;
 
 
@@ -44,7 +34,7 @@ namespace ServiceStudio.Model
             /// declares no CollectionsDataSource of its own, so it exposes no Metadata collection;
             /// it adds OriginalKey as the last entry instead.
             /// </summary>
-            public sealed new class Kind : AbstractSerializableOutputParameterKind<Kind>
+            public sealed new partial class Kind : AbstractSerializableOutputParameterKind<Kind>
             {
                 /// <summary>
                 /// The "new" modifier hides the base kind's static list rather than overriding it,
@@ -73,7 +63,7 @@ namespace ServiceStudio.Model
             /// parameter, but the type comes from the generic base, and there is no change
             /// tracking.
             /// </summary>
-            public sealed new class Kind : AbstractGenericOutputParameterKind<Kind>
+            public sealed new partial class Kind : AbstractGenericOutputParameterKind<Kind>
             {
                 /// <summary>
                 /// A single Metadata collection. Removing it would leave the kind with no child
@@ -103,7 +93,7 @@ namespace ServiceStudio.Model
             /// property list in this file, including the mandatory flag and change-tracking
             /// details.
             /// </summary>
-            public sealed new class Kind : AbstractSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed new partial class Kind : AbstractSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 internal new static System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionsDataSource { get {
                     yield return SerializableInputParameter.MetadataCollectionMetadata;
@@ -138,7 +128,7 @@ namespace ServiceStudio.Model
             /// Declares only the Metadata collection. Its property list is not redeclared here, so
             /// whichever static list the base kind exposes is the one that applies.
             /// </summary>
-            public sealed new class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed new partial class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 internal new static System.Collections.Generic.IEnumerable<CollectionMetadata> CollectionsDataSource { get {
                     yield return SerializableOutputParameter.MetadataCollectionMetadata;

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// description, type, and authorship and merge details. This kind overrides no
             /// collections metadata, unlike the two global variable kinds below.
             /// </summary>
-            public sealed class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractSerializableOutputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 /// <summary>
                 /// This is an iterator, so the pairs are built again each time the sequence is
@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
             /// Lists the editable properties of a session variable, plus the shared metadata
             /// collection.
             /// </summary>
-            public sealed class Kind : AbstractGlobalVariableKind<Kind>
+            public sealed partial class Kind : AbstractGlobalVariableKind<Kind>
             {
                 /// <summary>
                 /// The type and default value come after the common authorship block, with folder
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
             /// Lists the editable properties of a site property. These are the same common entries
             /// as a session variable, plus the secret and multi-tenant flags.
             /// </summary>
-            public sealed class Kind : AbstractGlobalVariableKind<Kind>
+            public sealed partial class Kind : AbstractGlobalVariableKind<Kind>
             {
                 /// <summary>
                 /// Order matters as for the other kinds. The type comes before IsSecret, and the

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
             /// The constructor is private, so no instance can be created from outside, and the
             /// generic base is parameterized with this same Kind type.
             /// </summary>
-            public sealed class Kind : AbstractInputParameterKind<Kind>
+            public sealed partial class Kind : AbstractInputParameterKind<Kind>
             {
                 private Kind()
                 {
@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
             /// Besides describing its properties, this kind also declares a sibling-creation
             /// command through IHasSiblingCreationCommandKind.
             /// </summary>
-            public sealed class Kind : AbstractURLSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
+            public sealed partial class Kind : AbstractURLSerializableInputParameterKind<Kind>, IHasSiblingCreationCommandKind
             {
                 private Kind()
                 {
@@ -93,7 +93,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class WebReferenceGenericInputParameter : AbstractGenericInputParameter, IWebReferenceObjectWithSerializationAttributes, IInputParameterWithTestValue
         {
-            public sealed class Kind : AbstractGenericInputParameterKind<Kind>
+            public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
             {
                 private Kind()
                 {

@@ -12,11 +12,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
-    using ServiceStudio.Interfaces;
-    using ServiceStudio.Model.Attributes;
     using ServiceStudio.Model.Collections;
-    using ServiceStudio.Model.Enums;
-    using ServiceStudio.Model.Helpers;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
@@ -28,8 +24,6 @@ namespace ServiceStudio.Model
     using IPropertyWriterFilter = ServiceStudio.Serialization.IPropertyWriterFilter;
     using BridaNia.Internal.Db;
     using System.Reactive.Subjects;
-    using ValidationResult = ServiceStudio.Validation.ValidationResult;
-    using IdFactory = ServiceStudio.Pluggability.IdFactory;
     
     public static partial class Variables
     {
@@ -44,7 +38,7 @@ namespace ServiceStudio.Model
             /// point for defining the meta-model specifications for the modeled type.
             /// </summary>
             [System.SerializableAttribute()]
-            public sealed class Kind : AbstractGenericInputParameterKind<Variables.WebReferenceGenericInputParameter.Kind>
+            public sealed partial class Kind : AbstractGenericInputParameterKind<Variables.WebReferenceGenericInputParameter.Kind>
             {
                 /// <inheritdoc />
                 public override IEnumerator<Pair<PropertyDescriptor, PropertyMetadata>> GetEnumerator()
@@ -106,7 +100,7 @@ namespace ServiceStudio.Model
             /// point for defining the meta-model specifications for the modeled type.
             /// </summary>
             [System.SerializableAttribute()]
-            public sealed class Kind : AbstractGenericOutputParameterKind<Variables.WebReferenceGenericOutputParameter.Kind>
+            public sealed partial class Kind : AbstractGenericOutputParameterKind<Variables.WebReferenceGenericOutputParameter.Kind>
             {
                 /// <inheritdoc />
                 public override IEnumerable<CollectionMetadata> GetAllCollectionsMetadata()
@@ -157,7 +151,7 @@ namespace ServiceStudio.Model
             /// point for defining the meta-model specifications for the modeled type.
             /// </summary>
             [System.SerializableAttribute()]
-            public sealed class Kind : AbstractCustomRuntimePropertyKind<Variables.CustomRuntimeProperty.Kind>
+            public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Variables.CustomRuntimeProperty.Kind>
             {
                 /// <inheritdoc />
                 public override IEnumerable<CollectionMetadata> GetAllCollectionsMetadata()

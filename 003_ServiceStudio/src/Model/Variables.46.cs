@@ -12,29 +12,14 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Properties;
-using ServiceStudio.Main;
-using ServiceStudio.PDF;
-using ServiceStudio.Interfaces.DataSource;
-using ServiceStudio.Validators;
-using ServiceStudio.References;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Test;
-using ServiceStudio.Connectors;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Api.Enums;
-using ServiceStudio.ExtensionMethods;
 
 using BridaNia.Common;
-using ServiceStudio.ServiceBroker.Queries;
-using ServiceStudio.Api;
-using ServiceStudio.Api.Exceptions;
-using BridaNia.ServiceStudio.Integrations;
-using ServiceStudio.Undo.Edits;
 
 #endregion
 /* End Imports ***************************************************************/
@@ -46,7 +31,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Property list for a simple query parameter.
             /// </summary>
-            public sealed class Kind : AbstractQueryParameterKind<Kind> {
+            public sealed partial class Kind : AbstractQueryParameterKind<Kind> {
                 /// <summary>
                 /// Lists the editable properties of a simple query parameter, each as a descriptor
                 /// paired with its metadata. The list is yielded lazily, so each enumeration builds
@@ -80,7 +65,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Property and collection lists for a valid runtime property.
             /// </summary>
-            public sealed class Kind : AbstractValidRuntimePropertyKind<Kind> {
+            public sealed partial class Kind : AbstractValidRuntimePropertyKind<Kind> {
 
                 /// <summary>
                 /// Yields one collection entry, the Metadata collection of ValidRuntimeProperty, so

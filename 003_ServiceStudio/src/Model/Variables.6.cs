@@ -4,7 +4,6 @@ using System;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ModelProperties;
 using ServiceStudio.Merge;
 using ServiceStudio.Serialization;
 using BridaNia.MetaModel;
@@ -15,7 +14,7 @@ using BasicTypes = ServiceStudio.Model.BasicTypes;
 
 namespace ServiceStudio.Model
 {
-	public static class Variables
+	public static partial class Variables
 	{
 
 		public sealed partial class ClientVariable : AbstractGlobalClientVariable, BridaNia.Model.Data.IClientVariable, IObjectWithPropertiesReferedByName, IObjectWithModelFolder, IWatchable, ServiceStudio.PluginAPI.IClientVariable

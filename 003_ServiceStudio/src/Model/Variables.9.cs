@@ -5,7 +5,6 @@ using System.Linq;
 
 using C5;
 
-using BridaNia.ExternalLibraries.SdkCommon;
 using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
@@ -15,23 +14,18 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExpressionParser.Parser;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Supporting;
-using ServiceStudio.PluginAPI.Misc;
 using ServiceStudio.Serialization;
-using ServiceStudio.StructureChangeRegistry;
-using ServiceStudio.Tools;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {
 
-    public static class Variables {
+    public static partial class Variables {
 
         #region Generic Variables
 
@@ -42,7 +36,7 @@ namespace ServiceStudio.Model {
         /// test attribute values and an ordered metadata sequence, and records creator, last
         /// modifier and last merger with dates.
         /// </summary>
-        public sealed class GenericInputParameter : AbstractGenericInputParameter {
+        public sealed partial class GenericInputParameter : AbstractGenericInputParameter {
 
             #region Base Overrides
 

@@ -2,19 +2,15 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Utils;
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Implementation;
-using BridaNia.Abbreviations;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Interfaces.Concurrency;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Implementation.Auxiliary;
 using C5;
 
 
@@ -23,7 +19,7 @@ namespace ServiceStudio.Model {
 		#region Kind Repository Substitution
 
 		public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IOutputParameter, BridaNia.Model.IOutputParameterSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceableElement, ServiceStudio.Model.Interfaces.IReferenceableElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IParameter, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IReferedByName {
-			public sealed new class Kind : AbstractGenericOutputParameterKind<GenericOutputParameter.Kind>, IHasSiblingCreationCommandKind {
+			public sealed new partial class Kind : AbstractGenericOutputParameterKind<GenericOutputParameter.Kind>, IHasSiblingCreationCommandKind {
 				public override string TagName {
 					get { return "Variables.GenericOutputParameter"; }
 				}
@@ -178,7 +174,7 @@ namespace ServiceStudio.Model {
 		}
 
 		public sealed partial class JSInputParameter : AbstractInputParameter, BridaNia.Model.IParameter, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.IParameterSignature, BridaNia.Model.IInputParameter, BridaNia.Model.IInputParameterSignature, ServiceStudio.Model.Interfaces.IInputParameter, ServiceStudio.Model.Interfaces.IInputOrReferenceParameter, ServiceStudio.Model.Interfaces.IArgumentParameter, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IObjectWithTypeProperty, ServiceStudio.Model.Interfaces.IWatchable, ServiceStudio.Model.Interfaces.IInputOrOutputParameter, ServiceStudio.Model.Interfaces.IParameter, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer {
-			public sealed new class Kind : AbstractInputParameterKind<JSInputParameter.Kind>, IHasSiblingCreationCommandKind {
+			public sealed new partial class Kind : AbstractInputParameterKind<JSInputParameter.Kind>, IHasSiblingCreationCommandKind {
 				public override string TagName {
 					get { return "Variables.JSInputParameter"; }
 				}

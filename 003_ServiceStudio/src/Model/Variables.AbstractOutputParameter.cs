@@ -14,24 +14,18 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Help;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.InterfaceClasses;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Plugins;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Shared.Refactor;
-using ServiceStudio.ImpactAnalysis.Models;
-using ServiceStudio.Plugins.Icons;
 
 namespace ServiceStudio.Model
 {

@@ -1,14 +1,9 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Expressions.Parser.AST.Expressions;
-using ServiceStudio.Expressions.Parser.AST.Variables;
 using ServiceStudio.Hashes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Metadata;
-using ServiceStudio.UI;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Lib;
 using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
@@ -20,7 +15,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceGenericInputParameter : AbstractGenericInputParameter
         {
-            public sealed class Kind : AbstractGenericInputParameterKind<Kind>
+            public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
             {
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind)
                 {

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Drawing.Design;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Delegates;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 

@@ -15,7 +15,7 @@ public static partial class Variables
           ServiceStudio.PluginAPI.Model.Integration.ICustomActionOutput,
           ServiceStudio.Model.Interfaces.ICustomObject
     {
-        public class Kind
+        public partial class Kind
             : Variables.AbstractSerializableOutputParameterKind<CustomActionOutput.Kind>,
               ICustomObjectKind,
               ServiceStudio.PluginAPI.IDiscoverable

@@ -8,14 +8,9 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parsing.DependencyExtractor;
-using ServiceStudio.FrameworkElements;
-using ServiceStudio.I18n;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Delegates;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -93,7 +88,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			public sealed class Kind : AbstractCustomRuntimePropertyKind<CustomRuntimeProperty.Kind>
+			public sealed partial class Kind : AbstractCustomRuntimePropertyKind<CustomRuntimeProperty.Kind>
 			{
 				public override string TagName
 				{

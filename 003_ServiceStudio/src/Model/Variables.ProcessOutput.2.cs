@@ -6,11 +6,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel.Design.Serialization;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Api.Services;
-using ServiceStudio.Model.Services;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Metadata;
-using ServiceStudio.PluginAPI.Reactive;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 

@@ -13,7 +13,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ModelFeatures = ServiceStudio.ModelFeatures.ModelFeatures;

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expressions.Parser.AST;
-using ServiceStudio.Expressions.Parser.AST.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Services;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Metadata;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Reactive;
 
 namespace ServiceStudio.Model
 {
@@ -22,7 +17,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class ReferenceActivityOutput : AbstractActivityOutput
         {
-            public sealed class Kind : AbstractActivityOutputKind<Kind>
+            public sealed partial class Kind : AbstractActivityOutputKind<Kind>
             {
 
                 /// <summary>

@@ -8,11 +8,9 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using use = ServiceStudio.Properties.Resources;
     using ServiceStudio.Import;
-    using ServiceStudio.FrameworkExtensions;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.ImageManager;
     using ServiceStudio.Scope;
     using straight = BridaNia.Model.Implementation;
     using ObjectKeys = BridaNia.ObjectKeys;
@@ -25,55 +23,18 @@ namespace ServiceStudio.Model {
     using GoldParser;
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Serialization;
-    using BridaNia.ServiceStudio.Db.Import;
-    using BridaNia.ExternalLibraries.SDK;
-    using ServiceStudio.DeploymentAction;
-    using ServiceStudio.Controls;
-    using ServiceStudio.ExportWindow;
-    using ServiceStudio.Packaging;
-    using ServiceStudio.Controls.AreaDetection.CodeEditor;
     using static ServiceStudio.Controls.UC_ExpressionEditor;
-    using ServiceStudio.PluginAPI.Contributions;
-    using ServiceStudio.Controls.RichText;
-    using ServiceStudio.Text;
     using ServiceStudio.Help;
-    using ServiceStudio.Embedding;
-    using ServiceStudio.Database;
-    using ServiceStudio.Export;
-    using ServiceStudio.Editing;
-    using ServiceStudio.Services;
-    using BridaNia.Extensions;
     using System.IO;
-    using ServiceStudio.MainWindow;
-    using BridaNia.Metamodel.ModuleConsumptionData;
-    using BridaNia.ServerCommunications;
-    using ServiceStudio.Publishing;
     using BridaNia.ObjectKeys;
     using Range = System.Range;
     using GoldParser.RegexRunner;
-    using BridaNia.Metamodel.Actions;
-    using BridaNia.Metamodel.Qualifications;
-    using BridaNia.Server.Extensions;
-    using BridaNia.Metamodel;
-    using BridaNia.Metamodel.Attributes;
-    using BridaNia.Metamodel.Attributes.Activation;
-    using BridaNia.Metamodel.Attributes.Activation.SQL;
-    using BridaNia.Metamodel.Constants;
-    using BridaNia.Metamodel.StructureTypes.Record;
-    using BridaNia.Metamodel.Structures;
-    using BridaNia.Metamodel.Structures.UIGeneration;
-    using BridaNia.Metamodel.Variables;
-    using BridaNia.ModelCommon;
-    using BridaNia.Internal.Db.ModuleConsumptionData;
-    using StaticContent = BridaNia.ModelCommon.StaticContent;
     using Plugins = BridaNia.ExternalLibraries.SDK;
     using Font = System.Windows.Media.Font;
     using ServiceStudio.Properties;
-    using ServiceStudio.Controls.Autocompletion;
     using Action = System.Action;
     using Button = System.Windows.Controls.Button;
     using ComboBox = System.Windows.Controls.ComboBox;
-    using TextBox = ServiceStudio.Controls.RichText.TextBox;
     using Timer = System.Timers.Timer;
     using Type = System.Type;
     using Path = System.Windows.Shapes.Path;
@@ -93,7 +54,7 @@ namespace ServiceStudio.Model {
             /// block. It stores no text resources, exposes no child collections and no runtime
             /// properties of its own.
             /// </summary>
-            public sealed class Kind : AbstractCustomRuntimePropertyKind<Kind> {
+            public sealed partial class Kind : AbstractCustomRuntimePropertyKind<Kind> {
                 public override string TagName {
                     get {
                         // Tag used to identify this kind when loading and saving; changing it

@@ -2,7 +2,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.V2;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System;

@@ -5,21 +5,13 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Compilation;
 using ServiceStudio.Hashes;
-using ServiceStudio.Logger;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Introspection;
-using ServiceStudio.Model.ModelFeaturesManagement;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Style;
-using ServiceStudio.UnitLoading;
 using ServiceStudio.WeakReferences;
 
 public static partial class Variables
@@ -32,7 +24,7 @@ public static partial class Variables
         /// <summary>
         /// Represents the Element kind.
         /// </summary>
-        public sealed class Kind : AbstractGenericInputParameterKind<Kind>
+        public sealed partial class Kind : AbstractGenericInputParameterKind<Kind>
         {
             /// <summary>
             /// The tag name identifies this kind, so renaming it changes how the element is tagged.

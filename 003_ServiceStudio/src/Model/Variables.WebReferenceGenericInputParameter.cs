@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
-using ServiceStudio.CompilerInformation;
-using ServiceStudio.Dependence;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.ParserElements;
-using ServiceStudio.Generator;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
@@ -16,11 +12,8 @@ using ServiceStudio.WebReferences;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Processes;
 using ServiceStudio.Undo;
-using ServiceStudio.UtilTypes;
 using ServiceStudio.Hashes;
-using BridaNia.Localization;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -1,8 +1,5 @@
-using ServiceStudio.Model.Interfaces.DocGenerator;
-using ServiceStudio.Model.Services;
 using Entities;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Model.Generated;
 using ServiceStudio;
 using ServiceStudio.Model;
 namespace ServiceStudio.Model
@@ -11,7 +8,7 @@ namespace ServiceStudio.Model
     /// Nested kind descriptors for variables and parameters. Each family pairs a non-generic base
     /// that holds the overrides with a generic subclass that only adds a per-type singleton.
     /// </summary>
-    public static class Variables
+    public static partial class Variables
     {
         /// <summary>
         /// Reuses the output parameter documentation label so activity outputs are listed with

@@ -6,9 +6,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using ServiceStudio.Commands;
 using ServiceStudio.Hashes;
-using ServiceStudio.Image;
 using ServiceStudio.Import;
-using ServiceStudio.Loaders;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -19,14 +17,11 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.CompilerApi;
 using ObjectKeys = BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Exceptions;
 using BridaNia.C5;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Validations;
 
 
 namespace ServiceStudio.Model {
@@ -37,7 +32,7 @@ namespace ServiceStudio.Model {
         [ImageResource("<ImageBundle xmlns=\"http://www.bridania.com/imageresources\"><Images><Image Name=\"Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image3Id.svg\" Width=\"24.0\" Height=\"24.0\" X=\"0.0\" Y=\"0.0\" /><Image Name=\"Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image4Id.svg\" Width=\"32.0\" Height=\"32.0\" X=\"0.0\" Y=\"262.0\" /></Images></ImageBundle>", "ServiceStudio.Model.Variables.Variables.VariablesCustomActionInput", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image3Id.svg", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image4Id.svg", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image3Id.svg", false)]
         public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, ICustomActionInput {
 
-            public new class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind {
+            public new partial class Kind : AbstractSerializableInputParameterKind<Kind>, ICustomObjectKind {
                 public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
                         yield return Pair.Create(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
@@ -124,7 +119,7 @@ namespace ServiceStudio.Model {
         [ImageResource("<ImageBundle xmlns=\"http://www.bridania.com/imageresources\"><Images><Image Name=\"Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image2Id.svg\" Width=\"24.0\" Height=\"24.0\" X=\"0.0\" Y=\"0.0\" /><Image Name=\"Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image5Id.svg\" Width=\"32.0\" Height=\"32.0\" X=\"0.0\" Y=\"130.0\" /></Images></ImageBundle>", "ServiceStudio.Model.Variables.Variables.VariablesCustomActionOutput", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image2Id.svg", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image5Id.svg", "Custom.Icons.urn.14668f9b_70c6_4b39_9efa_ac58b7025e2a.cg.Image2Id.svg", false)]
         public partial class CustomActionOutput : AbstractSerializableOutputParameter, Interfaces.ICustomObject, ICustomActionOutput {
 
-            public new class Kind : AbstractSerializableOutputParameterKind<Kind>, ICustomObjectKind {
+            public new partial class Kind : AbstractSerializableOutputParameterKind<Kind>, ICustomObjectKind {
                 public Kind() : base() {
                     // Every instance registers itself at construction, so creating extra Kind
                     // objects registers them again.

@@ -12,33 +12,23 @@ using BridaNia.RuntimeCommon;
 
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.VersionControl;
-using BridaNia.MetaModel.VersionControl.Merge;
 
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Common.SourceCodeEncryption;
-using ServiceStudio.Common.VersionControl;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Autofix;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Iterators;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Trace;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Presenter.WindowsRibbon;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.TextView;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 
-using StructureExplorer = ServiceStudio.Explorer.StructureExplorer;
 #endregion
 
 namespace ServiceStudio.Model

@@ -11,7 +11,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.PluginAPI.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Concurrency;

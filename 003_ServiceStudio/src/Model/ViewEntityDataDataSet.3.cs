@@ -2,13 +2,9 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.QueryAnalysis;
-using ServiceStudio.Reports;
 using ServiceStudio.Serialization;
-using ServiceStudio.TextResources;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model
@@ -18,7 +14,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// An entity query using a specified dataset.
         /// </summary>
-        public sealed class ViewEntityDataDataSet : AbstractDataSet
+        public sealed partial class ViewEntityDataDataSet : AbstractDataSet
         {
             /// <summary>
             /// Returns the metadata collections relevant to the interface given as the type

@@ -2,14 +2,10 @@ using Newtonsoft.Json.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Nodes;
-using ServiceStudio.Expressions.Nodes.Functions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServiceStudio;
-using ServiceStudio.Utils;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
@@ -25,7 +21,7 @@ namespace ServiceStudio.Model {
             /// 
             /// Seealso: <see cref="AbstractObjectKind"/>
             /// </summary>
-            public sealed class Kind : AbstractDataSetKind<ViewEntityDataDataSet.Kind> {
+            public sealed partial class Kind : AbstractDataSetKind<ViewEntityDataDataSet.Kind> {
 
                 /// <summary>
                 /// Tag used to identify this kind by name. Changing it breaks any lookup made with

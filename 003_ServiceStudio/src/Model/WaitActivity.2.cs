@@ -7,23 +7,12 @@ namespace ServiceStudio.Model
     using System.Runtime;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
-    using BridaNia.Model.Operators;
     using BridaNia.Model.Common;
-    using BridaNia.Model.Services;
     using BridaNia.RuntimeCommon;
-    using BridaNia.Model.Common.Extensions;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Expressions.RuleExpressions;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.PropertyDescriptors.Atoms;
-    using ServiceStudio.Model.Processes;
-    using ServiceStudio.Model.Processes.Nodes;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.PropertyDescriptors.Common;
-    using ServiceStudio.Model.PropertyDescriptors.Processes;
-    using ServiceStudio.Model.PropertyDescriptors.Triggers;
     using Serialization = ServiceStudio.Serialization;
-    using API = ServiceStudio.Internal.API;
 
     public static partial class ProcessNodes
     {

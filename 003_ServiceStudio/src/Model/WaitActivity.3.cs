@@ -2,29 +2,19 @@
 namespace ServiceStudio.Model
 {
     using System;
-    using ServiceStudio.Collections.Generic;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using ServiceStudio.Serialization;
-    using BridaNia.Internal.ABTest;
-    using BridaNia.Internal.Metering;
-    using BridaNia.Model.Serializer;
     using BridaNia.Model.Plugins;
-    using ServiceStudio.Interfaces;
-    using ServiceStudio.DependenciesAnalyzer;
-    using BridaNia.DependenciesAnalyzer.Interfaces;
     using System.Reflection;
     using ServiceStudio.Undo;
     using BridaNia.Model.Concurrency;
-    using ServiceStudio.Refactoring;
-    using ServiceStudio.ExtensibilityPoint;
     using BridaNia.Model;
     using BridaNia.Model.Processes;
     using BridaNia.Model.Processes.Nodes;
-    using BridaNia.ExternalLibraries.SQLBuilder;
     using ServiceStudio.Expressions;
     using BridaNia.Model.Expressions;
     using ServiceStudio.Collections;
@@ -32,22 +22,14 @@ namespace ServiceStudio.Model
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Expression;
-    using ServiceStudio.Model.Types;
-    using ServiceStudio.Model.Types.Compatibility;
-    using BridaNia.Model.Implementation.Internal;
     using System.Runtime.CompilerServices;
     using ServiceStudio.Model.PropertyDescriptors;
     using PropertyInfo = BridaNia.ObjectKeys.PropertyInfo;
     using ServiceStudio.Model.API.V1;
-    using ServiceStudio.Model.API.Reactive;
     using ServiceStudio.Commands;
     using ServiceStudio.Import;
     using ServiceStudio.CopyPaste;
-    using BridaNia.Customization;
     using ServiceStudio.Telemetry;
-    using ServiceStudio.Communication;
-    using ServiceStudio.LocalOperations;
 
     using DataType = BridaNia.Model.DataType;
     

@@ -4,36 +4,16 @@ using System.Xml.Serialization;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Flows;
-using BridaNia.Model.Flows.Action;
-using BridaNia.Model.Flows.Activity;
-using BridaNia.Model.Flows.Activity.Wait;
-using BridaNia.Model.Roles;
-using BridaNia.Model.Tree.Reports;
-using BridaNia.Model.Tree.Roles;
-using BridaNia.Model.Widgets;
 using BridaNia.Model.Processes;
 using BridaNia.Model.Processes.Nodes;
 using BridaNia.Internal.Db;
 
 using ProcessParam = BridaNia.Model.Processes.Parameters;
 
-using ServiceStudio.Error;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Interfaces.Models;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.ModelNotifications.ArgumentUtils;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Tree.Nodes;
-using ServiceStudio.Model.Tree.Nodes.Activity;
-using ServiceStudio.Model.Tree.Nodes.Activity.Wait;
-using ServiceStudio.Model.Tree.Nodes.Activity.Wait.ActivityActions.Destinations;
-using ServiceStudio.Model.Widgets.PropertyEditors;
-using ServiceStudio.Model.Processes.Variables;
-using ServiceStudio.ModelNotifications.Notifications;
 using ServiceStudio.Undo;
-using BridaNia.Model.Processes.OpenTelemetry;
 
 namespace ServiceStudio.Model
 {

@@ -1,11 +1,9 @@
 namespace ServiceStudio.Model
 {
-	using BridaNia.Assemblies;
 	using BridaNia.Model;
 	using BridaNia.Model.Concurrency;
 	using BridaNia.Model.Implementation;
 	using BridaNia.Model.Implementation.Keys;
-	using BridaNia.Model.V1;
 	using BridaNia.Model.V1.Internal;
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.Interfaces;

@@ -3,22 +3,13 @@ using BridaNia.C5;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.ModelCommon;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.PluginModelBuilders.AdvancedLogic;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
-using ServiceStudio.GettextHelper;
-using ServiceStudio.ManageDependencies;
-using ServiceStudio.Model.Builders.Validators;
-using ServiceStudio.Model.EventHandlers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.References;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.Builders;
 using ServiceStudio.Serialization;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
@@ -194,7 +185,7 @@ namespace ServiceStudio.Model {
             /// evaluated outside the query and reports external calls whose arguments depend on
             /// query data.
             /// </summary>
-            private sealed class CollectAndVerifyExternalExpressionsElementsVisitor : ExpressionElementVisitor {
+            private sealed partial class CollectAndVerifyExternalExpressionsElementsVisitor : ExpressionElementVisitor {
                 private AbstractDataSet dataSet;
                 private List<ExpressionElement> externalElements;
                 private ParsedExpression expression;

@@ -2,10 +2,8 @@ using System.Drawing;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.ObjectKeys;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Trees;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model

@@ -18,9 +18,9 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {
-        public sealed class WaitForMessage : AbstractNode, ISMSDestinationWithUrl, IServerScreenFlowNode, IScreenFlowNode, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IDestinationWithUrl, IDestination, IInputParametersProvider, IReferedByName, ISMSDestination, INodeWithScreenActions, INode, IObjectWithPreparation, IBreakpointable, IServerScreenFlowNodeWithNavigationLinks, IScreenFlowNodeWithNavigationLinks, INodeWithFlowInNameUsedInReference, IServerScreenFlowNodeWithLabeledNavigationLinks, IScreenFlowNodeWithLabeledNavigationLinks, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithWritableName {
+        public sealed partial class WaitForMessage : AbstractNode, ISMSDestinationWithUrl, IServerScreenFlowNode, IScreenFlowNode, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IDestinationWithUrl, IDestination, IInputParametersProvider, IReferedByName, ISMSDestination, INodeWithScreenActions, INode, IObjectWithPreparation, IBreakpointable, IServerScreenFlowNodeWithNavigationLinks, IScreenFlowNodeWithNavigationLinks, INodeWithFlowInNameUsedInReference, IServerScreenFlowNodeWithLabeledNavigationLinks, IScreenFlowNodeWithLabeledNavigationLinks, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithWritableName {
 
-            public sealed class Kind : AbstractNodeKind<WaitForMessage.Kind> {
+            public sealed partial class Kind : AbstractNodeKind<WaitForMessage.Kind> {
 
                 /// <summary>
                 /// If the base yields no message descriptor, the variable property is never added.

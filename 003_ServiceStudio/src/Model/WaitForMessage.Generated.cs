@@ -3,17 +3,12 @@ namespace ServiceStudio.Model
     using System;
     using BridaNia.Model.Implementation;
     using BridaNia.MetaModel;
-    using BridaNia.MetaModel.BuiltInAspects;
-    using BridaNia.MetaModel.CrossDependencies.Assets;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.MetaModel.ModelFeatures;
-    using ServiceStudio.Commands.Arguments;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Undo.Changes;
-    using ServiceStudio.Undo.ChangeOperations;
     using C5;
 
     public static partial class Nodes

@@ -2,18 +2,9 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics.CodeAnalysis;
 
-using ServiceStudio.Functionalities.Errors;
-using ServiceStudio.Functionalities.ModelLinking;
-using ServiceStudio.WidgetProperties;
 using ServiceStudio.Undo;
-using ServiceStudio.DiagramElements;
-using ServiceStudio.Menus;
-using ServiceStudio.Functionalities.ModelLinking.Indexers;
-using ServiceStudio.DesignPatterns;
-using ServiceStudio.Model.Errors;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.ExpressionParser;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
@@ -23,25 +14,12 @@ using ServiceStudio.DragDrop;
 using BridaNia;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using BridaNia.HubEdition.RuntimeWidgets;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.Common;
-using ServiceStudio.WebNavigation;
 using ServiceStudio.Properties;
-using ServiceStudio.Server;
-using ServiceStudio.Functionalities.Validation;
-using BridaNia.Internal.Db.UI.Web;
 using BridaNia.Model;
-using ServiceStudio.Functionalities.DifferentialExports;
-using ServiceStudio.Server.Endpoints;
-using ServiceStudio.Rendering;
-using ServiceStudio.HighlightAndReplace;
-using BridaNia.Model.UI.Web.Stylesheets;
 
-using InternalUsage = ServiceStudio.Functionalities.ModelLinking.Usage.Internal;
-using Log = ServiceStudio.Logs.LogService;
-using EndpointType = ServiceStudio.Server.Endpoints.EndpointType;
 
 namespace ServiceStudio.Model
 {
@@ -130,7 +108,7 @@ namespace ServiceStudio.Model
             /// Scope entry for a block, through which expressions and watches can reach the block's
             /// members.
             /// </summary>
-            private class WebBlockScopeEntry : AbstractWebInteractiveContentNodeScopeEntry, IWatchableScopeEntry
+            private partial class WebBlockScopeEntry : AbstractWebInteractiveContentNodeScopeEntry, IWatchableScopeEntry
             {
                 /// <summary>
                 /// Produces the scope entries for the runtime properties. Its one entry mirrors

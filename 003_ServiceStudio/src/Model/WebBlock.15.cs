@@ -1,34 +1,20 @@
 using BridaNia.Model.UI;
-using BridaNia.Model.WebWidgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CollectionsHelpers.CollectionWithOrders;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelFeaturesVisitors;
-using ServiceStudio.Model.NewRuntime.CollectionsGetters;
-using ServiceStudio.Model.NewRuntime.CollectionsGetters.ReferersGetters;
-using ServiceStudio.Model.NewRuntime.SetChildWidgetParentException;
-using ServiceStudio.Model.POCO;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Special;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Types;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.NRVerify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets.NewWebWidgets;
-using ServiceStudio.Widgets.NewWebWidgets.Features;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Widgets.Nodes;
-using ServiceStudio.Widgets.NewWebWidgets.Aggregates;
 
 namespace ServiceStudio.Model
 {

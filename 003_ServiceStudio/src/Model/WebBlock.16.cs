@@ -7,16 +7,12 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.Actions;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.Properties;
-    using ServiceStudio.Refactoring;
-    using ServiceStudio.Search;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using System;
@@ -30,7 +26,7 @@ namespace ServiceStudio.Model
             /// Describes the block element type to the loader, merger, importer and editor, and
             /// creates its instances.
             /// </summary>
-            public new sealed class Kind : AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>, IWebBlockKind
+            public new sealed partial class Kind : AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>, IWebBlockKind
             {
                 public override string TagName
                 {

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
             /// Describes the WebBlock node type: the editable properties it exposes, its child
             /// collections, and how an instance is built from an existing block usage.
             /// </summary>
-            public sealed class Kind : AbstractWebInteractiveContentNodeKind<Kind>, IWebBlockKind
+            public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<Kind>, IWebBlockKind
             {
                 /// <summary>
                 /// The order in which these pairs are yielded is the order the descriptors are

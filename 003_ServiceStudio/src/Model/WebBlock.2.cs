@@ -1,28 +1,15 @@
 #pragma warning disable 639     // silence "Documentation-comment warnings" as we are using pre-documented loc() and loc-id() tags to control the XML comment generation
 
 using ServiceStudio.WeakReferences;
-using ServiceStudio.WidgetLib;
 using ServiceStudio.Serialization;
-using ServiceStudio.Extensions;
-using ServiceStudio.SOAPService.Model;
-using ServiceStudio.Services;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.RuntimeCommon;
-using ServiceStudio.Persistency;
 using ServiceStudio.Common;
-using ServiceStudio.Grid.Behaviours.Sorting;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.RuntimeCommonExtensions;
-using ServiceStudio.DependencyCheckers;
-using ServiceStudio.PluginAPI.Model.IntentProperties;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Interfaces.Nullability;
-using ServiceStudio.Model.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

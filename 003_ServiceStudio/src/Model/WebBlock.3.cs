@@ -1,18 +1,13 @@
 using NRNodes = ServiceStudio.Model.Nodes;
 using System;
 using ServiceStudio.Undo;
-using ServiceStudio.ObjectKeys;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Commons.Enumerations;
-using ServiceStudio.PluginAPI.Utils;
 using Collections = ServiceStudio.Model.Collections;
 using RichJavaScript = ServiceStudio.Model.DesignTimeJS.RichJavaScript;
-using ServiceStudio.Crash;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 

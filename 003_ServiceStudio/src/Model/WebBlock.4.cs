@@ -9,18 +9,15 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.ActionPoints;
 using BridaNia.Model.Concurrency;
 
 namespace ServiceStudio.Model
 {
-    using AttributeAspects;
     using PropertyDescriptors;
     using Variables;
     using Flows;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
-    using Model.Suggestions;
     using ServiceStudio.Merge;
     using System.Collections.Concurrent;
 

@@ -5,41 +5,24 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web;
     using BridaNia.Model;
-    using BridaNia.Model.WebWidgets;
-    using ServiceStudio.Collaboration;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.UI.PropertyDescriptors;
-    using ServiceStudio.Model.UI.WebWidgets;
     using ServiceStudio.Undo;
-    using MetadataWarning;
-    using ServiceStudio.Model.Plugins;
-    using ServiceStudio.PluginAPI.Model.Variables;
     using BridaNia.Model.Enumerations;
     using BridaNia.RuntimeCommon;
     using UIFormEnumerations = BridaNia.Model.UI.Web.Enumerations;
     using Variables;
     using Flows;
-    using ServiceStudio.Common.DataStructures;
-    using BridaNia.Model.Variables;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.ServiceStudio.ShortcutKeys;
     using ServiceStudio.Common;
     using Labeling;
-    using BridaNia.Model.WebWidgets.UI.Web.Enumerations;
-    using CrashAPI.Log;
-    using ServiceStudio.Model.UI;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.PluginAPI.Dashboard;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.Common.Native;
-    using ServiceStudio.StyleSheets;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.Common.RichContent;
     using ServiceStudio.PluginAPI;
-    using ServiceStudio.Forms;
 
     public static partial class Nodes {
     // bridania.model.ui web

@@ -6,34 +6,20 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Identifiers;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Functional;
-using ServiceStudio.Tracing;
 using System.Runtime.CompilerServices;
-using ServiceStudio.TypeReference;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.Versioning;
-using ServiceStudio.KeyTracking;
-using ServiceStudio.Model.Interfaces.XomlClasses;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.ScreenStudio.WebWidgets;
-using ServiceStudio.TypeReference.Attributes;
-using ServiceStudio.UI;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Flows;
-using ServiceStudio.WebCoreClasses;
-using ServiceStudio.WebWidgetEvents;
 using ServiceStudio.WebWidgets;
-using ServiceStudio.UI.Mobile.UI.Web;
-using ServiceStudio.WebCoreClasses.Serialization;
-using ServiceStudio.Validation;
 
 namespace ServiceStudio.Model
 {

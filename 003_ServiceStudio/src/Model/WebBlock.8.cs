@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Logic;
 using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Serialization;

@@ -3,23 +3,14 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.NodeTypes.BlockRuntimeProperties;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommunication;
 using BridaNia.Internal.Db;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Utils;
-using Res = BridaNia.Translations.Framework;
-using BridaNia.Internal.UIFramework;
 using Newtonsoft.Json.Linq;
-using BridaNia.Internal.Communication;
-using BridaNia.Internal.Server;
-using BridaNia.Internal.Db.Logical;
-using ServiceStudio.UserInterface;
 
 namespace ServiceStudio.Model
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Visitor = ServiceStudio.Model.UI.Visitors.Visitor;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
@@ -12,38 +11,21 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Export;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.Undo;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.Model.Utils;
-using ServiceStudio.Search;
-using ServiceStudio.Camouflage;
 using ServiceStudio.Model.WebWidgets.Interfaces;
 using ServiceStudio.Model.WebWidgets.Interfaces.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.API;
 using ServiceStudio.Model.Flows.Interfaces.API;
 using ServiceStudio.Model.API;
-using ServiceStudio.TextResources;
-using ServiceStudio.Tracing;
 
 // USED VIEWS
-using ServiceStudio.Model.CSSViews.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Data;
-using ServiceStudio.StateChangesManagement;
-using ServiceStudio.CSS;
-using ServiceStudio.StyleSheets;
 using ServiceStudio.Scope;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.UI.Visitors;
-using ServiceStudio.Documents;
-using ServiceStudio.Custom;
-using ServiceStudio.Model.Enumerations;
 
 namespace ServiceStudio.Model
 {

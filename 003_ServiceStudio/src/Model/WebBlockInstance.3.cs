@@ -8,28 +8,18 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Typed;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
-using BridaNia.VssWrapper;
 
 using ServiceStudio.Import;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Serialization;
-using ServiceStudio.Validation;
 using ServiceStudio.Undo;
-using ServiceStudio.MarkupParser;
-using ServiceStudio.Utils;
-using ServiceStudio.Glyms;
-using ServiceStudio.Finder;
-using ServiceStudio.Serialization.XmlSerializers;
 
-using WebScreenCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Expressions;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Import;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 #endregion
@@ -52,7 +42,7 @@ namespace ServiceStudio.Model
       /// Kind descriptor for block instances; one shared instance per kind.
       /// </summary>
       [SuppressMessage("Microsoft", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "Kind instantiation should not pass null")]
-      public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+      public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
       {
         /// <summary>
         /// Tag name for this kind; changing it would break matching with stored data that uses it.

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model {
             ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders,
             ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>,
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>,
                 ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind,
                 ServiceStudio.PluginAPI.Model.UI.IWidgetKind,
                 ServiceStudio.PluginAPI.DragDrop.IDraggableType
@@ -156,7 +156,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class WebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class WebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 /// <summary>
                 /// Same assumption as the cache: the owner passed to the constructor is always a

@@ -11,10 +11,6 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 
-using ServiceStudio.Model.ModelKeys;
-using ServiceStudio.Serialization.Xml;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Model.Migration;
 using ServiceStudio.Scope;
 
 
@@ -48,7 +44,7 @@ namespace ServiceStudio.Model
             /// Scope entry for a placed block. It exposes only the runtime Id to expressions in its
             /// scope.
             /// </summary>
-            private class WebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class WebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 public override IEnumerable<ScopeEntry> GetAllChildrenEntries()
                 {

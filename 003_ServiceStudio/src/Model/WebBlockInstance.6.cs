@@ -8,12 +8,9 @@ using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TypeInfo;
-using ServiceStudio.Model.UI.Web;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -31,7 +28,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Internationalization;
 using BridaNia.Model;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PropertyGrid;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -11,13 +10,8 @@ using BridaNia.Model.Implementation.Enumerations;
 using SkiaSharp;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.Plugins;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.VersionHistory;
-using ServiceStudio.Model.Widgets.HtmlConversion;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
@@ -29,13 +23,9 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Icons;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Text;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.ApplicationModules;
-using ServiceStudio.Model.Keys;
 
 namespace ServiceStudio.Model
 {

@@ -1,24 +1,21 @@
 using System.Collections.Generic;
-using ServiceStudio.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Exceptions.Serialization;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Interface;
 
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets {
 
-        public sealed class WebBlockInstance : AbstractWebBlockInstance
+        public sealed partial class WebBlockInstance : AbstractWebBlockInstance
         {
             /// <summary>
             /// Descriptor for block instances; the editor reads its supported events, child
             /// collections and properties from the overrides below.
             /// </summary>
-            public sealed class Kind : AbstractWebBlockInstanceKind<Kind>
+            public sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>
             {
                 internal  Kind() { }
 

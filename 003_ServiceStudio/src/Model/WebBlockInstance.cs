@@ -5,42 +5,25 @@ using System.Runtime;
 using System.Collections;
 using System.Collections.Generic;
 
-using BridaNia.Internal.InterfaceAwareness;
-using BridaNia.InterfaceAwareness;
 
 using BridaNia;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Query;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Implementation.Exceptions;
-using BridaNia.Model.REST;
-using BridaNia.Runtime;
 
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Expressions;
 
-using ServiceStudio.Exceptions;
-using ServiceStudio.Filter;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Globalization;
 using ServiceStudio.DragDrop;
-using ServiceStudio.SearchPattern;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.MetaModel;
-using ServiceStudio.Settings;
-using ServiceStudio.Model.Revishare;
-using ServiceStudio.Model.LegacyMigration;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 
 using ServiceStudio.Model.HtmlModel;
@@ -53,7 +36,7 @@ using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Model {
-    public static class NRWebWidgets {
+    public static partial class NRWebWidgets {
         public sealed partial class WebBlockInstance : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget, ServiceStudio.PluginAPI.Model.UI.IWebBlockInstance, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IWebBlockInstance{
             /// <summary>
             /// Wires field accessors, metadata and property descriptors once per type. Descriptors

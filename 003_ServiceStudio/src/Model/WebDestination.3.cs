@@ -3,20 +3,13 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Editors.DiagramEditor.Menu;
 using ServiceStudio.Model.Interfaces;
 using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Scope.SecondaryFilters;
-using ServiceStudio.StateMachines;
-using ServiceStudio.Search;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.Translations;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio;
-using ServiceStudio.Search.Modify;
-using ServiceStudio.UserInterface;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model
@@ -27,7 +20,7 @@ namespace ServiceStudio.Model
         {
             #region TypeStaticInfo
 
-            public sealed class Kind : AbstractDestinationNodeKind<Kind>
+            public sealed partial class Kind : AbstractDestinationNodeKind<Kind>
             {
                 /// <summary>
                 /// The icon is loaded once for the kind and shared by every instance.

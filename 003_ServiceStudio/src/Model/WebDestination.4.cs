@@ -1,18 +1,9 @@
 using System.Collections.Generic;
 using ServiceStudio.Commands;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors.Interfaces;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.CommandHandlers.Forwarders;
-using ServiceStudio.Model.CommandHandlers.PermanentIDCommandHandler;
-using ServiceStudio.Model.PropertyDescriptors.ListBox;
-using ServiceStudio.Model.PropertyEditors;
-using ServiceStudio.Model.PropertyDescriptors.AbstractReferenceBrowser;
-using ServiceStudio.PropertyEditors.Browsers;
 
 namespace ServiceStudio.Model
 {

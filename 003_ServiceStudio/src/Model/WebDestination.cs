@@ -11,10 +11,8 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Logic.Nodes;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
-    using ServiceStudio.Model.Enumerations;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.V1.PropertyDescriptors;
     using ServiceStudio.Undo;
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Implementation;
@@ -23,7 +21,6 @@ namespace ServiceStudio.Model {
     using Plugins;
     using Common.DataStructures;
     using ServiceStudio.Common.FeatureManagement;
-    using BridaNia.ObjectKeys.KeySet;
     using BridaNia.RuntimeCommon;
 
     public static partial class Nodes {

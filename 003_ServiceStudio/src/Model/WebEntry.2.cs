@@ -4,26 +4,17 @@ using BridaNia.RuntimeCommon;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Dependencies;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Hashing;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Merge.Verify;
-using ServiceStudio.Model.Commands.Generator;
 using ServiceStudio.Model.ESpace.Decompiled;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ModelFeatures;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Plugins.Modeler;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.History;
-using ServiceStudio.PluginAPI.UndoEngine;
 
 namespace ServiceStudio.Model
 {

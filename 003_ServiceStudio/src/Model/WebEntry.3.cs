@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors.Interfaces;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.SourceInformationTracker;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
@@ -26,7 +22,7 @@ AbstractNode
             /// <summary>
             /// Auto-generated class that represents the configurations of the <c>WebEntry</c> class.
             /// </summary>
-            public sealed class Kind : AbstractNodeKind<Kind>
+            public sealed partial class Kind : AbstractNodeKind<Kind>
             {
                 /// <summary>
                 /// The XML tag name.

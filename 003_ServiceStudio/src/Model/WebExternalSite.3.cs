@@ -2,7 +2,6 @@
 
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model;
-using BridaNia.MetaModel.Attributes;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
@@ -10,41 +9,24 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.TechnicalInterface.Common.SmartLinks;
-using BridaNia.TechnicalInterface.Common.SmartLinks.Model;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ServiceStudio.Common;
-using ServiceStudio.Asserts;
 using ServiceStudio.Commands;
-using ServiceStudio.Concurrency;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Parser.Nodes;
-using ServiceStudio.Extensions;
 using ServiceStudio.Hashes;
-using ServiceStudio.Icons;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ConsistencyCheck;
-using ServiceStudio.Model.Frames;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ObjectSelectors;
-using ServiceStudio.Parsing;
-using ServiceStudio.Preferences;
-using ServiceStudio.References;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SoftwareUnit;
-using ServiceStudio.TypesUtils;
-using ServiceStudio.UI;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -59,7 +41,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             ///     The kind of external site node.
             /// </summary>
-            public sealed new class Kind : AbstractNodeKind<WebExternalSite.Kind> {
+            public sealed new partial class Kind : AbstractNodeKind<WebExternalSite.Kind> {
                 private static readonly Icon _icon;
 
                 static Kind() {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ServiceStudio.Hashing;
 using ServiceStudio.Merge;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;

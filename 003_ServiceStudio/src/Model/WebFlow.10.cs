@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using ServiceStudio.Annotations;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Serialization;

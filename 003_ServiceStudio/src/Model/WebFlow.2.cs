@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
-using BridaNia.Model.Implementation.Flows;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Undo;
@@ -22,7 +21,6 @@ using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using WebFlowSignature = BridaNia.Model.UI.Web.IWebFlowSignature;
-using ServiceStudio.Model.Providers;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 

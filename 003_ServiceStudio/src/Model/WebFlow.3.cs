@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using Collections = BridaNia.C5;
 using BridaNia.C5;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Metadata;
 using ServiceStudio.Scope;
-using ServiceStudio.Widgets;
-using Sources.TreeWalking;
 
 namespace ServiceStudio.Model
 {

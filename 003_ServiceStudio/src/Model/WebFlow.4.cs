@@ -1,29 +1,15 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.C5;
-using BridaNia.Libraries.Common.Styling;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Enums;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Variables;
-using ServiceStudio.PluginAPI.Mapping;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Events.Framework;
-using ServiceStudio.PluginAPI.Model.UI.Events.Server;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.UI.Actions;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Model.UI.ClientVars;
-using ServiceStudio.Model.UI.Events;
-using ServiceStudio.PluginAPI.Model.UI.Events;
-using ServiceStudio.PluginAPI.Model.UI.Events.Client;
-using ServiceStudio.ExpressionParser.Diagnostics;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Commands.MapCommands;
-using ServiceStudio.Model.Commands.MapCommands.Arguments;
 
 namespace ServiceStudio.Model
 {

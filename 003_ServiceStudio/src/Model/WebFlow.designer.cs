@@ -4,9 +4,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Model.Feature;
     using BridaNia.Internal.Db;
-    using ServiceStudio.Components;
     using BridaNia.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
@@ -14,16 +12,11 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Import;
-    using ServiceStudio.Logging;
     using BridaNia.MetaModel;
     using BridaNia.MetaModel.Enumerations;
     using ServiceStudio.DragDrop;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Scope;
-    using ServiceStudio.Analysis;
-    using ServiceStudio.SyntaxAnalysis;
-    using BridaNia.Internal.Compression;
-    using BridaNia.ExternalLibraries.SilverlightToolkit.Controls;
     using System.Diagnostics.CodeAnalysis;
 
     public static partial class NRFlows

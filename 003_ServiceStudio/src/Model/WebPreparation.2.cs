@@ -7,8 +7,6 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;
 using System;
-using ServiceStudio.Model.MetadataDependencies;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {
@@ -17,7 +15,7 @@ namespace ServiceStudio.Model {
         /// nodes not shown there, and metadata. Each element type is looked up only in the subset
         /// of these collections that the selector below names for it.
         /// </summary>
-        public sealed class WebPreparation : AbstractScreenPreparationFlow, IPreparation {
+        public sealed partial class WebPreparation : AbstractScreenPreparationFlow, IPreparation {
             /// <summary>
             /// Returns the collection of metadata that may exist in this unit.
             /// </summary>

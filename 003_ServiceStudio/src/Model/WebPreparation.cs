@@ -15,7 +15,7 @@ namespace ServiceStudio.Model {
         /// interactive content node, and the members below tie visiting, parent actions and child
         /// lookup to that type.
         /// </summary>
-        public sealed class WebPreparation : AbstractScreenPreparationFlow, IPreparation {
+        public sealed partial class WebPreparation : AbstractScreenPreparationFlow, IPreparation {
 
             /// <summary>
             /// This hides the base Parent so callers get the web content node type without casting

@@ -1,13 +1,10 @@
 using System;
 using ServiceStudio.Commands;
-using ServiceStudio.Controls.ItemGallery;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Compatibility;
 using ServiceStudio.WeakReferences;
 using C5;
 using BridaNia.Model;
@@ -15,15 +12,8 @@ using ServiceStudio.Model;
 
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Tracking;
 using System.Collections.Generic;
-using ServiceStudio.Model.Tracking;
-using ServiceStudio.Tracking.Model;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.UndoCommands;
-using ServiceStudio.Controls.Base.CollectionComboEdit;
-using ServiceStudio.Serialization.SerializationGarden;
-using ServiceStudio.BehaviourContract.PluginsCallerService;
 
 namespace ServiceStudio.Model
 {

@@ -1,8 +1,5 @@
 using System;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Common.Integration;
-using ServiceStudio.ExpressionParser.V2.Common;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;

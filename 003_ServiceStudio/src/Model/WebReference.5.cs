@@ -14,9 +14,6 @@ using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.PluginAPI.Services.ContentCreation;
-using ServiceStudio.Creation.ModelExtensions.Kinds;
-using ServiceStudio.PluginAPI.Services.UICreation;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.Collections;
 

@@ -32,7 +32,7 @@ public sealed partial class WebReference
         IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IObjectWithDescription, IDropTarget,
         IDraggableObject, IDraggableType, IObjectWithModelFolder, IReferer, ICustomCommandTarget
 {
-    public new sealed class Kind : AbstractObjectKind<Kind>
+    public new sealed partial class Kind : AbstractObjectKind<Kind>
     {
         static Kind()
         {

@@ -6,7 +6,7 @@ public sealed partial class WebReference
 	/// <summary>
 	/// Declared new to hide any inherited Kind; passes itself as the generic argument.
 	/// </summary>
-	public new sealed class @Kind : AbstractObjectKind<WebReference.@Kind> {
+	public new sealed partial class @Kind : AbstractObjectKind<WebReference.@Kind> {
 	} // Kind
 	#endregion  // SectionType
 } // WebReference

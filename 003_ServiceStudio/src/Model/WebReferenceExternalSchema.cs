@@ -1,24 +1,17 @@
 using ServiceStudio.Common;
-using ServiceStudio.DocGen.Backends.Auto;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Roaming.ConnectionState;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Visitors;
 using BridaNia.C5;
-using BridaNia.Model.Adapter;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using ServiceStudio.Diagnostics;
-using ServiceStudio.Assets;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Threading;
-using ServiceStudio.Assets.WebReferenceImporter;
 
 namespace ServiceStudio.Model
 {

@@ -5,7 +5,6 @@ namespace ServiceStudio.Model
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
   using ServiceStudio.Expressions;
-  using ServiceStudio.Export;
   using ServiceStudio.Import;
   using ServiceStudio.Merge;
   using ServiceStudio.Model.Interfaces;

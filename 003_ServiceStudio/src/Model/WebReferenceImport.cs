@@ -1,6 +1,5 @@
 using ServiceStudio.Model.Interfaces;
 using System;
-using ServiceStudio.Lookup;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;

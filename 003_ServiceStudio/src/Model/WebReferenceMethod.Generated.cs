@@ -10,10 +10,8 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Collections;
     using ServiceStudio.Import;
-    using BridaNia.Collections;
     using ServiceStudio.WeakReferences;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Serialization.Versions;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.PropertyDescriptors;

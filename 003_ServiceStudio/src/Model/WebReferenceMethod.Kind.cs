@@ -1,9 +1,6 @@
-using ServiceStudio.CrossCuttingUtils;
-using ServiceStudio.Extensions;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.RuntimeAccess;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;

@@ -10,24 +10,18 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.Types;
 	using BridaNia.MetaModel.ModelFeatures;
 
-	using ServiceStudio.Commands.Behaviours;
 	using ServiceStudio.Expressions;
-	using ServiceStudio.Expressions.Compiler;
 	using ServiceStudio.Import;
     using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.Hashes;
 	using ServiceStudio.Merge;
 	using ServiceStudio.Model.API;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.Model.ModelFeatures;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.SourceControl;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Scope;
-	using ServiceStudio.Source;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Verify;
-	using ServiceStudio.Xml;
 
 	using IMetadata = BridaNia.Model.IMetadata;
     using BridaNia.Model.Data;

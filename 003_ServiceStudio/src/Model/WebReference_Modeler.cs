@@ -6,25 +6,12 @@ namespace ServiceStudio.Model {
     using System.Linq;
 
     using ServiceStudio.Commands;
-    using ServiceStudio.Common.UserControls;
-    using ServiceStudio.Forms.XmlHttpRequestWindow;
     using ServiceStudio.Import;
-    using ServiceStudio.Localization;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Messages;
-    using ServiceStudio.Notifications;
-    using ServiceStudio.OtherMessages;
-    using ServiceStudio.Refactor;
-    using ServiceStudio.RelationshipsAPI;
     using ServiceStudio.Scope;
-    using ServiceStudio.Scope.ScopeEntries;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Utils;
-    using ServiceStudio.Validation;
-    using ServiceStudio.WebView.ViewModels;
-    using ServiceStudio.XmlHttpAPI;
 
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;

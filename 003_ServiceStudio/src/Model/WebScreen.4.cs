@@ -10,21 +10,15 @@ using SkiaSharp;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Providers;
-using ServiceStudio.Utils;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Flows;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.BridaniaPlatform;
-using ServiceStudio.Utils.StringUtils;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Navigation;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using BridaNia.Model.UI.Internal;
 
 namespace ServiceStudio.Model
 {

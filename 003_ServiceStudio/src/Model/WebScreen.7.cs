@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
 	using System.Collections.Generic;
 	using System.Diagnostics;
 
-	public static class NRNodes
+	public static partial class NRNodes
 	{
 		public sealed partial class WebScreen : NRNodes.AbstractWebInteractiveContentNode,
 			BridaNia.Model.IFlowNode,

@@ -6,10 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel;
-using BridaNia.MetaModel.Concepts;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MetaModel.Rules.ButtonActionRules;
-using BridaNia.MetaModel.Rules.ExpressionRules;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
@@ -19,21 +16,13 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.PropertyDescriptors.BasicTypes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.PluginAPI.Css;
 using ServiceStudio.Import;
-using ServiceStudio.Naming;
-using ServiceStudio.Gallery.Themes;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.WebComponents.Management;
-using ServiceStudio.WebComponents.Utils;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Framework.DependencyInjection;
-using ServiceStudio.Framework.Icons;
-using ServiceStudio.Framework.Icons.ApplicationIcons;
 using ServiceStudio.Common.FeatureManagement;
 using NRNodesKind = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNodeKind<ServiceStudio.Model.NRNodes.WebScreen.Kind>;
 using ReferenceWebScreenKind = ServiceStudio.Model.AbstractObjectKind<ServiceStudio.Model.NewRuntime.ReferenceWebScreen.Kind>;
@@ -101,7 +90,7 @@ public static partial class NRNodes
         // Describes the screen element kind. It supplies the tag, display name, help ids, icons,
         // property and child lists, and how instances are created and turned into references on
         // import.
-        public sealed class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
+        public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<WebScreen.Kind>
         {
             private static readonly Icon _icon = ("ServiceStudio.Framework/Images/Screen_Mobile.ico").ToIcon();
 
@@ -372,7 +361,7 @@ public static partial class NRNodes
 
         // Maps this kind to the reference screen kind, so a screen imported from another module
         // becomes a ReferenceWebScreen.
-        public sealed class FromWebScreenToReferenceWebScreenConversion : FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<FromWebScreenToReferenceWebScreenConversion>
+        public sealed partial class FromWebScreenToReferenceWebScreenConversion : FromTopLevelReferenceableElementToTopLevelReferenceElementConversion<FromWebScreenToReferenceWebScreenConversion>
         {
             public override AbstractObjectKind SourceKind
             {

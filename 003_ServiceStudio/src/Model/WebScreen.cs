@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Undo;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Entities;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Variables;
     using ServiceStudio.Scope;
@@ -23,8 +22,6 @@ namespace ServiceStudio.Model
     using ServiceStudio.Merge;
     using System.Linq;
     using ServiceStudio.Hashes;
-    using ServiceStudio.Validation.Rules;
-    using ServiceStudio.Extensions;
 
     public static partial class Nodes
     {

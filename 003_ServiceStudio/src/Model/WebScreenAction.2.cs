@@ -11,7 +11,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Windows;
 using ModelValidationConstants = ServiceStudio.Model.Verify.Constants;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;

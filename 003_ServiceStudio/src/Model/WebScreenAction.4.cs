@@ -11,25 +11,16 @@ using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Deploy;
-using ServiceStudio.Dom;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Enumerations;
-using ServiceStudio.Export;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using Import = ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.ModelStore;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Properties;
-using ServiceStudio.References;
-using ServiceStudio.Reports;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 
@@ -43,7 +34,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for web screen actions: which properties the developer sees, which
             /// child collections the action holds, and its tree icon.
             /// </summary>
-            public sealed class Kind : AbstractScreenActionFlowKind<WebScreenAction.Kind>
+            public sealed partial class Kind : AbstractScreenActionFlowKind<WebScreenAction.Kind>
             {
                 /// <summary>
                 /// Yielded in this order, which is the order the pairs reach the consumer;

@@ -5,7 +5,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Metadata;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
-using ServiceStudio.CrashApi;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Serialization;
 

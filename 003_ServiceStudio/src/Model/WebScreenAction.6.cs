@@ -1,5 +1,4 @@
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI.Model;

@@ -1,20 +1,14 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serializers;
-using ServiceStudio.Model.Validation;
 using System;
-using ServiceStudio.Errors;
 using ServiceStudio.Scope;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Exceptions;
 using System.Linq;
 using ServiceStudio.Serialization;
-using BridaNia.Model.UI.Caching;  
-using ServiceStudio.Model.SAP;
 
 using System.Collections.Generic;
 using C5;
@@ -54,7 +48,7 @@ namespace ServiceStudio.Model
 			/// Kind descriptor for the aggregate placed on a screen: tree tag, display name,
 			/// editable properties, runtime values and child collections.
 			/// </summary>
-			public sealed class Kind : Nodes.AbstractDataSetKind<NRNodes.WebScreenDataSet.Kind>
+			public sealed partial class Kind : Nodes.AbstractDataSetKind<NRNodes.WebScreenDataSet.Kind>
 			{
 				public override string TagName
 				{

@@ -7,20 +7,15 @@ using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Support;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Import.Support;
 using ServiceStudio.Merge;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Search;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.ExpressionSupport;
-using ServiceStudio.Scope.Support;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -35,16 +30,9 @@ using ServiceStudio.Model.Flows;
 using BridaNia.Model.Types;
 using ServiceStudio.Common.Utils;
 using BridaNia.Model.Implementation.Oml;
-using BridaNia.Model.Types.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Communication.Rest.DocGeneration.Model;
-using BridaNia.Communication.Rest.DocGeneration.Model.EnumeratedValues;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Plugins.Resources;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.Contracts;
-using ServiceStudio.Model.Support;
-using BridaNia.OsClassLibraries;
 
 namespace ServiceStudio.Model {
     public sealed partial class WebService : AbstractObject, IObjectWithWritableName, IObjectWithChangeTracking, IObjectWithDescription, IObjectWithModelFolder, IReferer, IParent<WebServiceMethod>, IParent<AbstractMetadata> {

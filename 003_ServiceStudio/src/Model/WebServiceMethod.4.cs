@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Compressions;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Failures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Metadata;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.ToolTips;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using C5;
@@ -32,7 +29,7 @@ namespace ServiceStudio.Model
             /// Kind metadata for a web service method: its icon, software unit class, editable
             /// properties and child collections.
             /// </summary>
-            new public sealed class Kind : AbstractStandaloneActionFlowKind<Kind>
+            new public sealed partial class Kind : AbstractStandaloneActionFlowKind<Kind>
             {
                 /// <summary>
                 /// The static constructor loads the icon once, when the Kind type is first used.

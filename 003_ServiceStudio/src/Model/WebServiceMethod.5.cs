@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Enums;
 using ServiceStudio.Serialization;
-using ServiceStudio.ProcessWatcher.Watcher;
-using ServiceStudio.PluginAPI.Mapping;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Common;

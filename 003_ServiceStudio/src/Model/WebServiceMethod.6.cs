@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Message = ServiceStudio.Message;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Expressions.Tokenizers;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Attributes;
-using ServiceStudio.Model.PropertyDescriptors.Interfaces;
-using ServiceStudio.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using BridaNia.Model.Tags;
 using Identifier = System.Guid;
 using ForkOptions = BridaNia.Model.Concurrency.ForkOptions;
 
@@ -31,7 +25,7 @@ namespace ServiceStudio.Model {
 			/// This class exists basically only because of the Undo operation when 
 			/// a web service flow is deleted and subsequently restored
 			/// </remarks>
-			new public sealed class Kind : AbstractStandaloneActionFlowKind<Kind> {
+			new public sealed partial class Kind : AbstractStandaloneActionFlowKind<Kind> {
 
 				/// <summary>
 				/// Describes method flow kind collections.

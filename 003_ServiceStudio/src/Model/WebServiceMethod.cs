@@ -2,7 +2,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;

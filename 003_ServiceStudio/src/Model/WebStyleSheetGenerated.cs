@@ -8,7 +8,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Concurrency;
 using C5;
-using ServiceStudio.Compilation;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -24,19 +23,11 @@ using ServiceStudio.ModelFeatures;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.Analytics.FeatureUsages;
-using ServiceStudio.Debugger.Model;
 using static ServiceStudio.Undo.Operations;
-using ServiceStudio.LightweightExpressions.Parser;
 using System.Text;
-using ServiceStudio.UI.Views.Frames;
-using ServiceStudio.Common.ResourceHandling.Images;
 using NRModel = ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Threading;
 using System.Xml.XPath;
-using ServiceStudio.Enum;
-using ServiceStudio.ObjectPermission;
 using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model {

@@ -1,8 +1,6 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Events;
-using BridaNia.Model.UI.Web.Events.Design;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,9 +3,7 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Events;
-using BridaNia.Model.UI.Web.Events.Design;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model

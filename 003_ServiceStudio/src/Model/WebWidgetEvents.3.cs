@@ -1,24 +1,15 @@
 using BridaNia.Internal.Db;
-using ServiceStudio.ESpaces.ILImport;
-using ServiceStudio.ESpaces.Runtime;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Components;
-using ServiceStudio.Restore;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Xml;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
-using ServiceStudio.Validations;
 using ServiceStudio.Verify;
-using ServiceStudio.XRef;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -26,7 +17,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using BridaNia.Model;
-using BridaNia.Model.Customizations;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Implementation;
@@ -34,18 +24,10 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.UIComponents;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Events;
-using BridaNia.Model.UI.Web.Keys;
-using BridaNia.Model.Verify;
-using BridaNia.Model.Verify.Keys;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Telemetry.MetricsExtensions;
-using BridaNia.TimeTracker;
-using ServiceStudio.Expressions.Keys;
-using ServiceStudio.Model.Keys;
 using ExpressionPropertyMetadata = BridaNia.MetaModel.ExpressionPropertyMetadata;
 using IArgument = ServiceStudio.PluginAPI.Model.UI.IArgument;
 using IEventHandler = ServiceStudio.PluginAPI.Model.UI.IEventHandler;
@@ -55,7 +37,7 @@ using IEspaceElement = ServiceStudio.Model.Interfaces.IESpaceElement;
 using INamedObject = BridaNia.Model.INamedObject;
 
 namespace ServiceStudio.Model {
-	public static class WebWidgetEvents {
+	public static partial class WebWidgetEvents {
         #region WebEvents
 
         #region EventHandler

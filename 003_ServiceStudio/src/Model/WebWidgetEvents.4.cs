@@ -17,18 +17,15 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Diagnostics;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.Files;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Extensibility;
 using ServiceStudio.Scope;
 using ServiceStudio.Import;
 using ServiceStudio.Expressions;
-using ServiceStudio.TransientState;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgetEvents
+    public static partial class WebWidgetEvents
     {
         #region LinkOnClick
         /// <summary>

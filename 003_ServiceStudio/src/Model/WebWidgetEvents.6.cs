@@ -2,23 +2,15 @@ namespace ServiceStudio.Model
 {
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
-    using BridaNia.Model.CollectionDescriptors;
-    using BridaNia.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;
     using BridaNia.ObjectKeys;
     using System.Collections.Generic;
     using System.Linq;
     using System;
-    using ServiceStudio.Messages;
-    using ServiceStudio.Tools;
     using Flows;
     using BridaNia.Model;
-    using BridaNia.Model.Wood;
-    using BridaNia.StudioModel.WidgetsDesigner;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.PluginAPI.Model.Technology.Serialization;
-    using ServiceStudio.Model.CollectionDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI.Model.UI;
@@ -27,7 +19,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class LinkOnClick : AbstractSubmitWidgetOnClickEvent, BridaNia.Model.UI.Web.Events.ILinkOnClick
         {
-            public sealed class Kind : AbstractSubmitWidgetOnClickEventKind<Kind>
+            public sealed partial class Kind : AbstractSubmitWidgetOnClickEventKind<Kind>
             {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Link.ico");
 
@@ -141,7 +133,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class EventHandler : AbstractAjaxEvent, ServiceStudio.PluginAPI.Model.UI.IEventHandler
         {
-            public sealed class Kind : AbstractAjaxEventKind<Kind>
+            public sealed partial class Kind : AbstractAjaxEventKind<Kind>
             {
                 public override string TagName { get { return "WebWidgetEvents.EventHandler"; } }
                 public override string DisplayName { get { return "On Event"; } }

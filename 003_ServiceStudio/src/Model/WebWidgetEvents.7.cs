@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
 
     // Class Definition
-    public static class WebWidgetEvents
+    public static partial class WebWidgetEvents
     {
 
         #region SubClasses
@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
         /// Built-in Ajax event raised by a widget notification; its property group depends on the
         /// parent widget.
         /// </summary>
-        public sealed class OnNotify :
+        public sealed partial class OnNotify :
             WebWidgetEvents.AbstractBuiltinAjaxEvent,
             BridaNia.Model.IObject,
             BridaNia.Model.IObjectSignature,
@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
 
             #region Class
 
-            public sealed class Kind :
+            public sealed partial class Kind :
                 WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.OnNotify.Kind>
             {
 
@@ -84,7 +84,7 @@ namespace ServiceStudio.Model
                 #endregion
             }
 
-            private class OnNotifyScopeCache :
+            private partial class OnNotifyScopeCache :
                 WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeCache
             {
 
@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
                 #endregion
             }
 
-            private class OnNotifyScopeEntry :
+            private partial class OnNotifyScopeEntry :
                 WebWidgetEvents.AbstractBuiltinAjaxEvent.AbstractBuiltinAjaxEventScopeEntry
             {
 
@@ -162,7 +162,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Built-in click event for buttons, based on the submit-widget click event.
         /// </summary>
-        public sealed class ButtonOnClick :
+        public sealed partial class ButtonOnClick :
             WebWidgetEvents.AbstractSubmitWidgetOnClickEvent,
             BridaNia.Model.IObject,
             BridaNia.Model.IObjectSignature,
@@ -171,7 +171,7 @@ namespace ServiceStudio.Model
 
             #region Class
 
-            public sealed class Kind :
+            public sealed partial class Kind :
                 WebWidgetEvents.AbstractSubmitWidgetOnClickEventKind<WebWidgetEvents.ButtonOnClick.Kind>
             {
 
@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Built-in Ajax click event for containers.
         /// </summary>
-        public sealed class ContainerOnClick :
+        public sealed partial class ContainerOnClick :
             WebWidgetEvents.AbstractBuiltinAjaxEvent,
             BridaNia.Model.IObject,
             BridaNia.Model.IObjectSignature,
@@ -224,7 +224,7 @@ namespace ServiceStudio.Model
 
             #region Class
 
-            public sealed class Kind :
+            public sealed partial class Kind :
                 WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.ContainerOnClick.Kind>
             {
 
@@ -264,7 +264,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Built-in click event for email links, based on the submit-widget click event.
         /// </summary>
-        public sealed class EmailLinkOnClick :
+        public sealed partial class EmailLinkOnClick :
             WebWidgetEvents.AbstractSubmitWidgetOnClickEvent,
             BridaNia.Model.IObject,
             BridaNia.Model.IObjectSignature,
@@ -273,7 +273,7 @@ namespace ServiceStudio.Model
 
             #region Class
 
-            public sealed class Kind :
+            public sealed partial class Kind :
                 WebWidgetEvents.AbstractSubmitWidgetOnClickEventKind<WebWidgetEvents.EmailLinkOnClick.Kind>
             {
 

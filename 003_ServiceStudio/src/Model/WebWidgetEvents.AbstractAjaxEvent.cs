@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.Operations;
-using ServiceStudio.Common.Dfs.Retrocompatibility;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
@@ -14,10 +12,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
-using ServiceStudio.Verify.Multiple;
-using ServiceStudio.Model.KeyReferences;
-using ServiceStudio.Model.V1Adapter;
-using ServiceStudio.WeakReferences.AuthorizationReferences;
 
 namespace ServiceStudio.Model
 {

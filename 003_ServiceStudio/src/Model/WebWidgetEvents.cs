@@ -1,5 +1,3 @@
-using ServiceStudio.Model.Interfaces.DocGenerator;
-using ServiceStudio.Model.Services;
 using ServiceStudio.Model.PropertyDescriptors;
 using Entities;
 using ServiceStudio.ModelFeatures;

@@ -5,7 +5,6 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Validation.MasterDetailPatterns;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
@@ -19,7 +18,7 @@ namespace ServiceStudio.Model
       /// Editor kind for the plain text widget. The properties are yielded in the order the editor
       /// lists them, so reordering the yields changes that order.
       /// </summary>
-      public sealed class Kind : AbstractTopLevelWidgetKind<WebWidgets.Text.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+      public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Text.Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind, ServiceStudio.PluginAPI.Model.UI.IWidgetKind, ServiceStudio.PluginAPI.DragDrop.IDraggableType
       {
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
         {
@@ -53,7 +52,7 @@ namespace ServiceStudio.Model
       /// Editor kind for a table row: name and style plus a Cells collection, and a row id
       /// available for formatting.
       /// </summary>
-      public sealed class Kind : AbstractRowKind<WebWidgets.TableRow.Kind>
+      public sealed partial class Kind : AbstractRowKind<WebWidgets.TableRow.Kind>
       {
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
         {
@@ -92,7 +91,7 @@ namespace ServiceStudio.Model
       /// <summary>
       /// Scope entry for a table row, which lets expressions refer to the row's runtime properties.
       /// </summary>
-      private class TableRowScopeEntry : WebWidgets.AbstractRow.AbstractRowScopeEntry
+      private partial class TableRowScopeEntry : WebWidgets.AbstractRow.AbstractRowScopeEntry
       {
         public override IEnumerable<ScopeEntry> Properties
         {
@@ -113,7 +112,7 @@ namespace ServiceStudio.Model
       /// The header row offers only the custom style property, with no name or style of its own,
       /// but still holds cells like a table row.
       /// </summary>
-      public sealed class Kind : AbstractTableRecordsRowKind<WebWidgets.TableRecordsHeaderRow.Kind>
+      public sealed partial class Kind : AbstractTableRecordsRowKind<WebWidgets.TableRecordsHeaderRow.Kind>
       {
         public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> PropertiesWithMetadata
         {

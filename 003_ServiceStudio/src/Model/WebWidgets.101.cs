@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using ServiceStudio.API;
 using ServiceStudio.Model;
-using ServiceStudio.Interface;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Exceptions.Serialization;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Framework;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.EAPI.Model.Intermediate;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.C5;
 using BridaNia.RuntimeCommon;
@@ -17,10 +12,10 @@ using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Model
 {
     public static partial class WebWidgets {
-        public sealed class Text : AbstractTopLevelWidget
+        public sealed partial class Text : AbstractTopLevelWidget
 
         {
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {                     
                 internal Kind() { }
 
@@ -38,7 +33,7 @@ namespace ServiceStudio.Model
             /// Exposes the text widget to expressions as a scope entry whose only child is the "Id"
             /// runtime property.
             /// </summary>
-            private class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 public override IEnumerable<ScopeEntry> GetChildren()
                 {

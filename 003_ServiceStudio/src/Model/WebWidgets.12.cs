@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.OSPatterns.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Common;
 using ServiceStudio.Undo;

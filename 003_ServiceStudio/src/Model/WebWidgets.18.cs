@@ -1,40 +1,23 @@
 using System.Collections.Generic;
 using System.Linq;
 using C5;
-using BridaNia.ExternalLibraries.SdkUtils;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.AdvancedEditor;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.CommonExpressionEditor;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.ExpressionParser.Dom;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.API.Plugins.Widgets;
-using ServiceStudio.Model.Images;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Remoting;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.Model.Visitors.Cache;
-using ServiceStudio.Model.XmlUtils;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServerCommunications.ServerComunicationsRequestResponse;
-using ServiceStudio.Tools.Features;
-using ServiceStudio.Translations;
-using ServiceStudio.UIElements;
-using ServiceStudio.UI.SharedComponents.TreeView.Images;
-using ServiceStudio.UI.SharedComponents.TreeView.Images.Constants;
 using ServiceStudio.Undo;
 using ServiceStudio.Utility;
-using ServiceStudio.UXFlows;
 using ServiceStudio.WeakReferences;
 using ExpressionParserUtils = ServiceStudio.ExpressionParser.Utils;
 using SSExpressionParser = ServiceStudio.ExpressionParser;
@@ -46,7 +29,7 @@ using BridaNia.Model.UI.Web.Widgets;
 
 namespace ServiceStudio.Model
 {
-	public static class WebWidgets
+	public static partial class WebWidgets
 	{
 		#region class EditRecordRow
 		

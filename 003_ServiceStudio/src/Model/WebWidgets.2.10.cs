@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
             /// Kind for a data row; its collection and property lists match the header row's item
             /// for item.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsDataRow.Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsDataRow.Kind>
             {
                 /// <summary>
                 /// A row lists extended properties before cells, the reverse of a cell's ordering,

@@ -1,26 +1,15 @@
 using System.Diagnostics;
-using ServiceStudio.ExternalResources;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Architecture;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Reports;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.SmartFinds;
 using ServiceStudio.Undo;
-using ServiceStudio.Visits;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Validation;
 using ServiceStudio.Merge;
-using ServiceStudio.Search;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Esp.UIModelProvider;
-using BridaNia.Internal.Security;
-using ServiceStudio.LiveUpdater.ListenerCallbacks;
 using BridaNia.Internal.Db;
 
 namespace ServiceStudio.Model

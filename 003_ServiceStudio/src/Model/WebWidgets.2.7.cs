@@ -5,10 +5,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.DynamicContent.Images;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Loaders;
-using ServiceStudio.Serialization.Mergers;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
@@ -25,7 +22,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Nested class with methods to manage the built-in widget kind
 			/// </summary>
-			public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
 			{
 				// Kind management
 				

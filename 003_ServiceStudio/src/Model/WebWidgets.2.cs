@@ -5,20 +5,14 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using C5;
-using ServiceStudio.CrashAPI.Providers;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.CopyPaste;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.Enumerations;
-using ServiceStudio.Model.Wizards;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ErrorCode = ServiceStudio.Exceptions.ErrorCodes.ErrorCode;
 using Object = ServiceStudio.PluginAPI.Model.Object;
 
 namespace ServiceStudio.Model

@@ -8,27 +8,21 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.Types;
     using BridaNia.ObjectKeys;
-    using BridaNia.RuntimeCommon.Widgets;
-    using BridaNia.RuntimeCommon.Widgets.Grid;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Events;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.Forms;
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.Model.Interfaces.WidgetSignature;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.References;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
     using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
-    public static class WebWidgets {
+    public static partial class WebWidgets {
         public sealed partial class Image : AbstractTopLevelWidget {
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind> {
                 /// This enumerable includes all property descriptors.
@@ -61,7 +55,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            private class ImageScopeEntry : AbstractTopLevelWidgetScopeEntry {
+            private partial class ImageScopeEntry : AbstractTopLevelWidgetScopeEntry {
                 public override IEnumerable<ScopeEntry> Nodes {
                     get {
                         yield return new RuntimeProperty(this, this.context, "Id", true, TypeKind.Identifier);

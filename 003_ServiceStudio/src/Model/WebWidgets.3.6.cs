@@ -9,13 +9,13 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, ITableRecordsHeaderCell
+        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, ITableRecordsHeaderCell
         {
             /// <summary>
             /// Kind for a header cell; it yields the same collections and property as the data
             /// cell, so a change to one likely belongs in both.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTableRecordsCellKind<ReferenceTableRecordsHeaderCell.Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsCellKind<ReferenceTableRecordsHeaderCell.Kind>
             {
                 /// <summary>
                 /// Child widgets come before extended properties, matching the data cell; each

@@ -7,11 +7,7 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using BridaNia.Model;
     using BridaNia.Model.Common;
-    using BridaNia.Model.Common.Entities;
     using BridaNia.Model.Enumerations;
-    using BridaNia.Model.Factories;
-    using BridaNia.Model.Entities;
-    using BridaNia.Model.Security;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.Model.Implementation;

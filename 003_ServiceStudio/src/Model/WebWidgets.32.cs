@@ -27,9 +27,7 @@ namespace ServiceStudio.Model {
     using global::ServiceStudio.Serialization;
     using global::ServiceStudio.CopyPaste;
     using global::ServiceStudio.WeakReferences;
-    using global::ServiceStudio.Serialization.Xml;
     using global::ServiceStudio.UserSettings;
-    using global::ServiceStudio.Serialization.IDs;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.Properties;
     using global::ServiceStudio.Undo;

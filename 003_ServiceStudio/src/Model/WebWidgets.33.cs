@@ -3,13 +3,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ChartsInterfaces;
-using ServiceStudio.Model.Interfaces.ChartWebInterfaces;
-using ServiceStudio.Model.Interfaces.DataSourceWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.FormGridWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Widgets.Validators;
-using ServiceStudio.WidgetsGallery;
 using WebBlockWidget = ServiceStudio.Model.WebWidgets.WebBlock;
 using static ServiceStudio.ARTHelpers.ArtHelperDefinitions;
 

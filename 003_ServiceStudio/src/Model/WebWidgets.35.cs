@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using ServiceStudio.CrashAPIWrapper;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using BridaNia.Model;
@@ -10,17 +9,12 @@ using System;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Widgets;
-using ServiceStudio.SelectorFilters;
-using ServiceStudio.Widget;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.ModelControllers;
 using ServiceStudio.Scope;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.ResourcesFramework;
 using ServiceStudio.Commands;
 
 
@@ -29,7 +23,7 @@ namespace ServiceStudio.Model
 {
   using BridaNia.Model.Implementation;
 
-  public static class WebWidgets 
+  public static partial class WebWidgets 
   {
     public sealed partial class ReferenceIf : AbstractReferenceTopLevelWidget
           , BridaNia.Model.UI.IWidgetSignature

@@ -10,16 +10,13 @@ namespace ServiceStudio.Model
   using System.Collections.Generic;
   using System.ComponentModel.Design;
   using System.Diagnostics.CodeAnalysis;
-  using FrameworkHelpResolver;
 
   using BridaNia.ObjectKeys;
   using BridaNia.RuntimeCommon;
   using BridaNia.Model.Implementation;
   using BridaNia.Model.Enumerations;
 
-  using BridaNia.ExternalLibraries.CrashHandler;
 
-  using BridaNia.Trace;
 
   using BridaNia.Internal.Db;
 
@@ -29,32 +26,25 @@ namespace ServiceStudio.Model
   using ServiceStudio.Common;
   using ServiceStudio.Import;
   using ServiceStudio.Commands;
-  using ServiceStudio.Imported;
   using ServiceStudio.CopyPaste;
   using ServiceStudio.DragDrop;
   using ServiceStudio.WeakReferences;
 
   using ServiceStudio.Serialization;
-  using ServiceStudio.Model.FileContent;
 
   using ServiceStudio.Model.Interfaces;
 
   using ServiceStudio.Model.HtmlModel;
-  using ServiceStudio.Model.Validations;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.PropertyDescriptors.WebWidgets;
   using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-  using ServiceStudio.Framework.Converters;
 
-  using ServiceStudio.Model.Launcher;
 
   using ServiceStudio.PluginAPI.DragDrop;
   using ServiceStudio.PluginAPI.Commands;
 
   using C5;
 
-  using ServiceStudio.Private;
 
   #endregion
 

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Text;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.UndoRedo;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Import;
@@ -12,10 +11,6 @@ using PropertyDescriptorInfo = ServiceStudio.Model.PropertyDescriptors.PropertyD
 using ModelKey = BridaNia.ObjectKeys.ObjectKey;
 using ModelAPIConstructorAttribute = ServiceStudio.Model.Attributes.ModelAPIConstructorAttribute;
 using OSSerializationConstructorAttribute = ServiceStudio.Model.Attributes.OSSerializationConstructorAttribute;
-using ServiceStudio.Connectors.Archive.Export;
-using ServiceStudio.Connectors.Archive.Export.UIArtifacts;
-using ServiceStudio.Connectors.Archive.Export.UIArtifacts.UIWidgetDefinitions;
-using ServiceStudio.Model.Serialization;
 
 namespace ServiceStudio.Model
 {

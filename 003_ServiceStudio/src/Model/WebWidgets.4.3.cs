@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
             /// Kind for a header row; identical lists to the data row, only the generic self type
             /// differs.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsHeaderRow.Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<ReferenceTableRecordsHeaderRow.Kind>
             {
                 /// <summary>
                 /// Extended properties first, then cells; this order is the reverse of the one used

@@ -1,5 +1,3 @@
-using ServiceStudio.Enumerations;
-using ServiceStudio.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.WeakReferences;
@@ -7,7 +5,6 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UI.Web.Widgets.HTMLAttributes;
 using Reference = BridaNia.Model.Implementation.Reference<BridaNia.Model.IObjectSignature, ServiceStudio.Model.ReferenceElementSignature>;
 using Widgets = ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.Interfaces;

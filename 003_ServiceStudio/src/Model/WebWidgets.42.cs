@@ -10,10 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using BridaNia.Model.Implementation.KeysMetadata;
-using ServiceStudio.Serialization.RuntimeSerializer;
-using ServiceStudio.Expressions.Serialization.RuntimeSerializer;
-using ServiceStudio.Serialization.ServiceStudioSerializer;
 
 // Start of user code Imports
 // End of user code

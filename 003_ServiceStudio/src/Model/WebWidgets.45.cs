@@ -4,7 +4,6 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -5,32 +5,19 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Compilation;
-using ServiceStudio.ExternalResources;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Architecture;
-using ServiceStudio.Reports;
-using ServiceStudio.References;
 using ServiceStudio.Serialization;
-using ServiceStudio.SmartFinds;
 using ServiceStudio.Undo;
-using ServiceStudio.Visits;
-using ServiceStudio.Esp.UIModelProvider;
-using BridaNia.Internal.Security;
-using ServiceStudio.LiveUpdater.ListenerCallbacks;
 
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Validation;
-using ServiceStudio.Search;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common;
 using ServiceStudio.Model.HtmlModel;
-using BridaNia.ServiceStudio.UserSettings;
 using SkiaSharp;
 namespace ServiceStudio.Model
 {

@@ -7,7 +7,7 @@ using static ServiceStudio.Undo.Operations;
 
 namespace ServiceStudio.Model
 {
-	public static class WebWidgets
+	public static partial class WebWidgets
 	{
 		public sealed partial class TableRecords : AbstractTable, ITableRecordsWidget
 		{

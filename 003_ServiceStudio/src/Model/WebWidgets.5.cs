@@ -1,36 +1,15 @@
-using Com.BridaNia.JsonParser;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.SimplifiedFormFactor;
-using ServiceStudio.AsynchronousBuild;
 using ServiceStudio.Commands;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.QualityAssurance.TraceReferences;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Commands.Helpers;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.Helpers;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.ExpressionFunctions;
-using ServiceStudio.Expressions.ExpressionLibraries;
-using ServiceStudio.Expressions.ExpressionMembers;
-using ServiceStudio.Export.QualityStudio;
-using ServiceStudio.AppUIExport.Structs;
-using BridaNia.ServiceStudio.FeatureToggles;
-using ServiceStudio.StylesWriter;
 using ServiceStudio.Import;
-using ServiceStudio.Model.FormFactorProperties;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.CodeGeneration;
-using ServiceStudio.Model.Interfaces.Filter;
-using ServiceStudio.Model.SMT;
-using ServiceStudio.Serialization.ImportExport;
-using ServiceStudio.Model.QualityAssurance;
-using BridaNia.Model.Commands.Menu;
-using ServiceStudio.Window;
 using static BridaNia.RuntimeCommon.Const;
 
 namespace ServiceStudio.Model

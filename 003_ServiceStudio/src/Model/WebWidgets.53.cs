@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     #pragma warning disable 1591 // do not report warnings for missing comments
 
     /// <summary> Reference Widgets </summary>
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         /// <summary>AbstractReferenceContainer (AbstractReferenceTopLevelWidget)</summary>
         public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, IAbstractContainer

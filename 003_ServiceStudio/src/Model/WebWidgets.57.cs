@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 		{
 			#region Meta-Model
 			
-			public sealed class Kind : WebWidgets.AbstractSubmitWidgetKind<WebWidgets.Button.Kind>			
+			public sealed partial class Kind : WebWidgets.AbstractSubmitWidgetKind<WebWidgets.Button.Kind>			
 			{
 				/// <summary>
 				/// This order determines the order in which the child collections are listed for

@@ -3,10 +3,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.DynamicContent.Images;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Loaders;
-using ServiceStudio.Serialization.Mergers;
 
 namespace ServiceStudio.Model
 {
@@ -24,7 +21,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Nested class with methods to manage the built-in widget kind
 			/// </summary>
-			public sealed class Kind : AbstractContainerKind<Kind>
+			public sealed partial class Kind : AbstractContainerKind<Kind>
 			{
 				// Kind management
 				

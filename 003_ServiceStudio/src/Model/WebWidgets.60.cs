@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Common;
-using BridaNia.Model.DataManipulationAssets;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.Services;
 using System.ComponentModel;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.WeakReferences;
@@ -16,22 +14,10 @@ using ServiceStudio.Properties;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.NavigationContent;
-using ServiceStudio.Validation;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Expressions;
-using ServiceStudio.UILabels;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.Utils;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Model.Interfaces.UIProviders;
-using ServiceStudio.Model.Interfaces.AbstractModel;
-using ServiceStudio.PluginAPI.FormattingLabels.Interfaces.Exposers;
-using ServiceStudio.PluginAPI.FormattingLabels.Interfaces.Providers;
-using ServiceStudio.PluginAPI.Model.Notifications;
-using ServiceStudio.PluginAPI.Model.UI.Web;
-using ServiceStudio.PluginAPI.Model.UI.Widgets.Web.Interfaces;
-using ServiceStudio.PluginAPI.Web;
 using StandardValues = BridaNia.Model.Common.StandardValues;
 using BridaNia.Model.UI;
 using WidgetStandardValues = BridaNia.Model.UI.Web.Widgets.StandardValues;
@@ -42,7 +28,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// ESpace elements related to widgets
     /// </summary>
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         #region Container
 

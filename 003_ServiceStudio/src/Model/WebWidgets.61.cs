@@ -7,52 +7,33 @@ using BridaNia.Model.Plugins.UI;
 using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Expressions.Parser;
 using BridaNia.Telemetry;
-using BridaNia.Telemetry.Commands;
-using CustomWidgetCommonDescriptors.Services;
 using CustomWidgetCommonBehaviors;
 using C5;
 using BridaNia.FrameworkExtensions;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DragAndDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.HtmlModel.Extensions;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Tracing;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Telemetry;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.Model.Descriptors.UIDesign;
-using ServiceStudio.PluginAPI.Model.UI.UIDesign;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.CustomWidget;
-using ServiceStudio.PluginAPI.Model.Descriptors;
-using ServiceStudio.PluginAPI.Model.Descriptors.Core;
-using ServiceStudio.PluginAPI.Model.Descriptors.Internal;
-using ServiceStudio.PluginAPI.Extensibility.Descriptors;
-using ServiceStudio.PluginAPI.Core;
-using ServiceStudio.PluginAPI.Model.UI.Properties;
 using System.Collections;
 using System.Collections.Immutable;
-using BridaNia.ServiceStudio.VisualDesignerAPI.Descriptors;
-using BridaNia.ServiceStudio.VisualDesignerAPI.Descriptors.Services;
-using ServiceStudio.PluginAPI.Model.Commands;
 
 namespace ServiceStudio.Model {
-    public static class WebWidgets {
-        public class CustomWidget : AbstractTopLevelWidget, ICustomWidget, ILegacyCustomWidget, IWebCustomWidget, ILegacyWidgetWithFormatting {
+    public static partial class WebWidgets {
+        public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget, ILegacyCustomWidget, IWebCustomWidget, ILegacyWidgetWithFormatting {
             /// <summary>
             /// Returns a new list on each call, holding only properties whose underlying type is
             /// Attributes or HtmlAttributes.

@@ -1,6 +1,5 @@
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Modules.WebScreens.WebWidget;
 using System;
 using System.Collections.Generic;
 

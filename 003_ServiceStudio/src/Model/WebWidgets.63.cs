@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using GoldParser_;
 using ServiceStudio;
-using ServiceStudio.Expressions.Parsing;
 using ServiceStudio.Import;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Reference;
-using ServiceStudio.PluginAPIServerSide;
 using ServiceStudio.ServerCommunications.API;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
@@ -20,25 +16,16 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.DocGen.Doc;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Expressions.Scope;
-using ServiceStudio.ImportExport.Xml;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.PluginAPI.ExtendedProperties;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.State;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Utilities;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Expressions.Scope;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 
@@ -191,7 +178,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class EditRecordCell : AbstractSingleRecordCell
         {
-            public sealed class Kind : AbstractSingleRecordCellKind<EditRecordCell.Kind>
+            public sealed partial class Kind : AbstractSingleRecordCellKind<EditRecordCell.Kind>
             {
                 public override string TagName
                 {

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance, IEmailWebBlockInstance
         {
-            public sealed class Kind : AbstractWebBlockInstanceKind<Kind>
+            public sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>
             {
                 public override string TagName
                 {

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 		/// Email variant of a web block instance; everything here is declarations that the shared
 		/// block-instance base reads, with no logic of its own.
 		/// </summary>
-		public sealed class EmailWebBlockInstance : AbstractWebBlockInstance,
+		public sealed partial class EmailWebBlockInstance : AbstractWebBlockInstance,
 			IEmailWebBlockInstance
 
 		{
@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
 			/// Hides the base Kind with one specific to this widget; the conversions below resolve
 			/// it through the generic singleton AbstractWebBlockInstanceKind&lt;Kind&gt;.Instance.
 			/// </summary>
-			new public sealed class Kind : AbstractWebBlockInstanceKind<Kind>
+			new public sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>
 			{
 				#region Properties
 

@@ -7,13 +7,7 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.CommandDescriptors;
-    using ServiceStudio.Model.CommandParameters;
-    using ServiceStudio.Model.DocObjectProviders;
-    using ServiceStudio.Model.FilterDescriptors;
-    using ServiceStudio.Model.PropertyConversions;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Serialization;
     using ServiceStudio.Scope;
 
     public static partial class WebWidgets
@@ -23,7 +17,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Kind of WebWidgets.IfBranch
             /// </summary>
-            public sealed class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
+            public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
             {
                 private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
 

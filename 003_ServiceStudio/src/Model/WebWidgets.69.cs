@@ -357,7 +357,7 @@ namespace ServiceStudio.Model {
             /// This describes the Image widget kind: its tag, names, icon, help ids, how instances
             /// are built and which parents accept it.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
                 /// <summary>
                 /// The tag name is a literal string, so renaming the class does not change it.

@@ -5,24 +5,14 @@ namespace ServiceStudio.Model
     using System.Diagnostics;
     using System.Linq;
 
-    using ServiceStudio.ClipboardAPI;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Model.Calendars;
-    using ServiceStudio.Model.ContentProviders;
-    using ServiceStudio.Model.ExtendedActions;
     using ServiceStudio.Model.ExtendedProperties.Timers;
     using ServiceStudio.Model.ExtendedProperties.WidgetAttributes;
     using ServiceStudio.Model.ExtendedProperties.WidgetKinds;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Layouts;
-    using ServiceStudio.Model.Operations;
-    using ServiceStudio.Prerequisites;
-    using ServiceStudio.PresentationImport;
-    using ServiceStudio.PropertyReference;
     using ServiceStudio.Serialization;
-    using ServiceStudio.SourceControlMgmt;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
 

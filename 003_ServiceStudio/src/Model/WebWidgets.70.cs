@@ -10,7 +10,6 @@ using ServiceStudio.DragDrop;
 using BridaNia.Model;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ExpressionValidator;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public sealed partial class InlineExpression : WebWidgets.AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidget, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, ServiceStudio.Model.Interfaces.INonReferenceInlineExpressionWidget, ServiceStudio.Model.Interfaces.IObjectThatMayContainJavaScript, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.Legacy.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget

@@ -23,7 +23,7 @@ using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         #region Input
 
@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
         {
             #region Inner classes
 
-            public sealed class Kind : AbstractInputKind<Kind>
+            public sealed partial class Kind : AbstractInputKind<Kind>
             {
                 #region Constructors
 
@@ -161,7 +161,7 @@ namespace ServiceStudio.Model
                 #endregion
             }
 
-            private class InputScopeEntry : AbstractInputScopeEntry
+            private partial class InputScopeEntry : AbstractInputScopeEntry
             {
                 #region Properties
 

@@ -2,19 +2,14 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.ModelConversion;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Localization;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
-using ServiceStudio.Tracing;
 using ServiceStudio.Undo;
-using ServiceStudio.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +20,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Enumerations.Extensions;
 using BridaNia.Model.Implementation.Enumerations;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 
@@ -45,7 +39,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// List Records Kind.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<ListRecords.Kind>, IBuiltinWidgetKind, IDraggableType
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<ListRecords.Kind>, IBuiltinWidgetKind, IDraggableType
             {
                 /// <summary>
                 /// The icon is built once and shared by every use of the kind.
@@ -245,7 +239,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class ListRecordsScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 private ListRecords Owner => (ListRecords)OwnerObject;
                 public ListRecordsScopeEntry(ScopeEntry parent, AbstractObject context, ListRecords owner) : base(parent, context, owner) { }

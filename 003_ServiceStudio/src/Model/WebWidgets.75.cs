@@ -7,31 +7,25 @@ using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;
 using BridaNia.Model.UI;
 using ServiceStudio.Commands;
-using ServiceStudio.Compilation;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.ExpressionLexer;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Formats;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Sections;
-using ServiceStudio.References;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.Model {
-    public static class WebWidgets {
-        public sealed class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IComboBox {
+    public static partial class WebWidgets {
+        public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IComboBox {
 
             #region Constructors
 
@@ -47,10 +41,10 @@ namespace ServiceStudio.Model {
             #endregion
         }
 
-        public sealed class ReferenceContainer : AbstractReferenceContainer {
+        public sealed partial class ReferenceContainer : AbstractReferenceContainer {
             #region Kind
 
-            public sealed class Kind : AbstractReferenceContainerKind<ReferenceContainer.Kind> {
+            public sealed partial class Kind : AbstractReferenceContainerKind<ReferenceContainer.Kind> {
 
                 /// <summary>
                 /// The tag name identifies this kind and must stay unique and stable.

@@ -216,7 +216,7 @@ namespace ServiceStudio.Model
             /// Describes the edit-record widget to the designer: its tag, display text, icon, help
             /// ids, exposed properties and child collections.
             /// </summary>
-            public sealed class Kind : AbstractReferenceSingleRecordTableKind<Kind>
+            public sealed partial class Kind : AbstractReferenceSingleRecordTableKind<Kind>
             {
                 public override string TagName
                 {

@@ -14,23 +14,14 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Scope.Run;
-using ServiceStudio.Reactive.Values;
-using ServiceStudio.Expression.Types;
-using ServiceStudio.Expression;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Messages;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Web;
-using BridaNia.ServiceStudio.ProcessWatcher;
-using ServiceStudio.ProcessWatcher.Events;
-using ServiceStudio.UserCommands;
-using ServiceStudio.UserCommands.Web;
 using ServiceStudio.PluginAPI.Commands;
 using SelfClosingTagElement = ServiceStudio.Model.HtmlModel.SelfClosingTagElement;
 using ProcessingInstruction = ServiceStudio.Model.HtmlModel.ProcessingInstruction;
@@ -39,12 +30,8 @@ using OpeningTagElement = ServiceStudio.Model.HtmlModel.OpeningTagElement;
 using ContentObject = ServiceStudio.Model.Interfaces.ContentObject;
 using Widget = ServiceStudio.Model.Interfaces.Widget;
 using Window = ServiceStudio.Model.Interfaces.Window;
-using ServiceStudio.WidgetCommands;
 using Container = ServiceStudio.Model.StylingModel.Container;
-using ServiceStudio.WidgetCommands.Web;
 using BridaNia.SOAP.Introspection;
-using ServiceStudio.Utils;
-using ServiceStudio.Common.Messages.SaveFlags;
 
 namespace ServiceStudio.Model
 {

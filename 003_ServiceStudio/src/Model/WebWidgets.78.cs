@@ -11,66 +11,37 @@ using C5;
 using BridaNia.C5;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Internal.Db;
-using BridaNia.Internal.Design.SystemComponents.Messages;
-using BridaNia.Internal.InterfacesExtensions;
 using BridaNia.Model;
-using BridaNia.Model.Configuration;
 using BridaNia.Model.Data;
-using BridaNia.Model.Design;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
-using BridaNia.Model.V1.Reflection;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.SOAP.Introspection;
-using ServiceStudio.Actions;
-using ServiceStudio.Adaptation;
-using ServiceStudio.Analyzer;
-using ServiceStudio.Binding;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Dynamics.Expressions;
-using ServiceStudio.Dynamics.Expressions.Parameters;
-using ServiceStudio.Dynamics.Expressions.References;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.ExpressionParser.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Misc;
-using ServiceStudio.Model.Configuration;
-using ServiceStudio.Model.ESpaceModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.UI.WebScreens;
-using ServiceStudio.Model.Wizards;
-using ServiceStudio.Model.WizardsAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Modeling;
-using ServiceStudio.PluginAPI.Preferences;
-using ServiceStudio.PluginAPI.ReferenceExpressions;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PluginAPI.Validation;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.ServerCommunications.API.Implementation;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Events;
-using ServiceStudio.Threads;
-using ServiceStudio.Tracing;
 using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Widgets;
 namespace ServiceStudio.Model {
 public static partial class WebWidgets
 {
@@ -283,7 +254,7 @@ public ReferenceEmailWebBlockInstanceScopeEntry(ServiceStudio.Scope.ScopeEntry p
 /// This describes the email web block instance kind: its tag, its display name, how instances are
 /// built, and which properties and child collections it exposes.
 /// </summary>
-public sealed class Kind : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstanceKind<WebWidgets.ReferenceEmailWebBlockInstance.Kind> {
+public sealed partial class Kind : ServiceStudio.Model.WebWidgets.AbstractReferenceWebBlockInstanceKind<WebWidgets.ReferenceEmailWebBlockInstance.Kind> {
 public override string TagName {
 get {
 return "WebWidgets.ReferenceEmailWebBlockInstance";

@@ -8,30 +8,20 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.AttributeExtensions;
 using ManagedInterfaces = ServiceStudio.Model.Interfaces;
-using ServiceStudio.HumanizedWorkflow;
 using System.Collections.Generic.New;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.AttributeExtensions.Checkers;
-using ServiceStudio.Utils;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI;
-using IAdvisable = ServiceStudio.Messages.Advisories.IAdvisable;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.UI.Web.Events;
 using static ServiceStudio.Model.HtmlModel.HtmlValidations;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.ServiceStudio.Repository.Mdp;
-using ServiceStudio.Processor;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.Model.Implementation.Keys;
-using BridaNia.Utils;
-using ServiceStudio.Services;
 using ServiceStudio.Scope;
 using System.Linq;
 
@@ -78,7 +68,7 @@ namespace ServiceStudio.Model
 
 
 			/// <summary>This object's kind.</summary>
-			public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+			public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
 			{
 				public override string TagName { get { return "WebWidgets.ReferenceIf"; } }
 

@@ -13,24 +13,16 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Undo;
 	using ServiceStudio.Merge;
 	using ServiceStudio.Import;
-	using ServiceStudio.MetaData;
-	using ServiceStudio.PasteData;
 	using ServiceStudio.Telemetry;
-	using ServiceStudio.CodeGeneration;
 
 	using BridaNia.MetaModel;
 	using BridaNia.MetaModel.Enumerations;
-	using BridaNia.MetaModel.Variables;
-	using BridaNia.MetaModel.PropertyTags;
 	using BridaNia.MetaModel.ModelFeatures;
-	using ServiceStudio.Async;
 	using BridaNia.Model.UI;
 	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-	using ServiceStudio.Model.Interfaces.Attributes;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.PluginAPI.Model;
 	using ServiceStudio.PluginAPI.Commands;
-	using ServiceStudio.PluginAPI.Core;
 
 	using System.Linq.Expressions;
 	using BridaNia.Model.Implementation;

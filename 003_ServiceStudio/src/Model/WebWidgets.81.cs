@@ -7,29 +7,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.BusinessRules;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.UILabels;
 using ServiceStudio.Properties;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.Model;
-using ServiceStudio.Drawing;
-using ServiceStudio.Model.Attributes;
 using BridaNia.Model.UI;
-using ServiceStudio.UserControls.DragAssistant;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Threading;
 using BridaNia.Model.Implementation.Keys;
-using ServiceStudio.Logging;
-using ServiceStudio.Model.ChangedReferences;
-using ServiceStudio.PluginAPI.Communication;
-using ServiceStudio.StyleReferences;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.BIScript.ExpressionBuilder;
@@ -128,7 +117,7 @@ namespace ServiceStudio.Model
             /// documentation name, where it may be placed, and which property and collection it
             /// exposes.
             /// </summary>
-            public sealed class Kind : AbstractReferenceServerWebWidgetKind <ReferencePlaceholderArgument.Kind >
+            public sealed partial class Kind : AbstractReferenceServerWebWidgetKind <ReferencePlaceholderArgument.Kind >
             {
                 #region Constructor
 

@@ -1,22 +1,16 @@
 using System;
-using ServiceStudio.Reporting;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.Help;
-using BridaNia.Model.Compiler;
 using ServiceStudio.Model.HtmlModel;
 using System.Linq;
-using ServiceStudio.Search;
 using ServiceStudio.Scope;
 using BridaNia.Model.UI;
-using BridaNia.Model.Implementation.Properties;
 using System.Collections.Generic;
-using ServiceStudio.Model.ExpressionParsing.Binders;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Messages;
 using ServiceStudio.Model.PropertyDescriptors;
 using StringType = ServiceStudio.Model.PropertyDescriptors.StringType;
 
@@ -259,7 +253,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Contains information about properties and children for the ReferenceTable object 
 			/// </summary>
-			public sealed class Kind : AbstractReferenceTableKind<Kind>
+			public sealed partial class Kind : AbstractReferenceTableKind<Kind>
 			{
 				/// <summary>
 				/// The icon is built once per process and shared by every ReferenceTable, so the

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 			ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets,
 			ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsDataCell
 		{
-			public sealed class Kind : WebWidgets.AbstractReferenceTableRecordsCellKind<WebWidgets.ReferenceTableRecordsDataCell.Kind>
+			public sealed partial class Kind : WebWidgets.AbstractReferenceTableRecordsCellKind<WebWidgets.ReferenceTableRecordsDataCell.Kind>
 			{
 				public override string TagName
 				{
@@ -110,7 +110,7 @@ namespace ServiceStudio.Model
 					}
 				}
 			}
-			private class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
+			private partial class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
 			{
 				private WebWidgets.ReferenceTableRecordsDataCell Owner
 				{
@@ -136,7 +136,7 @@ namespace ServiceStudio.Model
 					base.AddEntries();
 				}
 			}
-			private class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry
+			private partial class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry
 			{
 				private WebWidgets.ReferenceTableRecordsDataCell Owner
 				{

@@ -16,29 +16,21 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Services;
 using ServiceStudio.Serialization;
-using ServiceStudio.Services.Diagnostics;
-using ServiceStudio.Services.Logging;
-using ServiceStudio.Services.Enforcements;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.StructureTree;
 using ServiceStudio.Model.Visitors;
 using BridaNia.Model.IO;
-using ServiceStudio.Model.Design;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Undo;
 using ServiceStudio;
-using BridaNia.Tuples;
 using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.Bridania.Services;
 using ServiceStudio.UserSettings;
 using BridaNia.Model.IO.Logic;
 using BridaNia.Model.Logic;
@@ -46,39 +38,19 @@ using BridaNia.Model.Service;
 using BridaNia.Model.UI;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.W3C.DOM;
 using C5;
 using ServiceStudio.DragDrop;
-using BridaNia.Model.W3C.Events;
-using BridaNia.Model.Data.NewVersion;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.StructureTree.TreeFilters;
 using BridaNia.Model.Service.Web.Http;
-using ServiceStudio.Services.Refactoring;
-using BridaNia.Model.Common.Scopes;
 using ServiceStudio.Scope;
-using ServiceStudio.Form;
-using ServiceStudio.Bridania.Model;
 using ServiceStudio.Common;
-using ServiceStudio.Tasks;
-using ServiceStudio.ExtensionMethods;
-using BridaNia.Diagnostics;
 using BridaNia.SOAP.Introspection;
 using BridaNia.ServiceStudio.Encryption;
-using BridaNia.RuntimeCommon.Formatting;
-using ServiceStudio.Services.Overrides;
 using ServiceStudio.Expressions;
-using ServiceStudio.Analytics;
-using ServiceStudio.Model.PartialClasses;
-using ServiceStudio.ServerCommunications.API.DataModels;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.ServerCommunications.Implementation;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
-using BridaNia.Social.Identity.Client;
-using ServiceStudio.ServerCommunications.Authentication.DataModels;
 using System.ComponentModel.Design;
-using BridaNia.Model.Extended;
 
 namespace ServiceStudio.Model
 {
@@ -93,7 +65,7 @@ namespace ServiceStudio.Model
             /// This describes the header cell element kind: its tag, display and doc names,
             /// placement rule, properties and child collections.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTableRecordsCellKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsCellKind<Kind>
             {
                 
                 #region AbstractObjectKind overrides
@@ -484,7 +456,7 @@ namespace ServiceStudio.Model
             /// This describes the header row element kind. It may be placed only under the records
             /// table and holds the header cells.
             /// </summary>
-            public sealed class Kind : AbstractReferenceTableRecordsRowKind<Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<Kind>
             {
                 
                 #region AbstractObjectKind overrides

@@ -1,28 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Modules.ErrorList;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using System.Collections;
-using ServiceStudio.Model.Interfaces.WidgetInterfaces;
-using ServiceStudio.Utils;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using System.ComponentModel;
-using ServiceStudio.ExpressionValidation.UIBindingsOfExpressions.BindingsWidgets;
-using ServiceStudio.ExpressionValidation.UIValidation;
-using ServiceStudio.ExpressionValidation.ExpressionGeneration.UIExpressionGenerator;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;
 using C5;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Interfaces.VariableInterfaces;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.ExpressionModel;
-using ServiceStudio.Modules.References;
-using ServiceStudio.Model.UIModel.WidgetProperties;
 using PluginExpressionModel = ServiceStudio.PluginAPI.Model.ExpressionModel;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
@@ -36,7 +26,7 @@ namespace ServiceStudio.Model
             /// Kind represents the type (kind) of Widget. Each Widget has its own unique Widget kind that distinguishes it from any other 
             /// Widget.
             /// </summary>
-            public new sealed class Kind : AbstractReferenceRowKind<Kind> {
+            public new sealed partial class Kind : AbstractReferenceRowKind<Kind> {
 
                 /// <summary>
                 /// The XML tag name used during loader/serialization of widgets.

@@ -6,18 +6,13 @@ namespace ServiceStudio.Model
   using global::ServiceStudio.Import;
   using global::ServiceStudio.Model;
   using global::ServiceStudio.Model.HtmlModel;
-  using global::ServiceStudio.Model.Parameters;
   using global::ServiceStudio.Model.PropertyDescriptors;
   using global::ServiceStudio.Model.Reference;
-  using global::ServiceStudio.Model.UI;
-  using global::ServiceStudio.Model.Utilities;
-  using global::ServiceStudio.Navigation;
   using global::ServiceStudio.PluginAPI.Commands;
   using global::ServiceStudio.PluginAPI.DragDrop;
   using global::ServiceStudio.PluginAPI.Model;
   using global::ServiceStudio.PluginAPI.Model.UI;
   using global::ServiceStudio.Properties;
-  using global::ServiceStudio.References;
   using global::ServiceStudio.Scope;
   using global::ServiceStudio.Serialization;
   using global::ServiceStudio.WeakReferences;

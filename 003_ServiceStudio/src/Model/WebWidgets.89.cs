@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
             /// Descriptor for TableRecordsDataCell; the generic argument is this Kind itself, so
             /// base-class members are typed to this descriptor.
             /// </summary>
-            public sealed class Kind : WebWidgets.AbstractTableRecordsCellKind<WebWidgets.TableRecordsDataCell.Kind>
+            public sealed partial class Kind : WebWidgets.AbstractTableRecordsCellKind<WebWidgets.TableRecordsDataCell.Kind>
             {
                 public override string TagName {
                     // The tag name is the full type path, while DisplayName and DocName both show

@@ -3,9 +3,9 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model {
-    public static class WebWidgets {
+    public static partial class WebWidgets {
         #region Table Records Header Cell
-        public sealed class TableRecordsHeaderCell
+        public sealed partial class TableRecordsHeaderCell
                 : AbstractTableRecordsCell, ITableRecordsHeaderCell
         {
             /// <summary>

@@ -9,12 +9,10 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Data;
-using BridaNia.Model.Technology;
 using BridaNia.Internal.Db;
 using ServiceStudio.Undo;
 using ServiceStudio.Collections;
 using ServiceStudio.Serialization;
-using ServiceStudio.Symbols;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
@@ -34,12 +32,9 @@ using BridaNia.RuntimeCommon;
 using PluginAPI = ServiceStudio.PluginAPI;
 using BridaNia.Internal.Db;
 using ServiceStudio.Scope;
-using ServiceStudio.ValidationManagement;
 using BridaNia.Internal.Db;
 using WebWidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.UserSettings;
-using ServiceStudio.UI;
-using BridaNia.Model.UI.Action;
 using ServiceStudio.Identifiers;
 
 namespace ServiceStudio.Model
@@ -365,7 +360,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scope cache for a header row. It adds no entries beyond those of the row base class.
             /// </summary>
-            private class TableRecordsHeaderRowScopeCache : AbstractTableRecordsRow.AbstractTableRecordsRowScopeCache {
+            private partial class TableRecordsHeaderRowScopeCache : AbstractTableRecordsRow.AbstractTableRecordsRowScopeCache {
                 private WebWidgets.TableRecordsHeaderRow Owner {
                             // This cast holds because the only constructor shown takes a
                             // TableRecordsHeaderRow as its owner.
@@ -380,7 +375,7 @@ namespace ServiceStudio.Model
                     base.AddEntries();
                 }
             }
-            private class TableRecordsHeaderRowScopeEntry : AbstractTableRecordsRow.AbstractTableRecordsRowScopeEntry {
+            private partial class TableRecordsHeaderRowScopeEntry : AbstractTableRecordsRow.AbstractTableRecordsRowScopeEntry {
                 private WebWidgets.TableRecordsHeaderRow Owner {
                             // This cast holds because the constructor below passes a
                             // TableRecordsHeaderRow to the base as the owner object.

@@ -1,41 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaNia.Model.OML.Attributes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.PropertyOwners;
 using ServiceStudio.Serialization;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Serialization.Interfaces;
-using ServiceStudio.Xml;
-using ServiceStudio.Import.Interfaces;
-using ServiceStudio.Settings;
-using ServiceStudio.Model.Widgets.HtmlProperties;
-using ServiceStudio.Model.Widgets.WidgetsProperties;
-using ServiceStudio.Model.Widgets.WidgetAttributeMappings;
-using NameToken=ServiceStudio.Loader.SignatureTokens.NameToken;
-using WidgetSignatureToken=ServiceStudio.Loader.SignatureTokens.WidgetToken;
-using ServiceStudio.Model.Validations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Enums;
-using ServiceStudio.Model.Constants.WebWidgets;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.References;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Comparator.WebWidgets;
-using ServiceStudio.Tools.Metrics;
-using ServiceStudio.Tools.Metrics.Attributes;
 
-using EditRecordToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.EditRecordToken;
-using FileWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.FileWidgetToken;
-using FormWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.FormWidgetToken;
-using DateTimeWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.DateTimeWidgetToken;
-using DateWidgetToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.DateWidgetToken;
-using EditRecordCellToken = BridaNia.Loader.SignatureTokens.WebWidgetTokens.EditRecordCellToken;
-using ServiceStudio.Model.Widgets.ButtonDataFormat;
-using ServiceStudio.Model.Widgets.ButtonDataFormat.Enums;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Undo;
 
@@ -54,7 +28,7 @@ namespace ServiceStudio.Model
 
 		public sealed partial class EditRecord : WebWidgets.AbstractSingleRecordTable
 		{
-			public sealed class Kind : AbstractSingleRecordTableKind<EditRecord.Kind>
+			public sealed partial class Kind : AbstractSingleRecordTableKind<EditRecord.Kind>
 			{
 				/// <summary>
 				/// Entries are grouped by the class that declares each property, and the same base
@@ -121,7 +95,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			private class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
+			private partial class EditRecordScopeEntry : AbstractSingleRecordTableScopeEntry
 			{
 				/// <summary>
 				/// Lazily yields the runtime properties a screen can read from this widget in
@@ -154,9 +128,9 @@ namespace ServiceStudio.Model
 
 		#region EditRecordCellKind: Kind ...
 
-		public sealed class EditRecordCell : AbstractSingleRecordCell
+		public sealed partial class EditRecordCell : AbstractSingleRecordCell
 		{
-			public sealed class Kind : AbstractSingleRecordCellKind<EditRecordCell.Kind>
+			public sealed partial class Kind : AbstractSingleRecordCellKind<EditRecordCell.Kind>
 			{
 				/// <summary>
 				/// These are the metadata collections of the cell: the metadata collection shared

@@ -2,19 +2,12 @@
 namespace ServiceStudio.Model {
 	using System.Collections.Generic;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Tracing;
 	using BridaNia.RuntimeCommon;
-	using ServiceStudio.Model.EventAttributes;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Undo;
-	using ServiceStudio.Reports;
-	using ServiceStudio.Serialization.Visitor;
-	using ServiceStudio.Serialization.Visitor.WebWidgets;
-	using ServiceStudio.Model.References;
 	using BridaNia.Internal.Db;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.WeakReferences;
-	using ServiceStudio.Util;
 	using BridaNia.Internal.Common;
 
 	partial class WebWidgets {

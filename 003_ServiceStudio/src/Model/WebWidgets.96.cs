@@ -12,9 +12,9 @@ namespace ServiceStudio.Model
         /// Data cell of a record table; its metadata lives in the nested Kind, which the header
         /// cell mirrors exactly.
         /// </summary>
-        public sealed class ReferenceTableRecordsDataCell : AbstractReferenceTableRecordsCell, ITableRecordsDataCell
+        public sealed partial class ReferenceTableRecordsDataCell : AbstractReferenceTableRecordsCell, ITableRecordsDataCell
         {
-            public sealed class Kind : AbstractReferenceTableRecordsCellKind<ReferenceTableRecordsDataCell.Kind>
+            public sealed partial class Kind : AbstractReferenceTableRecordsCellKind<ReferenceTableRecordsDataCell.Kind>
             {
                 /// <summary>
                 /// Collections a data cell exposes, yielded lazily on each enumeration; order is

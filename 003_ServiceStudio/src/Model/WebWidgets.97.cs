@@ -3,8 +3,8 @@ public static partial class WebWidgets{
 /// <summary>
 /// Header row exposes no collections of its own, only the custom style property listed by its Kind.
 /// </summary>
-public sealed class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow {
-public sealed class Kind : AbstractReferenceTableRecordsRowKind<Kind>
+public sealed partial class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow {
+public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<Kind>
 {
 /// <summary>
 /// Custom style is the sole editable style property of the header row; any new property must be
@@ -20,7 +20,7 @@ yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDesc
  /// </summary>
 public sealed partial class ReferenceTableRow : AbstractReferenceRow, Interfaces.WebWidgetInterfaces.ITableRow {
 
-public sealed class Kind : AbstractReferenceRowKind<Kind>
+public sealed partial class Kind : AbstractReferenceRowKind<Kind>
 {
 /// <summary>
 /// Order of yield sets the order collections are enumerated; extended properties come before cells.
@@ -40,10 +40,10 @@ yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDesc
  /// <summary>
  ///          Reference Text Widget
  /// </summary>
-public sealed class ReferenceText : AbstractReferenceTopLevelWidget, Interfaces.WebWidgetInterfaces.IText {
+public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, Interfaces.WebWidgetInterfaces.IText {
 
 #pragma warning disable CA1000
-		public sealed class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
+		public sealed partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind>
 		{
 //      	 <summary>
 //      	          List of collections on this widget.
@@ -61,9 +61,9 @@ yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDesc
  /// <summary>
  ///          Reference WebBlockInstance
  /// </summary>
-public sealed class ReferenceWebBlockInstance : AbstractReferenceWebBlockInstance {
+public sealed partial class ReferenceWebBlockInstance : AbstractReferenceWebBlockInstance {
 
-		public sealed class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
+		public sealed partial class Kind : AbstractReferenceWebBlockInstanceKind<Kind>
 		{
 //      	 <summary>
 //      	          List of collections on this widget.
@@ -83,12 +83,12 @@ yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDesc
 }
 }
 }
-public sealed class ShowRecord : AbstractSingleRecordTable, Interfaces.WebWidgetInterfaces.IShowRecord {
+public sealed partial class ShowRecord : AbstractSingleRecordTable, Interfaces.WebWidgetInterfaces.IShowRecord {
 /// <summary>
 /// Adds no members, so collections and properties come entirely from the single-record table base
 /// Kind.
 /// </summary>
-public sealed class Kind : AbstractSingleRecordTableKind<Kind>{
+public sealed partial class Kind : AbstractSingleRecordTableKind<Kind>{
 }
 }
 }

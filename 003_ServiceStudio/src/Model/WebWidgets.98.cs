@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Model.ModelExceptions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TypeSystem.ConstantValues;
-using ServiceStudio.Model.TypeSystem.SystemInfoBuiltInTypes;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
@@ -12,7 +9,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Telemetry;
-using ServiceStudio.TracingSupport;
 using ServiceStudio.Serialization;
 
 using BridaNia.Model.UI.Web.Widgets;
@@ -25,9 +21,9 @@ namespace ServiceStudio.Model
     public static partial class WebWidgets
     {
 
-        public sealed class ShowRecordCell : AbstractSingleRecordCell, IShowRecordCell
+        public sealed partial class ShowRecordCell : AbstractSingleRecordCell, IShowRecordCell
         {
-            public sealed class Kind : AbstractSingleRecordCellKind<Kind>
+            public sealed partial class Kind : AbstractSingleRecordCellKind<Kind>
             {
 
                 /// <summary>
@@ -60,7 +56,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class ShowRecordRow : AbstractSingleRecordRow, IShowRecordRow
         {
-            public sealed class Kind : AbstractSingleRecordRowKind<Kind>
+            public sealed partial class Kind : AbstractSingleRecordRowKind<Kind>
             {
 
                 /// <summary>
@@ -103,7 +99,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class Table : AbstractTable, ITable
         {
-            public sealed class Kind : AbstractTableKind<Kind>
+            public sealed partial class Kind : AbstractTableKind<Kind>
             {
 
                 /// <summary>

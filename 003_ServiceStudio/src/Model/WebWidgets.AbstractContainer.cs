@@ -1,5 +1,3 @@
-using ServiceStudio.Compilation;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
@@ -7,7 +5,6 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using System;
@@ -21,10 +18,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.HtmlModel.HtmlComponent;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Model.HtmlModel.HtmlComponent;
-using ServiceStudio.PluginAPI.Model.Nodes;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Model

@@ -7,36 +7,19 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.WebWidgetEvents;
-using ServiceStudio.Model.Events.HandleActions;
-using ServiceStudio.Model.Events.HandleActions.WebActionDefaultXMLs;
-using ServiceStudio.Model.ModuleFolders;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.References;
-using ServiceStudio.Model.Target_WebTheme_HandleAction;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Search;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.CompareMerge;
-using ServiceStudio.Model.Errors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Import;
-using ServiceStudio.Persistence;
-using ServiceStudio.Services;
-using ServiceStudio.Services.Actions;
-using ServiceStudio.CrashHandling;
-using ServiceStudio.Services.Utils;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Tracing;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Notification;
 using System.Runtime.CompilerServices;
 namespace ServiceStudio.Model
 {
@@ -62,7 +45,7 @@ namespace ServiceStudio.Model
             /// Scope entry for widgets that can validate; it adds "Valid" and "ValidationMessage"
             /// after the inherited entries, including "Id".
             /// </summary>
-            protected class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeEntry
+            protected partial class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecord.AbstractTopLevelWidgetWithParentEditRecordScopeEntry
             {
                 private AbstractTopLevelWidgetWithParentEditRecordAndValidation Owner { get { return (AbstractTopLevelWidgetWithParentEditRecordAndValidation)OwnerObject; } }
                 public AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry(ScopeEntry parent, AbstractObject context, AbstractTopLevelWidgetWithParentEditRecordAndValidation owner): base(parent, context, owner)

@@ -7,36 +7,19 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.WebWidgetEvents;
-using ServiceStudio.Model.Events.HandleActions;
-using ServiceStudio.Model.Events.HandleActions.WebActionDefaultXMLs;
-using ServiceStudio.Model.ModuleFolders;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.References;
-using ServiceStudio.Model.Target_WebTheme_HandleAction;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Search;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.CompareMerge;
-using ServiceStudio.Model.Errors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Import;
-using ServiceStudio.Persistence;
-using ServiceStudio.Services;
-using ServiceStudio.Services.Actions;
-using ServiceStudio.CrashHandling;
-using ServiceStudio.Services.Utils;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Tracing;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Notification;
 using System.Runtime.CompilerServices;
 namespace ServiceStudio.Model
 {
@@ -62,7 +45,7 @@ namespace ServiceStudio.Model
             /// Expression scope for a block instance: "Id", plus runtime properties supplied by the
             /// source block.
             /// </summary>
-            protected class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
+            protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry
             {
                 private AbstractWebBlockInstance Owner { get { return (AbstractWebBlockInstance)OwnerObject; } }
                 public AbstractWebBlockInstanceScopeEntry(ScopeEntry parent, AbstractObject context, AbstractWebBlockInstance owner): base(parent, context, owner)

@@ -13,24 +13,11 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
-using ServiceStudio.Widgets;
-using ServiceStudio.Expressions.Nodes;
 using ServiceStudio.Collections;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Search;
 using ServiceStudio.Model.Filter;
-using ServiceStudio.Refactor;
-using ServiceStudio.DataGrid;
-using ServiceStudio.PluginAPI.Enumerations;
-using ServiceStudio.HtmlStyle;
-using ServiceStudio.Model.WebTheme;
 using System.Diagnostics.Contracts;
-using ServiceStudio.Errors.ErrorModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ClientVariables.ActionBuilder;
-using ServiceStudio.ModelProcessor;
-using ServiceStudio.Model.PropertyGridModel;
-using ServiceStudio.GridLayout;
 
 namespace ServiceStudio.Model
 {

@@ -9,7 +9,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
-using BridaNia.Model.UI.Web.Enumerations;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
@@ -18,11 +17,8 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
-using ServiceStudio.UndoExecutors;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.WidgetsAPI.ObjectSetter;
-using ServiceStudio.Serialization.PropertyValuesWithForeignContent;
 namespace ServiceStudio.Model;
 public static partial class WebWidgets
 {

@@ -1,7 +1,5 @@
 using ServiceStudio;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyDescriptors.Builtin;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -11,7 +9,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using IReferedInScopeAttribute = ServiceStudio.Model.Attributes.IReferedInScopeAttribute;
-using ServiceStudio.PluginAPI.Serialization;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
@@ -22,7 +19,7 @@ namespace ServiceStudio.Model
             AbstractTable,
             ITableRecords
         {
-            public sealed class Kind : AbstractTableKind<Kind>
+            public sealed partial class Kind : AbstractTableKind<Kind>
             {
                 public override string TagName { get { return "WebWidgets.TableRecords"; } }
                 public override string DisplayName { get { return "Table Records"; } }

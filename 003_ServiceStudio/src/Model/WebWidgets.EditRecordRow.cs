@@ -11,22 +11,17 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.ExtendedProperties;
-using ServiceStudio.Model.Templates;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.DataAccess;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Model.UI;
-using BridaNia.ExtensibilityFramework;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.MasterModel;
 
 namespace ServiceStudio.Model
 {
@@ -40,7 +35,7 @@ namespace ServiceStudio.Model
 			/// Metadata kind for an editable record row. It mirrors the cell kind's properties and
 			/// attribute and also declares the child collections a row holds.
 			/// </summary>
-			public sealed class Kind : AbstractSingleRecordRowKind<EditRecordRow.Kind>
+			public sealed partial class Kind : AbstractSingleRecordRowKind<EditRecordRow.Kind>
 			{
 				/// <summary>
 				/// Yields the same three property pairs as the cell kind, but name and style come

@@ -5,27 +5,19 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Exceptions;
-using ServiceStudio.Functionalities.FindReferences;
-using ServiceStudio.GenericReferences;
 using ServiceStudio.Import;
 using ServiceStudioModel = ServiceStudio.Model;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.UI;
 using BridaNia.Model.Common;
-using BridaNia.Model.Mobile.Widgets;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Metadata;
-using ServiceStudio.UndoRedo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.DataModel.Exceptions;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Functionalities.RenameRefactoring;
 
 namespace ServiceStudio.Model
 {
@@ -480,7 +472,7 @@ namespace ServiceStudio.Model
 		public sealed partial class EmailLink
 		: AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink
 		{
-			public sealed class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
+			public sealed partial class Kind : AbstractTopLevelWidgetKind<EmailLink.Kind>
 			{
 				private static Icon _icon;
 

@@ -11,22 +11,17 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.ExtendedProperties;
-using ServiceStudio.Model.Templates;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.DataAccess;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Model.UI;
-using BridaNia.ExtensibilityFramework;
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.MasterModel;
 
 namespace ServiceStudio.Model
 {
@@ -40,7 +35,7 @@ namespace ServiceStudio.Model
 			/// Metadata kind for the e-mail container. It declares a child widget collection plus
 			/// layout properties: size, margins, alignment, display and the effective values.
 			/// </summary>
-			public sealed class Kind : AbstractContainerKind<EmailContainer.Kind>
+			public sealed partial class Kind : AbstractContainerKind<EmailContainer.Kind>
 			{
 				/// <summary>
 				/// Widget metadata comes from AbstractNonReferenceWidget, while child widgets and

@@ -1,48 +1,19 @@
 using System;
 using Newtonsoft.Json.Linq;
-using BridaNia.ForgeServices.DTOs;
 using BridaNia.Model;
-using BridaNia.Model.FolderManager.Internal;
-using BridaNia.Model.Impl;
-using BridaNia.Model.Impl.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.AIBuilder;
-using ServiceStudio.Branding;
-using ServiceStudio.Clipboard;
 using ServiceStudio.Commands;
-using ServiceStudio.ExceptionHandling;
-using ServiceStudio.Filtering;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CommonOperations;
-using ServiceStudio.Model.Design.Operations;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.HtmlConverter;
-using ServiceStudio.Model.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.Handlers;
-using ServiceStudio.Model.LayoutWidgets;
-using ServiceStudio.Model.NativeUIPolish;
-using ServiceStudio.Model.PanelManager.Common;
-using ServiceStudio.Model.UiBlocks;
-using ServiceStudio.Model.UiFlows;
-using ServiceStudio.Model.ViewData;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Model.HTMLIntegration;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Json;
-using ServiceStudio.Serialization.Resources;
-using ServiceStudio.UI.ComponentEditors;
-using ServiceStudio.UI.Panels.DesignTree;
-using ServiceStudio.UI.Panels.Discussions.ViewDataTypes;
-using ServiceStudio.UI.ToolWindows;
-using ServiceStudio.UI.WPF.GraphCanvas.AuthoringGraphs;
 using ServiceStudio.Undo;
-using ServiceStudio.ViewModel;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.CrashAPI.Crashes;
 
@@ -55,7 +26,7 @@ namespace ServiceStudio.Model
         /// A reference widget for a list of records, with legacy formatting support.
         /// </summary>
         [ModelClass("ReferenceListRecords", BridaNia.Model.Implementation.SoftwareUnitClass.WebScreenEmbeddableWidget)]
-        public sealed class ReferenceListRecords :
+        public sealed partial class ReferenceListRecords :
             AbstractReferenceTopLevelWidget,
             IListRecordsWidgetSignature,
             Model.Interfaces.WebWidgetInterfaces.IListRecords,

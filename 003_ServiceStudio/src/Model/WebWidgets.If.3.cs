@@ -3,18 +3,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.UICommands;
-using ServiceStudio.ExpressionParser.Utils;
-using ServiceStudio.ExpressionParser.Contexts;
-using ServiceStudio.Search;
 using ServiceStudio.Import;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Localization;
-using ServiceStudio.Error;
-using ServiceStudio.Error.CommonErrors;
-using ServiceStudio.Interface.Login;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
@@ -32,7 +23,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for the conditional widget; lists the properties the designer edits
             /// and the old property names it still accepts.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<WebWidgets.If.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.If.Kind>
             {   
                 /// <summary>
                 /// Properties are produced lazily with yield, so each enumeration builds the
@@ -71,7 +62,7 @@ namespace ServiceStudio.Model
             /// Scope entry that makes the conditional's runtime values visible to expressions that
             /// reference the widget.
             /// </summary>
-            private class IfScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class IfScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 public override IEnumerable<ScopeEntry> SubEntries
                 {

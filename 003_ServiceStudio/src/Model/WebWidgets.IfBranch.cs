@@ -5,24 +5,14 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Commands.UICommands;
-using ServiceStudio.ExpressionParser.Utils;
-using ServiceStudio.ExpressionParser.Contexts;
-using ServiceStudio.Error;
-using ServiceStudio.Error.CommonErrors;
 using System.IO;
-using ServiceStudio.Tools.FileCaseSensitive;
-using ServiceStudio.Localization;
-using ServiceStudio.Interface.Login;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Search;
 
 namespace ServiceStudio.Model 
 {
@@ -34,7 +24,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for one branch of a conditional; a branch is a container, so it
             /// declares collections as well as properties.
             /// </summary>
-            public sealed class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
+            public sealed partial class Kind : AbstractServerWebWidgetKind<WebWidgets.IfBranch.Kind>
             {
                 /// <summary>
                 /// The collections a branch owns, yielded in this order; the child widgets

@@ -4,25 +4,15 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Error;
-using ServiceStudio.Error.CommonErrors;
 using ServiceStudio.Import;
-using ServiceStudio.IO;
-using ServiceStudio.ProjectsContainer;
 using ServiceStudio.Serialization;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
-using ServiceStudio.Search;
-using ServiceStudio.Localization;
-using ServiceStudio.Interface.Login;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Tools.FileCaseSensitive;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.StylesModel;
-using ServiceStudio.ProjectTypes;
 
 namespace ServiceStudio.Model
 {
@@ -34,7 +24,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for the legacy image widget, listing its collections and its single
             /// editable property.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<WebWidgets.Image.Kind>
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<WebWidgets.Image.Kind>
             {
                 /// <summary>
                 /// Besides the shared metadata collection, an image owns extended properties, which

@@ -2,28 +2,19 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using ServiceStudio.Commands;
-using ServiceStudio.Configuration;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.FilesManager;
 using ServiceStudio.Import;
-using ServiceStudio.Model.CustomProperties;
-using ServiceStudio.Model.DependencyGraphs;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.RichWidgets;
-using ServiceStudio.Model.Security;
-using ServiceStudio.Operations;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.SolutionElements;
-using ServiceStudio.Toolbox;
 using BridaNia.Common;
 using BridaNia.RuntimeCommon;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
@@ -33,12 +24,8 @@ using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
-using BridaNia.Model.UIGeneration;
 using BridaNia.Model.UI;
-using BridaNia.Model.UIGeneration.JavaScriptGeneration.Events;
 using BridaNia.Model;
-using ActionsExecutionNode = BridaNia.Model.UIGeneration.JavaScriptGeneration.Events.ActionsExecutionNode;
-using RenderingNode = BridaNia.Model.UIGeneration.JavaScriptGeneration.Events.RenderingNode;
 
 namespace ServiceStudio.Model
 {
@@ -52,7 +39,7 @@ namespace ServiceStudio.Model
             /// help ids, editable properties, runtime properties and child collections.
             /// </summary>
             [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-            public sealed new class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<RadioButton.Kind>
+            public sealed new partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<RadioButton.Kind>
             {
                 public override string TagName
                 {

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
       /// Type description of the check box: tag, display name, icon, help pages, documentation
       /// name, listed properties and child collections.
       /// </summary>
-      public sealed class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
+      public sealed partial class Kind : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind<Kind>
       {
         /// <summary>
         /// Loaded once per process when the Kind type is initialised and shared by every check box.

@@ -1,13 +1,6 @@
 using System;
 
 using BridaNia.ObjectKeys;
-using BridaNia.XIF;
-using BridaNia.XIF.Serializers;
-using BridaNia.XIF.Serializers.XML;
-using BridaNia.XIF.Serializers.Bin;
-using BridaNia.XIF.Deserializers.SS;
-using BridaNia.XIF.Deserializers.XML;
-using BridaNia.XIF.Deserializers.Bin;
 
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
@@ -16,29 +9,11 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
 
-using ServiceStudio.Model.Implementation;
-using ServiceStudio.Model.Implementation.Labels;
-using ServiceStudio.Model.ModelErrors;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.ModelExceptions;
-using ServiceStudio.Model.XIFHandlers;
-using ServiceStudio.Model.XIFHandlers.WebWidgets;
 
-using ServiceStudio.Kinds.Model;
-using ServiceStudio.Kinds.Model.UI;
-using ServiceStudio.Kinds.Model.UI.Web.Widget;
-using ServiceStudio.Kinds.Model.UI.Web.Widget.Placeholder;
 
-using ServiceStudio.Model.DocumentationElements;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Serialization;
-using ServiceStudio.Model.Serialization.ModelToXml;
-using ServiceStudio.Model.Serialization.XmlToModel;
-using ServiceStudio.Model.Serialization.XmlToModel.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Notifications;
-using ServiceStudio.UpdateRevert;
-using ServiceStudio.Utils;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model {

@@ -10,21 +10,15 @@ namespace ServiceStudio.Model
     using C5;
     using BridaNia.RuntimeCommon;
     using BridaNia.ObjectKeys;
-    using ServiceStudio.Interaction.UserActions;
-    using ServiceStudio.Model.Communication;
-    using ServiceStudio.Model.Communication.RepositoryServicesStructures;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Util;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Undo.Undoables;
-    using ServiceStudio.Interaction;
 
     public static partial class WebWidgets
     {
-        public sealed class ReferenceShowRecordCell : AbstractReferenceSingleRecordCell
+        public sealed partial class ReferenceShowRecordCell : AbstractReferenceSingleRecordCell
         {
 
             #region Collections
@@ -116,7 +110,7 @@ namespace ServiceStudio.Model
             /// Kind descriptor for the row: its tag, naming, factory methods, allowed parent and
             /// metadata.
             /// </summary>
-            public sealed class Kind : AbstractReferenceSingleRecordRowKind<Kind>
+            public sealed partial class Kind : AbstractReferenceSingleRecordRowKind<Kind>
             {
                 #region Properties
 

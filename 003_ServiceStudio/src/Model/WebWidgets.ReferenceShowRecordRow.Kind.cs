@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Attributes;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.EntityFactory;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;

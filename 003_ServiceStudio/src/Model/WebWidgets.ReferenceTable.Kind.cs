@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.Interfaces.EntityFactory;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;

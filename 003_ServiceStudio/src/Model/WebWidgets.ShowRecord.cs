@@ -14,59 +14,13 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
-using ServiceStudio.ObjectKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Search;
-using ServiceStudio.Branch;
-using ServiceStudio.Branch.TreeDifferentiation;
-using ServiceStudio.DependencyAnalysis;
-using ServiceStudio.Inconsistencies;
-using ServiceStudio.ExpressionParser.AbstractSyntaxTree;
-using ServiceStudio.Serialization.References;
-using ServiceStudio.OtherFlows.UpgradeEngine;
-using ServiceStudio.Model.Validation;
-using ServiceStudio.Model.Builtin;
-using ServiceStudio.Model.Formatting;
-using ServiceStudio.Tracer;
-using ServiceStudio.ExtendedPropertyValues;
-using ServiceStudio.Model.MenuFilters;
-using ServiceStudio.Model.Filters;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Widgets;
-using BridaNia.Internal.Db.Exceptions;
-using BridaNia.Traces;
-using ServiceStudio.ExpressionParser.RuntimeCommon;
-using ServiceStudio.ExpressionParser.RuntimeCommon.Formats;
-using ServiceStudio.ExpressionParser.Diagnostic;
-using ServiceStudio.ExpressionParser.MetaModel.References;
-using ServiceStudio.ExpressionParser.MetaModel;
-using ServiceStudio.ExpressionParser.MetaModel.Services;
-using ServiceStudio.ExpressionParser.MetaModel.Entities;
-using ServiceStudio.ExpressionParser.MetaModel.Structures;
-using ServiceStudio.ExpressionParser.MetaModel.Variables;
-using ServiceStudio.ExpressionParser.MetaModel.Actions;
-using ServiceStudio.ExpressionParser.MetaModel.Widgets;
-using ServiceStudio.ExpressionParser.MetaModel.Reports;
-using ServiceStudio.ExpressionParser.MetaModel.Graphs;
-using ServiceStudio.ExpressionParser.MetaModel.ExternalLogics;
-using ServiceStudio.ExpressionParser.MetaModel.ExternalLogicsProviders;
-using ServiceStudio.ExpressionParser.MetaModel.DataChanges;
-using ServiceStudio.ExpressionParser.MetaModel.DefinedTypes;
-using ServiceStudio.ExpressionParser.MetaModel.Managed;
-using ServiceStudio.ExpressionParser.MetaModel.Processes;
-using ServiceStudio.ExpressionParser.MetaModel.Prototypes.Services;
-using ServiceStudio.Model.Prototypes;
 using System.Linq.Expressions;
-using BridaNia.Internal.Db.References;
-using ServiceStudio.Model.References;
-using ServiceStudio.Dialogs.References;
-using ServiceStudio.ObjectKeys.References;
-using ServiceStudio.Serialization.References.RuntimeReferences;
 using BridaNia.C5;
-using ServiceStudio.ObjectReferences;
 
 
 namespace ServiceStudio.Model
@@ -76,7 +30,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Displays a given record.
 		/// </summary>
-		public sealed class ShowRecord : WebWidgets.AbstractSingleRecordTable, BridaNia.Model.UI.Web.Widgets.IShowRecordWidget
+		public sealed partial class ShowRecord : WebWidgets.AbstractSingleRecordTable, BridaNia.Model.UI.Web.Widgets.IShowRecordWidget
 		{
 		}
 		
@@ -85,7 +39,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class ShowRecordCell : WebWidgets.AbstractSingleRecordCell, BridaNia.Model.UI.Web.Widgets.IShowRecordCellWidget
 		{
-			public sealed class Kind : AbstractSingleRecordCellKind<ShowRecordCell.Kind>
+			public sealed partial class Kind : AbstractSingleRecordCellKind<ShowRecordCell.Kind>
 			{
 				/// <summary>
 				/// This tag name identifies the kind wherever it is written out, so changing it

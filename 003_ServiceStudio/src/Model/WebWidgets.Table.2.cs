@@ -4,24 +4,13 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Adapters.DependencyGraph;
-    using ServiceStudio.Model.NonPortable.UI;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.UI;
-    using ServiceStudio.Model.UI.Web.Widgets;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.PluginAPI.Commands.WidgetCommands;
-    using ServiceStudio.PluginAPI.DataBinding;
-    using ServiceStudio.PluginAPI.Integration;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Model.Widgets;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.PluginAPI.Import;
-    using ServiceStudio.PluginAPI.Undo;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.XmlConverters;
     using ServiceStudio.UserSettings;
     using System.Collections.Generic;
     using System.Linq.Expressions;
@@ -33,7 +22,7 @@ public static partial class WebWidgets
     {
         // Kind descriptor for the plain table widget. It lists the table's properties and key
         // static events in a fixed order. It adds no collection metadata of its own here.
-        public sealed class Kind : WebWidgets.AbstractTableKind<WebWidgets.Table.Kind>
+        public sealed partial class Kind : WebWidgets.AbstractTableKind<WebWidgets.Table.Kind>
         {
             /// <summary>
             /// Yields each property descriptor paired with its metadata. The sequence order is the

@@ -4,26 +4,13 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Adapters.DependencyGraph;
-    using ServiceStudio.Model.NonPortable.UI;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.UI;
-    using ServiceStudio.Model.UI.Web.Widgets;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.PluginAPI.Commands.WidgetCommands;
-    using ServiceStudio.PluginAPI.Connect.IDE.Extensions.Diagnostics;
-    using ServiceStudio.PluginAPI.DataBinding;
-    using ServiceStudio.PluginAPI.Integration;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Model.Widgets;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.PluginAPI.Import;
-    using ServiceStudio.PluginAPI.Reader;
-    using ServiceStudio.PluginAPI.Utilities;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.XmlConverters;
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using ModelTypes = BridaNia.Internal.Db.ModelTypes;
@@ -34,7 +21,7 @@ public static partial class WebWidgets
     {
         // Kind descriptor for a table cell. It lists child collections, key static events and
         // properties, including column and row span from its span-capable base.
-        public sealed class Kind : WebWidgets.AbstractCellWithColumnAndRowSpanKind<WebWidgets.TableCell.Kind>
+        public sealed partial class Kind : WebWidgets.AbstractCellWithColumnAndRowSpanKind<WebWidgets.TableCell.Kind>
         {
             /// <summary>
             /// Yields collection metadata in declaration order. Metadata comes from

@@ -1,37 +1,16 @@
 #pragma warning disable 1591
 
 namespace ServiceStudio.Model {
-    using BridaNia.Internal.Requirements.Showcases.AutoDoc.AttributeExtensions;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Common;
-    using ServiceStudio.HtmlParser;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.DataSources;
     using ServiceStudio.Model.DataTypes;
-    using ServiceStudio.Model.NonPortable;
-    using ServiceStudio.Model.NonPortable.Preview;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.References;
-    using ServiceStudio.Model.RecordDefinitions;
-    using ServiceStudio.Model.UI;
-    using ServiceStudio.Model.Widgets;
-    using ServiceStudio.Model.UI.Web.Widgets;
     using ServiceStudio.PluginAPI.Commands;
-    using ServiceStudio.PluginAPI.Commands.WidgetCommands;
-    using ServiceStudio.PluginAPI.Database;
-    using ServiceStudio.PluginAPI.DataBinding;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.DragDrop;
-    using ServiceStudio.PluginAPI.Import;
-    using ServiceStudio.PluginAPI.Integration;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Model.Widgets;
-    using ServiceStudio.PluginAPI.Reader;
-    using ServiceStudio.PluginAPI.Undo;
-    using ServiceStudio.PluginAPI.Utilities;
     using ServiceStudio.Serialization;
-    using ServiceStudio.Serialization.XmlConverters;
-    using ServiceStudio.Utilities.Stack;
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using ModelTypes   = BridaNia.Internal.Db.ModelTypes;
@@ -42,7 +21,7 @@ public static partial class WebWidgets
     {
         // Kind descriptor for the record-bound table. Here it declares only its collections, no
         // properties or key static events.
-        public sealed class Kind : WebWidgets.AbstractTableKind<WebWidgets.TableRecords.Kind>
+        public sealed partial class Kind : WebWidgets.AbstractTableKind<WebWidgets.TableRecords.Kind>
         {
             /// <summary>
             /// Yields collection metadata in declaration order. Metadata comes first, then extended

@@ -5,11 +5,9 @@ using BridaNia.Model;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.IO.Base64;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Web.Widgets;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 

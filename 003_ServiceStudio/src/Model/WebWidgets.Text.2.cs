@@ -1,56 +1,20 @@
-using ServiceStudio.Appearance;
-using ServiceStudio.Accessibility;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.PluginAPI.Appearance;
-using BridaNia.Communication.Objects;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.DropTarget;
 using ServiceStudio.Import;
-using ServiceStudio.Messaging;
-using ServiceStudio.Model.ActionFlows;
-using ServiceStudio.Model.AttributeDesignerModels;
-using ServiceStudio.Model.Behaviors;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Model.CompilerViews;
-using ServiceStudio.Model.ContextMenu;
-using ServiceStudio.Model.Documentation;
-using ServiceStudio.Model.DocumentationModels;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Export;
-using ServiceStudio.Model.Indexer;
 using ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.References;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Model.UsersHandling;
-using ServiceStudio.Model.UserTests;
-using ServiceStudio.Model.UserTests.Searching;
-using ServiceStudio.Model.ValidationBehavior;
-using ServiceStudio.Model.Widgets.Layout;
-using ServiceStudio.Navigations;
-using ServiceStudio.NavigationRedirections;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.UserExperienceManagement;
-using ServiceStudio.Widgets;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.TopLevelActions;
-using ServiceStudio.Model.Widgets.Export;
-using ServiceStudio.Model.Widgets.WebExport;
-using ServiceStudio.Ux.InstructionWeb;
-using ServiceStudio.PluginAPI.Export;
-using ServiceStudio.Model.Widgets.ScriptsExport;
-using ServiceStudio.Model.TopLevelActions.TopLevelActionsFolder;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.PluginAPI.Search;
 using SFile = System.IO.File;
 
 namespace ServiceStudio.Model
@@ -63,7 +27,7 @@ namespace ServiceStudio.Model
             /// Describes the Text element to the model: its serialized tag, its toolbox appearance,
             /// which properties and children it exposes, and where it may be placed.
             /// </summary>
-            public sealed class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+            public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
             {
                 /// <summary>
                 /// Loaded once per process and shared by every Text instance, since the kind object
@@ -216,7 +180,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
+            private partial class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
                 private new Text Owner { get { return (Text)OwnerObject; } }
 

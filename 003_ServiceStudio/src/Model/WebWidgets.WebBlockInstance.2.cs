@@ -1,61 +1,22 @@
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Serialization;
-using BridaNia.Communication.Objects;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using BridaNia.Model.Properties;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.DropTarget;
 using ServiceStudio.Import;
-using ServiceStudio.Negotiation;
-using ServiceStudio.Messaging;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.ActionFlows.BuiltIn;
-using ServiceStudio.Model.AnyNote;
-using ServiceStudio.Model.AttributeDesignerModels;
-using ServiceStudio.Model.Behaviors;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Model.CompilationErrorsPane;
-using ServiceStudio.Model.CompilerViews;
-using ServiceStudio.Model.ContextMenu;
-using ServiceStudio.Model.Documentation;
-using ServiceStudio.Model.DocumentationModels;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Export;
-using ServiceStudio.Model.Forms;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Indexer;
-using ServiceStudio.Model.Layout;
 using ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Placeholders;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Providers.WebBlocks;
-using ServiceStudio.Model.References;
 using ServiceStudio.Model.Resources;
-using ServiceStudio.Model.Servers;
-using ServiceStudio.Model.Solution;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Model.UsersHandling;
-using ServiceStudio.Model.UserTests;
-using ServiceStudio.Model.UserTests.Searching;
-using ServiceStudio.Model.ValidationBehavior;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Widgets;
-using ServiceStudio.Model.Widgets.Layout;
-using ServiceStudio.Model.Widgets.OnInitializeFeature;
-using ServiceStudio.Model.Widgets.WebExport;
-using ServiceStudio.Navigations;
-using ServiceStudio.NavigationRedirections;
 using ServiceStudio.Scope;
-using ServiceStudio.Undo.Actions;
-using ServiceStudio.UserExperienceManagement;
-using ServiceStudio.Widgets;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Resources;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
@@ -64,28 +25,6 @@ using System.IO;
 using System.Linq;
 using System.Collections;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Appearance;
-using ServiceStudio.Model.Design;
-using ServiceStudio.Model.Editions;
-using ServiceStudio.Model.External;
-using ServiceStudio.Model.NavigationRedirectionFolder;
-using ServiceStudio.Model.OperationsHandling;
-using ServiceStudio.Model.Providers;
-using ServiceStudio.Model.RepositorySchemas;
-using ServiceStudio.Model.SequentialProcesses;
-using ServiceStudio.Model.Widgets.Export;
-using ServiceStudio.Model.Widgets.ScriptsExport;
-using ServiceStudio.Planner;
-using ServiceStudio.PluginAPI.Deployment;
-using ServiceStudio.PluginAPI.Search;
-using ServiceStudio.Refresh;
-using ServiceStudio.Threading;
-using ServiceStudio.Translation;
-using ServiceStudio.Translation.ResourcesExtraction;
-using ServiceStudio.UserExperienceManagement.Statistics;
-using ServiceStudio.Utils;
-using ServiceStudio.Ux;
-using ServiceStudio.WeakReferences.Resolver;
 using BridaNia.C5;
 using ConversionMappingTable = ServiceStudio.Import.ConversionMappingTable<ServiceStudio.Model.AbstractIndexableChild>;
 using StringDictionary = System.Collections.Specialized.StringDictionary;
@@ -101,7 +40,7 @@ namespace ServiceStudio.Model
             /// Describes an instance of a reusable web block placed on a screen: its tag, how it is
             /// created, where it is forbidden, and what it exposes.
             /// </summary>
-            public sealed class Kind : AbstractWebBlockInstanceKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
+            public sealed partial class Kind : AbstractWebBlockInstanceKind<Kind>, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidgetKind
             {
                 /// <summary>
                 /// XML tag that represents the <see cref="WebBlockInstance"/> single widget.

@@ -14,7 +14,6 @@ namespace ServiceStudio.Model
 
     using HtmlModel;
 
-    using Importer;
 
     using Input;
 
@@ -29,26 +28,18 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
 
-    using BridaNia.Model.V1;
     using BridaNia.RuntimeCommon;
 
     using ServiceStudio.PluginAPI.Commands;
     using PluginAPI.DragDrop;
 
     using Scope;
-    using Scope.SharedDS;
 
-    using StructureValidations;
-    using StructureValidations.Errors;
-    using StructureValidations.Errors.Parent;
 
-    using Tester;
 
-    using UI.Common;
 
     using Undo;
 
-    using Helpers;
 
     using Serialization;
 
@@ -56,33 +47,20 @@ namespace ServiceStudio.Model
 
     using Placeholders;
 
-    using MetadataManipulation.MetadataChange;
 
-    using ModificationReasons;
 
-    using CrossCutting.Event;
-    using CrossCutting.Event.Interfaces;
 
-    using SafeRenameChanges;
 
-    using RenameWidgetInvariants;
 
-    using Messages.MessagesManagement;
 
     using ServiceStudio.Common.FeatureManagement;
 
-    using PluginAPI.Undo;
 
-    using UI.Widgets.DeprecationManagement;
 
-    using UI.Widgets.Exceptions;
 
     using ExtendedProperties;
 
     using PluginAPI.Descriptors.Builtin;
-    using PluginAPI.Descriptors.Mapping.MappableWidgets;
-    using PluginAPI.Descriptors.ValidationLayer;
-    using Framework.PluginAPI.Descriptors.Store;
 
     public static partial class WebWidgets
     {

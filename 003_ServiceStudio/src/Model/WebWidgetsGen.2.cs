@@ -12,17 +12,17 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model {
-	public static class WebWidgets {
+	public static partial class WebWidgets {
 		public abstract partial class AbstractTopLevelWidgetWithParentEditRecordAndValidation: AbstractTopLevelWidgetWithParentEditRecord, IAbstractTopLevelWidgetWithParentEditRecordAndValidation {
 			/// <summary>
 			/// Adds nothing of its own, so its scope children are exactly those of the base
 			/// edit-record entry.
 			/// </summary>
-			protected class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry {
+			protected partial class AbstractTopLevelWidgetWithParentEditRecordAndValidationScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry {
 			}
 		}
 		public abstract partial class AbstractWebBlockInstance: AbstractTopLevelWidget, IAbstractWebBlockInstance {
-			protected class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry {
+			protected partial class AbstractWebBlockInstanceScopeEntry : AbstractTopLevelWidgetScopeEntry {
 				protected override IEnumerable<ScopeEntry> GetScopeEntryChildren() {
 					// Block instances expose only their "Id" at runtime, so this is the one child
 					// of the scope entry.

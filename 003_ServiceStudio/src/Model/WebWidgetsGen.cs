@@ -3,7 +3,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.MetadataValues;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -16,20 +15,13 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.V1;
 using BridaNia.Model.V1.Internal;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Applications;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Modules;
-using ServiceStudio.BindableProperty;
 using ServiceStudio.Model;
-using ServiceStudio.Model.CodeGeneration;
-using ServiceStudio.Model.CopyPaste;
-using ServiceStudio.Model.Import;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model {

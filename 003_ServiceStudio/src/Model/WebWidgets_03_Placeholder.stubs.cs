@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             // Metadata for the ReferencePlaceholder element kind. It lists the editable
             // properties, the child collections and the icon that the designer uses for every
             // placeholder of this kind.
-            public sealed class Kind : WebWidgets.AbstractReferenceTopLevelWidgetKind<WebWidgets.ReferencePlaceholder.Kind>, ServiceStudio.Model.Interfaces.IReferencePlaceholderKind
+            public sealed partial class Kind : WebWidgets.AbstractReferenceTopLevelWidgetKind<WebWidgets.ReferencePlaceholder.Kind>, ServiceStudio.Model.Interfaces.IReferencePlaceholderKind
             {
                 /// <summary>
                 /// Only these ten properties are listed. Align, Style and

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.HtmlParser;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
@@ -25,7 +23,7 @@ public static partial class WebWidgets
 		private ReferenceTableRecordsDataRow(ObjectKey key) : base(key) { }
 
 		#region Kind class
-		public sealed class Kind : AbstractReferenceTableRecordsRowKind<Kind> {
+		public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<Kind> {
 			public override String TagName { get { return "WebWidgets.ReferenceTableRecordsDataRow"; } }
 			public override String DisplayName { get { return "Row"; } }
 			protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
@@ -353,11 +351,11 @@ public static partial class WebWidgets
 
 #endregion ReferenceTableRecordsDataRow
 #region ReferenceTableRecordsHeaderCell
-	public sealed class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ITableRecordsHeaderCell {	
+	public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ITableRecordsHeaderCell {	
 		private ReferenceTableRecordsHeaderCell(ObjectKey key) : base(key) { }
 
 		#region Kind class
-		public sealed class Kind : AbstractReferenceTableRecordsCellKind<Kind> {
+		public sealed partial class Kind : AbstractReferenceTableRecordsCellKind<Kind> {
 			public override String TagName { get { return "WebWidgets.ReferenceTableRecordsHeaderCell"; } }
 			public override String DisplayName { get { return "Cell"; } }
 			protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {

@@ -12,7 +12,7 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
 {
-    public static class WebWidgets
+    public static partial class WebWidgets
     {
         public sealed partial class Image : AbstractTopLevelWidget
         {

@@ -7,7 +7,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.UiPatterns;
 using ServiceStudio.Expressions;
 using ServiceStudio.Properties;
 using ServiceStudio.Merge;

@@ -19,7 +19,6 @@ namespace ServiceStudio.Model
     using System.Linq;
     using WebWidgets;
     using Variables;
-    using WidgetMockUps;
     using NRWebWidgets;
     using PropertyDescriptors;
     using Clone;

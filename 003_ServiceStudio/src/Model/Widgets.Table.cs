@@ -6,7 +6,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Empty body: everything comes from the base table and the interfaces it implements.
         /// </summary>
-        public sealed class ReferenceTable : AbstractReferenceTable, ITableWidgetSignature, ITable {
+        public sealed partial class ReferenceTable : AbstractReferenceTable, ITableWidgetSignature, ITable {
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Describes the cell kind for loading, merging, placement and documentation.
             /// </summary>
-            public sealed class Kind : AbstractReferenceCellWithColumnAndRowSpanKind<Kind> {
+            public sealed partial class Kind : AbstractReferenceCellWithColumnAndRowSpanKind<Kind> {
                 public override string TagName => "WebWidgets.ReferenceTableCell";
 
                 public override string DisplayName => "Cell";

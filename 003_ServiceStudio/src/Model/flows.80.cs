@@ -5,29 +5,14 @@ using NetReflected = System.Diagnostics.CodeAnalysis.SuppressMessageAttribute;
 
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ProcessWatcher.Telemetry;
 using ServiceStudio.Undo;
-using ServiceStudio.Enumerations;
-using ServiceStudio.CrossPlatform;
 using ServiceStudio.Identifiers;
-using ServiceStudio.Miscellaneous;
-using ServiceStudio.Model.Input;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.ModelSerializers;
-using ServiceStudio.Undo.CommandQueues.UndoableQueues;
-using ServiceStudio.Undo.UndoActions;
-using ServiceStudio.VersionControl;
-using ServiceStudio.Model.Input.Items;
-using ServiceStudio.Messages;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Logic;
-using ServiceStudio.Documentation.CapacityPlanning;
-using ServiceStudio.Diagnostics;
-using ServiceStudio.Expressions.Ast;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Expressions.AST.Visitors;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
 
@@ -43,13 +28,13 @@ namespace ServiceStudio.Model
 		#region ServiceAPIMethod Class
 
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-		public sealed class ServiceAPIMethod : AbstractServiceAPIMethod
+		public sealed partial class ServiceAPIMethod : AbstractServiceAPIMethod
 		{
 
 		#region Kind Subclass
 
 		#pragma warning disable 0660, 0661
-			public sealed class Kind : AbstractServiceAPIMethodKind<ServiceAPIMethod.Kind>
+			public sealed partial class Kind : AbstractServiceAPIMethodKind<ServiceAPIMethod.Kind>
 			{
 				public override IEnumerable<CollectionMetadata> FlowCollectionMetadata
 				{
@@ -148,13 +133,13 @@ namespace ServiceStudio.Model
 		#region UserAction Class
 
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-		public sealed class UserAction : AbstractUserAction
+		public sealed partial class UserAction : AbstractUserAction
 		{
 
 		#region Kind Subclass
 
 		#pragma warning disable 0660, 0661
-			public sealed class Kind : AbstractUserActionKind<UserAction.Kind>
+			public sealed partial class Kind : AbstractUserActionKind<UserAction.Kind>
 			{
 				/// <summary>
 				/// Same collection sequence as ServiceAPIMethod, with the parameter collections
@@ -243,7 +228,7 @@ namespace ServiceStudio.Model
 		#region Web ScreenPreparation Class
 
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-		public sealed class WebPreparation : AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation
+		public sealed partial class WebPreparation : AbstractScreenPreparationFlow, BridaNia.Model.UI.Web.IPreparation
 		{
 
 		#region Kind Subclass
@@ -253,7 +238,7 @@ namespace ServiceStudio.Model
 			/// A web preparation flow has no local-variable or parameter collections of its own, so
 			/// only the three collections shared by every flow are yielded.
 			/// </summary>
-			public sealed class Kind : AbstractScreenPreparationFlowKind<WebPreparation.Kind>
+			public sealed partial class Kind : AbstractScreenPreparationFlowKind<WebPreparation.Kind>
 			{
 				public override IEnumerable<CollectionMetadata> FlowCollectionMetadata
 				{

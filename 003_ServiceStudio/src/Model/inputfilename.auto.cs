@@ -9,27 +9,19 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ExpressionModel.Validation;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Validation;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Scope;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Serialization.Commands;
-using ServiceStudio.ExpressionParser.Expressions;
-using ServiceStudio.ExpressionParser.Identifiers;
 using Nodes = ServiceStudio.Model.ActionModel.Nodes;
-using ServiceStudio.Model.ActionModel.FlowElements;
 using JavascriptActions = ServiceStudio.Model.JavascriptModel.Actions;
-using ServiceStudio.Tracking;
 using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
 using WebWidgetEvents = ServiceStudio.Model.WebWidgets.Events;
 using WebWidgetNodes = ServiceStudio.Model.WebWidgets.Nodes;
@@ -42,7 +34,7 @@ namespace ServiceStudio.Model {
 			/// Describes the upload widget kind: its tag name, display name "Upload", help ids,
 			/// editable properties, children and runtime properties.
 			/// </summary>
-			public sealed class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
+			public sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordKind<Kind> {
 				public override string TagName { get { return "WebWidgets.InputFilename";} }
 				public override string DisplayName { get { return "Upload";} }
 				public override Icon Icon { get { return _icon;} }
@@ -160,7 +152,7 @@ namespace ServiceStudio.Model {
 			}
 			#endregion
 			#region ScopeEntry
-			class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry {
+			partial class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry {
 				private InputFilename Owner { get { return (InputFilename)OwnerObject; } }
 				public InputFilenameScopeEntry(ScopeEntry parent, AbstractObject context, InputFilename owner) : base(parent, context, owner) { /* empty */ }
 			

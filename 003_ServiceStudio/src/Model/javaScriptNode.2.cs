@@ -7,13 +7,10 @@ using ServiceStudio.Undo;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.Logic.Nodes;
-using ServiceStudio.MetaModel;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Properties.PropertyTableTypeEditors;
 using ServiceStudio.Properties;
 using ServiceStudio.LightweightExpressions;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Diagnostics;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model

@@ -2,7 +2,6 @@ using ServiceStudio.LightweightExpressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Searches;
 using BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
 

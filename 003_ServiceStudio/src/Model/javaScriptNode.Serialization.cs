@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Faults;
 using ServiceStudio.Import;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
@@ -14,10 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using BridaNia.Model.Logic.Nodes;
-using ServiceStudio.Signatures;
-using ServiceStudio.Model.SourceGeneration;
 using ServiceStudio.Expressions;
-using ServiceStudio.SyntaxValidation.Logic;
 using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
   

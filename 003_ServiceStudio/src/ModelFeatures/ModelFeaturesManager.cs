@@ -6,7 +6,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.Storage;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 

@@ -8,7 +8,6 @@ using ServiceStudio.ExpressionParser;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.Presenter.Diagram;
 
 namespace ServiceStudio.Presenter
 {

@@ -8,7 +8,7 @@ namespace ServiceStudio.Presenter {
     [Flags]
     public enum InteractionType : long {
         /// <summary>
-        /// Single bits run from 1L &lt;&lt; 0 to 1L &lt;&lt; 58; a new one takes the next free bit
+        /// Single bits run from 1L &lt;&lt; 0 to 1L &lt;&lt; 59; a new one takes the next free bit
         /// and All must grow with it.
         /// </summary>
         None = 0L,
@@ -71,6 +71,7 @@ namespace ServiceStudio.Presenter {
         EnableElementsMenuItems = 1L << 56,
         DataSetEditorToolbar = 1L << 57,
         SupportMenu = 1L << 58,
+        SingleClick = 1L << 59,
 
         /// <summary>
         /// Composite masks; each is the OR of the bits it names.
@@ -85,9 +86,9 @@ namespace ServiceStudio.Presenter {
         EnableElementsContextMenu = EditMenu | EnableElementsMenuItems,
         DummyInteractionItems = ServerMessagesPaneButton | StandaloneEditorButton | TableEditorElement | AddRemoveReferencesButton | ServerMessages | FindResultsPaneButton,
         /// <summary>
-        /// Sets bits 0 to 58, that is every single value; with a new bit 59 this would miss it.
+        /// Sets bits 0 to 59, that is every single value; with a new bit 60 this would miss it.
         /// </summary>
-        All = (1L << 59) - 1,
+        All = (1L << 60) - 1,
         /// <summary>
         /// Surfaces that appear inside modal dialogs.
         /// </summary>

@@ -3,7 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Model.NRWebWidgets.CustomWidget;
-using ServiceStudio.Presenter.Menus;
 using ServiceStudio.PluginAPI.ToolEntries;
 
 namespace ServiceStudio.Presenter

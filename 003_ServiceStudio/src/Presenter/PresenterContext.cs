@@ -1,13 +1,9 @@
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Kpi;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ServiceStudio.Presenter.InfoMessages;
-using ServiceStudio.Presenter.KPI;
-using ServiceStudio.Model.KPI;
 
 namespace ServiceStudio.Presenter
 {

@@ -21,18 +21,14 @@ using ServiceStudio.Presenter;
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.PropertyValueGenerators;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Serialization.Attributes;
 using System.Reactive.Disposables;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Tools;
-using ServiceStudio.Tools.NoStatics;
 using BridaNia.C5;
 
 namespace ServiceStudio.SQLExpressions {

@@ -14,8 +14,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Identity;
-using BridaNia.ObjectKeys.Deprecated;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using System;

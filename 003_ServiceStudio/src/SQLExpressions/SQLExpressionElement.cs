@@ -5,7 +5,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.SQLExpressions.SQLElements;
 using ServiceStudio.Undo;
-using ServiceStudio.Utilities;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections;

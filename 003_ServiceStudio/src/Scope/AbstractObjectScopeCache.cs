@@ -1,6 +1,5 @@
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model;
-using ServiceStudio.Model.PreviewHints;
 
 namespace ServiceStudio.Scope
 {

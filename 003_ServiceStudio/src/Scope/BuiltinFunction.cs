@@ -5,7 +5,6 @@ using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ namespace ServiceStudio.Scope
     /// Holds the fixed names of the built-in functions and of the groups they are listed under, so
     /// callers share one spelling instead of repeating string literals.
     /// </summary>
-    public static class BuiltinFunctions
+    public static partial class BuiltinFunctions
     {
         /// <summary>
         /// Each constant's value equals its member name, so nameof-style renames of a member would

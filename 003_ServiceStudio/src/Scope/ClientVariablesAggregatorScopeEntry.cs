@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Module.Content;
 
 namespace ServiceStudio.Scope
 {

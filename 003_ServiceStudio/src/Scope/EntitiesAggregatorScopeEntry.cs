@@ -1,6 +1,5 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Module.Content;
 
 namespace ServiceStudio.Scope
 {

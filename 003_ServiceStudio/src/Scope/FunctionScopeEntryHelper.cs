@@ -3,7 +3,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

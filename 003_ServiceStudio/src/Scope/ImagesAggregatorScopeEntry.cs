@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Module.Content;
 
 namespace ServiceStudio.Scope
 {

@@ -9,7 +9,6 @@ using BridaNia.Communication;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.LifeTime;
 using ServiceStudio.Common;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.NRNodes.Widget;
@@ -18,7 +17,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Presenter;
 using ServiceStudio.DragDrop;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Scope {
-    public static class ScopeExtensions {
+    public static partial class ScopeExtensions {
         /// <summary>
         /// An object is listed only if it does not exclude itself and, when a context is given, the
         /// context accepts it; a null context skips the second test.

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace ServiceStudio.Scope {
 
-    public static class ScopeExtensions
+    public static partial class ScopeExtensions
     {
         public static IEnumerable<ScopeEntry> VisibleScopeEntries<Type>(this IEnumerable<Type> list, ScopeEntry parent,
             AbstractObject context) where Type : AbstractObject =>

@@ -5,9 +5,6 @@ using ServiceStudio.Presenter;
 using ServiceStudio.ServerCommunications.API;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Undo;
-using ServiceStudio.Interfaces;
-using ServiceStudio.Console;
 using ServiceStudio.Commands;
 using ServiceStudio.Framework.Messages;
 

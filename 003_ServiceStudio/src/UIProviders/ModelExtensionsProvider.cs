@@ -4,16 +4,12 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Expressions;
-using BridaNia.ExpressionParser;
 using GoldParser;
-using ServiceStudio.Model.StyleObjects;
 using ServiceStudio.PluginAPI.Services;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Widgets.Dialog;
-using ServiceStudio.Model.Widgets;
 
 namespace ServiceStudio.UIProviders
 {

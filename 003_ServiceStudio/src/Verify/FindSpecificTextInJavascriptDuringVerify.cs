@@ -2,12 +2,9 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Common;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Tokens;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Implementation.Messages;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Parsers.Js;
 using ServiceStudio.Verify;
 
 using System;

@@ -10,7 +10,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.SQLExpressions.SQLElements;
 using System.Collections;
-using ServiceStudio.LightweightExpressions.Expressions.Util;
 using ServiceStudio.Common;
 
 namespace ServiceStudio.WeakReferences

@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection.CodeDom;
-using BridaNia.Services;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using ServiceStudio.PluginAPI.Menu;
 using ServiceStudio.DragDrop;
-using ServiceStudio.PluginAPI.Extensibility;
 using ServiceStudio.PluginAPI.Services;
 using ServiceStudio.ProcessWatcher;
 

@@ -1,10 +1,9 @@
 using ServiceStudio.Clone;
 using ServiceStudio.Model;
-using ServiceStudio.Persistency;
 
 namespace ServiceStudio.Commands.LegacyIntelliWarp
 {
-	public static class LegacyIntelliWarpModelExtensions
+	public static partial class LegacyIntelliWarpModelExtensions
 	{
 		#region NewDomainObjectChild For Local Model
 		public static Type NewDomainObjectChild<Type>(this Type template, IModelContainer container, ILogicDefinition newParent)

@@ -11,7 +11,7 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Commands.LegacyIntelliWarp;
 
-public static class LegacyIntelliWarpModelExtensions
+public static partial class LegacyIntelliWarpModelExtensions
 {
     /// <summary>
     /// Walks up the parent chain to the first web flow with a theme, else the eSpace default; a

@@ -3,7 +3,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Scripts;
 using ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;

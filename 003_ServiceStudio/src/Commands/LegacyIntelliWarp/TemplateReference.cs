@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Extensions;
 using System;
 using System.Linq;
 using ServiceStudio.Model;

@@ -10,12 +10,9 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ExpressionProperties = BridaNia.Model.Implementation.Expressions.ExpressionProperties;
 using BridaNia.Model.Types;
-using BridaNia.Model.Variables;
-using BridaNia.Model.V1;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Menu;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Variables;
@@ -27,7 +24,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Expressions.Visitors;
 using BridaNia.Model.Common;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
-using ServiceStudio.Analytics;
 
 namespace ServiceStudio.Expressions.ExpressionElements
 {

@@ -4,7 +4,6 @@ using BridaNia.Model.Expressions;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Analytics;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;

@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.API;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
 

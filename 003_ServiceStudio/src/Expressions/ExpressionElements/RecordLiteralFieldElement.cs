@@ -1,5 +1,4 @@
 using ServiceStudio.Expressions.Visitors;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -7,7 +6,6 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.API;
 using BridaNia.Model.Expressions;
 using BridaNia.Model.Implementation.Expressions;
 using BridaNia.RuntimeCommon;

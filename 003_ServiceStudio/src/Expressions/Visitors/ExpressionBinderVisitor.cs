@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Expressions.ExpressionElements.Constants;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;
-using ServiceStudio.PureExpression;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.WeakReferences;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ExpressionElements;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Implementation.Expressions;
 
 namespace ServiceStudio.Expressions.Visitors;
 

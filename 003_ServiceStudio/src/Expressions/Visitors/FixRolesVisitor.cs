@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Concurrency;
-using ServiceStudio.Model.ExpressionElements;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 

@@ -1,10 +1,8 @@
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Expressions.ExpressionElements.Constants;
 using ServiceStudio.Scope;
 using ServiceStudio.Model;
-using ServiceStudio.Model.External;
 using ServiceStudio.Merge.LCS;
 
 namespace ServiceStudio.Expressions.Visitors

@@ -4,8 +4,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.ExpressionElements;
-using ServiceStudio.Model.Implementation.Expressions;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;

@@ -1,6 +1,5 @@
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ExpressionParser;
 
 
 namespace ServiceStudio.Expressions.Visitors

@@ -1,6 +1,5 @@
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Runtime;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;

@@ -1,5 +1,4 @@
 using System;
-using ServiceStudio.Framework.Common.FeatureManagement.SkipFeature;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;

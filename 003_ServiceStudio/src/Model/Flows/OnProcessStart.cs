@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Logic;
 using BridaNia.Model.Implementation;
@@ -22,9 +21,7 @@ namespace ServiceStudio.Model.Flows
 {
     using global::ServiceStudio.Model;
 	using global::ServiceStudio.Model.Nodes;
-	using global::ServiceStudio.Model.Services;
 	using global::ServiceStudio.Model.PropertyDescriptors;
-	using global::ServiceStudio.Model.Attributes;
 	using global::ServiceStudio.Model.Interfaces;
 	using global::ServiceStudio.Model.Flows;
 

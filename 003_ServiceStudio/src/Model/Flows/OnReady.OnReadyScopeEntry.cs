@@ -5,7 +5,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Logic;
 using BridaNia.Model.Implementation;
@@ -20,9 +19,7 @@ namespace ServiceStudio.Model.Flows
 {
     using global::ServiceStudio.Model;
 	using global::ServiceStudio.Model.Nodes;
-	using global::ServiceStudio.Model.Services;
 	using global::ServiceStudio.Model.PropertyDescriptors;
-	using global::ServiceStudio.Model.Attributes;
 	using global::ServiceStudio.Model.Interfaces;
 	using global::ServiceStudio.Model.Flows;
 

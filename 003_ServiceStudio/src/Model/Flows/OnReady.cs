@@ -8,7 +8,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ObjectKeys.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Logic;
 using BridaNia.Model.Implementation;
@@ -22,15 +21,13 @@ namespace ServiceStudio.Model.Flows
 {
     using global::ServiceStudio.Model;
 	using global::ServiceStudio.Model.Nodes;
-	using global::ServiceStudio.Model.Services;
 	using global::ServiceStudio.Model.PropertyDescriptors;
-	using global::ServiceStudio.Model.Attributes;
 	using global::ServiceStudio.Model.Interfaces;
 	using global::ServiceStudio.Model.Flows;
 
     public sealed partial class OnReady : AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
     {
-        public sealed class Kind : AbstractActivityCallbackKind<OnReady.Kind>
+        public sealed partial class Kind : AbstractActivityCallbackKind<OnReady.Kind>
         {
             public override string TagName { get { return "Flows.OnReady"; } }
 

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Controls;
 using ServiceStudio.Verify;
 #endregion
 

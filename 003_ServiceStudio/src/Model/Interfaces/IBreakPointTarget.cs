@@ -1,4 +1,3 @@
-using ServiceStudio.DebuggerInterface;
 
 namespace ServiceStudio.Model.Interfaces
 {

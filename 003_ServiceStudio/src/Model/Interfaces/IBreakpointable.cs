@@ -1,6 +1,5 @@
 #region
 
-using ServiceStudio.DebuggerInterface;
 using ServiceStudio.Undo;
 
 #endregion

@@ -1,4 +1,3 @@
-using ServiceStudio.AmbientContext;
 
 namespace ServiceStudio.Model.Interfaces
 {

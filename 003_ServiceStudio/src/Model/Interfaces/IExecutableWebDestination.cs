@@ -1,8 +1,5 @@
-using ServiceStudio.EventHandling.SourceModel.Targets;
-using ServiceStudio.Model.Containers;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.AmbientContext;
 
 namespace ServiceStudio.Model.Interfaces
 {

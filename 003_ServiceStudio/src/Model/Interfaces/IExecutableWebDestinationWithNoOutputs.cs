@@ -1,6 +1,3 @@
-using ServiceStudio.AmbientContext;
-using ServiceStudio.EventHandling.SourceModel.Targets;
-using ServiceStudio.Model.Containers;
 using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Model.Interfaces

@@ -1,5 +1,3 @@
-using ServiceStudio.Model.Containers;
-using ServiceStudio.AmbientContext;
 
 namespace ServiceStudio.Model.Interfaces
 {

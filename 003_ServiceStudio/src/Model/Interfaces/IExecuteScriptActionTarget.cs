@@ -1,5 +1,3 @@
-using ServiceStudio.AmbientContext;
-using ServiceStudio.Model.Containers;
 
 namespace ServiceStudio.Model.Interfaces
 {

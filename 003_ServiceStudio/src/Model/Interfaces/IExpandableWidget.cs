@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Containers;
 
 namespace ServiceStudio.Model.Interfaces
 {

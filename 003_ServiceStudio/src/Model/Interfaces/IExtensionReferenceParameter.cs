@@ -1,4 +1,3 @@
-using ServiceStudio.EventHandling.SourceModel.Targets;
 using System;
 
 namespace ServiceStudio.Model.Interfaces

@@ -1,5 +1,4 @@
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Containers;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model.Interfaces

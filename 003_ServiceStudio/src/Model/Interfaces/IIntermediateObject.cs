@@ -3,7 +3,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// Object that sits between others and may add its properties to the holder's display.
     /// </summary>
-    public interface IIntermediateObject : IObject
+    public partial interface IIntermediateObject : IObject
     {
         IIntermediateObjectKind IntermediateObjectKind { get; }
         /// <summary>

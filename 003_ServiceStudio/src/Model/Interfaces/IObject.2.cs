@@ -12,10 +12,10 @@ namespace ServiceStudio.Model.Interfaces {
     /// Root contract for model objects, combining tracking, serialization, identity, XML, command,
     /// import, paste, drag and drop support so any model element can take part in all of them.
     /// </summary>
-    public interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget {
+    public partial interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget {
     }
 
-    public interface IIntermediateObject : IObject {
+    public partial interface IIntermediateObject : IObject {
         void SetIntermediateParent(IParent<AbstractObject> newParent);
     }
 
@@ -154,7 +154,7 @@ namespace ServiceStudio.Model.Interfaces {
     /// IObjectWithName reach distinct members unless the implementor maps both to the same
     /// property.
     /// </summary>
-    public interface IObjectWithWritableName : IObjectWithName {
+    public partial interface IObjectWithWritableName : IObjectWithName {
         new string Name {
             get;
             set;
@@ -165,7 +165,7 @@ namespace ServiceStudio.Model.Interfaces {
     /// The result may be null when no property of that name exists, so callers must check before
     /// use.
     /// </summary>
-    public interface IObjectWithPropertiesReferedByName : IObject {
+    public partial interface IObjectWithPropertiesReferedByName : IObject {
         // NOTE: there are some special build-in nodes that do not have an imediate
         // instance for them, but have also the IHasPropertiesWithName features
         [return:MaybeNull]
@@ -270,7 +270,7 @@ namespace ServiceStudio.Model.Interfaces {
         }
     }
 
-    public interface IObjectWithDescription {
+    public partial interface IObjectWithDescription {
         string Description {
             get;
             set;

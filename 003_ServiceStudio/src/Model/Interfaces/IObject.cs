@@ -13,7 +13,7 @@ namespace ServiceStudio.Model.Interfaces
     /// Base contract for every model element, covering tracking, serialization, commands, import,
     /// paste, and drag and drop.
     /// </summary>
-    public interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, global::BridaNia.Model.IObjectSignature
+    public partial interface IObject : ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, global::BridaNia.Model.IObjectSignature
     {
         /// <summary>
         /// Decides whether this element may appear in the toolbar.

@@ -3,7 +3,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// The full description text of the element.
     /// </summary>
-    public interface IObjectWithDescription : IObject
+    public partial interface IObjectWithDescription : IObject
     {
         string CompleteDescription { get; }
     }

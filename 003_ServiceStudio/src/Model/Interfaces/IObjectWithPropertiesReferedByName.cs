@@ -6,7 +6,7 @@ namespace ServiceStudio.Model.Interfaces
     /// Element whose properties refer to others by name and can be bound again after they are
     /// renamed.
     /// </summary>
-    public interface IObjectWithPropertiesReferedByName : IReferer
+    public partial interface IObjectWithPropertiesReferedByName : IReferer
     {
         /// <summary>
         /// Names of references that do not yet resolve to any target.

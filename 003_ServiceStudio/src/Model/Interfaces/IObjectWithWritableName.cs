@@ -5,7 +5,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// The name is set through a method, and NameIsOptional tells whether it may be left empty.
     /// </summary>
-    public interface IObjectWithWritableName : IObject
+    public partial interface IObjectWithWritableName : IObject
     {
         void SetName(string value);
         bool NameIsOptional { get; }

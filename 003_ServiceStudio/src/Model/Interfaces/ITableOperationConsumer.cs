@@ -1,22 +1,14 @@
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
-using ServiceStudio.Base.Expression;
-using ServiceStudio.Model.Expression;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
-using ServiceStudio.Base;
 using ServiceStudio.Model;
-using ServiceStudio.Deployment.Expression;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.DragDrop;
-using ServiceStudio.ExtensionMethods;
-using ServiceStudio.Model.Expression.TypeDescriptors;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.EntityModel;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 

@@ -3,17 +3,12 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Expressions;
-using ServiceStudio.Base.Expression;
-using ServiceStudio.Validation;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Expression;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Deployment.Expression;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model;
 

@@ -1,6 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Settings;
-using ServiceStudio.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,14 +1,8 @@
 using BridaNia.ObjectKeys;
-using BridaNia.Persistence.Contracts;
 using ServiceStudio.Commands;
-using ServiceStudio.Context;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Generation;
 using ServiceStudio.Import;
-using ServiceStudio.Model.DragDrop;
-using ServiceStudio.Model.Modeler;
-using ServiceStudio.Model.ReferenceTypes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;

@@ -2,7 +2,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;

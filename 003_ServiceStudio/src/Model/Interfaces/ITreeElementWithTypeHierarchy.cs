@@ -1,19 +1,14 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Base;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Icons;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Commands;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
-using ServiceStudio.TypeEditor.Model;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 

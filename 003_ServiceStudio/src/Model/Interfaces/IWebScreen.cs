@@ -9,7 +9,6 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Model;
 

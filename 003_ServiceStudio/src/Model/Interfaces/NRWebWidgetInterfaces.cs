@@ -25,7 +25,7 @@ namespace ServiceStudio.Model.Interfaces
         /// <summary>
         /// Custom widget with size and margins, both as raw strings and as resolved types.
         /// </summary>
-        public interface ICustomWidget : IHtmlElementWidget, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, IWebCustomWidget, IAbstractTopLevelWidget, IModelObjectWithName
+        public partial interface ICustomWidget : IHtmlElementWidget, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, IWebCustomWidget, IAbstractTopLevelWidget, IModelObjectWithName
         {
             string Width { get; }
             string MarginLeft { get; }
@@ -38,7 +38,7 @@ namespace ServiceStudio.Model.Interfaces
             ICustomWidgetDescriptor CustomWidgetDescriptor { get; }
         }
 
-        public interface IIf : IIfWidget, IWidgetWithDesignMode, IHtmlElementWidget, IAbstractTopLevelWidget
+        public partial interface IIf : IIfWidget, IWidgetWithDesignMode, IHtmlElementWidget, IAbstractTopLevelWidget
         {
             /// <summary>
             /// Redeclared read-only, so through IIf the mode can only be read, not set.

@@ -1,14 +1,11 @@
 using ServiceStudio.Undo;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceStudio.Errors;
-using ServiceStudio.Validation;
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System.Diagnostics.CodeAnalysis;
 
-using ServiceStudio.Model.Entities.Number;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model.Interfaces
@@ -16,7 +13,7 @@ namespace ServiceStudio.Model.Interfaces
     /// <summary>
     /// Extension method to get dependencies for script objects
     /// </summary>
-    public static class ObjectWithScriptDependenciesExtensions
+    public static partial class ObjectWithScriptDependenciesExtensions
     {
         /// <summary>
         /// Returns the script dependencies for a given script

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model.Interfaces
 {
-    public static class ObjectWithScriptDependenciesExtensions
+    public static partial class ObjectWithScriptDependenciesExtensions
     {
 
         /// <summary>

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Flows;
 using NRFlows;
-using BridaNia.MetaModel.Client;
-using BridaNia.MetaModel.Flows;
 using SystemActions;
 using SystemClientActions;
 

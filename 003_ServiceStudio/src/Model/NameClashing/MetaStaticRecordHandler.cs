@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Utils;
 
 namespace ServiceStudio.Model.NameClashing
 {

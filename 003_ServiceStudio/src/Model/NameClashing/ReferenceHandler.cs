@@ -1,11 +1,5 @@
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Scripting;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebBlocks;
-using ServiceStudio.Model.WebScreens;
-using ServiceStudio.Model.Website;
 
 namespace ServiceStudio.Model.NameClashing
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.Dependency;
 using System.Linq;
 
 namespace ServiceStudio.Model.NameClashing

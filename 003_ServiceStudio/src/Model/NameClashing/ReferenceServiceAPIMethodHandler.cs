@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Dependency;
 
 namespace ServiceStudio.Model.NameClashing
 {

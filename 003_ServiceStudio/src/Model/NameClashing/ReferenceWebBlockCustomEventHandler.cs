@@ -1,4 +1,3 @@
-using ServiceStudio.Model.WebBlocks;
 using System.Collections.Generic;
 using System.Linq;
 

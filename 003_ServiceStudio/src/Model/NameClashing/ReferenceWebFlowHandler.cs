@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Dependency;
 using ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing

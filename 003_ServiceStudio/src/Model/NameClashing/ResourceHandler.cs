@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Other;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.UIWeb;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.Merge;
@@ -14,7 +13,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI.Mobile;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Caches;
 
 namespace ServiceStudio.Model.NewRuntime
 {

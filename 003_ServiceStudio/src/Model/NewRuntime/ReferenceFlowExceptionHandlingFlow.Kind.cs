@@ -1,20 +1,15 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-using ServiceStudio.ErrorHandling;
-using ServiceStudio.Model.Analyzer;
 using ServiceStudio.Model.PropertyDescriptors;
 
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using ServiceStudio.WeakReferences;
-using BridaNia.MemoryReferences;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Varia;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.ModelFeatures.Features.UI;
 
 namespace ServiceStudio.Model.NewRuntime
 {

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using ServiceStudio.CrossPlatformComponents;
-using ServiceStudio.Model.Interfaces.Binding;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 
-using BridaNia.MemoryReferences;
 using BridaNia.RuntimeCommon;
 
 

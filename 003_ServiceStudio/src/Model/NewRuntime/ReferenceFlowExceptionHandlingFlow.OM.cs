@@ -1,6 +1,5 @@
 using ServiceStudio;
 using ServiceStudio.Commands;
-using ServiceStudio.Constraints;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
@@ -16,16 +15,13 @@ using System.Collections;
 using System.Collections.Generic;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.DragDrop;
-using BridaNia.MemoryReferences;
 using BridaNia.Model.Implementation;
 using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Varia;
 using BridaNia.Model.UI;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.ModelFeatures.Features.UI;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model.NewRuntime

@@ -3,34 +3,25 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
 using BridaNia.Communication;
-using ServiceStudio.Constraints;
 using BridaNia.Model.UI;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.MetaModel.ModelFeatures.Features.UI;
 using ServiceStudio.Serialization;
-using Constraint = ServiceStudio.Constraints.Constraint;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.MemoryReferences;
 using ServiceStudio.Model;
-using BridaNia.DTMetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ErrorHandling;
 using System.Collections.Immutable;
 using ServiceStudio.Undo;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Interfaces.Binding;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Model.Varia;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel;
-using ServiceStudio.CrossPlatformComponents;
 
 namespace ServiceStudio.Model.NewRuntime
 {

@@ -3,7 +3,7 @@ using ServiceStudio.Model.Interfaces;
 namespace ServiceStudio.Model.NewRuntime
 {
     /// <summary>Represents a reference to a web block.</summary>
-    public sealed class ReferenceWebBlock : AbstractReferenceWebBlock,
+    public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock,
         BridaNia.Model.IFlowNodeSignature,
         BridaNia.Model.IObjectSignature,
         BridaNia.Model.UI.IBlockSignature,

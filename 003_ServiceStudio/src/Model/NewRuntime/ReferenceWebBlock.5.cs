@@ -6,8 +6,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NewRuntime.Variables;
-using ServiceStudio.Model.NewRuntime.WebWidgets;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Operations;

@@ -1,5 +1,4 @@
 using BridaNia;
-using BridaNia.Collections;
 using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
@@ -7,31 +6,18 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ExtensionMethods;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.Filters;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Localization;
-using ServiceStudio.Model.Orderings;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Verbs;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
-using ServiceStudio.Update;
 using ServiceStudio.Verify;
 using Reference = ServiceStudio.Model.Reference;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.NewRuntime.Flows;
-using ServiceStudio.Model.NewRuntime.JavaScripts.V2;
-using ServiceStudio.Model.NewRuntime.JavaScripts;
-using ServiceStudio.Model.NewRuntime.References;
-using ServiceStudio.Model.NewRuntime.Variables;
-using ServiceStudio.Model.NewRuntime.WebFormats;
-using BridaNia.MetaModel.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -691,7 +677,7 @@ namespace ServiceStudio.Model.NewRuntime
             }
         }
 
-        public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+        public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
         {
             public override string TagName
             {

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// The kind which, beyond having the same properties as the model, tells
         /// how to create another one.
         /// </summary>
-        public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+        public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
         {
             #region Constructors
 

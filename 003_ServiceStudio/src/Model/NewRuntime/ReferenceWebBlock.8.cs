@@ -1,73 +1,10 @@
-using NRPlatformEngine;
 using NRWebWidgets;
-using ServiceStudio.Interface.Analytics;
-using ServiceStudio.Interface.Multithreading;
-using ServiceStudio.Interface.Parsers;
-using ServiceStudio.Interface.UIVisualizations;
-using ServiceStudio.Interface.VersionControl;
-using ServiceStudio.Interface.Wiki;
-using ServiceStudio.Messaging.Collaboration;
-using ServiceStudio.Messaging.Collaboration.Payloads;
-using ServiceStudio.Model.Configuration;
-using ServiceStudio.Model.Configuration.BuildOptions;
-using ServiceStudio.Model.Configuration.Configurations;
-using ServiceStudio.Model.CopyPaste.PasteHelpers;
-using ServiceStudio.Model.Core;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.Element;
-using ServiceStudio.Model.Element.AbstractTreeElements;
-using ServiceStudio.Model.Element.Validators;
-using ServiceStudio.Model.Elements;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Lifecycle;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ReferenceResolvers;
-using ServiceStudio.Model.ReferencesAnalysis;
-using ServiceStudio.Model.ReferencesAnalysisResults;
-using ServiceStudio.Model.ReferenceWebBlockPrerequisites;
-using ServiceStudio.Model.Shared;
-using ServiceStudio.Model.Shared.SearchAndReplaceTypes;
-using ServiceStudio.Model.Util;
-using ServiceStudio.Model.Util.Integrity;
-using ServiceStudio.Model.Util.Parameters;
-using ServiceStudio.Model.Util.PropertyUpdaters;
-using ServiceStudio.Model.Util.PropertyValidators;
-using ServiceStudio.Model.Util.Xml;
-using ServiceStudio.Model.WebLayout;
-using ServiceStudio.Model.WebLayout.WidgetAbstractions;
-using ServiceStudio.Model.WebScreen;
-using ServiceStudio.Model.WebScreen.Styles;
-using ServiceStudio.Model.WebScreen.Themes;
-using ServiceStudio.PluginAPI.Messaging.Payloads;
-using ServiceStudio.PluginAPI.Types;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
-using ServiceStudio.Serialization.Persistence;
-using ServiceStudio.Serialization.Xml;
-using ServiceStudio.ServiceStudioModule.Factories;
-using ServiceStudio.Shared;
 using ServiceStudio.Utility;
-using ServiceStudio.Utility.CollectionExtensions;
-using ServiceStudio.Utility.Commands;
-using ServiceStudio.Utility.Cryptology;
-using ServiceStudio.Utility.Cryptology.Hash;
-using ServiceStudio.Utility.DataStructures;
-using ServiceStudio.Utility.FlowExtractors;
-using ServiceStudio.Utility.Formatting;
-using ServiceStudio.Utility.IO;
-using ServiceStudio.Utility.Reflection;
-using ServiceStudio.Utility.Serialization;
-using ServiceStudio.Utility.Signatures;
-using ServiceStudio.Utility.Threading;
-using ServiceStudio.Utility.Watchers;
-using ServiceStudio.Utility.WebLinting;
-using ServiceStudio.VCWizard;
-using ServiceStudio.VCWizard.Monitor;
-using ServiceStudio.WebScreen.VisualWidgetTree;
 using ServiceStudio.Wizards;
-using ServiceStudio.Wizards.FinalWizards;
-using ServiceStudio.WorkWithEnvironment.Intellisense.AILite;
-using ServiceStudio.WorkWithEnvironment.ServerIntegration;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,7 +27,7 @@ namespace ServiceStudio.Model.NewRuntime
         /// with the instance-level CollectionsMetadata below, which yields the same six collections
         /// in the same order.
         /// </summary>
-        public sealed class Kind : AbstractReferenceWebBlockKind<Kind>
+        public sealed partial class Kind : AbstractReferenceWebBlockKind<Kind>
 	    {
             /// <summary>
             /// Order matters to callers that walk collections in sequence; keep it identical to the

@@ -1,6 +1,4 @@
 using ServiceStudio.Attributes;
-using ServiceStudio.Attributes.DataSerializable;
-using ServiceStudio.Extensions;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model.NewRuntime

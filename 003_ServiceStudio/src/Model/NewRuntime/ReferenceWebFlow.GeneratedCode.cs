@@ -18,7 +18,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Value;
 using ServiceStudio.Verify;
 using static ServiceStudio.Collections.Collections;
 

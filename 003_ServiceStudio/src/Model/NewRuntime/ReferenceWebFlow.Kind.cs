@@ -6,7 +6,6 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Value;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Collections.Collections;
 using BridaNia.Model;

@@ -14,21 +14,16 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using System.Diagnostics;
-using ServiceStudio.Model.DowngradingMemory;
 using ServiceStudio.Undo;
 using ServiceStudio.Scope;
 using ServiceStudio.Merge;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.IntermediateModel;
 using ServiceStudio.Model.NewRuntime.Nodes;
 using ServiceStudio.Model.NewRuntime.Flows;
-using ServiceStudio.Model.Loader;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Import;
-using ServiceStudio.OJET;
-using BridaNia.Model.NewRuntime.Producers.WebBlocks;
 
 
 namespace ServiceStudio.Model.NewRuntime

@@ -4,7 +4,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Polyfill.ConfigurationManager;
 using System.Collections.Concurrent;
 using System.Globalization;
 

@@ -4,8 +4,6 @@ namespace ServiceStudio.Model.PropertyDescriptors
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio.Commands;
-    using ServiceStudio.Extensions;
-    using ServiceStudio.Extensions.Presenters;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Presenter;

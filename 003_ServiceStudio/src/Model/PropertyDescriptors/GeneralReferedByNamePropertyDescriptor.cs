@@ -2,10 +2,8 @@ using System;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Implementations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.PropertyDescriptors.Types;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.Translation;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

@@ -2,7 +2,6 @@ using ServiceStudio.Model.Actions;
 using ServiceStudio.Verify;
 using System;
 using System.Text.RegularExpressions;
-using ServiceStudio.Model.QueryParameters;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 

@@ -1,4 +1,3 @@
-using ServiceStudio.Model.Blocks;
 using ServiceStudio.Model.Interfaces;
 using System;
 

@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.QueryParameters;
 using ServiceStudio.Presenter;
 using ServiceStudio.Verify;
 using System;

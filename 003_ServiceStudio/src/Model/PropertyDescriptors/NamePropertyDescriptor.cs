@@ -1,7 +1,6 @@
 using System;
 
 using ServiceStudio.Commands;
-using Icon = ServiceStudio.Icon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
 

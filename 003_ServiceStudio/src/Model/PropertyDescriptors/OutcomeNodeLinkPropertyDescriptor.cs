@@ -1,6 +1,5 @@
 using System;
 using ServiceStudio.Commands;
-using ServiceStudio.Compiler;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;

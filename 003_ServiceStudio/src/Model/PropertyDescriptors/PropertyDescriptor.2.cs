@@ -1,6 +1,5 @@
 using ServiceStudio.Collections;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Disposing;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
@@ -9,10 +8,8 @@ using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Plugins;
-using ServiceStudio.Plugins.Shared;
 using ServiceStudio.Reflection;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Utilities;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using System;

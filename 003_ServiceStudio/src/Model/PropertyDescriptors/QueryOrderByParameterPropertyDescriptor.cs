@@ -1,11 +1,7 @@
-using ServiceStudio.Model.Implementation.Searches;
-using ServiceStudio.PluginAPI.Searches;
 using ServiceStudio.Presenter;
 using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
 using ServiceStudio.Collections;
-using ServiceStudio.Plugins.Shared;
-using ServiceStudio.Replace;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
 using System;

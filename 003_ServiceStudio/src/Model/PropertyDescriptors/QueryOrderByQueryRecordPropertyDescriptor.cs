@@ -1,14 +1,9 @@
-using ServiceStudio.Services.DependencyInjection;
-using ServiceStudio.Plugins.Shared;
 using System;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Gluing;
 using ServiceStudio.Reflection;
-using ServiceStudio.Replace;
 using ServiceStudio.Verify;
 using ServiceStudio.Presenter;
 using ServiceStudio.Common.Observability;
-using ServiceStudio.Common.Disposing;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

@@ -1,12 +1,7 @@
-using ServiceStudio.Plugins.Shared;
 using System;
-using ServiceStudio.Gluing;
 using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
-using ServiceStudio.Services.DependencyInjection;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Replace;
-using ServiceStudio.Common.Disposing;
 using ServiceStudio.Presenter;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Commands;

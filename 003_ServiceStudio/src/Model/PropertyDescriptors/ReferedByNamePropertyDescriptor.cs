@@ -1,14 +1,6 @@
-using ServiceStudio.Common.Disposing;
 using ServiceStudio.Commands;
-using ServiceStudio.Gluing;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Plugins.Shared;
-using ServiceStudio.Plugins.Shared.Mobile;
-using ServiceStudio.Replace;
-using ServiceStudio.Reporting;
-using ServiceStudio.Reporting.Tabs;
 using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using System;

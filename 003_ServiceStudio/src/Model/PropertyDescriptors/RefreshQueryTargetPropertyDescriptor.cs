@@ -1,16 +1,10 @@
-using ServiceStudio.Plugins.Shared;
 using System;
-using ServiceStudio.Replace;
-using ServiceStudio.Gluing;
 using ServiceStudio.Reflection;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
-using ServiceStudio.Services.DependencyInjection;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Plugins.Shared.Mobile;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Common.Disposing;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using FlowsSS = ServiceStudio.Flows;

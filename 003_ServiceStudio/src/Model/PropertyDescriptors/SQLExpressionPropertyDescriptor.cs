@@ -1,13 +1,11 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Nodes;
 using ServiceStudio.SQLExpressions;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.PublicResources.Model;
 
 namespace ServiceStudio.Model.PropertyDescriptors;
 /// <summary>

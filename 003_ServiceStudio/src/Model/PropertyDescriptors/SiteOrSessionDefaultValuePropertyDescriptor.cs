@@ -1,11 +1,8 @@
 using System;
-using ServiceStudio.Logic.Expressions;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Model.Implementation.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.V1;
 using ServiceStudio.Verify;
 using Icon = ServiceStudio.Model.Icon;
 

@@ -6,9 +6,7 @@ using BridaNia.RuntimeCommon;
 using WebWidgets;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
-using ServiceStudio.Nodes.Service;
 using ServiceStudio.Verify;
-using ServiceStudio.Nodes.DataNodes;
 
 namespace ServiceStudio.Model.PropertyDescriptors;
 public sealed partial class SourceAttributePropertyDescriptor<ObjectType> : ReferedByNamePropertyDescriptor<ObjectType, AbstractAttribute>, ISourceAttributePropertyDescriptor where ObjectType : AbstractObject, IObjectWithPropertiesReferedByName {

@@ -1,9 +1,6 @@
 using ServiceStudio.Model.Interfaces;
 using System;
-using PublicResources = ServiceStudio.PublicResources.Model.Properties.PropertyDescriptors;
-using ServiceStudio.Nodes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Nodes.DataNodes;
 
 namespace ServiceStudio.Model.PropertyDescriptors;
 public class SourceOperationPropertyDescriptor<ObjectType> : ModelObjectPropertyDescriptor<ObjectType, ITableOperation> where ObjectType : AbstractObject, IReferer {

@@ -3,7 +3,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
-using ServiceStudio.PublicResources.Model;
 using System.Xml.Linq;
 
 namespace ServiceStudio.Model.PropertyDescriptors;

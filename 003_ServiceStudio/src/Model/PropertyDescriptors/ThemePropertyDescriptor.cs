@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Mobile;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 

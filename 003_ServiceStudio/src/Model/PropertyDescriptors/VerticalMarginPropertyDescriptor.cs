@@ -1,7 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using System.Text.RegularExpressions;
-using WebTheme;
 
 namespace ServiceStudio.Model.PropertyDescriptors
 {

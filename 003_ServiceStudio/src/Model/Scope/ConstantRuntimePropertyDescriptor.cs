@@ -1,5 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.DesignToRuntime;
 
 namespace ServiceStudio.Model.Scope
 {

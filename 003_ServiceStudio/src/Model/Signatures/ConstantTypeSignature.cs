@@ -1,7 +1,6 @@
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Signatures.GenericTypes;
 using System;
 using System.Linq;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Importer;
 
 namespace ServiceStudio.Model.Signatures
 {

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model.Signatures
     /// Builds the system reference that every module carries, holding the built-in user entity,
     /// other platform entities, and the server and client actions with their parameters.
     /// </summary>
-    public static class References
+    public static partial class References
     {
         /// <summary>
         /// Create eSpace's definitions for references

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Drawing;
 
 using ServiceStudio.Common;
-using ServiceStudio.Model.Signatures.Variables;
 
 namespace ServiceStudio.Model.Signatures
 {
@@ -13,7 +12,7 @@ namespace ServiceStudio.Model.Signatures
     /// module's platform reference. It changes only elements already present under that reference
     /// and never adds or removes any.
     /// </summary>
-    public static class ReferencesV12
+    public static partial class ReferencesV12
     {
         /// <summary>
         /// Lookups match on OriginalKey rather than on the current name, because the name is one of

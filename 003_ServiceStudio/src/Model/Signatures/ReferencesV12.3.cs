@@ -5,7 +5,6 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Logical;
 using ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 

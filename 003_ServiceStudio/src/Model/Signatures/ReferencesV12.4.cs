@@ -4,7 +4,6 @@ using Variables = BridaNia.Model.Operation.Variable;
 using Exceptions = BridaNia.Model.Operation.Expression.ExceptionRef;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using ServiceStudio.Interfaces.DependencyInjection;
 
 namespace ServiceStudio.Model.Signatures
 {

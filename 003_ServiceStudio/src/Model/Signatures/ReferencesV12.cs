@@ -14,7 +14,7 @@ namespace ServiceStudio.Model.Signatures
     /// looked up by its fixed key first and created only if missing, so running this again on an
     /// existing module updates the element in place and adds no duplicates.
     /// </summary>
-    public static class ReferencesV12
+    public static partial class ReferencesV12
     {
         /// <summary>
         /// Runs on both new and loaded modules. Each block reapplies the fixed name, key, type and

@@ -3,18 +3,11 @@ using System.Linq;
 using BasicTypes = ServiceStudio.Model.BasicTypes;
 using GenericTypes = ServiceStudio.Model.GenericTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Operation.Flow;
-using ServiceStudio.Model.Operation.Variable;
-using ServiceStudio.Model.Operation.Service;
-using ServiceStudio.Model.Operation.Documentation;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Operation.Protection;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Operation.UI;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Signatures;
 using System.Diagnostics;
-using ServiceStudio.Model.Operation.Expression.Action;
 
 namespace ServiceStudio.Model.Signatures
 {

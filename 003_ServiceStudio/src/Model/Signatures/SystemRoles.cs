@@ -1,4 +1,3 @@
-using BridaNia.Model.Operation.Protection;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model.Signatures

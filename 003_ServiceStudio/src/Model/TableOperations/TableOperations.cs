@@ -1,8 +1,6 @@
 using ServiceStudio.Model.TableOperations.LayoutGridView;
 using ServiceStudio.Clone;
-using ServiceStudio.Help.MatchKeyMapping;
 using ServiceStudio.Import;
-using ServiceStudio.Localization;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using System.Linq;

@@ -14,12 +14,7 @@ namespace ServiceStudio.Model.TestFlows
     using BridaNia.Model;
     using ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.ExpressionParser.Nodes;
     using ServiceStudio.Model.Variables;
-    using ServiceStudio.Model.Drivers;
-    using ServiceStudio.ExpressionParser.AbstractSyntaxTree;
-    using ServiceStudio.Language;
-    using ServiceStudio.Model.Decorators;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Model.Flows;
     using ServiceStudio.ProcessWatcher;

@@ -8,10 +8,6 @@ namespace ServiceStudio.Model.TestFlows
 	using SkiaSharp;
 	using System.Diagnostics;
 	using BridaNia.RuntimeCommon;
-	using ServiceStudio.ExpressionParser.Nodes;
-	using ServiceStudio.Model.Drivers;
-	using ServiceStudio.ExpressionParser.AbstractSyntaxTree;
-	using ServiceStudio.Model.Decorators;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Model.Nodes;

@@ -12,13 +12,9 @@ namespace ServiceStudio.Model.TestFlows
     using ServiceStudio.Model;
     using ServiceStudio.Model.Variables;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.Model.Decorators;
     using ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
     using System.Diagnostics;
-    using ServiceStudio.ExpressionParser.Nodes;
-    using ServiceStudio.Model.Drivers;
-    using ServiceStudio.ExpressionParser.AbstractSyntaxTree;
     using ServiceStudio.UserSettings;
     using ServiceStudio.Model.Flows;
     using BridaNia.Model.Implementation.Enumerations;

@@ -3,8 +3,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
-using BridaNia.ObjectKeys.Implementation;
-using BridaNia.ServiceStudio.Transactions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;

@@ -7,10 +7,8 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Validation;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using BridaNia.Communication.Data.Message;
 using BridaNia.MetaModel;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -23,7 +21,6 @@ using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Assemblers.Web.Data.Message;
 
 namespace ServiceStudio.Model.WebWidgets
 {

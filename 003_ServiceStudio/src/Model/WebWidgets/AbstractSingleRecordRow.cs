@@ -6,12 +6,9 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Validation;
 using ServiceStudio.Serialization;
-using ServiceStudio.SOLocalParser.Compilation.ContentParser.Model;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using BridaNia.Communication.Data.Message;
 using BridaNia.MetaModel;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI;
@@ -19,7 +16,6 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Assemblers.Web.Data.Message;
 
 namespace ServiceStudio.Model.WebWidgets
 {

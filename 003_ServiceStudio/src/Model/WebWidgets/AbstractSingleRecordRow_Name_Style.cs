@@ -7,10 +7,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Validation;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using BridaNia.Communication.Data.Message;
 using BridaNia.MetaModel;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -21,7 +19,6 @@ using BridaNia.Model.Implementation.Enumerations;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Assemblers.Web.Data.Message;
 
 namespace ServiceStudio.Model.WebWidgets
 {

@@ -1,6 +1,5 @@
 #nullable disable
 using System;
-using ServiceStudio.IO;
 using ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 

@@ -1,12 +1,8 @@
 #nullable disable
 using BridaNia.Model.Plugins;
 using ServiceStudio.Controller;
-using ServiceStudio.IO;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Module.Content;
-using ServiceStudio.Module.ContentPanels;
-using ServiceStudio.Module.Services;
 
 namespace ServiceStudio.Undo.OperationClasses
 {

@@ -1,7 +1,6 @@
 #nullable disable
 using System;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Diagnostics;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
 

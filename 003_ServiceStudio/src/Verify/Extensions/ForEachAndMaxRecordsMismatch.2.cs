@@ -3,13 +3,12 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Layouts;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Verify.Extensions
 {
-    public static class ForEachAndMaxRecordsMismatch
+    public static partial class ForEachAndMaxRecordsMismatch
     {
         //returns all foreach's that the widget is in using it.
         public static IEnumerable<AbstractObject> GetAllForEachsWidgetIsIn(IWidget widget, bool sourceRecordListWasSet)

@@ -11,7 +11,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Verify.Extensions {
-    public static class ForEachAndMaxRecordsMismatch {
+    public static partial class ForEachAndMaxRecordsMismatch {
 
         /// <summary>
         /// For references to the current record list composite widget (StartIndex, LineCount, etc),

@@ -1,6 +1,5 @@
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.OsUI.BlockingCommands;
 using ServiceStudio.Telemetry;
 using Telemetry;
 

@@ -3,17 +3,12 @@ using BridaNia.Internal.Db;
 
 using BridaNia.Model.Common;
 
-using BridaNia.Model.Pages;
-using BridaNia.Model.SqlDataSource;
-using BridaNia.Model.Variable;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio;
 using ServiceStudio.Common.Observability;
-using ServiceStudio.ExpressionEvaluation.ExpressionEditor;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter;
-using ServiceStudio.ServerCommunications.Api.Observability;
 
 
 namespace BridaNia.Model.DependenciesProviders

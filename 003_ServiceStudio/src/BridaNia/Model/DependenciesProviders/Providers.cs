@@ -4,15 +4,10 @@ using System.Collections.Generic;
 using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
-using BridaNia.ExternalLibraries.SdkBase.Dependency;
-using BridaNia.ExternalLibraries.SdkPlugins.Services;
 using BridaNia.Model.Common;
-using BridaNia.Model.Common.IO;
-using BridaNia.Model.ProfileCard;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio;
-using ServiceStudio.ExpressionEvaluation.ExpressionEditor;
 
 namespace BridaNia.Model.DependenciesProviders
 {

@@ -1,17 +1,12 @@
 using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.BPT.BPTNodes;
 using BridaNia.Model.Common;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Pages;
-using BridaNia.Model.SqlDataSource;
-using BridaNia.Model.Variable;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using ServiceStudio;
 using ServiceStudio.Common.Observability;
-using ServiceStudio.ExpressionEvaluation.ExpressionEditor;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

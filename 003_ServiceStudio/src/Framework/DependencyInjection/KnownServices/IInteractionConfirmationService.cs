@@ -1,9 +1,6 @@
 using ServiceStudio.Properties;
 using ServiceStudio.Merge;
 using ServiceStudio.Framework.Merge;
-using ServiceStudio.MergeHelpers.PropertyDescriptors;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities.MergeWps;
-using BridaNia.ExternalLibraries.SAL.Metadata.Entities;
 
 namespace ServiceStudio.Framework.DependencyInjection.KnownServices
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Merge;
 using ServiceStudio.Framework.Merge;
-using ServiceStudio.MergeHelpers.PropertyDescriptors;
 
 namespace ServiceStudio.Framework.DependencyInjection.KnownServices
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
-using ServiceStudio.Framework.Dialogs;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRFlows;

@@ -1,20 +1,10 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
-using ServiceStudio.Actions;
-using ServiceStudio.ARR;
-using ServiceStudio.CodeActions;
-using ServiceStudio.Expressions.Types;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ActionImplementation;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.ClientActions;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Logic;
-using ServiceStudio.Model.Modules;
-using ServiceStudio.Model.Rbac;
-using ServiceStudio.SOA.SOAP;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {
