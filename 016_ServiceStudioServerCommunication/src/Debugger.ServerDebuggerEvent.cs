@@ -7,8 +7,9 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.PluginAPI.Debugger;
+using ServiceStudio.ServerCommunications.API;
 
-namespace ServiceStudio.ServerCommunications.API
+namespace ServiceStudio.ServerCommunications.DebuggerEvents
 {
 	[Serializable]
 	public abstract class ServerDebuggerEventFactory : ServerDebuggerEvent

@@ -11,6 +11,7 @@ using DebuggerClient = BridaNia.DebuggerClient;
 using DebugPayloadSessionStartedEvent = BridaNia.DebuggerClient.Payloads.DebugSessionStartedEvent;
 using DebugPayloadApplicationIsBeingRedeployedEvent = BridaNia.DebuggerClient.Payloads.ApplicationIsBeingRedeployedEvent;
 using DebugSessionStartedEvent = ServiceStudio.PluginAPI.Debugger.DebugSessionReadyEvent;
+using ServerThreadData = ServiceStudio.ServerCommunications.DebuggerEvents.ServerThreadData;
 
 namespace ServiceStudio.ServerCommunications.API
 {

@@ -15,7 +15,6 @@ using System.Text;
 using BridaNia.RuntimeCommon;
 using System.IO;
 using ServiceStudio.ProcessWatcher;
-using BridaNia.Communication.Identity.Http;
 using System.Linq;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;

@@ -11,7 +11,7 @@ namespace ServiceStudio.ServerCommunications.API
 {
     public class HttpClientInvoker : IHttpClientInvoker
     {
-        private readonly HttpClient httpClient;
+        private readonly System.Net.Http.HttpClient httpClient;
 
         public HttpClientInvoker(ProxyInfo proxyInfo) : this(proxyInfo, true)
         {
@@ -26,7 +26,7 @@ namespace ServiceStudio.ServerCommunications.API
             }
             httpClientHandler.ServerCertificateCustomValidationCallback = OnServerCertificateCustomValidationCallback;
 
-            httpClient = new HttpClient(httpClientHandler);
+            httpClient = new System.Net.Http.HttpClient(httpClientHandler);
         }
 
         public static HttpClientInvoker CreateWithoutProxy()

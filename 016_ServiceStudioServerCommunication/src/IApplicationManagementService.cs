@@ -6,6 +6,7 @@ using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using ModuleKind = BridaNia.MetaModel.Enumerations.ModuleKind;
 
 namespace ServiceStudio.ServerCommunications.API
 {

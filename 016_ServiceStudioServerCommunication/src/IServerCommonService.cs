@@ -40,6 +40,9 @@ namespace ServiceStudio.ServerCommunications.API
     {
         OnlyPTA,
         OnlyPublicArea,
-        Both
+        Both,
+        /// <summary>The debugger's names: an entry module debugged in the personal area, or in the public area.</summary>
+        Producer = OnlyPTA,
+        Consumer = OnlyPublicArea
     }
 }

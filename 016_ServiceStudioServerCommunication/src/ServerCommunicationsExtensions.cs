@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
 using ServiceStudio.Common;
+using CommunicationException = BridaNia.Communication.Identity.Exceptions.CommunicationException;
 
 namespace ServiceStudio.ServerCommunications.API
 {

@@ -9,6 +9,9 @@ namespace ServiceStudio.PluginAPI
         /// The order of these values sets their numeric values, so append new members only.
         /// </summary>
         Yes,
-        No
+        No,
+        OK,
+        Cancel,
+        Ok = OK
     }
 }

@@ -8,6 +8,10 @@ namespace ServiceStudio.PluginAPI
         String,
         Binary,
         Boolean,
-        Numeric
+        Numeric,
+        /// <summary>
+        /// An image, such as a template's preview, is kept as binary metadata.
+        /// </summary>
+        Image = Binary
     }
 }

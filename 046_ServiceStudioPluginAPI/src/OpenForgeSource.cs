@@ -9,6 +9,8 @@ namespace ServiceStudio.PluginAPI
         /// Where the Forge was opened from, passed to OpenForgeCategoryResults.
         /// </summary>
         ScreenTemplates,
-        SampleApps
+        SampleApps,
+        ExistingAppsDevPortal,
+        ServiceStudio
     }
 }

@@ -19,7 +19,11 @@ namespace ServiceStudio.PluginAPI
     public enum CSATFeedbackSource
     {
         CreateScreenFromTemplateDialog,
-        CreateEmailFromTemplateDialog
+        CreateEmailFromTemplateDialog,
+        /// <summary>
+        /// The screen and email template picker: reported as the screen-template dialog.
+        /// </summary>
+        ScreenTemplates = CreateScreenFromTemplateDialog
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceCenter = BridaNia.Communication.ServiceCenter;
 using ModuleKind = BridaNia.Communication.ServiceCenter.ModuleKind;
+using HEMessage = BridaNia.Communication.WebServices.ServiceCenter.Client.HEMessage;
 using Escape_Text = BridaNia.Communication.WebServices.ServiceCenter.Client.Text;
 
 internal static class ServiceCenterClientExtensions
@@ -478,6 +479,18 @@ internal static class ServiceCenterClientExtensions
         Key = ObjectKey.Parse(element.Key),
         Kind = element.Kind,
         Name = element.Name
+    };
+
+    /// <summary>
+    /// The version as the contract sends it (1-Click Publish): the kind by name. A binary given here is sent
+    /// instead of the version's own; with null the version's own binary (if any) is sent.
+    /// </summary>
+    internal static ModuleVersion ToServiceContract(this ServiceCenter.ModuleVersion version, byte[] binary) => new()
+    {
+        Kind = version.Kind.ToString(),
+        VersionId = version.VersionId,
+        Binary = binary ?? version.Binary,
+        IsPartial = version.IsPartial
     };
 
     internal static ServiceCenter.ApplicationTemplateInfo ToApplicationTemplateInfo(this ApplicationTemplateInfo template) => new()

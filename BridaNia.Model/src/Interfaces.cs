@@ -249,7 +249,7 @@ namespace BridaNia.Model {
     }
 
     public partial interface IFlow : IFlowSignature {
-        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        T CreateMetadata<T>(string name, string managedBy = null) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         string CreatedBy { get; set; }
         string Description { get; set; }
@@ -336,6 +336,7 @@ namespace BridaNia.Model {
         string Name { get; set; }
         string ManagedBy { get; }
         bool Mandatory { get; set; }
+        bool Hidden { get; set; }
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }

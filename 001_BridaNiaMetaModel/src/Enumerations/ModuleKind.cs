@@ -6,6 +6,10 @@ namespace BridaNia.MetaModel.Enumerations
     public enum ModuleKind
     {
         Espace,
-        Extension
+        Extension,
+        /// <summary>
+        /// Another name for Espace, an ordinary module (ToString still gives "Espace").
+        /// </summary>
+        NormalModule = Espace
     }
 }

@@ -11,5 +11,9 @@ namespace BridaNia.MetaModel.Enumerations
         eSpace,
         Extension,
         Unknown,
+        /// <summary>
+        /// A reference to a static entity.
+        /// </summary>
+        StaticEntity,
     }
 }

@@ -26,6 +26,8 @@ namespace BridaNia.MetaModel.Enumerations
                 return "Extension";
             case ReferenceKind.Unknown:
                 return "Unknown";
+            case ReferenceKind.StaticEntity:
+                return "StaticEntity";
             default:
                 throw new InvalidOperationException("There's a case missing in this switch: " + value.ToString());
             }

@@ -7,6 +7,11 @@ namespace ServiceStudio.PluginAPI.Debugger
     {
         BrowserClosed,
         DeveloperToolsOpened,
-        BrowserAttachTimedOut
+        BrowserAttachTimedOut,
+        // The names the browser adapters raise.
+        BrowserConnectionLost = DeveloperToolsOpened,
+        BrowserIsUnresponsive = BrowserAttachTimedOut,
+        BrowserTimeout = BrowserAttachTimedOut,
+        ConnectionLost = BrowserClosed
     }
 }

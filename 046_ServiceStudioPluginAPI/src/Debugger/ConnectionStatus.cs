@@ -7,6 +7,11 @@ namespace ServiceStudio.PluginAPI.Debugger
     {
         Succeed,
         Canceled,
-        ConnectionLost
+        ConnectionLost,
+        // The names the browser adapters return.
+        Success = Succeed,
+        UserCanceled = Canceled,
+        Timeout = Canceled,
+        Error = ConnectionLost
     }
 }

@@ -71,7 +71,7 @@ namespace ServiceStudio.PluginAPI.Debugger
             string debugSessionToken,
             bool isInteractive,
             IEnumerable<StackElement> stackElements,
-            bool isClientSideThread)
+            bool isClientSideThread = false)
         {
             this.eSpaceKey = eSpaceKey;
             this.threadId = threadId;

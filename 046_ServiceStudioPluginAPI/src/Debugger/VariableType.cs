@@ -12,6 +12,9 @@ namespace ServiceStudio.PluginAPI.Debugger
         Record,
         RecordList,
         Node,
-        Widget
+        Widget,
+        AdvancedTypes,
+        Action,
+        Other
     }
 }

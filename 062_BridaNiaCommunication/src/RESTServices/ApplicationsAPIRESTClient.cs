@@ -9,6 +9,8 @@ using BridaNia.RuntimeCommon;
 
 namespace BridaNia.Communication.RESTServices;
 
+using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
 public class ApplicationsAPIRESTClient: CommonAPIRESTClient<ApplicationInfo>, IApplicationAPI {
     static readonly TraceSource applicationsAPIRESTClientTraceLogger = new TraceSource("ApplicationsAPIRESTClientTraceLogger");
 

@@ -10,6 +10,8 @@ using BridaNia.Communication.Identity.RESTUtils;
 
 namespace BridaNia.Communication.RESTServices;
 
+using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
 public abstract class CommonAPIRESTClient<T> {
     readonly TraceSource traceLogger;
     protected TimeSpan requestTimeout;

@@ -13,7 +13,7 @@ namespace BridaNia.Communication.RESTServices
                 // Awaiting inside Task.Run resumes on the thread pool, so blocking here avoids a
                 // deadlock on the caller's synchronization context; GetResult rethrows the
                 // original exception unwrapped.
-                return ServiceStudio.ProcessWatcher.WatchDog.SkipHangDetection(Task.CurrentId,
+                return global::ServiceStudio.ProcessWatcher.WatchDog.SkipHangDetection(Task.CurrentId,
                     () => Task.Run(async () => await task).GetAwaiter().GetResult(),
                     false
                 );
@@ -22,7 +22,7 @@ namespace BridaNia.Communication.RESTServices
             public static string ReadAsStringSync(this HttpContent message)
             {
                 // Unlike Sync, .Result wraps any failure in an AggregateException.
-                return ServiceStudio.ProcessWatcher.WatchDog.SkipHangDetection(Task.CurrentId, () => message.ReadAsStringAsync().Result, false);
+                return global::ServiceStudio.ProcessWatcher.WatchDog.SkipHangDetection(Task.CurrentId, () => message.ReadAsStringAsync().Result, false);
             }
         }
     }

@@ -47,42 +47,42 @@ namespace BridaNia.Communication.RESTServices
 
         public string Get(Uri url, TimeSpan timeout, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return Request("", url, timeout, null, username, encryptedPassword, additionalHeaders);
+            return Request("GET", url, timeout, null, username, encryptedPassword, additionalHeaders);
         }
 
         public Task<string> GetAsync(Uri url, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return RequestAsync("", url, null, username, encryptedPassword, additionalHeaders);
+            return RequestAsync("GET", url, null, username, encryptedPassword, additionalHeaders);
         }
 
         public string Post(Uri url, string requestContent, TimeSpan timeout, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return Request("", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
+            return Request("POST", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         public Task<string> PostAsync(Uri url, string requestContent, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return RequestAsync("", url, requestContent, username, encryptedPassword, additionalHeaders);
+            return RequestAsync("POST", url, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         public string Put(Uri url, string requestContent, TimeSpan timeout, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return Request("", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
+            return Request("PUT", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         public Task<string> PutAsync(Uri url, string requestContent, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return RequestAsync("", url, requestContent, username, encryptedPassword, additionalHeaders);
+            return RequestAsync("PUT", url, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         public string Delete(Uri url, string requestContent, TimeSpan timeout, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return Request("", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
+            return Request("DELETE", url, timeout, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         public Task<string> DeleteAsync(Uri url, string requestContent, string username = null, string encryptedPassword = null, IEnumerable<KeyValuePair<string, string>> additionalHeaders = null)
         {
-            return RequestAsync("", url, requestContent, username, encryptedPassword, additionalHeaders);
+            return RequestAsync("DELETE", url, requestContent, username, encryptedPassword, additionalHeaders);
         }
 
         private static HttpClientWrapper CreateHttpClient()
@@ -116,9 +116,9 @@ namespace BridaNia.Communication.RESTServices
             {
                 // The credentials go out Base64-encoded as UTF-8 bytes; a null password is
                 // concatenated as empty text. No credentials are sent when the username is null.
-                string credentials = username + "" + encryptedPassword;
+                string credentials = username + ":" + encryptedPassword;
                 string encodedCredentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
-                request.Headers.Add("", "" + encodedCredentials);
+                request.Headers.Add("Authorization", "Basic " + encodedCredentials);
             }
 
             if (additionalHeaders != null)
@@ -134,7 +134,7 @@ namespace BridaNia.Communication.RESTServices
             if (requestContent != null)
             {
                 byte[] content = Encoding.UTF8.GetBytes(requestContent);
-                request.ContentType = "";
+                request.ContentType = "application/json";
                 request.GetRequestStream().Write(content, 0, content.Length);
             }
             else
@@ -159,9 +159,9 @@ namespace BridaNia.Communication.RESTServices
 
             if (username != null)
             {
-                string credentials = username + "" + encryptedPassword;
+                string credentials = username + ":" + encryptedPassword;
                 string encodedCredentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
-                request.Headers.Add("", "" + encodedCredentials);
+                request.Headers.Add("Authorization", "Basic " + encodedCredentials);
             }
 
             if (additionalHeaders != null)
@@ -174,7 +174,7 @@ namespace BridaNia.Communication.RESTServices
 
             if (requestContent != null)
             {
-                request.Content = new StringContent(requestContent, Encoding.UTF8, "");
+                request.Content = new StringContent(requestContent, Encoding.UTF8, "application/json");
             }
 
             // The response status is never checked, so an error response's body is returned like a
@@ -189,23 +189,23 @@ namespace BridaNia.Communication.RESTServices
         /// </summary>
         private static HttpMethod GetHttpMethod(string method)
         {
-            if (method == "")
+            if (method == "GET")
             {
                 return HttpMethod.Get;
             }
-            if (method == "")
+            if (method == "POST")
             {
                 return HttpMethod.Post;
             }
-            if (method == "")
+            if (method == "PUT")
             {
                 return HttpMethod.Put;
             }
-            if (method == "")
+            if (method == "DELETE")
             {
                 return HttpMethod.Delete;
             }
-            throw new ArgumentException("" + method + "");
+            throw new ArgumentException("Unsupported HTTP method '" + method + "'.");
         }
     }
 }

@@ -39,8 +39,8 @@ namespace BridaNia.Communication.ServiceCenter {
         /// helpers and then copied into arrays, because the web service contract takes arrays.
         /// </summary>
         internal WebServices.ServiceCenter.Client.PublishOptions ToWSPublishOptions() {
-            var lstText = LastCheckedBrokenReferences.ToWSText().ToList();
-            var lstCompilerOverride = CompilerSettingsOverride.ToWSCompilerOverride().ToList();
+            var lstText = LastCheckedBrokenReferences.ToTexts().ToList();
+            var lstCompilerOverride = CompilerSettingsOverride.ToKeyValuePairs().ToList();
             
             WebServices.ServiceCenter.Client.Text[] wsText = lstText.ToArray();
             WebServices.ServiceCenter.Client.KeyValuePair[] wsCompilerSettings = lstCompilerOverride.ToArray();

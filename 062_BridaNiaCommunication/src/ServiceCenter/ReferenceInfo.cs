@@ -1,7 +1,6 @@
 using System;
 using BridaNia.Communication.RESTServices.DTO;
 using BridaNia.MetaModel.Enumerations;
-using WSReferenceInfo = BridaNia.Communication.WebServices.ServiceCenter.Client.ReferenceInfo;
 
 namespace BridaNia.Communication.ServiceCenter {
     [Serializable]

@@ -13,7 +13,7 @@ namespace BridaNia.Communication.ServiceCenter {
         : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, IServiceCenter {
 
         public void Metrics_Synchronized(int[] listMonthIDs, int[] listWeekIDs) {
-            MakeCallAction(Constants.MetricsSynchronizedMethodName, x => x.Metrics_SynchronizedAsync(listMonthIDs, listWeekIDs));
+            MakeCallAction(Constants.MetricsSynchronizedMethodName, x => x.Metrics_SynchronizedAsync(ConvertToClientVersions(listMonthIDs), ConvertToClientVersions(listWeekIDs)));
         }
 
         public MetricsFetchResponse Metrics_Fetch() {
@@ -23,11 +23,11 @@ namespace BridaNia.Communication.ServiceCenter {
             // before ConvertOptArrayOfInts reads them. Moving the conversions ahead of the call
             // would convert nulls.
             return new MetricsFetchResponse(MakeCall(Constants.MetricsFetchMethodName, x => x.Metrics_FetchAsync(), x => {
-                    listWeekIDs = x.listWeekIDs;
-                    listMonthIDs = x.listMonthIDs;
-                    return x.JSonData;
+                    listWeekIDs = x.Body.ListWeekIDs;
+                    listMonthIDs = x.Body.ListMonthIDs;
+                    return x.Body.Metrics;
                 }, cancellationToken: default),
-                ConvertOptArrayOfInts(listWeekIDs), ConvertOptArrayOfInts(listMonthIDs));
+                ConvertToServerArray(listMonthIDs), ConvertToServerArray(listWeekIDs));
         }
 
         public ReferenceInfo GetReferenceDetails(string Key, string Kind, string username, string password, out string Status, CancellationToken cancellationToken = default(CancellationToken)) {
@@ -35,19 +35,19 @@ namespace BridaNia.Communication.ServiceCenter {
             // captured in this local and copied out after the call returns.
             string StatusTemp = null;
             BridaNia.Communication.WebServices.ServiceCenter.Client.ReferenceType result = MakeCall(Constants.GetReferenceDetailsMethodName, async x => {
-                var r = await x.GetReferenceDetailsAsync(new ReferenceType(Key, Kind), username, password, cancellationToken);
-                StatusTemp = r.Status;
+                var r = await x.GetReferenceDetailsAsync(Key, Kind, username, password);
+                StatusTemp = r.Body.Status;
                 return r;
-            }, x => x.ReferenceInfo, cancellationToken);
+            }, x => x.Body.Details, cancellationToken);
             Status = StatusTemp;
             // A null reference payload is passed through as null rather than converted.
-            return result == null ? null : ConvertAPI.ServiceStudioReferenceTypeToServiceCenterReferenceInfo(result);
+            return result == null ? null : result.ToReferenceInfo();
         }
 
         public BasicESpaceInfo[] GetUserProviders(string username, string password, string SelfEspaceKey) {
-            var modules = MakeCall(Constants.GetUserProvidersMethodName, x => x.GetUserProvidersAsync(username, password, SelfEspaceKey), x => x.Providers);
+            var modules = MakeCall(Constants.GetUserProvidersMethodName, x => x.GetUserProvidersAsync(username, password, SelfEspaceKey), x => x.ProviderEspaceList);
 
-            return ConvertAPI.ServiceStudioEspaceIdNameAndKeyToServiceCenterBasicESpaceInfo(modules);
+            return modules.ToBasicESpaceInfos();
         }
 
         [DebuggerNonUserCode]
@@ -56,9 +56,9 @@ namespace BridaNia.Communication.ServiceCenter {
             // Out parameters cannot be captured by lambdas, so the error is collected here and
             // assigned after the call.
             string errorTemp = null;
-            var result = MakeCall(Constants.HandshakeMethodName, x => x.HandshakeAsync(username, password, "", version, lastUpVersion), a => {
-                errorTemp = a.error;
-                return a.HandshakeResult;
+            var result = MakeCall(Constants.HandshakeMethodName, x => x.HandshakeAsync(username, password, version, lastUpVersion), a => {
+                errorTemp = a.Body.error;
+                return a.Body.HandshakeResult;
             });
             error = errorTemp;
             return result;
@@ -69,9 +69,9 @@ namespace BridaNia.Communication.ServiceCenter {
             Entity_Record[] Entities = null;
             var errorMessage = MakeCall(Constants.ImportTableMethodName, x => x.ImportTableAsync(username, password, entityGUID, eSpaceKey),
                 x => {
-                    DTRecords = x.DTRecords;
-                    Entities = x.Entities;
-                    return x.errorMessage;
+                    DTRecords = x.Body.DTRecords;
+                    Entities = x.Body.Entities;
+                    return x.Body.errorMessage;
                 });
 
             // The output collections are created before the error check, so callers always get
@@ -84,11 +84,11 @@ namespace BridaNia.Communication.ServiceCenter {
                 return errorMessage;
             }
 
-            ParseHeaders(DTRecords, Constants.ImportTableNametOutput_Headers, headers);
-            ParseHeaders(DTRecords, Constants.ImportTableNametOutput_HeadersKey, headerKeys);
+            fillMessagesDictionary(DTRecords, Constants.ImportTableNametOutput_Headers, headers);
+            fillMessagesDictionary(DTRecords, Constants.ImportTableNametOutput_HeadersKey, headerKeys);
             // Each cell's column index is its position within the row, starting at 0 for every
             // row.
-            foreach (var row in DTRecords.Where(row => row.Name == Constants.ImportTableNameRecord)) {
+            foreach (var row in DTRecords.Where(row => row.Tag == Constants.ImportTableNameRecord)) {
                 var rec = new List<Pair<int, string>>();
                 int c = 0;
                 foreach (var cell in row.Fields) {
@@ -106,7 +106,7 @@ namespace BridaNia.Communication.ServiceCenter {
             // the same size. For example, with 3 headers a row with 4 cells produces index 3,
             // which is rejected as having no structure.
             var headerMaxIndex = headers.Count;
-            if (headerKeys.Count != headerMaxIndex || records.Any(r => r.Any(c => c.Left >= headerMaxIndex))) {
+            if (headerKeys.Count != headerMaxIndex || records.Any(r => r.Any(c => c.First >= headerMaxIndex))) {
                 return Constants.ImportTableNoStructure;
             }
 
@@ -121,24 +121,24 @@ namespace BridaNia.Communication.ServiceCenter {
 
         public ModuleInfo[] ListEspaces(string username, string password) {
             var modules = MakeCall(Constants.ListEspacesMethodName, x => x.ListEspacesAsync(username, password), x => x.Result);
-            return ConvertAPI.ServiceStudioModuleInfoArrayToArrayServiceCenterModuleInfo(modules);
+            return modules.ToModuleInfos();
         }
 
         public ModuleInfo[] ListEspacesForIsolated(string username, string password) {
-            var modules = MakeCall(Constants.ListEspacesForIsolatedMethodName, x => x.ListEspacesForIsolatedAsync(username, password), x => x.Result);
-            return modules.Select(ConvertAPI.ServiceStudioModuleInfoForIsolatedToServiceCenterModuleInfo).ToArray();
+            var modules = MakeCall(Constants.ListEspacesForIsolatedMethodName, x => x.ListEspacesForIsolatedAsync(username, password), x => x.eSpaces);
+            return modules.Select(module => module.ToModuleInfo()).ToArray();
         }
 
         public ModuleInfo[] ListExtensions(string username, string password) {
-            var modules = MakeCall(Constants.ListExtensionsMethodName, x => x.ListExtensionsAsync(username, password), x => x.Result);
+            var modules = MakeCall(Constants.ListExtensionsMethodName, x => x.ListExtensionsAsync(username, password), x => x.extensions);
 
-            return ConvertAPI.ServiceStudioModuleInfoArrayToArrayServiceCenterModuleInfo(modules);
+            return modules.ToModuleInfos();
         }
 
         public ModuleInfo[] ListVersions(string username, string password, string eSpaceKey) {
-            var modules = MakeCall(Constants.ListVersionsMethodName, x => x.ListVersionsAsync(username, password, eSpaceKey), x => x.Result);
+            var modules = MakeCall(Constants.ListVersionsMethodName, x => x.ListVersionsAsync(username, password, eSpaceKey), x => x.eSpaceVersions);
 
-            return ConvertAPI.ServiceStudioModuleInfoArrayToArrayServiceCenterModuleInfo(modules);
+            return modules.ToModuleInfos();
         }
 
         public PublicElement[] GetPublicElements(string username, string password, out string Status) {
@@ -147,12 +147,12 @@ namespace BridaNia.Communication.ServiceCenter {
             string StatusTemp = null;
             WebServices.ServiceCenter.Client.PublicElement[] publicElements = MakeCall(Constants.GetPublicElementsMethodName, async x => {
                 var res = await x.GetPublicElementsAsync(username, password);
-                StatusTemp = res.Status;
+                StatusTemp = res.Body.Status;
                 return res;
-            }, x => x.PublicElements);
+            }, x => x.Body.PublicElements);
 
             Status = StatusTemp;
-            return ConvertAPI.ConvertPublicElementsToServiceCenter(publicElements);
+            return publicElements.ToPublicElements();
         }
 
         public ReferenceInfo[] ListReferenceable(string username, string password, CancellationToken cancellationToken, out string status) {
@@ -165,25 +165,25 @@ namespace BridaNia.Communication.ServiceCenter {
             }
 
             var result = MakeCall(Constants.ListReferenceableMethodName, async x => {
-                var r = await x.ListReferenceableAsync(username, password, cancellationToken);
-                StatusTemp = r.Status;
+                var r = await x.ListReferenceableAsync(username, password);
+                StatusTemp = r.Body.Status;
                 return r;
-            }, x => x.Result, cancellationToken) ?? System.Array.Empty<ReferenceType>();
+            }, x => x.Body.RefList, cancellationToken) ?? System.Array.Empty<ReferenceType>();
 
-            var refs = ConvertAPI.ServiceStudioReferenceTypesToServiceCenterReferenceInfoArray(result);
+            var refs = result.ToReferenceInfos();
             status = StatusTemp;
             return refs;
         }
 
         public Pair<ModuleInfo[], ModuleInfo[]> ListCommits(string username, string password, int eSpacesStartVersion, int extensionsStartVersion, DateTime startDate) {
             WORCCommitExtraInfoModuleInfoRecord[] records = null;
-            var result = MakeCall(Constants.ListCommitsActionMethodName, x => x.ListCommitsAsync(username, password, startDate, eSpacesStartVersion, extensionsStartVersion),
+            var result = MakeCall(Constants.ListCommitsActionMethodName, x => x.ListCommitsAsync(username, password, eSpacesStartVersion, extensionsStartVersion, startDate),
                 x => {
-                    records = x.records;
-                    return x.Result;
+                    records = x.Body.extensionCommits;
+                    return x.Body.eSpaceCommits;
                 });
 
-            return Pair.Create(ConvertAPI.ConvertExtraCommitInfoArrayToArrayModuleInfo(result), ConvertAPI.ConvertExtraCommitInfoArrayToArrayModuleInfo(records));
+            return Pair.Create(result.ToModuleInfos(), records.ToModuleInfos());
         }
 
         public void ChangeCommitMessage(string username, string password, int eSpaceVersionId, string newCommitMessage) {
@@ -194,15 +194,15 @@ namespace BridaNia.Communication.ServiceCenter {
             WebServices.ServiceCenter.Client.SolutionComponent[] resultTyped = MakeCall(Constants.ListSolutionComponentsMethodName, x =>
             {
                 return x.ListSolutionComponentsAsync(username, password, solutionName);
-            }, x => x.SolutionComponents);
+            }, x => x.solutionComponents);
 
-            return ConvertAPI.SolutionComponentsToServiceCenter(resultTyped);
+            return resultTyped.ToSolutionComponentInfos();
         }
         
         public DeveloperOperationInfo[] GetDeveloperOperations(string username, string password, DateTime startDate) {
-            DeveloperOperation[] result = MakeCall(Constants.GetDeveloperOperationsActionMethodName, x => x.GetDeveloperOperationsAsync(username, password, startDate), x => x.DeveloperOperations);
+            DeveloperOperation[] result = MakeCall(Constants.GetDeveloperOperationsActionMethodName, x => x.GetDeveloperOperationsAsync(username, password, startDate), x => x.Operations);
 
-            return result.Select(da => ConvertAPI.DeveloperOperationToServiceCenterDeveloperOperationInfo(da)).ToArray();
+            return result.Select(da => da.ToDeveloperOperationInfo()).ToArray();
         }
 
         public DatabaseCatalogInfo[] ListCatalogs(string username, string password, out string status) {
@@ -210,11 +210,11 @@ namespace BridaNia.Communication.ServiceCenter {
             // null when the service does not set it.
             string StatusTemp = string.Empty;
             DBCatalogInfo[] catalogsResult = MakeCall(Constants.ListCatalogs, x => x.ListCatalogsAsync(username, password), a => {
-                StatusTemp = a.status;
-                return a.@out;
+                StatusTemp = a.Body.Status;
+                return a.Body.Catalogs;
             });
 
-            var catalogs = catalogsResult.Select(s => ConvertAPI.ConvertDBCatalogInfoToServiceCenter(s)).ToArray();
+            var catalogs = catalogsResult.Select(s => s.ToDatabaseCatalogInfo()).ToArray();
             status = StatusTemp;
             return catalogs;
         }
@@ -238,27 +238,23 @@ namespace BridaNia.Communication.ServiceCenter {
                 // A null target uses the plain publish operation. Any other value is sent to the
                 // TEMP variant, which takes the target as an extra argument.
                 if(targetPTA == null) {
-                    return ConvertAPI.HEToServiceStudio(
+                    return (
                         MakeCall(Constants.PublishPTAMethodName,
                             x => x.PublishPTAAsync(username, password, espacename, partialoml, uid, skipDeploy),
                             x => {
-                                errorMessageTemp = x.errorMessage;
-                                errorCodeTemp = x.errorCode;
-                                return x.Result;
-                            }),
-                        HostInfo
-                    );
+                                errorMessageTemp = x.Body.errorMessage;
+                                errorCodeTemp = x.Body.errorCode.ToString();
+                                return x.Body.messages;
+                            })).ToMessages(HostInfo);
                 }
-                return ConvertAPI.HEToServiceStudio(
+                return (
                            MakeCall(Constants.PublishPTAMethodName,
                                x => x.PublishPTA_TEMPAsync(username, password, espacename, partialoml, uid, skipDeploy, targetPTA),
                                x => {
-                                   errorMessageTemp = x.errorMessage;
-                                   errorCodeTemp = x.errorCode;
-                                   return x.Result;
-                               }),
-                    HostInfo
-                );
+                                   errorMessageTemp = x.Body.errorMessage;
+                                   errorCodeTemp = x.Body.errorCode.ToString();
+                                   return x.Body.messages;
+                               })).ToMessages(HostInfo);
             } finally {
                 // Assigning in finally writes both out values on every exit path, including when
                 // MakeCall throws. The caller's variables then hold whatever was captured before

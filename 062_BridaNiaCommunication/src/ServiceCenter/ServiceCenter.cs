@@ -8,8 +8,8 @@ using BridaNia.Communication.Identity;
 using BridaNia.Communication.WebServices;
 using BridaNia.Communication.WebServices.ServiceCenter.Client;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Serialization.Http;
 using Integer = BridaNia.Communication.WebServices.ServiceCenter.Client.Integer;
+using HEMessage = BridaNia.Communication.WebServices.ServiceCenter.Client.HEMessage;
 
 namespace BridaNia.Communication.ServiceCenter
 {
@@ -66,10 +66,9 @@ namespace BridaNia.Communication.ServiceCenter
         /// </summary>
         public IServiceCenter Clone() => new ServiceCenter(Defaults, HostInfo, UseHttps, AllowUntrustedCertificates);
         /// <summary>
-        /// {0} is filled with the host. The scheme stays as http here, so any https choice must be
-        /// applied where the template is used.
+        /// {0} is filled with the scheme (http or https, as discovered) and {1} with the host.
         /// </summary>
-        protected override string GetAddressTemplate() => "http://{0}/ServiceStudio/ServiceStudio.asmx";
+        protected override string GetAddressTemplate() => ServiceCenterBase.SC_WEB_SERVICE_NAME;
 
         /// <summary>
         /// Server certificates always go through SelfSignedCertificatesValidator, and
@@ -130,8 +129,8 @@ namespace BridaNia.Communication.ServiceCenter
         public int GetESpaceId(string username, string password, string eSpaceKey)
             => MakeCall(
                 OSWebServices.ServiceCenterMethods.GetESpaceId,
-                async client => await client.GetESpaceIdAsync(new GetESpaceIdRequest(username, password, eSpaceKey)),
-                response => response.GetESpaceIdResult, default);
+                async client => await client.GetEspaceIdAsync(username, password, eSpaceKey),
+                response => response.GetEspaceIdResult, default);
 
         public byte[] DownloadByName(string username, string password, int versionId, string eSpaceName, CancellationToken cancellationToken, out DateTime uploadDate, out String uploadUser, out Boolean isPublishedVersion, out IMessage message, out Boolean success)
         {
@@ -145,20 +144,20 @@ namespace BridaNia.Communication.ServiceCenter
             HEMessage messageTmp = null;
             var ret = MakeCall(
                 OSWebServices.ServiceCenterMethods.DownloadByName,
-                async client => await client.DownloadByNameAsync(new DownloadByNameRequest(username, password, versionId, eSpaceName)),
-                response => { uploadDateTmp = response.uploadDate; uploadUserTmp = response.uploadUser; isPublishedVersionTmp = response.isPublishedVersion; successTmp = response.DownloadByNameResult; messageTmp = response.message; return response.archive; },
+                async client => await client.DownloadByNameAsync(username, password, versionId, eSpaceName),
+                response => { uploadDateTmp = response.Body.uploadDate; uploadUserTmp = response.Body.uploadUser; isPublishedVersionTmp = response.Body.isPublishedVersion; successTmp = response.Body.success; messageTmp = response.Body.message; return response.Body.eSpace; },
                 cancellationToken);
             uploadDate = uploadDateTmp; uploadUser = uploadUserTmp; isPublishedVersion = isPublishedVersionTmp; success = successTmp;
             // The message is converted only when the server sent one; otherwise the caller gets
             // null.
-            message = messageTmp is null ? null : ServiceCenterExtensions.Convert(messageTmp, HostInfo);
+            message = messageTmp is null ? null : messageTmp.ToMessage(HostInfo);
             return ret;
         }
 
         public byte[] DownloadExtension(string username, string password, int versionId, string extensionKey)
             => MakeCall(
                 OSWebServices.ServiceCenterMethods.DownloadExtension,
-                async client => await client.DownloadExtensionAsync(new DownloadExtensionRequest(username, password, extensionKey, versionId)),
+                async client => await client.DownloadExtensionAsync(username, password, extensionKey, versionId),
                 response => response.DownloadExtensionResult, default);
 
         public byte[] Download(string username, string password, int versionId, string eSpaceKey, CancellationToken cancellationToken, out DateTime uploadDate, out String uploadUser, out Boolean isPublishedVersion, out IMessage message, out Boolean success)
@@ -170,11 +169,11 @@ namespace BridaNia.Communication.ServiceCenter
             HEMessage messageTmp = null;
             var ret = MakeCall(
                 OSWebServices.ServiceCenterMethods.Download,
-                async client => await client.DownloadAsync(new DownloadRequest(username, password, eSpaceKey, versionId)),
-                response => { uploadDateTmp = response.uploadDate; uploadUserTmp = response.uploadUser; isPublishedVersionTmp = response.isPublishedVersion; successTmp = response.DownloadResult; messageTmp = response.message; return response.archive; },
+                async client => await client.DownloadAsync(username, password, versionId, eSpaceKey),
+                response => { uploadDateTmp = response.Body.uploadDate; uploadUserTmp = response.Body.uploadUser; isPublishedVersionTmp = response.Body.isPublishedVersion; successTmp = response.Body.DownloadResult; messageTmp = response.Body.message; return response.Body.archive; },
                 cancellationToken);
             uploadDate = uploadDateTmp; uploadUser = uploadUserTmp; isPublishedVersion = isPublishedVersionTmp; success = successTmp;
-            message = messageTmp is null ? null : ServiceCenterExtensions.Convert(messageTmp, HostInfo);
+            message = messageTmp is null ? null : messageTmp.ToMessage(HostInfo);
             return ret;
         }
 
@@ -187,19 +186,19 @@ namespace BridaNia.Communication.ServiceCenter
             HEMessage messageTmp = null;
             var ret = MakeCall(
                 OSWebServices.ServiceCenterMethods.DownloadESpaceBasedOnVersion,
-                async client => await client.DownloadESpaceBasedOnVersionAsync(new DownloadESpaceBasedOnVersionRequest(username, password, eSpaceKey, generalHash)),
-                response => { uploadDateTmp = response.uploadDate; uploadUserTmp = response.uploadUser; isPublishedVersionTmp = response.isPublishedVersion; successTmp = response.DownloadESpaceBasedOnVersionResult; messageTmp = response.message; return response.archive; },
+                async client => await client.DownloadESpaceBasedOnVersionAsync(username, password, eSpaceKey, generalHash),
+                response => { uploadDateTmp = response.Body.uploadDate; uploadUserTmp = response.Body.uploadUser; isPublishedVersionTmp = response.Body.isPublishedVersion; successTmp = response.Body.success; return response.Body.eSpace; },
                 cancellationToken);
             uploadDate = uploadDateTmp; uploadUser = uploadUserTmp; isPublishedVersion = isPublishedVersionTmp; success = successTmp;
-            message = messageTmp is null ? null : ServiceCenterExtensions.Convert(messageTmp, HostInfo);
+            message = messageTmp is null ? null : messageTmp.ToMessage(HostInfo);
             return ret;
         }
 
         public TenantInfo[] EspaceTenants(string username, string password, string eSpaceKey) =>
             MakeCall(
                 OSWebServices.ServiceCenterMethods.EspaceTenants,
-                async client => await client.EspaceTenantsAsync(new EspaceTenantsRequest(username, password, eSpaceKey)),
-                response => response.EspaceTenantsResult).Select(ServiceCenterExtensions.Convert).ToArray();
+                async client => await client.EspaceTenantsAsync(username, password, eSpaceKey),
+                response => response.tenants).Select(tenant => tenant.ToTenantInfo()).ToArray();
 
         public AssemblyInfo GetAssemblyInfo(string username, string password, string eSpaceKey, string consumerName, bool inPTA, string targetPTA)
         {
@@ -210,22 +209,23 @@ namespace BridaNia.Communication.ServiceCenter
             {
                 callResult = MakeCall(
                     OSWebServices.ServiceCenterMethods.GetAssemblyInfo,
-                    async client => await client.GetAssemblyInfoAsync(new GetAssemblyInfoRequest(username,
+                    async client => await client.GetAssemblyInfoAsync(username,
                         password,
                         eSpaceKey,
-                        consumerName)),
-                    response => response.GetAssemblyInfoResult);
+                        consumerName,
+                        inPTA),
+                    response => response.info);
             }
             else
             {
                 callResult = MakeCall(
                     OSWebServices.ServiceCenterMethods.GetAssemblyInfoPTA,
-                    async client => await client.GetAssemblyInfoPTAAsync(new GetAssemblyInfoPTARequest(username,
+                    async client => await client.GetAssemblyInfoPTAAsync(username,
                         password,
                         eSpaceKey,
                         consumerName,
                         inPTA,
-                        targetPTA)),
+                        targetPTA),
                     response => response.GetAssemblyInfoPTAResult);
             }
 
@@ -234,7 +234,7 @@ namespace BridaNia.Communication.ServiceCenter
                 // A zero Id is read as "no assembly" and yields null; any exception while
                 // converting a non-zero result yields AssemblyInfo.Invalid instead of propagating,
                 // so callers must handle three outcomes: null, Invalid and a real value.
-                return callResult.Id == default(int) ? null : callResult.Convert();
+                return callResult.Id == default(int) ? null : callResult.ToAssemblyInfo();
             }
             catch
             {
@@ -246,27 +246,27 @@ namespace BridaNia.Communication.ServiceCenter
         {
             var entryESpaces = MakeCall(
                     OSWebServices.ServiceCenterMethods.GetPossibleEntryESpaces,
-                    async client => await client.GetPossibleEntryESpacesAsync(new GetPossibleEntryESpacesRequest(
+                    async client => await client.GetPossibleEntryESpacesAsync(
                         username,
                         password,
-                        eSpaceKey)),
-                    response => response.GetPossibleEntryESpacesResult, cancellationToken);
+                        eSpaceKey),
+                    response => response.consumers, cancellationToken);
 
             // A cancelled call or a null result gives an empty array instead of null or a partial
             // result, so callers cannot tell cancellation apart from having no entry modules.
             if (cancellationToken.IsCancellationRequested || entryESpaces == null)
                 entryESpaces = Array.Empty<EspaceIdNameAndKey>();
 
-            return entryESpaces.Convert();
+            return entryESpaces.ToBasicESpaceInfos();
         }
 
         public BasicESpaceInfo[] GetConsumers(string username, string password, string producerESpaceKey,
             string referenceableElementKey)
             => MakeCall(
                 OSWebServices.ServiceCenterMethods.GetConsumers,
-                async client => await client.GetConsumersAsync(new GetConsumersRequest(username, password,
-                    producerESpaceKey, referenceableElementKey)),
-                response => response.GetConsumersResult).Convert();
+                async client => await client.GetConsumersAsync(username, password,
+                    producerESpaceKey, referenceableElementKey),
+                response => response.consumersList).ToBasicESpaceInfos();
 
         public EntryPointInfo[] GetEntryPoints(string username, string password, string eSpaceKey, bool inPTA, string targetPTA)
         {
@@ -276,22 +276,23 @@ namespace BridaNia.Communication.ServiceCenter
             {
                 return MakeCall(
                         OSWebServices.ServiceCenterMethods.GetEntryPoints,
-                        async client => await client.GetEntryPointsAsync(new GetEntryPointsRequest(username,
+                        async client => await client.GetEntryPointsAsync(username,
                             password,
-                            eSpaceKey)),
-                        response => response.GetEntryPointsResult)
-                    .Select(ServiceCenterExtensions.Convert).ToArray();
+                            eSpaceKey,
+                            inPTA),
+                        response => response.entryPoints)
+                    .Select(entryPoint => entryPoint.ToEntryPointInfo()).ToArray();
             }
 
             return MakeCall(
                     OSWebServices.ServiceCenterMethods.GetEntryPointsPTA,
-                    async client => await client.GetEntryPointsPTAAsync(new GetEntryPointsPTARequest(username,
+                    async client => await client.GetEntryPointsPTAAsync(username,
                         password,
                         eSpaceKey,
                         inPTA,
-                        targetPTA)),
+                        targetPTA),
                     response => response.GetEntryPointsPTAResult)
-                .Select(ServiceCenterExtensions.Convert).ToArray();
+                .Select(entryPoint => entryPoint.ToEntryPointInfo()).ToArray();
         }
 
         /// <summary>
@@ -307,15 +308,15 @@ namespace BridaNia.Communication.ServiceCenter
             {
                 versionId = MakeCall(
                  OSWebServices.ServiceCenterMethods.GetHashsetFragments,
-                 async client => await client.GetHashsetFragmentsAsync(new GetHashset_FragmentsRequest(username, password, eSpaceKey, lastVersionId)),
-                 response => { resultTmp = response.GetHashset_FragmentsResult; statusCodeTmp = response.statusCode; fragmentsTmp = response.fragments; return response.versionId; });
+                 async client => await client.GetHashset_FragmentsAsync(username, password, eSpaceKey, lastVersionId),
+                 response => { resultTmp = response.Body.hashset; statusCodeTmp = response.Body.statusCode; fragmentsTmp = response.Body.fragments; return response.Body.versionId; });
             }
             else
             {
                 versionId = MakeCall(
                  OSWebServices.ServiceCenterMethods.GetHashsetFragmentsPTA,
-                 async client => await client.GetHashsetFragmentsPTAAsync(new GetHashset_FragmentsPTARequest(username, password, eSpaceKey, lastVersionId, targetPTA)),
-                 response => { resultTmp = response.GetHashset_FragmentsPTAResult; statusCodeTmp = response.statusCode; fragmentsTmp = response.fragments; return response.versionId; });
+                 async client => await client.GetHashset_FragmentsPTAAsync(username, password, eSpaceKey, lastVersionId, targetPTA),
+                 response => { resultTmp = response.Body.hashset; statusCodeTmp = response.Body.statusCode; fragmentsTmp = response.Body.fragments; return response.Body.versionId; });
             }
 
             // When the call does not run the callback, these stay null.
@@ -331,10 +332,10 @@ namespace BridaNia.Communication.ServiceCenter
             var ret = MakeCall(
                    OSWebServices.ServiceCenterMethods.GetInstallationKind,
                    async client => await client.GetInstallationKindAsync(), response => {
-                       databaseKindTmp = response.databaseKind;
+                       databaseKindTmp = response.Body.DatabaseKind;
 
-                       applicationServerTypeTmp = response.applicationServerType;
-                       return response.GetInstallationKindResult;
+                       applicationServerTypeTmp = response.Body.ApplicationServerType;
+                       return response.Body.InstallationKind;
                    });
             databaseKind = databaseKindTmp;
             applicationServerType = applicationServerTypeTmp;
@@ -342,16 +343,16 @@ namespace BridaNia.Communication.ServiceCenter
         }
 
         public IDictionary<string, string> GetPropertiesForHandshake()
-            => MakeCall(OSWebServices.ServiceCenterMethods.GetPropertiesForHandshake, async client => await client.GetPropertiesForHandshakeAsync(), response => response.GetPropertiesForHandshakeResult).ToDictionary(property => property.propertyName, property => property.propertyValue);
+            => MakeCall(OSWebServices.ServiceCenterMethods.GetPropertiesForHandshake, async client => await client.GetPropertiesForHandshakeAsync(), response => response.properties).ToDictionary(property => property.propertyName, property => property.propertyValue);
 
         public IDictionary<string, string> GetProperties(string username, string password) =>
-            MakeCall(OSWebServices.ServiceCenterMethods.GetProperties, async client => await client.GetPropertiesAsync(new GetPropertiesRequest(username, password)), response => response.GetPropertiesResult).ToDictionary(property => property.propertyName, property => property.propertyValue);
+            MakeCall(OSWebServices.ServiceCenterMethods.GetProperties, async client => await client.GetPropertiesAsync(username, password), response => response.GetPropertiesResult).ToDictionary(property => property.propertyName, property => property.propertyValue);
 
         /// <summary>
         /// Wraps each int in the client Integer type, and ConvertToServerArray below unwraps it
         /// again. Both throw on a null array.
         /// </summary>
-        private static BridaNia.Communication.WebServices.ServiceCenter.Client.Integer[] ConvertToClientVersions(int[] versions) => versions.Select(version => new BridaNia.Communication.WebServices.ServiceCenter.Client.Integer(version)).ToArray();
-        private static int[] ConvertToServerArray(BridaNia.Communication.WebServices.ServiceCenter.Client.Integer[] versions) => versions.Select(version => version.Int).ToArray();
+        private static BridaNia.Communication.WebServices.ServiceCenter.Client.Integer[] ConvertToClientVersions(int[] versions) => versions.Select(version => new BridaNia.Communication.WebServices.ServiceCenter.Client.Integer { IntegerMember = version }).ToArray();
+        private static int[] ConvertToServerArray(BridaNia.Communication.WebServices.ServiceCenter.Client.Integer[] versions) => versions.Select(version => version.IntegerMember).ToArray();
     }
 }

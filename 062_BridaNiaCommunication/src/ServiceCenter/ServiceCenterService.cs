@@ -1,4 +1,5 @@
 using System;
+using BridaNia.ObjectKeys;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -6,21 +7,13 @@ using BridaNia.Communication.ServiceCenter;
 using BridaNia.Communication.WebServices;
 using BridaNia.Communication.WebServices.ServiceCenter.Client;
 using BridaNia.Communication.WebServices.ServiceCenter;
-using static BridaNia.Communication.Utils.CommonWCCLogic;
-using static BridaNia.Communication.Utils.GeneralTypeConversion;
-using static BridaNia.Communication.Utils.VersionInfoConversion;
-using static BridaNia.Communication.Utils.EspaceInfoConversion;
-using static BridaNia.Communication.Utils.ConflictValidationResultConversion;
-using static BridaNia.Communication.Utils.HEMessageConversion;
-using static BridaNia.Communication.Utils.PublishResultConversion;
-using static BridaNia.Communication.Utils.ModuleInfoConversion;
-using static BridaNia.Communication.Utils.PersonalAreaInfoConversion;
 
-using VersionInfo = BridaNia.Communication.WebServices.ServiceCenter.Client.VersionInfo;
+using VersionInfo = BridaNia.Communication.WebServices.ServiceCenter.Client.VersionComparison;
+using HEMessage = BridaNia.Communication.WebServices.ServiceCenter.Client.HEMessage;
 using Text = BridaNia.Communication.WebServices.ServiceCenter.Client.Text;
 
 namespace BridaNia.Communication.ServiceCenter {
-    internal partial class ServiceCenterService : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, IServiceCenter {
+    internal partial class ServiceCenter : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, IServiceCenter {
         /// <summary>
         /// Returns an empty dictionary, never null, when the server sends no hashes. The two
         /// database hashes come back as out values alongside the per-entity map, keyed by module
@@ -33,12 +26,12 @@ namespace BridaNia.Communication.ServiceCenter {
             // Out parameters cannot be assigned inside a lambda, so the response values go to
             // locals that start as empty strings and are copied out after the call.
             var highlightedHashes = MakeCall(
-                           nameof(ServiceStudioSoapClient.GetHighlightingHashesForEntities),
-                           (client) => client.GetHighlightingHashesForEntitiesAsync(username, password, moduleKeysForEntities.ToList()),
+                           "GetHighlightingHashesForEntities",
+                           (client) => client.GetHighlightingHashesForEntitiesAsync(username, password, GetVersionElementArray(moduleKeysForEntities)),
                            (response) => {
-                               hashForCurrentDatabase = response.Body.highlightingHashForCurrentDatabase;
-                               hashForANSIDB = response.Body.highlightingHashForANSIDB;
-                               return response.Body.GetHighlightingHashesForEntitiesResult;
+                               hashForCurrentDatabase = response.Body.HighlightingHashForCurrentDatabase;
+                               hashForANSIDB = response.Body.HighlightingHashForANSIDB;
+                               return response.Body.HighlightingHashesForEntities;
                            }
                         );
 
@@ -49,8 +42,8 @@ namespace BridaNia.Communication.ServiceCenter {
             return highlightedHashes == null
                     ? new Dictionary<ModuleKeyAndEntityKeyPair, string>()
                     : highlightedHashes.ToDictionary(
-                                dict => new ModuleKeyAndEntityKeyPair(dict.ModuleKey, dict.EntityKey),
-                                dict => dict.Hash
+                                dict => new ModuleKeyAndEntityKeyPair(ObjectKey.Parse(dict.ModuleKey), ObjectKey.Parse(dict.EntityKey)),
+                                dict => dict.HighlightingHash
                             );
         }
 
@@ -65,23 +58,23 @@ namespace BridaNia.Communication.ServiceCenter {
             // as definitely assigning the parameter, so it is staged in a local and copied out
             // after the call.
             HEMessage[] heMessagesPublish = MakeCall(
-                nameof(ServiceStudioSoapClient.CheckPublishAsync),
+                "CheckPublishAsync",
                 client => client.CheckPublishAsyncAsync(username, password, versionId),
                 response => {
                     outCompleted = response.Body.completed;
-                    return response.Body.CheckPublishAsyncResult;
+                    return response.Body.messages;
                 }
             );
 
             completed = outCompleted;
-            return heMessagesPublish.ConvertToMessageArray(HostInfo);
+            return heMessagesPublish.ToMessages(HostInfo);
         }
 
         public PublishResult Start1CP(string username, string password, ModuleVersion moduleVersion, PublishOptions options) {
             return new PublishResult(MakeCall(
-                nameof(ServiceStudioSoapClient.Start1CP),
-                (client) => client.Start1CPAsync(username, password, options.ToServiceContract(), moduleVersion.ToServiceContract(null)),
-                (response) => response.Body.Start1CPResult
+                "Start1CP",
+                (client) => client.Start1CPAsync(username, password, moduleVersion.ToServiceContract(null), options.ToWSPublishOptions()),
+                (response) => response.Start1CPResult
             ), HostInfo);
         }
 
@@ -95,13 +88,13 @@ namespace BridaNia.Communication.ServiceCenter {
             string publishIdInner = null;
 
             catalogId = MakeCall(
-                            nameof(ServiceStudioSoapClient.CheckPublishedVersion),
-                            (client) => client.CheckPublishedVersionAsync(username, password, catalogIdNeeded, conflictCheckNeeded, eSpaceKey, lastSolvedConflictVersion, conflictCheckNeeded ? versionHistory : null, null),
+                            "CheckPublishedVersion",
+                            (client) => client.CheckPublishedVersionAsync(username, password, catalogIdNeeded, conflictCheckNeeded, eSpaceKey, lastSolvedConflictVersion, conflictCheckNeeded ? versionHistory : null),
                             (response) => {
-                                versionInfo = response.Body.versionInfo;
+                                versionInfo = response.Body.versionComparison;
                                 fragmentsInner = response.Body.fragments;
-                                publishIdInner = response.Body.publishId;
-                                return response.Body.CheckPublishedVersionResult;
+                                publishIdInner = response.Body.PublishId;
+                                return response.Body.CatalogId;
                             }
                         );
 
@@ -120,13 +113,13 @@ namespace BridaNia.Communication.ServiceCenter {
             string publishIdInner = null;
 
             catalogId = MakeCall(
-                nameof(ServiceStudioSoapClient.CheckPublishedVersionForIsolated),
-                (client) => client.CheckPublishedVersionForIsolatedAsync(username, password, catalogIdNeeded, conflictCheckNeeded, eSpaceKey, pendingApplicationKey, lastSolvedConflictVersion, conflictCheckNeeded ? versionHistory : null, null),
+                "CheckPublishedVersionForIsolated",
+                (client) => client.CheckPublishedVersionForIsolatedAsync(username, password, catalogIdNeeded, conflictCheckNeeded, eSpaceKey, pendingApplicationKey, lastSolvedConflictVersion, conflictCheckNeeded ? versionHistory : null),
                 (response) => {
-                    versionInfo = response.Body.versionInfo;
+                    versionInfo = response.Body.versionComparison;
                     fragmentsInner = response.Body.fragments;
-                    publishIdInner = response.Body.publishId;
-                    return response.Body.CheckPublishedVersionForIsolatedResult;
+                    publishIdInner = response.Body.PublishId;
+                    return response.Body.CatalogId;
                 }
             );
 
@@ -139,14 +132,14 @@ namespace BridaNia.Communication.ServiceCenter {
         /// Unwraps Text elements into plain strings, in order; ev must not be null.
         /// </summary>
         private static string[] GetStringArray(Text[] ev) {
-            return ev.Select(o => o.Value).ToArray();
+            return ev.Select(o => o.TextMember).ToArray();
         }
 
         /// <summary>
         /// Inverse of GetStringArray: wraps each string in a Text with the same Value.
         /// </summary>
         private static Text[] GetVersionElementArray(IEnumerable<string> ew) {
-            return ew.Select(o => new Text { Value = o }).ToList().ToArray();
+            return ew.Select(o => new Text { TextMember = o }).ToList().ToArray();
         }
 
         /// <summary>
@@ -161,7 +154,7 @@ namespace BridaNia.Communication.ServiceCenter {
             HEMessage[] messages = null;
 
             var result = MakeCall(
-                    nameof(ServiceStudioSoapClient.DownloadPTA),
+                    "DownloadPTA",
                     (client) => client.DownloadPTAAsync(username, password, versionId, eSpaceKey, targetPTA),
                     (response) => {
                         successInner = response.Body.success;
@@ -174,7 +167,7 @@ namespace BridaNia.Communication.ServiceCenter {
             uploadUser = uploadUserInner;
             success = successInner;
             // Only the messages array is converted; success carries whether the download worked.
-            message = messages.ConvertToMessage(HostInfo);
+            message = messages?.FirstOrDefault()?.ToMessage(HostInfo);
 
             return result;
         }
@@ -185,25 +178,25 @@ namespace BridaNia.Communication.ServiceCenter {
         /// </summary>
         public ModuleInfo[] ListVersionsInPTA(string username, string password, string eSpaceKey, string targetPTA) {
             return MakeCall(
-                    nameof(ServiceStudioSoapClient.ListVersionsInPTA),
+                    "ListVersionsInPTA",
                     (client) => client.ListVersionsInPTAAsync(username, password, eSpaceKey, targetPTA),
-                    (response) => response.Body.ListVersionsInPTAResult
-                ).ConvertToArrayInfo();
+                    (response) => response.eSpaceVersions
+                ).ToModuleInfos();
         }
 
         public ModuleInfo[] ListEspacesInPTA(string username, string password, string targetPTA) {
             return MakeCall(
-                    nameof(ServiceStudioSoapClient.ListEspacesInPTA),
+                    "ListEspacesInPTA",
                     (client) => client.ListEspacesInPTAAsync(username, password, targetPTA),
-                    (response) => response.Body.ListEspacesInPTAResult
-                ).ConvertToArrayInfo();
+                    (response) => response.ListEspacesInPTAResult
+                ).ToModuleInfos();
         }
 
         public bool ExistsInPTA(string username, string password, string eSpaceKey, string targetPTA) {
             return MakeCall(
-                    nameof(ServiceStudioSoapClient.ExistsInPTA),
+                    "ExistsInPTA",
                     (client) => client.ExistsInPTAAsync(username, password, eSpaceKey, targetPTA),
-                    (response) => response.Body.ExistsInPTAResult
+                    (response) => response.ExistsInPTAResult
                 );
         }
 
@@ -213,10 +206,10 @@ namespace BridaNia.Communication.ServiceCenter {
         /// </summary>
         public IEnumerable<PersonalAreaInfo> ListPersonalAreas(string username, string password) {
             return MakeCall(
-                        nameof(ServiceStudioSoapClient.ListAreas),
+                        "ListAreas",
                         (client) => client.ListAreasAsync(username, password),
-                        (response) => response.Body.ListAreasResult
-                    ).Select(area => area.ConvertToInfo());
+                        (response) => response.ListAreasResult
+                    ).Select(area => new PersonalAreaInfo { AreaName = area.Name, OwnerName = area.Username });
         }
 
         /// <summary>
@@ -227,7 +220,7 @@ namespace BridaNia.Communication.ServiceCenter {
             string responseTextInner = null;
 
             var res = MakeCall(
-                        nameof(ServiceStudioSoapClient.DeleteProductLicense),
+                        "DeleteProductLicense",
                         (client) => client.DeleteProductLicenseAsync(username, password, product_Id),
                         (response) => {
                             responseTextInner = response.Body.responseText;
@@ -248,7 +241,7 @@ namespace BridaNia.Communication.ServiceCenter {
             string responseTextInner = null;
 
             var res = MakeCall(
-                        nameof(ServiceStudioSoapClient.UploadProductLicense),
+                        "UploadProductLicense",
                         (client) => client.UploadProductLicenseAsync(username, password, fileContent),
                         (response) => {
                             responseTextInner = response.Body.responseText;

@@ -15,8 +15,11 @@ namespace BridaNia.Communication.WebServices {
 
 		public IBridaNiaPlatform Clone() => new BridaNiaPlatformClient(Defaults, HostInfo, UseHttps);
 
+		/// <summary>The address template of the service, as discovery probes it and the client connects to it.</summary>
+		internal const string OSP_WEB_SERVICE_NAME = "{0}://{1}/WebServices/BridaNia/Platform/BridaNiaPlatform.asmx";
+
 		protected override string GetAddressTemplate() {
-			return "{0}://{1}/WebServices/BridaNia/Platform/BridaNiaPlatform.asmx";
+			return OSP_WEB_SERVICE_NAME;
 		}
 
 		protected override BridaNiaPlatformSoapClient CreateClient()  {
@@ -45,9 +48,9 @@ namespace BridaNia.Communication.WebServices {
 
 		public bool SetLicense(string username, string password, byte[] licenseFile, out string errorText) {
 			string errorTextOp = null;
-			var result = MakeCall(method: "SetLicense", 
-								  operation: cl => cl.SetLicenseAsync(username, password, licenseFile),
-								  handleResult: resp => {
+			var result = MakeCall(name: "SetLicense", 
+								  createAsyncTask: cl => cl.SetLicenseAsync(username, password, licenseFile),
+								  processResult: resp => {
 									  var b = resp.Body;
 									  errorTextOp = b.errorText;
 									  return b.success;

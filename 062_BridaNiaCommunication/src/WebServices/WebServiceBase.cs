@@ -147,13 +147,13 @@ namespace BridaNia.Communication.WebServices
         /// <param name="createAsyncTask">The function that does the actual call to the web service.</param>
         /// <param name="processResult">The function that does result processing, after the call to the web service returns ok.</param>
         [System.Diagnostics.DebuggerNonUserCode]
-        protected void MakeCallAction<TResult>(string name, Func<TClient, Task<TResult>> createAsyncTask, Action<TResult> processResult, CancellationToken cancellationToken = default)
+        protected void MakeCallAction<TResult>(string name, Func<TClient, Task<TResult>> createAsyncTask, Action<TResult> processResult = null, CancellationToken cancellationToken = default)
         {
             // The bool result is a placeholder so the action version can reuse MakeCall; the
             // returned false is discarded.
             MakeCall<bool, TResult>(name, createAsyncTask, result =>
             {
-                processResult(result);
+                processResult?.Invoke(result);
                 return false;
             }, cancellationToken);
         }

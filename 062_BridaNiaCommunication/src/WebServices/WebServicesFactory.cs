@@ -16,16 +16,16 @@ namespace BridaNia.Communication.WebServices
             // permissionToDowngradeToHTTP is true.
             WebServicesUtils.DiscoverPlatform(defaults, ServiceCenterBase.SC_WEB_SERVICE_NAME, hostInfo, out bool useHttps, permissionToDowngradeToHTTP, isUnattended);
 
-            return new ServiceCenterWebService(defaults, hostInfo, useHttps, allowUntrustedCertificates);
+            return new BridaNia.Communication.ServiceCenter.ServiceCenter(defaults, hostInfo, useHttps, allowUntrustedCertificates);
         }
 
         public static IBridaNiaPlatform CreateBridaNiaPlatformWebService(HostInfo hostInfo,
                                                                              ServerCommunicationsDefaultBehaviours defaults)
         {
             // The platform service always allows the HTTP downgrade and runs as attended.
-            WebServicesUtils.DiscoverPlatform(defaults, BridaNiaPlatformWebService.OSP_WEB_SERVICE_NAME, hostInfo, out bool useHttps, true, false);
+            WebServicesUtils.DiscoverPlatform(defaults, BridaNiaPlatformClient.OSP_WEB_SERVICE_NAME, hostInfo, out bool useHttps, true, false);
 
-            return new BridaNiaPlatformWebService(defaults, hostInfo, useHttps);
+            return new BridaNiaPlatformClient(defaults, hostInfo, useHttps);
         }
     }
 }

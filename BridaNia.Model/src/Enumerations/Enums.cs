@@ -154,6 +154,7 @@ namespace BridaNia.Model.Enumerations {
         Fixed,
         Fluid,
         No,
+        Responsive,
     }
 
     public enum HTTPSecurityWithCertificates {
@@ -272,6 +273,10 @@ namespace BridaNia.Model.Enumerations {
         UI,
         Web,
         Tablet,
+        Traditional,
+        Reactive,
+        PhoneGap,
+        DesignPatterns,
     }
 
     public enum Sort {

@@ -27,6 +27,16 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Enumerations;
 
 namespace BridaNia.Model.Events {
-    public partial interface IModelEventsHandler : IObject {
+    /// <summary>
+    /// A plug-in's handler of model events; the model creates every non-abstract implementation it finds
+    /// and tells it about each object that is created, deleted, merged, imported or renamed.
+    /// </summary>
+    public partial interface IModelEventsHandler {
+        void CreatedObject(IObject obj);
+        void DeletingObject(IObject obj);
+        void DeletedObject(IObject obj);
+        void MergedObject(IObject obj);
+        void FixOnImport(IObject obj);
+        void ChangingName(IObject obj);
     }
 }

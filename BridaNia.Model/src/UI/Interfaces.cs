@@ -44,7 +44,7 @@ namespace BridaNia.Model.UI {
         new DateTime LastModifiedDate { get; }
         ISequence<ILocalVariable> LocalVariables { get; }
         bool Public { get; }
-        new string StyleSheet { get; }
+        new string StyleSheet { get; set; }
         new ISequence<BridaNia.Model.UI.IWidget> Widgets { get; }
     }
 
@@ -284,7 +284,7 @@ namespace BridaNia.Model.UI {
         ISequence<IMetadata> Metadata { get; }
         bool Public { get; set; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
-        new string StyleSheet { get; }
+        new string StyleSheet { get; set; }
         IEnumerable<ITextResource> TextResources { get; }
         IEnumerable<string> TextResourcesIds { get; }
     }
@@ -317,13 +317,13 @@ namespace BridaNia.Model.UI {
         IEmail CreateEmail(string name = null, IKey key = null);
         IOnExceptionAction CreateOnExceptionHandler(string name = null);
         IScreen CreateScreen(string name = null, IKey key = null);
-        IEmail Instantiate(IEmail templateEmail, IKey newEmailKey);
-        IEnumerable<IEmail> Instantiate(IEnumerable<IEmail> templateEmails, IEnumerable<IKey> newEmailsKeys);
-        IEnumerable<IScreen> Instantiate(IEnumerable<IScreen> templateScreens, IEnumerable<IKey> newScreensKeys);
-        IScreen Instantiate(IScreen templateScreen, IKey newScreenKey);
+        IEmail Instantiate(IEmail templateEmail, IKey newEmailKey = null);
+        IEnumerable<IEmail> Instantiate(IEnumerable<IEmail> templateEmails, IEnumerable<IKey> newEmailsKeys = null);
+        IEnumerable<IScreen> Instantiate(IEnumerable<IScreen> templateScreens, IEnumerable<IKey> newScreensKeys = null);
+        IScreen Instantiate(IScreen templateScreen, IKey newScreenKey = null);
         new IEnumerable<IUIFlowNode> Nodes { get; }
         new IOnExceptionAction OnExceptionHandler { get; }
-        IThemeSignature Theme { get; }
+        IThemeSignature Theme { get; set; }
     }
 
     public partial interface IUIFlowNode : IFlowNode, IObject, IUIFlowNodeSignature {
@@ -344,7 +344,7 @@ namespace BridaNia.Model.UI {
     }
 
     public partial interface IWidget : BridaNia.Model.UI.IWidgetSignature {
-        T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
+        T CreateMetadata<T>(string name, string managedBy = null) where T : IMetadata;
         new string CustomStyle { get; }
         void Delete(bool preserveChildren);
         ISequence<IMetadata> Metadata { get; }

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using ServiceStudio.PluginAPI.Commands;
 
 namespace ServiceStudio.PluginAPI.Model.UI
 {
     /// <summary>
     /// A group of web screens and external URLs that form one flow of an application.
     /// </summary>
-    public interface IWebFlow : IModelObject
+    public interface IWebFlow : IModelObject, ICustomCommandTarget
     {
         /// <summary>
         /// External URLs declared in this flow. They are navigation targets alongside WebScreens.

@@ -13,6 +13,8 @@ using System.Threading;
 
 namespace BridaNia.Communication.RESTServices.Modules
 {
+	using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
 	/// <summary>
 	/// Each call blocks the calling thread until the HTTP request and the body read finish.
 	/// </summary>

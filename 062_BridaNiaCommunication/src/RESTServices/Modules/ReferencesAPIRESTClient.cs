@@ -13,6 +13,8 @@ using System.Threading;
 
 namespace BridaNia.Communication.RESTServices.Modules
 {
+	using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
 	public class ReferencesAPIRESTClient : IReferencesAPI
 	{
 		private readonly string serviceStudioServicePath = ProviderAPIConstants.ServiceStudioServicesPath;

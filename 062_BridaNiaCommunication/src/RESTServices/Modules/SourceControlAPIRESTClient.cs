@@ -11,6 +11,8 @@ using System.Diagnostics;
 
 namespace BridaNia.Communication.RESTServices.Modules
 {
+	using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
 	public class SourceControlAPIRESTClient : ISourceControlAPI
 	{
 		private readonly string serviceStudioServicePath = ProviderAPIConstants.ServiceStudioServicesPath;

@@ -1,18 +1,18 @@
-namespace BridaNia.Communication.WebServices.ServiceCenter
+namespace BridaNia.Communication.ServiceCenter
 {
     using BridaNia.Communication.WebServices.ServiceCenter.Client;
-    using BridaNia.Communication.IDE;
+    using BridaNia.Communication.WebServices;
     using BridaNia.Communication.ServiceCenter;
-    using BridaNia.Internal.Db;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using Text = BridaNia.Communication.WebServices.ServiceCenter.Client.Text;
+    using HEMessage = BridaNia.Communication.WebServices.ServiceCenter.Client.HEMessage;
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.SpacingRules", "SA1025:CodeMustNotContainMultipleWhitespaceInARow", Justification = "Reviewed.")]
     [System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.SpacingRules", "SA1009:ClosingParenthesisMustBeSpacedCorrectly", Justification = "Reviewed.")]
     [System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Reviewed.")]
-    internal partial class ServiceCenterClient : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, IServiceCenter
+    internal partial class ServiceCenter : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, IServiceCenter
     {
         // implement the service calls
         /// <inheritdoc/>
@@ -24,7 +24,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
             string localErrorMessage = string.Empty;
             // The callback both records the error text and returns the status. This is why the
             // generic arguments are spelled out rather than inferred.
-            var result = MakeCall<bool, Apps_SynchronizeAppsResponse>("SynchronizeApps", client => client.Apps_SynchronizeAppsAsync(new Apps_SynchronizeAppsRequest(username, password, appKey, newForgeBaseVersion, currentForgeBaseVersion, contentHash)), r => { localErrorMessage = r.Body.ErrorMessage; return r.Body.Status; });
+            var result = MakeCall<bool, Apps_SynchronizeAppsResponse>("SynchronizeApps", client => client.Apps_SynchronizeAppsAsync(username, password, appKey, newForgeBaseVersion, currentForgeBaseVersion, contentHash), r => { localErrorMessage = r.Body.ErrorMessage; return r.Body.success; });
             errorMessage = localErrorMessage;
             return result;
         }
@@ -34,25 +34,25 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         {
             // ToArray runs every converter here, so the caller gets a finished array rather than a
             // deferred query.
-            return MakeCall("GetApplicationDependenciesDetails", client => client.Apps_GetAppDependenciesAsync(new Apps_GetAppDependenciesRequest(username, password, appKey)), r => r.Body.AppDependencies).Select(ai => ApplicationInfoConverter(ai)).ToArray();
+            return MakeCall("GetApplicationDependenciesDetails", client => client.Apps_GetAppDependenciesAsync(username, password, appKey), r => r.DependenciesDetails).Select(ai => ai.ToApplicationInfo()).ToArray();
         }
 
         /// <inheritdoc/>
         public ApplicationInfo[] LandingPageListApplications(string username, string password)
         {
-            return MakeCall("LandingPageListApplications", client => client.Apps_GetLandingPageAppsAsync(new Apps_GetLandingPageAppsRequest(username, password)), r => r.Body.LandingPageListApplications).Select(ai => ApplicationInfoConverter(ai)).ToArray();
+            return MakeCall("LandingPageListApplications", client => client.Apps_GetLandingPageAppsAsync(username, password), r => r.Applications).Select(ai => ai.ToApplicationInfo()).ToArray();
         }
 
         /// <inheritdoc/>
         public ApplicationInfo[] LandingPageListApplicationsForIsolated(string username, string password)
         {
-            return MakeCall("LandingPageListApplicationsForIsolated", client => client.Apps_GetLandingPageAppsForIsolatedAsync(new Apps_GetLandingPageAppsForIsolatedRequest(username, password)), r => r.Body.LandingPageListApplications).Select(ai => ApplicationInfoConverter(ai)).ToArray();
+            return MakeCall("LandingPageListApplicationsForIsolated", client => client.Apps_GetLandingPageAppsForIsolatedAsync(username, password), r => r.Applications).Select(ai => ai.ToApplicationInfo()).ToArray();
         }
 
         /// <inheritdoc/>
         public ApplicationInfo[] ListApplications(string username, string password, bool withIcons)
         {
-            return MakeCall("ListApplications", client => client.Apps_ListApplicationsAsync(new Apps_ListApplicationsRequest(username, password, withIcons)), r => r.Body.Applications).Select(ai => ApplicationInfoConverter(ai)).ToArray();
+            return MakeCall("ListApplications", client => client.Apps_ListApplicationsAsync(username, password, withIcons), r => r.Applications).Select(ai => ai.ToApplicationInfo()).ToArray();
         }
 
         /// <inheritdoc/>
@@ -64,10 +64,10 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
             bool success = false;
             // The status, affected applications and deleted modules are all read inside the one
             // callback, so they come from the same response as the returned messages.
-            msgs = MakeCall<Client.HEMessage[], Apps_DeleteAppResponse>("DeleteApplication", client => client.Apps_DeleteAppAsync(new Apps_DeleteAppRequest(username, password, appKey, simulate)), r => { localAffectedAppNames = r.Body.AffectedApps; localDeletedEspaceNames = r.Body.DeletedESpaces; success = r.Body.Status; return r.Body.Messages; }).ToIMessages(HostInfo);
+            msgs = MakeCall<HEMessage[], Apps_DeleteAppResponse>("DeleteApplication", client => client.Apps_DeleteAppAsync(username, password, appKey, simulate), r => { localAffectedAppNames = r.Body.affectedApps; localDeletedEspaceNames = r.Body.deletedComponents; success = r.Body.success; return r.Body.messages; })?.ToMessages(HostInfo);
             // Only the Value of each Text is passed on, so callers see plain strings.
-            affectedAppNames = localAffectedAppNames.Select(t => t.Value).ToArray();
-            deletedEspaceNames = localDeletedEspaceNames.Select(t => t.Value).ToArray();
+            affectedAppNames = localAffectedAppNames.Select(t => t.TextMember).ToArray();
+            deletedEspaceNames = localDeletedEspaceNames.Select(t => t.TextMember).ToArray();
             return success;
         }
 
@@ -77,7 +77,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
             bool success = false;
             // The success flag is set inside the callback and is false unless a response body
             // supplied it.
-            msg = MakeCall("MoveModuleBetweenApps", client => client.Apps_MoveModuleBetweenAppsAsync(new Apps_MoveModuleBetweenAppsRequest(username, password, fromAppKey, toAppKey, moduleKind, moduleKey)), r => { success = r.Body.Status; return r.Body.Message; }).ToIMessage(HostInfo);
+            msg = MakeCall("MoveModuleBetweenApps", client => client.Apps_MoveModuleBetweenAppsAsync(username, password, fromAppKey, toAppKey, moduleKind, moduleKey), r => { success = r.Body.Success; return r.Body.message; })?.ToMessage(HostInfo);
             return success;
         }
 
@@ -85,7 +85,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         public bool DeleteModule(string username, string password, string moduleKey, string moduleKind, out IMessage msg)
         {
             bool success = false;
-            msg = MakeCall("DeleteModule", client => client.DeleteModuleByKeyAsync(new DeleteModuleByKeyRequest(username, password, moduleKey, moduleKind)), r => { success = r.Body.Status; return r.Body.Message; }).ToIMessage(HostInfo);
+            msg = MakeCall("DeleteModule", client => client.DeleteModuleByKeyAsync(username, password, moduleKey, moduleKind), r => { success = r.Body.success; return r.Body.message; })?.ToMessage(HostInfo);
             return success;
         }
 
@@ -94,7 +94,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         {
             // Select is lazy and no ToArray follows, so ApplicationTemplateInfoConverter runs each
             // time the caller enumerates, not during this call.
-            return MakeCall("ListTemplates", client => client.Apps_ListTemplatesAsync(new Apps_ListTemplatesRequest(username, password)), r => r.Body.ApplicationTemplates).Select(ati => ApplicationTemplateInfoConverter(ati));
+            return MakeCall("ListTemplates", client => client.Apps_ListTemplatesAsync(username, password), r => r.Apps_ListTemplatesResult).Select(ati => ati.ToApplicationTemplateInfo());
         }
 
         /// <inheritdoc/>
@@ -103,7 +103,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
             string localFreshESpaceName = null;
             // The fresh module name from the same response is captured alongside the template
             // content.
-            byte[] templateESpace = MakeCall("GetESpaceForTemplate", client => client.Apps_GetTemplateESpaceAsync(new Apps_GetTemplateESpaceRequest(username, password, templateKey)), r => { localFreshESpaceName = r.Body.FreshESpaceName; return r.Body.TemplateESpace; });
+            byte[] templateESpace = MakeCall("GetESpaceForTemplate", client => client.Apps_GetTemplateESpaceAsync(username, password, templateKey), r => { localFreshESpaceName = r.Body.FreshESpaceName; return r.Body.TemplateESpaceFile; });
             freshESpaceName = localFreshESpaceName;
             return templateESpace;
         }
@@ -112,7 +112,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         public void GetTemplateInfo(string username, string password, string templateKey, out BasicESpaceInfo UserProvider)
         {
             // The whole response body is converted, not one field of it.
-            UserProvider = MakeCall("GetTemplateInfo", client => client.Apps_GetTemplateInfoAsync(new Apps_GetTemplateInfoRequest(username, password, templateKey)), r => ESpaceInfoConverter(r.Body));
+            UserProvider = MakeCall("GetTemplateInfo", client => client.Apps_GetTemplateInfoAsync(username, password, templateKey), r => r.UserProvider.ToBasicESpaceInfo());
         }
 
         /// <inheritdoc/>
@@ -120,14 +120,14 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         {
             string localApplicationName = null;
             bool success = false;
-            Client.HEMessage outMsg = null;
+            HEMessage outMsg = null;
             // The application name is taken from the response message's text. The null-conditional
             // leaves it null when the response carries no message.
-            string localApplicationKey = MakeCall("CreateApplicationFromTemplate", client => client.Apps_CreateAppFromTemplateAsync(new Apps_CreateAppFromTemplateRequest(username, password, templateKey, freshESpaceFile)), r => { localApplicationName = r.Body.Message?.Message.Value; success = r.Body.Status; return r.Body.AppKey; });
+            string localApplicationKey = MakeCall("CreateApplicationFromTemplate", client => client.Apps_CreateAppFromTemplateAsync(username, password, templateKey, freshESpaceFile), r => { localApplicationName = r.Body.ApplicationName; success = r.Body.success; return r.Body.ApplicationKey; });
             applicationKey = localApplicationKey;
             applicationName = localApplicationName;
             // outMsg is handed to ToIMessage as it stands at this point.
-            msg = outMsg.ToIMessage(HostInfo);
+            msg = outMsg?.ToMessage(HostInfo);
             return success;
         }
 
@@ -135,11 +135,11 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         public byte[] DownloadApplication(string username, string password, string appKey, out IMessage message, out bool success)
         {
             bool localSuccess = false;
-            Client.HEMessage localMsg = null;
+            HEMessage localMsg = null;
             // Status, message and content are all taken from the same response. Callers should
             // check the success flag alongside the returned bytes.
-            byte[] appContent = MakeCall("DownloadApplication", client => client.DownloadApplicationAsync(new DownloadApplicationRequest(username, password, appKey)), r => { localSuccess = r.Body.Status; localMsg = r.Body.Message; return r.Body.Content; });
-            message = localMsg.ToIMessage(HostInfo);
+            byte[] appContent = MakeCall("DownloadApplication", client => client.DownloadApplicationAsync(username, password, appKey), r => { localSuccess = r.Body.success; localMsg = r.Body.message; return r.Body.application; });
+            message = localMsg?.ToMessage(HostInfo);
             success = localSuccess;
             return appContent;
         }
@@ -149,7 +149,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         {
             string localErrorText = string.Empty;
             // The error text stays empty unless the callback assigns it from the response.
-            var result = MakeCall<bool, SetupAdminUserResponse>("SetupAdminUser", client => client.SetupAdminUserAsync(new SetupAdminUserRequest(username, password, newUsername, newPassword, email)), r => { localErrorText = r.Body.ErrorText; return r.Body.Status; });
+            var result = MakeCall<bool, SetupAdminUserResponse>("SetupAdminUser", client => client.SetupAdminUserAsync(username, password, newUsername, newPassword, email), r => { localErrorText = r.Body.errorText; return r.Body.success; });
             errorText = localErrorText;
             return result;
         }
@@ -157,7 +157,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         /// <inheritdoc/>
         public IDictionary<string, string> GetEspaceEntitiesDBProviderKeys(string username, string password, string eSpaceKey)
         {
-            EntityDBProviderKey[] result = MakeCall("GetEspaceEntitiesDBProviderKeys", client => client.GetEspaceEntitiesDBProviderKeysAsync(new GetEspaceEntitiesDBProviderKeysRequest(username, password, eSpaceKey)), r => r.Body.EspaceEntitiesDBProviderKeys);
+            EntityDBProviderKey[] result = MakeCall("GetEspaceEntitiesDBProviderKeys", client => client.GetEspaceEntitiesDBProviderKeysAsync(username, password, eSpaceKey), r => r.EntityDBProviderKeyList);
 
             var entityDBProviderKeys = new Dictionary<string, string>();
             // A null array from the service yields an empty dictionary, so this method never
@@ -178,7 +178,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
         /// <inheritdoc/>
         public IDictionary<string, SQLHighlightingDefinition> GetHighlightingDefinitions(string username, string password, IEnumerable<string> hashes)
         {
-            var result = MakeCall("GetHighlightingDefinitions", client => client.GetHighlightingDefinitionsAsync(new GetHighlightingDefinitionsRequest(username, password, hashes)), r => r.Body.Definitions);
+            var result = MakeCall("GetHighlightingDefinitions", client => client.GetHighlightingDefinitionsAsync(username, password, GetVersionElementArray(hashes)), r => r.Definitions);
             var highlightDefinitions = new Dictionary<string, SQLHighlightingDefinition>();
 
             // A null result yields an empty dictionary rather than null.
@@ -194,7 +194,7 @@ namespace BridaNia.Communication.WebServices.ServiceCenter
                     {
                         // Each of the four word lists is flattened from the service's dictionary
                         // form into a string array by the same helper.
-                        var highDef = new SQLHighlightingDefinition { Keywords = GetStringArrayFromDictionaryArray(definition.Keywords), Functions = GetStringArrayFromDictionaryArray(definition.Functions), Operators = GetStringArrayFromDictionaryArray(definition.Operators), DataTypes = GetStringArrayFromDictionaryArray(definition.DataTypes) };
+                        var highDef = new SQLHighlightingDefinition { Keywords = GetStringArray(definition.Keywords), Functions = GetStringArray(definition.Functions), Operators = GetStringArray(definition.Operators), DataTypes = GetStringArray(definition.DataTypes) };
                         highlightDefinitions.Add(definition.Hash, highDef);
                     }
                 }

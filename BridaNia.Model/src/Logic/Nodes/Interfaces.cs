@@ -271,7 +271,7 @@ namespace BridaNia.Model.Logic.Nodes {
     }
 
     public partial interface IStartNode : IObject, IActionNode {
-        IActionNode Target { get; }
+        IActionNode Target { get; set; }
     }
 
     public partial interface ISwitchCondition : IActionConnector {

@@ -142,7 +142,7 @@ namespace BridaNia.Model.UI.Mobile {
     }
 
     public partial interface IMobileTheme : ITheme, IMobileThemeSignature {
-        new IMobileThemeSignature BaseTheme { get; }
+        new IMobileThemeSignature BaseTheme { get; set; }
         new IMobileBlockSignature Footer { get; }
         new IMobileBlockSignature Header { get; }
         new IMobileBlockSignature Layout { get; }
@@ -166,7 +166,7 @@ namespace BridaNia.Model.UI.Mobile {
         IEnumerable<string> TextResourcesIds { get; }
     }
 
-    public partial interface IScreenAction : IFlow, IObject {
+    public partial interface IScreenAction : BridaNia.Model.Logic.IAction, IFlow, IObject {
     }
 
     public partial interface IScreenAggregate : IFlowNode, IObject {

@@ -12,10 +12,11 @@ using BridaNia.Communication.ServiceCenter;
 using BridaNia.Communication;
 using ApplicationInfo = BridaNia.Communication.ServiceCenter.ApplicationInfo;
 using KeyValuePair = BridaNia.Communication.WebServices.ServiceCenter.Client.KeyValuePair;
+using HEMessage = BridaNia.Communication.WebServices.ServiceCenter.Client.HEMessage;
 
-namespace BridaNia.Internal.Communication
+namespace BridaNia.Communication.ServiceCenter
 {
-    internal partial class ServiceCenterClientImplementation : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, BridaNia.Communication.ServiceCenter.IServiceCenter, IDisposable
+    internal partial class ServiceCenter : WebServiceBase<ServiceStudioSoapClient, ServiceStudioSoap>, BridaNia.Communication.ServiceCenter.IServiceCenter, IDisposable
     {
         /// <summary>
         /// Uploads and publishes an extension in one call. The two ids are read from the response,
@@ -29,7 +30,7 @@ namespace BridaNia.Internal.Communication
             int extensionVersionId_local = -1;
             try
             {
-                return Helpers.ConvertToIMessageArray(
+                return
                     MakeCall<HEMessage[], UploadAndPublishExtensionResponse>(
                         Constants.SERVICECENTER_WCF_UPLOAD_AND_PUBLISH_EXTENSION_CALL_NAME,
                         client => client
@@ -38,14 +39,14 @@ namespace BridaNia.Internal.Communication
                                     password,
                                     extension,
                                     commitMessage,
-                                    applicationKey),
+                                    applicationKey?.DatabaseValue()),
                         response =>
                         {
-                            extensionId_local = response.extensionId;
-                            extensionVersionId_local = response.extensionVersionId;
-                            return response.Messages;
+                            extensionId_local = response.Body.extensionId;
+                            extensionVersionId_local = response.Body.extensionVersionId;
+                            return response.Body.messages;
                         })
-                    , HostInfo);
+                    .ToMessages(HostInfo);
             }
             finally
             {
@@ -79,7 +80,7 @@ namespace BridaNia.Internal.Communication
         /// </summary>
         public BridaNia.Communication.IMessage[] PushProducerToConsumer(string username, string password, string producerName, string consumerName)
         {
-            return Helpers.ConvertToIMessageArray(
+            return
                 MakeCall<HEMessage[], PushProducerToConsumerResponse>(
                     Constants.SERVICECENTER_WCF_PUSH_PRODUCER_CONSUMER_CALL_NAME,
                     client => client
@@ -88,8 +89,8 @@ namespace BridaNia.Internal.Communication
                                 password,
                                 producerName,
                                 consumerName),
-                    response => response.Messages)
-                , HostInfo);
+                    response => response.messages)
+                .ToMessages(HostInfo);
         }
 
 
@@ -125,11 +126,11 @@ namespace BridaNia.Internal.Communication
                                 maxRecords),
                         response =>
                         {
-                            returnValue = response.TestQueryResult;
-                            executedSQL_local = response.ExecutedSQL;
-                            errorText_local = response.ErrorText;
-                            advancedSql_local = response.AdvancedSQL;
-                            return response.ResultCode;
+                            returnValue = response.Body.QueryResult;
+                            executedSQL_local = response.Body.ExecutedSQL;
+                            errorText_local = response.Body.ErrorText;
+                            advancedSql_local = response.Body.AdvancedSQL;
+                            return response.Body.ResultCode.ToString();
                         });
 
             ExecutedSQL = executedSQL_local;
@@ -162,16 +163,16 @@ namespace BridaNia.Internal.Communication
                                 query_serialized),
                         response =>
                         {
-                            returnValue = response.ConvertToAdvancedQueryResult;
-                            errorText_local = response.errorText;
-                            parametersMapping_local = response.parametersMapping;
-                            return response.resultCode;
+                            returnValue = response.Body.GeneratedSQL;
+                            errorText_local = response.Body.ErrorText;
+                            parametersMapping_local = response.Body.ParametersMapping;
+                            return response.Body.ResultCode.ToString();
                         });
 
             errorText = errorText_local;
             // A null parametersMapping in the response makes ToDictionary throw. A duplicate Name
             // also throws, because dictionary keys must be unique.
-            parametersMapping = parametersMapping_local.ToDictionary(p => p.Name, p => p.Value);
+            parametersMapping = parametersMapping_local.ToDictionary(p => p.Key, p => p.Value);
             return returnValue;
         }
 
@@ -204,9 +205,9 @@ namespace BridaNia.Internal.Communication
                                 parameters_textarray),
                         response =>
                         {
-                            returnValue = response.TestActionResult;
-                            errorText_local = response.errorText;
-                            return response.resultCode;
+                            returnValue = response.Body.Result;
+                            errorText_local = response.Body.ErrorText;
+                            return response.Body.ResultCode.ToString();
                         });
 
             errorText = errorText_local;
@@ -235,21 +236,21 @@ namespace BridaNia.Internal.Communication
                                 eSpace,
                                 catalogId,
                                 commitMessage,
-                                applicationKey,
+                                applicationKey?.DatabaseValue(),
                                 replaceIfDifferentKey),
                     response =>
                     {
-                        versionId_local = response.versionId;
-                        msgs_local = response.Msgs;
-                        existsWithDifferentKey_local = response.existsWithDifferentKey;
-                        return response.Id;
+                        versionId_local = response.Body.versionId;
+                        msgs_local = response.Body.messages;
+                        existsWithDifferentKey_local = response.Body.existsWithDifferentKey;
+                        return response.Body.eSpaceId;
                     });
 
             versionId = versionId_local;
             existsWithDifferentKey = existsWithDifferentKey_local;
 
             // Messages are converted last, after all out parameters have been set.
-            return Helpers.ConvertToIMessageArray(msgs_local, HostInfo);
+            return msgs_local.ToMessages(HostInfo);
         }
 
         /// <summary>
@@ -275,12 +276,12 @@ namespace BridaNia.Internal.Communication
                                 eSpaceHash),
                         response =>
                         {
-                            msgs_local = response.Msgs;
-                            eSpaceId_local = response.eSpaceId;
-                            equalVersionId_local = response.equalVersionId;
-                            basedOnPrevious_local = response.basedOnPrevious;
-                            runningVersionId_local = response.runningVersionId;
-                            return response.Needs;
+                            msgs_local = response.Body.messages;
+                            eSpaceId_local = response.Body.eSpaceId;
+                            equalVersionId_local = response.Body.equalVersionId;
+                            basedOnPrevious_local = response.Body.basedOnPrevious;
+                            runningVersionId_local = response.Body.runningVersionId;
+                            return response.Body.Needs;
                         });
 
             eSpaceId = eSpaceId_local;
@@ -288,8 +289,7 @@ namespace BridaNia.Internal.Communication
             basedOnPrevious = basedOnPrevious_local;
             runningVersionId = runningVersionId_local;
 
-            return
-                Helpers.ConvertToIMessageArray(msgs_local, HostInfo);
+            return msgs_local.ToMessages(HostInfo);
         }
 
         /// <summary>
@@ -312,20 +312,25 @@ namespace BridaNia.Internal.Communication
                                 username,
                                 password,
                                 fileBytes,
-                                filename),
+                                filename,
+                                false,
+                                false,
+                                false,
+                                null,
+                                null),
                         response =>
                         {
-                            needsConfiguration_local = response.needsConfiguration;
-                            solutionPublishId_local = response.solutionPublishId;
-                            packUID_local = response.packUID;
-                            return response.Messages;
+                            needsConfiguration_local = response.Body.NeedsConfiguration;
+                            solutionPublishId_local = response.Body.SolutionPubId;
+                            packUID_local = response.Body.PackUID;
+                            return response.Body.Messages;
                         });
 
             needsConfiguration = needsConfiguration_local;
             solutionPublishId = solutionPublishId_local;
             packUID = packUID_local;
 
-            return Helpers.ConvertToIMessageArray(returnValue, HostInfo);
+            return returnValue.ToMessages(HostInfo);
         }
 
         /// <summary>
@@ -347,13 +352,13 @@ namespace BridaNia.Internal.Communication
                                 lastSeenMessageId),
                     response =>
                     {
-                        lastMessageId_local = response.lastMessageId;
-                        return response.Messages;
+                        lastMessageId_local = response.Body.LastMessageId;
+                        return response.Body.Messages;
                     });
 
             lastMessageId = lastMessageId_local;
 
-            return Helpers.ConvertToIMessageArray(returnValue, HostInfo);
+            return returnValue.ToMessages(HostInfo);
         }
 
         /// <summary>
@@ -379,19 +384,19 @@ namespace BridaNia.Internal.Communication
                                         password),
                             response =>
                             {
-                                softwareUnits_local = response.softwareUnits;
-                                namedUsers_local = response.namedUsers;
-                                serverDate_local = response.serverDate;
-                                trialCommunityInstalled_local = response.trialCommunityInstalled;
-                                return response.Licensing;
+                                softwareUnits_local = response.Body.softwareUnits;
+                                namedUsers_local = response.Body.namedUsers;
+                                serverDate_local = response.Body.serverDate;
+                                trialCommunityInstalled_local = response.Body.trialCommunityInstalled;
+                                return response.Body.licenseInfo;
                             });
 
             // Licence details are converted after MakeCall returns. A throwing call therefore
             // leaves every out parameter unassigned.
-            licenseInfo = Helpers.helpers_ActivationLicenseInformation_Convert(activationLicenseInformation, HostInfo);
+            licenseInfo = activationLicenseInformation.ToActivationInfo(HostInfo);
             
-            softwareUnits = Helpers.helpers_LicensingFeatureInfo_Convert(softwareUnits_local);
-            namedUsers = Helpers.helpers_LicensingFeatureInfo_Convert(namedUsers_local);
+            softwareUnits = softwareUnits_local.ToLicensingFeatureInfo();
+            namedUsers = namedUsers_local.ToLicensingFeatureInfo();
             serverDate = serverDate_local;
             trialCommunityInstalled = trialCommunityInstalled_local;
         }
@@ -450,13 +455,13 @@ namespace BridaNia.Internal.Communication
                                         moduleKey),
                             response =>
                             {
-                                success_local = response.success;
-                                return response.Msg;
+                                success_local = response.Body.success;
+                                return response.Body.message;
                             });
 
             // The single server message is converted with HostInfo, the same way as the message
             // arrays elsewhere.
-            msg = Helpers.helpers_HEMessage_Convert(msg_local, HostInfo);
+            msg = msg_local.ToMessage(HostInfo);
 
             return success_local;
         }
@@ -475,14 +480,14 @@ namespace BridaNia.Internal.Communication
                                 .Apps_CreateOrUpdateAppAsync(
                                         username,
                                         password,
-                                        applicationInfo),
+                                        applicationInfo.ToClientApplicationInfo()),
                             response =>
                             {
-                                success_local = response.success;
-                                return response.Msg;
+                                success_local = response.Body.success;
+                                return response.Body.message;
                             });
 
-            msg = Helpers.helpers_HEMessage_Convert(msg_local, HostInfo);
+            msg = msg_local.ToMessage(HostInfo);
 
             return success_local;
         }
@@ -492,7 +497,7 @@ namespace BridaNia.Internal.Communication
         /// </summary>
         public ApplicationInfo GetApplicationDetails(string username, string password, string appKey)
         {
-            Modules modules_local = default(Modules);
+            global::BridaNia.Communication.WebServices.ServiceCenter.Client.ModuleInfo[] modules_local = default;
 
             var appDetails =
                 MakeCall<global::BridaNia.Communication.WebServices.ServiceCenter.Client.ApplicationInfo, Apps_GetAppDetailsResponse>(
@@ -500,15 +505,15 @@ namespace BridaNia.Internal.Communication
                         client => client.Apps_GetAppDetailsAsync(username, password, appKey),
                         response =>
                         {
-                            modules_local = response.modules;
-                            return response.appDetails;
+                            modules_local = response.Body.Modules;
+                            return response.Body.ApplicationInfo;
                         });
 
-            ApplicationInfo appDetailsResult = Helpers.helpers_ApplicationInfo_Convert(appDetails);
+            ApplicationInfo appDetailsResult = appDetails.ToApplicationInfo();
 
             // The module list is converted separately and replaces whatever Modules the converted
             // application info held.
-            appDetailsResult.Modules = new List<ModuleInfo>(Helpers.helpers_Modules_Convert(modules_local));
+            appDetailsResult.Modules = new List<ModuleInfo>(modules_local.ToModuleInfos());
 
             return appDetailsResult;
         }
@@ -520,7 +525,7 @@ namespace BridaNia.Internal.Communication
         /// </summary>
         public ApplicationInfo GetApplicationDetailsForIsolated(string username, string password, string appKey)
         {
-            Modules modules_local = default(Modules);
+            ModuleInfoForIsolated[] modules_local = default;
 
             var appDetails =
                 MakeCall<ApplicationInfoForIsolated, Apps_GetAppDetailsForIsolatedResponse>(
@@ -528,15 +533,15 @@ namespace BridaNia.Internal.Communication
                     client => client.Apps_GetAppDetailsForIsolatedAsync(username, password, appKey),
                     response =>
                     {
-                        modules_local = response.modules;
-                        return response.appDetails;
+                        modules_local = response.Body.Modules;
+                        return response.Body.ApplicationInfo;
                     });
 
             // The isolated-mode details have their own type and converter, but they produce the
             // same ApplicationInfo as GetApplicationDetails.
-            ApplicationInfo appDetailsResult = Helpers.helpers_ApplicationInfoForIsolated_Convert(appDetails);
+            ApplicationInfo appDetailsResult = appDetails.ToApplicationInfo();
 
-            appDetailsResult.Modules = new List<ModuleInfo>(Helpers.helpers_Modules_Convert(modules_local));
+            appDetailsResult.Modules = new List<ModuleInfo>(modules_local.Select(module => module.ToModuleInfo()));
 
             return appDetailsResult;
         }
@@ -551,11 +556,11 @@ namespace BridaNia.Internal.Communication
                 MakeCall<SolutionPack_ApplicationDependency, Apps_GetAPIResponse>(
                     Constants.SERVICECENTER_WCF_APPS_GET_APPLICATION_API_CALL_NAME,
                     client => client.Apps_GetAPIAsync(username, password, appKey),
-                    response => response.api);
+                    response => response.ApplicationAPI);
 
             // The dependency descriptor returned by the server is converted into the
             // ApplicationAPI model.
-            return Helpers.helpers_SolutionPack_ApplicationDependency_Convert(solutionPack_ApplicationDependency);            
+            return solutionPack_ApplicationDependency.ToApplicationAPI();            
         }
 
         /// <summary>
@@ -571,7 +576,7 @@ namespace BridaNia.Internal.Communication
 
             // Each consumed dependency becomes one ApplicationAPI, in server order. A null array
             // from the server throws here.
-            return consumedAPIs.Select(element => Helpers.helpers_SolutionPack_ApplicationDependency_Convert(element)).ToList();
+            return consumedAPIs.Select(element => element.ToApplicationAPI()).ToList();
         }
     }
 }

@@ -56,7 +56,7 @@ namespace BridaNia.Model.UI.Mobile.Events {
         IEnumerable<IArgument> Arguments { get; }
         T CreateMetadata<T>(string name, string managedBy) where T : IMetadata;
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
-        IObjectSignature Destination { get; }
+        IObjectSignature Destination { get; set; }
         ISequence<IMetadata> Metadata { get; }
         void SetTranslationBehavior(string id, TranslationBehavior behavior);
         IEnumerable<ITextResource> TextResources { get; }

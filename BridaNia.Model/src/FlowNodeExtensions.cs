@@ -1,0 +1,21 @@
+namespace BridaNia.Model {
+    /// <summary>
+    /// Layout helpers for nodes that plug-ins add to flows.
+    /// </summary>
+    public static class FlowNodeExtensions {
+        /// <summary>
+        /// The distance between two rows of a flow, as the model lays out flow nodes (ESpaceServices' rows
+        /// are 1773 units apart).
+        /// </summary>
+        private const int RowSpacing = 1773;
+
+        /// <summary>
+        /// Puts node one row under reference, in the same column, and returns node.
+        /// </summary>
+        public static T Below<T>(this T node, IFlowNode reference) where T : IFlowNode {
+            node.HorizontalPosition = reference.HorizontalPosition;
+            node.VerticalPosition = reference.VerticalPosition + RowSpacing;
+            return node;
+        }
+    }
+}
