@@ -10,7 +10,6 @@ using System.Linq;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
-using BridaNia.Model.MobileNative;
 
 namespace ServiceStudio.Plugin.ScreenTemplates
 {
@@ -51,10 +50,22 @@ namespace ServiceStudio.Plugin.ScreenTemplates
             if (!TemplatesHelper.IsTemplate(obj)) return;
 
             // Preview is left out, so only the five other entries are created on template nodes.
-            foreach (var metadata in TemplatesMetadataConstructors.Where(x => x.Key != TemplatesHelper.Preview))
+            foreach (var metadata in TemplatesMetadataConstructors.Where(x => x.Key != TemplatesHelper.TemplatesMetadata.Preview))
             {
                 var (metadataType, isRequired) = metadata.Value;
                 MetadataHelper.CreateMetadataObject(obj, metadata.Key, metadataType, isRequired);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the unmanaged template entries (Title, Description, Tags, Category, Accelerators
+        /// and Preview) of a node that is no longer a template.
+        /// </summary>
+        private void RemoveTemplateMetadata(T obj)
+        {
+            foreach (var metadata in obj.Metadata.Where(meta => TemplatesMetadataConstructors.ContainsKey(meta.Name) && string.IsNullOrEmpty(meta.ManagedBy)).ToList())
+            {
+                metadata.Delete();
             }
         }
 

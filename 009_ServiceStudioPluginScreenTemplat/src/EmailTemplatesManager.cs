@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using BridaNia.Metadata;
 using BridaNia.Model;
-using BridaNia.Model.MobileNative;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Plugins.Templates.Common;
 using ServiceStudio.Plugins.Templates.Common.Model;
@@ -136,7 +133,7 @@ namespace ServiceStudio.Plugin.ScreenTemplates
             var theme = (IMobileTheme)eSpace.CreateMobileTheme(DefaultEmailThemeName);
             // With no base theme, the size check counts only this theme's own stylesheet.
             theme.BaseTheme = null;    // classes for email don't use a template theme
-            theme.GridType = GridType.Responsive;   // responsive should be used
+            theme.GridType = BridaNia.Model.Enumerations.GridType.Responsive;   // responsive should be used
             theme.StyleSheet = DefaultEmailThemeCss;
             return theme;
         }

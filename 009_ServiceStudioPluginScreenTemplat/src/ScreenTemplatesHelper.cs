@@ -1,12 +1,8 @@
-using BridaNia.Metadata;
 using BridaNia.Model;
-using BridaNia.Model.MobileNative;
-using BridaNia.Model.Properties;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Assortment;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Plugins.Templates.Common;

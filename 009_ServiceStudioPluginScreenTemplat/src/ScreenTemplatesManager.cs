@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using BridaNia.Metadata;
 using BridaNia.Model;
-using BridaNia.Model.MobileNative;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.Enumerations;
-using BridaNia.Model.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Plugins.Templates.Common;
 using ServiceStudio.Plugins.Templates.Common.Model;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.PluginAPI.System;
 
 namespace ServiceStudio.Plugin.ScreenTemplates
 {

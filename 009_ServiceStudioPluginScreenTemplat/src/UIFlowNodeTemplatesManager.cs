@@ -7,7 +7,6 @@ using ServiceStudio.PluginAPI.Telemetry;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO.Compression;
 using System.Linq;
 
 namespace ServiceStudio.Plugin.ScreenTemplates
@@ -68,60 +67,41 @@ namespace ServiceStudio.Plugin.ScreenTemplates
             // its templates.
             foreach (var bundleGroup in templates.GroupBy(template => template.Parent.Key))
             {
-                var bundleStream = TemplatesBundlesProvider.GetBundle(workspace, bundleGroup.Key);
-                try
+                // The bundle is the template module that 047 keeps per bundle key (loaded into
+                // memory, read from the local cache or downloaded from the server).
+                var bundleModule = GetBundleModule(bundleGroup.Key, workspace);
+                foreach (var template in bundleGroup)
                 {
-                    using ZipArchive archive = new ZipArchive(bundleStream, ZipArchiveMode.Read, true);
-                    foreach (var template in bundleGroup)
+                    // TryAdd keeps the first template for a duplicate key instead of throwing.
+                    _ = templateIndex.TryAdd(template.Key, template);
+
+                    // A template node is the module's node whose global key is the template key.
+                    var node = ((IObjectSignature)bundleModule)?.GetAllDescendantsOfType<IUIFlowNode>()
+                        .FirstOrDefault(n => n.GlobalKey.ToString() == template.Key);
+
+                    // Avoid loading the service action templates from screen template bundles
+                    if (showErrorOnMissingTemplate && node != null && node is not TNode)
                     {
-                        // TryAdd keeps the first template for a duplicate key instead of throwing.
-                        _ = templateIndex.TryAdd(template.Key, template);
-
-                        // Avoid loading the service action templates from screen template bundles
-                        if (showErrorOnMissingTemplate && TemplatesHelper.GetTemplateNodeName(template) != NodeName )
-                        {
-                            continue;
-                        }
-                        using var templateNodeEnum = TemplatesHelper.GetModelNodeFromTemplateBundleAsync(archive, template);
-                        TNode templateNode = default;
-
-                        // MoveNext returns both a success flag and an optional error, so a failed
-                        // read can be reported through that error's own handler.
-                        var (success, errorResult) = templateNodeEnum.MoveNext();
-                        if (success && templateNodeEnum.Current != null)
-                        {
-                            templateNode = (TNode)templateNodeEnum.Current;
-                        }
-                        else
-                        {
-                            if (showErrorOnMissingTemplate)
-                            {
-                                if (errorResult == null)
-                                {
-                                    // No error, and no template found (shouldn't happen).
-                                    Error(string.Format(Resources.ErrorGetDataSourceFromTemplate, template.Key));
-                                }
-                                else
-                                {
-                                    errorResult.Value.Handle(this);
-                                }
-                            }
-                            // One unreadable template ends the whole sequence, including the
-                            // remaining templates and bundles.
-                            yield break;
-                        }
+                        continue;
+                    }
+                    if (node is TNode templateNode)
+                    {
                         yield return templateNode;
                     }
-                }
-                finally
-                {
-                    // Runs when the consumer disposes the iterator early, so the bundle stream is
-                    // released even when enumeration stops partway.
-                    bundleStream.Dispose();
+                    else
+                    {
+                        if (showErrorOnMissingTemplate)
+                        {
+                            workspace.ShowMessage($"{NodeName} template not found",
+                                $"The {NodeName.ToLower()} template '{template.Key}' could not be read from its bundle.", DialogMessageType.Error);
+                        }
+                        // One unreadable template ends the whole sequence, including the
+                        // remaining templates and bundles.
+                        yield break;
+                    }
                 }
             }
-            // Reached only after every bundle has been enumerated in full.
-            TemplatesBundlesProvider.UnregisterTemplates(templateIndex.Values);
+            Log($"Read {templateIndex.Count} {NodeName.ToLower()} template(s) from their bundles");
         }
 
         private string LogComponentName => NodeName + " Templates Manager";

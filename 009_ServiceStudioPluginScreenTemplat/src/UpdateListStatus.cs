@@ -6,6 +6,7 @@ namespace ServiceStudio.Plugin.ScreenTemplates
         Updating,
         Updated,
         Refreshing,
+        UpdateError,
         /// <summary>
         /// Listed last, so it is not the default value.
         /// </summary>

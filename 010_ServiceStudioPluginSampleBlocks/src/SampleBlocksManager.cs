@@ -3,7 +3,6 @@ using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.DataModel;
 using ServiceStudio.PluginAPI.Telemetry;
 using ServiceStudio.Plugins.Templates.Common;
 using ServiceStudio.Plugins.Templates.Common.Model;

@@ -121,6 +121,10 @@ namespace ServiceStudio.Plugin.ApplicationCreationWizard
         Service = 3,
         CrossDevice = 4,
         ReactiveLibrary = 5,
+        /// <summary>
+        /// No kind chosen yet: the empty state of a new application (the same value as Unknown).
+        /// </summary>
+        None = Unknown,
     }
 
     /// <summary>

@@ -15,7 +15,6 @@ using ServiceStudio.Plugin.ApplicationCreationWizard.SampleApps;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.ApplicationCreationWizard.Model;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Settings;
 using ServiceStudio.PluginAPI.Telemetry;
 
 namespace ServiceStudio.Plugin.ApplicationCreationWizard {
@@ -97,7 +96,7 @@ namespace ServiceStudio.Plugin.ApplicationCreationWizard {
                     defaultThemeIsMobile = appTemp.DefaultThemeIsMobile,
                     isPhoneAppTemplate = appTemp.Key == TemplatePhone,
                     description = appTemp.Description,
-                    label = appTemp.Label.ToLabel(),
+                    label = StringUtils.ToLabel(appTemp.Label),
                     key = appTemp.Key,
                     imgUrl = string.IsNullOrEmpty(appTemp.Icon) ? null : string.IsNullOrEmpty(appTemp.Key) ? appTemp.Label : appTemp.Key
                 }).ToArray(),
@@ -477,7 +476,7 @@ namespace ServiceStudio.Plugin.ApplicationCreationWizard {
 
         private static string GetSampleAppsLivePreviewFinalUrl(IWorkspace workspace, string livePreviewUrl) {
             // Prepare URL string to fill-in tokens for parametrized templates
-            var uriBuilder = new UriBuilder(livePreviewUrl.RemoveIfEndsWith("/")); // We remove final slash if we have one
+            var uriBuilder = new UriBuilder(StringUtils.RemoveIfEndsWith(livePreviewUrl, "/")); // We remove final slash if we have one
             var urlQueryStringParameters = HttpUtility.ParseQueryString(uriBuilder.Query);
                 
             // Specify Forge personal url parameter

@@ -127,7 +127,7 @@ namespace ServiceStudio.Plugins.Templates.Common
         /// Null text gives an empty array; parts are trimmed, so "a, b" gives ["a", "b"], while
         /// empty parts such as in "a,,b" are kept as "".
         /// </summary>
-        internal static string[] ExtractValues(this string text, char separator)
+        internal static string[] ExtractValues(this string text, char separator = ',')
             => text?.Split(separator).Select(x => x.Trim()).ToArray() ?? EmptyArray<string>.Instance;
 
         internal static IList<TemplatesBundle> SetParent(this IEnumerable<TemplatesBundle> templatesBundles)

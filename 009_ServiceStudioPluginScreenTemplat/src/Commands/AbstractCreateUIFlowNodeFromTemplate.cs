@@ -13,6 +13,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.ModelExtensions.Templates;
 using BridaNia.RuntimeCommon;
 using System.Threading;
+using ServiceStudio.Presenter;
 using IWebFlow = ServiceStudio.PluginAPI.Model.UI.IWebFlow;
 using IModelObject = ServiceStudio.PluginAPI.Model.IModelObject;
 
@@ -341,6 +342,24 @@ namespace ServiceStudio.Plugin.ScreenTemplates.Commands
         protected const char CommandRecorderInfoSeparator = '|';
         protected const string IncludedInMenuEventName = "CreateScreen_IncludeInMenu";
         protected const string MenuNotFoundEventName = "CreateScreen_IncludeInMenu_MenuNotFound";
+
+        /// <summary>
+        /// For choices with "include in menu": the menu is the module's menu links container (the one
+        /// the dialog's checkbox is offered for); a module without one is reported as menu not found.
+        /// Adding a link to the new screen inside it takes a link widget with a destination, which
+        /// neither the model API nor the plugin API offers.
+        /// </summary>
+        private void AddScreensToMenu(IUIFlow target, IEnumerable<TNode> nodes, TemplateChoice[] templateChoices)
+        {
+            if (!nodes.OfType<IScreen>().Any() || !templateChoices.Any(choice => choice.IncludeInMenu))
+            {
+                return;
+            }
+            if (ScreenTemplatesHelper.GetMenuLinksContainer(target.GetESpace()) == null)
+            {
+                SendIncludeInMenuTelemetryEvent(MenuNotFoundEventName, templateChoices);
+            }
+        }
 
         protected void SendIncludeInMenuTelemetryEvent(string eventName, TemplateChoice[] templateChoices)
         {
