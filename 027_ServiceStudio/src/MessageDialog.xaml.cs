@@ -8,7 +8,6 @@ using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media.Imaging;
 using BridaNia.Internal.Db;
-using BridaNia.Presenter.View.Chrome;
 using BridaNia.RuntimeCommon;
 using ReactiveUI;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.WebViewImplementation.Framework;
 using ServiceStudio.View;
-using ServiceStudio.WebViewImplementation.Framework.Extensions;
 using ReactViewControl;
 
 namespace ServiceStudio.WebViewImplementation

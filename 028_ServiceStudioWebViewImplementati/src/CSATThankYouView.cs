@@ -1,7 +1,6 @@
 using ServiceStudio.View;
 using ReactViewControl;
 using ServiceStudio.WebViewImplementation.Framework;
-using ServiceStudio.WebViewImplementation.Framework.Extensions;
 
 namespace ServiceStudio.WebViewImplementation
 {

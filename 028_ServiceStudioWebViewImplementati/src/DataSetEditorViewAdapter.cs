@@ -1,6 +1,5 @@
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
-using ServiceStudio.WebViewImplementation.Views;
 
 namespace ServiceStudio.WebViewImplementation;
 

@@ -1,7 +1,6 @@
 using ReactViewControl;
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
-using ServiceStudio.WebViewImplementation.Framework.Extensions;
 
 namespace ServiceStudio.WebViewImplementation
 {

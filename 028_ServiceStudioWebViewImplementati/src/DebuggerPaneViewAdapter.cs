@@ -1,10 +1,7 @@
 #nullable disable
 using ServiceStudio.WebViewImplementation.Framework;
-using ServiceStudio.WebViewImplementation.Framework.Communication;
 using ServiceStudio.View;
 using ReactViewControl;
-using ServiceStudio.Common.Events;
-using ServiceStudio.DragAndDrop;
 
 namespace ServiceStudio.WebViewImplementation
 {

@@ -1,9 +1,6 @@
 using ServiceStudio.WebViewImplementation.Framework;
-using ServiceStudio.WebViewImplementation.Framework.Communication;
 using ServiceStudio.View;
 using ReactViewControl;
-using ServiceStudio.Common.Events;
-using ServiceStudio.DragAndDrop;
 
 namespace ServiceStudio.WebViewImplementation
 {

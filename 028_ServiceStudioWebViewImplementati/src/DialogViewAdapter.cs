@@ -1,9 +1,6 @@
 using System;
-using ServiceStudio.WebViewImplementation.Framework.Communication;
 using ServiceStudio.View;
 using ReactViewControl;
-using ServiceStudio.Common.Events;
-using ServiceStudio.DragAndDrop;
 using ServiceStudio.WebViewImplementation.Framework;
 
 namespace ServiceStudio.WebViewImplementation

@@ -14,7 +14,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Common;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Windows;
 using BridaNia.Model.DependenciesProviders;
 using Avalonia;
 using Avalonia.Controls;

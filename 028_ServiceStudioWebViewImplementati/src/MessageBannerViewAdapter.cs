@@ -1,4 +1,3 @@
-using ReactNative.Plugin;
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
 using System.Windows;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LiveExpression;
 using ServiceStudio.View;
 using ReactViewControl;
 using BridaNia.Internal.Db;

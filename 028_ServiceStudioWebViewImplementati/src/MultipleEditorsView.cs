@@ -1,4 +1,3 @@
-using LiveExpression;
 using ServiceStudio.View;
 using ReactViewControl;
 using ServiceStudio.WebViewImplementation.Framework;

@@ -1,12 +1,7 @@
 using ServiceStudio.View;
 using ReactViewControl;
-using ServiceStudio.Presenter.ViewController;
-using ServiceStudio.Presenter.Logger;
 using ServiceStudio.Presenter;
 using WebViewControl;
-using ServiceStudio.Communication;
-using ServiceStudio.View.Implementation;
-using ServiceStudio.WebViewImplementation.Framework.Dialog;
 using System.Web;
 using ServiceStudio.WebViewImplementation.Framework;
 

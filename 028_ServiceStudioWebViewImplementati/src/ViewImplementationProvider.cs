@@ -25,7 +25,6 @@ using ServiceStudio.ProcessWatcher;
 using ServiceStudio.ProcessWatcher.DTOs;
 using ServiceStudio.ProcessWatcher.ProcessAnalyser;
 using ServiceStudio.ProcessWatcher.Types;
-using ServiceStudio.ProcessWatcher.VerySlowOperations;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

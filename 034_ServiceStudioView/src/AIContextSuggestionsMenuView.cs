@@ -6,7 +6,6 @@ using BridaNia.Internal.Db;
 
 
 using ServiceStudio.Properties;
-using ServiceStudio.Interaction;
 
 namespace ServiceStudio.View
 {

@@ -2,11 +2,8 @@ using System.Runtime.CompilerServices;
 
 
 using ServiceStudio.Properties;
-using ServiceStudio.Interaction;
-using ServiceStudio.Tools;
 using ServiceStudio.ServerCommunications;
 using System.Collections.Immutable;
-using ServiceStudio.CollaborativeWorkflow;
 
 namespace ServiceStudio.View
 {

@@ -1,5 +1,3 @@
-using ServiceStudio.Logger;
-using ServiceStudio.UserSettings.Telemetry.Controllers.CSAT;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.View {

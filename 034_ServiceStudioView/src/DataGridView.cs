@@ -2,11 +2,7 @@ using System.Runtime.CompilerServices;
 
 
 using ServiceStudio.Properties;
-using ServiceStudio.Interaction;
-using ServiceStudio.Tools;
-using ServiceStudio.Frontend.Interaction;
 using Avalonia.Threading;
-using ServiceStudio.View.DataGrid.DataGridView;
 
 namespace ServiceStudio.View
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 using ServiceStudio.Properties;
-using ServiceStudio.Interaction;
 
 namespace ServiceStudio.View
 {

@@ -1,8 +1,6 @@
 using System;
-using ServiceStudio.Tools;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Properties;
-using ServiceStudio.Interaction;
 
 namespace ServiceStudio.View
 {

@@ -2,21 +2,10 @@ using System;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Interaction;
-using ServiceStudio.UserSettings.SettingsTypes;
-using ServiceStudio.NotificationCenter;
 using ServiceStudio.Properties;
-using ServiceStudio.SupportCenter;
-using ServiceStudio.VoluntaryFeedback;
 using BridaNia.Telemetry;
-using ServiceStudio.Common.Utilities;
-using ServiceStudio.Utils.WindowsStack;
-using ServiceStudio.Utils;
-using ServiceStudio.Utils.Services;
-using ServiceStudio.Utils.UIObjects;
 using BridaNia.MetaModel;
 using BridaNia.HubEdition.RuntimePlatform;
-using ServiceStudio.MenuTreeEditor.Utils;
 
 
 namespace ServiceStudio.View

@@ -1,7 +1,6 @@
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Interaction;
 
 
 namespace ServiceStudio.View

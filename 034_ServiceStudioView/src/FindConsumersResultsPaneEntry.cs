@@ -1,6 +1,5 @@
 using System;
 using ServiceStudio.Commands;
-using ServiceStudio.JavaScriptEditor;
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

@@ -1,10 +1,8 @@
-using ServiceStudio.JavaScriptEditor;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.View.QueryEditors;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.View

@@ -1,4 +1,3 @@
-using ServiceStudio.Services.SearchAccounts;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.View {

@@ -1,6 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Logger;
-using ServiceStudio.Services;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.View {

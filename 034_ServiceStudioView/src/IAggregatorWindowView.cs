@@ -4,7 +4,6 @@ using System.Threading;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Presenter;
-using ServiceStudio.Services;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.View {

@@ -1,9 +1,5 @@
 using System.Linq;
-using ServiceStudio.Forge;
-using ServiceStudio.Services;
 using ServiceStudio.UserSettings;
-using ServiceStudio.UserSettings.ServerConnection;
-using ServiceStudio.UserSettings.Telemetry.Controllers.StartScreen;
 
 namespace ServiceStudio.View {
 	/// <summary>

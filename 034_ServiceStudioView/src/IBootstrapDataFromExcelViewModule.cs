@@ -1,6 +1,4 @@
-using ServiceStudio.Services;
 using ServiceStudio.UserSettings;
-using ServiceStudio.UserSettings.Telemetry.Controllers.BootstrapData;
 
 namespace ServiceStudio.View {
 	/// <summary>

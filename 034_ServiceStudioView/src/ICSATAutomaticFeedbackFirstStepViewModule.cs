@@ -1,5 +1,4 @@
 using ServiceStudio.UserSettings;
-using ServiceStudio.UserSettings.Telemetry.Controllers.CSAT;
 
 namespace ServiceStudio.View {
 	/// <summary>

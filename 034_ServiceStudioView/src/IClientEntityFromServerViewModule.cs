@@ -1,7 +1,4 @@
-using ServiceStudio.Forge;
-using ServiceStudio.Services;
 using ServiceStudio.UserSettings;
-using ServiceStudio.UserSettings.ClientApi;
 
 namespace ServiceStudio.View {
 	/// <summary>

@@ -1,5 +1,4 @@
 using ServiceStudio.UserSettings;
-using ServiceStudio.Logger;
 
 
 namespace ServiceStudio.View {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using ServiceStudio.Logger;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.View {

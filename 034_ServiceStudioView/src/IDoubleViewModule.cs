@@ -1,4 +1,3 @@
-using ServiceStudio.View.Diagram.Interfaces;
 
 namespace ServiceStudio.View
 {

@@ -1,5 +1,4 @@
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Services;
 using System;
 
 namespace ServiceStudio.View

@@ -1,4 +1,3 @@
-using ServiceStudio.Services;
 using ServiceStudio.View;
 
 namespace ServiceStudio.View

@@ -1,4 +1,3 @@
-using ServiceStudio.Native;
 
 namespace ServiceStudio.View
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Services;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 

@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using BridaNia.ServiceStudio.Native;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.View;
 using ServiceStudio.UserSettings;

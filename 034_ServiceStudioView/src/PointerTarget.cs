@@ -1,12 +1,10 @@
 namespace ServiceStudio.View;
 
 using System;
-using BridaNia.Internal.DB;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Names;
 
 /// <summary>
 /// Represents the target of a pointer on the screen

@@ -1,4 +1,3 @@
-using BridaNia.Model.Implementation.Util.Schedule.Patterns;
 
 namespace ServiceStudio.View 
 {

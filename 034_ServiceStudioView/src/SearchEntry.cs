@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using ServiceStudio.Common;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Tests;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;

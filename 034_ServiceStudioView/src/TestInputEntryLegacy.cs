@@ -4,11 +4,7 @@ using System;
 using ServiceStudio.Common;
 using BridaNia.Expressions;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Client;
-using ServiceStudio.Model.Client.Widgets;
-using ServiceStudio.Model.Data;
 using ServiceStudio.Model.Interfaces;
-using BridaNia.Internal.DB;
 
 /// <summary>
 /// Represents a variable/attribute that can have test values, such as inputs/locals of screens/actions, attributes of structures, etc

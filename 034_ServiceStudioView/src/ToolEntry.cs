@@ -8,7 +8,6 @@ using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.WeakReferences;
-using BridaNia.Internal.DB;
 
 /*
 	ToolEntry may represent a new widget that can be dragged into a screen (toolbox) or a separator

@@ -1,4 +1,3 @@
-using ServiceStudio.TelemetryEntities.Common;
 
 namespace ServiceStudio.View
 {

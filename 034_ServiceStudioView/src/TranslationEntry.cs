@@ -7,7 +7,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using BridaNia.Internal.DB;
 
 public sealed class TranslationEntry : BindableObject {
 	TranslationBehavior behavior;

@@ -5,7 +5,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using BridaNia.RuntimeCommon;
-using BridaNia.Internal.DB;
 
 /// <summary>
 /// Represents a grouping in a  tree. Used by models, such as Forms and Widgets, but without any content,

@@ -5,8 +5,6 @@ using BridaNia.MetaModel;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 
-using ServiceStudio.WebUI.WidgetAPI;
-using ServiceStudio.WebUI.WidgetCache;
 
 namespace ServiceStudio.View
 {

@@ -10,7 +10,6 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Telemetry.Other;
 using BridaNia.ObjectKeys;
 using BridaNia.ServiceStudio.ShortcutKeys;
 

@@ -1,15 +1,9 @@
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Entity_Actions.Perform;
-using ServiceStudio.Model.EntityActions.CreateEntity;
-using ServiceStudio.Model.EntityActions.CreateOrUpdateEntity;
-using ServiceStudio.Model.EntityActions.DeleteEntity;
-using ServiceStudio.Model.EntityActions.UpdateEntity;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.CrudWrappers;
 using ServiceStudio.Presenter.CrudWrappers.Generators;
-using ServiceStudio.Presenter.CrudWrappers.Util;
 using ServiceStudio.View;
 using BridaNia.Internal.Db;
 using BridaNia.Model;

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Presenter.Messages;
 using ServiceStudio.View;
 
 /// <summary>

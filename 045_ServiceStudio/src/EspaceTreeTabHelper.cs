@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Interfaces.Events;
 using ServiceStudio.Model;
 using ServiceStudio.Model.ScriptFlows;
-using ServiceStudio.Model.UX;
-using ServiceStudio.Model.UX.Widgets;
 using ServiceStudio.Presenter;
 
 /// <summary>

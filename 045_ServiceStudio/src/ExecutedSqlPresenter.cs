@@ -2,15 +2,9 @@ using System;
 using System.Data;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Interfaces.Data.From;
-using ServiceStudio.Interfaces.Data.To;
-using ServiceStudio.Interfaces.Events;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.Security;
-using ServiceStudio.UX.Widgets;
 using ServiceStudio.View;
 
 /// <summary>

@@ -8,7 +8,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Presenter.Messages;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.View;
 

@@ -2,7 +2,6 @@ using BridaNia.GuidedTour.Framework;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Common.FeatureManagement.Features;
 using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Presenter;

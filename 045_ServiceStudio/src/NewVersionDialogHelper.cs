@@ -2,7 +2,6 @@ using ServiceStudio;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.UserSettings;
-using ServiceStudio.Version;
 using ServiceStudio.View;
 using System;
 

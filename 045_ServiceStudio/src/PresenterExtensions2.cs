@@ -7,7 +7,6 @@ using ServiceStudio.Presenter.Login;
 using ServiceStudio.Runtime;
 using BridaNia.Model.Presenter;
 using BridaNia.ObjectKeys;
-using BridaNia.OSDesign;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.UserSettings;
 using System;

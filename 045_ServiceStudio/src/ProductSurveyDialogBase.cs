@@ -2,7 +2,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Presenter.Telemetry;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;

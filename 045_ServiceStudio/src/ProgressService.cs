@@ -7,7 +7,6 @@ using System.Threading;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
-using Com.BridaNia.ServiceStudio.Notifications;
 using BridaNia.Model.Presenter;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using BridaNia.Communication.ServiceCenter;
 using BridaNia.FrameworkExtensions;
-using BridaNia.HubEdition.Extensibility.Data.DMLService;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;

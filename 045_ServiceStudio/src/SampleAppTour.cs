@@ -3,7 +3,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Telemetry.Legacy.Data.Guided_Tour;
 using ServiceStudio.View;
 using ServiceStudio.UserSettings;
 using System;

@@ -3,7 +3,6 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.Common;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Resources;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Verify;
 using ServiceStudio.View;

@@ -10,7 +10,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio;
 using ServiceStudio.BuiltInBehaviors.Styles;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.EditCommands;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;

@@ -18,8 +18,6 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.ServerCommunications.API.CallHome;
-using ServiceStudio.ServerCommunications.API.Network;
 using ServiceStudio.ServerCommunications.API.Services;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

@@ -1,35 +1,20 @@
 using ServiceStudio.Model.HtmlModel;
-using BridaNia.Model.Implementation.ComponentModelTypes;
-using BridaNia.Model.V1;
 using BridaNia.Model.Implementation;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Common;
-using ServiceStudio.Extensibility;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.PluginAPI.Descriptors.Graph;
 using ServiceStudio.Presenter;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Interfaces.WebFlowWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.MobileWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ActionInterfaces;
-using ServiceStudio.Model.Interfaces.ConditionalWithProperties;
-using ServiceStudio.Model.Interfaces.NRWebModuleInterfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Merge;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.Graph.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.UI.Builtin;
-using ServiceStudio.PluginAPI.Serialization;
-using ServiceStudio.Presenter.WidgetEditor;
 using ServiceStudio.Common.Utils;
-using ServiceStudio.PluginAPI.Attributes;
 using System;
 using System.Collections.Concurrent;
 using BridaNia.RuntimeCommon;
@@ -37,12 +22,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Link;
 using ServiceStudio.Presenter.Properties;
-using ServiceStudio.Preview;
 using ServiceStudio.View;
-using BridaNia.Model.V1.ComponentModel;
-using BridaNia.Model.V1.Internal.ComponentModel;
 
 using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;
 

@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using ServiceStudio.NotificationCenter;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.View.Notifications
 {

@@ -2,7 +2,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRWebWidgets.Application;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using System.Collections.Generic;

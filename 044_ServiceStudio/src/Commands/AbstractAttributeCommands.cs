@@ -3,9 +3,7 @@ using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
-using ServiceStudio.ModelEditors.UIWidgetEditor;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Framework.BaseClasses;
  
 namespace ServiceStudio.Commands;
 

@@ -1,15 +1,11 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.BuiltInBehaviors.CreateCrudComponents;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.Utils;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.BasicTypes;
-using ServiceStudio.Model.Content;
 using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;

@@ -7,26 +7,17 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Mobile;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Types;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.Widgets;
 using ServiceStudio.Common;
 using ServiceStudio.Merge;
 using ServiceStudio.Presenter;
-using ServiceStudio.Properties.InputPromptComponents;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using Service_Studio_BuiltInBehaviors.Properties;
 using ServiceStudio.Model.Expressions;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Expressions.Library;
 using ServiceStudio.Properties;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Orchestration;
-using ServiceStudio.Model.Editions;
-using ServiceStudio.Widgets;
 
 namespace ServiceStudio.Commands
 {

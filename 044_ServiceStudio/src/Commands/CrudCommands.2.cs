@@ -1,17 +1,10 @@
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.ImportCallLogic;
-using ServiceStudio.Commands.InlineCellEditor;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Common;
-using ServiceStudio.Model.Common.Enumerations;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Flows.Events;
-using ServiceStudio.Model.Flows.Events.Common;
-using ServiceStudio.Model.Flows.Events.WarpDefinitions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNiaObjectKeys = BridaNia.ObjectKeys.ObjectKey;
 using ServiceStudio.Commands.LegacyIntelliWarp;
-using ServiceStudio.Expressions.Serializer;
-using ServiceStudio.Import.Importers;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
@@ -14,19 +12,11 @@ using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.FlowDiagram.WebFlowPresenters;
-using ServiceStudio.Presenter.WebScreen;
-using ServiceStudio.Presenter.WebScreen.Screens;
-using ServiceStudio.Services.ModelValidation;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Controls.Resources;
-using ServiceStudio.Model.AI.LegacyInternalExtensions;
 using BridaNia.RuntimeCommon;
 using Action = ServiceStudio.Model.Action;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Commands.Helpers;
-using ServiceStudio.AI.Constants;
 
 namespace ServiceStudio.Commands
 {

@@ -8,24 +8,15 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Images;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Layout;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.PlaceholderNode;
-using ServiceStudio.Model.Nodes.WebScreen;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebBlocks;
 using ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.Attributes;
 using ServiceStudio.Model.WebWidgets.TableRecords;
-using ServiceStudio.Model.WebWidgets.TableRecordsAttributes;
 using ServiceStudio.Presenter;
-using ServiceStudio.Serializer;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Commands
 

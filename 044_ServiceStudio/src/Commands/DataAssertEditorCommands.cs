@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.UI.Properties;
  
 namespace ServiceStudio.Commands
 {

@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.UI.Properties;
  
 namespace ServiceStudio.Commands
 {

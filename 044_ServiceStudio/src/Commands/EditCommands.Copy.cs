@@ -11,7 +11,6 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Web;
 
 using ServiceStudio.Presenter;
 

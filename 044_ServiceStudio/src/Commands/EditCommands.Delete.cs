@@ -7,17 +7,13 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Interaction;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Links;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Screens;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.Common;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

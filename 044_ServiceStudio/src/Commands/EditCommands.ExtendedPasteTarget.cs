@@ -2,23 +2,13 @@ using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Customization;
-using ServiceStudio.Model.DataCore;
-using ServiceStudio.Model.Dependencies;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Links;
-using ServiceStudio.Model.ModuleTests.Processes;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRModel;
 using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.Screens;
-using ServiceStudio.Model.Structures;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Web;
 using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.Common;
 using ServiceStudio.Presenter;
 
 #nullable enable

@@ -19,7 +19,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.Web;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 

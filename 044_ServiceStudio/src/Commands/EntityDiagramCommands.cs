@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.EditData;
-using ServiceStudio.Forms;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;

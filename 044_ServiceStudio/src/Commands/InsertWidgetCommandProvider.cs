@@ -7,12 +7,10 @@ namespace ServiceStudio.Commands
     using ServiceStudio.BuiltInBehaviors.Providers;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Framework.Commands;
-    using ServiceStudio.Languages;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Model.WebWidgets.Image;
-    using ServiceStudio.Model.WebWidgets.Table;
     using ServiceStudio.Model.WebWidgets.WebBlockInstance;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Presenter;

@@ -5,7 +5,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Orchestration;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands

@@ -1,17 +1,12 @@
 using System;
 using System.Linq;
 
-using ServiceStudio.Behaviors.Flows;
 using ServiceStudio.Utility;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Helpers;
-using ServiceStudio.BasicTreeNodes.ESpaceTreeNodes;
-using ServiceStudio.BasicTreeNodes;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.TestFlows;
-using ServiceStudio.Exceptions;
 using BridaNia.ObjectKeys;
 
 

@@ -5,11 +5,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Clone;
-using ServiceStudio.Commands.Converters;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Interactions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.EntityActions;
 using ServiceStudio.Model.Flows;
@@ -21,8 +19,6 @@ using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using ServiceStudio.Runtime;
-using ServiceStudio.Services;
-using ServiceStudio.Widgets;
 using Image = ServiceStudio.Model.WebWidgets.Image;
 
 namespace ServiceStudio.Commands

@@ -1,7 +1,6 @@
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Framework.Extensions;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Runtime;

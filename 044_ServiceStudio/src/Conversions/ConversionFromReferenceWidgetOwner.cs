@@ -1,6 +1,5 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Scripting;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;

@@ -12,7 +12,6 @@
 
 #pragma warning disable
 namespace ServiceStudio.Conversions {
-    using System.Windows.Forms;
     using OriginalName = global::ServiceStudio.Model.AbstractReferenceableStructureAttributeKind<global::ServiceStudio.Model.WebReferenceStructureAttribute.Kind>;
     using SourceType = global::ServiceStudio.Model.AbstractObjectKind;
     using TargetType = global::ServiceStudio.Model.AbstractObjectKind;

@@ -1,6 +1,5 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Services;
 using ServiceStudio.Model;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.AI;

@@ -1,7 +1,5 @@
 using ServiceStudio.Common;
 using ServiceStudio.Common;
-using ServiceStudio.Conversions.Properties;
-using ServiceStudio.ErrorService;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Variables;

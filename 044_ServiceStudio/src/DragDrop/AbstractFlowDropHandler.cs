@@ -16,7 +16,6 @@ namespace ServiceStudio.DragDrop
     using ServiceStudio.Commands;
     using ServiceStudio.Commands.Properties;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.AbstractAttributes;
     using ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.Nodes;

@@ -6,7 +6,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.PropertyDescriptors;
 using C5;
 using System.Linq;
 

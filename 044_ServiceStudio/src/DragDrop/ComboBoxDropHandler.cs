@@ -5,7 +5,6 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Presenter;
-using ServiceStudio.PropertyDescriptors;
 using System.Linq;
 
 #endregion

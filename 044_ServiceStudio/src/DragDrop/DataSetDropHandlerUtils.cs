@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Import;
-using ServiceStudio.Models.Draggable;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.References;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 

@@ -1,4 +1,3 @@
-using ServiceStudio.Crash;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;

@@ -1,4 +1,3 @@
-using BridaNia.MetaModel.Types;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
@@ -7,7 +6,6 @@ using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Nativizer;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 

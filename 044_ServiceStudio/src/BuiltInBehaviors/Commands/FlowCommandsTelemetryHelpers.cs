@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Telemetry.Adapters;
 using ServiceStudio.Telemetry.Data;
 
 namespace ServiceStudio.BuiltInBehaviors.Commands

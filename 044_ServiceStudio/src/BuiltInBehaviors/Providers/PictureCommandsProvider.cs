@@ -11,7 +11,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.ActionContentNode;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model;

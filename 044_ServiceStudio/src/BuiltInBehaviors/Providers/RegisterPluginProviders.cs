@@ -7,12 +7,10 @@
 #pragma warning disable 1570
 using BridaNia.Model.UI;
 using ServiceStudio.BuiltInBehaviors.Providers;
-using ServiceStudio.BuiltInBehaviors.Providers.DataProcessing;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PluginAPI.Services.IntegratedWebBrowser;
 
 namespace ServiceStudio.BuiltInBehaviors.Providers
 {

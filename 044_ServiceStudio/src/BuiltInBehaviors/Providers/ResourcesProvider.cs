@@ -5,7 +5,6 @@
 #pragma warning disable 0414
 #pragma warning disable 0436
 #pragma warning disable 1570
-using ServiceStudio.ApplicationConfigurationProvider;
 using ServiceStudio.PluginAPI;
 
 namespace ServiceStudio.BuiltInBehaviors.Providers

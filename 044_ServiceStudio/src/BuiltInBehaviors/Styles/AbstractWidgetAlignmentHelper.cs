@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Gestures.Mouse;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using System;
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Styles;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.BuiltInBehaviors.Styles

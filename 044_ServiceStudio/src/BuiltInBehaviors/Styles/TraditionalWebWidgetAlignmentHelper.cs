@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.PluginExtensions;
 using ServiceStudio.Model.WebWidgets;
 using System.Collections.Generic;
 using System.Linq;

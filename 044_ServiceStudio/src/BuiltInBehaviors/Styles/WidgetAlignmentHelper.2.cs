@@ -3,9 +3,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.ProxyNodes;
 using ServiceStudio.Presenter;
-using ServiceStudio.Services;
 using System;
 using System.Collections.Generic;
 

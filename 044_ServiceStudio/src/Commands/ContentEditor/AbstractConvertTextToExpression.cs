@@ -2,7 +2,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
-using ServiceStudio.Util;
 using System.Runtime.CompilerServices;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,16 +1,11 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.DebugExtensions;
-using ServiceStudio.Framework.Commands.TargetObjects;
-using ServiceStudio.Model.PropertyDescriptors.Handlers;
 using ServiceStudio.Presenter;
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Kinds;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Tags;
 
 namespace ServiceStudio.Commands.ContentEditor
 {

@@ -1,10 +1,8 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Core;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.Util;
 
 namespace ServiceStudio.Commands.ContentEditor
 {

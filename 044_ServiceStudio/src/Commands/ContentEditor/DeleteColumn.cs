@@ -1,10 +1,7 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Core;
 using ServiceStudio.Model;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.Tools.Logs;
-using ServiceStudio.Util;
 using System.Linq;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,7 +1,5 @@
-using ServiceStudio.Core;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.Util;
 using System.Linq;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,9 +1,7 @@
 using BridaNia.ServiceStudio.ShortcutKeys;
-using ServiceStudio.Core;
 using ServiceStudio.Model;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.Util;
 using System.Linq;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,7 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Framework.Commands.Presenters;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -2,7 +2,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ArithmeticExpressions;
 using ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;

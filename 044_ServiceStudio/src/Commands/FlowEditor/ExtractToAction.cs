@@ -12,7 +12,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRVariables;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;

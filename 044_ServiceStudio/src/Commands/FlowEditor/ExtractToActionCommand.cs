@@ -7,17 +7,11 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Utils;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Verify;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.DataSets;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.CrashAPI.Execution;
-using ServiceStudio.Extensions;
-using BridaNia.ServiceStudio.Presenter;
 using Pair = BridaNia.RuntimeCommon.Pair<System.Type, string>;
 
 namespace ServiceStudio.Commands.FlowEditor

@@ -1,5 +1,4 @@
 using System.Linq;
-using BridaNia.ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

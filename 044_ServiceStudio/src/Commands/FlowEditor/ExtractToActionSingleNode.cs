@@ -1,4 +1,3 @@
-using BridaNia.ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

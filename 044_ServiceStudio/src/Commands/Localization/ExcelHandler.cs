@@ -5,7 +5,6 @@ namespace ServiceStudio.Commands.Localization
     using ServiceStudio;
     using ServiceStudio.Model;
     using ServiceStudio.Presenter;
-    using ServiceStudio.Services;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

@@ -2,7 +2,6 @@ namespace ServiceStudio.Commands.Localization
 {
     using BridaNia.Model.Implementation;
     using ServiceStudio;
-    using ServiceStudio.Indexer;
     using ServiceStudio.Model;
     using ServiceStudio.Presenter;
     using System;

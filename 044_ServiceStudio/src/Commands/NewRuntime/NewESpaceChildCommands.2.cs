@@ -1,5 +1,4 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Events;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Presenter;
 

@@ -1,7 +1,6 @@
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.CompoundKinds;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Model.Variables;

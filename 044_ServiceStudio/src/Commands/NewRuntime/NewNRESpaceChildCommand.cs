@@ -2,7 +2,6 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 
 using ServiceStudio.Properties;
-using ServiceStudio.MVC;
 
 namespace ServiceStudio.Commands.NewRuntime
 {

@@ -7,11 +7,9 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.MVC;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Commands.Auxiliar;
-using ServiceStudio.Commands.FlowNodes;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Commands.NewRuntime

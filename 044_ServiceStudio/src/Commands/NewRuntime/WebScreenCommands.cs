@@ -2,12 +2,10 @@ using System;
 
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.MVC;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRFlows;
 using ServiceStudio.Commands.Auxiliar;
-using ServiceStudio.Commands.FlowNodes;
 
 namespace ServiceStudio.Commands.NewRuntime
 {

@@ -1,4 +1,3 @@
-using ServiceStudio.Framework.Resources;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;

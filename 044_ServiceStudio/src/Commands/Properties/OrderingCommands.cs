@@ -1,4 +1,3 @@
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

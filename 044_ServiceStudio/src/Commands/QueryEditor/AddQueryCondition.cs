@@ -1,17 +1,9 @@
-using System.Windows.Threading;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WSNodes;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Completion;
-using ServiceStudio.Presenter.Expressions;
-using ServiceStudio.Presenter.Models;
-using ServiceStudio.Presenter.UseCases.WebServiceEditor;
-using ServiceStudio.UIComponents.Dialogs;
-using ServiceStudio.UIComponents.Interfaces;
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 namespace ServiceStudio.Commands.QueryEditor {

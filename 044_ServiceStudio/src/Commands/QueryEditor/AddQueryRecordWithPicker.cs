@@ -1,9 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.UseCases.OnlineTranslatorService;
-using ServiceStudio.UIComponents.Dialogs;
-using ServiceStudio.UIComponents.Interfaces;
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 namespace ServiceStudio.Commands.QueryEditor {

@@ -1,5 +1,4 @@
 using ServiceStudio.Common;
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

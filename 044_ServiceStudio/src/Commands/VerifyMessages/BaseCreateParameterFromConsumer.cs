@@ -2,7 +2,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages

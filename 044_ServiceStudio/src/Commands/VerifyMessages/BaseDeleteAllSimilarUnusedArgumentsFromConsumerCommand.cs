@@ -4,7 +4,6 @@ using ServiceStudio.Commands.VerifyMessages.SimilarVerifyMessages;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages

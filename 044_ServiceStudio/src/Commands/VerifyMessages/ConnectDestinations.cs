@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
-using ServiceStudio.Utils;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages

@@ -3,7 +3,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages

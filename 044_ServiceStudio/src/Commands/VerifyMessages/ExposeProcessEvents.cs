@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Combinations;
-using ServiceStudio.Utils;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Commands.VerifyMessages

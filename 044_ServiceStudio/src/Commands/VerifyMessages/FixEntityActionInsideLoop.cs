@@ -10,8 +10,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Links;
-using ServiceStudio.PropertyEditors;
-using ServiceStudio.Windows.WelcomeScreen;
 
 namespace ServiceStudio.Commands.VerifyMessages
 {

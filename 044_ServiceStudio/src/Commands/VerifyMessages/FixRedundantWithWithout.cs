@@ -3,7 +3,6 @@ using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.PropertyEditors;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages

@@ -1,6 +1,5 @@
 using System;
 using BridaNia.Model.Implementation.Expressions;
-using ServiceStudio.Commands.VerifyMessages.Fixes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;

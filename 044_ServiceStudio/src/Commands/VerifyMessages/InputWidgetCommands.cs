@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Scope;

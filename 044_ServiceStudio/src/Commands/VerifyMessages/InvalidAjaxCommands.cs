@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.WebWidgetEvents;

@@ -1,4 +1,3 @@
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Verify;

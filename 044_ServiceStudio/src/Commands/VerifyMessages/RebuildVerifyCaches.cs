@@ -1,4 +1,3 @@
-using ServiceStudio.CoreMenus;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

@@ -1,6 +1,4 @@
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Commands.VerifyMessages.Fixes;
-using ServiceStudio.PropertyAreas;
 
 namespace ServiceStudio.Commands.VerifyMessages;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Commands.VerifyMessages.Fixes;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Commands.VerifyMessages;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Framework.Plugin.API;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -9,13 +9,8 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
 using IStructureType = ServiceStudio.PluginAPI.Model.IStructureType;
-using ServiceStudio.Controls;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Providers;
 using ServiceStudio.Properties;
-using ServiceStudio.UI;
-using ServiceStudio.Toolbox.Services;
-using ServiceStudio.Model.Perspective;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using Interfaces = ServiceStudio.Model.Interfaces;
 

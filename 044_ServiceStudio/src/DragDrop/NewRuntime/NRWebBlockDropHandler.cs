@@ -8,7 +8,6 @@ using ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Providers;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.DragDrop.NewRuntime

@@ -8,7 +8,6 @@ using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Model.Helpers;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.UserSettings;

@@ -1,7 +1,6 @@
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Providers;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using BridaNia.RuntimeCommon;

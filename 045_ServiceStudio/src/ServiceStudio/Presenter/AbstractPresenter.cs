@@ -8,9 +8,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
-using ServiceStudio.DragDrop.AssetTypes;
-using ServiceStudio.DragDrop.ServerResource;
-using ServiceStudio.DragDrop.ServerResource.Site;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.View;
@@ -19,7 +16,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using System.IO;
 using Newtonsoft.Json;
-using ServiceStudio.Model.Telemetry.Triggers;
 using static ServiceStudio.Presenter.Commands.HelpCommands;
 using static ServiceStudio.Runtime;
 

@@ -1,7 +1,6 @@
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Helpers;
 using ServiceStudio.Runtime;
 using ServiceStudio.View;
 using BridaNia.Model.Concurrency;

@@ -1,27 +1,13 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Presenter.EnvironmentSettings;
 using ServiceStudio.Properties;
-using ServiceStudio.Services;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
-using BridaNia.ServiceStudio.Platform;
-using ServiceStudio.Model.ModelExceptions;
 using System.Windows;
 using BridaNia.ObjectKeys;
-using System.Windows.Controls;
-using BridaNia.ServiceStudio.Plugins;
-using BridaNia.ServiceStudio.ModelIntegration.Packaging;
-using BridaNia.ServiceStudio.ModelIntegration;
-using BridaNia.ServiceStudio.ModelIntegration.Generation;
-using ServiceStudio.Integration.Logging;
 using ServiceStudio.AI;
 using ServiceStudio.Presenter.Commands;
 using static BridaNia.ServiceStudio.ModelIntegration.CommitData;
 using ServiceStudio.Model;
-using BridaNia.ServiceStudio.ModelIntegration.ObjectState;
-using ServiceStudio.Util;
-using BridaNia.ServiceStudio.FaultHandling;
-using BridaNia.ServiceStudio.Common.Support;
 
 namespace ServiceStudio.Presenter
 {

@@ -1,68 +1,27 @@
 using Avalonia.Controls;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
-using ServiceStudio.ComponentModel.Interactions;
-using ServiceStudio.Extensibility.BuiltInObjects;
 using ServiceStudio.DragDrop;
 using System.Collections.Concurrent;
 using ServiceStudio.Model;
-using ServiceStudio.Search;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
-using ServiceStudio.User;
 using BridaNia.ObjectKeys;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.ServerCommunications;
-using ServiceStudio.ClientAssistanceFramework;
-using ServiceStudio.ComponentModel.Diagnostics;
-using ServiceStudio.ComponentModel.Errors;
-using ServiceStudio.ComponentModel.Find;
-using ServiceStudio.ComponentModel.History;
-using ServiceStudio.ComponentModel.Scopes;
-using ServiceStudio.ComponentModel.ViewStateManager;
-using ServiceStudio.DataAccess;
-using ServiceStudio.Interop;
-using ServiceStudio.MarkItemsAsModified;
-using ServiceStudio.Maximize;
-using ServiceStudio.Model.History;
-using ServiceStudio.Model.Verifications;
-using ServiceStudio.Navigation;
-using ServiceStudio.Notifications;
-using ServiceStudio.Operations;
-using ServiceStudio.Operations.Events;
-using ServiceStudio.Options.GeneralPage.HttpProxies;
-using ServiceStudio.Options.Pages;
-using ServiceStudio.Refactoring;
 using ServiceStudio.Telemetry;
-using ServiceStudio.TestAssets;
-using ServiceStudio.Toolbars;
-using ServiceStudio.TypeDependencies;
-using ServiceStudio.Validations;
-using ServiceStudio.Wizards.Steps;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using ServiceStudio.DataAccess.Model;
-using ServiceStudio.Search.GoTo;
-using BridaNia.Introspection;
-using ServiceStudio.Model.Commands;
 using Condition = System.Func<bool>;
 using BridaNia.MetaModel;
 using IEditorPresenter = ServiceStudio.Presenter.AbstractEditorPresenter;
-using GeneratedApplicationInterface = BridaNia.ManagedLanguage.GeneratedManagedLanguage;
-using BridaNia.ObjectKeys.Overlay;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Commands.CommandHandlers;
 using ServiceStudio.Common.Observability;
-using ServiceStudio.ScreenReaderAnnouncer;
-using ServiceStudio.Tracing;
-using ServiceStudio.Utils.DebugSettings;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter
 {
     using PluginAPI.Model;
-    using BridaNia.R3Locks;
 
     public partial class AggregatorPresenter : AbstractPresenter, IAggregatorPresenterWithPublishSupport, ICustomTelemetryProvider
     {

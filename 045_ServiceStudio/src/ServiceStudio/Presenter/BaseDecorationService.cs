@@ -4,7 +4,6 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.PluginAPI.Shareable;
 using ServiceStudio.Verify;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;

@@ -4,7 +4,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter.Debugger;
-using ServiceStudio.TextProcessor;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ServiceStudio.Framework.Abstract;
 namespace ServiceStudio.Presenter
 {
     /// <summary>

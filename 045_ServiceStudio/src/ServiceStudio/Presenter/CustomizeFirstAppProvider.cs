@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Dependency;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter.DialogWindows;

@@ -4,22 +4,15 @@ using System.Linq;
 using System.Text;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Builder;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Overlays;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.EditData;
-using ServiceStudio.Presenter.MetadataRetrieval;
-using ServiceStudio.Presenter.MetadataRetrieval.Detectors;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.View;
 using BridaNia.Communication.RESTServices.DTO;
 using ServiceStudio.Framework.EditData;
-using ServiceStudio.Model.Assets;
-using ServiceStudio.Screen.Notifications;
-using ServiceStudio.Structures;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Presenter

@@ -1,36 +1,21 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.DependencyInjection;
 using ServiceStudio.Expressions;
-using ServiceStudio.Expressions.AST;
-using ServiceStudio.Expressions.DataTypes;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Model;
 using ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.Entities;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Folders;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Plugins;
-using ServiceStudio.Model.Replication;
-using ServiceStudio.Model.Service;
-using ServiceStudio.Model.TableType;
-using ServiceStudio.Model.Core;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.DataSetEditor.Parser;
-using ServiceStudio.Presenter.Plugins;
 using ServiceStudio.Presenter.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.ServerCommunications.API.ColderClient.EditData;
-using ServiceStudio.TelemetryTagger;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using ServiceStudio.View.EnterpriseTable;
 using BridaNia.Communication.ServiceCenter;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -41,9 +26,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using ServiceStudio.Model.Conditions;
-using FeatureToggle;
-using ServiceStudio.Presenter.Telemetry;
 namespace ServiceStudio.Presenter
 {
 	public partial class DataSetEditorPresenter : AbstractCanvasEditorPresenter, IDataSetEditorPresenter, IEditorWithSelectionPresenter, IEditorPresenter, IPresenter, IBasePresenter, IPresenterWithSelection, IPresenterWithSelectionOrdering, IPresenterWithKeyboardInteractions, IPresenterWithContextMenuInteraction, IPresenterWithEditorWithSelectionPresenter, ICommandTarget, IPendingStateProvider

@@ -2,8 +2,6 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Presenter.Changes;
-using ServiceStudio.Presenter.Util;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using BridaNia.Model.Implementation.Enumerations;

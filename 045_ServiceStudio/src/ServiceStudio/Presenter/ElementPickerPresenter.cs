@@ -1,10 +1,8 @@
-using BridaNia.Model.V1;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Services;
 using ServiceStudio.View;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,6 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Commands.CrudCommands;
 using ServiceStudio.Commands.EntityCommands;
-using ServiceStudio.Constants;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;

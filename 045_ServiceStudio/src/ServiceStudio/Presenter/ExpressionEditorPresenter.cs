@@ -10,28 +10,14 @@ using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.ContextMenu;
-using ServiceStudio.Presenter.Filters;
-using ServiceStudio.Presenter.Implementations;
 using ServiceStudio.Presenter.LanguageValidators;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
-using ServiceStudio.Presenter.Resource;
-using ServiceStudio.Presenter.Telemetry;
-using ServiceStudio.Presenter.Verify;
 using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
 using ServiceStudio.View;
-using ServiceStudio.View.ContextMenu;
-using ServiceStudio.View.Definitions;
-using ServiceStudio.View.Help;
-using ServiceStudio.View.WebDiagram;
-using ServiceStudio.View.WebDiagram.Tool;
-using ServiceStudio.DataSources;
 using MetaComponents = ServiceStudio.Model.MetaModel.MetaComponents;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using BridaNia.Model.MetaModel.V1.SyntaxModel.Lookups;
-using ServiceStudio.Telemetry.TelemetryData.OpenedViews;
 
 using BridaNia.ServiceStudio.JSAutoCompleteService;
 

@@ -10,7 +10,6 @@ using ServiceStudio.Framework;
 using ServiceStudio.Framework.Messages;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.TaskRunner;
-using ServiceStudio.Presenter.Messages;
 
 namespace ServiceStudio.Presenter
 {

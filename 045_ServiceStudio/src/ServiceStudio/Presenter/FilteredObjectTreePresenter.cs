@@ -5,7 +5,6 @@ using ServiceStudio.View;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Interaction;
 
 namespace ServiceStudio.Presenter {
     /// <summary>

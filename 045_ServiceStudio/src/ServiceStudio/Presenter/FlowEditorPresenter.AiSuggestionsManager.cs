@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.View;
-using ServiceStudio.View.AI;
 
 #pragma warning disable OS1002
 

@@ -11,9 +11,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Commands.Nodes;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Services;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Services;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;

@@ -14,15 +14,11 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.CompoundDataTypes;
 using ServiceStudio.Presenter.CrudWrappers;
-using ServiceStudio.Presenter.Finders;
 using ServiceStudio.Presenter.SerializedRunner;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.View;
-using ServiceStudio.View.Finders;
 using BridaNia.Telemetry;
-using ServiceStudio.Presenter.AI.Actions;
 
-using ServiceStudio.Presenter.DataSetActions;
 
 namespace ServiceStudio.Presenter
 {

@@ -6,7 +6,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.View;
-using ServiceStudio.View.BottomPane;
 
 namespace ServiceStudio.Presenter
 {

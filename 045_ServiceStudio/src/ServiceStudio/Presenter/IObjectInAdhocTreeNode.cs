@@ -5,7 +5,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.ServerCommunications.API.Feedback;
 using ServiceStudio.Telemetry;
 using ServiceStudio.View;
 

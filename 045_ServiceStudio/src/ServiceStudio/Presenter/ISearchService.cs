@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Features;
 
 namespace ServiceStudio.Presenter
 {

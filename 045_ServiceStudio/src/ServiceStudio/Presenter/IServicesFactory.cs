@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.ServerCommunications.Services;
 using ServiceStudio.View;
 using System;
 using ServiceStudio.Presenter.GuidanceSmartAssistant;

@@ -2,7 +2,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using System;
 using ServiceStudio.Common;
-using ServiceStudio.Parsing.CSS;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

@@ -1,5 +1,4 @@
 using ServiceStudio.Common;
-using ServiceStudio.Common.MVP;
 using ServiceStudio.Model;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.View;

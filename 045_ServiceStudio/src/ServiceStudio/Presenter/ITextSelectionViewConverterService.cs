@@ -1,12 +1,5 @@
 using ServiceStudio.Common;
-using ServiceStudio.Common.Growlers;
-using ServiceStudio.Common.HTMLParser;
-using ServiceStudio.Common.IoC;
 using ServiceStudio.Model;
-using ServiceStudio.Model.HTMLDocument;
-using ServiceStudio.Model.HTMLDocument.Elements;
-using ServiceStudio.Model.HTMLDocument.Elements.Extensions;
-using ServiceStudio.Model.VirtualButtons;
 using ServiceStudio.ServerCommunications;
 
 namespace ServiceStudio.Presenter

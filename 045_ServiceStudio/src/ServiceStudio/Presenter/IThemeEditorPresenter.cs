@@ -3,7 +3,6 @@ using ServiceStudio.Commands;
 using System;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Parsing.CSS;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

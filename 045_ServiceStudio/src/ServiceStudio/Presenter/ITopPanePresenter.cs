@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Common.Geometry;
 using ServiceStudio.View;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@
 
 using System;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Common.Geometry;
 using ServiceStudio.Model;
 using ServiceStudio.View;
 using IESpaceAPI = BridaNia.Model.V1.IESpace;

@@ -1,5 +1,4 @@
 using ServiceStudio.Common;
-using ServiceStudio.Common.Geometry;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

@@ -4,7 +4,6 @@ using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.View.Debugger;
 using Expression = ServiceStudio.Model.Expressions.Expression;
-using Expr = ServiceStudio.ServiceJavaScriptAST.Expr;
 
 namespace ServiceStudio.Presenter;
 

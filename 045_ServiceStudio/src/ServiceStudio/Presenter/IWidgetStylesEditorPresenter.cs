@@ -2,9 +2,7 @@ using System;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Geometry;
 using ServiceStudio.Model;
-using ServiceStudio.ServiceJavaScriptAST;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

@@ -10,11 +10,7 @@ namespace ServiceStudio.Presenter
 
   using ServiceStudio.Commands;
   using ServiceStudio.Common;
-  using ServiceStudio.Commons;
-  using ServiceStudio.Extensibility;
-  using ServiceStudio.FrameworkWrapper.Misc;
   using ServiceStudio.Model;
-  using ServiceStudio.Model.Configuration.PluginArea;
   using ServiceStudio.Model.Interfaces;
   using ServiceStudio.Model.NRFlows;
   using ServiceStudio.Model.NRNodes;
@@ -24,7 +20,6 @@ namespace ServiceStudio.Presenter
   using ServiceStudio.Presenter.LanguageValidators;
   using ServiceStudio.UserSettings;
   using ServiceStudio.View;
-  using ServiceStudio.View.JSAutoComplete;
 
   /// <summary>
   /// Editor for a JavascriptNode's source: a code input, a scope tree of what the script may use,

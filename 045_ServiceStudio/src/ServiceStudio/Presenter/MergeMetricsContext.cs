@@ -12,7 +12,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Services.Merge;
 using ServiceStudio.Telemetry.Data;
 
 namespace ServiceStudio.Presenter

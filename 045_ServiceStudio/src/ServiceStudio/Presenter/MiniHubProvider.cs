@@ -1,6 +1,5 @@
 using BridaNia.Communication;
 using BridaNia.Communication.Rest;
-using BridaNia.ServiceStudio.Telemetry.Internal;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.DialogWindows;

@@ -1,5 +1,4 @@
 using BridaNia.Communication.Rest;
-using BridaNia.ServiceStudio.Telemetry.Internal;
 using System;
 using System.Runtime.Caching;
 

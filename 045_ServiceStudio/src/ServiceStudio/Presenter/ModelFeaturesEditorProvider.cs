@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.DialogProviders;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.ServerCommunications.API;

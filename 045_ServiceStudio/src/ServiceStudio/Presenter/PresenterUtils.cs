@@ -1,8 +1,6 @@
 using System;
 using Avalonia;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Presenter.Views;
-using ServiceStudio.Presenter.Views.WindowServices;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

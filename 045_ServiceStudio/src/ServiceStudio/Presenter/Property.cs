@@ -16,8 +16,6 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.PropertyExtenders;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.Resources;
-using ServiceStudio.Roggles;
-using ServiceStudio.Translations;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
@@ -28,13 +26,11 @@ using static BridaNia.RuntimeCommon.StringUtils;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Framework.Merge;
 using ServiceStudio.Merge.LCS;
-using ServiceStudio.Model.Recordables;
 using ServiceStudio.Scope;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using ServiceStudio.Widgets;
 #endregion
 
 namespace ServiceStudio.Presenter

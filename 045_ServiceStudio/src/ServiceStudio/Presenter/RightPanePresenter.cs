@@ -2,7 +2,6 @@ using ServiceStudio;
 using ServiceStudio.View;
 using ServiceStudio.UserSettings;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Platform;
 using ServiceStudio.PluginAPI.Services;
 using System;
 using System.ComponentModel;

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using BridaNia.Communication.RESTServices;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.Log;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Commands;

@@ -8,7 +8,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.Commands.VerifyMessages.SimilarVerifyMessages;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.DistributedPackaging.IO;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.Eula;
 using ServiceStudio.Presenter.MergeUndoWarning;

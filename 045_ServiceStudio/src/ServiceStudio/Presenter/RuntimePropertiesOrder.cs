@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.PropertyEditorInformation;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Presenter

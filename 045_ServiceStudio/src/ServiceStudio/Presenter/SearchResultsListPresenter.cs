@@ -1,6 +1,5 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Tools;
 using ServiceStudio.View;
 using System;
 using System.Collections.Generic;

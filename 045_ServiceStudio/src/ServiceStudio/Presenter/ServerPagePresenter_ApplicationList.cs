@@ -15,7 +15,6 @@ using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using ServiceStudio.View.Extensions;
 using ApplicationItem = ServiceStudio.View.ApplicationItem;
 using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
 

@@ -8,7 +8,6 @@ using ServiceStudio.View;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using static BridaNia.Telemetry.Constants;
-using ServiceStudio.Presenter.Ide;
 using static ServiceStudio.Presenter.IdeBl;
 
 namespace ServiceStudio.Presenter {

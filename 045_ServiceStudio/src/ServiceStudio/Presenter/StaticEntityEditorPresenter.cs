@@ -1,14 +1,9 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.EntityEditorCommands;
-using ServiceStudio.Commands.EntityIconsCommands;
-using ServiceStudio.Constants;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.PluginAPI;
 using ServiceStudio.Presenter.PropertiesPanel;
 using ServiceStudio.View;
 using System;

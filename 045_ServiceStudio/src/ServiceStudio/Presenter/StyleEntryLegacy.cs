@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.UIHelpers;
 
 namespace ServiceStudio.Presenter
 {

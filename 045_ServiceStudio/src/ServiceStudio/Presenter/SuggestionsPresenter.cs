@@ -1,4 +1,3 @@
-using ServiceStudio.Entities;
 using ServiceStudio.View;
 using System;
 using System.Collections.Generic;

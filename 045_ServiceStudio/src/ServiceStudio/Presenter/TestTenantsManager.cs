@@ -1,8 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.WeakReferences;
 using ServiceStudio.Model;
-using ServiceStudio.ObjectDeserialization.Concurrency;
-using ServiceStudio.Presenter.Dialogs;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.UserSettings;

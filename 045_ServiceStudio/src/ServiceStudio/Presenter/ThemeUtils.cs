@@ -10,9 +10,7 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.PluginAPI.Model;
 using Avalonia.Platform;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Events;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Framework.Telemetry;
 
 namespace ServiceStudio.Presenter {
     public class ThemeUtils {

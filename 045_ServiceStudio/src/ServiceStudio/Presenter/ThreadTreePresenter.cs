@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
-using BridaNia.RuntimeCommon.PublicPlatformUtils;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.Debugger;

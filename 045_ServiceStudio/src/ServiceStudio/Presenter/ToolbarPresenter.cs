@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ServiceStudio.DragDrop;
 using ServiceStudio.View;
-using BridaNia.RuntimeCommon.PublicPlatformUtils;
 
 namespace ServiceStudio.Presenter;
 

@@ -9,7 +9,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Presenter.Enums;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter

@@ -6,11 +6,8 @@ using ServiceStudio.Presenter.ObjectKeyService;
 using ServiceStudio.View;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.Communication.Guid;
-using BridaNia.Model.V1;
 using ServiceStudio.Common.WeakReferences;
 using ServiceStudio.Common;
-using ServiceStudio.Diagnostics;
 
 namespace ServiceStudio.Presenter {
 

@@ -3,7 +3,6 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.ObjectKeyService;
 using ServiceStudio.View;
-using ServiceStudio.View.Tooltip;
 using System;
 using System.Collections.Generic;
 using System.Linq;

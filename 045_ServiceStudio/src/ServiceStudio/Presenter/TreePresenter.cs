@@ -5,8 +5,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Presenter.Extensions;
-using ServiceStudio.Presenter.MultipleSelection;
 using ServiceStudio.Presenter.ObjectKeyService;
 using ServiceStudio.View;
 

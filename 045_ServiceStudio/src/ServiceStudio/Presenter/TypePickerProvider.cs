@@ -2,7 +2,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.BuiltInBehaviors;
 using ServiceStudio.Commands;
-using ServiceStudio.DevUX.Localization.Presenter;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;

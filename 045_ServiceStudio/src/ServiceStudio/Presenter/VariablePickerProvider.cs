@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
-using ServiceStudio.HelpDocs;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
@@ -15,7 +14,6 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.View;
-using ServiceStudio.View.Dialog;
 
 namespace ServiceStudio.Presenter
 {

@@ -4,7 +4,6 @@ using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
-using ServiceStudio.VisualMergeAPI;
 using System;
 
 namespace ServiceStudio.Presenter

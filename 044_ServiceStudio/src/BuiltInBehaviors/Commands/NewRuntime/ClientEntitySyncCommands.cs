@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Presenter.Model;
 
 namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
 {

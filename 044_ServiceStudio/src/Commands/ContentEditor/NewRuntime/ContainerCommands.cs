@@ -6,7 +6,6 @@ using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;

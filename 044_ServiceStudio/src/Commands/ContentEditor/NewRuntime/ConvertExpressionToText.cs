@@ -4,7 +4,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.PluginAPI.Cloning;
 using ServiceStudio.Presenter;
 using ServiceStudio.UIProviders;
 using BridaNia.RuntimeCommon;

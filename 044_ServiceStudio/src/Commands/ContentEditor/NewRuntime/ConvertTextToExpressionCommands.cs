@@ -1,6 +1,5 @@
 using System;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRWebWidgets;

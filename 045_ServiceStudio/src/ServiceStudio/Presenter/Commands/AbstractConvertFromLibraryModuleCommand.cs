@@ -7,8 +7,6 @@ using BridaNia.Internal.Db;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Common.Wait;
-using ServiceStudio.Extensions;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Presenter.Commands;

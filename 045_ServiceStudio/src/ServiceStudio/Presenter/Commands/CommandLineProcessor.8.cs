@@ -11,7 +11,6 @@ using ServiceStudio.Framework;
 using ServiceStudio.Framework.Messages;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.GuidedTour;
-using ServiceStudio.Presenter.Commands.Help;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.Presenter.StartFromAppUseCase;
 using ServiceStudio.UserSettings;

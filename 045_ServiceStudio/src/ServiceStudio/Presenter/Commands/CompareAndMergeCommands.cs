@@ -20,7 +20,6 @@ using ServiceStudio.Framework.Merge;
 using ServiceStudio.Framework.Merge.Metrics;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
-using ServiceStudio.Merge.Metrics;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.Merge;
 using ServiceStudio.Presenter.VersionConflict;
@@ -28,7 +27,6 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Undo;
-using ServiceStudio.Utils;
 
 namespace ServiceStudio.Presenter.Commands
 {

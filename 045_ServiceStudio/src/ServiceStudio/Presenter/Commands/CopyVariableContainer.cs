@@ -1,8 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Commands;
-using ServiceStudio.Preferences;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
 using System.Linq;

@@ -1,12 +1,10 @@
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.MVP.Presenters;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Verify;
 

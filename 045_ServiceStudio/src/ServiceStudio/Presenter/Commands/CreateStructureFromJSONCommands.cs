@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Telemetry;
 using System.Linq;

@@ -1,10 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.EditCommands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ODC.Presenter;
-using ServiceStudio.Model.ODC.Presenter.Elements;
-using ServiceStudio.Model.ODC.Presenter.Elements.Theme;
 
 namespace ServiceStudio.Presenter.Commands
 {

@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Web;
 using ServiceStudio.Properties;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using ServiceStudio.PluginAPI.DataSourceReplace;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.DataSources;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using System;

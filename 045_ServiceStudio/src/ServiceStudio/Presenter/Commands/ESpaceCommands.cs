@@ -13,16 +13,11 @@ using MetaModelContracts = BridaNia.MetaModel.Contracts;
 using Avalonia.LogicalTree;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.ObjectKeys;
-using BridaNia.MetaModel.Parsers.ExpressionParser.Ast;
 using BridaNia.Communication.Identity;
 using BridaNia.Model;
 using BridaNia.Model.Concurrency;
-using BridaNia.Model.Concurrency.FileShare;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins;
-using BridaNia.RuntimeCommon.Plugins;
-using ServiceStudio.Common.Context;
-using ServiceStudio.Script;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 

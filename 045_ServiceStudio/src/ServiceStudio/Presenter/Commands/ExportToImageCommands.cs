@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.PagesFramework;
 using ServiceStudio.Runtime;
 using ServiceStudio.Telemetry;
 using ServiceStudio.View;

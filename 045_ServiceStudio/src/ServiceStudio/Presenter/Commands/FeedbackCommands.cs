@@ -2,8 +2,6 @@ using ServiceStudio.Commands;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using ServiceStudio.Model;
-using BridaNia.FeatureSurveyAPI;
-using ServiceStudio.Presenter.Surveys;
 
 namespace ServiceStudio.Presenter.Commands;
 

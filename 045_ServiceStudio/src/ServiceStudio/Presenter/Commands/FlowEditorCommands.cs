@@ -4,8 +4,6 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Presenter.Commands.Recording;
-using ServiceStudio.Presenter.Framework;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 

@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Presenter.Framework;
 using ServiceStudio.View;
 using static ServiceStudio.Commands.InteractionType;
 using static ServiceStudio.View.FreeEditionScenario;

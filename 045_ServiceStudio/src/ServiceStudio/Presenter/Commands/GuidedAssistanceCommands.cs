@@ -6,7 +6,6 @@ using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NREvents;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.Presenter.Commands.Debugger;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.Presenter.GuidanceSmartAssistant;
 using ServiceStudio.Presenter.QueryEditors;
@@ -15,7 +14,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Presenter.Dialogs;
 
 namespace ServiceStudio.Presenter.Commands;
 

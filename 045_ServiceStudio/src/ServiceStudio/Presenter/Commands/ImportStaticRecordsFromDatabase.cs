@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Messages;
-using ServiceStudio.Architecture.ViewFSM;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;

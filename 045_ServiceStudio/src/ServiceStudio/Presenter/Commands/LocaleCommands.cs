@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Dialogs;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Model.Variables;
 using ServiceStudio.ModelFeatures;
-using ServiceStudio.Presenter.Dialogs;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.ModelFeatures;

@@ -1,4 +1,3 @@
-using BridaNia.ServiceStudio.ServiceCommunications;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Model;

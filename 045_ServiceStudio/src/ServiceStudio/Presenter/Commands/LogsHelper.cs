@@ -1,5 +1,4 @@
 using ServiceStudio.Common.Observability;
-using ServiceStudio.Common.Observability.Providers;
 using ServiceStudio.Hashes;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Framework.InteractionSystem;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.View;
@@ -11,7 +10,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.JSAutoComplete.Services;
 using static BridaNia.RuntimeCommon.Constants;
 
 namespace ServiceStudio.Presenter.Commands

@@ -9,7 +9,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Presenter;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.UserInterface;
 
 namespace ServiceStudio.Presenter.Commands
 {

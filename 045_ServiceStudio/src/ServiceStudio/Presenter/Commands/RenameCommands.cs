@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Framework.Configurations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation.EventInfo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.EventInfo;
-using ServiceStudio.Model.View;
 using ServiceStudio.Undo;
 using ServiceStudio.View;
 using BridaNia.Model.Implementation.Enumerations;
@@ -15,7 +11,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Framework;
-using ServiceStudio.Framework.Telemetry;
 
 namespace ServiceStudio.Presenter.Commands
 {

@@ -1,6 +1,4 @@
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Astro;
-using ServiceStudio.Astro.Commands;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;

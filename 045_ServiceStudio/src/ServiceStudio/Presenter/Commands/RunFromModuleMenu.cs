@@ -1,9 +1,6 @@
 using ServiceStudio.Model;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Astro;
-using ServiceStudio.Astro.Commands;
 using ServiceStudio.Commands;
-using ServiceStudio.Services;
 
 namespace ServiceStudio.Presenter.Commands
 {

@@ -3,7 +3,6 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.Services;
 using System.Linq;
 
 // ReSharper disable LocalizableElement

@@ -1,18 +1,9 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.Extensions.IReferenceable_;
-using ServiceStudio.Commands.Extensions.Model;
-using ServiceStudio.EspaceServices;
 using ServiceStudio.FeatureManagement;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Data;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Flows;
 using ServiceStudio.Model.ModelExtensions;
-using ServiceStudio.Model.Provisioning;
-using ServiceStudio.Model.References;
 using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Widgets;
-using ServiceStudio.PluginAPI.Deployment;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Presenter.Commands

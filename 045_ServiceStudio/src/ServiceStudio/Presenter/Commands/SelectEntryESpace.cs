@@ -1,12 +1,9 @@
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.EspaceServices;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.ProcessWatcher;
-using ServiceStudio.PluginAPI.Deployment;
-using ServiceStudio.Utils;
 using ServiceStudio.View;
 using ServiceStudio.ServerCommunications.API;
 using BridaNia.Communication.Identity.Exceptions;

@@ -2,8 +2,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using System;
-using ServiceStudio.Presenter.AggregatorWindow;
-using ServiceStudio.ServerCommunications.API.Model;
 using BridaNia.ObjectKeys;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Properties;

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Events;
 using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Integration;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.TestFlows;
@@ -14,7 +12,6 @@ using ServiceStudio.Model.Variables;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.ExpressionNodes;
 
 namespace ServiceStudio.Presenter.Commands
 {

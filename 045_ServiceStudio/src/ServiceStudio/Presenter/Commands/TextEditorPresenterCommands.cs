@@ -2,9 +2,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;
-using ServiceStudio.Windows;
-using ServiceStudio.Windows.Commons;
-using ServiceStudio.Windows.Features;
 using ShortcutKeys = BridaNia.ServiceStudio.ShortcutKeys;
 
 

@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Features;
 using ServiceStudio.Framework.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

@@ -12,7 +12,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Pane.DebuggerPane;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.View;

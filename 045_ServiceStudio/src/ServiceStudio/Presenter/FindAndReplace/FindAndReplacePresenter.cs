@@ -1,7 +1,6 @@
 using System;
 using Microsoft.IdentityModel.Tokens;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Readonly;
 using ServiceStudio.View;
 using System.Threading;
 using ServiceStudio.Telemetry;

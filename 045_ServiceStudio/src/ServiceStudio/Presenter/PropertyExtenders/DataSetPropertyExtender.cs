@@ -8,7 +8,6 @@ using ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
-using ServiceStudio.Presenter.Utils;
 
 using System;
 using System.Linq;

@@ -1,13 +1,11 @@
 using MetaModel = BridaNia.MetaModel;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
-using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.Base;
 using ServiceStudio.Model.Flows;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Presenter.PropertyExtenders.Base;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Presenter.PropertyExtenders

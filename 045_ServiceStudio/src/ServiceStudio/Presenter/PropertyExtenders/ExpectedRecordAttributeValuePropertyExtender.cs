@@ -3,7 +3,6 @@ using System.Linq;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Presenter.PropertyExtenders.Base;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.PropertyExtenders

@@ -2,10 +2,7 @@ using MetaModel = BridaNia.MetaModel;
 using System.Collections.Generic;
 
 using ServiceStudio.Model;
-using ServiceStudio.Presenter.PropertyExtenders.Base;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ModelsRepository;
-using ServiceStudio.Model.BinaryContent;
 
 namespace ServiceStudio.Presenter.PropertyExtenders
 {

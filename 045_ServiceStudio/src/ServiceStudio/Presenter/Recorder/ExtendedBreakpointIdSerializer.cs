@@ -1,9 +1,7 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Recorder;
-using ServiceStudio.Framework.Styling;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.Debugger;
-using ServiceStudio.Presenter.Resources;
 using System;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Containers.CodeGen.Compiler;
 
 namespace ServiceStudio.Presenter.SelectionOrdering
 {

@@ -1,4 +1,3 @@
-using FeatureToggle;
 using ServiceStudio.Common;
 using ServiceStudio.Common.ExtendedLoginInfo;
 using ServiceStudio.Common.FeatureManagement;

@@ -14,7 +14,6 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
-using ServiceStudio.UserSettings.Extensions;
 using Newtonsoft.Json;
 using BridaNia.Communication.Rest;
 using BridaNia.Communication.Rest.Exceptions;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.PluginAPI.TranslationsEditor;
 using ServiceStudio.Model;
 using ServiceStudio.View;
 using ServiceStudio.UserSettings;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.AI.Model.DataTypes;
-using ServiceStudio.AI.Model.DataTypes.DataSetSerializer;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;

@@ -1,4 +1,3 @@
-using ServiceStudio.AI.Model.DataTypes.DataSetSerializer;
 using ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry

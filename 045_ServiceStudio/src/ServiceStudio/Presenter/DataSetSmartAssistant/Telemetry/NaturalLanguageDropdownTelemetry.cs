@@ -2,7 +2,6 @@ using ServiceStudio.Model;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Telemetry.Data.Experiment;
 using ServiceStudio.View;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Common;
-using ServiceStudio.Framework.Decorators;
 using ServiceStudio.Framework.Merge;
 using ServiceStudio.Merge;
 using ServiceStudio.View;

@@ -1,5 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.AppModules.Records;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

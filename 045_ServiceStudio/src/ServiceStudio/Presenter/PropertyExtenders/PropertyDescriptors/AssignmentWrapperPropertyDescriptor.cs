@@ -5,13 +5,10 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Presenter.Conditions;
-using ServiceStudio.Presenter.Helpers;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
-using ServiceStudio.Presenter.Assignments;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {

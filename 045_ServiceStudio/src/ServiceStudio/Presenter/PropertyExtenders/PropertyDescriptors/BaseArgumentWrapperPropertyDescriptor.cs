@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Presenter.Extensions;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors

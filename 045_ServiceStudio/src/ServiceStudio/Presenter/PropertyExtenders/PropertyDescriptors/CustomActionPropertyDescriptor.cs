@@ -1,7 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using SystemExtensions;
 using System;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;

@@ -1,6 +1,5 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Implementation;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
