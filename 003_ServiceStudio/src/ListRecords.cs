@@ -22,7 +22,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

@@ -5,7 +5,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
@@ -20,6 +20,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio
 {

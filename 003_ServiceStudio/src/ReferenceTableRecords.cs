@@ -5,7 +5,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI;
@@ -20,6 +20,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio
 {

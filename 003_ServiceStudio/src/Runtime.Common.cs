@@ -20,7 +20,7 @@ using ServiceStudio.Framework.Messages;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.API.V1.ModelAPIRuntimeImplementation;
+using static ServiceStudio.Model.API.V1.ModelAPIRuntimeImplementation;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter;

@@ -10,7 +10,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Expressions;
 using MetaModel = BridaNia.MetaModel;
 using ObjectKeys = BridaNia.ObjectKeys;
@@ -19,7 +19,7 @@ namespace ServiceStudio
 {
 	namespace Model
 	{
-		namespace WebWidgets
+		public static partial class WebWidgets
 		{
 			public sealed partial class ShowRecord : AbstractSingleRecordTable, ISingleRecordTable, IAbstractSingleRecordTable, IAbstractServerWebWidget, IShowRecord, IRecordCompositeWidget, IReferer, IObjectWithTypeDependentOnRecordDefinition, IWidgetWithDataSource
 			{

@@ -1,6 +1,6 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;

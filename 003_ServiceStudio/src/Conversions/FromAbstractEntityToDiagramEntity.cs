@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Conversions
 {

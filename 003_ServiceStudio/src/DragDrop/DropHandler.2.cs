@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ServiceStudio.Presenter;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.CrashAPI;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Presenter;

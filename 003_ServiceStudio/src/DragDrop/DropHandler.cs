@@ -5,7 +5,7 @@ using System.Collections.Concurrent;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.BasicFlows;
 using ServiceStudio.Model.Flows.CSharpFlows;
 using ServiceStudio.Model.Interfaces;

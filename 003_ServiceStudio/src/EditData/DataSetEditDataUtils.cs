@@ -1,7 +1,7 @@
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.ServerCommunications;

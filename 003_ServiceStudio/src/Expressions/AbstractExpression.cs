@@ -4,7 +4,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using System;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge.LCS;
@@ -17,7 +17,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Model.ScriptFlows;
+using static ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Model;
@@ -151,6 +151,8 @@ namespace ServiceStudio.Expressions
         {
             get { return (IPropertyModelObjectPropertyDescriptor)GetParent().GetPropertyByName(associatedProperty.ToString()); }
         }
+
+        public abstract AbstractExpressionKind AbstractExpressionKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind => AbstractExpressionKind;
 

@@ -10,7 +10,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
@@ -603,6 +603,8 @@ namespace ServiceStudio.Expressions
         #region Properties
 
         IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind => AbstractObjectExpressionKind;
+
+        public abstract AbstractObjectExpressionKind AbstractObjectExpressionKind { get; }
 
         public sealed override AbstractExpressionKind AbstractExpressionKind => AbstractObjectExpressionKind;
 

@@ -23,7 +23,7 @@ namespace ServiceStudio.Expressions
     /// <summary>
     /// Expression that evaluates to a list literal
     /// </summary>
-    public sealed class ListLiteralExpression : AbstractObjectExpression
+    public sealed class ListLiteralExpression : AbstractObjectExpression, IParent<ListLiteralItem>
     {
         public ListLiteralExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
             : base(parent, associatedProperty)

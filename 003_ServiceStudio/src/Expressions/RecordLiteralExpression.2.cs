@@ -31,21 +31,6 @@ namespace ServiceStudio.Expressions
 	{
 		static readonly Func<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsGetter;
 		static readonly Action<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsSetter;
-		public static readonly CollectionMetadata FieldsCollectionMetadata;
-
-		static List<IPropertyDescriptor> specificProperties;
-		static List<IPropertyDescriptor> inheritedProperties;
-		static List<IPropertyDescriptor> propertyCollection;
-
-        static RecordLiteralExpression()
-        {
-			// Getter and setter delegates let undo record and restore the Fields reference without
-			// using reflection.
-			_fieldsGetter = obj => obj._fields;
-			_fieldsSetter = (obj, val) => obj._fields = val;
-			FieldsCollectionMetadata = new CollectionMetadata(CollectionIndex.ExpressionRecordLiteralExpressionFields, null, false, false, true, false, false, false, false, default(ServiceStudio.Model.PropertyDescriptors.DynamicReadOnlyPropertyDescriptor), "All", false, typeof(ServiceStudio.Model.RecordLiteralField.Kind), false, false, false, false, true, false, false, false, false, false);
-		
-		}
 		
 		private RecordLiteralExpression(ObjectKey key): base(key)
 		{
@@ -88,15 +73,6 @@ namespace ServiceStudio.Expressions
 			if (loader.ShouldLoad(FieldsCollectionMetadata))
 			{
 				loader.LoadChildren(this, CollectionIndex.ExpressionRecordLiteralExpressionFields);
-			}
-		}
-		
-		public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)
-		{
-			base.SaveChildren(saver);
-			if (saver.ShouldSave(this, FieldsCollectionMetadata))
-			{
-				saver.SaveChildren(this, FieldsCollectionMetadata, Fields, Fields.Count);
 			}
 		}
 
@@ -155,59 +131,9 @@ namespace ServiceStudio.Expressions
 		}
 		
 		[DebuggerNonUserCode]
-		protected sealed override ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor)
-		{
-			return visitor.OnEnter(this);
-		}
-		
-		[DebuggerNonUserCode]
 		protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
 		{
 			visitor.OnExit(this);
-		}
-		
-		[DebuggerNonUserCode]
-		public sealed override IEnumerable<ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
-		{
-			// Fields are the only child collection, so each supported interface query yields it
-			// and stops. Other types are passed to the selector check.
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-		}
-		
-		[DebuggerNonUserCode]
-		public sealed override IEnumerable<ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
-		{
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithMetadata))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName))
-			{
-				yield return FieldsCollectionMetadata;
-				yield break;
-			}
-			CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 		}
 		
 		internal override void MergeSequencesOrder()
@@ -226,8 +152,6 @@ namespace ServiceStudio.Expressions
 				}
 			}
 		}
-		
-        ISSSequence<RecordLiteralField> _fields;
 		public ISSSequence<RecordLiteralField> Fields
 		{
 			get
@@ -252,20 +176,6 @@ namespace ServiceStudio.Expressions
 			{
 				yield return FieldsCollectionMetadata;
 			}
-		}
-		
-		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
-		{
-			if (collectionIndex == CollectionIndex.ExpressionRecordLiteralExpressionFields)
-				return childKind == AbstractObjectKind<RecordLiteralField.Kind>.Instance && childKind.IsAllowedIn(this);
-			return base.AcceptsKindInCollection(collectionIndex, childKind);
-		}
-		
-		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
-		{
-			if (collectionIndex == CollectionIndex.ExpressionRecordLiteralExpressionFields)
-				return _fields;
-			return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 		}
 		
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
@@ -304,13 +214,6 @@ namespace ServiceStudio.Expressions
 			base.InitializeCollectionDuringLoad(collectionIndex, capacity);
 		}
 		
-		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
-		{
-			if (collectionIndex == CollectionIndex.ExpressionRecordLiteralExpressionFields)
-				return Fields.IsEmpty();
-			return base.ChildCollectionIsEmpty(collectionIndex);
-		}
-		
 		void ServiceStudio.Model.Interfaces.IParent<RecordLiteralField>.AddChild(RecordLiteralField child, bool isLazyLoading)
 		{
 			// When loading this object we don't want to invalidate a compile essentailly taking place in another thread          
@@ -337,30 +240,6 @@ namespace ServiceStudio.Expressions
 			});
 			OnCollectionUpdate(FieldsCollectionMetadata, ServiceStudio.Model.UpdateReason.ChildDeleted, null, null, false);
 			OnAfterChildRemoved(child, indexInParent);
-		}
-		
-		void ServiceStudio.Model.Interfaces.IParent<RecordLiteralField>.OnChildUpdate(RecordLiteralField child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
-		{
-			OnCollectionUpdate(FieldsCollectionMetadata, ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
-			OnAfterChildUpdated(child);
-		}
-		
-		CollectionMetadata ServiceStudio.Model.Interfaces.IParent<RecordLiteralField>.GetChildCollectionMetadata(RecordLiteralField child)
-		{
-			return FieldsCollectionMetadata;
-		}
-		
-		ISSCollection<RecordLiteralField> ServiceStudio.Model.Interfaces.IParent<RecordLiteralField>.GetChildCollection(RecordLiteralField child)
-		{
-			return Fields;
-		}
-		
-		public override CollectionMetadata GetChildCollectionMetadataForKind(AbstractObjectKind kind)
-		{
-			if (kind == AbstractObjectKind<RecordLiteralField.Kind>.Instance)
-				return FieldsCollectionMetadata;
-
-			return base.GetChildCollectionMetadataForKind(kind);
 		}
 		
 		public override sealed AbstractObjectExpressionKind AbstractObjectExpressionKind

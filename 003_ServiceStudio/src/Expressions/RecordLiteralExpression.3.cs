@@ -12,10 +12,10 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.GenericTypes;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.GenericTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -27,53 +27,6 @@ namespace ServiceStudio.Expressions
 {
     public sealed partial class RecordLiteralExpression : AbstractObjectExpression, IParent<RecordLiteralField>
     {
-        public RecordLiteralExpression(AbstractObject parent, IExpressionPropertyDescriptor associatedProperty)
-            : base(parent, associatedProperty)
-        {
-            _fields = Collections.EmptySequence<RecordLiteralField>();
-        }
-
-        public override string GetText()
-        {
-            // Fields with no value and fields no longer bound to an attribute are left out; with
-            // no fields shown the text is "{  }".
-            return "{ " + Fields.Where(f => f.Value != null && !f.IsUnused).Select(f => f.ToString()).StrCat(", ") + " }";
-        }        
-
-
-        // 'IgnoreAttribute' condition checks if given Record Attribute belongs to Create Entity and if it's Auto number - in that case we need to ignore such attribute
-        private bool IgnoreAttribute(AbstractAttribute attr)
-        {
-            if (FeaturesProvider.Values.FixIdAttributeInEntityActions)
-            {
-                // With the feature on, this looks up the nearest ancestor execute action and skips
-                // an attribute only when it is the entity's identifier, that identifier is marked
-                // as identity auto-number, and the action is a Create Entity.
-                return this.FindParent<AbstractExecuteAction>()?.Action is CreateEntity createEntity && createEntity.Parent?.GetIdentifier() is AbstractEntityAttribute id && ReferenceEquals(id, attr) &&
-                       id.IsAutoNumber == AutoNumber.MarkedAsIdentity;
-            }
-
-            // Without the feature, only the shape field -> parent -> Argument -> execute action is
-            // recognised, so a record literal nested at any other depth never has attributes
-            // ignored.
-            if (GetParent() is RecordLiteralField { Parent: {} fieldParent } && fieldParent.GetParent() is Argument argument)
-            {
-                if ((argument.Parent as AbstractExecuteAction)?.Action is AbstractEntityAction entityAction)
-                {
-                    // The cast assumes every entity identifier is an entity attribute; another
-                    // kind throws here.
-                    AbstractEntityAttribute id = (AbstractEntityAttribute)entityAction.Parent.GetIdentifier();
-                    if (ReferenceEquals(attr, id) && id.IsAutoNumber == AutoNumber.MarkedAsIdentity)
-                    {
-                        // Other entity actions such as updates keep the identifier field, since
-                        // they need it to find the record.
-                        return entityAction is CreateEntity;
-                    }
-                }
-            }
-
-            return false;
-        }
         protected override void HandleTypeChange()
         {
             // A null type means this literal is being removed, so rebuilding fields would be
@@ -156,26 +109,6 @@ namespace ServiceStudio.Expressions
             Fields.SetOrderTo(orderedFields);
         }
 
-        private Dictionary<AbstractAttribute, RecordLiteralField> SafeGetFieldsByAttribute()
-        {
-            var fieldsWithoutNullAttributes = Fields.Where(f => f.Attribute != null);
-            // The first attempt assumes attributes are unique; only a failure takes the repair
-            // path, and errors are handled silently so a bad model does not stop the type change.
-            return Safe.Function<Dictionary<AbstractAttribute, RecordLiteralField>>(() =>
-                    fieldsWithoutNullAttributes.ToDictionary(f => f.Attribute, f => f))
-                .OnError(_ =>
-                {
-                    // Duplicate attributes make ToDictionary throw; the first field per attribute
-                    // is kept and every later duplicate has its Attribute cleared, so it is
-                    // treated as unused in the rest of HandleTypeChange and goes to the end of the
-                    // order, or is deleted if it has no value.
-                    var distinctFields = fieldsWithoutNullAttributes.DistinctBy(x => x.Attribute);
-                    fieldsWithoutNullAttributes.Except(distinctFields).Apply(f => f.Attribute = null);
-                    return distinctFields.ToDictionary(f => f.Attribute, f => f);
-                })
-                .ExecuteWithSilentErrorHandling("HandleTypeChange - ToDictionary");
-        }
-
         private Dictionary<AbstractAttribute, RecordLiteralField> GetFieldsByAttribute()
         {
             return Fields.Where(f => f.Attribute != null).ToDictionary(f => f.Attribute, f => f);
@@ -214,22 +147,6 @@ namespace ServiceStudio.Expressions
                     fieldsByAttribute.Add(attr, recordField);
                 }
             }
-        }
-
-        private void DeleteIgnoredFields(Dictionary<AbstractAttribute, RecordLiteralField> fieldsByAttribute, HashSet<AbstractAttribute> ignoredAttributes)
-        {
-            foreach (var attr in ignoredAttributes)
-            {
-                if (fieldsByAttribute.TryGetValue(attr, out var recordField))
-                {
-                    recordField.Delete();
-                }
-            }
-        }
-
-        public override bool ContainsReferenceToObject(AbstractObject obj)
-        {
-            return Fields.Any(f => f.ContainsReferenceToObject(obj));
         }
 
         protected override IEnumerable<LCSAtom> InnerGetAtoms(LCSStringMinimumDetailLevel detailLevel)
@@ -274,16 +191,6 @@ namespace ServiceStudio.Expressions
             yield return new LCSAtom("}", '}');
         }
 
-        public override IEnumerable<ParsedExpression> GetParsedExpressions()
-        {
-            return Fields.SelectMany(f => f.GetParsedExpressions());
-        }
-
-        public sealed override AbstractObjectExpressionKind AbstractObjectExpressionKind
-        {
-            get { return Kind.Instance; }
-        }
-
         // Kind initializer
 
         public sealed partial class Kind : AbstractObjectExpressionKind<RecordLiteralExpression.Kind>
@@ -318,16 +225,6 @@ namespace ServiceStudio.Expressions
                 get { return SoftwareUnitClass.RecordLiteralExpression; }
             }
 
-            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-            {
-                get
-                {
-                    yield return Pair.Create(AbstractObjectExpression.ExpressionTypePropertyDescriptor, ExpressionTypePropertyMetadata);
-                }
-            }
-
-            public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties => Enumerable.Empty<Triplet<string, bool, string>>();
-
             public override IEnumerable<CollectionMetadata> Children
             {
                 get
@@ -355,26 +252,15 @@ namespace ServiceStudio.Expressions
         // Fields
 
         private ISSSequence<RecordLiteralField> _fields;
-        private static readonly System.Func<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsGetter;
-        private static readonly System.Action<RecordLiteralExpression, ISSSequence<RecordLiteralField>> _fieldsSetter;
         internal static readonly CollectionMetadata FieldsCollectionMetadata;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
 
-        [DebuggerNonUserCode]
-        public sealed override void Accept(Visitor visitor)
-        {
-            visitor.Visit(this);
-        }
-
 
 
         [DebuggerNonUserCode]
         protected sealed override VisitorResult CallOnEnterOfVisitor(RecursiveVisitor visitor) { return visitor.OnEnter(this); }
-
-        [DebuggerNonUserCode]
-        protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) { visitor.OnExit(this); }
 
         [DebuggerNonUserCode]
         public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
@@ -424,50 +310,6 @@ namespace ServiceStudio.Expressions
             CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
         }
 
-
-        // Properties
-
-
-        /* Object corresponding to the property ExpressionKind.Fields, with ordered ObjectType = IObject.*/
-        public ISSSequence<RecordLiteralField> Fields
-        {
-            get
-            {
-                return _fields;
-            }
-            private set
-            {
-                if (!ReferenceEquals(_fields, value))
-                {
-                    // The change is recorded through the getter and setter before the field is
-                    // replaced, so undo can put the previous sequence back.
-                    Operations.CreateChangeField(this, _fieldsGetter, _fieldsSetter);
-                    _fields = value;
-                }
-            }
-        }
-
-
-        internal override void MergeSequencesOrder()
-        {
-            base.MergeSequencesOrder();
-            RecordLiteralExpression MatchedObject = (RecordLiteralExpression)Match.ForeignObject;
-            // Order merging is skipped when this collection is excluded from the match; a
-            // child-moved update is raised only when the order really changed.
-            if (!Match.SkipProperty(CollectionIndex.RecordLiteralExpressionFields) && Fields != null && Fields.MergeOrderWith(MatchedObject.Fields))
-                OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
-        }
-
-        // Children collections update delegation
-
-        public sealed override IEnumerable<CollectionMetadata> ChildCollections
-        {
-            get
-            {
-                yield return FieldsCollectionMetadata;
-            }
-        }
-
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
             switch (collectionIndex)
@@ -486,33 +328,6 @@ namespace ServiceStudio.Expressions
             }
         }
 
-        internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
-        {
-            switch (collectionIndex)
-            {
-                case CollectionIndex.RecordLiteralExpressionFields:
-                    // Before loading the field sequence is still the read-only empty placeholder
-                    // from the constructors.
-                    _fields.IsReadOnly.MustBeTrue();
-                    if(_fields.IsEmpty())
-                    {
-                        _fields = Collections.CreateSSSequence<RecordLiteralField>(this, FieldsCollectionMetadata, capacity);
-                    }
-                    else
-                    {
-                        // If fields is not empty, it means the current sequence of records was generated by the system structure, 
-                        // or an error ocurred while loading the model.
-                        _fields.All(x => x.FromSystemStructure).MustBeTrue();
-                        var oldFields = _fields;
-                        _fields = Collections.CreateSSSequence<RecordLiteralField>(this, FieldsCollectionMetadata, capacity + oldFields.Count);
-                        _fields.AddAll(oldFields);
-                    }
-                    break;
-
-                default: base.InitializeCollectionDuringLoad(collectionIndex, capacity); break;
-            }
-        }
-
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
             switch (collectionIndex)
@@ -520,30 +335,6 @@ namespace ServiceStudio.Expressions
                 case CollectionIndex.RecordLiteralExpressionFields: return Fields.IsEmpty();
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
-        }
-
-        void IParent<RecordLiteralField>.AddChild(RecordLiteralField child, bool isLazyLoading)
-        {
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
-            {
-                // Swaps the shared empty placeholder for a real owned sequence on the first add;
-                // this happens inside the scope-cache change so scope data is refreshed.
-                Fields = Fields.Initialize(this, FieldsCollectionMetadata);
-                Fields.Add(child).AndCheckResult();
-            });
-
-            OnAfterChildAdded(child);
-            OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildCreated);
-        }
-
-        void IParent<RecordLiteralField>.RemoveChild(RecordLiteralField child)
-        {
-            // The index is read before removal because OnAfterChildRemoved needs the child's old
-            // position.
-            int indexInParent = Fields.IndexOf(child).AndCheckResult();
-            OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => Fields.RemoveAt(indexInParent));
-            OnCollectionUpdate(FieldsCollectionMetadata, UpdateReason.ChildDeleted);
-            OnAfterChildRemoved(child, indexInParent);
         }
 
         void IParent<RecordLiteralField>.OnChildUpdate(RecordLiteralField child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
@@ -580,53 +371,11 @@ namespace ServiceStudio.Expressions
             FieldsCollectionMetadata = new CollectionMetadata(CollectionIndex.RecordLiteralExpressionFields, null, false, false, true, false, false, false, false, null, "All", false, typeof(RecordLiteralField.Kind), false, false, false, false, true, false, false, false, false, false);
         }
 
-
-        private RecordLiteralExpression(ObjectKey key) : base(key) 
-        {
-            _fields = Collections.EmptySequence<RecordLiteralField>();
-        }
-
-        public RecordLiteralExpression(IUndoDeserializer reader) : base(reader)
-        {
-            _fields = Collections.EmptySequence<RecordLiteralField>();
-            
-            // Undo data may hold no sequence; the placeholder is put back so Fields is never null.
-            reader.Read(out _fields);
-
-            _fields ??= Collections.EmptySequence<RecordLiteralField>();
-        }
-
-        public override void Serialize(IBinarySerializer writer)
-        {
-            base.Serialize(writer);
-            if (writer.ShouldSerialize(FieldsCollectionMetadata))
-                writer.Write(Fields);
-        }
-
-        protected override void InnerLoadChildren(IXmlDeserializer loader)
-        {
-            base.InnerLoadChildren(loader);
-            if (loader.ShouldLoad(FieldsCollectionMetadata))
-                loader.LoadChildren(this, CollectionIndex.RecordLiteralExpressionFields);
-        }
-
         public override void SaveChildren(IXmlSerializer saver)
         {
             base.SaveChildren(saver);
             if (saver.ShouldSave(this, FieldsCollectionMetadata))
                 saver.SaveChildren<RecordLiteralField>(this, FieldsCollectionMetadata, Fields, Fields.Count);
-        }
-
-        // Scope and Children Scope
-
-        public sealed override ScopeEntry AsScopeEntry(ScopeEntry parent, AbstractObject context)
-        {
-            return new RecordLiteralExpressionScopeEntry(parent, context, this);
-        }
-
-        protected override ScopeCache CreateTopLevelScopeEntriesCache()
-        {
-            return new RecordLiteralExpressionScopeCache(this);
         }
 
         private partial class RecordLiteralExpressionScopeCache : AbstractObjectExpressionScopeCache
@@ -653,52 +402,6 @@ namespace ServiceStudio.Expressions
             public RecordLiteralExpressionScopeEntry(ScopeEntry parent, AbstractObject context, RecordLiteralExpression owner)
                 : base(parent, context, owner)
             {
-            }
-        }
-
-        // PROPERTIES
-        protected override List<IPropertyDescriptor> SpecificPropertyCollection
-        {
-            get
-            {
-                // Built lazily without a lock; PropertyCollection calls this while holding the
-                // type lock.
-                if (specificProperties == null)
-                {
-                    specificProperties = new List<IPropertyDescriptor>
-                    {
-                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.RecordLiteralExpressionFields, "Fields")
-                    };
-                }
-                return specificProperties;
-            }
-        }
-        
-        protected override List<IPropertyDescriptor> PropertyCollection
-        {
-            get
-            {
-                // Locks on the type object so the shared static lists are built only once across
-                // threads.
-                lock (typeof(RecordLiteralExpression))
-                {
-                    if (inheritedProperties == null)
-                    {
-                        inheritedProperties = new List<IPropertyDescriptor>();
-                    }
-
-                    if (propertyCollection == null)
-                    {
-                        propertyCollection = new List<IPropertyDescriptor>();
-                        propertyCollection.AddRange(inheritedProperties);
-                        propertyCollection.AddRange(SpecificPropertyCollection);
-                        // The order is customised only once, when the shared list is first built,
-                        // and every instance then uses that same list.
-                        CustomizePropertiesOrder(propertyCollection);
-                    }
-
-                    return propertyCollection;
-                }
             }
         }
     }

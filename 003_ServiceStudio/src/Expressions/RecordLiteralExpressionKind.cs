@@ -21,54 +21,6 @@ namespace ServiceStudio.Expressions
 	{
 		public sealed partial class Kind: AbstractObjectExpressionKind<RecordLiteralExpression.Kind>
 		{
-			public override string TagName
-			{
-				get
-				{
-					// Element name used in the saved XML. Renaming it would stop existing models
-					// from loading.
-					return "RecordLiteralExpression";
-				}
-			}
-			
-			public override string DisplayName
-			{
-				get
-				{
-					return "Record";
-				}
-			}
-			
-			public override bool ExcludeFromAutoDoc
-			{
-				get
-				{
-					return true;
-				}
-			}
-			
-			/// <summary>
-			/// Both loading and merging build an empty instance from a key. The children are filled
-			/// in afterwards.
-			/// </summary>
-			protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-			{
-				return new RecordLiteralExpression(key);
-			}
-			
-			protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-			{
-				return new RecordLiteralExpression(key);
-			}
-			
-			public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-			{
-				get
-				{
-					// Flags this kind both as an Entity software unit and as a non-model element.
-					return BridaNia.Model.Implementation.SoftwareUnitClass.Entity | BridaNia.Model.Implementation.SoftwareUnitClass.NonModelElement;
-				}
-			}
 			
 			public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
 			{
@@ -87,17 +39,6 @@ namespace ServiceStudio.Expressions
 					return Enumerable.Empty<Triplet<string, bool, string>>();
 				}
 			}
-			
-		    /// <summary>
-		    /// Must list the same collection as ChildCollections on the instance.
-		    /// </summary>
-		    public override IEnumerable<ServiceStudio.Model.CollectionMetadata> Children
-		    {
-		        get
-		        {
-			        yield return RecordLiteralExpression.FieldsCollectionMetadata;
-		        }
-		    }
 		}
 	}
 }

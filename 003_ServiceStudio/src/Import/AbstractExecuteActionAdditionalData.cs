@@ -2,7 +2,7 @@ using System;
 using System.Xml.Linq;
 using BridaNia.FrameworkExtensions;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Signatures;
 
 namespace ServiceStudio.Import

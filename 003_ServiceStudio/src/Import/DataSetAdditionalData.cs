@@ -1,5 +1,5 @@
 using BridaNia.FrameworkExtensions;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using System;
 using System.Xml.Linq;
 

@@ -9,7 +9,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;

@@ -5,14 +5,14 @@ using System.Linq;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using BridaNia.MetaModel.CompoundKeys;
-using ServiceStudio.Model.AnonymousStructure;
+using static ServiceStudio.Model.AnonymousStructure;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 

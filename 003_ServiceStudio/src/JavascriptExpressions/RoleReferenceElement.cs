@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Properties;
 using ServiceStudio.Undo;
 using System;

@@ -17,7 +17,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry.Data;
@@ -34,6 +34,7 @@ using ServiceStudio.Common.Observability;
 using ServiceStudio.Framework.Merge;
 using ServiceStudio.Framework.Merge.Metrics;
 using Logger = ServiceStudio.Common.Observability.Logger;
+using MergeState = global::ServiceStudio.Framework.Merge.MergeState;
 
 
 namespace ServiceStudio.Merge

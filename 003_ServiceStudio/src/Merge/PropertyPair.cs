@@ -14,6 +14,7 @@ using ServiceStudio.Framework.Merge;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework.Merge.Metrics;
 using static ServiceStudio.Common.FeatureManagement.FeaturesProvider;
+using MergeState = global::ServiceStudio.Framework.Merge.MergeState;
 
 namespace ServiceStudio.Merge
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Merge {
     /// <summary>

@@ -1,9 +1,9 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System.Collections.Generic;
 using System;
 using ServiceStudio.Model;

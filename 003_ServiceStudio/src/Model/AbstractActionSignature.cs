@@ -8,7 +8,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
@@ -43,6 +43,8 @@ namespace ServiceStudio.Model {
         ISSSequence<LocalVariable> IAction.LocalVariables {
             get { return Collections.EmptySequence<LocalVariable>(); }
         }
+
+        public abstract AbstractActionSignatureKind AbstractActionSignatureKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind {
             get { return AbstractActionSignatureKind; }

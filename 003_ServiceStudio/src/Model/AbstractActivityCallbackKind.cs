@@ -1,6 +1,6 @@
 #nullable enable
 
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model
 {

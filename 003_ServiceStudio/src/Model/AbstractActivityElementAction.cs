@@ -27,6 +27,7 @@ using BridaNia.RuntimeCommon;
 
 using Key = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
 using ErrorManagement = ServiceStudio.ErrorManagement.ErrorManagement; using ProcessNodes = ServiceStudio.Model.Nodes.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = ServiceStudio.Model.Nodes.Variables; using Flows = ServiceStudio.Model.Nodes.Flows; using TestFlows = ServiceStudio.Model.Nodes.TestFlows; using Versions = ServiceStudio.Model.Nodes.Versions; using Processes = ServiceStudio.Model.Nodes.Processes; using P = ServiceStudio.Model.Nodes.Processes; using UIFormats = ServiceStudio.Model.Nodes.SystemStructures.UI; using ServiceStudio.DeltaLogger;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model
 {
     public partial class AbstractActivityElementAction
@@ -183,6 +184,8 @@ namespace ServiceStudio.Model
                 !(actionFlow is TestFlows.AbstractTestFlow);
         }
         #endregion
+
+        public abstract AbstractActivityElementActionKind AbstractActivityElementActionKind { get; }
 
         sealed public override AbstractElementActionSignatureKind AbstractElementActionSignatureKind
         {

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;

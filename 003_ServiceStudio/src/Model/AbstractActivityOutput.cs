@@ -199,6 +199,8 @@ namespace ServiceStudio.Model {
          }
        }
 
+      public abstract AbstractActivityOutputKind AbstractActivityOutputKind { get; }
+
       public sealed override Variables.AbstractOutputParameterKind AbstractOutputParameterKind
       {
         get { return AbstractActivityOutputKind; }

@@ -16,9 +16,9 @@ namespace ServiceStudio.Model
 	using BridaNia.RuntimeCommon;
 	using ServiceStudio.Verify;
 	using ServiceStudio.Scope;
-	using Links;
-	using Nodes;
-	using TestNodes;
+	using static Links;
+	using static Nodes;
+	using static TestNodes;
 
 	using BridaNia.ObjectKeys;
 	public abstract partial class AbstractAttribute : AbstractObject, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IAttribute , BridaNia.Model.Types.IAttributeSignature, IRecordField, ITreeElementWithTypeHierarchy, IObjectWithTypeProperty, IObjectWithDefaultValue, IObjectWithDescription
@@ -395,6 +395,8 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Returns the Kind that represents this AbstractObject Type (Variable, LocalVariable or EntityAttribute)
 		/// </summary>
+		public abstract AbstractAttributeKind AbstractAttributeKind { get; }
+
 		public sealed override AbstractObjectKind AbstractObjectKind
 		{
 			get { return AbstractAttributeKind; }

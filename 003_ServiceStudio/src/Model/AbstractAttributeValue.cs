@@ -82,6 +82,8 @@ namespace ServiceStudio.Model
             }
         }
 
+        public abstract AbstractAttributeValueKind AbstractAttributeValueKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get { return AbstractAttributeValueKind; }

@@ -160,6 +160,8 @@ namespace ServiceStudio.Model
 			}
 		}
 
+		public abstract AbstractBuiltinWebWidgetEventKind AbstractBuiltinWebWidgetEventKind { get; }
+
 		public sealed override AbstractObjectKind AbstractObjectKind {
 			get { return AbstractBuiltinWebWidgetEventKind; }
 		}

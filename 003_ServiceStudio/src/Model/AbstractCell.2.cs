@@ -10,7 +10,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;

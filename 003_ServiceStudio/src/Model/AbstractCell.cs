@@ -15,7 +15,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.UIProviders;
 
 namespace ServiceStudio.Model {

@@ -10,6 +10,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ISequence = BridaNia.Model.ISequence;
 using IWidget = BridaNia.Model.UI.IWidget;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {

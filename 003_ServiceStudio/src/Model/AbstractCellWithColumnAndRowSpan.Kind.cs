@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using IWidget = BridaNia.Model.UI.IWidget;
 
@@ -20,6 +20,8 @@ namespace ServiceStudio.Model
             /// Sealed so that every cell with both spans reports the same kind one level down, and
             /// no subclass can report a different kind.
             /// </summary>
+            public abstract AbstractCellWithColumnAndRowSpanKind AbstractCellWithColumnAndRowSpanKind { get; }
+
             public sealed override AbstractCellWithColumnSpanKind AbstractCellWithColumnSpanKind => AbstractCellWithColumnAndRowSpanKind;
             #endregion
         }

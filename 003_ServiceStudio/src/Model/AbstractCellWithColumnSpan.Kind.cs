@@ -1,11 +1,11 @@
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.NonUiWebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.WebWidgetFieldInterfaces;
@@ -24,6 +24,8 @@ namespace ServiceStudio.Model
             /// Sealed, so every subclass reports its own kind through
             /// AbstractCellWithColumnSpanKind instead.
             /// </summary>
+            public abstract AbstractCellWithColumnSpanKind AbstractCellWithColumnSpanKind { get; }
+
             public sealed override AbstractCellKind AbstractCellKind => AbstractCellWithColumnSpanKind;
             #endregion
         }

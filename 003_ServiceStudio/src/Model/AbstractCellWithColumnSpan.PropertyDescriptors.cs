@@ -4,7 +4,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Undo;
 using IWidget = BridaNia.Model.UI.IWidget;
 

@@ -1,7 +1,7 @@
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using IWidget = BridaNia.Model.UI.IWidget;

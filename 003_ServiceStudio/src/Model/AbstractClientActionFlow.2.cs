@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CollectionsExtensions = BridaNia.RuntimeCommon.CollectionsExtensions;
 using CommonsEnumerations = BridaNia.Model.Common.Enumerations;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.API.V1;
 using BridaNia.Model.Logic;
 using ServiceStudio.WeakReferences;

@@ -21,14 +21,14 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.WeakReferences;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
 	public static partial class NRFlows
 	{
-		public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow, IClientActionFlowWithChildJsController, IClientActionFlow, IClientAction, IAction, ICallable, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction, IDraggableObject, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
+		public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow, IClientActionFlowWithChildJsController, IClientActionFlow, IClientAction, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction, IDraggableObject, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IGlobalClientSideAction>, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
 		{
-			private bool _isAsyncValueIsValid;
 
 			public override void SaveChildren(IXmlSerializer saver)
 			{

@@ -24,6 +24,58 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractClientExceptionHandlingFlow
 		{
+
+		public static readonly PropertyMetadata IsAsyncOverridePropertyMetadata = new PropertyMetadata(
+				"IsAsyncOverride",
+				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncOverrideDescription,
+				false,
+				string.Empty,
+				true,
+				false,
+				false,
+				false,
+				false,
+				true,
+				true,
+				false,
+				false,
+				false,
+				false,
+				false,
+				true,
+				true, null);
+
+		
+				public static readonly PropertyMetadata IsAsyncPropertyMetadata = new PropertyMetadata(
+				"IsAsync",
+				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncDescription,
+				false,
+				string.Empty,
+				true,
+				false,
+				false,
+				false,
+				false,
+				true,
+				false,
+				true,
+				false,
+				false,
+				false,
+				false,
+				false,
+				true, null);
+		/// <summary>
+		/// Indicates if the referenced Client Action is async, overriding the value set in its IsAsync property. 
+		/// </summary>
+		public BooleanWithInheritance IsAsyncOverride
+		{
+			get { return this._isAsyncOverride; }
+			set 
+			{
+				SetIsAsyncOverride(value, SetReason.PropertyChanged); 
+			}
+		}
 			public sealed override Flows.AbstractExceptionHandlingFlowKind AbstractExceptionHandlingFlowKind => this.AbstractClientExceptionHandlingFlowKind;
 		}
 	}
@@ -116,17 +168,6 @@ namespace ServiceStudio.Model
 				}
 			}
 		}
-		/// <summary>
-		/// Indicates if the referenced Client Action is async, overriding the value set in its IsAsync property. 
-		/// </summary>
-		public BooleanWithInheritance IsAsyncOverride
-		{
-			get { return this._isAsyncOverride; }
-			set 
-			{
-				SetIsAsyncOverride(value, SetReason.PropertyChanged); 
-			}
-		}
 		public override IEnumerable<PropertyDescriptor> Properties
 		{
 			get
@@ -163,25 +204,6 @@ namespace ServiceStudio.Model
 		#endregion
 
 		#region design time metadata
-		public static readonly PropertyMetadata IsAsyncPropertyMetadata = new PropertyMetadata(
-				"IsAsync",
-				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncDescription,
-				false,
-				string.Empty,
-				true,
-				false,
-				false,
-				false,
-				false,
-				true,
-				false,
-				true,
-				false,
-				false,
-				false,
-				false,
-				false,
-				true, null);
 
 
 		public static readonly PropertyMetadata IsAsyncWasSkippedPropertyMetadata = new PropertyMetadata(
@@ -202,26 +224,6 @@ namespace ServiceStudio.Model
 				false,
 				true,
 				false,
-				true, null);
-
-		public static readonly PropertyMetadata IsAsyncOverridePropertyMetadata = new PropertyMetadata(
-				"IsAsyncOverride",
-				ServiceStudio.Model.Resources.UserMessages.ElementProperty_IsAsyncOverrideDescription,
-				false,
-				string.Empty,
-				true,
-				false,
-				false,
-				false,
-				false,
-				true,
-				true,
-				false,
-				false,
-				false,
-				false,
-				false,
-				true,
 				true, null);
 
 		#endregion

@@ -64,6 +64,8 @@ namespace ServiceStudio.Model
             /// Sealed so that no subclass can report a kind other than the server screen action
             /// kind.
             /// </summary>
+            public abstract AbstractServerScreenActionFlowKind AbstractServerScreenActionFlowKind { get; }
+
             public sealed override Flows.AbstractScreenActionFlowKind AbstractScreenActionFlowKind => AbstractServerScreenActionFlowKind;
             #endregion
 

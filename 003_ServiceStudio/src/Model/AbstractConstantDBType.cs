@@ -83,6 +83,8 @@ namespace ServiceStudio.Model {
 		#endregion
 
 
+		public abstract AbstractConstantDBTypeKind AbstractConstantDBTypeKind { get; }
+
 		public sealed override AbstractDatabaseTypeKind AbstractDatabaseTypeKind {
 			get { return AbstractConstantDBTypeKind; }
 		}

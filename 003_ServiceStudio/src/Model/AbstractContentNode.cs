@@ -7,7 +7,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Scope;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;

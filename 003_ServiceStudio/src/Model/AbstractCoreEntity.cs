@@ -19,7 +19,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Merge;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
@@ -580,6 +580,8 @@ namespace ServiceStudio.Model {
         /// Gets the kind of this instance.
         /// </summary>
         /// <excludedoc />
+        public abstract AbstractCoreEntityKind AbstractCoreEntityKind { get; }
+
         public sealed override AbstractReferenceableEntityKind AbstractReferenceableEntityKind { get { return AbstractCoreEntityKind; } }
 
         #endregion
@@ -1173,7 +1175,7 @@ namespace ServiceStudio.Model {
         }
 
         /// <excludedoc />
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             #region AUTO-GENERATED CODE
             base.MergeRegularProperties(skippedProperties);
 

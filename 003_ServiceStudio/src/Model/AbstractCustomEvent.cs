@@ -58,6 +58,8 @@ namespace ServiceStudio.Model {
             }
         }
 
+        public abstract AbstractCustomEventKind AbstractCustomEventKind { get; }
+
         public sealed override AbstractActionSignatureKind AbstractActionSignatureKind {
             get { return AbstractCustomEventKind; }
         }

@@ -468,7 +468,7 @@ namespace ServiceStudio.Model {
     public static partial class Nodes
         {
 			
-			abstract partial class AbstractDataSet {
+			abstract partial class AbstractDataSet : IParent<DataSetImplicitParameter>, IParent<DataTable> {
 			    #region Parenting
 			    #pragma warning disable 1591
 			    

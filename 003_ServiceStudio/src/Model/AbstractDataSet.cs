@@ -262,6 +262,8 @@ namespace ServiceStudio.Model
 			internal override IEnumerable<IObjectSignature> DirectV1Children =>
 				base.DirectV1Children.Concat(Table?.DirectV1Children ?? Enumerable.Empty<IObjectSignature>());
 
+			public abstract AbstractDataSetKind AbstractDataSetKind { get; }
+
 			public sealed override AbstractQueryKind AbstractQueryKind => AbstractDataSetKind;
 		}
 	}

@@ -22,6 +22,8 @@ namespace ServiceStudio.Model
     {
         #region Public Properties
 
+        public abstract AbstractDataTableKind AbstractDataTableKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

@@ -93,6 +93,8 @@ namespace ServiceStudio.Model {
         #endregion
 
 
+        public abstract AbstractDatabaseTypeKind AbstractDatabaseTypeKind { get; }
+
         public sealed override AbstractURLSerializableTypeKind AbstractURLSerializableTypeKind { get { return AbstractDatabaseTypeKind; } }
 
 

@@ -45,6 +45,8 @@ namespace ServiceStudio.Model {
 			public AbstractDatabaseViewScopeEntry(ScopeEntry parent, AbstractObject context, AbstractDatabaseView owner): base(parent, context, owner) {
 			}
 		}
+			public abstract AbstractDatabaseViewKind AbstractDatabaseViewKind { get; }
+
 			public sealed override AbstractObjectKind AbstractObjectKind {
 		get {
 			return AbstractDatabaseViewKind;

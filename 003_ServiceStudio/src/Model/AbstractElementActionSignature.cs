@@ -15,14 +15,14 @@ using ServiceStudio.Undo;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.TypeConversion;
+using static ServiceStudio.Model.TypeConversion;
 using ServiceStudio.Metadata;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget {
+	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter> {
 		protected AbstractElementActionSignature(AbstractObject parent)
 				: base(parent) {
 			_inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
@@ -185,6 +185,8 @@ namespace ServiceStudio.Model {
 			return Nodes.AbstractExecuteAction.BaseIsVisibleOnActionFlow(this, actionFlow, kindToMatch);
 		}
 
+
+		public abstract AbstractElementActionSignatureKind AbstractElementActionSignatureKind { get; }
 
 		public sealed override AbstractActionSignatureKind AbstractActionSignatureKind => AbstractElementActionSignatureKind;
 

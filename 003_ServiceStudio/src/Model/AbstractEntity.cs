@@ -1694,11 +1694,13 @@ namespace ServiceStudio.Model
 
         #region Abstract type
         /// <inheritdoc cref="AbstractType.AbstractTypeKind"/>
+        public abstract AbstractEntityKind AbstractEntityKind { get; }
+
         public sealed override AbstractNamedRecordKind AbstractNamedRecordKind => AbstractEntityKind;
         #endregion
     }
 
-    partial class AbstractEntity
+    partial class AbstractEntity : IParent<AbstractEntityAction>, IParent<AbstractNode>, IParent<EntityIdentifierType>
     {
         /// <summary>
         /// Subclasses may return other metadata; every save, load, merge and event path uses this

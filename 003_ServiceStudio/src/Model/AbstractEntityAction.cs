@@ -4,12 +4,12 @@ using System.Linq;
 using C5;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -170,6 +170,8 @@ namespace ServiceStudio.Model
         }
 
         #endregion
+
+        public abstract AbstractEntityActionKind AbstractEntityActionKind { get; }
 
         public sealed override AbstractElementActionSignatureKind AbstractElementActionSignatureKind => AbstractEntityActionKind;
 

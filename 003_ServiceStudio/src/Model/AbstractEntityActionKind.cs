@@ -1,5 +1,5 @@
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model {
     using BridaNia.ObjectKeys;

@@ -754,6 +754,8 @@ namespace ServiceStudio.Model
 
         #region Change A Field
 
+        public abstract AbstractEntityAttributeKind AbstractEntityAttributeKind { get; }
+
         public override sealed AbstractAttributeKind AbstractAttributeKind { get { return AbstractEntityAttributeKind; } }
 
         #endregion

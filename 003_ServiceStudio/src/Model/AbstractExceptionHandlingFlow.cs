@@ -301,6 +301,8 @@ namespace ServiceStudio.Model
 
             #region Properties
 
+            public abstract AbstractExceptionHandlingFlowKind AbstractExceptionHandlingFlowKind { get; }
+
             public sealed override AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind
             {
                 get { return AbstractExceptionHandlingFlowKind; }

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model {
     public abstract class AbstractExceptionKind : AbstractObjectKind {

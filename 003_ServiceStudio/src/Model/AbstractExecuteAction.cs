@@ -22,6 +22,7 @@ using System;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.ModelFeatures;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

@@ -124,6 +124,8 @@ namespace ServiceStudio.Model
 
         #region Metatype
 
+        public abstract AbstractExtendedPropertyKind AbstractExtendedPropertyKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

@@ -37,7 +37,7 @@ using System.Text.RegularExpressions;
 namespace ServiceStudio.Model {
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
     using IObjectSignature = BridaNia.Model.IObjectSignature;
-    public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature {
+    public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IParent<AbstractMetadata>, IParent<AbstractNode> {
         /// <summary>
         /// Factory hook so subclasses can supply a verifier with extra per-node checks; InnerVerify
         /// calls it once per verification pass.
@@ -117,6 +117,8 @@ namespace ServiceStudio.Model {
             return new FlowNodesMatcher(this, (AbstractFlow) targetObj);
         }
     
+        public abstract AbstractFlowKind AbstractFlowKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind {
             get { return AbstractFlowKind; } 
         }

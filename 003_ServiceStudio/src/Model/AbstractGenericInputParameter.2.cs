@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     using System.Collections.Generic;
     using Interfaces;
-    using Metadata;
+    using static Metadata;
     using Serialization;
     using Undo;
     using Utils;

@@ -34,6 +34,8 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractGenericInputParameter : AbstractInputParameter, IInputParameterSignature, IObjectWithTypeProperty, IObjectWithDescription
         {
             #region Abstract Parameter
+            public abstract AbstractGenericInputParameterKind AbstractGenericInputParameterKind { get; }
+
             public sealed override AbstractInputParameterKind AbstractInputParameterKind
             {
                 get => AbstractGenericInputParameterKind;

@@ -645,6 +645,8 @@ namespace ServiceStudio.Model
             #endregion
 
             #region IScreenData
+            public abstract AbstractInputParameterKind AbstractInputParameterKind { get; }
+
             public sealed override AbstractScopedVariableWithDefaultValueKind AbstractScopedVariableWithDefaultValueKind { get { return AbstractInputParameterKind; } }
 
             #endregion

@@ -27,6 +27,8 @@ namespace ServiceStudio.Model
         {
             ITypeSignature IParameterSignature.DataType => Type;
             #region Abstract Parameter
+            public abstract AbstractGenericOutputParameterKind AbstractGenericOutputParameterKind { get; }
+
             public sealed override AbstractOutputParameterKind AbstractOutputParameterKind
             {
                 get => AbstractGenericOutputParameterKind;

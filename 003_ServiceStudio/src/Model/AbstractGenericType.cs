@@ -50,7 +50,7 @@ namespace ServiceStudio.Model {
 	/// Generic type carrying a numeric index and a sequence of metadata children; it is undoable,
 	/// mergeable and saved in binary and XML.
 	/// </summary>
-	public abstract class AbstractGenericType: AbstractType {
+	public abstract class AbstractGenericType: AbstractType, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata> {
 		private int _genericIndex;
 		private ISSSequence<AbstractMetadata> _metadata;
 		private static PropertyDescriptor[] properties;

@@ -8,7 +8,7 @@ using ServiceStudio.Import;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
@@ -94,7 +94,9 @@ namespace ServiceStudio.Model {
         ///   This is an artificial class that creates a diamondd: A global variable does not inherit
         ///   from another global variable, and it has properties inherited from both a variable and a model element.
         /// </summary>
-        public abstract partial class AbstractGlobalVariable : AbstractVariable {
+        public abstract partial class AbstractGlobalVariable : AbstractVariable, IParent<AbstractMetadata> {
+            public abstract AbstractGlobalVariableKind AbstractGlobalVariableKind { get; }
+
             public sealed override AbstractVariableKind AbstractVariableKind {
                 get {
                     return AbstractGlobalVariableKind;

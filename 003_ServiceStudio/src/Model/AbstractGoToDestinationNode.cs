@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -21,6 +22,7 @@ using ServiceStudio.Common;
 using C5;
 using IParent = ServiceStudio.Model.Interfaces.IParent;
 using NRNodes = ServiceStudio.NRModel.Nodes;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -107,6 +109,8 @@ namespace ServiceStudio.Model
             {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractGoToDestinationNodeKind AbstractGoToDestinationNodeKind { get; }
 
             public sealed override AbstractNodeKind AbstractNodeKind => AbstractGoToDestinationNodeKind;
 

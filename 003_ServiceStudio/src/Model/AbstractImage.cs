@@ -25,7 +25,7 @@ using ServiceStudio.Verify;
 using BridaNia.RuntimeCommon;
 using BridaNia.FrameworkExtensions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Framework.Model;
 using ServiceStudio.LightweightExpressions;
 using BridaNia.Model.UI;
@@ -253,6 +253,8 @@ namespace ServiceStudio.Model {
 		#endregion
 
 		#region AbstractObjectKind
+
+		public abstract AbstractImageKind AbstractImageKind { get; }
 
 		public sealed override AbstractObjectKind AbstractObjectKind => AbstractImageKind;
 

@@ -11,7 +11,7 @@ using ServiceStudio.Serialization;
 using BridaNia.Model.UI.Web.Widgets;
 using ErrorType = BridaNia.Model.UI.ErrorType;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {

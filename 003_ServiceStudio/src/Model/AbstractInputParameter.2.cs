@@ -11,10 +11,10 @@ namespace ServiceStudio.Model
     using Hashes;
     using Import;
     using Interfaces;
-    using Metadata;
-    using NRFlows;
-    using NRNodes;
-    using Nodes;
+    using static Metadata;
+    using static NRFlows;
+    using static NRNodes;
+    using static Nodes;
     using BridaNia.RuntimeCommon;
     using PluginAPI.Commands;
     using PluginAPI.DragDrop;
@@ -65,8 +65,6 @@ namespace ServiceStudio.Model
             {
                 return IsMandatory ? base.GetLambdaNodes() : Enumerable.Empty<LambdaNode>();
             }
-
-            protected PreviousValue PreviousLambdaParameterTypeValue { get { return _previousLambdaParameterTypeValue; } set { _previousLambdaParameterTypeValue = value; } }
 
             /// <summary>
             /// Redefinition of the LambdaParameterType to add support for undo/redo operations, see <see cref="UpdateModelCommand"/>.
@@ -164,20 +162,12 @@ namespace ServiceStudio.Model
             // Changing IsMandatory invalidates the compilation-interface hash, because
             // mandatory-ness is part of the parameter's interface.
             private static readonly PropertyMetadata<bool,Variables.AbstractInputParameter> IsMandatoryPropertyMetadata = new PropertyMetadata<bool,Variables.AbstractInputParameter>(nameof(IsMandatory), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj.IsMandatory, ( @obj,  @val) => obj.IsMandatory = val), new PropertyValueAccessor<Variables.AbstractInputParameter, bool>(    @obj => obj._isMandatory, ( @obj,  @val) => obj._isMandatory = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature, MetadataType.ofPlatformType(typeof(bool)),  @obj=>((Variables.AbstractInputParameter)obj).IsMandatoryDefaultValue, @o=>Variables.AbstractInputParameter.IsMandatoryPropertyMetadata, PropertyMetadata<bool,Variables.AbstractInputParameter>.None,6207746483530413695L, @o=>o.InvalidateHashes(HashType.CompilationInterface));
-            /// <summary>
-            /// Is this input parameter marked as mandatory?
-            /// </summary>
-            public new abstract bool IsMandatory {get; set;}
             #endregion
 
             #region LambdaParameterType
             private AbstractType _lambdaParameterType;
             // The default value is null, so a parameter starts with no lambda parameter type.
             private static readonly PropertyMetadata<AbstractType,Variables.AbstractInputParameter> LambdaParameterTypePropertyMetadata = new PropertyMetadata<AbstractType,Variables.AbstractInputParameter>(nameof(LambdaParameterType), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj.LambdaParameterType, ( @obj,  @val) => obj.LambdaParameterType = val), new PropertyValueAccessor<Variables.AbstractInputParameter, AbstractType>(    @obj => obj._lambdaParameterType, ( @obj,  @val) => obj._lambdaParameterType = val), PropertyMetadata.StorageMode.FieldInitialValue | PropertyMetadata.StorageMode.Persistent | PropertyMetadata.StorageMode.Feature,  new MetadataTypeReferenceType(typeof(ServiceStudio.Model.AbstractType)),  @obj=>null, @o=>Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata, PropertyMetadata<AbstractType,Variables.AbstractInputParameter>.None,6271420318928098568L);
-            /// <summary>
-            /// Type of lamba input parameter
-            /// </summary>
-            public new abstract AbstractType LambdaParameterType {get; set;}
             #endregion
 
             #region PreviousLambdaParameterTypeValue
@@ -234,23 +224,10 @@ namespace ServiceStudio.Model
 
             protected partial class AbstractInputParameterScopeCache : AbstractScopedVariableWithDefaultValueScopeCache
             {
-                private Variables.AbstractInputParameter Owner { get { return (Variables.AbstractInputParameter)owner; } }
-
-                public AbstractInputParameterScopeCache(Variables.AbstractInputParameter owner) : base(owner) { }
-
-                protected override void AddEntries()
-                {
-                    base.AddEntries();
-                }
             }
 
             protected partial class AbstractInputParameterScopeEntry : AbstractScopedVariableWithDefaultValueScopeEntry, ServiceStudio.Scope.IParameterScopeEntry
             {
-                private Variables.AbstractInputParameter Owner { get { return (Variables.AbstractInputParameter)OwnerObject; } }
-
-                public AbstractInputParameterScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Variables.AbstractInputParameter owner) : base(parent, context, owner) 
-                {
-                }
 
                 public override string ScopeTreeFolder
                 {

@@ -21,6 +21,7 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 #region Using Directives
 
 using System;
@@ -21,7 +22,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
@@ -55,7 +56,7 @@ namespace ServiceStudio.Model {
     /// <summary>
     ///Abstract node link base class.
     ///</summary>
-    public abstract partial class AbstractLink : AbstractObject, IConnector, IActionConnector, IProcessConnector, IIgnoredInMultipleSelection, IReferer
+    public abstract partial class AbstractLink : AbstractObject, IConnector, IActionConnector, IProcessConnector, IIgnoredInMultipleSelection, IReferer, IParent
     {
         protected AbstractLink(BridaNia.ObjectKeys.ObjectKey key) : base(key)
         {
@@ -273,6 +274,8 @@ namespace ServiceStudio.Model {
         #endregion Overrides
 
         #region Implementations
+        public abstract AbstractLinkKind AbstractLinkKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind => AbstractLinkKind;
         #endregion Implementations
 

@@ -21,6 +21,8 @@ namespace ServiceStudio.Model
     {
         #region Public Properties
 
+        public abstract AbstractLocalizedImageKind AbstractLocalizedImageKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

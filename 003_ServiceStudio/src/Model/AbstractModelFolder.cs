@@ -160,6 +160,8 @@ namespace ServiceStudio.Model {
 
         #region Properties infrastructure
 
+        public abstract AbstractModelFolderKind AbstractModelFolderKind { get; }
+
         public sealed override ServiceStudio.Model.AbstractObjectKind AbstractObjectKind {
             get { return AbstractModelFolderKind; }
         }

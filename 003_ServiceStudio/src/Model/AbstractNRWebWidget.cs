@@ -35,9 +35,9 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Each read wraps the current Metadata in a new sequence.
         /// </summary>
-        ISequence<IMetadata> IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
+        ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
     
-        T IWidget.CreateMetadata<T>(string name, string managedBy)
+        T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy)
         {
             // Creates the metadata with this widget as parent and a null key.
             return ModelFactory.Create<T>(this, null, name, managedBy);
@@ -58,6 +58,8 @@ namespace ServiceStudio.Model
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
         #endregion
+
+        public abstract AbstractNRWebWidgetKind AbstractNRWebWidgetKind { get; }
 
         public sealed override AbstractWebWidgetKind AbstractWebWidgetKind
         {

@@ -30,6 +30,8 @@ public static partial class ProcessNodes
         void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         void BridaNia.Model.IFlowNode.SetTranslationBehavior(string id, TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
 
+        public abstract AbstractNamedProcessActivityKind AbstractNamedProcessActivityKind { get; }
+
         public sealed override AbstractProcessActivityKind AbstractProcessActivityKind
         {
             get

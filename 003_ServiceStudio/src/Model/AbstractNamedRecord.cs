@@ -163,6 +163,8 @@ namespace ServiceStudio.Model
             get { return base.DisplayName; }
         }
         
+        public abstract AbstractNamedRecordKind AbstractNamedRecordKind { get; }
+
         public sealed override AbstractRecordKind AbstractRecordKind
         {
             get { return AbstractNamedRecordKind; }

@@ -15,7 +15,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -219,7 +219,7 @@ namespace ServiceStudio.Model {
         /// verify results that depend on whether this node is enabled.
         /// </summary>
         public void InvalidateVerifyCaches() {
-            var expressions = new HashSet<ParsedExpression>();
+            var expressions = new System.Collections.Generic.HashSet<ParsedExpression>();
             expressions.AddRange(GetParsedExpressions());
             expressions.AddRange(GetAllChildrenOfType<IIntermediateObject>().SelectMany(obj => obj.AsAbstractObject.GetParsedExpressions()));
 
@@ -440,12 +440,12 @@ namespace ServiceStudio.Model {
         /// each visited node; otherwise it follows in-links. A node that fails extraCondition is
         /// neither added nor explored, and this includes the start node, which gives an empty set.
         /// </summary>
-        public HashSet<AbstractNode> GetSelfAndPreviousOrNextNodes(Predicate<AbstractNode> extraCondition, bool forwards) {
+        public System.Collections.Generic.HashSet<AbstractNode> GetSelfAndPreviousOrNextNodes(Predicate<AbstractNode> extraCondition, bool forwards) {
             if (extraCondition == null) {
                 extraCondition = n => true;
             }
 
-            var result = new HashSet<AbstractNode>();
+            var result = new System.Collections.Generic.HashSet<AbstractNode>();
             var inspectionQueue = new Queue<AbstractNode>();
 
             if (extraCondition(this)) {
@@ -1122,7 +1122,7 @@ namespace ServiceStudio.Model {
 
         #region Merge
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
 
             var foreignObject = (AbstractNode)Match.ForeignObject;

@@ -188,6 +188,9 @@ namespace ServiceStudio.Model
             // the base check.
             return BaseIsAllowedInKind(parentKind) && (parentKind is AbstractEntityKind || parentKind is AbstractFlowKind || parentKind is NRNodes.AbstractWebInteractiveContentNodeKind);
         }
+        /// <summary>Creates a new node of this kind inside the given parent.</summary>
+        public abstract AbstractNode CreateInstanceInParent(IParent<AbstractNode> parent);
+
         AbstractObject IDraggableKind.CreateInstanceInParent(AbstractObject parent)
         {
             return CreateInstanceInParent((IParent<AbstractNode>)parent);

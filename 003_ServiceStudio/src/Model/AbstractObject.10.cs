@@ -16,10 +16,10 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using System.Diagnostics.CodeAnalysis;
 using System.ServiceModel;
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Collections.Options;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model
 {
@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 	using Interfaces;
 	using BridaNia.Model.Implementation;
 	using BridaNia.RuntimeCommon;
-	using ServiceStudio.Model.Collections;
+	using static ServiceStudio.Model.Collections;
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;

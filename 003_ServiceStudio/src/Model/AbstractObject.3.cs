@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common.FeatureManagement;
@@ -23,7 +24,7 @@ using ServiceStudio.WeakReferences;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.ScriptNodes;
+using static ServiceStudio.Model.ScriptNodes;
 using ActionParameter = ServiceStudio.Model.Services_Actions.ActionParameter;
 
 namespace ServiceStudio.Model

@@ -59,7 +59,7 @@ namespace ServiceStudio.Model {
 			IRecordable,
 			ILoggable,
 			IObjectWithProxyForTelemetry,
-			IObjectCommandTarget
+			IObjectCommandTarget, IParent<AbstractExpression>, IParent<TextResources>
 	{
 
 		#region ISSSerializable Region

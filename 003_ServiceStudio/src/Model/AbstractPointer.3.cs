@@ -45,25 +45,11 @@ namespace ServiceStudio.Model
                 }
                 
             }
-			public new static readonly LabelPropertyDescriptorClass LabelPropertyDescriptor = new(null);
             
             #endregion
             
             #region MetadataCollectionMetadata
-            public new static readonly CollectionMetadata<AbstractNode, AbstractMetadata> MetadataCollectionMetadata =
-                new CollectionMetadata<AbstractNode, AbstractMetadata>(
-                    name: "Metadata", 
-                    instanceEntryKind: AbstractMetadata.KeepCurrentIfSameType(AbstractMetadata.Kind.TextMetadataNoPlaceholders),
-                    getter: (obj) => ((ScriptNodes.AbstractPointer) obj).Metadata, 
-                    setter: (obj, val) => ((ScriptNodes.AbstractPointer) obj).Metadata = val) {
-					ModelFeature = ServiceStudio.ModelFeatures.ModelFeatures.Metadata
-				};
             #endregion
-            
-            internal AbstractPointer(ObjectKey key) : 
-                    base(key)
-            {
-            }
             
             internal AbstractPointer(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, AbstractObjectKind kind, bool allowIncrement = true) : 
                     base(parent, kind, true)
@@ -97,7 +83,7 @@ namespace ServiceStudio.Model
             {
             }
             
-            public new partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
+            protected new partial class AbstractPointerScopeCache : AbstractNode.AbstractNodeScopeCache
             {
                 
                 private new AbstractPointer Owner {
@@ -115,7 +101,7 @@ namespace ServiceStudio.Model
                 }
             }
             
-            public new partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
+            protected new partial class AbstractPointerScopeEntry : AbstractNode.AbstractNodeScopeEntry
             {
                 
                 private new AbstractPointer Owner {

@@ -31,12 +31,14 @@ namespace ServiceStudio.Model
 {
     public static partial class ScriptNodes
     {
-        public abstract partial class AbstractPointer : AbstractNode, IObjectWithWritableLabel
+        public abstract partial class AbstractPointer : AbstractNode, IObjectWithWritableLabel, IParent<AbstractMetadata>
         {
             /// <summary>
             /// Every subclass reports the same node kind, and no subclass can override it because
             /// the override is sealed.
             /// </summary>
+            public abstract AbstractPointerKind AbstractPointerKind { get; }
+
             public sealed override AbstractNodeKind AbstractNodeKind => AbstractPointerKind;
 
             #region Property "Label"

@@ -84,6 +84,8 @@ namespace ServiceStudio.Model
             AbstractFlowWithScope IPreparationFlow.AsAbstractFlowWithScope
             { get { return this; } }
 
+            public abstract AbstractPreparationFlowKind AbstractPreparationFlowKind { get; }
+
             public sealed override AbstractContentNodeActionFlowKind AbstractContentNodeActionFlowKind
             { get { return AbstractPreparationFlowKind; } }
 

@@ -24,6 +24,8 @@ namespace ServiceStudio.Model
         void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         void BridaNia.Model.IFlowNode.SetTranslationBehavior(string id, TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
 
+        public abstract AbstractProcessActivityKind AbstractProcessActivityKind { get; }
+
         public sealed override AbstractNodeKind AbstractNodeKind
         {
             get

@@ -1,6 +1,6 @@
 #nullable disable
 using BridaNia.Model.Logic;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 using static ServiceStudio.Model.ModelExtensions;
 
@@ -45,7 +45,6 @@ namespace ServiceStudio.Model
             /// </summary>
             protected partial class AbstractProcessCallbackScopeEntry : AbstractStandaloneActionFlowScopeEntry
             {
-                private AbstractProcessCallback Owner { get { return (AbstractProcessCallback)OwnerObject; } }
 
                 public AbstractProcessCallbackScopeEntry(ScopeEntry parent, AbstractObject context, AbstractProcessCallback owner) :
                     base(parent, context, owner)

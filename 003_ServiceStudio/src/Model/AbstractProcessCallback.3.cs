@@ -21,15 +21,6 @@ namespace ServiceStudio.Model {
             /// Scope cache shared by process callbacks; it adds no entries beyond those of a flow.
             /// </summary>
             protected partial class AbstractProcessCallbackScopeCache : FlowScopeCache {
-
-                public AbstractProcessCallbackScopeCache(AbstractProcessCallback owner) : base(owner) { }
-
-                /// <summary>
-                /// Kept as an override point so subclasses can call base.AddEntries and extend it.
-                /// </summary>
-                protected override void AddEntries() {
-                    base.AddEntries();
-                }
             }
 
             protected partial class AbstractProcessCallbackScopeEntry : FlowScopeEntry {
@@ -39,8 +30,6 @@ namespace ServiceStudio.Model {
                 /// AbstractProcessCallback or this getter throws.
                 /// </summary>
                 public new AbstractProcessCallback Owner { get { return (AbstractProcessCallback)OwnerObject; } }
-
-                public AbstractProcessCallbackScopeEntry(ScopeEntry parent, AbstractObject context, AbstractProcessCallback owner) : base(parent, context, owner) { }
             }
         }
     }

@@ -12,8 +12,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
 using ICallback = BridaNia.Model.Logic.ICallback;
 using SequenceOfPublicObjects = BridaNia.Model.ISequence<BridaNia.Model.ILocalVariable>;
 
@@ -92,6 +92,8 @@ namespace ServiceStudio.Model
             }
 
             #region AbstractFlow Implementation
+
+            public abstract AbstractProcessCallbackKind AbstractProcessCallbackKind { get; }
 
             public sealed override AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind { get { return AbstractProcessCallbackKind; } }
             /// <summary>

@@ -32,14 +32,14 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 namespace ServiceStudio.Model
 {
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     /// <summary>
     /// This type is abstract - it should not have instances.
     /// This object is not of a specified kind.
     /// The type AbstractQueryOrderItem is abstract. You can never have an element of this type.
     /// </summary>
     //The class is public.
-    public abstract partial class AbstractQueryOrderItem : AbstractObject
+    public abstract partial class AbstractQueryOrderItem : AbstractObject, IParent<AbstractMetadata>
     {
         //The object is not of a specified kind.
         public sealed override AbstractObjectKind AbstractObjectKind { get { return this.AbstractQueryOrderItemKind; } }
@@ -592,7 +592,7 @@ namespace ServiceStudio.Model
         /// Each property is either copied from the foreign object with SetReason.Merge or added to
         /// skippedProperties. The caller can then tell which ones were left as they were.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
             var op = (AbstractQueryOrderItem)Match.ForeignObject;

@@ -18,7 +18,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -389,6 +389,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractReferenceParameter : AbstractVariableWithoutStorage, IReferenceParameter
         {
+            public abstract AbstractReferenceParameterKind AbstractReferenceParameterKind { get; }
+
             public override sealed AbstractVariableWithoutStorageKind AbstractVariableWithoutStorageKind => AbstractReferenceParameterKind;
 
             #region Type

@@ -323,6 +323,8 @@ namespace ServiceStudio.Model
                 && anonRec.Attributes.Single().Name == namedRec.Name;
         }
 
+        public abstract AbstractRecordKind AbstractRecordKind { get; }
+
         public sealed override AbstractURLSerializableTypeKind AbstractURLSerializableTypeKind
         {
             get { return AbstractRecordKind; }

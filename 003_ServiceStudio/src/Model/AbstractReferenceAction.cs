@@ -16,16 +16,16 @@ using ServiceStudio.PluginAPI.Model;
 
 using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
@@ -33,10 +33,11 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Common.FeatureManagement;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using CollectionMetadata = ServiceStudio.Model.Interfaces.CollectionMetadata;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
 
-	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction {
+	public abstract partial class AbstractReferenceAction : AbstractActionSignature, IReferenceAction, IParent<ReferenceGenericInputParameter>, IParent<ReferenceGenericOutputParameter> {
 
 		protected class AbstractReferenceActionScopeEntry : AbstractActionSignatureScopeEntry
 		{
@@ -238,6 +239,8 @@ namespace ServiceStudio.Model {
 
 			properties.MoveAfter(OriginalNamePropertyDescriptor, NamePropertyDescriptor);
 		}
+
+		public abstract AbstractReferenceActionKind AbstractReferenceActionKind { get; }
 
 		public sealed override AbstractActionSignatureKind AbstractActionSignatureKind => AbstractReferenceActionKind;
 

@@ -51,6 +51,8 @@ namespace ServiceStudio.Model
 
         #region AbstractObjectKind
 
+        public abstract AbstractReferenceActivityKind AbstractReferenceActivityKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

@@ -169,7 +169,7 @@ namespace ServiceStudio.Model
         /// recorded in skippedProperties, never both. Merge bypasses the name clash resolution that
         /// user edits get.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
           

@@ -3,7 +3,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Resources;
 using ServiceStudio.Serialization;
@@ -221,6 +221,8 @@ namespace ServiceStudio.Model
 
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) =>
                 CreateOrUpdateTranslationBehavior(id, behavior);
+
+            public abstract AbstractReferenceCellWithColumnAndRowSpanKind AbstractReferenceCellWithColumnAndRowSpanKind { get; }
 
             public sealed override AbstractReferenceCellWithColumnSpanKind AbstractReferenceCellWithColumnSpanKind => AbstractReferenceCellWithColumnAndRowSpanKind;
 
@@ -445,6 +447,8 @@ namespace ServiceStudio.Model
 
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) =>
                 CreateOrUpdateTranslationBehavior(id, behavior);
+
+            public abstract AbstractReferenceCellWithColumnSpanKind AbstractReferenceCellWithColumnSpanKind { get; }
 
             public sealed override AbstractReferenceCellKind AbstractReferenceCellKind => AbstractReferenceCellWithColumnSpanKind;
 

@@ -129,6 +129,8 @@ namespace ServiceStudio.Model {
             }
         }
 
+        public abstract AbstractReferenceClientActionKind AbstractReferenceClientActionKind { get; }
+
         public sealed override AbstractReferenceActionKind AbstractReferenceActionKind {
             get {
                 return AbstractReferenceClientActionKind;

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.WeakReferences;
@@ -27,7 +28,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class WebWidgets
 	{
-		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting
+		public abstract partial class AbstractReferenceContainer : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.IWidgetSignature, IContainerWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, ILegacyWidgetWithFormatting, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
 		{
 
 			IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources
@@ -391,6 +392,8 @@ namespace ServiceStudio.Model
 				}
 			}
 
+			public abstract AbstractReferenceContainerKind AbstractReferenceContainerKind { get; }
+
 			public sealed override AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind { get { return AbstractReferenceContainerKind; } }
 
 			/// <summary>
@@ -497,6 +500,22 @@ namespace ServiceStudio.Model
 				gridLayout = null; 
 			}
 
+			public ISSSequence<ReferenceExtendedProperty> ExtendedProperties
+			{
+				get
+				{
+					return _extendedProperties;
+				}
+				private set
+				{
+					if(_extendedProperties != value)
+					{
+						Operations.CreateChangeField(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
+						_extendedProperties = value;
+					}
+				}
+			}
+
 
 			public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
 			{
@@ -510,22 +529,6 @@ namespace ServiceStudio.Model
 					{
 						Operations.CreateChangeField(this, _childWidgetsGetter, _childWidgetsSetter);
 						_childWidgets = value;
-					}
-				}
-			}
-
-			public ISSSequence<ReferenceExtendedProperty> ExtendedProperties
-			{
-				get
-				{
-					return _extendedProperties;
-				}
-				private set
-				{
-					if(_extendedProperties != value)
-					{
-						Operations.CreateChangeField(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
-						_extendedProperties = value;
 					}
 				}
 			}

@@ -93,28 +93,6 @@ namespace ServiceStudio.Model
 			return base.IsVisibleOnReferer(referer);
 		}
 
-		public override bool IsVisibleOnActionFlow(Flows.AbstractActionFlow actionFlow, AbstractExecuteActionKind kindToMatch)
-		{
-			// The base check goes first, so the rules below can only narrow visibility, never
-			// widen it.
-			bool visible = base.IsVisibleOnActionFlow(actionFlow, kindToMatch);
-			if (!visible)
-			{
-				return false;
-			}
-
-			if (IsNotifyWidget)
-			{
-				// A notify-widget action is visible only in a screen action or preparation whose
-				// parent is a web block.
-				return (actionFlow is Flows.WebScreenAction || actionFlow is Flows.WebPreparation) && actionFlow.GetParent() is Nodes.WebBlock;
-			}
-
-			// A built-in action is hidden in client-side flows. Any other referenced server action
-			// passes once the base check allows it.
-			return !IsBuiltinAction || !actionFlow.IsInsideClientSide;
-		}
-
 		internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
 		{
 			base.RefreshState(reason, wasSet, additionalDataGetter);
@@ -176,6 +154,8 @@ namespace ServiceStudio.Model
 		#endregion
 
 		#region AbstractReferenceActionKind
+
+		public abstract AbstractReferenceServerActionKind AbstractReferenceServerActionKind { get; }
 
 		public sealed override AbstractReferenceActionKind AbstractReferenceActionKind
 		{

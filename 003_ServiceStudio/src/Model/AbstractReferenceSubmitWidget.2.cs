@@ -12,12 +12,13 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model {
   public static partial class WebWidgets {
@@ -144,6 +145,8 @@ namespace ServiceStudio.Model {
         set { SetIsDefault(value, SetReason.PropertyChanged); }
       }
       #endregion
+
+      public abstract AbstractReferenceSubmitWidgetKind AbstractReferenceSubmitWidgetKind { get; }
 
       public sealed override AbstractReferenceTopLevelWidgetWithParentEditRecordKind
         AbstractReferenceTopLevelWidgetWithParentEditRecordKind { get { return AbstractReferenceSubmitWidgetKind; } }

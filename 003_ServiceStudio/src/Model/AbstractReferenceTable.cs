@@ -12,7 +12,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -24,7 +24,7 @@ using EffectiveWidthType = BridaNia.Model.Implementation.Enumerations.EffectiveW
 namespace ServiceStudio.Model {
   public static partial class WebWidgets {
     public abstract partial class AbstractReferenceTable
-      : AbstractReferenceTopLevelWidget, IAbstractTable, IObjectWithExtendedProperties, IGridChildWidget, IWidgetSignature {
+      : AbstractReferenceTopLevelWidget, IAbstractTable, IObjectWithExtendedProperties, IGridChildWidget, IWidgetSignature, IParent<ReferenceExtendedProperty> {
       #region Properties
 
       #region CellHeight
@@ -219,6 +219,8 @@ namespace ServiceStudio.Model {
         set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); }
       }
       #endregion
+
+      public abstract AbstractReferenceTableKind AbstractReferenceTableKind { get; }
 
       public sealed override AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind
         { get { return AbstractReferenceTableKind; }

@@ -1,6 +1,6 @@
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 

@@ -16,7 +16,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecord
+        public abstract partial class AbstractReferenceTopLevelWidgetWithParentEditRecord : IParent<ReferenceExtendedProperty>
         {
             #region Style Property
 

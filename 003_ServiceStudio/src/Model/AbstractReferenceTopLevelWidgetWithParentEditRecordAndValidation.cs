@@ -50,6 +50,8 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Sealed, so every subclass reports this same kind value.
             /// </summary>
+            public abstract AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind { get; }
+
             public sealed override AbstractReferenceTopLevelWidgetWithParentEditRecordKind AbstractReferenceTopLevelWidgetWithParentEditRecordKind {
                 get {
                     return AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind;

@@ -45,47 +45,15 @@ namespace ServiceStudio.Model
 		protected partial class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache
 		{
 			private AbstractReferenceWebBlock Owner { get { return ((AbstractReferenceWebBlock)owner); } }
-
-			public AbstractReferenceWebBlockScopeCache(AbstractReferenceWebBlock owner) : base(owner)
-			{
-			}
-
-			protected override void AddEntries()
-			{
-				base.AddEntries();
-			}
 		}
 
 		protected partial class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry
 		{
 			private AbstractReferenceWebBlock Owner { get { return ((AbstractReferenceWebBlock)OwnerObject); } }
-
-			public AbstractReferenceWebBlockScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceWebBlock owner)
-				: base(parent, context, owner)
-			{
-			}
 		}
 		#endregion
 
 		#region Public properties
-
-		/// <summary>
-		/// Gets the resolved value of the theme in the container of this block, falling back to the
-		/// default theme of the owner. Can be null if there is no theme set.
-		/// </summary>
-		public Model.UI.ITheme ThemeBeingUsed
-		{
-			// The parent's theme wins when the parent is a web flow with a theme set. Otherwise
-			// the owner module's effective default theme is used, and the result may be null.
-			get
-			{
-				IWebFlow webFlow = GetParent() as IWebFlow;
-				EspaceReference owner = OwnerESpace;
-
-				// OwnerESpace is dereferenced without a null check when the fallback is needed.
-				return (Model.UI.ITheme)(webFlow?.Theme ?? owner.EffectiveDefaultTheme);
-			}
-		}
 
 		public IEnumerable<string> ApplicableCssClasses
 		{
@@ -159,37 +127,9 @@ namespace ServiceStudio.Model
 			throw new NotSupportedException();
 		}
 
-		public bool IsOrIsInside<T>() where T : Model.IModelObject
-		{
-			throw new NotSupportedException();
-		}
-
-		public bool IsOrIsInsideObjectWithDescriptor<T>() where T : PluginAPI.Descriptors.ICustomObjectDescriptor
-		{
-			throw new NotSupportedException();
-		}
-
-		public bool IsInsideObjectWithDescriptor<T>() where T : PluginAPI.Descriptors.ICustomObjectDescriptor
-		{
-			throw new NotSupportedException();
-		}
-
-		public void ForceValidate()
-		{
-			throw new NotSupportedException();
-		}
-
 		#endregion
 
 		#region Refresh State
-		internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
-		{
-			// Base state is refreshed first, so IsHidden and the input parameters are current
-			// before their types are corrected.
-			base.RefreshState(reason, wasSet, additionalDataGetter);
-
-			FixParameterTypes();
-		}
 		#endregion
 
 		#region Public Methods
@@ -221,6 +161,8 @@ namespace ServiceStudio.Model
 
 		#region AbstractObjectKind
 
+		public abstract AbstractReferenceWebBlockKind AbstractReferenceWebBlockKind { get; }
+
 		public sealed override AbstractObjectKind AbstractObjectKind
 		{
 			get { return AbstractReferenceWebBlockKind; }
@@ -238,28 +180,6 @@ namespace ServiceStudio.Model
 
 		#region Constructor
 
-		protected AbstractReferenceWebBlock(AbstractObject parent) : base(parent)
-		{
-			// The write lock is held for construction and always released in finally.
-			EnterWriteLock();
-			try
-			{
-			}
-			finally
-			{
-				ExitWriteLock();
-			}
-		}
-
-		/// <summary>
-		/// Creates the object's reference by the Awake process
-		/// <para>In the Awake case, it is only created the identifier</para>
-		/// </summary>
-		/// <param name="key">The object's key</param>
-		protected AbstractReferenceWebBlock(ObjectKey key) : base(key)
-		{
-		}
-
 		internal protected AbstractReferenceWebBlock(AbstractObject parent, ObjectKey key) : base(parent, key)
 		{
 			// Same locking pattern as the parent-only constructor. The lock is taken and always
@@ -273,10 +193,6 @@ namespace ServiceStudio.Model
 				ExitWriteLock();
 			}
 		}
-
-        protected AbstractReferenceWebBlock(IUndoDeserializer reader) : base(reader)
-        {
-        }
 		#endregion
 	}
 }

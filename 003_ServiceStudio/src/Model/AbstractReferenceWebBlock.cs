@@ -12,10 +12,10 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
 using ISSSerializable = ServiceStudio.Serialization.ISSSerializable;
 using ISubmitableArea = ServiceStudio.Model.Interfaces.ISubmitableArea;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
@@ -36,8 +36,6 @@ namespace ServiceStudio.Model {
         /// </summary>
         public ServiceStudio.PluginAPI.Model.UI.ITheme ThemeBeingUsed => (GetParent() as Model.Interfaces.IWebFlow)?.Theme ?? OwnerESpace?.EffectiveDefaultTheme;
 
-        public IEnumerable<string> ApplicableCssClasses => throw new NotSupportedException();
-
         string ServiceStudio.PluginAPI.Model.UI.IContentNode.StyleSheet {
             get {
                 throw new NotSupportedException();
@@ -46,8 +44,6 @@ namespace ServiceStudio.Model {
                 throw new NotSupportedException();
             }
         }
-
-        public ServiceStudio.PluginAPI.Model.UI.GridType GridType => throw new NotSupportedException();
 
         string ServiceStudio.PluginAPI.Model.IModelObjectWithName.Name {
             get {
@@ -59,17 +55,11 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public IEnumerable<ServiceStudio.PluginAPI.Model.UI.IWidget> Widgets => throw new NotSupportedException();
-
         ServiceStudio.PluginAPI.Model.UI.ICustomWidget ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor) {
             throw new NotSupportedException();
         }
 
         WidgetType ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets.CreateWidget<WidgetType>() {
-            throw new NotSupportedException();
-        }
-
-        public ServiceStudio.PluginAPI.Model.UI.IWidget GetChildAtIndex(int index) {
             throw new NotSupportedException();
         }
 
@@ -100,15 +90,6 @@ namespace ServiceStudio.Model {
         }
 
         /// <summary>
-        /// Only hidden blocks are changed. Visible blocks keep their parameter types unchanged.
-        /// </summary>
-        public virtual void FixParameterTypes() {
-            if (IsHidden) {
-                ConvertNonBasicTypesToText(GetInputParameters());
-            }
-        }
-
-        /// <summary>
         /// Sets Text as the type of every parameter whose type is missing or not basic. For
         /// example, a parameter of a record type becomes Text, an Integer parameter stays Integer,
         /// and a parameter with no type becomes Text. An empty sequence changes nothing.
@@ -118,8 +99,6 @@ namespace ServiceStudio.Model {
                 .Where(p => p.Type == null || !p.Type.AbstractTypeKind.IsBasicType)
                 .Apply(p => p.Type = BasicTypes.GetTextType(OwnerESpace));
         }
-
-        public sealed override AbstractObjectKind AbstractObjectKind => AbstractReferenceWebBlockKind;
 
         /// <summary>
         /// The lock is taken and released so construction follows the same write-lock protocol as
@@ -136,19 +115,9 @@ namespace ServiceStudio.Model {
 
         protected AbstractReferenceWebBlock(ObjectKey key) : base(key) { }
 
-        protected internal AbstractReferenceWebBlock(AbstractObject parent, ObjectKey key) : base(parent, key) {
-            EnterWriteLock();
-
-            try {
-            } finally {
-                ExitWriteLock();
-            }
-        }
-
         protected AbstractReferenceWebBlock(IUndoDeserializer reader) : base(reader) { }
 
         protected partial class AbstractReferenceWebBlockScopeCache : AbstractObjectScopeCache {
-            private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)owner;
 
             public AbstractReferenceWebBlockScopeCache(AbstractReferenceWebBlock owner) : base(owner) { }
 
@@ -158,7 +127,6 @@ namespace ServiceStudio.Model {
         }
 
         protected partial class AbstractReferenceWebBlockScopeEntry : AbstractObjectScopeEntry {
-            private AbstractReferenceWebBlock Owner => (AbstractReferenceWebBlock)OwnerObject;
 
             public AbstractReferenceWebBlockScopeEntry(ScopeEntry parent, AbstractObject context, AbstractReferenceWebBlock owner) : base(parent, context, owner) { }
         }

@@ -2,7 +2,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
@@ -40,7 +41,7 @@ namespace ServiceStudio.Model
         /// <item>ReferenceWebBlockInstanceFromOnTabsItem.</item>
         /// </list>
         /// </summary>
-        public abstract partial class AbstractReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IServerWebBlockInstanceWidget
+        public abstract partial class AbstractReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IServerWebBlockInstanceWidget, IParent<ReferenceArgument>, IParent<ReferencePlaceholderArgument>
         {
             /// <summary>
             /// Yields an empty sequence rather than null when there are no text resources.
@@ -55,6 +56,8 @@ namespace ServiceStudio.Model
             void BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
 
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
+
+            public abstract AbstractReferenceWebBlockInstanceKind AbstractReferenceWebBlockInstanceKind { get; }
 
             public sealed override AbstractReferenceTopLevelWidgetKind AbstractReferenceTopLevelWidgetKind
             {

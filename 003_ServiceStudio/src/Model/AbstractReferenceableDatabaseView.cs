@@ -30,7 +30,7 @@ using BridaNia.MetaModel.Enumerations;
 
 namespace ServiceStudio.Model
 {
-	public abstract partial class AbstractReferenceableDatabaseView : AbstractDatabaseView, ITopLevelReferenceableElement
+	public abstract partial class AbstractReferenceableDatabaseView : AbstractDatabaseView, ITopLevelReferenceableElement, IParent<AbstractMetadata>
 	{		
 		#region Properties
 		/// <summary>
@@ -41,6 +41,8 @@ namespace ServiceStudio.Model
 	    /// <summary>
 	    /// Sealed so every subclass reports the same kind.
 	    /// </summary>
+	    public abstract AbstractReferenceableDatabaseViewKind AbstractReferenceableDatabaseViewKind { get; }
+
 	    public sealed override AbstractDatabaseViewKind AbstractDatabaseViewKind => AbstractReferenceableDatabaseViewKind;
 
 		#region CreatedBy

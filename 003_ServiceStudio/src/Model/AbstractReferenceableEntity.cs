@@ -839,6 +839,8 @@ namespace ServiceStudio.Model
             return true;
         }
 
+        public abstract AbstractReferenceableEntityKind AbstractReferenceableEntityKind { get; }
+
         public sealed override AbstractEntityKind AbstractEntityKind
         {
             get { return AbstractReferenceableEntityKind; }

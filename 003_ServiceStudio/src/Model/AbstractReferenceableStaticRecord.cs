@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Undo.Operations;
+    using static ServiceStudio.Undo.Operations;
 
     public abstract partial class AbstractReferenceableStaticRecord : AbstractStaticRecord,
         IUserVisibleReferenceableElement,
@@ -958,7 +958,7 @@ namespace ServiceStudio.Model
         /// Each property is either copied from the foreign record or added to skippedProperties, so
         /// the caller learns which properties were kept.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 

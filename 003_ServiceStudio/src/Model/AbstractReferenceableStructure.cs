@@ -30,7 +30,7 @@ namespace ServiceStudio.Model {
         ITopLevelReferenceableElement,
         IStructure,
         IStructureSignature,
-        IDataSource
+        IDataSource, IParent<AbstractMetadata>
     {
 
         #region Signature Properties
@@ -140,6 +140,8 @@ namespace ServiceStudio.Model {
         void IObjectWithWritableName.SetName(string value) => GetNamePropertyDescriptor().SetValue(this, value);
         bool IObjectWithWritableName.NameIsOptional => false;
         PropertyDescriptor IObjectWithWritableName.NamePropertyDescriptor => GetNamePropertyDescriptor();
+
+        public abstract AbstractReferenceableStructureKind AbstractReferenceableStructureKind { get; }
 
         public sealed override AbstractStructureKind AbstractStructureKind => AbstractReferenceableStructureKind;
 
@@ -698,7 +700,7 @@ namespace ServiceStudio.Model {
         /// setter records undo and raises updates. Metadata order is merged separately in
         /// MergeSequencesOrder.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
             AbstractReferenceableStructure matchedElement = (AbstractReferenceableStructure) Match.ForeignObject;
             if (Match.SkipProperty(CreatedByPropertyMetadata)) {

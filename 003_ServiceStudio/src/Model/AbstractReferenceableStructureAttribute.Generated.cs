@@ -199,7 +199,7 @@ namespace ServiceStudio.Model
         /// tell which properties were left out; every other one takes the foreign value through its
         /// setter, which records undo.
         /// </summary>
-        internal override void MergeRegularProperties (HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties (System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties (skippedProperties);
             var foreignObj = (AbstractReferenceableStructureAttribute)Match.ForeignObject;

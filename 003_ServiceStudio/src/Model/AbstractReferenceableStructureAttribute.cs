@@ -277,6 +277,8 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Sealed so that every subclass reports the same kind from this level down.
         /// </summary>
+        public abstract AbstractReferenceableStructureAttributeKind AbstractReferenceableStructureAttributeKind { get; }
+
         public sealed override AbstractStructureAttributeKind AbstractStructureAttributeKind
         {
             get

@@ -192,6 +192,8 @@ namespace ServiceStudio.Model
 
         #region //--- Base Implementation ---
         #pragma warning disable S3218
+        public abstract AbstractRoleKind AbstractRoleKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

@@ -39,6 +39,8 @@ namespace ServiceStudio.Model
             }
         }
 
+	    public abstract AbstractRoleActionKind AbstractRoleActionKind { get; }
+
 	    public sealed override AbstractElementActionSignatureKind AbstractElementActionSignatureKind => AbstractRoleActionKind;
 
 	    /// <summary>

@@ -8,7 +8,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Internal.Common;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
@@ -49,26 +49,6 @@ namespace ServiceStudio.Model
         //WebWidgets.AbstractRow
         public abstract partial class AbstractRow : AbstractNonReferenceWidget, IHtmlElementWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature
         {
-            // Extended properties are keyed by string, so two entries with the same key refer to
-            // one slot. The collection is persistent and, unlike on AbstractWidget, is not hidden
-            // from the property grid.
-            [SupportsProcessAutomation]
-            [ProcessPropertyGroup("") ]
-            [Persistent]//WebWidgets.AbstractRow.ExtendedProperties
-            public CollectionMetadata<string, ExtendedProperty> ExtendedProperties
-            {
-                // No setter: the collection instance is fixed and only its entries change.
-                get
-                {
-                    return this.ExtendedProperties_;
-                }
-            }
-
-            // "ExtendedProperties_" must stay equal to the backing field name for the metadata
-            // lookup to work. This is the only collection here with a shadow type,
-            // AbstractRow._ShadowForVisionSimulation, used for vision simulation; renaming or
-            // moving that nested type breaks this typeof.
-            internal static readonly BridaNia.Internal.Common.CollectionMetadataGeneric<ExtendedProperty> ExtendedPropertiesCollectionMetadata = new BridaNia.Internal.Common.CollectionMetadataGeneric<ExtendedProperty>("ExtendedProperties_", "ExtendedProperty", "ExtendedProperty", BridaNia.Model.UI.Web.DependencyFilterMetadata.Unfiltered, null, null, default(bool), default(bool), default(bool), false, default(bool), false, false, false, false, false, false, false, false, default(bool), new ShadowForVisionSimulation(typeof(ServiceStudio.Model.WebWidgets.AbstractRow._ShadowForVisionSimulation)), default(InitializationRequirement), default(string), default(ScopeMetadata), GhostMode.NoGhost, default(ModificationMetadata));
         }
     }
 }

@@ -6,7 +6,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,12 +27,12 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public partial class AbstractRow
+        public partial class AbstractRow : IParent<ExtendedProperty>
         {
             #region IWidget Members
 
-            ISequence<IMetadata> IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>this.Metadata, c=>c);
-            T IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, name: name, arguments: managedBy);
+            ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>this.Metadata, c=>c);
+            T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, name: name, arguments: managedBy);
 
             #endregion
 
@@ -45,6 +45,8 @@ namespace ServiceStudio.Model
             #endregion
 
             #region AbstractElement Members
+
+            public abstract AbstractRowKind AbstractRowKind { get; }
 
             public sealed override AbstractServerWebWidgetKind AbstractServerWebWidgetKind => AbstractRowKind;
 

@@ -14,10 +14,11 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.SMSWidgets;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.SMSWidgets;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model;
 

@@ -135,6 +135,8 @@ namespace ServiceStudio.Model
 
         #endregion
 
+        public abstract AbstractSMSWidgetKind AbstractSMSWidgetKind { get; }
+
         public sealed override AbstractNonReferenceWidgetKind AbstractNonReferenceWidgetKind
         {
             get

@@ -19,6 +19,8 @@ namespace ServiceStudio.Model
         /// Sealed so every sample record reports the same kind; subclasses cannot change how the
         /// model classifies them.
         /// </summary>
+        public abstract AbstractSampleRecordKind AbstractSampleRecordKind { get; }
+
         public sealed override AbstractPredefinedRecordKind AbstractPredefinedRecordKind
         {
             get { return AbstractSampleRecordKind; }

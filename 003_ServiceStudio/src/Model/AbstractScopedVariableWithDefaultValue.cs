@@ -148,6 +148,8 @@ namespace ServiceStudio.Model
       /// <summary>
       /// <see cref="ServiceStudio.Model.Variables.AbstractScopedVariable.AbstractScopedVariableKind"/>
       /// </summary>
+      public abstract AbstractScopedVariableWithDefaultValueKind AbstractScopedVariableWithDefaultValueKind { get; }
+
       public override sealed AbstractScopedVariableKind AbstractScopedVariableKind
       {
         get

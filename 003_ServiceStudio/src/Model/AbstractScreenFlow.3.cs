@@ -1,7 +1,7 @@
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -91,6 +91,8 @@ namespace ServiceStudio.Model
 			#endregion
 
 		#region Kind
+			public abstract AbstractScreenFlowKind AbstractScreenFlowKind { get; }
+
 			public sealed override AbstractFlowKind AbstractFlowKind => AbstractScreenFlowKind;
 		#endregion
 

@@ -54,6 +54,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Sealed, so every screen preparation reports the same kind.
             /// </summary>
+            public abstract AbstractScreenPreparationFlowKind AbstractScreenPreparationFlowKind { get; }
+
             public sealed override AbstractPreparationFlowKind AbstractPreparationFlowKind { get { return AbstractScreenPreparationFlowKind; } }
 
             #region Constructor

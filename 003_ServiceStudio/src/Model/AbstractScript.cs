@@ -158,6 +158,8 @@ namespace ServiceStudio.Model
             return !context.IsInsideScreenOrClientSideContext();
         }
 
+        public abstract AbstractScriptKind AbstractScriptKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get { return AbstractScriptKind; }

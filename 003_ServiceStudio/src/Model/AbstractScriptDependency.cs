@@ -676,6 +676,8 @@ namespace ServiceStudio.Model
 
         #region AbstractObjectKind
 
+        public abstract AbstractScriptDependencyKind AbstractScriptDependencyKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get

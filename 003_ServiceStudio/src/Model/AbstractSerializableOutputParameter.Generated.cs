@@ -43,50 +43,7 @@ namespace ServiceStudio.Model {
                 defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => ((AbstractSerializableOutputParameter)objContext).TypeDefaultValue), 
                 onRenderAction: ((AbstractSerializableOutputParameter o) => TypePropertyMetadata));
 
-            /// <summary>
-            /// Null unless a subclass overrides it; the metadata default reads it through the
-            /// instance.
-            /// </summary>
-            protected virtual AbstractSerializableType TypeDefaultValue {
-                get { return null; }
-            }
-
             protected AbstractSerializableType _type;
-
-            [TagProperty(HasUI=false)]
-            public AbstractSerializableType Type  {
-                [DebuggerStepThrough()]
-                get {
-                    return _type;
-                }
-                set {
-                    // Setting the same reference again returns early, so no change notification or
-                    // undo step is recorded.
-                    if(_type == value)
-                        return;
-                    // The swap runs inside OnChanging as a delegate, so the change is applied
-                    // under the undo and notification machinery rather than directly in the
-                    // setter.
-                    Action action_0 = delegate {
-            if(_type != null) {
-                // The incoming value is linked to the old type before the old type is unlinked
-                // from this parameter, so the outgoing reference is released only after the
-                // replacement is linked.
-                Link(value, _type);
-                _type.Unlink(this);
-            }
-            _type = value;
-                    };
-                    // The old value is passed so the change can be recorded and undone; _type
-                    // holds the new value once this call returns.
-                    OnChanging(TypePropertyMetadata, _type, action_0);
-                    // Only the new type gets linked back to this owner; a null assignment leaves
-                    // nothing linked.
-                    if(_type != null)
-                        _type.Link(this);
-                    OnChanged(TypePropertyMetadata);
-                }
-            }
             #endregion
             
             #region Property: PreviousTypeValue
@@ -105,32 +62,6 @@ namespace ServiceStudio.Model {
                 onRenderAction: ((AbstractSerializableOutputParameter o) => PreviousTypeValuePropertyMetadata));
 
             protected PreviousValue _previousTypeValue;
-
-            [TagProperty(HasUI=false, AutoReadOnly=true)]
-            public PreviousValue PreviousTypeValue  {
-                [DebuggerStepThrough()]
-                get {
-                    return _previousTypeValue;
-                }
-                set {
-                    // Same early return as Type: an unchanged reference records no undo step.
-                    if(_previousTypeValue == value)
-                        return;
-                    Action action_0 = delegate {
-            // Same link-then-unlink order as the Type setter, applied to the previous-value
-            // record.
-            if(_previousTypeValue != null) {
-                Link(value, _previousTypeValue);
-                _previousTypeValue.Unlink(this);
-            }
-            _previousTypeValue = value;
-                    };
-                    OnChanging(PreviousTypeValuePropertyMetadata, _previousTypeValue, action_0);
-                    if(_previousTypeValue != null)
-                        _previousTypeValue.Link(this);
-                    OnChanged(PreviousTypeValuePropertyMetadata);
-                }
-            }
 
             [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate", Justification="Requested by productivity. Should be fixed in Linked Entities.")]
             public IEnumerable<String> Get_PreviousTypeValue_Names() {

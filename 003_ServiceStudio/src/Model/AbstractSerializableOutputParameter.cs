@@ -25,6 +25,8 @@ namespace ServiceStudio.Model
 				get { return Type; }
 			}
 
+			public abstract AbstractSerializableOutputParameterKind AbstractSerializableOutputParameterKind { get; }
+
 			public sealed override AbstractOutputParameterKind AbstractOutputParameterKind
 			{
 				get { return AbstractSerializableOutputParameterKind; }
@@ -115,16 +117,16 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			public AbstractSerializableType Type
-			{
-				get { return _type; }
-				set { SetType(value, SetReason.PropertyChanged); }
-			}
-
 			public PreviousValue PreviousTypeValue
 			{
 				get { return _previousTypeValue; }
 				protected set { SetPreviousTypeValue(value, SetReason.PropertyChanged); }
+			}
+
+			public AbstractSerializableType Type
+			{
+				get { return _type; }
+				set { SetType(value, SetReason.PropertyChanged); }
 			}
 
 			public override IEnumerable<PropertyDescriptor> Properties

@@ -8,7 +8,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.Actions;
 
@@ -27,6 +27,8 @@ namespace ServiceStudio.Model
     public  abstract partial class AbstractSerializableType : AbstractType,
 			ITypeSignature
 	{
+        public abstract AbstractSerializableTypeKind AbstractSerializableTypeKind { get; }
+
         public sealed override AbstractTypeKind AbstractTypeKind
         {
             get { return AbstractSerializableTypeKind; }

@@ -1,5 +1,5 @@
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 
@@ -31,6 +31,8 @@ public abstract partial class AbstractServerExceptionHandlingFlow : AbstractExce
 	/// <summary>
 	/// Sealed, so every subclass reports the same flow kind.
 	/// </summary>
+	public abstract AbstractServerExceptionHandlingFlowKind AbstractServerExceptionHandlingFlowKind { get; }
+
 	public sealed override AbstractExceptionHandlingFlowKind AbstractExceptionHandlingFlowKind => AbstractServerExceptionHandlingFlowKind;
 
 	static AbstractServerExceptionHandlingFlow() {

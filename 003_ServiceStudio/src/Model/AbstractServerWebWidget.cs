@@ -74,6 +74,8 @@ namespace ServiceStudio.Model
 	    /// </summary>
 	    public IBreakpointable BreakpointTarget { get { return this; } }
 
+	    public abstract AbstractServerWebWidgetKind AbstractServerWebWidgetKind { get; }
+
 	    public sealed override AbstractWebWidgetKind AbstractWebWidgetKind
         {
             get { return AbstractServerWebWidgetKind; }

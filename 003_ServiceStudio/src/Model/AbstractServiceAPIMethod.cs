@@ -24,7 +24,7 @@ namespace ServiceStudio.Model {
   public static partial class Flows {
     public abstract partial class AbstractServiceAPIMethod
       : AbstractStandaloneActionFlow, IServiceAPIMethod, IObjectWithCustomizableIcon
-        , IObjectWithCustomLocalsScopeFolder {
+        , IObjectWithCustomLocalsScopeFolder, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter> {
       private byte[] _image;
       private AbstractModelFolder _folder;
       private ServiceStudio.Model.Icon icon = ServiceStudio.Model.Icon.Empty;

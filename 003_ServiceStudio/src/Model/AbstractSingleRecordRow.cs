@@ -1,5 +1,5 @@
 using BridaNia.MetaModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Merge;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

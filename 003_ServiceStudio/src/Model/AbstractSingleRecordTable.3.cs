@@ -5,7 +5,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.TableOperations;
 using ServiceStudio.Model.TableOperations.LayoutGridView;

@@ -1,6 +1,6 @@
 using BridaNia.MetaModel;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -252,10 +252,8 @@ namespace ServiceStudio.Model
                 SetName(value, SetReason.PropertyChanged);
             }
 
-            #endregion
-
-            #region DisplayColumns
-
+            
+            
             public BridaNia.Model.Implementation.Enumerations.DisplayColumns DisplayColumns
             {
                 get
@@ -268,10 +266,53 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #endregion
+            
+            
+            public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveValueWidth
+            {
+                get
+                {
+                    return _effectiveValueWidth;
+                }
 
-            #region CaptionWidth
+                set
+                {
+                    SetEffectiveValueWidth(value, SetReason.PropertyChanged);
+                }
+            }
 
+            
+            
+            public string ValueWidth
+            {
+                get
+                {
+                    return _valueWidth;
+                }
+
+                set
+                {
+                    SetValueWidth(value, SetReason.PropertyChanged);
+                }
+            }
+
+            
+            
+            public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveCaptionWidth
+            {
+                get
+                {
+                    return _effectiveCaptionWidth;
+                }
+
+                set
+                {
+                    SetEffectiveCaptionWidth(value, SetReason.PropertyChanged);
+                }
+            }
+
+            
+            
             public string CaptionWidth
             {
                 get
@@ -287,54 +328,23 @@ namespace ServiceStudio.Model
 
             #endregion
 
+            #region DisplayColumns
+
+            #endregion
+
+            #region CaptionWidth
+
+            #endregion
+
             #region EffectiveCaptionWidth
-
-            public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveCaptionWidth
-            {
-                get
-                {
-                    return _effectiveCaptionWidth;
-                }
-
-                set
-                {
-                    SetEffectiveCaptionWidth(value, SetReason.PropertyChanged);
-                }
-            }
 
             #endregion
 
             #region ValueWidth
 
-            public string ValueWidth
-            {
-                get
-                {
-                    return _valueWidth;
-                }
-
-                set
-                {
-                    SetValueWidth(value, SetReason.PropertyChanged);
-                }
-            }
-
             #endregion
 
             #region EffectiveValueWidth
-
-            public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveValueWidth
-            {
-                get
-                {
-                    return _effectiveValueWidth;
-                }
-
-                set
-                {
-                    SetEffectiveValueWidth(value, SetReason.PropertyChanged);
-                }
-            }
 
             #endregion
 

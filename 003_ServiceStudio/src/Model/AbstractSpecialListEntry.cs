@@ -14,7 +14,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 
 namespace ServiceStudio.Model
 {
@@ -43,6 +43,8 @@ namespace ServiceStudio.Model
 
         private static readonly Func<AbstractSpecialListEntry, string> _labelGetter = obj => obj._label;
         private static readonly Action<AbstractSpecialListEntry, string> _labelSetter = (obj, val) => obj._label = val;
+
+        public abstract AbstractSpecialListEntryKind AbstractSpecialListEntryKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractSpecialListEntryKind; } }
         IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind { get { return AbstractSpecialListEntryKind; } }

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
@@ -223,6 +224,8 @@ namespace ServiceStudio.Model {
                 }    
             }
         }
+
+        public abstract AbstractStaticRecordAttributeValueKind AbstractStaticRecordAttributeValueKind { get; }
 
         public sealed override AbstractAttributeValueKind AbstractAttributeValueKind => AbstractStaticRecordAttributeValueKind;
 

@@ -12,7 +12,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Import;
 
@@ -59,6 +59,8 @@ namespace ServiceStudio.Model
             }
 
             #endregion
+
+            public abstract AbstractSubmitWidgetKind AbstractSubmitWidgetKind { get; }
 
             public sealed override AbstractTopLevelWidgetWithParentEditRecordKind AbstractTopLevelWidgetWithParentEditRecordKind
             { get { return AbstractSubmitWidgetKind; } }

@@ -18,6 +18,7 @@ using ServiceStudio.Import;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Concurrency;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
 	

@@ -1,7 +1,8 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace ServiceStudio.Model {
 
 public static partial class Flows {
 
-public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IActionFlow, IInputParametersProvider {
+public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IActionFlow, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<SystemActionStructure> {
 	/// <summary>
 	/// The explicit IAction view exposes the generic parameter sequences as the abstract parameter
 	/// types.
@@ -64,6 +65,8 @@ public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlo
 	/// IsFunction is fixed to false here, so system actions are always excluded from scope.
 	/// </summary>
 	public override bool ExcludeFromScope(AbstractObject context, PropertyDescriptor propertyInEdition) => !IsFunction; // Only Functions in IDE can be references
+	public abstract AbstractSystemActionKind AbstractSystemActionKind { get; }
+
 	public sealed override AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind => AbstractSystemActionKind;
 
 	#region Description

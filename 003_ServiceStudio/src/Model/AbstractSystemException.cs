@@ -70,6 +70,8 @@ namespace ServiceStudio.Model {
             return ModelFrameworkConstants.SystemExceptionsParents.Where(systemExceptionAndParent => systemExceptionAndParent.Value == Key && OwnerESpace.SystemExceptions.Contains(systemExceptionAndParent.Key)).Select(elem => OwnerESpace.SystemExceptions[elem.Key]);
         }
 
+        public abstract AbstractSystemExceptionKind AbstractSystemExceptionKind { get; }
+
         public sealed override AbstractExceptionKind AbstractExceptionKind => AbstractSystemExceptionKind;
         public override bool IsMergeUnit => false;
         public override bool SupportsFind => true;

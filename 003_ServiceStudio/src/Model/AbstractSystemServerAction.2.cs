@@ -7,7 +7,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;

@@ -21,9 +21,9 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using IKey = BridaNia.Model.IKey;
 using IMetadata = BridaNia.Model.IMetadata;
 using ServiceStudio.Model.Properties;
@@ -122,6 +122,8 @@ namespace ServiceStudio.Model
             string BridaNia.Model.IFlowSignature.Name { get { return Name; } set { throw new InvalidOperationException("Property Name is not writable"); } }
 
             #endregion
+
+            public abstract AbstractSystemServerActionKind AbstractSystemServerActionKind { get; }
 
             public sealed override AbstractSystemActionKind AbstractSystemActionKind { get { return AbstractSystemServerActionKind; } }
 

@@ -9,7 +9,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -22,7 +22,7 @@ using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets  {
-		public abstract partial class AbstractTable : IHtmlElementWidget, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties {
+		public abstract partial class AbstractTable : IHtmlElementWidget, IObjectWithExtendedProperties, IGridChildWidget, IObjectWithSizeProperties, IParent<ExtendedProperty> {
 			ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata {
 				get {
 					return new SequenceOfModelObjects<IMetadata, AbstractMetadata>(()=>Metadata, (AbstractMetadata c) => c);
@@ -45,6 +45,8 @@ namespace ServiceStudio.Model {
 			void IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) {
 				CreateOrUpdateTranslationBehavior(id, behavior);
 			}
+
+			public abstract AbstractTableKind AbstractTableKind { get; }
 
 			public override sealed WebWidgets.AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind {
 				get {
@@ -159,43 +161,17 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			[PropertyDescriptor(CellHeightPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
-			public string CellHeight {
+			/// <summary>
+			/// The effective width and left-margin values use PropagationPurpose.None, so they are
+			/// not copied along with the other properties.
+			/// </summary>
+			[PropertyDescriptor(EffectiveWidthPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.None)]
+			public Enumerations.EffectiveWidthType EffectiveWidth {
 				get {
-					return _cellHeight;
+					return _effectiveWidth;
 				}
 				set {
-					SetCellHeight(value, SetReason.PropertyChanged);
-				}
-			}
-
-			[PropertyDescriptor(CellSpacingPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
-			public int? CellSpacing {
-				get {
-					return _cellSpacing;
-				}
-				set {
-					SetCellSpacing(value, SetReason.PropertyChanged);
-				}
-			}
-
-			[PropertyDescriptor(WidthPropertyDescriptor.Kind.Instance, WidthPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
-			public new string Width {
-				get {
-					return _width;
-				}
-				set {
-					SetWidth(value, SetReason.PropertyChanged);
-				}
-			}
-
-			[PropertyDescriptor(MarginLeftPropertyDescriptor.Kind.Instance, MarginLeftPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
-			public string MarginLeft {
-				get {
-					return _marginLeft;
-				}
-				set {
-					SetMarginLeft(value, SetReason.PropertyChanged);
+					SetEffectiveWidth(value, SetReason.PropertyChanged);
 				}
 			}
 
@@ -213,27 +189,43 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			/// <summary>
-			/// The effective width and left-margin values use PropagationPurpose.None, so they are
-			/// not copied along with the other properties.
-			/// </summary>
-			[PropertyDescriptor(EffectiveWidthPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.None)]
-			public Enumerations.EffectiveWidthType EffectiveWidth {
+			[PropertyDescriptor(MarginLeftPropertyDescriptor.Kind.Instance, MarginLeftPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
+			public string MarginLeft {
 				get {
-					return _effectiveWidth;
+					return _marginLeft;
 				}
 				set {
-					SetEffectiveWidth(value, SetReason.PropertyChanged);
+					SetMarginLeft(value, SetReason.PropertyChanged);
 				}
 			}
 
-			[PropertyDescriptor(EffectiveMarginLeftPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.None)]
-			public Enumerations.EffectiveMarginLeftType EffectiveMarginLeft {
+			[PropertyDescriptor(WidthPropertyDescriptor.Kind.Instance, WidthPropertyDescriptor.CasingAttribute, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
+			public new string Width {
 				get {
-					return _effectiveMarginLeft;
+					return _width;
 				}
 				set {
-					SetEffectiveMarginLeft(value, SetReason.PropertyChanged);
+					SetWidth(value, SetReason.PropertyChanged);
+				}
+			}
+
+			[PropertyDescriptor(CellSpacingPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
+			public int? CellSpacing {
+				get {
+					return _cellSpacing;
+				}
+				set {
+					SetCellSpacing(value, SetReason.PropertyChanged);
+				}
+			}
+
+			[PropertyDescriptor(CellHeightPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.Copy)]
+			public string CellHeight {
+				get {
+					return _cellHeight;
+				}
+				set {
+					SetCellHeight(value, SetReason.PropertyChanged);
 				}
 			}
 

@@ -28,6 +28,7 @@ using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.DataSetOperations.CombineSources;
 using Culture = BridaNia.Model.Enumerations.Culture;
 using IOperation = BridaNia.Model.Logic.Aggregates.Full.IOperation;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model
 {
@@ -644,6 +645,8 @@ namespace ServiceStudio.Model
         {
             action.Execute(Parent, this);
         }
+
+        public abstract AbstractTableOperationKind AbstractTableOperationKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind
         {

@@ -6,7 +6,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -34,25 +34,6 @@ namespace ServiceStudio.Model
             ///  The width of the parent container.
             /// </summary>
             protected string _width;
-
-            /// <summary>
-            /// The width of the parent container.
-            /// </summary>
-            public string Width
-            {
-                // Changing the cell width raises change notifications but invalidates no layout
-                // caches here.
-                get { return _width; }
-                set
-                {
-                    if (_width != value)
-                    {
-                        this.WidgetWillChange();
-                        _width = value;
-                        this.WidgetChanged();
-                    }
-                }
-            }
 
             #endregion
 

@@ -30,40 +30,6 @@ namespace ServiceStudio.Model
             private ISSSequence<Variables.LocalVariable> _localVariables;
 
             #region Properties
-
-            /// <summary>
-            /// Has Validations
-            /// </summary>
-            public bool HasValidations
-            {
-                get
-                {
-                    // Without a module or its Clip nothing can be computed, and the last stored
-                    // value is returned as it is.
-                    if (OwnerModule != null && OwnerModule.Clip != null && !_hasValidationsValueIsValid)
-                    {
-                        // True when any called script action in this flow, or one it leads to
-                        // through the syntax tree, reports HasValidations. Actions with no target
-                        // script action count as false.
-                        _hasValidations = OwnerModule.Clip.ProcessSyntaxTree(
-                          OwnerModule.Clip.BuildMethodDeclaration(this, typeof(ScriptNodes.ExecuteScriptAction)),
-                          OwnerModule.Clip.CreateOSFrame()).Any(
-                            callerNode => callerNode.Node is ScriptNodes.ExecuteScriptAction executeScriptAction && executeScriptAction.ScriptAction != null
-                                    && executeScriptAction.ScriptAction.HasValidations);
-
-                        // Mark the cache as filled so the syntax tree is not processed again on
-                        // the next read.
-                        _hasValidationsValueIsValid = true;
-                    }
-                    return _hasValidations;
-                }
-                set
-                {
-                    // Writes go through the descriptor so the change follows the model's property
-                    // mechanics rather than only the field.
-                    HasValidationsPropertyDescriptor.SetValue(this, value);
-                }
-            }
             /// <summary>
             /// Returns the property descriptor of property HasValidations.
             /// </summary>

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// This class represents a terminal-node
         /// </summary>
-        public abstract partial class AbstractTerminalNode : AbstractNode, BridaNia.Model.IFlowNode
+        public abstract partial class AbstractTerminalNode : AbstractNode, BridaNia.Model.IFlowNode, Interfaces.IParent<AbstractMetadata>
         {
             #region Modeler Properties
 
@@ -181,6 +181,8 @@ namespace ServiceStudio.Model
             }
 
             #region Properties
+
+            public abstract AbstractTerminalNodeKind AbstractTerminalNodeKind { get; }
 
             public sealed override AbstractNodeKind AbstractNodeKind
             {

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model {
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.ObjectKeys;
 

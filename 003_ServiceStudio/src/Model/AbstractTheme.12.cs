@@ -1,6 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;

@@ -15,6 +15,8 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Sealed so every subclass reports the same object kind.
         /// </summary>
+        public abstract AbstractThemeKind AbstractThemeKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind => AbstractThemeKind;
         #endregion
     }

@@ -74,12 +74,6 @@ namespace ServiceStudio.Model
         #region Name
 
         /// <summary>
-        /// The field is public, so writes to it bypass the descriptor's SetName path as well as any
-        /// change tracking the descriptors provide.
-        /// </summary>
-        public string _name;
-
-        /// <summary>
         /// Each property has a static getter/setter pair that works on the raw field. These pairs
         /// read and write without going through the public property.
         /// </summary>
@@ -123,8 +117,6 @@ namespace ServiceStudio.Model
 
         #region Description
 
-        public string _description;
-
         /// <summary>
         /// Reads the raw field; null and empty are both possible, as noted on the descriptor below.
         /// </summary>
@@ -160,8 +152,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Mobile
-
-        public bool _mobile;
 
         /// <summary>
         /// Reads the raw bool field, which defaults to false before anything is set.
@@ -202,13 +192,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region BaseTheme
-
-        /// <summary>
-        /// BaseTheme points to another AbstractTheme. Nothing in this file stops a theme from
-        /// naming itself, or a theme that names it, so code walking this chain should guard against
-        /// loops.
-        /// </summary>
-        public AbstractTheme _baseTheme;
 
         /// <summary>
         /// Reads the raw reference without touching PreviousBaseThemeValue.
@@ -259,13 +242,6 @@ namespace ServiceStudio.Model
         #region PreviousBaseThemeValue
 
         /// <summary>
-        /// Holds the earlier value of BaseTheme. Its descriptor is read-only, hidden and not
-        /// model-tracked, so it is written only through the setter that BaseThemePropertyDescriptor
-        /// was given.
-        /// </summary>
-        public PreviousValue _previousBaseThemeValue;
-
-        /// <summary>
         /// Raw access to the stored earlier BaseTheme value.
         /// </summary>
         private static Func<AbstractTheme, PreviousValue> _previousBaseThemeValueGetter = obj => obj._previousBaseThemeValue;
@@ -308,13 +284,6 @@ namespace ServiceStudio.Model
 
         #region UseGrid
 
-        /// <summary>
-        /// The field starts at the enum's zero value until it is set, while the stored default text
-        /// names GridType.Inherited. Code reading the raw field before load may see a different
-        /// value than the default.
-        /// </summary>
-        public GridType _useGrid;
-
         private static Func<AbstractTheme, GridType> _useGridGetter = obj => obj._useGrid;
 
         private static Action<AbstractTheme, GridType> _useGridSetter = (obj, val) => obj._useGrid = val;
@@ -348,12 +317,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region GridColumns
-
-        /// <summary>
-        /// The raw field starts at 0 until loaded or set, not at the stored default "12". Callers
-        /// that divide by it before the theme is populated would divide by zero.
-        /// </summary>
-        public int _gridColumns;
 
         private static Func<AbstractTheme, int> _gridColumnsGetter = obj => obj._gridColumns;
 
@@ -389,11 +352,6 @@ namespace ServiceStudio.Model
 
         #region ColumnWidth
 
-        /// <summary>
-        /// Starts at 0 until set, not at the stored default "60".
-        /// </summary>
-        public int _columnWidth;
-
         private static Func<AbstractTheme, int> _columnWidthGetter = obj => obj._columnWidth;
 
         private static Action<AbstractTheme, int> _columnWidthSetter = (obj, val) => obj._columnWidth = val;
@@ -427,11 +385,6 @@ namespace ServiceStudio.Model
 
         #region GutterWidth
 
-        /// <summary>
-        /// Starts at 0 until set, not at the stored default "20".
-        /// </summary>
-        public int _gutterWidth;
-
         private static Func<AbstractTheme, int> _gutterWidthGetter = obj => obj._gutterWidth;
 
         private static Action<AbstractTheme, int> _gutterWidthSetter = (obj, val) => obj._gutterWidth = val;
@@ -464,12 +417,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region GridWidth
-
-        /// <summary>
-        /// Starts at 0. Only the read-only GridWidth property exposes it in this file, since the
-        /// descriptor has no setter.
-        /// </summary>
-        public int _gridWidth;
 
         private static Func<AbstractTheme, int> _gridWidthGetter = obj => obj._gridWidth;
 
@@ -508,11 +455,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region GutterPercentage
-
-        /// <summary>
-        /// Starts at 0 until set, not at the stored default "30".
-        /// </summary>
-        public int _gutterPercentage;
 
         private static Func<AbstractTheme, int> _gutterPercentageGetter = obj => obj._gutterPercentage;
 
@@ -554,12 +496,6 @@ namespace ServiceStudio.Model
         #region MinWidth
 
         /// <summary>
-        /// Null means no minimum was entered. The descriptor type Number_Integer_Allow_Empty and
-        /// the null default both rely on this field staying nullable.
-        /// </summary>
-        public int? _minWidth;
-
-        /// <summary>
         /// Reads the raw nullable value; null means no minimum.
         /// </summary>
         private static Func<AbstractTheme, int?> _minWidthGetter = obj => obj._minWidth;
@@ -592,12 +528,6 @@ namespace ServiceStudio.Model
         #region MaxWidth
 
         /// <summary>
-        /// Null means no maximum was entered, as with MinWidth. Neither field is compared with the
-        /// other here, so a minimum above the maximum is not rejected in this file.
-        /// </summary>
-        public int? _maxWidth;
-
-        /// <summary>
         /// Reads the raw nullable value; null means no maximum.
         /// </summary>
         private static Func<AbstractTheme, int?> _maxWidthGetter = obj => obj._maxWidth;
@@ -628,12 +558,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region NormalPageLayout
-
-        /// <summary>
-        /// All layout, header, menu and footer references are typed as IServerWebBlock and default
-        /// to null, which means no block is assigned.
-        /// </summary>
-        public IServerWebBlock _normalPageLayout;
 
         private static Func<AbstractTheme, IServerWebBlock> _normalPageLayoutGetter = obj => obj._normalPageLayout;
 
@@ -675,8 +599,6 @@ namespace ServiceStudio.Model
 
         #region PreviousNormalPageLayoutValue
 
-        public PreviousValue _previousNormalPageLayoutValue;
-
         private static Func<AbstractTheme, PreviousValue> _previousNormalPageLayoutValueGetter = obj => obj._previousNormalPageLayoutValue;
 
         private static Action<AbstractTheme, PreviousValue> _previousNormalPageLayoutValueSetter = (obj, val) => obj._previousNormalPageLayoutValue = val;
@@ -711,8 +633,6 @@ namespace ServiceStudio.Model
 
         #region InfoBalloonPageLayout
 
-        public IServerWebBlock _infoBalloonPageLayout;
-
         private static Func<AbstractTheme, IServerWebBlock> _infoBalloonPageLayoutGetter = obj => obj._infoBalloonPageLayout;
 
         private static Action<AbstractTheme, IServerWebBlock> _infoBalloonPageLayoutSetter = (obj, val) => obj._infoBalloonPageLayout = val;
@@ -743,8 +663,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousInfoBalloonPageLayoutValue
-
-        public PreviousValue _previousInfoBalloonPageLayoutValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousInfoBalloonPageLayoutValueGetter = obj => obj._previousInfoBalloonPageLayoutValue;
 
@@ -779,8 +697,6 @@ namespace ServiceStudio.Model
 
         #region PopupEditorPageLayout
 
-        public IServerWebBlock _popupEditorPageLayout;
-
         private static Func<AbstractTheme, IServerWebBlock> _popupEditorPageLayoutGetter = obj => obj._popupEditorPageLayout;
 
         private static Action<AbstractTheme, IServerWebBlock> _popupEditorPageLayoutSetter = (obj, val) => obj._popupEditorPageLayout = val;
@@ -811,8 +727,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousPopupEditorPageLayoutValue
-
-        public PreviousValue _previousPopupEditorPageLayoutValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousPopupEditorPageLayoutValueGetter = obj => obj._previousPopupEditorPageLayoutValue;
 
@@ -847,8 +761,6 @@ namespace ServiceStudio.Model
 
         #region EmailLayout
 
-        public IServerWebBlock _emailLayout;
-
         private static Func<AbstractTheme, IServerWebBlock> _emailLayoutGetter = obj => obj._emailLayout;
 
         private static Action<AbstractTheme, IServerWebBlock> _emailLayoutSetter = (obj, val) => obj._emailLayout = val;
@@ -879,8 +791,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousEmailLayoutValue
-
-        public PreviousValue _previousEmailLayoutValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousEmailLayoutValueGetter = obj => obj._previousEmailLayoutValue;
 
@@ -914,8 +824,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region HeaderWebBlock
-
-        public IServerWebBlock _headerWebBlock;
 
         private static Func<AbstractTheme, IServerWebBlock> _headerWebBlockGetter = obj => obj._headerWebBlock;
 
@@ -953,8 +861,6 @@ namespace ServiceStudio.Model
 
         #region PreviousHeaderWebBlockValue
 
-        public PreviousValue _previousHeaderWebBlockValue;
-
         private static Func<AbstractTheme, PreviousValue> _previousHeaderWebBlockValueGetter = obj => obj._previousHeaderWebBlockValue;
 
         private static Action<AbstractTheme, PreviousValue> _previousHeaderWebBlockValueSetter = (obj, val) => obj._previousHeaderWebBlockValue = val;
@@ -987,8 +893,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region MenuWebBlock
-
-        public IServerWebBlock _menuWebBlock;
 
         private static Func<AbstractTheme, IServerWebBlock> _menuWebBlockGetter = obj => obj._menuWebBlock;
 
@@ -1025,8 +929,6 @@ namespace ServiceStudio.Model
 
         #region PreviousMenuWebBlockValue
 
-        public PreviousValue _previousMenuWebBlockValue;
-
         private static Func<AbstractTheme, PreviousValue> _previousMenuWebBlockValueGetter = obj => obj._previousMenuWebBlockValue;
 
         private static Action<AbstractTheme, PreviousValue> _previousMenuWebBlockValueSetter = (obj, val) => obj._previousMenuWebBlockValue = val;
@@ -1060,8 +962,6 @@ namespace ServiceStudio.Model
 
         #region FooterWebBlock
 
-        public IServerWebBlock _footerWebBlock;
-
         private static Func<AbstractTheme, IServerWebBlock> _footerWebBlockGetter = obj => obj._footerWebBlock;
 
         private static Action<AbstractTheme, IServerWebBlock> _footerWebBlockSetter = (obj, val) => obj._footerWebBlock = val;
@@ -1092,8 +992,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousFooterWebBlockValue
-
-        public PreviousValue _previousFooterWebBlockValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousFooterWebBlockValueGetter = obj => obj._previousFooterWebBlockValue;
 
@@ -1128,12 +1026,6 @@ namespace ServiceStudio.Model
 
         #region TrueImage
 
-        /// <summary>
-        /// The image references default to null, meaning no image is chosen. Each one keeps its
-        /// earlier value in a matching Previous...Value field.
-        /// </summary>
-        public AbstractImage _trueImage;
-
         private static Func<AbstractTheme, AbstractImage> _trueImageGetter = obj => obj._trueImage;
 
         private static Action<AbstractTheme, AbstractImage> _trueImageSetter = (obj, val) => obj._trueImage = val;
@@ -1164,8 +1056,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousTrueImageValue
-
-        public PreviousValue _previousTrueImageValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousTrueImageValueGetter = obj => obj._previousTrueImageValue;
 
@@ -1200,8 +1090,6 @@ namespace ServiceStudio.Model
 
         #region FalseImage
 
-        public AbstractImage _falseImage;
-
         private static Func<AbstractTheme, AbstractImage> _falseImageGetter = obj => obj._falseImage;
 
         private static Action<AbstractTheme, AbstractImage> _falseImageSetter = (obj, val) => obj._falseImage = val;
@@ -1232,8 +1120,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousFalseImageValue
-
-        public PreviousValue _previousFalseImageValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousFalseImageValueGetter = obj => obj._previousFalseImageValue;
 
@@ -1268,8 +1154,6 @@ namespace ServiceStudio.Model
 
         #region InfoBalloonImage
 
-        public AbstractImage _infoBalloonImage;
-
         private static Func<AbstractTheme, AbstractImage> _infoBalloonImageGetter = obj => obj._infoBalloonImage;
 
         private static Action<AbstractTheme, AbstractImage> _infoBalloonImageSetter = (obj, val) => obj._infoBalloonImage = val;
@@ -1300,8 +1184,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousInfoBalloonImageValue
-
-        public PreviousValue _previousInfoBalloonImageValue;
 
         private static Func<AbstractTheme, PreviousValue> _previousInfoBalloonImageValueGetter = obj => obj._previousInfoBalloonImageValue;
 
@@ -1335,12 +1217,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Folder
-
-        /// <summary>
-        /// The folder link is plain storage. Its descriptor is neither model-tracked nor written
-        /// from a metamodel default, unlike the other editable properties.
-        /// </summary>
-        public AbstractModelFolder _folder;
 
         /// <summary>
         /// Raw access to the folder reference, which is null when no folder is set.

@@ -3,7 +3,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
 using System;

@@ -19,6 +19,8 @@ namespace ServiceStudio.Model
     {
         #region Abstract Type
 
+        public abstract AbstractThemeValuesKind AbstractThemeValuesKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind
         {
             get { return AbstractThemeValuesKind; }

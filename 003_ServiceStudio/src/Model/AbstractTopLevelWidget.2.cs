@@ -18,6 +18,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractTopLevelWidget : AbstractSMSWidget
         {
+            public abstract AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get; }
+
             public sealed override AbstractSMSWidgetKind AbstractSMSWidgetKind { get { return AbstractTopLevelWidgetKind; } }
             /// <summary>
             /// Parent is stored untyped, so this cast relies on every constructor having been given

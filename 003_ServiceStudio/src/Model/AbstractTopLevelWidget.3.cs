@@ -23,6 +23,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// (<see cref="AbstractTopLevelWidget"/>)
             /// </summary>
+            public abstract AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get; }
+
             public sealed override AbstractTutorialWidgetKind AbstractTutorialWidgetKind
             {
                 get

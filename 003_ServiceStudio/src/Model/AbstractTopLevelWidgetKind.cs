@@ -38,6 +38,9 @@ namespace ServiceStudio.Model
                 return CreateInstanceInParent((Interfaces.IParent<SMSWidgets.AbstractTopLevelWidget>)parent);
             }
 
+            /// <summary>Creates a new widget of this kind inside the given parent.</summary>
+            public abstract SMSWidgets.AbstractTopLevelWidget CreateInstanceInParent(Interfaces.IParent<SMSWidgets.AbstractTopLevelWidget> parent);
+
             AbstractObjectKind IDraggableKind.AsAbstractObjectKind => this;
 
             /// <summary>

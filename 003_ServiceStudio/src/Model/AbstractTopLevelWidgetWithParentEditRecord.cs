@@ -146,11 +146,51 @@ namespace ServiceStudio.Model
             //Default value of properties
             public string VisibleDefaultValue { get { return "True"; } }
             public string EnabledDefaultValue { get { return "True"; } }
-            #region PropertyBags
-
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata ParentEditRecordPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
-                "ParentEditRecord",
-                "ParentEditRecord",
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata EnabledPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+                "Enabled",
+                "Enabled",
+                false,
+                "True",
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                null
+            );
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata VisiblePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+                "Visible",
+                "Visible",
+                false,
+                "True",
+                true,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                false,
+                null
+            );
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata StylePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+                "Style",
+                "Style",
                 false,
                 System.String.Empty,
                 true,
@@ -159,7 +199,7 @@ namespace ServiceStudio.Model
                 false,
                 false,
                 false,
-                true,
+                false,
                 false,
                 false,
                 false,
@@ -192,9 +232,10 @@ namespace ServiceStudio.Model
                 true,
                 null
             );
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata StylePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
-                "Style",
-                "Style",
+            
+            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata ParentEditRecordPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
+                "ParentEditRecord",
+                "ParentEditRecord",
                 false,
                 System.String.Empty,
                 true,
@@ -203,48 +244,6 @@ namespace ServiceStudio.Model
                 false,
                 false,
                 false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                null
-            );
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata VisiblePropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
-                "Visible",
-                "Visible",
-                false,
-                "True",
-                true,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                false,
-                null
-            );
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyMetadata EnabledPropertyMetadata = new ServiceStudio.Model.PropertyDescriptors.PropertyMetadata(
-                "Enabled",
-                "Enabled",
-                false,
-                "True",
-                true,
-                false,
-                false,
-                false,
-                false,
-                false,
                 true,
                 false,
                 false,
@@ -255,6 +254,7 @@ namespace ServiceStudio.Model
                 false,
                 null
             );
+            #region PropertyBags
 
             public static readonly ServiceStudio.Model.PropertyDescriptors.CollectionMetadata ExtendedPropertiesCollectionMetadata = new ServiceStudio.Model.PropertyDescriptors.CollectionMetadata(
                 BridaNia.Model.Implementation.CollectionIndex.Object_ExtendedProperties,

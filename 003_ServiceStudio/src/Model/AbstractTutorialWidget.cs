@@ -17,6 +17,8 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Sealed so every tutorial widget reports the same widget kind.
         /// </summary>
+        public abstract AbstractTutorialWidgetKind AbstractTutorialWidgetKind { get; }
+
         public sealed override AbstractNonReferenceWidgetKind AbstractNonReferenceWidgetKind
         {
             get { return AbstractTutorialWidgetKind; }

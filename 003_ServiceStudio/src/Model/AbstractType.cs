@@ -637,7 +637,7 @@ namespace ServiceStudio.Model
 
         #region Validation
 
-        public virtual void ValidateTypeDefinition(IObject obj, PropertyDescriptor prop, Action<VerifyMessage> addMessage, bool recursive)
+        public virtual void ValidateTypeDefinition(global::ServiceStudio.Model.Interfaces.IObject obj, PropertyDescriptor prop, Action<VerifyMessage> addMessage, bool recursive)
         { }
         #endregion
 
@@ -690,6 +690,8 @@ namespace ServiceStudio.Model
             ignoredTypes[t] = res;
             return res;
         }
+
+        public abstract AbstractTypeKind AbstractTypeKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind
         {

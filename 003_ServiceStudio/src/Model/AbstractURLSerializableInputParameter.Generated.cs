@@ -29,135 +29,17 @@ namespace ServiceStudio.Model {
             
             #region Property: Description
 
-            /// <summary>
-            /// Description is defined here for the URL input parameter and has its own engine name,
-            /// unlike Type and PreviousTypeValue, which share theirs with the output parameter.
-            /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ReadWriteStringPropertyDescriptor DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReadWriteStringPropertyDescriptor(nameof(Description), engineName: "03c9032719ca4cd6a11a4cf5ac3d97ae");
-
-            public static readonly PropertyMetadata DescriptionPropertyMetadata = PropertyMetadata.Create(
-                typePropertyDescriptor: DescriptionPropertyDescriptor, 
-                isInherited: false, 
-                overrideVisibility: ServiceStudio.Properties.OverrideVisibility.Always, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => null), 
-                onRenderAction: ((AbstractURLSerializableInputParameter o) => DescriptionPropertyMetadata));
-
             protected string _description;
-
-            /// <summary>
-            /// Optional and not shown when empty, so a null or empty description is valid.
-            /// </summary>
-            [TagProperty(HasUI=true, ShowEmptyValues=false, Required=false)]
-            public string Description  {
-                [DebuggerStepThrough()]
-                get {
-                    return _description;
-                }
-                set {
-                    // String equality, so assigning an equal string skips the undo record and
-                    // notifications.
-                    if(_description == value)
-                        return;
-                    // No links for a plain string; the delegate only stores the value.
-                    Action action_0 = delegate {
-            _description = value;
-                    };
-                    OnChanging(DescriptionPropertyMetadata, _description, action_0);
-                    OnChanged(DescriptionPropertyMetadata);
-                }
-            }
             #endregion
             
             #region Property: Type
 
-            /// <summary>
-            /// Same engine name as the output parameter's Type, but typed as
-            /// AbstractURLSerializableType, which restricts it to URL-serializable types.
-            /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.ReadWriteReferencePropertyDescriptor TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ReadWriteReferencePropertyDescriptor(nameof(Type), engineName: "6237b07774c44e9894a206dbdd27117e");
-
-            public static readonly PropertyMetadata TypePropertyMetadata = PropertyMetadata.Create(
-                typePropertyDescriptor: TypePropertyDescriptor, 
-                isInherited: false, 
-                overrideVisibility: ServiceStudio.Properties.OverrideVisibility.Always, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => ((AbstractURLSerializableInputParameter)objContext).TypeDefaultValue), 
-                onRenderAction: ((AbstractURLSerializableInputParameter o) => TypePropertyMetadata));
-
-            /// <summary>
-            /// Null by default; subclasses override it to give the Type metadata a non-null
-            /// default.
-            /// </summary>
-            protected virtual AbstractURLSerializableType TypeDefaultValue {
-                get { return null; }
-            }
-
             protected AbstractURLSerializableType _type;
-
-            [TagProperty(HasUI=false)]
-            public AbstractURLSerializableType Type  {
-                [DebuggerStepThrough()]
-                get {
-                    return _type;
-                }
-                set {
-                    // Reference comparison; reassigning the same type records nothing.
-                    if(_type == value)
-                        return;
-                    Action action_0 = delegate {
-            if(_type != null) {
-                // Link the new value before unlinking the old, as in the other reference setters.
-                Link(value, _type);
-                _type.Unlink(this);
-            }
-            _type = value;
-                    };
-                    // Applies the swap through the undo machinery; _type holds the new value after
-                    // this returns.
-                    OnChanging(TypePropertyMetadata, _type, action_0);
-                    // A null new type leaves nothing linked to this owner.
-                    if(_type != null)
-                        _type.Link(this);
-                    OnChanged(TypePropertyMetadata);
-                }
-            }
             #endregion
             
             #region Property: PreviousTypeValue
 
-            public static readonly ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NonSerializableReadOnlyPropertyDescriptor(nameof(PreviousTypeValue), engineName: "8dc5667bec49411a9048d92fd14c9875");
-
-            public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = PropertyMetadata.Create(
-                typePropertyDescriptor: PreviousTypeValuePropertyDescriptor, 
-                isInherited: false, 
-                overrideVisibility: ServiceStudio.Properties.OverrideVisibility.Always, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => null), 
-                onRenderAction: ((AbstractURLSerializableInputParameter o) => PreviousTypeValuePropertyMetadata));
-
             protected PreviousValue _previousTypeValue;
-
-            [TagProperty(HasUI=false, AutoReadOnly=true)]
-            public PreviousValue PreviousTypeValue  {
-                [DebuggerStepThrough()]
-                get {
-                    return _previousTypeValue;
-                }
-                set {
-                    // No undo step when the same previous-value record is reassigned.
-                    if(_previousTypeValue == value)
-                        return;
-                    Action action_0 = delegate {
-            if(_previousTypeValue != null) {
-                Link(value, _previousTypeValue);
-                _previousTypeValue.Unlink(this);
-            }
-            _previousTypeValue = value;
-                    };
-                    OnChanging(PreviousTypeValuePropertyMetadata, _previousTypeValue, action_0);
-                    if(_previousTypeValue != null)
-                        _previousTypeValue.Link(this);
-                    OnChanged(PreviousTypeValuePropertyMetadata);
-                }
-            }
 
             [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate", Justification="Requested by productivity. Should be fixed in Linked Entities.")]
             public IEnumerable<String> Get_PreviousTypeValue_Names() {
@@ -167,57 +49,6 @@ namespace ServiceStudio.Model {
             #endregion
             
             #region Collection Metadata: Metadata
-            /// <summary>
-            /// This <see cref="ModelMetadata"/> should be used to get information about the <see cref="AbstractMetadata">Metadatas</see> that are owned 
-            /// by instances of this <see cref="AbstractObjectKind">kind</see> at <b>design-time</b>. Some of the information included
-            /// in this <see cref="ModelMetadata"/> is also incorporated in the <see cref="CollectionMetadata"/> returned by the <see cref="Metadata"/> property.
-            /// </summary>
-            public static readonly CollectionMetadata MetadataCollectionMetadata = DefaultCollectionOf<AbstractMetadata>(
-                collectionPropertyDescriptorExpression: x => x.Metadata, 
-                isInherited: false, 
-                defaultValue: ((ServiceStudio.Model.Interfaces.IObject objContext) => Collections.Initialize<AbstractMetadata>(((AbstractURLSerializableInputParameter)objContext).Metadata, (AbstractObject)objContext, MetadataCollectionMetadata)), 
-                onRenderAction: ((AbstractURLSerializableInputParameter o) => MetadataCollectionMetadata));
-
-            /// <inheritdoc cref="InterfaceCollectionDefinition.Metadata"/>
-            public virtual ReadOnlyCollection<AbstractMetadata> Metadata  {
-                [DebuggerStepThrough()]
-                get {
-                    // Each read wraps _metadata in a new read-only view, so callers cannot change
-                    // the list through the getter.
-                    return new ReadOnlyCollection<AbstractMetadata>(_metadata);
-                }
-                set {
-                    // Compares against the backing sequence, not the read-only view, so this holds
-                    // only when that exact sequence is passed back in.
-                    if(_metadata == value)
-                        return;
-                    // The incoming collection is first normalized with this object as owner and
-                    // the collection's metadata.
-                    var newValue = Collections.Initialize(value, this, MetadataCollectionMetadata);
-                    Action action_0 = delegate {
-            // New children are linked and appended before the old ones are unlinked and the list
-            // is cleared and refilled, so each new child is linked before the old set is released.
-            foreach(var child in newValue) {
-                Link(child, this);
-                _metadata.Add((AbstractMetadata)child);
-            }
-            foreach(var child in _metadata)
-                child.Unlink(this);
-            // Clear followed by AddAll leaves exactly the new children in the list, in their given
-            // order.
-            _metadata.Clear();
-            _metadata.AddAll(newValue);
-            (this as SyntheticInputParameter)?.InvalidateHashes(HashType.CompilationInterface);
-                    };
-                    // The read-only view of the current contents is passed as the old value for
-                    // undo.
-                    OnChanging(MetadataCollectionMetadata, Metadata, action_0);
-                    // After the swap, every child in the new list is linked back to this owner.
-                    foreach(var child in _metadata)
-                        child.Link(this);
-                    OnChanged(MetadataCollectionMetadata);
-                }
-            }
 
             /// <summary>Appends the specified <paramref name="child"/> at the end of this collection.</summary>
             [DebuggerStepThrough()]

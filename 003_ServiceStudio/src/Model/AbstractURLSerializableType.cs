@@ -11,7 +11,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;
-    using Variables;
+    using static Variables;
     using ModelTranslations = ServiceStudio.Properties.ModelTranslations;
 
     public abstract partial class AbstractURLSerializableType : AbstractSerializableType, ITypeSignature {

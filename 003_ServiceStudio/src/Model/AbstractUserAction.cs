@@ -9,12 +9,12 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Flows;
-using ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.EntityActions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRNodes.ExecuteClientAction;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes.ExecuteClientAction;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API;
@@ -401,6 +401,8 @@ namespace ServiceStudio.Model {
                 // Properties with strong dependencies are read-only in a non-library eSpace.
                 return base.PropertyIsReadOnly(prop) || (prop.IsReadOnlyInPropertiesWithStrongDependencies(this) && !OwnerESpace.IsLibraryEspace);
             }
+
+            public abstract AbstractUserActionKind AbstractUserActionKind { get; }
 
             public override sealed AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind => AbstractUserActionKind;
 

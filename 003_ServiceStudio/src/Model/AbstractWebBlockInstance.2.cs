@@ -13,7 +13,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.EspaceConfigurations;
+using static ServiceStudio.Model.EspaceConfigurations;
 using ServiceStudio.Model.HtmlModel;
 using System.Security.Cryptography;
 using BridaNia.ObjectKeys;
@@ -54,86 +54,11 @@ namespace ServiceStudio.Model {
 
             #region Public properties
 
-            /// <summary>
-            /// Set/Get a value for the name property
-            /// </summary>
-            public String Name {
-                // Name is a plain backing-field property with no validation or change
-                // notification, so a null or empty name is stored as given and its metadata
-                // reports no default value.
-                get {
-                    return _name;
-                }
-                set {
-                    _name = value;
-                }
-            }
-
             // Just return null and no logical subset, the CFC is handled with the new CF for all widgets
             ConditionalFormattingCollection BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature.GetConditionalFormattings() {
                 // This explicit interface member always returns null, so callers through
                 // IWebWidgetSignature must accept a null collection rather than an empty one.
                 return null;
-            }
-
-            /// <summary>
-            /// Set/Get a value for the SourceWebBlock property
-            /// </summary>
-            public ServiceStudio.Model.Interfaces.IServerWebBlock SourceWebBlock {
-                get {
-                    return _sourceWebBlock;
-                }
-                set {
-                    _sourceWebBlock = value;
-                }
-            }
-
-            /// <summary>
-            /// Set/Get a value for the PreviousSourceWebBlockValue property
-            /// </summary>
-            public PreviousValue PreviousSourceWebBlockValue {
-                get {
-                    return _previousSourceWebBlockValue;
-                }
-                set {
-                    _previousSourceWebBlockValue = value;
-                }
-            }
-
-            /// <summary>
-            /// Set/Get a value for the DesignMode property
-            /// </summary>
-            public BridaNia.Model.Implementation.Enumerations.DesignMode DesignMode {
-                get {
-                    return _designMode;
-                }
-                set {
-                    _designMode = value;
-                }
-            }
-
-            /// <summary>
-            /// Set/Get a value for the CustomName property
-            /// </summary>
-            public String CustomName {
-                get {
-                    return _customName;
-                }
-                set {
-                    _customName = value;
-                }
-            }
-
-            /// <summary>
-            /// Set/Get a value for the CustomNameIsSuffix property
-            /// </summary>
-            public Boolean CustomNameIsSuffix {
-                get {
-                    return _customNameIsSuffix;
-                }
-                set {
-                    _customNameIsSuffix = value;
-                }
             }
             #endregion // Public properties
 
@@ -142,100 +67,6 @@ namespace ServiceStudio.Model {
 
             #region Properties
             #region PropertyMetaData
-            /// <summary>
-            /// PropertyMetadata object for Name
-            /// </summary>
-            public static PropertyMetadata NamePropertyMetadata {
-                get {
-                    // The metadata is created once on first read and cached in a static field, so
-                    // every instance shares one object; the default-value delegate returns null,
-                    // meaning Name has no design-time default.
-                    return _nameMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        return null;
-                    }, (o) => {
-                        // The second delegate hands back this same cached metadata object, so a
-                        // lookup made through it resolves to the property itself and not to a
-                        // copy.
-                        return NamePropertyMetadata;
-                    });
-                }
-            }
-
-            /// <summary>
-            /// PropertyMetadata object for SourceWebBlock
-            /// </summary>
-            public static PropertyMetadata SourceWebBlockPropertyMetadata {
-                get {
-                    return _sourceWebBlockMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        return null;
-                    }, (o) => {
-                        return SourceWebBlockPropertyMetadata;
-                    });
-                }
-            }
-
-            /// <summary>
-            /// PropertyMetadata object for PreviousSourceWebBlockValue
-            /// </summary>
-            public static PropertyMetadata PreviousSourceWebBlockValuePropertyMetadata {
-                get {
-                    // Unlike Name and SourceWebBlock, this property is marked Real with an
-                    // Instance change category, so edits to the previous source value are tracked
-                    // per instance rather than treated as virtual.
-                    return _previousSourceWebBlockValueMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        return null;
-                    }, (o) => {
-                        return PreviousSourceWebBlockValuePropertyMetadata;
-                    });
-                }
-            }
-
-            /// <summary>
-            /// PropertyMetadata object for DesignMode
-            /// </summary>
-            public static PropertyMetadata DesignModePropertyMetadata {
-                get {
-                    return _designModeMetaData ??= PropertyMetadata.Create(PropertyOwner.Virtual, ChangeCategory.Normal, PropertyValueSource.NoValue, false, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        // The default is read from the instance, so the cast requires obj to be an
-                        // AbstractWebBlockInstance; passing any other object type throws
-                        // InvalidCastException.
-                        return (((AbstractWebBlockInstance)obj)).DesignModeDefaultValue;
-                    }, (o) => {
-                        return DesignModePropertyMetadata;
-                    });
-                }
-            }
-
-            /// <summary>
-            /// PropertyMetadata object for CustomName
-            /// </summary>
-            public static PropertyMetadata CustomNamePropertyMetadata {
-                get {
-                    // CustomName and CustomNameIsSuffix share the same Real, Instance and Default
-                    // settings, so they carry a stored default that the caller can compare against
-                    // when deciding whether a value was changed.
-                    return _customNameMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.Default, true, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        return null;
-                    }, (o) => {
-                        return CustomNamePropertyMetadata;
-                    });
-                }
-            }
-
-            /// <summary>
-            /// PropertyMetadata object for CustomNameIsSuffix
-            /// </summary>
-            public static PropertyMetadata CustomNameIsSuffixPropertyMetadata {
-                get {
-                    return _customNameIsSuffixMetaData ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.Default, true, false, true, (ServiceStudio.Model.Interfaces.IObject obj) => {
-                        // The default for CustomNameIsSuffix is false, so a new instance treats
-                        // CustomName as a full name rather than a suffix unless this is set.
-                        return false;
-                    }, (o) => {
-                        return CustomNameIsSuffixPropertyMetadata;
-                    });
-                }
-            }
             #endregion // PropertyMetaData
 
             #region Private fields
@@ -265,80 +96,12 @@ namespace ServiceStudio.Model {
             #endregion // Collection Children
 
             private ISSCollection<Argument> _arguments;
-            /// <summary>
-            /// ISSCollection with the Child Object Arguments
-            /// </summary>
-            public ISSCollection<Argument> Arguments {
-                get {
-                    return _arguments;
-                }
-                set {
-                    _arguments = value;
-                }
-            }
 
             private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments;
-            /// <summary>
-            /// ISSSequence with the Child Object PlaceholderArguments
-            /// </summary>
-            public ISSSequence<WebWidgets.PlaceholderArgument> PlaceholderArguments {
-                get {
-                    return _placeholderArguments;
-                }
-                set {
-                    _placeholderArguments = value;
-                }
-            }
 
             private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments;
-            /// <summary>
-            /// ISSCollection with the Child Object ReferenceParameterArguments
-            /// </summary>
-            public ISSCollection<ReferenceParameterArgument> ReferenceParameterArguments {
-                get {
-                    return _referenceParameterArguments;
-                }
-                set {
-                    _referenceParameterArguments = value;
-                }
-            }
 
             #region PropertyMetaData for Collection Children
-            /// <summary>
-            /// Children PropertyMetadata object for Arguments
-            /// </summary>
-            public static PropertyMetadata ArgumentsCollectionMetadata {
-                get {
-                    // The initializer replaces the collection with whatever Collections.Initialize
-                    // returns, passing the current value and this metadata, so the owner and
-                    // metadata attached to the collection stay in step.
-                    return _argumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
-                        ((AbstractWebBlockInstance)o).Arguments = Collections.Initialize(((AbstractWebBlockInstance)o).Arguments, o, ArgumentsCollectionMetadata);
-                    });
-                }
-            }
-
-            /// <summary>
-            /// Children PropertyMetadata object for PlaceholderArguments
-            /// </summary>
-            public static PropertyMetadata PlaceholderArgumentsCollectionMetadata {
-                get {
-                    return _placeholderArgumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
-                        ((AbstractWebBlockInstance)o).PlaceholderArguments = Collections.Initialize(((AbstractWebBlockInstance)o).PlaceholderArguments, o, PlaceholderArgumentsCollectionMetadata);
-                    });
-                }
-            }
-
-            /// <summary>
-            /// Children PropertyMetadata object for ReferenceParameterArguments
-            /// </summary>
-            public static PropertyMetadata ReferenceParameterArgumentsCollectionMetadata {
-                get {
-                    return _referenceParameterArgumentsCollectionMetadata ??= PropertyMetadata.Create(PropertyOwner.Real, ChangeCategory.Instance, PropertyValueSource.NoValue, false, false, true, (o) => {
-                        ((AbstractWebBlockInstance)o).ReferenceParameterArguments = Collections.Initialize(((AbstractWebBlockInstance)o).ReferenceParameterArguments, o, ReferenceParameterArgumentsCollectionMetadata);
-                    });
-                }
-            }
             #endregion // PropertyMetaData for Collection Children
 
             #region Design-Time Default Values

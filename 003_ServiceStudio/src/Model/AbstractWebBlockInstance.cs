@@ -21,12 +21,13 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Verify;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
 public static partial class WebWidgets
 {
-public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IWidgetSignature, IWebBlockInstanceWidget
+public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IWidgetSignature, IWebBlockInstanceWidget, IParent<Argument>, IParent<PlaceholderArgument>
 {
     #region IWidget
 
@@ -49,6 +50,8 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
         => CreateOrUpdateTranslationBehavior(id, behavior);
 
     #endregion
+
+    public abstract AbstractWebBlockInstanceKind AbstractWebBlockInstanceKind { get; }
 
     public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind
     {

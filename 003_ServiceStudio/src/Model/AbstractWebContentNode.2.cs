@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Linq;
 using C5;
@@ -38,7 +39,7 @@ namespace ServiceStudio.Model
         IWebContentNode,
         IWebWidgetOwner,
         ITopLevelWebWidgetParent,
-        IObjectWithWebStyleSheet
+        IObjectWithWebStyleSheet, IParent<WebStyleSheet>, IParent<WebWidgets.AbstractTopLevelWidget>
     {
       #region Properties
 

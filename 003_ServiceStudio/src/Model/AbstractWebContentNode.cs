@@ -36,6 +36,8 @@ namespace ServiceStudio.Model
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
+            public abstract AbstractWebContentNodeKind AbstractWebContentNodeKind { get; }
+
             public sealed override AbstractContentNodeKind AbstractContentNodeKind
             {
                 get { return AbstractWebContentNodeKind; }

@@ -19,13 +19,10 @@ namespace ServiceStudio.Model
         /// <summary>
         ///   An abstract base class for all web interactive content nodes, which encapsulates everything shared by all of them (e.g., input parameters, screen actions, etc.).  Only offers read-only access to all its features.
         /// </summary>
-        public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode, IScreenFlowNode, IViewWithModel
+        public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode, IScreenFlowNode, IViewWithModel, IParent<AbstractNode>, IParent<NREvents.OnDestroy>, IParent<NREvents.OnReady>, IParent<NREvents.OnRender>, IParent<NRFlows.ClientScreenActionFlow>, IParent<NRFlows.DataScreenActionFlow>, IParent<ScriptDependency>, IParent<Variables.SerializableInputParameter>
         {
 
             #region OnInitialize
-
-
-            public NREvents.OnInitialize OnInitialize => _onInitialize;
 
             private NREvents.OnInitialize _onInitialize;
 
@@ -49,9 +46,6 @@ namespace ServiceStudio.Model
 
 
             #region OnReady
-
-
-            public NREvents.OnReady OnReady => _onReady;
 
             private NREvents.OnReady _onReady;
 
@@ -86,9 +80,6 @@ namespace ServiceStudio.Model
 
 
             #region OnRender
-
-
-            public NREvents.OnRender OnRender => _onRender;
 
             private NREvents.OnRender _onRender;
 
@@ -159,9 +150,6 @@ namespace ServiceStudio.Model
 
             #region OnDestroy
 
-
-            public NREvents.OnDestroy OnDestroy => _onDestroy;
-
             private NREvents.OnDestroy _onDestroy;
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, NREvents.OnDestroy> _onDestroyGetter = obj => obj._onDestroy;
@@ -224,9 +212,6 @@ namespace ServiceStudio.Model
 
 
             ISSSequence<Variables.SerializableInputParameter> IInputParametersProvider.InputParameters => InputParameters;
-
-
-            public ISSSequence<Variables.SerializableInputParameter> InputParameters => _inputParameters;
 
             private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
 
@@ -300,9 +285,6 @@ namespace ServiceStudio.Model
 
             #region ScreenDataSets
 
-
-            public ISSCollection<AbstractNode> ScreenDataSets => _screenDataSets;
-
             private ISSCollection<AbstractNode> _screenDataSets;
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<AbstractNode>> _screenDataSetsGetter = obj => obj._screenDataSets;
@@ -369,9 +351,6 @@ namespace ServiceStudio.Model
 
             #region DataActions
 
-
-            public ISSCollection<NRFlows.DataScreenActionFlow> DataActions => _dataActions;
-
             private ISSCollection<NRFlows.DataScreenActionFlow> _dataActions;
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<NRFlows.DataScreenActionFlow>> _dataActionsGetter = obj => obj._dataActions;
@@ -429,9 +408,6 @@ namespace ServiceStudio.Model
 
             #region ClientActions
 
-
-            public ISSCollection<NRFlows.ClientScreenActionFlow> ClientActions => _clientActions;
-
             private ISSCollection<NRFlows.ClientScreenActionFlow> _clientActions;
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<NRFlows.ClientScreenActionFlow>> _clientActionsGetter = obj => obj._clientActions;
@@ -488,9 +464,6 @@ namespace ServiceStudio.Model
 
 
             #region ScriptDependencies
-
-
-            public ISSSequence<ScriptDependency> ScriptDependencies => _scriptDependencies;
 
             private ISSSequence<ScriptDependency> _scriptDependencies;
 

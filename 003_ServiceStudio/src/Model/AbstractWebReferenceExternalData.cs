@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
   using System.Collections.Generic;
   using System.Linq;
 
-  public abstract partial class AbstractWebReferenceExternalData : AbstractObject, IIntermediateObject, IXmlSerializable, IPasteTarget, IImportTarget, IDraggableObject, IDropTarget, IDraggableType, ICustomCommandTarget
+  public abstract partial class AbstractWebReferenceExternalData : AbstractObject, IIntermediateObject, IXmlSerializable, IPasteTarget, IImportTarget, IDraggableObject, IDropTarget, IDraggableType, ICustomCommandTarget, IParent<AbstractMetadata>
   {
     bool IIntermediateObject.ContributesWithProperties(bool showHiddenProperties)
         => false;
@@ -45,6 +45,8 @@ namespace ServiceStudio.Model
     }
 
     #region AbstractObjectKind
+
+    public abstract AbstractWebReferenceExternalDataKind AbstractWebReferenceExternalDataKind { get; }
 
     public sealed override AbstractObjectKind AbstractObjectKind => AbstractWebReferenceExternalDataKind;
 
@@ -594,7 +596,7 @@ namespace ServiceStudio.Model
     /// object; the rest go through the normal setters, so undo is recorded and normalization still
     /// applies.
     /// </summary>
-    internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+    internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
     {
       base.MergeRegularProperties(skippedProperties);
       var foreign = (AbstractWebReferenceExternalData)Match.ForeignObject;

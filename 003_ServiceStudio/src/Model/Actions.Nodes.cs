@@ -4,7 +4,7 @@ using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
@@ -93,8 +93,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #region Accessors
-
+            
             /// <summary>
             /// Gets or sets the LinkOutcome.
             /// </summary>
@@ -103,6 +102,8 @@ namespace ServiceStudio.Model
                 get { return _linkOutcome; }
                 set { SetLinkOutcome(value, SetReason.PropertyChanged); }
             }
+
+            #region Accessors
 
             /// <summary>
             /// Keeps the connector's referer list in step with the field: the new link gains this

@@ -5,7 +5,7 @@ using BridaNia.RuntimeCommon;
 
 using ServiceStudio.DataTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Telemetry;
 

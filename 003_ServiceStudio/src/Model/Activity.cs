@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using BridaNia.Model.Implementation;
     using ServiceStudio.ExpressionParser;
-	using ServiceStudio.Model.Variables;
+	using static ServiceStudio.Model.Variables;
 
     using static Model.Flows;
 

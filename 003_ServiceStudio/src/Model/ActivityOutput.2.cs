@@ -22,12 +22,6 @@ namespace ServiceStudio.Model {
             /// be placed, and its ordered property list.
             /// </summary>
             public sealed partial class Kind  : AbstractActivityOutputKind<ActivityOutput.Kind>, IHasSiblingCreationCommandKind {
-                
-                public override string TagName {
-                    get {
-                        return "Variables.ActivityOutput";
-                    }
-                }
 
                 public override string DisplayName {
                     get {
@@ -44,18 +38,6 @@ namespace ServiceStudio.Model {
                     var newObject = new Variables.ActivityOutput(parent: (ServiceStudio.Model.Interfaces.IParent<ActivityOutput>)obj.GetParent(), name: null);
                     OnAfterCreateSibling(newObject);
                     return newObject;
-                }
-
-                /// <summary>
-                /// Loading and merging both build the instance from its existing key, so identity
-                /// is kept across load and merge.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
-                    return new Variables.ActivityOutput(key);
-                }
-
-                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
-                    return new Variables.ActivityOutput(key);
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
@@ -91,41 +73,6 @@ namespace ServiceStudio.Model {
 
 
                 #region Properties
-                /// <summary>
-                /// The order here is the order in which properties are listed for this kind; Name,
-                /// default value, description, type and activity input come before the audit
-                /// fields.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties  {
-                    get  {
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractVariable.NamePropertyDescriptor, AbstractVariable.NamePropertyMetadataDefault);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor, Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractOutputParameter.DescriptionPropertyDescriptor, Variables.AbstractOutputParameter.DescriptionPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractActivityOutput.TypePropertyDescriptor, Variables.AbstractActivityOutput.TypePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.AbstractActivityOutput.ActivityInputPropertyDescriptor, Variables.AbstractActivityOutput.ActivityInputPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ActivityOutput.CreatedByPropertyDescriptor, Variables.ActivityOutput.CreatedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ActivityOutput.LastModifiedByPropertyDescriptor, Variables.ActivityOutput.LastModifiedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ActivityOutput.LastModifiedDatePropertyDescriptor, Variables.ActivityOutput.LastModifiedDatePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ActivityOutput.LastMergedByPropertyDescriptor, Variables.ActivityOutput.LastMergedByPropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Variables.ActivityOutput.LastMergedDatePropertyDescriptor, Variables.ActivityOutput.LastMergedDatePropertyMetadata);
-                    }
-                }
-
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties  {
-                    get  {
-                        // This kind declares no runtime properties.
-                        return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
-                    }
-                }
-
-                /// <summary>
-                /// Metadata is the only child collection of this kind.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children {
-                    get  {
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
                 #endregion
 
                 #region Constructors
@@ -163,25 +110,12 @@ namespace ServiceStudio.Model {
             private partial class ActivityOutputScopeCache : AbstractActivityOutputScopeCache {
                 
                 private new ActivityOutput Owner { get { return (ActivityOutput)owner; } }
-                
-                public ActivityOutputScopeCache(ActivityOutput owner) : base(owner) {
-                }
-                
-                /// <summary>
-                /// Adds nothing beyond the base activity output scope entries.
-                /// </summary>
-                protected override void AddEntries() {
-                    base.AddEntries();
-                }
             }
             #endregion
             #region ScopeEntry classes
             private partial class ActivityOutputScopeEntry : AbstractActivityOutputScopeEntry {
                 
                 private new ActivityOutput Owner { get { return (ActivityOutput)OwnerObject; } }
-                
-                public ActivityOutputScopeEntry(ScopeEntry parent, AbstractObject context, ActivityOutput owner)  : base(parent, context, owner) {
-                }
             }
             #endregion
                 }

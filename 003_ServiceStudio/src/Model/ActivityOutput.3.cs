@@ -70,14 +70,6 @@ namespace ServiceStudio.Model
                     get { return "Variables.ActivityOutput"; }
                 }
 
-                public override string DisplayName
-                {
-                    get
-                    {
-                        return "Activity Output";
-                    }
-                }
-
                 /// <summary>
                 /// Loading and merging both build an empty instance from the key alone, so the
                 /// loader or merge fills in every field afterwards.
@@ -94,38 +86,17 @@ namespace ServiceStudio.Model
                     return new Variables.ActivityOutput(key);
                 }
 
-                /// <summary>
-                /// There are no checks of its own here, so any parent kind the base accepts can
-                /// hold an activity output.
-                /// </summary>
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-                    return BaseIsAllowedInKind(parentKind);
-                }
-
                 public override int HelpId
                 {
                     get { return 9063; }
                 }
-
-		        public override string DocName 
-		        { 
-			        get { return "ActivityOutput"; } 
-		        }
                 
                 public override bool CountReferers
                 {
                     get { return true; }
                 }
 
-                // SoftwareUnitClass
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-                {
-                  get { return BridaNia.Model.Implementation.SoftwareUnitClass.SyntheticOutput; }
-                }
-
-                #region Properties
-
+                
                 /// <summary>
                 /// The order of these pairs sets the order in which properties are listed. Name
                 /// comes from AbstractVariable and the rest from AbstractOutputParameter, so a
@@ -146,6 +117,8 @@ namespace ServiceStudio.Model
                         yield return BridaNia.RuntimeCommon.Pair.Create((PropertyDescriptor)AbstractOutputParameter.LastMergedDatePropertyDescriptor, AbstractOutputParameter.LastMergedDatePropertyMetadata);
                     }
                 }
+
+                #region Properties
 
                 #endregion
 
@@ -201,66 +174,6 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
             #endregion Fields
 
             #region Properties
-
-            public string CreatedBy
-            {
-                get
-                {
-                    return _createdBy;
-                }
-                set
-                {
-                    _createdBy = value;
-                }
-            }
-
-            public string LastModifiedBy
-            {
-                get
-                {
-                    return _lastModifiedBy;
-                }
-                set
-                {
-                    _lastModifiedBy = value;
-                }
-            }
-
-            public System.DateTime LastModifiedDate
-            {
-                get
-                {
-                    return _lastModifiedDate;
-                }
-                set
-                {
-                    _lastModifiedDate = value;
-                }
-            }
-
-            public string LastMergedBy
-            {
-                get
-                {
-                    return _lastMergedBy;
-                }
-                set
-                {
-                    _lastMergedBy = value;
-                }
-            }
-
-            public System.DateTime LastMergedDate
-            {
-                get
-                {
-                    return _lastMergedDate;
-                }
-                set
-                {
-                    _lastMergedDate = value;
-                }
-            }
             
    #endregion Properties
             /// <summary>
@@ -335,17 +248,6 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// </summary>
                 private partial class ActivityOutputScopeCache : AbstractOutputParameterScopeCache
                 {
-                                        
-                    /// <summary>
-                    /// The cast holds because the constructor only takes an ActivityOutput.
-                    /// </summary>
-                    private ActivityOutput Owner
-                    {
-                        get
-                        {
-                            return (ActivityOutput)owner;
-                        }
-                    }
 
                     public ActivityOutputScopeCache(ActivityOutput owner): base(owner)
                     {
@@ -362,15 +264,6 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// </summary>
                 private partial class ActivityOutputScopeEntry : AbstractOutputParameterScopeEntry
                 {
-                    private ActivityOutput Owner
-                    {
-                        get
-                        {
-                            // The cast holds because the constructor only takes an ActivityOutput
-                            // as the owner.
-                            return (ActivityOutput)OwnerObject;
-                        }
-                    }
 
                     public ActivityOutputScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ActivityOutput owner) : base(parent, context, owner)
                     {

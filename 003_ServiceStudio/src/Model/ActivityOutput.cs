@@ -10,7 +10,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     partial class Variables
     {
         public sealed partial class ActivityOutput : AbstractActivityOutput,
-                                                     IActivityOutputParameter
+                                                     IActivityOutputParameter, IParent<AbstractMetadata>
         {
             ITypeSignature IParameter.DataType
             {

@@ -173,17 +173,6 @@ namespace ServiceStudio.Model
 
 		#region Children
 
-		public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children                               
-			{
-				// Only the metadata collection is offered for browsing. GetNonEmptyCollections
-				// also yields text resources and test values, so the two lists differ on purpose
-				// and should be kept apart.
-				get
-				{
-                    yield return ServiceStudio.Model.Variables.AbstractQueryParameter.MetadataCollectionMetadata;
-				}
-			}
-
 		#endregion
 		}
 		#region ScopeSensitiveElement
@@ -242,18 +231,6 @@ namespace ServiceStudio.Model
 		#endregion Fields
 
         #region Properties
-
-		public bool ExpandInline
-		{
-			get
-			{
-				return _expandInline;
-			}
-			set
-			{
-				_expandInline = value;
-			}
-		}
         
   #endregion Properties
 		/// <summary>

@@ -4,7 +4,7 @@ using BridaNia.Model.Implementation.Expressions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Visitor;
+using static ServiceStudio.Model.Visitor;
 using ServiceStudio.Model.Visitor.Base;
 using ServiceStudio.Resources;
 using System;

@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode
+        public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode, IParent<AbstractMetadata>
         {
             #region Object Model
 

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Represents an attribute of an anonymous structure.
     /// </summary>
-    public sealed partial class AnonymousStructureAttribute : AbstractAttribute, ISignatureVisibleReferenceElement, IModelObjectWithName, IStructureField
+    public sealed partial class AnonymousStructureAttribute : AbstractAttribute, ISignatureVisibleReferenceElement, IModelObjectWithName, IStructureField, IParent<AbstractMetadata>
     {
         #region IAttribute Implementation
 
@@ -820,7 +820,7 @@ namespace ServiceStudio.Model
         /// PreviousTypeValue is merged before Type. Setting a non-null type then clears it, and a
         /// foreign type with no live local counterpart becomes a new previous value instead.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 
@@ -1396,7 +1396,7 @@ namespace ServiceStudio.Model
         }
 
         /// <exception cref="InvalidOperationException">if called before load is complete</exception>
-        public void ValidateTypeDefinition(IObject obj, PropertyDescriptor prop, Action<VerifyMessage> addMessage, bool recursive)
+        public void ValidateTypeDefinition(global::ServiceStudio.Model.Interfaces.IObject obj, PropertyDescriptor prop, Action<VerifyMessage> addMessage, bool recursive)
         {
             if (Type == null)
             {
@@ -1793,7 +1793,7 @@ namespace ServiceStudio.Model
         /// result is null when neither is available. A non-empty base name is fixed to the kind's
         /// name rules and length limit, then trimmed.
         /// </summary>
-        private static string GetNamePrefix(IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
+        private static string GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
         {
             string baseName;
             if (nameProvider == null)

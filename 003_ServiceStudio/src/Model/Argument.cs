@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
         IReferenceableElement,
         IObjectWithCustomRebind,
         IObjectWithPropertiesReferedByName,
-        IReferer
+        IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>
     {
         private static readonly Logger Logger = new Logger("a7db127e-1b6e-5a91-b47e-f5de29aa70d4", Runtime.Instance, null, null);
 

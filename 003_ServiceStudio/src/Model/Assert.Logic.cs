@@ -20,7 +20,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model {
         /// Represents an Email Attachment to be sent in the email.
         /// </para>
         /// </remarks>
-        public sealed partial class AttachEmailContent : ServiceStudio.Model.AbstractNode, BridaNia.Model.Logic.Nodes.IAttachFileNode {
+        public sealed partial class AttachEmailContent : ServiceStudio.Model.AbstractNode, BridaNia.Model.Logic.Nodes.IAttachFileNode, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata> {
 
             [DebuggerNonUserCode]
             public sealed override void Accept(Visitor visitor) {
@@ -281,7 +281,7 @@ namespace ServiceStudio.Model {
                 OnAfterChildUpdated(child);
             }
             
-            BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>.GetChildCollectionMetadata(ServiceStudio.Model.AbstractMetadata child) {
+            ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>.GetChildCollectionMetadata(ServiceStudio.Model.AbstractMetadata child) {
                 return MetadataCollectionMetadata;
             }
             
@@ -532,9 +532,6 @@ namespace ServiceStudio.Model {
                 }
             }
             
-            private static readonly System.Func<Nodes.AttachEmailContent, string> _nameGetter = (obj)=>obj._name;
-            private static readonly System.Action<Nodes.AttachEmailContent, string> _nameSetter = (obj, val)=>{obj._name = val;};
-            
             /// <summary>
             /// The second argument is the serialized name and can differ from the property name.
             /// For example, Filename is serialized as FileName and Content as FileContent.
@@ -554,13 +551,6 @@ namespace ServiceStudio.Model {
             /// the collection methods above.
             /// </summary>
             private static readonly BridaNia.Model.Implementation.CollectionMetadata /*SFBC*/MetadataCollectionMetadata = new BridaNia.Model.Implementation.CollectionMetadata(398, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
-            
-            private static readonly System.Func<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _filenameGetter = (obj)=>obj._filename;
-            private static readonly System.Action<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _filenameSetter = (obj, val)=>{obj._filename = val;};
-            private static readonly System.Func<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _contentGetter = (obj)=>obj._content;
-            private static readonly System.Action<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _contentSetter = (obj, val)=>{obj._content = val;};
-            private static readonly System.Func<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _mimeTypeGetter = (obj)=>obj._mimeType;
-            private static readonly System.Action<Nodes.AttachEmailContent, ServiceStudio.Expressions.AbstractExpression> _mimeTypeSetter = (obj, val)=>{obj._mimeType = val;};
             
             /// <summary>
             /// Indices 205, 204 and 206 must match the collection indices passed to the file name,

@@ -893,7 +893,7 @@ namespace ServiceStudio.Model
 
 
     // BEGIN COLLECTIONACCESS TARGET
-    public sealed partial class AttributeMapping
+    public sealed partial class AttributeMapping : IParent<AbstractMetadata>, IParent<AttributeMappingSource>, IParent<AttributeMappingTarget>
     {
         #region IParent<AttributeMappingTarget>
 

@@ -668,7 +668,7 @@ namespace ServiceStudio.Model {
         }
 
 
-        internal override void MergeExpressionsAndSQLExpressions (HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeExpressionsAndSQLExpressions (System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeExpressionsAndSQLExpressions(skippedProperties);
 
             AttributeMappingTarget foreignObject = (AttributeMappingTarget)Match.ForeignObject;

@@ -13,7 +13,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.Visitor;
+using static ServiceStudio.Model.Visitor;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;

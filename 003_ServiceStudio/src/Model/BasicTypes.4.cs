@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// <b>Unknown List</b>: Unknown that is known to be a list.
 		/// </summary>
-		public sealed partial class UnknownList: AbstractURLSerializableType, IAnonymousType, IRecordListType
+		public sealed partial class UnknownList: AbstractURLSerializableType, IAnonymousType, IRecordListType, IParent<AbstractMetadata>
 		{
 			[DebuggerNonUserCode] public sealed override void Accept(Visitor visitor)
 			{
@@ -373,7 +373,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// <b>Unknown Record</b>: Unknown that is an Anonymous Record.
 		/// </summary>
-		public sealed partial class UnknownRecord: AbstractURLSerializableType, IRecordType
+		public sealed partial class UnknownRecord: AbstractURLSerializableType, IRecordType, IParent<AbstractMetadata>
 		{
 			/// <summary>
 			/// The sequence reads Metadata through a lambda, so it reflects the current collection

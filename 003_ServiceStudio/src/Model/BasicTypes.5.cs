@@ -160,11 +160,6 @@ namespace ServiceStudio.Model
                     // must stay unchanged.
                     get { return "BasicTypes.Date"; }
                 }
-                public override string DisplayName {
-                    // The shown name comes from a shared constant, while the other three kinds use
-                    // inline literals.
-                    get { return Constants.BasicTypes.Date; }
-                }
                 public override bool ExcludeFromAutoDoc {
                     get { return true; }
                 }
@@ -198,12 +193,6 @@ namespace ServiceStudio.Model
                 }
                 public override bool DocSummary {
                     get { return true; }
-                }
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
-                    // This value is DBType_PSL, not a Date-named member like the other three kinds
-                    // use (Decimal, DateTime, Email). Callers that switch on SoftwareUnitClass
-                    // will group Date under it.
-                    get { return BridaNia.Model.Implementation.SoftwareUnitClass.DBType_PSL; }
                 }
 
                 /// <summary>

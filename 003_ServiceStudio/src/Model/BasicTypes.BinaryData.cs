@@ -53,17 +53,6 @@ namespace ServiceStudio.Model
 				public override bool IsSystemObject { get { return true; } }
 				public override bool DocSummary { get { return true; } }
 				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.TypeDefinition; } }
-				/// <summary>
-				/// Exposes just the unique id and the disabled flag as properties.
-				/// </summary>
-				public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-				{
-					get
-					{
-						yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)UniqueIdPropertyDescriptor, UniqueIdPropertyMetadata);
-						yield return Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-					}
-				}
 				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
 				{
 					get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
@@ -97,21 +86,6 @@ namespace ServiceStudio.Model
 				public BinaryDataScopeEntry(ScopeEntry parent, AbstractObject context, BinaryData owner) : base(parent, context, owner) { }
 
 			}
-
-			/// <summary>
-			/// Only IIntermediateObject resolves, to the Metadata collection. Any other type goes
-			/// to the selector check and yields no collections.
-			/// </summary>
-			[DebuggerNonUserCode]
-			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() { if (typeof(Type) == typeof(IIntermediateObject)) { yield return MetadataCollectionMetadata; yield break; } CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type)); }
-			[DebuggerNonUserCode]
-			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>() { if (typeof(Type) == typeof(IIntermediateObject)) { yield return MetadataCollectionMetadata; yield break; } CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type)); }
-			/// <summary>
-			/// Reads this.Metadata lazily through the getter on each use rather than holding a
-			/// copy.
-			/// </summary>
-			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.Types.IType.Metadata { get { return new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>(() => this.Metadata, c => c); } }
-			T BridaNia.Model.Types.IType.CreateMetadata<T>(string name, string managedBy) { return ServiceStudio.Model.API.ModelFactory.Create<T>(this, null, name, managedBy); }
 		}
 	}
 } // End Of Namespace ServiceStudio.Model

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class BasicTypes
 	{
-		public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType, IAnonymousType, ISignatureVisibleReferenceElement
+		public sealed partial class UnknownRecordList : AbstractSerializableType, IRecordListType, IAnonymousType, ISignatureVisibleReferenceElement, IParent<AbstractMetadata>
 		{
 			/// <summary>
 			/// Wraps the live Metadata getter, so callers see later changes to the collection

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model {
     using Serialization;
     using Scope;
     using ServiceStudio.WeakReferences;
-    using Variables;
+    using static Variables;
     using Verify;
     using WeakReferences;
     using BridaNia.MetaModel;

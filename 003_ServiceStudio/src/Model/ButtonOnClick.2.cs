@@ -64,19 +64,6 @@ namespace ServiceStudio.Model
 
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return WebWidgetEvents.ButtonOnClick.SoftwareUnitClass; } }
 
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // Order of the descriptors: destination, then method, validation and
-                        // confirmation message.
-                        yield return Pair.Create((PropertyDescriptor)WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor, WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.DestinationPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)WebWidgetEvents.ButtonOnClick.MethodPropertyDescriptor, WebWidgetEvents.ButtonOnClick.MethodPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)WebWidgetEvents.ButtonOnClick.ValidationPropertyDescriptor, WebWidgetEvents.ButtonOnClick.ValidationPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)WebWidgetEvents.ButtonOnClick.ConfirmationMessagePropertyDescriptor, WebWidgetEvents.ButtonOnClick.ConfirmationMessagePropertyMetadata);
-                    }
-                }
-
                 /// <summary>
                 /// This kind has no runtime properties, so an empty sequence is returned.
                 /// </summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 
@@ -17,27 +17,6 @@ namespace ServiceStudio.Model
             public new sealed partial class Kind : AbstractTopLevelWidgetWithParentEditRecordAndValidationKind<WebWidgets.CheckBox.Kind>
             {
                 #region Object Kind interface members
-
-                /// <summary>
-                /// Serialized tag that identifies this kind in stored models. Renaming it would
-                /// stop existing check boxes from loading as this kind.
-                /// </summary>
-                public override string TagName
-                {
-                    get
-                    {
-                        return "WebWidgets.CheckBox";
-                    }
-                }
-
-                /// <inheritdoc />
-                public override string DisplayName
-                {
-                    get
-                    {
-                        return "Check Box";
-                    }
-                }
 
                 /// <inheritdoc />
                 public override Icon Icon
@@ -66,89 +45,6 @@ namespace ServiceStudio.Model
                     return new CheckBox(key);
                 }
 
-                #endregion
-
-                #region Widget Kind interface members
-
-                /// <summary>
-                /// Creates a new check box attached to the given parent, as when the widget is
-                /// dropped into a screen.
-                /// </summary>
-                public override WebWidgets.AbstractTopLevelWidget CreateInstanceInParent(IParent<WebWidgets.AbstractTopLevelWidget> parent)
-                {
-                    return new WebWidgets.CheckBox(parent);
-                }
-
-                /// <inheritdoc />
-                public override bool EnclosedInAjaxSpan
-                {
-                    get
-                    {
-                        return true;
-                    }
-                }
-
-                #endregion
-
-                #region MSDN help docs
-
-                /// <summary>
-                /// The help Id for the Properties pane.
-                /// </summary>
-                public override int PropertyHelpId
-                {
-                    get
-                    {
-                        return 4029;
-                    }
-                }
-
-                /// <summary>
-                /// The help Id for the Toolbox pane.
-                /// </summary>
-                public override int HelpId
-                {
-                    get
-                    {
-                        return 17077;
-                    }
-                }
-
-                #endregion
-
-                #region Software Unit related members
-
-                /// <inheritdoc />
-                public override bool IsSoftwareUnit
-                {
-                    get
-                    {
-                        return true;
-                    }
-                }
-
-                /// <inheritdoc />
-                public override string DocName
-                {
-                    get
-                    {
-                        return "CheckBox";
-                    }
-                }
-
-                #endregion
-
-                #region Metadata and Properties
-
-                /// <summary>
-                /// Names the Variable property as the one to focus for this kind. It is sealed, so
-                /// derived kinds cannot pick another default.
-                /// </summary>
-                public sealed override PropertyDescriptors.PropertyDescriptor DefaultPropertyForKind
-                {
-                    get { return WebWidgets.CheckBox.VariablePropertyDescriptor; }
-                }
-
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
                 {
                     get
@@ -157,23 +53,21 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                /// <inheritdoc />
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    // Order here is the order the properties are listed for the widget. Name and
-                    // Variable come first, and Enabled is last.
-                    get
-                    {
-                        yield return Pair.Create(WebWidgets.CheckBox.NamePropertyDescriptor, WebWidgets.CheckBox.NamePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.CheckBox.VariablePropertyDescriptor, WebWidgets.CheckBox.VariablePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ParentEditRecordPropertyMetadata);
-                        yield return Pair.Create(WebWidgets.CheckBox.TypePropertyDescriptor, WebWidgets.CheckBox.TypePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.CheckBox.LayoutPropertyDescriptor, WebWidgets.CheckBox.LayoutPropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.StylePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.VisiblePropertyMetadata);
-                        yield return Pair.Create(WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyDescriptor, WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.EnabledPropertyMetadata);
-                    }
-                }
+                #endregion
+
+                #region Widget Kind interface members
+
+                #endregion
+
+                #region MSDN help docs
+
+                #endregion
+
+                #region Software Unit related members
+
+                #endregion
+
+                #region Metadata and Properties
 
                 /// <inheritdoc />
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties

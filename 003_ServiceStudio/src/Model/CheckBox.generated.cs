@@ -20,7 +20,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.HtmlModel;
 namespace ServiceStudio.Model {

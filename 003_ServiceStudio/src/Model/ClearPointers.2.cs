@@ -103,11 +103,6 @@ namespace ServiceStudio.Model
             }
             #endregion
             
-            internal ClearPointers(ObjectKey key) : 
-                    base(key)
-            {
-            }
-            
             internal ClearPointers(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, AbstractObjectKind kind = null, bool allowIncrement = true) : 
                     base(parent, kind, true)
             {
@@ -141,15 +136,6 @@ namespace ServiceStudio.Model
             }
             
             #region MetadataCollectionMetadata
-            public static readonly CollectionMetadata<ClearPointers, AbstractMetadata> MetadataCollectionMetadata =
-                new CollectionMetadata<ClearPointers, AbstractMetadata>(
-                    name: "Metadata", 
-                    instanceEntryKind: AbstractMetadata.KeepCurrentIfSameType(AbstractMetadata.Kind.TextMetadata),
-                    getter: obj => obj._metadata, 
-                    setter: (obj, val) => obj._metadata = val, 
-                    whenShouldSave: x => x.FromSystemStructure) {
-					ModelFeature = ServiceStudio.ModelFeatures.ModelFeatures.Metadata
-				};
             #endregion
             
             #region Collections

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
     public static partial class ScriptNodes
     {
 
-        public sealed partial class ClearPointers : AbstractNode
+        public sealed partial class ClearPointers : AbstractNode, IParent<AbstractMetadata>
         {
             public sealed override AbstractNodeKind AbstractNodeKind
             {

@@ -12,7 +12,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

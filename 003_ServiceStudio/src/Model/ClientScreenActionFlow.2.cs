@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IDownloadAndOpenTarget,
             ServiceStudio.PluginAPI.Model.UI.IScreenClientSideAction,
             ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IScreenClientSideAction>,
-            ServiceStudio.Model.Interfaces.IObjectWithCustomCreateForProperty
+            ServiceStudio.Model.Interfaces.IObjectWithCustomCreateForProperty, IParent<Variables.GenericInputParameter>
         {
             // Lists which child collections may directly hold objects of the given type, in the
             // order they should be searched.

@@ -21,6 +21,7 @@ using Variables = ServiceStudio.Model.Variables;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using NRCommon = ServiceStudio.Model.NRCommon;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -91,7 +92,7 @@ namespace ServiceStudio.Model
             /// interface; the identity converter works because the model type implements
             /// IInputParameter.
             /// </summary>
-            ISequence<IInputParameter> Logic.IAction.InputParameters
+            ISequence<global::BridaNia.Model.IInputParameter> Logic.IAction.InputParameters
             {
                 get
                 {

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 {
     public static partial class DataSetOperations
     {
-        public sealed partial class CombineSources
+        public sealed partial class CombineSources : IParent<DataSource>, IParent<JoinCondition>
         {
             #region Utility methods
 

@@ -14,7 +14,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation
+        public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IParent<SpecialListEntry>
         {
             // The list of possible Grid dimensions supported by this widget
             public Dimension SupportedGridDimensions
@@ -458,11 +458,12 @@ namespace ServiceStudio.Model
             return base.GetChildCollectionMetadataForKind(kind);
         }
 
-        #region Expression children
-        public AbstractExpression Variable
+                public AbstractExpression Variable
         {
             get { return _variable; }
         }
+
+        #region Expression children
 
         /// <summary>
         /// The text is parsed and stored through the shared expression setter for this property.

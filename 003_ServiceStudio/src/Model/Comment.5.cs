@@ -8,7 +8,7 @@ using ServiceStudio.Serialization;
 using Args = ServiceStudio.Model.WidgetWithEvents.Args;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI;

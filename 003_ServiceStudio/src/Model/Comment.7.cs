@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using BridaNia.RuntimeCommon;
 

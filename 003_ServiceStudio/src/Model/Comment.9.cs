@@ -40,15 +40,6 @@ yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDesc
 
                     }
                 }
-
-                /// <summary>
-                /// Comments hold no child widgets, only the metadata collection.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children {
-                get { 
-                     yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                    }
-                }
             }
 
             #endregion
@@ -61,16 +52,6 @@ yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptors.PropertyDesc
         {
             public sealed partial class Kind : AbstractContainerKind<Kind>
             {
-                /// <summary>
-                /// Metadata comes before child widgets, the reverse of the tooltip container's
-                /// order.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children {
-                get { 
-                     yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                     yield return TutorialWidgets.AbstractContainer.ChildWidgetsCollectionMetadata;
-                     }
-                }
             }
         }
     }

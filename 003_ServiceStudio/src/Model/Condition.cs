@@ -69,15 +69,6 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties =>
                     Enumerable.Empty<Triplet<string, bool, string>>();
-
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        // The only child collection is the metadata collection.
-                        yield return MetadataCollectionMetadata;
-                    }
-                }
             }
 
             /// <summary>

@@ -10,6 +10,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.Interfaces;
+    using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Model.Signatures;
     using ServiceStudio.Scope;

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
     public static partial class ProcessNodes
     {
 
-        public sealed partial class ConditionalStart : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IConditionalStartNode, BridaNia.Model.Processes.Nodes.IConditionalStartNodeSignature, ITriggerWithFiltersOwner, ITriggerOwner
+        public sealed partial class ConditionalStart : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IConditionalStartNode, BridaNia.Model.Processes.Nodes.IConditionalStartNodeSignature, ITriggerWithFiltersOwner, ITriggerOwner, Interfaces.IParent<AbstractActivityElementAction>, Interfaces.IParent<Flows.AbstractActivityCallback>, Interfaces.IParent<Model.EventFilter>, Interfaces.IParent<Variables.ActivityOutput>
         {
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {

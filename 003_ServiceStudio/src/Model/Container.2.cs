@@ -7,7 +7,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using ServiceStudio.Scope;
@@ -22,6 +22,7 @@ using System.Drawing;
 using ServiceStudio.PluginAPI;
 using System.Collections;
 using BridaNia.C5;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 
 namespace ServiceStudio.Model
@@ -35,7 +36,7 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class Container : global::ServiceStudio.Model.WebWidgets.AbstractContainer
+        public sealed partial class Container : global::ServiceStudio.Model.WebWidgets.AbstractContainer, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>
         {
             /// <summary>
             /// Reports which child collections of a Container can hold an object of the requested
@@ -459,11 +460,11 @@ namespace ServiceStudio.Model
                 OnCollectionUpdate(global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
-            global::BridaNia.Model.Implementation.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollectionMetadata(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
+            ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollectionMetadata(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
             {
                 return global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata;
             }
-            global::System.Collections.Generic.ISSCollection<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollection(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
+            ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollection(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
             {
                 return _onClick.ToSSSequence();
             }

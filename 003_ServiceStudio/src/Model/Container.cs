@@ -11,7 +11,7 @@ using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Undo;
@@ -58,21 +58,6 @@ namespace ServiceStudio.Model
 							CustomizePropertiesOrder(propertyCollection);
 						}
 						return propertyCollection;
-					}
-				}
-			}
-
-			/// <summary>
-			/// Only passes through the base class's referred objects; this type adds none of its
-			/// own.
-			/// </summary>
-			private IEnumerable<AbstractObject> ReferedObjects
-			{
-				get 
-				{
-					foreach (AbstractObject obj in base.ReferedObjects)
-					{
-						yield return obj;
 					}
 				}
 			}

@@ -11,9 +11,9 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model
 {
@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 	using Metrics;
 	using BridaNia.Model.Implementation;
 	using BridaNia.RuntimeCommon;
-	using ServiceStudio.Model.Nodes;
+	using static ServiceStudio.Model.Nodes;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;

@@ -27,50 +27,29 @@ namespace ServiceStudio.Model
                         protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
                             return new CreateOrUpdateEntity(key);
                         }
-                        #endregion
-        
-                        #region Documentation
-
+                                
+                        
                         public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex
                         {
                             // Fixed signature index for this action; it must differ from the one
                             // used by other actions such as DeleteAllEntity.
                             get { return (BridaNia.ObjectKeys.LocalKeyValue)287; }
                         }
+                        #endregion
+        
+                        #region Documentation
 
                         public override string DocName { get { return "CreateOrUpdateEntity"; } }
-                        public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.EntityActions; } }
                         #endregion
 
                         #region Properties
 
-                        public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties { get { return AbstractCreateEntityPropertyDescriptors.Instance.CreateOrUpdateEntityProperties; } }
-                        /// <summary>
-                        /// Returns null rather than an empty sequence, so callers must allow for no
-                        /// runtime properties.
-                        /// </summary>
-                        public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties { get { return null; } }
-
                         #endregion
-
-                        /// <summary>
-                        /// The order here sets the order of the child collections: input
-                        /// parameters, output parameters, then metadata.
-                        /// </summary>
-                        public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-                        {
-                            get
-                            {
-                                yield return AbstractElementActionSignature.InputParametersCollectionMetadata;
-                                yield return AbstractElementActionSignature.OutputParametersCollectionMetadata;
-                                yield return AbstractElementActionSignature.MetadataCollectionMetadata;
-                            }
-                        }
                     }
 
                     #region Scope Cache
 
-                    internal sealed partial class CreateOrUpdateEntityScopeCache : CreateEntityScopeCache
+                    private sealed partial class CreateOrUpdateEntityScopeCache : CreateEntityScopeCache
                     {
                         public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner)
                             : base(owner)
@@ -103,7 +82,7 @@ namespace ServiceStudio.Model
 
                     #region Scope Entry
 
-                    internal sealed partial class CreateOrUpdateEntityScopeEntry : CreateEntityScopeEntry
+                    private sealed partial class CreateOrUpdateEntityScopeEntry : CreateEntityScopeEntry
                     {
                         private CreateOrUpdateEntity Owner { get { return (CreateOrUpdateEntity)OwnerObject; } }
 
@@ -123,16 +102,6 @@ namespace ServiceStudio.Model
                                     return null;
                                 }
                             }
-                        }
-
-                        public CreateOrUpdateEntityScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, CreateOrUpdateEntity owner)
-                            : base(parent, context, owner)
-                        {
-                            // Both property entries take the current value via ToString, so the
-                            // stored value must not be null; the setters above store a non-null
-                            // bool each time.
-                            AddPropertyEntry(new AbstractPropertyEntry(this, AbstractCreateEntityPropertyDescriptors.PropertyIdCreateOrUpdateEntityStopDataChange, AbstractCreateEntityPropertyDescriptors.PropertyNameCreateOrUpdateEntityStopDataChange, AbstractCreateEntityPropertyDescriptors.PropertyTypeCreateOrUpdateEntityStopDataChange, this.OwnerObject.GetValueOfProperty(AbstractCreateEntityPropertyDescriptors.PropertyIdCreateOrUpdateEntityStopDataChange).ToString(), true, AbstractCreateEntityPropertyDescriptors.PropertyValuesCreateOrUpdateEntityStopDataChange));
-                            AddPropertyEntry(new AbstractPropertyEntry(this, AbstractCreateEntityPropertyDescriptors.PropertyIdCreateOrUpdateEntityReplaceListFlag, AbstractCreateEntityPropertyDescriptors.PropertyNameCreateOrUpdateEntityReplaceListFlag, AbstractCreateEntityPropertyDescriptors.PropertyTypeCreateOrUpdateEntityReplaceListFlag, this.OwnerObject.GetValueOfProperty(AbstractCreateEntityPropertyDescriptors.PropertyIdCreateOrUpdateEntityReplaceListFlag).ToString(), true, AbstractCreateEntityPropertyDescriptors.PropertyValuesCreateOrUpdateEntityReplaceListFlag));
                         }
                     }
 

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;

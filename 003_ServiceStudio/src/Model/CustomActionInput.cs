@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject
+        public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, IParent<AbstractMetadata>, IParent<CustomProperty>
         {
             private static readonly GetterValue<CustomActionInput, Guid> _customObjectImplKeyGetter = obj => obj._customObjectImplKey;
             private static readonly SetterValue<CustomActionInput, Guid> _customObjectImplKeySetter = (obj, val) => obj._customObjectImplKey = val;

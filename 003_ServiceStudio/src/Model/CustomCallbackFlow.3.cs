@@ -5,8 +5,8 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model

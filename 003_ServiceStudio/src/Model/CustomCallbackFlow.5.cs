@@ -3,7 +3,7 @@ using BridaNia.Model;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Visitors;
 using ServiceStudio.Model.PropertyDescriptors;
 

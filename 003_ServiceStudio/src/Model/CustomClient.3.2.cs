@@ -25,18 +25,6 @@ namespace ServiceStudio.Model
     {
         #region Abstract object members
 
-        /// <summary>
-        /// The setter only stores the folder and does not move the object in the tree.
-        /// </summary>
-        public override AbstractModelFolder Folder
-        {
-            get { return _folder; }
-            set
-            {
-                _folder = value;
-            }
-        }
-
         public override IExpressionTypeResolver ExpressionTypeResolver { get; set; }
 
         #endregion
@@ -56,58 +44,10 @@ namespace ServiceStudio.Model
 
         #region ICustomObject Members
 
-        public string Description
-        {
-            get { return _description; }
-            set { _description = value; }
-        }
-
         public string Name
         {
             get { return _name; }
             set { _name = value; }
-        }
-
-        public byte[] Image
-        {
-            get { return _image; }
-            set { _image = value; }
-        }
-
-        public Guid CustomObjectImplKey
-        {
-            get { return _customObjectImplKey; }
-            set { _customObjectImplKey = value; }
-        }
-
-        public string CreatedBy
-        {
-            get { return _createdBy; }
-            set { _createdBy = value; }
-        }
-
-        public string LastModifiedBy
-        {
-            get { return _lastModifiedBy; }
-            set { _lastModifiedBy = value; }
-        }
-
-        public DateTime LastModifiedDate
-        {
-            get { return _lastModifiedDate; }
-            set { _lastModifiedDate = value; }
-        }
-
-        public string LastMergedBy
-        {
-            get { return _lastMergedBy; }
-            set { _lastMergedBy = value; }
-        }
-
-        public DateTime LastMergedDate
-        {
-            get { return _lastMergedDate; }
-            set { _lastMergedDate = value; }
         }
         #endregion ICustomObject Members
 

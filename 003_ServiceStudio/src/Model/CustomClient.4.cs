@@ -3,7 +3,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
 using ServiceStudio.PluginAPI;

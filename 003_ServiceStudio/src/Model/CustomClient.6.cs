@@ -676,16 +676,6 @@ namespace ServiceStudio.Model
         #endregion
         #region Collections
         
-        private System.Collections.Generic.IEnumerable<ExtendedProperty> ExtendedPropertiesEnumerable()
-        {
-            return this.ExtendedProperties;
-        }
-        
-        private System.Collections.Generic.IEnumerable<AbstractMetadata> MetadataEnumerable()
-        {
-            return this.Metadata;
-        }
-        
         private ISSCollection CustomStructuresCollection()
         {
             return _customStructures;

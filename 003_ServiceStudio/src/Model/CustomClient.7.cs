@@ -283,28 +283,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return (BridaNia.Model.Implementation.SoftwareUnitClass)161; } }
 
-
-            /// <summary>
-            /// The order here is the order properties are exposed. CustomObjectImplKey is what
-            /// links the client to its plugin implementation.
-            /// </summary>
-            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-            {
-                get
-                {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ImagePropertyDescriptor, ImagePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomObjectImplKeyPropertyDescriptor, CustomObjectImplKeyPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
-                }
-            }
-
             /// <summary>
             /// Clients expose no runtime properties.
             /// </summary>

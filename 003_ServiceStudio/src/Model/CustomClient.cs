@@ -471,8 +471,6 @@ public partial class CustomClient : AbstractObject, IIntegration, BridaNia.Model
 
     #region Properties
 
-    public sealed override string Name => _name;
-
     public void SetName(string value) {
         SetName(value, SetReason.PropertyChanged);
     }

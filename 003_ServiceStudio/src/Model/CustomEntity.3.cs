@@ -3,7 +3,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model {
-    public partial class CustomEntity : AbstractReferenceableEntity, BridaNia.Model.Types.IType, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.Types.ITypeSignature, BridaNia.Model.Types.IRecordType, BridaNia.Model.Types.IRecordTypeSignature, BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature, BridaNia.Model.Logic.Aggregates.IDataSource, BridaNia.Model.IShareable<BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature>, BridaNia.Model.IShareable, BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature, BridaNia.Model.IShareable<BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature>, ServiceStudio.PluginAPI.Model.Integration.ICustomEntity, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.IStructureType, ServiceStudio.PluginAPI.Model.IType, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.IStructureType>, ServiceStudio.PluginAPI.DragDrop.ICustomizableDataSource, ServiceStudio.PluginAPI.Model.IModelObjectWithDescription, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer {
+    public partial class CustomEntity : AbstractReferenceableEntity, BridaNia.Model.Types.IType, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.Types.ITypeSignature, BridaNia.Model.Types.IRecordType, BridaNia.Model.Types.IRecordTypeSignature, BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature, BridaNia.Model.Logic.Aggregates.IDataSource, BridaNia.Model.IShareable<BridaNia.Model.Data.IEntity, BridaNia.Model.Data.IEntitySignature>, BridaNia.Model.IShareable, BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature, BridaNia.Model.IShareable<BridaNia.Model.Data.IStaticEntity, BridaNia.Model.Data.IStaticEntitySignature>, ServiceStudio.PluginAPI.Model.Integration.ICustomEntity, ServiceStudio.PluginAPI.Model.ICustomObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.IStructureType, ServiceStudio.PluginAPI.Model.IType, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.IStructureType>, ServiceStudio.PluginAPI.DragDrop.ICustomizableDataSource, ServiceStudio.PluginAPI.Model.IModelObjectWithDescription, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithModelFolder, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>, ServiceStudio.Model.Interfaces.IParent<CustomProperty>, ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord> {
         // The three child collections start as shared empty instances and are replaced by owned
         // ones on first add or load. The implementation key is set only when a descriptor is
         // given; otherwise it stays at the default Guid.
@@ -409,12 +409,12 @@ namespace ServiceStudio.Model {
             this.OnAfterChildRemoved(child, indexInParent);
         }
         
-        void ServiceStudio.Model.Interfaces.IParent<CustomProperty>.OnChildUpdate(ServiceStudio.Model.CustomProperty child, BridaNia.ObjectKeys.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void ServiceStudio.Model.Interfaces.IParent<CustomProperty>.OnChildUpdate(ServiceStudio.Model.CustomProperty child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             this.OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         
-        BridaNia.ObjectKeys.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomProperty>.GetChildCollectionMetadata(ServiceStudio.Model.CustomProperty child) {
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomProperty>.GetChildCollectionMetadata(ServiceStudio.Model.CustomProperty child) {
             return CustomPropertiesCollectionMetadata;
         }
         
@@ -444,12 +444,12 @@ namespace ServiceStudio.Model {
             this.OnAfterChildRemoved(child, indexInParent);
         }
         
-        void ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>.OnChildUpdate(ServiceStudio.Model.CustomEntityAttribute child, BridaNia.ObjectKeys.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>.OnChildUpdate(ServiceStudio.Model.CustomEntityAttribute child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             this.OnCollectionUpdate(AttributesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         
-        BridaNia.ObjectKeys.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>.GetChildCollectionMetadata(ServiceStudio.Model.CustomEntityAttribute child) {
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomEntityAttribute>.GetChildCollectionMetadata(ServiceStudio.Model.CustomEntityAttribute child) {
             return AttributesCollectionMetadata;
         }
         
@@ -481,12 +481,12 @@ namespace ServiceStudio.Model {
             this.OnAfterChildRemoved(child, indexInParent);
         }
         
-        void ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord>.OnChildUpdate(ServiceStudio.Model.CustomStaticRecord child, BridaNia.ObjectKeys.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord>.OnChildUpdate(ServiceStudio.Model.CustomStaticRecord child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             this.OnCollectionUpdate(StaticRecordsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
         
-        BridaNia.ObjectKeys.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord>.GetChildCollectionMetadata(ServiceStudio.Model.CustomStaticRecord child) {
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CustomStaticRecord>.GetChildCollectionMetadata(ServiceStudio.Model.CustomStaticRecord child) {
             return StaticRecordsCollectionMetadata;
         }
         

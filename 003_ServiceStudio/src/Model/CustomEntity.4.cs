@@ -22,7 +22,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using NRNodes = ServiceStudio.Model.NewRuntimeNodeTypes;
 using ProcessNodes = ServiceStudio.Model.ProcessNodeTypes;
 using AbstractContentNode = ServiceStudio.Model.NewRuntimeNodeTypes.AbstractContentNode;

@@ -30,7 +30,7 @@ using ServiceStudio.Collections;
 
 namespace ServiceStudio.Model
 {
-    public partial class CustomEntityAttribute : AbstractEntityAttribute, BridaNia.Model.Types.IAttribute, BridaNia.Model.Data.IEntityAttribute, ICustomEntityAttribute, PluginAPI.Model.ICustomObjectWithType, ICustomObject
+    public partial class CustomEntityAttribute : AbstractEntityAttribute, BridaNia.Model.Types.IAttribute, BridaNia.Model.Data.IEntityAttribute, ICustomEntityAttribute, PluginAPI.Model.ICustomObjectWithType, ICustomObject, IParent<AbstractMetadata>, IParent<CustomProperty>
     {
         #region Public interface
 

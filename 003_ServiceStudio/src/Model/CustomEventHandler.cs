@@ -29,7 +29,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Model {
-    public sealed class CustomEventHandler : AbstractObject, BridaNia.Model.UI.IEventHandler, ServiceStudio.Model.Interfaces.ICustomEventHandler {
+    public sealed class CustomEventHandler : AbstractObject, BridaNia.Model.UI.IEventHandler, ServiceStudio.Model.Interfaces.ICustomEventHandler, IParent<AbstractMetadata>, IParent<Argument> {
 
         #region Static Fields
 

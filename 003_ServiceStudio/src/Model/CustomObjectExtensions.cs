@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model {
   public static class CustomObjectExtensions {    

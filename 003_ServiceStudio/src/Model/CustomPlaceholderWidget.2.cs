@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.MetaModel;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Collections;
 using C5;
 

@@ -37,7 +37,7 @@ using ServiceStudio.Merge;
 
 using ServiceStudio.Model.Interfaces;
 
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using ServiceStudio.PluginAPI;
 
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.IObject, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.UI.IWidgetSignature, global::BridaNia.Model.UI.Web.IContent, global::BridaNia.Model.UI.Web.IContentSignature, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ITopLevelWebWidgetParent, ITopLevelWidgetParent, IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, ICustomPlaceholderWidget, IAbstractServerWebWidget, IServerWidget, IWidget, IContentObject, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, IObjectWithWidgets, IWidgetThatCanHandleDrop, IWebCustomPlaceholderWidget
+        public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.IObject, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.UI.IWidgetSignature, global::BridaNia.Model.UI.Web.IContent, global::BridaNia.Model.UI.Web.IContentSignature, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ITopLevelWebWidgetParent, ITopLevelWidgetParent, IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, ICustomPlaceholderWidget, IAbstractServerWebWidget, IServerWidget, IWidget, IContentObject, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, IObjectWithWidgets, IWidgetThatCanHandleDrop, IWebCustomPlaceholderWidget, IParent<AbstractTopLevelWidget>
 
         {
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using WebWidgetEvents = ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.PluginAPI.DragDrop;
 namespace ServiceStudio.Model

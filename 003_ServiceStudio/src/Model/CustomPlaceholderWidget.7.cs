@@ -15,7 +15,7 @@ using ServiceStudio.WeakReferences;
 
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web;

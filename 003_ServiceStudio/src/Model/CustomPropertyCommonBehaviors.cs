@@ -21,6 +21,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Expressions;
 using BridaNia.Model.Plugins;
 using BridaNia.MetaModel;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {

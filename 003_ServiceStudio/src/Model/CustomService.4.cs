@@ -3,7 +3,7 @@ using System;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;

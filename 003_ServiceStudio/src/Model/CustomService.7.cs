@@ -115,19 +115,6 @@ namespace ServiceStudio.Model
             m_properties.Remove(uin);
         }
 
-        /// <summary>
-        /// Returns null rather than throwing when no property has the given name.
-        /// </summary>
-        public CustomProperty GetPropertyByName(string name)
-        {
-            int i = GetPropertyIndexByName(name);
-            if (i == -1)
-            {
-                return null;
-            }
-            return GetProperty(i);
-        }
-
         public int GetPropertyIndexByName(string propertyName)
         {
             // A null or empty name never matches and yields -1, even if a property with an empty

@@ -51,7 +51,7 @@ namespace ServiceStudio.Model
         global::ServiceStudio.Model.Interfaces.IObjectWithDescription,
         global::ServiceStudio.Model.Interfaces.IObjectWithWritableName,
         global::ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
-        global::ServiceStudio.Model.Interfaces.IReferer
+        global::ServiceStudio.Model.Interfaces.IReferer, Interfaces.IParent<CustomProperty>
     {
         // Lists which child collections may directly hold children of the given type, letting
         // searches skip collections that cannot contain it. Types not listed fall through to a

@@ -15,7 +15,7 @@ using BridaNia.Model.Enumerations;
 using ServiceStudio.Import;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.API;
 using BridaNia.RuntimeCommon;

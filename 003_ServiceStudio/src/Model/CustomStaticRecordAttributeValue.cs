@@ -36,6 +36,7 @@ using ServiceStudio.PluginAPI.Model;
 using Properties = ServiceStudio.PluginAPI.Properties;
 using Telemetry = ServiceStudio.PluginAPI.Telemetry;
 using BridaNia.Model;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {
@@ -47,7 +48,7 @@ namespace ServiceStudio.Model
         , ICustomCommandTarget
         , IModelObjectWithName
         , IDraggableType
-        , IRecordAttributeValue
+        , IRecordAttributeValue, IParent<AbstractMetadata>
     {
         /* --------------------------- METADATA ------------------------- */
 

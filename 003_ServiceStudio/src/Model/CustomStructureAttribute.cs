@@ -32,7 +32,7 @@ using ICustomObject = ServiceStudio.Model.Interfaces.ICustomObject;
 using ICustomProperty = ServiceStudio.Model.Interfaces.ICustomProperty;
 
 namespace ServiceStudio.Model {
-	public partial class CustomStructureAttribute : AbstractReferenceableStructureAttribute, ICustomStructureAttribute, ICustomObject {
+	public partial class CustomStructureAttribute : AbstractReferenceableStructureAttribute, ICustomStructureAttribute, ICustomObject, IParent<CustomProperty> {
 		#region ITypeable
 
 		ISequence<IMetadata> OSModel.Types.IAttribute.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);

@@ -27,7 +27,7 @@ using Resources = Resources.Resources;
 using TypeOccurrence = ServiceStudio.Model.TypeOccurrence;
 using ITemplateCustomWidget = BridaNia.Model.UI.Web.Widgets.IEditRecordWidget;
 using ITemplateCustomWidgetSignature = BridaNia.Model.UI.Web.Widgets.IEditRecordWidgetSignature;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {

@@ -5,7 +5,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -211,14 +211,14 @@ public static partial class NRWebWidgets
         #endregion
 
         #region PlaceholderHandler
-        IPlaceholderWidget? ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
+        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget? ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
         {
             return ChildPlaceholders.FirstOrDefault(p => p.TemplateName == placeholder.Name);
         }
 
-        IEnumerable<IPlaceholderWidget> ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders => ChildPlaceholders;
+        IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget> ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders => ChildPlaceholders;
 
-        IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholder)
+        global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholder)
         {
             // Placeholder names must be unique within this widget, and a duplicate fails this
             // check before anything is created.

@@ -10,7 +10,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -28,6 +28,7 @@ using System.Linq;
 using CustomWidgetCommonBehaviors;
 using ServiceStudio.DragDrop;
 using System.Runtime.CompilerServices;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {

@@ -6,7 +6,7 @@ using ServiceStudio.Common;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -18,6 +18,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {
@@ -81,7 +82,7 @@ namespace ServiceStudio.Model
             #endregion
 
             #region ICustomWidget
-            IPlaceholderWidget ICustomWidget.GetPlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
             {
                 // The plugin placeholder is cast to the model's concrete Placeholder type and
                 // matched by template name. The result is null when no child placeholder has that
@@ -91,9 +92,9 @@ namespace ServiceStudio.Model
 
 
             IEnumerable<IWidgetWithChildren> IWidgetWithPlaceholders.Placeholders => ChildPlaceholders;
-            IEnumerable<IPlaceholderWidget> ICustomWidget.Placeholders => ChildPlaceholders;
+            IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget> global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders => ChildPlaceholders;
 
-            IPlaceholderWidget ICustomWidget.CreatePlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(Placeholder placeholder)
             {
                 // The new placeholder is created with this widget as its parent and takes its
                 // template name from the plugin placeholder.
@@ -102,13 +103,13 @@ namespace ServiceStudio.Model
 
 
 
-            IExpression ICustomWidget.GetExtendedPropertyValue(string name)
+            IExpression global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetExtendedPropertyValue(string name)
             {
                 var extProp = ExtendedProperties.FirstIfSingleOrDefault(p => p.AttributeName == name);
                 // The result is null when no matching extended property is found.
                 return extProp == null ? null : extProp.Value;
             }
-            void ICustomWidget.AddExtendedProperty(string name, string value)
+            void global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.AddExtendedProperty(string name, string value)
             {
                 var prop = new ExtendedProperty(this);
                 prop.AttributeName = name;
@@ -508,8 +509,8 @@ namespace ServiceStudio.Model
 
             #region IWidget Members
 
-            IExpression ICustomWidget.Visible => throw new InvalidOperationException();
-            void ICustomWidget.SetVisible(bool value) => throw new InvalidOperationException();
+            IExpression global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Visible => throw new InvalidOperationException();
+            void global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.SetVisible(bool value) => throw new InvalidOperationException();
             bool ICustomObject.ShouldAutoOpenOnDrop => false;
 
             #endregion
@@ -534,7 +535,7 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-            string ICustomWidget.MarginTop
+            string global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget.MarginTop
             {
                 get => _marginTop;
                 set

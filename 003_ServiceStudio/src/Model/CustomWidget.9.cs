@@ -19,7 +19,7 @@ using BridaNia.Model;
 using BridaNia.Model.UI;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Exceptions;

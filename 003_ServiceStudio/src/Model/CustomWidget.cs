@@ -7,7 +7,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.PropertyDescriptorsOrDefaultValueProviders;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;

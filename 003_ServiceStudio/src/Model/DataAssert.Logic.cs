@@ -22,7 +22,7 @@ using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 
@@ -130,16 +130,16 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public AbstractRecord RecordDefinition
-            {
-                get { return _recordDefinition; }
-                set { SetRecordDefinition(value, SetReason.PropertyChanged); }
-            }
-
             public bool IgnoreExtraRecords
             {
                 get { return _ignoreExtraRecords; }
                 set { SetIgnoreExtraRecords(value, SetReason.PropertyChanged); }
+            }
+
+            public AbstractRecord RecordDefinition
+            {
+                get { return _recordDefinition; }
+                set { SetRecordDefinition(value, SetReason.PropertyChanged); }
             }
 
 
@@ -302,11 +302,8 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #endregion
-            #region Merge Support
-
-            #region ExpectedRecords Sequence Support
-
+                        
+            
             public ISSSequence<ExpectedRecord> ExpectedRecords
             {
                 get
@@ -325,6 +322,11 @@ namespace ServiceStudio.Model
                     }
                 }
             }
+
+            #endregion
+            #region Merge Support
+
+            #region ExpectedRecords Sequence Support
 
             /// <summary>
             /// Aligns the order of expected records with the foreign node. The ChildMoved update is

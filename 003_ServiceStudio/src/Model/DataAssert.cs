@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
     public static partial class TestNodes
     {
         public sealed partial class DataAssert
-            : AbstractAssert, IObject, ITrackableObject, Serialization.ISSSerializable, IObjectWithIdentifier, Serialization.IXmlSerializable,
+            : AbstractAssert, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, Serialization.ISSSerializable, IObjectWithIdentifier, Serialization.IXmlSerializable,
               Commands.ICommandTarget, Import.IImportTarget, CopyPaste.IPasteTarget, DragDrop.IDropTarget, DragDrop.IDraggableObject,
               DragDrop11.IDraggableType, ICustomCommandTarget, BridaNia.Model.IObjectSignature, IReferer
         {
@@ -190,39 +190,9 @@ namespace ServiceStudio.Model
 
             #region RecordDefinition
 
-            [AppearsInDeltaLog("RecordDefinition", null)]
-            public AbstractRecord RecordDefinition
-            {
-                get { return _recordDefinition; }
-                set
-                {
-                    AbstractRecord oldValue = _recordDefinition;
-                    _recordDefinition = value;
-
-                    // The old value is passed along so the change can be undone and logged; set
-                    // the field before notifying so listeners read the new value.
-                    NotifyChanged(RecordDefinitionPropertyName, oldValue);
-                }
-            }
-
             #endregion
 
             #region IgnoreExtraRecords
-
-            [AppearsInDeltaLog("IgnoreExtraRecords")]
-            public bool IgnoreExtraRecords
-            {
-                get { return _ignoreExtraRecords; }
-                set
-                {
-                    bool oldValue = _ignoreExtraRecords;
-                    _ignoreExtraRecords = value;
-
-                    // Notifies even when the value is unchanged, so setting the same value still
-                    // produces a change entry.
-                    NotifyChanged(IgnoreExtraRecordsPropertyName, oldValue);
-                }
-            }
 
             #endregion
 
@@ -234,37 +204,6 @@ namespace ServiceStudio.Model
             #region Collections
 
             #region ExpectedRecords
-
-            public ISSReadableSequence<ExpectedRecord> ExpectedRecords
-            {
-                get
-                {
-                    if (_expectedRecords == null)
-                    {
-                        // Created lazily on first read, so a node with no expected records holds
-                        // no collection until something asks for it.
-                        _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
-                    }
-
-                    return _expectedRecords;
-                }
-                set
-                {
-                    if (value == null)
-                    {
-                        // Assigning null drops the whole collection instead of leaving an empty
-                        // one, so ExpectedRecordsCount goes back to 0.
-                        RemoveCollection(ref _expectedRecords, ExpectedRecordsCollectionMetadata);
-                    }
-                    else
-                    {
-                        // The collection is made sure to exist before Assign, because
-                        // _expectedRecords may still be null on a fresh node.
-                        _expectedRecords = Collections.Initialize(_expectedRecords, this, ExpectedRecordsCollectionMetadata);
-                        _expectedRecords.Assign(value);
-                    }
-                }
-            }
 
             public void AddExpectedRecord(AbstractRecord record, IEnumerable<Pair<AbstractAttribute, int>> possibleAttributes, bool isNew)
             {

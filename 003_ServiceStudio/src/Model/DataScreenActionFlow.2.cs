@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Variables.Configuration;
 using ServiceStudio.Collections;
 

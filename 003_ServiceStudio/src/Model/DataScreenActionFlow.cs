@@ -10,8 +10,9 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.NRNodes;
+    using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.NRNodes;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.ModelFeatures;
     using ServiceStudio.Scope;

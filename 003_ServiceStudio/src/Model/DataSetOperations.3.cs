@@ -440,7 +440,7 @@ new ChildrenWrapperPropertyDescriptor(43, "AttributesInPreview" )
 		/// A change in a child preview attribute is reported as an update of the
 		/// AttributesInPreview collection.
 		/// </summary>
-		void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AttributeReference>.OnChildUpdate(ServiceStudio.Model.AttributeReference child, BridaNia.Model.Implementation.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, System.Boolean ignoreChangeTracking)
+		void ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AttributeReference>.OnChildUpdate(ServiceStudio.Model.AttributeReference child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, System.Boolean ignoreChangeTracking)
 		{
 			this.OnCollectionUpdate(AttributesInPreviewCollectionMetadata, ServiceStudio.Model.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 			OnAfterChildUpdated(child);

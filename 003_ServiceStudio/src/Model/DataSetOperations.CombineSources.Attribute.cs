@@ -15,7 +15,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;

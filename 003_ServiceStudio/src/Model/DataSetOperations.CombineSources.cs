@@ -33,14 +33,14 @@ namespace ServiceStudio.Model
      /// <summary>
      /// Source combination operation. Joins may be defined in CombineSource to relate two or more Sources. Attribute conflicts may be resolved by adding a CalculatedAttribute for each to be assigned the attribute value of a particular source. Filters and Sorts may also be included in the CombineSource.
      /// </summary>
-     public sealed partial class CombineSources: AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.ICombineSourcesOperation, IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget
+     public sealed partial class CombineSources: AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IOperation, BridaNia.Model.Logic.Aggregates.Full.ICombineSourcesOperation, IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.Interfaces.IParent<AttributeSort>, ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>, ServiceStudio.Model.Interfaces.IParent<Filter>, ServiceStudio.Model.Interfaces.IParent<JoinCondition>
      {
         #region IParent implementations
-        BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<JoinCondition>.GetChildCollectionMetadata(JoinCondition child)
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<JoinCondition>.GetChildCollectionMetadata(JoinCondition child)
         {
             return CombineSources.JoinsCollectionMetadata;
         }
-        BridaNia.Model.Implementation.ISSCollection<JoinCondition> ServiceStudio.Model.Interfaces.IParent<JoinCondition>.GetChildCollection(JoinCondition child)
+        ServiceStudio.Model.ISSCollection<JoinCondition> ServiceStudio.Model.Interfaces.IParent<JoinCondition>.GetChildCollection(JoinCondition child)
         {
             return Joins;
         }
@@ -82,11 +82,11 @@ namespace ServiceStudio.Model
             this.OnCollectionUpdate(CombineSources.CalculatedAttributesCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
-        BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.GetChildCollectionMetadata(CalculatedAttribute child)
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.GetChildCollectionMetadata(CalculatedAttribute child)
         {
             return CombineSources.CalculatedAttributesCollectionMetadata;
         }
-        BridaNia.Model.Implementation.ISSCollection<CalculatedAttribute> ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.GetChildCollection(CalculatedAttribute child)
+        ServiceStudio.Model.ISSCollection<CalculatedAttribute> ServiceStudio.Model.Interfaces.IParent<CalculatedAttribute>.GetChildCollection(CalculatedAttribute child)
         {
             return CalculatedAttributes;
         }
@@ -120,11 +120,11 @@ namespace ServiceStudio.Model
             this.OnCollectionUpdate(CombineSources.FiltersCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
-        BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<Filter>.GetChildCollectionMetadata(Filter child)
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<Filter>.GetChildCollectionMetadata(Filter child)
         {
             return CombineSources.FiltersCollectionMetadata;
         }
-        BridaNia.Model.Implementation.ISSCollection<Filter> ServiceStudio.Model.Interfaces.IParent<Filter>.GetChildCollection(Filter child)
+        ServiceStudio.Model.ISSCollection<Filter> ServiceStudio.Model.Interfaces.IParent<Filter>.GetChildCollection(Filter child)
         {
             return Filters;
         }
@@ -156,11 +156,11 @@ namespace ServiceStudio.Model
             this.OnCollectionUpdate(CombineSources.SortsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);
         }
-        BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AttributeSort>.GetChildCollectionMetadata(AttributeSort child)
+        ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AttributeSort>.GetChildCollectionMetadata(AttributeSort child)
         {
             return CombineSources.SortsCollectionMetadata;
         }
-        BridaNia.Model.Implementation.ISSCollection<AttributeSort> ServiceStudio.Model.Interfaces.IParent<AttributeSort>.GetChildCollection(AttributeSort child)
+        ServiceStudio.Model.ISSCollection<AttributeSort> ServiceStudio.Model.Interfaces.IParent<AttributeSort>.GetChildCollection(AttributeSort child)
         {
             return Sorts;
         }

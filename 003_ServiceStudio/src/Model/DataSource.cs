@@ -28,13 +28,14 @@ using BridaNia.Model;
 using BridaNia.Model.Logic.Aggregates.Database;
 using DatabaseAliasedSource = BridaNia.Model.Logic.Aggregates.Database.IAliasedSource;
 using FullAliasedSource = BridaNia.Model.Logic.Aggregates.Full.IAliasedSource;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model
 {
     public sealed partial class DataSource : AbstractObject, ServiceStudio.Commands.ICommandTarget, ServiceStudio.DragDrop.IDraggableObject,
         ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.Model.Interfaces.IAttributeReferenceProvider,
         ServiceStudio.Model.Interfaces.ITableOperationConsumer, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IReferer, DatabaseAliasedSource, FullAliasedSource,
-        ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IReferedInScope
+        ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IReferedInScope, Interfaces.IParent<AbstractMetadata>
     {
         public sealed override AbstractObjectKind AbstractObjectKind
         {
@@ -1246,7 +1247,7 @@ namespace ServiceStudio.Model
         /// It is null when there is no source operation, and in that case a suffix name is just
         /// CustomName.
         /// </summary>
-        private static string GetNamePrefix(IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
+        private static string GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
         {
             string name = nameProvider?.GetBaseNameForCalculatedName(kind);
             if (!StringUtils.IsEmpty(name))

@@ -7,7 +7,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Expressions;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        internal static void ReplaceInInternalExpressions(IObject fromObject, IObject toObject)
+        internal static void ReplaceInInternalExpressions(global::ServiceStudio.Model.Interfaces.IObject fromObject, global::ServiceStudio.Model.Interfaces.IObject toObject)
         {
             // The referers are copied before the loop because ReplaceReferences removes each
             // expression from the referer list of fromObject.

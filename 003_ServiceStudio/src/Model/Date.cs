@@ -15,84 +15,10 @@ namespace ServiceStudio.Model
 		{
 			public sealed partial class Kind : AbstractConstantDBTypeKind< BasicTypes.Date.Kind >
 			{
-				/// <summary>
-				/// The tag name is the persisted identity of this kind, so renaming it would break
-				/// loading of stored models that reference it.
-				/// </summary>
-				public override string TagName { get { return "BasicTypes.Date"; } }
 				public override string DisplayName { get { return "Date"; } }
-				public override bool ExcludeFromAutoDoc { get { return true; } }
-
-				/// <summary>
-				/// Loader and merge paths create identical instances from the key, so the two must
-				/// be kept in step if construction ever changes.
-				/// </summary>
-				protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-				{
-					return new BasicTypes.Date( key );
-				}
-
-				protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
-				{
-					return new BasicTypes.Date( key );
-				}
-
-				/// <summary>
-				/// The parent check passes only when the base rule allows it and the parent is
-				/// exactly an ESpace kind, so no other container can hold a Date.
-				/// </summary>
-				public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-				{
-					return base.BaseIsAllowedInKind(parentKind)
-					&& parentKind == ServiceStudio.Model.ESpace.Kind.Instance;
-				}
-				public override string BoxingStructureName
-				{
-					get
-					{
-						return "Date";
-					}
-				}
-				public override bool IsBasicType { get { return true; } }
-
-				public override bool IsSystemObject { get { return true; } }
-
-				public override bool DocSummary { get { return true; } }
 
 
 				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.CSpace_DateBasicType; } }
-				/// <summary>
-				/// Yielded lazily in this order: unique id first, then the disabled flag; no other
-				/// properties are editable for Date.
-				/// </summary>
-				public override IEnumerable< BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata> > Properties {
-					get {
-						yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractType.UniqueIdPropertyDescriptor, AbstractType.UniqueIdPropertyMetadata);
-						yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractType.IsDisabledPropertyDescriptor, AbstractType.IsDisabledPropertyMetadata);
-					}
-				}
-
-				/// <summary>
-				/// Returns an empty sequence rather than null, so callers can enumerate it without
-				/// a check.
-				/// </summary>
-				public override IEnumerable< BridaNia.RuntimeCommon.Triplet<string,bool,string> > RuntimeProperties {
-					get {
-						return Enumerable.Empty < BridaNia.RuntimeCommon.Triplet<string,bool,string> >();
-					}
-				}
-
-
-				/// <summary>
-				/// Date reuses the metadata collection from AbstractDatabaseType as its only child.
-				/// </summary>
-				public override IEnumerable<CollectionMetadata> Children
-				{
-					get
-					{
-						yield return AbstractDatabaseType.MetadataCollectionMetadata;
-					}
-				}
 			}
 
 			/// <summary>
@@ -101,20 +27,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			private partial class DateScopeCache : AbstractConstantDBType.AbstractConstantDBTypeScopeCache
 			{
-				/// <summary>
-				/// The cast assumes the cache was built with a Date, which the constructor
-				/// enforces.
-				/// </summary>
-				private BasicTypes.Date Owner { get { return (BasicTypes.Date) owner; } }
-
-				public DateScopeCache(BasicTypes.Date owner) : base(owner)
-				{
-				}
-
-				protected override void AddEntries()
-				{
-					base.AddEntries();
-				}
 			}
 
 			/// <summary>
@@ -123,11 +35,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			private partial class DateScopeEntry : AbstractConstantDBType.AbstractConstantDBTypeScopeEntry
 			{
-				private BasicTypes.Date Owner { get { return (BasicTypes.Date) OwnerObject; } }
-
-				public DateScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, BasicTypes.Date owner) : base(parent, context, owner)
-				{
-				}
 			}
 		}
 	}

@@ -11,12 +11,15 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.ModelFeatures;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
+using DateTime = System.DateTime;
+using Boolean = System.Boolean;
 
 namespace ServiceStudio.Model
 {

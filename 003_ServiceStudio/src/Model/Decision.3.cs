@@ -4,7 +4,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Properties;
 

@@ -1,6 +1,6 @@
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using NRNodes = ServiceStudio.Model.Nodes;
 using NRTypes = ServiceStudio.Model.Exposures.RestDefinitions;
 using ServiceStudio.Model.Interfaces;

@@ -21,7 +21,7 @@ using System.Diagnostics;
 using System.Linq;
 
 namespace ServiceStudio.Model {
-    public sealed partial class DetailsAttribute : AbstractObject, IReferedInScope {
+    public sealed partial class DetailsAttribute : AbstractObject, IReferedInScope, IParent<AbstractMetadata> {
         /// <summary>
         /// Scope entries for this element are cached by the parent group-by, so the parent's caches
         /// are the ones invalidated.

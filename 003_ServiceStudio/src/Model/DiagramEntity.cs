@@ -287,12 +287,6 @@ namespace ServiceStudio.Model
 
 			private BridaNia.C5.ISSSequence<AbstractMetadata> _metadata = BridaNia.C5.ISSSequenceExtension.Create<AbstractMetadata>();
 			/// <summary>
-			/// Specifies the metadata of this entity.
-			/// 
-			/// Metadata is the reference to the information that was applied dynamically to this node.
-			/// </summary>
-			public BridaNia.C5.ISSSequence<AbstractMetadata> Metadata { get { return _metadata; } set { _metadata = value; } }
-			/// <summary>
 			/// Specifies the metadata of the metadata of this node.
 			/// 
 			/// Metadata is the reference to the information that was applied dynamically to this node.
@@ -390,17 +384,6 @@ namespace ServiceStudio.Model
 			}
 			
 			private AbstractEntity _entity;
-			public AbstractEntity Entity
-			{
-				get
-				{
-					return this._entity;
-				}
-				set
-				{
-					this._entity = value;
-				}
-			}
 			
 			protected override bool GetPropertiesAreEqual(AbstractObject other)
 			{
@@ -427,22 +410,6 @@ namespace ServiceStudio.Model
 					hashCode = (hashCode * 397) ^ ((int)IState.HashCodeOf(Metadata));
 					return hashCode;
 				}
-			}
-
-			/// <summary>
-			/// Specifies the metadata for the properties of an instance of <see cref="DiagramEntity"/>.
-			/// </summary>
-			/// <param name="key">A key to associate to the new instance.</param>
-			protected DiagramEntity(ObjectKey key) : base(key)
-			{
-			}
-
-			/// <summary>
-			/// Specifies the metadata for the properties of an instance of <see cref="DiagramEntity"/>.
-			/// </summary>
-			/// <param name="parent">Specifies the parent of the new instance.</param>
-			public DiagramEntity(IParent<AbstractNode> parent) : base(new Instance(Kind.StaticInstance), parent)
-			{
 			}
 
 			/// <summary>

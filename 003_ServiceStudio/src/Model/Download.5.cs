@@ -1,5 +1,5 @@
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Implementation;

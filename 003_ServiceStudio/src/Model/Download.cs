@@ -51,11 +51,6 @@ namespace ServiceStudio.Model
 			{
 				#region Construction and Destruction
 
-				public DownloadScopeEntry(ScopeEntry parent, AbstractObject context, Download node)
-					: base(parent, context, node)
-				{
-				}
-
 				#endregion
 
 				#region Properties
@@ -79,11 +74,6 @@ namespace ServiceStudio.Model
 			private partial class DownloadScopeCache : ScopeCache
 			{
 				#region Construction and Destruction
-
-				public DownloadScopeCache(Download node)
-					: base(node)
-				{
-				}
 
 				#endregion
 

@@ -38,10 +38,6 @@ namespace ServiceStudio.Model
             // Class used to visit every expression looking for specific ExpressionElementTypes that correspond to a specific SoftwareUnitClass.
             private sealed partial class ExpressionSUVisitor : ServiceStudio.Expressions.Visitors.ExpressionElementVisitor
             {
-                public ExpressionSUVisitor(SoftwareUnitsManager manager)
-                {
-                    this.manager = manager;
-                }
 
                 public override VisitorResult OnEnter(ServiceStudio.Expressions.ExpressionElements.CompoundIdentifier element)
                 {
@@ -49,19 +45,6 @@ namespace ServiceStudio.Model
                     // WebServices class.
                     if (element.ReferedObject is AbstractResource)
                         manager.Add(SoftwareUnitClass.WebServices); //WSDL
-                    return base.OnEnter(element);
-                }
-
-                public override VisitorResult OnEnter(ServiceStudio.Expressions.ExpressionElements.CallFunction element)
-                {
-                    ServiceStudio.Expressions.ParsedExpression parseExpression = element.OwnerExpression;
-                    // Function calls whose expression sits under a DataSetImplicitParameter are
-                    // not counted as external actions; calls with no referenced object are not
-                    // counted either.
-                    if (element.ReferedObject != null && !(parseExpression.GetParent() is DataSetImplicitParameter))
-                    {
-                        manager.Add(SoftwareUnitClass.ExternalActions);
-                    }
                     return base.OnEnter(element);
                 }
             }

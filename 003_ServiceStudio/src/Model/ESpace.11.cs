@@ -13,7 +13,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;

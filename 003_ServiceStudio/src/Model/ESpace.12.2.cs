@@ -49,28 +49,6 @@ namespace ServiceStudio.Model
                     : base(scope, trimFormatting, false, false)
                 {
                 }
-
-                public override VisitorResult OnEnter(CompoundIdentifier element)
-                {
-                    // Matches only a two-part Session.UserId whose reference no longer resolves; a
-                    // resolved Session.UserId is written unchanged by the base visitor.
-                    if (element.Reference != null && element.Reference.DisplayValue == "Session"
-                        && element.Rest.Reference != null && element.Rest.Reference.DisplayValue == "UserId"
-                        && element.ReferedObject == null)
-                    {
-                        // Records the position before writing, so the replacement text maps back
-                        // to the original element.
-                        AddElementPosition(element);
-                        // Looks up GetUserId in the module scope; the result is used without a
-                        // null check, so the lookup is expected to succeed during this upgrade.
-                        ScopeEntry getUserIdEntry = element.OwnerExpression.OwnerESpace.Scope.Lookup("GetUserId", true);
-                        Append(getUserIdEntry.DisplayName);
-                        // Skipping children keeps the base visitor from also writing Session and
-                        // UserId after the replacement name.
-                        return VisitorResult.SkipChildren;
-                    }
-                    return base.OnEnter(element);
-                }
             }
         }
 
@@ -111,60 +89,6 @@ namespace ServiceStudio.Model
                         versionsManager.eSpace.InstanceId,
                         () => new VersionOperation(versionsManager, version)
                     );
-                    versionsManager.Versions.Push(version);
-                }
-                /// <summary>
-                /// Removes the new version from the stack of versions and updates the base on the last known version.
-                /// </summary>
-                public override void Undo()
-                {
-                    // Peek below throws if the stack is empty, so this path assumes at least one
-                    // version is present whenever an upload hash exists.
-                    if (versionsManager.eSpace.LastUploadVersionHash != null)
-                    {
-                        // When the recorded base is the last uploaded version, undo re-adds that
-                        // base as a version instead of popping, then invalidates the base; the
-                        // pushed entry is not removed on this path.
-                        if (versionsManager.basedOnHash == versionsManager.eSpace.LastUploadVersionHash)
-                        {
-                            versionsManager.AddBasedOnVersion(versionsManager.basedOnHash,
-                                                                versionsManager.basedOnLastModifiedDate,
-                                                                true);
-                            versionsManager.basedOnHash = Hash.InvalidHash;
-                            versionsManager.basedOnLastModifiedDate = default;
-                            return;
-                        }
-
-                        // With no matching base, the top of the stack is checked against the last
-                        // uploaded hash; when it matches, the entry is left in place and only the
-                        // base is cleared, so the uploaded version stays in history.
-                        if (versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
-                        {
-                            versionsManager.basedOnHash = Hash.InvalidHash;
-                            versionsManager.basedOnLastModifiedDate = default;
-                            return;
-                        }
-                    }
-                    // Restores the base captured when the operation was created, so undoing
-                    // returns the manager to its state before the push.
-                    versionsManager.basedOnHash = basedOnHash;
-                    versionsManager.basedOnLastModifiedDate = basedOnDate;
-                    versionsManager.Versions.Pop();
-                }
-                /// <summary>
-                /// Adds the new version in the stack of versions and sets the base on the last known version as invalid.
-                /// </summary>
-                public override void Redo()
-                {
-                    // The base is invalidated before the check, so it is cleared on every redo,
-                    // whether or not a version is pushed.
-                    versionsManager.basedOnHash = Hash.InvalidHash;
-                    versionsManager.basedOnLastModifiedDate = default;
-                    // Mirrors the Undo path that kept the top entry: when the top already equals
-                    // the last uploaded hash, pushing again would duplicate it.
-                    if (versionsManager.eSpace.LastUploadVersionHash != null && versionsManager.Versions.Peek().GeneralHash == versionsManager.eSpace.LastUploadVersionHash.Value)
-                        return;
-
                     versionsManager.Versions.Push(version);
                 }
                 /// <summary>
@@ -241,8 +165,6 @@ namespace ServiceStudio.Model
 
                 void IXmlSerializable.SaveChildren(IXmlSerializer saver)
                 { }
-
-                string IXmlSerializable.TagName => "Version";
 
                 #endregion
                 private static DateTime Truncate(DateTime dateTime, long resolution)

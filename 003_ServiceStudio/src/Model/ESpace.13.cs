@@ -863,71 +863,6 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
         SetName(value, SetReason.PropertyChanged);
     }
 
-    public string? Description
-    {
-        get
-        {
-            return _description;
-        }
-
-        set
-        {
-            SetDescription(value, SetReason.PropertyChanged);
-        }
-    }
-
-    public BridaNia.MetaModel.Enumerations.DBMSType DBMS
-    {
-        get
-        {
-            return _dbms;
-        }
-
-        set
-        {
-            SetDBMS(value, SetReason.PropertyChanged);
-        }
-    }
-
-    public bool IsUserProvider
-    {
-        get
-        {
-            return _isUserProvider;
-        }
-
-        set
-        {
-            SetIsUserProvider(value, SetReason.PropertyChanged);
-        }
-    }
-
-    public string? UserProviderESpaceName
-    {
-        get
-        {
-            return _userProviderESpaceName;
-        }
-
-        set
-        {
-            SetUserProviderESpaceName(value, SetReason.PropertyChanged);
-        }
-    }
-
-    public BridaNia.ObjectKeys.ObjectKey? UserProviderESpaceKey
-    {
-        get
-        {
-            return _userProviderESpaceKey;
-        }
-
-        set
-        {
-            SetUserProviderESpaceKey(value, SetReason.PropertyChanged);
-        }
-    }
-
     public bool UsesLicensedCache
     {
         get
@@ -961,57 +896,108 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
         }
     }
 
-    public byte[]? Image
+    public BridaNia.ObjectKeys.ObjectKey? UserProviderESpaceKey
     {
         get
         {
-            return _image;
+            return _userProviderESpaceKey;
         }
 
         set
         {
-            SetImage(value, SetReason.PropertyChanged);
+            SetUserProviderESpaceKey(value, SetReason.PropertyChanged);
         }
     }
 
-    public AbstractTheme? DefaultTheme
+    public string? UserProviderESpaceName
     {
         get
         {
-            return _defaultTheme;
+            return _userProviderESpaceName;
         }
 
         set
         {
-            SetDefaultTheme(value, SetReason.PropertyChanged);
+            SetUserProviderESpaceName(value, SetReason.PropertyChanged);
         }
     }
 
-    public PreviousValue? PreviousDefaultThemeValue
+    public bool IsUserProvider
     {
         get
         {
-            return _previousDefaultThemeValue;
+            return _isUserProvider;
         }
 
-        // Private: this value is maintained only by the default theme setter's
-        // reference-replacement logic, not set directly.
+        set
+        {
+            SetIsUserProvider(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public BridaNia.MetaModel.Enumerations.DBMSType DBMS
+    {
+        get
+        {
+            return _dbms;
+        }
+
+        set
+        {
+            SetDBMS(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public string? Description
+    {
+        get
+        {
+            return _description;
+        }
+
+        set
+        {
+            SetDescription(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public PreviousValue? PreviousDefaultScreenValue
+    {
+        get
+        {
+            return _previousDefaultScreenValue;
+        }
+
+        // Private: DefaultScreen's setter controls when this value exists.
         private set
         {
-            SetPreviousDefaultThemeValue(value, SetReason.PropertyChanged);
+            SetPreviousDefaultScreenValue(value, SetReason.PropertyChanged);
         }
     }
 
-    public ServiceStudio.Model.NewRuntime.AbstractTheme? DefaultThemeNewRuntime
+    public Interfaces.IWebDestinationWithUrl? DefaultScreen
     {
         get
         {
-            return _defaultThemeNewRuntime;
+            return _defaultScreen;
         }
 
         set
         {
-            SetDefaultThemeNewRuntime(value, SetReason.PropertyChanged);
+            SetDefaultScreen(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public BridaNia.RuntimeCommon.JQueryVersion JQueryVersion
+    {
+        get
+        {
+            return _jQueryVersion;
+        }
+
+        set
+        {
+            SetJQueryVersion(value, SetReason.PropertyChanged);
         }
     }
 
@@ -1030,43 +1016,57 @@ public sealed partial class ESpace : AbstractObject, BridaNia.Model.Applications
         }
     }
 
-    public BridaNia.RuntimeCommon.JQueryVersion JQueryVersion
+    public ServiceStudio.Model.NewRuntime.AbstractTheme? DefaultThemeNewRuntime
     {
         get
         {
-            return _jQueryVersion;
+            return _defaultThemeNewRuntime;
         }
 
         set
         {
-            SetJQueryVersion(value, SetReason.PropertyChanged);
+            SetDefaultThemeNewRuntime(value, SetReason.PropertyChanged);
         }
     }
 
-    public Interfaces.IWebDestinationWithUrl? DefaultScreen
+    public PreviousValue? PreviousDefaultThemeValue
     {
         get
         {
-            return _defaultScreen;
+            return _previousDefaultThemeValue;
         }
 
-        set
-        {
-            SetDefaultScreen(value, SetReason.PropertyChanged);
-        }
-    }
-
-    public PreviousValue? PreviousDefaultScreenValue
-    {
-        get
-        {
-            return _previousDefaultScreenValue;
-        }
-
-        // Private: DefaultScreen's setter controls when this value exists.
+        // Private: this value is maintained only by the default theme setter's
+        // reference-replacement logic, not set directly.
         private set
         {
-            SetPreviousDefaultScreenValue(value, SetReason.PropertyChanged);
+            SetPreviousDefaultThemeValue(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public AbstractTheme? DefaultTheme
+    {
+        get
+        {
+            return _defaultTheme;
+        }
+
+        set
+        {
+            SetDefaultTheme(value, SetReason.PropertyChanged);
+        }
+    }
+
+    public byte[]? Image
+    {
+        get
+        {
+            return _image;
+        }
+
+        set
+        {
+            SetImage(value, SetReason.PropertyChanged);
         }
     }
 }

@@ -35,16 +35,19 @@ namespace ServiceStudio.Model {
         Justification =
             "NetworkCredentials do not need to be disposed. They are just holding in memory the value of the password. In WriteXmlWithoutSavingAsXml, we do a V-DISPOSABLE violation to better support all the network credentials setting logic")]
     public sealed partial class ESpace : AbstractObject, IModule, ServiceStudio.PluginAPI.Model.IEspace {
-        #region Public Properties
 
-        public IWebDestinationWithUrl SplashScreen {
-            get { return _splashScreen; }
-            // Every public setter goes through its Set... method with SetReason.PropertyChanged,
-            // marking the change as a property edit. Assigning the backing field directly would
-            // skip whatever those methods do for that reason.
-            set { SetSplashScreen(value, SetReason.PropertyChanged); }
+        [SuppressMessage(
+            "Microsoft.Performance",
+            "CA1811:AvoidUncalledPrivateCode",
+            Justification = "Used in Properties")]
+        public PreviousValue PreviousGlobalErrorHandlerValue {
+            // The stale-reference counterpart of GlobalErrorHandler, used by ValidateProperties in
+            // the same way as PreviousSplashScreenValue.
+            get { return _previousGlobalErrorHandlerValue; }
+            // Private for the same reason as PreviousSplashScreenValue.
+            private set { SetPreviousGlobalErrorHandlerValue(value, SetReason.PropertyChanged); }
         }
-
+        
         /// <summary>
         /// The suppression covers this and PreviousGlobalErrorHandlerValue, which are reached
         /// through the property descriptors and not by direct calls.
@@ -60,130 +63,68 @@ namespace ServiceStudio.Model {
             // Private, so only this class records or clears a stale splash screen reference.
             private set { SetPreviousSplashScreenValue(value, SetReason.PropertyChanged); }
         }
+        
+        public IWebDestinationWithUrl SplashScreen {
+            get { return _splashScreen; }
+            // Every public setter goes through its Set... method with SetReason.PropertyChanged,
+            // marking the change as a property edit. Assigning the backing field directly would
+            // skip whatever those methods do for that reason.
+            set { SetSplashScreen(value, SetReason.PropertyChanged); }
+        }
+        #region Public Properties
 
         public IExceptionHandler GlobalErrorHandler {
             get { return _globalErrorHandler; }
             set { SetGlobalErrorHandler(value, SetReason.PropertyChanged); }
         }
 
-        [SuppressMessage(
-            "Microsoft.Performance",
-            "CA1811:AvoidUncalledPrivateCode",
-            Justification = "Used in Properties")]
-        public PreviousValue PreviousGlobalErrorHandlerValue {
-            // The stale-reference counterpart of GlobalErrorHandler, used by ValidateProperties in
-            // the same way as PreviousSplashScreenValue.
-            get { return _previousGlobalErrorHandlerValue; }
-            // Private for the same reason as PreviousSplashScreenValue.
-            private set { SetPreviousGlobalErrorHandlerValue(value, SetReason.PropertyChanged); }
+        
+        public CreatedByTool CreatedByTool {
+            get { return _createdByTool;}
+            set {SetCreatedByTool(value, SetReason.PropertyChanged);}
         }
 
-        public bool UseThemeErrorHandler {
-            get { return _useThemeErrorHandler; }
-            set { SetUseThemeErrorHandler(value, SetReason.PropertyChanged); }
+        public bool IsSUFree {
+            get { return _isSUFree;}
+            set {SetIsSUFree(value, SetReason.PropertyChanged);}
         }
 
-        public TransitionType DefaultTransition {
-            get { return _defaultTransition; }
-            set { SetDefaultTransition(value, SetReason.PropertyChanged); }
+        public bool IsInIsolated {
+            get { return _isInIsolated;}
+            set {SetIsInIsolated(value, SetReason.PropertyChanged);}
         }
 
-        /// <summary>
-        /// Null means no timeout value is set. Any value that is set must be zero or more to pass
-        /// validation.
-        /// </summary>
-        public int? Timeout {
-            get { return _timeout; }
-            set { SetTimeout(value, SetReason.PropertyChanged); }
+        public string WebServicesNamespace {
+            get { return _webServicesNamespace; }
+            set { SetWebServicesNamespace(value, SetReason.PropertyChanged); }
+        }
+
+        public WebScreenRenderingMode WebScreenRenderingMode {
+            get { return _webScreenRenderingMode; }
+            set { SetWebScreenRenderingMode(value, SetReason.PropertyChanged); }
         }
 
         /// <summary>
-        /// This message property and the validator and upgrade messages below hold free text. This
-        /// class applies no length or format check to them.
+        /// Changed only through SetIsMultitenant, like every other public setting here.
         /// </summary>
-        public string MandatoryValidatorMsg {
-            get { return _mandatoryValidatorMsg; }
-            set { SetMandatoryValidatorMsg(value, SetReason.PropertyChanged); }
+        public bool IsMultitenant {
+            get { return _isMultitenant; }
+            set { SetIsMultitenant(value, SetReason.PropertyChanged); }
         }
 
-        public string IntegerValidatorMsg {
-            get { return _integerValidatorMsg; }
-            set { SetIntegerValidatorMsg(value, SetReason.PropertyChanged); }
+        public bool UseCookies {
+            get { return _useCookies; }
+            set { SetUseCookies(value, SetReason.PropertyChanged); }
         }
 
-        public string DecimalValidatorMsg {
-            get { return _decimalValidatorMsg; }
-            set { SetDecimalValidatorMsg(value, SetReason.PropertyChanged); }
+        public SMSDeliveryReport DefaultDeliveryReport {
+            get { return _defaultDeliveryReport; }
+            set { SetDefaultDeliveryReport(value, SetReason.PropertyChanged); }
         }
 
-        public string CurrencyValidatorMsg {
-            get { return _currencyValidatorMsg; }
-            set { SetCurrencyValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string DateValidatorMsg {
-            get { return _dateValidatorMsg; }
-            set { SetDateValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string TimeValidatorMsg {
-            get { return _timeValidatorMsg; }
-            set { SetTimeValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string DateTimeValidatorMsg {
-            get { return _dateTimeValidatorMsg; }
-            set { SetDateTimeValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string TextValidatorMsg {
-            get { return _textValidatorMsg; }
-            set { SetTextValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string PhoneNumberValidatorMsg {
-            get { return _phoneNumberValidatorMsg; }
-            set { SetPhoneNumberValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string NumericPasswordValidatorMsg {
-            get { return _numericPasswordValidatorMsg; }
-            set { SetNumericPasswordValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string EmailValidatorMsg {
-            get { return _emailValidatorMsg; }
-            set { SetEmailValidatorMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeCompleteMsg {
-            get { return _upgradeCompleteMsg; }
-            set { SetUpgradeCompleteMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeFailedMsg {
-            get { return _upgradeFailedMsg; }
-            set { SetUpgradeFailedMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeFailedOnResourcesMsg {
-            get { return _upgradeFailedOnResourcesMsg; }
-            set { SetUpgradeFailedOnResourcesMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeFailedOnDataModelMsg {
-            get { return _upgradeFailedOnDataModelMsg; }
-            set { SetUpgradeFailedOnDataModelMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeRequiredMsg {
-            get { return _upgradeRequiredMsg; }
-            set { SetUpgradeRequiredMsg(value, SetReason.PropertyChanged); }
-        }
-
-        public string UpgradeRequiredDataLossMsg {
-            get { return _upgradeRequiredDataLossMsg; }
-            set { SetUpgradeRequiredDataLossMsg(value, SetReason.PropertyChanged); }
+        public SMSSlot DefaultSMSSlot {
+            get { return _defaultSMSSlot; }
+            set { SetDefaultSMSSlot(value, SetReason.PropertyChanged); }
         }
 
         /// <summary>
@@ -195,53 +136,112 @@ namespace ServiceStudio.Model {
             set { SetDefaultSMSEncoding(value, SetReason.PropertyChanged); }
         }
 
-        public SMSSlot DefaultSMSSlot {
-            get { return _defaultSMSSlot; }
-            set { SetDefaultSMSSlot(value, SetReason.PropertyChanged); }
+        public string UpgradeRequiredDataLossMsg {
+            get { return _upgradeRequiredDataLossMsg; }
+            set { SetUpgradeRequiredDataLossMsg(value, SetReason.PropertyChanged); }
         }
 
-        public SMSDeliveryReport DefaultDeliveryReport {
-            get { return _defaultDeliveryReport; }
-            set { SetDefaultDeliveryReport(value, SetReason.PropertyChanged); }
+        public string UpgradeRequiredMsg {
+            get { return _upgradeRequiredMsg; }
+            set { SetUpgradeRequiredMsg(value, SetReason.PropertyChanged); }
         }
 
-        public bool UseCookies {
-            get { return _useCookies; }
-            set { SetUseCookies(value, SetReason.PropertyChanged); }
+        public string UpgradeFailedOnDataModelMsg {
+            get { return _upgradeFailedOnDataModelMsg; }
+            set { SetUpgradeFailedOnDataModelMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string UpgradeFailedOnResourcesMsg {
+            get { return _upgradeFailedOnResourcesMsg; }
+            set { SetUpgradeFailedOnResourcesMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string UpgradeFailedMsg {
+            get { return _upgradeFailedMsg; }
+            set { SetUpgradeFailedMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string UpgradeCompleteMsg {
+            get { return _upgradeCompleteMsg; }
+            set { SetUpgradeCompleteMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string EmailValidatorMsg {
+            get { return _emailValidatorMsg; }
+            set { SetEmailValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string NumericPasswordValidatorMsg {
+            get { return _numericPasswordValidatorMsg; }
+            set { SetNumericPasswordValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string PhoneNumberValidatorMsg {
+            get { return _phoneNumberValidatorMsg; }
+            set { SetPhoneNumberValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string TextValidatorMsg {
+            get { return _textValidatorMsg; }
+            set { SetTextValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string DateTimeValidatorMsg {
+            get { return _dateTimeValidatorMsg; }
+            set { SetDateTimeValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string TimeValidatorMsg {
+            get { return _timeValidatorMsg; }
+            set { SetTimeValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string DateValidatorMsg {
+            get { return _dateValidatorMsg; }
+            set { SetDateValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string CurrencyValidatorMsg {
+            get { return _currencyValidatorMsg; }
+            set { SetCurrencyValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string DecimalValidatorMsg {
+            get { return _decimalValidatorMsg; }
+            set { SetDecimalValidatorMsg(value, SetReason.PropertyChanged); }
+        }
+
+        public string IntegerValidatorMsg {
+            get { return _integerValidatorMsg; }
+            set { SetIntegerValidatorMsg(value, SetReason.PropertyChanged); }
         }
 
         /// <summary>
-        /// Changed only through SetIsMultitenant, like every other public setting here.
+        /// This message property and the validator and upgrade messages below hold free text. This
+        /// class applies no length or format check to them.
         /// </summary>
-        public bool IsMultitenant {
-            get { return _isMultitenant; }
-            set { SetIsMultitenant(value, SetReason.PropertyChanged); }
+        public string MandatoryValidatorMsg {
+            get { return _mandatoryValidatorMsg; }
+            set { SetMandatoryValidatorMsg(value, SetReason.PropertyChanged); }
         }
 
-        public WebScreenRenderingMode WebScreenRenderingMode {
-            get { return _webScreenRenderingMode; }
-            set { SetWebScreenRenderingMode(value, SetReason.PropertyChanged); }
+        /// <summary>
+        /// Null means no timeout value is set. Any value that is set must be zero or more to pass
+        /// validation.
+        /// </summary>
+        public int? Timeout {
+            get { return _timeout; }
+            set { SetTimeout(value, SetReason.PropertyChanged); }
         }
 
-        public string WebServicesNamespace {
-            get { return _webServicesNamespace; }
-            set { SetWebServicesNamespace(value, SetReason.PropertyChanged); }
+        public TransitionType DefaultTransition {
+            get { return _defaultTransition; }
+            set { SetDefaultTransition(value, SetReason.PropertyChanged); }
         }
 
-        public bool IsInIsolated {
-            get { return _isInIsolated;}
-            set {SetIsInIsolated(value, SetReason.PropertyChanged);}
-        }
-
-        public bool IsSUFree {
-            get { return _isSUFree;}
-            set {SetIsSUFree(value, SetReason.PropertyChanged);}
-        }
-
-        
-        public CreatedByTool CreatedByTool {
-            get { return _createdByTool;}
-            set {SetCreatedByTool(value, SetReason.PropertyChanged);}
+        public bool UseThemeErrorHandler {
+            get { return _useThemeErrorHandler; }
+            set { SetUseThemeErrorHandler(value, SetReason.PropertyChanged); }
         }
         #endregion // Public Properties
 

@@ -132,26 +132,6 @@ namespace ServiceStudio.Model
 
         #region SMS Flows
 
-        /// <summary>
-        /// SMS flows load lazily under their own index, apart from web flows and processes.
-        /// </summary>
-        public ISSCollection<Flows.SMSFlow> SMSFlows
-        {
-            get
-            {
-                EnsureCacheableCollectionIsLoaded(() => _smsFlows, CollectionIndex.ModuleSMSFlows, ref _smsFlowsIsLoaded);
-                return _smsFlows;
-            }
-            private set
-            {
-                if (_smsFlows != value)
-                {
-                    Operations.CreateChangeCacheableCollectionField(this, _smsFlowsGetter, _smsFlowsSetter, CollectionIndex.ModuleSMSFlows);
-                    _smsFlows = value;
-                }
-            }
-        }
-
         #endregion
 
         #region User Actions
@@ -486,10 +466,8 @@ namespace ServiceStudio.Model
             }
         }
 
-        #endregion
-
-        #region System Roles
-
+        
+        
         /// <summary>
         /// System roles are not cacheable. The getter returns the field as it is, with no load
         /// step, so it can be null until something assigns it.
@@ -508,6 +486,10 @@ namespace ServiceStudio.Model
                 }
             }
         }
+
+        #endregion
+
+        #region System Roles
 
         #endregion
 
@@ -1033,10 +1015,29 @@ namespace ServiceStudio.Model
             }
         }
 
-        #endregion
+        
+        
+        /// <summary>
+        /// The sentinel is read directly from the field. Replacing it with a different instance
+        /// adds an undo entry, and assigning the same instance adds none.
+        /// </summary>
+        public ESpaceSentinel Sentinel
+        {
+            get => _sentinel;
+            private set
+            {
+                if (_sentinel != value)
+                {
+                    // As with the other plain fields, the getter and setter delegates let undo
+                    // read and write the sentinel without going through this property.
+                    Operations.CreateChangeField(this, _sentinelGetter, _sentinelSetter);
+                    _sentinel = value;
+                }
+            }
+        }
 
-        #region Navigation Info
-
+        
+        
         /// <summary>
         /// Navigation state is a single object, not a collection, so it is neither loaded on demand
         /// nor tied to a collection index.
@@ -1058,26 +1059,11 @@ namespace ServiceStudio.Model
 
         #endregion
 
-        #region Sentinel
+        #region Navigation Info
 
-        /// <summary>
-        /// The sentinel is read directly from the field. Replacing it with a different instance
-        /// adds an undo entry, and assigning the same instance adds none.
-        /// </summary>
-        public ESpaceSentinel Sentinel
-        {
-            get => _sentinel;
-            private set
-            {
-                if (_sentinel != value)
-                {
-                    // As with the other plain fields, the getter and setter delegates let undo
-                    // read and write the sentinel without going through this property.
-                    Operations.CreateChangeField(this, _sentinelGetter, _sentinelSetter);
-                    _sentinel = value;
-                }
-            }
-        }
+        #endregion
+
+        #region Sentinel
         #endregion
     }
 }

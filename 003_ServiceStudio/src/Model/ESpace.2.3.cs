@@ -46,7 +46,7 @@ using System.Security.Cryptography;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Hashes;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ESpaceFile = BridaNia.Model.Operations.ESpace;
 using BridaNia.MetaModel.Enumerations;
 using Columns = BridaNia.Model.Actions.Columns;
@@ -508,21 +508,6 @@ namespace ServiceStudio.Model
             return espace;
         }
 
-        public static ESpace Load(string path, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null)
-        {
-            return Load(path, false, false, false, path, productKey, null, informationForUpgrader, isAvailable);
-        }
-
-        public static ESpace LoadUnregistered(string path, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null)
-        {
-            return Load(path, true, false, false, path, productKey, null, informationForUpgrader, isAvailable);
-        }
-
-        public static ESpace LoadUnregistered(byte[] bytes, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool skipUpgradesForForge = false)
-        {
-            return Load(bytes, true, false, false, null, productKey, null, informationForUpgrader, isAvailable, skipUpgradesForForge);
-        }
-
         public static ESpace LoadUnregisteredAndReadOnly(string path, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null)
         {
             return LoadUnregisteredAndReadOnly(path, path, productKey, informationForUpgrader, isAvailable, default);
@@ -588,20 +573,6 @@ namespace ServiceStudio.Model
             return lastFullSaveBytes;
         }
 
-        /// <summary>
-        /// Set the latest oml version to be saved on disk.
-        /// </summary>
-        public void SetLastFullSave(byte[] file)
-        {
-            if (lastFullSave == null)
-            {
-                // The backing storage is created lazily, once per instance, and later calls
-                // overwrite it.
-                lastFullSave = Common.Storage.NewStorageWithExtension(InstanceId, "oml");
-            }
-            lastFullSave.Write(s => s.Write(file, 0, file.Length));
-        }
-
         private static ESpace Load(string path, bool isUnregisteredESpace, bool readOnlyMode, bool recoverMode, string initialLastSavePath, string productKey, bool? forceModifiedFlag, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool? isIsolated = null)
         {
             // The whole file is read into memory, so the same bytes can be kept as the last full
@@ -620,84 +591,6 @@ namespace ServiceStudio.Model
 
                 return espace;
             }
-        }
-
-        private static ESpace Load(byte[] bytes, bool isUnregisteredESpace, bool readOnlyMode, bool recoverMode, string initialLastSavePath, string productKey, bool? forceModifiedFlag, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool skipUpgradesForForge = false)
-        {
-            using (var stream = new MemoryStream(bytes))
-            {
-                // Unlike the path overload, this passes skipUpgradesForForge through. Isolation is
-                // left unset.
-                var espace = Load(stream, initialLastSavePath, isUnregisteredESpace, readOnlyMode, recoverMode, null, productKey, forceModifiedFlag, informationForUpgrader, isAvailable, false);
-                espace.LastSaveDateTime = File.Exists(initialLastSavePath) ? File.GetLastWriteTime(initialLastSavePath) : default;
-                if (!readOnlyMode)
-                {
-                    espace.SetLastFullSave(bytes);
-                }
-
-                return espace;
-            }
-        }
-
-        public MemoryStream SaveToMemoryStream(bool isForClone = false)
-        {
-            var stream = new MemoryStream();
-            WriteTo(stream, null, SaveMode.Full, isForClone);
-            // The stream is rewound so the caller reads from the start.
-            stream.Position = 0;
-            return stream;
-        }
-
-        public byte[] Save(string path)
-        {
-            return Save(path, false);
-        }
-
-        public byte[] Save(string path, bool forceRecoverOnNextLoad)
-        {
-            if (forceRecoverOnNextLoad)
-            {
-                // The flag is set on the model before serializing, so it is written into the saved
-                // bytes.
-                oml.ForceRecoverModeOnNextLoad();
-            }
-
-            // The module is serialized fully into memory before the file is opened. A failed
-            // serialization therefore never truncates the existing file.
-            var bytes = SaveToMemoryStream().ToArray();
-
-            using (var file = new FileStream(path, FileMode.Create))
-            {
-                file.Write(bytes, 0, bytes.Length);
-            }
-
-            // update
-            WasModifiedSinceLastSave = false;
-            // The save state is updated only after the write succeeds.
-            LastSavePath = path;
-            LastSaveDateTime = File.GetLastWriteTime(path);
-            SetLastFullSave(bytes);
-            SimulateUploadedAndNotModifed = false;
-            return bytes;
-        }
-
-        public void DocSave(string path, bool indent, bool addRefererCount, bool addGeneralHash, bool docSummary, bool includeActivationCode = false)
-        {
-            using (StreamWriter writer = new StreamWriter(new FileStream(path, FileMode.Create)))
-            {
-                DocSave(writer, indent, addRefererCount, addGeneralHash, docSummary, includeActivationCode);
-            }
-        }
-
-        public void DocSave(TextWriter writer, bool indent, bool addRefererCount, bool addGeneralHash, bool docSummary, bool includeActivationCode = false)
-        {
-            DocSaver.WriteTo(this, writer, indent, addRefererCount, addGeneralHash, docSummary, includeActivationCode);
-        }
-
-        public void DocSave(TextWriter writer, bool indent, bool includeActivationCode = false)
-        {
-            // This always writes a summary, without referer counts or the general hash.
-            DocSaver.WriteTo(this, writer, indent, false, false, true, includeActivationCode);
         }
 
         private void WriteTo(Stream stream, HashSet<Guid> filesInServer, SaveMode saveMode, bool isForClone = false,
@@ -737,26 +630,6 @@ namespace ServiceStudio.Model
         {
             BridaNia.Model.Implementation.Oml.Oml.FileFilter filter = (filename, guid) => filesToSkipForTestQuery.Contains(filename) || additionalFilesToSkipForTestQuery.Contains(filename);
             Saver.WriteTo(this, stream, filter, query, objsToSave, false);
-        }
-
-        internal bool CanUpdateSaveCaches()
-        {
-            lock (ThreadsThatSkipSaveCachesUpdate)
-            {
-                // Threads in this set are excluded from save cache updates. The set is shared, so
-                // it is read under its own lock.
-                return !ThreadsThatSkipSaveCachesUpdate.Contains(Thread.CurrentThread);
-            }
-        }
-
-        public byte[] TryGetBytes(HashSet<Guid> filesInServer = null, SaveMode saveMode = SaveMode.Full, bool skipSaveCachesUpdate = false)
-        {
-            // Unlike GetBytes, this passes a 15 second lock timeout.
-            return InnerTryGetBytes(
-                filesInServer,
-                saveMode,
-                skipSaveCachesUpdate,
-                TimeSpan.FromSeconds(15)); // hardcoded value for handling lock timeouts in GetBytes and SaveMode.Run from the plugin api
         }
 
         public byte[] GetBytes(HashSet<Guid> filesInServer = null, SaveMode saveMode = SaveMode.Full, bool skipSaveCachesUpdate = false)

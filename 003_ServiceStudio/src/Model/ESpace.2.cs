@@ -30,7 +30,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.ModelFeatures;
 using BridaNia.Model.Data;
 using System.Collections;
-using ServiceStudio.Model.Entity;
+using static ServiceStudio.Model.Entity;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Types;
 

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
     /// <para />
     /// Implements: <see cref="ServiceStudio.Model.Interfaces.ITopLevelReferenceableElementParent"/>
     /// </summary>
-    public sealed partial class ESpace {
+    public sealed partial class ESpace : IParent<AbstractSystemClientAction>, IParent<AbstractSystemServerAction>, IParent<ClientActionFlow>, IParent<ClientVariable>, IParent<Entity>, IParent<ServiceAPIMethod>, IParent<SessionVariable>, IParent<SiteProperty>, IParent<Structure>, IParent<Timer>, IParent<UserAction>, IParent<WebReference>, IParent<WebService> {
 
         #region Children handling
         #region UserActions

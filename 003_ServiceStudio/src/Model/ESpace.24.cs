@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsController, ServiceStudio.Model.Interfaces.IObjectWithJsController,
         ServiceStudio.Model.Interfaces.IObjectWithJsModule, ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel,
         ServiceStudio.Model.Interfaces.IObjectWithServerSideController, ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities,
-        ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
+        ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities, IParent<BuiltinScriptAction>, IParent<ContextualTutorial>, IParent<CustomClient>, IParent<CustomService>, IParent<MetaEntity>, IParent<NewRuntime.Theme>, IParent<TestCase>, IParent<TestCaseFolder>, IParent<TestStub>, IParent<Theme>, IParent<Tutorial>, IParent<TutorialBlock>, IParent<UserScriptAction>
     {
         // The child argument is not used; every UserScriptAction lives in the same collection.
         ISSCollection<UserScriptAction> IParent<UserScriptAction>.GetChildCollection(UserScriptAction child)

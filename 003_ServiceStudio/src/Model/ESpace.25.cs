@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
 
         // The child argument is ignored. The single slot is wrapped as a sequence so callers can
         // treat it like the list-valued children, whether the slot is empty or holds one element.
-        C5.ISSCollection<PreviousScreen> ServiceStudio.Model.Interfaces.IParent<PreviousScreen>.GetChildCollection(PreviousScreen child)
+        ServiceStudio.Model.ISSCollection<PreviousScreen> ServiceStudio.Model.Interfaces.IParent<PreviousScreen>.GetChildCollection(PreviousScreen child)
         {
             return this.PreviousScreen.ToSSSequence();
         }
@@ -149,7 +149,7 @@ namespace ServiceStudio.Model
             return this.SentinelCollectionMetadata;
         }
 
-        C5.ISSCollection<ESpaceSentinel> ServiceStudio.Model.Interfaces.IParent<ESpaceSentinel>.GetChildCollection(ESpaceSentinel child)
+        ServiceStudio.Model.ISSCollection<ESpaceSentinel> ServiceStudio.Model.Interfaces.IParent<ESpaceSentinel>.GetChildCollection(ESpaceSentinel child)
         {
             return this.Sentinel.ToSSSequence();
         }
@@ -203,7 +203,7 @@ namespace ServiceStudio.Model
 
         // Returns the live collection, not a copy. It may still be null if no script dependency
         // has ever been added.
-        C5.ISSCollection<ScriptDependency> ServiceStudio.Model.Interfaces.IParent<ScriptDependency>.GetChildCollection(ScriptDependency child)
+        ServiceStudio.Model.ISSCollection<ScriptDependency> ServiceStudio.Model.Interfaces.IParent<ScriptDependency>.GetChildCollection(ScriptDependency child)
         {
             return this.ScriptDependencies;
         }
@@ -247,7 +247,7 @@ namespace ServiceStudio.Model
             return this.EspaceConfigurationsCollectionMetadata;
         }
 
-        C5.ISSCollection<EspaceConfigurations> ServiceStudio.Model.Interfaces.IParent<EspaceConfigurations>.GetChildCollection(EspaceConfigurations child)
+        ServiceStudio.Model.ISSCollection<EspaceConfigurations> ServiceStudio.Model.Interfaces.IParent<EspaceConfigurations>.GetChildCollection(EspaceConfigurations child)
         {
             return this.EspaceConfigurations.ToSSSequence();
         }
@@ -292,7 +292,7 @@ namespace ServiceStudio.Model
         }
 
         // Returns the live folder list, which is null until the first folder is added.
-        C5.ISSCollection<ModelFolder> ServiceStudio.Model.Interfaces.IParent<ModelFolder>.GetChildCollection(ModelFolder child)
+        ServiceStudio.Model.ISSCollection<ModelFolder> ServiceStudio.Model.Interfaces.IParent<ModelFolder>.GetChildCollection(ModelFolder child)
         {
             return this.Folders;
         }
@@ -335,7 +335,7 @@ namespace ServiceStudio.Model
             return this.DatabaseViewsCollectionMetadata;
         }
 
-        C5.ISSCollection<AbstractReferenceableDatabaseView> ServiceStudio.Model.Interfaces.IParent<AbstractReferenceableDatabaseView>.GetChildCollection(AbstractReferenceableDatabaseView child)
+        ServiceStudio.Model.ISSCollection<AbstractReferenceableDatabaseView> ServiceStudio.Model.Interfaces.IParent<AbstractReferenceableDatabaseView>.GetChildCollection(AbstractReferenceableDatabaseView child)
         {
             return this.DatabaseViews;
         }
@@ -377,7 +377,7 @@ namespace ServiceStudio.Model
             return this.InitialMetadataCollectionMetadata;
         }
 
-        C5.ISSCollection<InitialMetadata> ServiceStudio.Model.Interfaces.IParent<InitialMetadata>.GetChildCollection(InitialMetadata child)
+        ServiceStudio.Model.ISSCollection<InitialMetadata> ServiceStudio.Model.Interfaces.IParent<InitialMetadata>.GetChildCollection(InitialMetadata child)
         {
             return this.InitialMetadata;
         }
@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
             return this.MetadataCollectionMetadata;
         }
 
-        C5.ISSCollection<AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
+        ServiceStudio.Model.ISSCollection<AbstractMetadata> ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollection(AbstractMetadata child)
         {
             return this.Metadata;
         }

@@ -464,20 +464,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata NamePropertyMetadata =
         new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true);
-        public string Name
-        {
-            get
-            {
-                return _nameGetter(this);
-            }
-            // Unlike the other properties, setting Name goes through SetName and not straight to
-            // the setter delegate. Both this setter and the descriptor's setter route there, so
-            // any rule in SetName applies to every rename.
-            set
-            {
-                SetName(value);
-            }
-        }
         /// <summary>
         /// The descriptor's setter also calls SetName, so edits made through the property grid
         /// follow the same path as code assignments.
@@ -496,17 +482,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DescriptionPropertyMetadata =
         new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true);
-        public string Description
-        {
-            get
-            {
-                return _descriptionGetter(this);
-            }
-            set
-            {
-                _descriptionSetter(this, value);
-            }
-        }
         public static readonly DescriptionPropertyDescriptor<ESpace> DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.Description, "Description", "Description"),
             (ESpace o) => DescriptionPropertyMetadata,
@@ -518,17 +493,6 @@ namespace ServiceStudio.Model
         #region Property DBMS
         public static readonly PropertyMetadata DBMSPropertyMetadata =
         new PropertyMetadata("DBMS", "DBMS", false);
-        public DBMSType DBMS
-        {
-            get
-            {
-                return _dbmsGetter(this);
-            }
-            set
-            {
-                _dbmsSetter(this, value);
-            }
-        }
         /// <summary>
         /// The default shown for DBMS is computed per instance by DBMSDefaultValue, not taken from
         /// a constant.
@@ -544,17 +508,6 @@ namespace ServiceStudio.Model
         #region Property IsUserProvider
         public static readonly PropertyMetadata IsUserProviderPropertyMetadata =
         new PropertyMetadata("IsUserProvider", "IsUserProvider", true);
-        public bool IsUserProvider
-        {
-            get
-            {
-                return _isUserProviderGetter(this);
-            }
-            set
-            {
-                _isUserProviderSetter(this, value);
-            }
-        }
         /// <summary>
         /// The descriptor reports false as the default for IsUserProvider.
         /// </summary>
@@ -569,17 +522,6 @@ namespace ServiceStudio.Model
         #region Property UserProviderESpaceName
         public static readonly PropertyMetadata UserProviderESpaceNamePropertyMetadata =
         new PropertyMetadata("UserProviderESpaceName", "UserProviderEspace", true, string.Empty, false);
-        public string UserProviderESpaceName
-        {
-            get
-            {
-                return _userProviderESpaceNameGetter(this);
-            }
-            set
-            {
-                _userProviderESpaceNameSetter(this, value);
-            }
-        }
         /// <summary>
         /// Shown to the user as a foreign-key pick labelled "User Provider module". It holds a
         /// name, while the matching key is kept separately in UserProviderESpaceKey.
@@ -599,17 +541,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UserProviderESpaceKeyPropertyMetadata =
         new PropertyMetadata("UserProviderESpaceKey", "", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public ObjectKey UserProviderESpaceKey
-        {
-            get
-            {
-                return _userProviderESpaceKeyGetter(this);
-            }
-            set
-            {
-                _userProviderESpaceKeySetter(this, value);
-            }
-        }
         /// <summary>
         /// Exposes the provider key as a Key-type property, alongside the name property above.
         /// </summary>
@@ -627,17 +558,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UsesLicensedCachePropertyMetadata =
         new PropertyMetadata("UsesLicensedCache", null, false, string.Empty, true, false, false, false, false, false, false, false, true, false, false, false, false, true);
-        public bool UsesLicensedCache
-        {
-            get
-            {
-                return _usesLicensedCacheGetter(this);
-            }
-            set
-            {
-                _usesLicensedCacheSetter(this, value);
-            }
-        }
         /// <summary>
         /// The setter is passed as null, so UsesLicensedCache cannot be changed through this
         /// descriptor. It can only be set in code through the property.
@@ -663,17 +583,6 @@ namespace ServiceStudio.Model
         #region Property Image
         public static readonly PropertyMetadata ImagePropertyMetadata =
         new PropertyMetadata("Image", "Icon", false, string.Empty, false, false, false, false, true);
-        public byte[] Image
-        {
-            get
-            {
-                return _imageGetter(this);
-            }
-            set
-            {
-                _imageSetter(this, value);
-            }
-        }
         /// <summary>
         /// The last two arguments are the labels for the default-icon and custom-icon choices.
         /// </summary>
@@ -694,17 +603,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DefaultThemePropertyMetadata =
         new PropertyMetadata("DefaultTheme", "DefaultTheme", true);
-        public AbstractTheme DefaultTheme
-        {
-            get
-            {
-                return _defaultThemeGetter(this);
-            }
-            set
-            {
-                _defaultThemeSetter(this, value);
-            }
-        }
         /// <summary>
         /// Belongs to the "Web" category. The last two delegates tie this descriptor to the
         /// matching previous-value property.
@@ -726,17 +624,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata PreviousDefaultThemeValuePropertyMetadata =
         new PropertyMetadata("PreviousDefaultThemeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
-        public PreviousValue PreviousDefaultThemeValue
-        {
-            get
-            {
-                return _previousDefaultThemeValueGetter(this);
-            }
-            set
-            {
-                _previousDefaultThemeValueSetter(this, value);
-            }
-        }
         /// <summary>
         /// Receives the theme descriptor itself rather than setters, so the previous value is
         /// tracked against that descriptor.
@@ -756,17 +643,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DefaultThemeNewRuntimePropertyMetadata =
         new PropertyMetadata("DefaultThemeNewRuntime", "DefaultThemeNewRuntime", true);
-        public ServiceStudio.Model.NewRuntime.AbstractTheme DefaultThemeNewRuntime
-        {
-            get
-            {
-                return _defaultThemeNewRuntimeGetter(this);
-            }
-            set
-            {
-                _defaultThemeNewRuntimeSetter(this, value);
-            }
-        }
         /// <summary>
         /// This has the same display name, "Default Theme", as DefaultThemePropertyDescriptor, but
         /// it points to a different field and type.
@@ -784,17 +660,6 @@ namespace ServiceStudio.Model
         #region Property PreviousDefaultThemeNewRuntimeValue
         public static readonly PropertyMetadata PreviousDefaultThemeNewRuntimeValuePropertyMetadata =
         new PropertyMetadata("PreviousDefaultThemeNewRuntimeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
-        public PreviousValue PreviousDefaultThemeNewRuntimeValue
-        {
-            get
-            {
-                return _previousDefaultThemeNewRuntimeValueGetter(this);
-            }
-            set
-            {
-                _previousDefaultThemeNewRuntimeValueSetter(this, value);
-            }
-        }
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousDefaultThemeNewRuntimeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
                     new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultThemeNewRuntimeValue", "PreviousDefaultThemeNewRuntimeValue"),
                     (ESpace o) => PreviousDefaultThemeNewRuntimeValuePropertyMetadata,
@@ -810,17 +675,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata JQueryVersionPropertyMetadata =
         new PropertyMetadata("JQueryVersion", "JQueryVersion", false, "JQueryVersion.JQuery183");
-        public JQueryVersion JQueryVersion
-        {
-            get
-            {
-                return _jQueryVersionGetter(this);
-            }
-            set
-            {
-                _jQueryVersionSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, JQueryVersion> JQueryVersionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, JQueryVersion>(
             new PropertyDescriptorInfo(PropertyType.Enum, "JQueryVersion", "jQuery Version", (obj) => ((ESpace)obj).JQueryVersionDefaultValue, "Web"),
             (ESpace o) => JQueryVersionPropertyMetadata,
@@ -835,17 +689,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DefaultScreenPropertyMetadata =
         new PropertyMetadata("DefaultScreen", "DefaultScreen", true);
-        public IWebDestinationWithUrl DefaultScreen
-        {
-            get
-            {
-                return _defaultScreenGetter(this);
-            }
-            set
-            {
-                _defaultScreenSetter(this, value);
-            }
-        }
         /// <summary>
         /// The screen type is left open through the second generic argument. This instance fixes it
         /// to IWebDestinationWithUrl, and it uses a module-based screen picker.
@@ -863,17 +706,6 @@ namespace ServiceStudio.Model
         #region Property PreviousDefaultScreenValue
         public static readonly PropertyMetadata PreviousDefaultScreenValuePropertyMetadata =
         new PropertyMetadata("PreviousDefaultScreenValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
-        public PreviousValue PreviousDefaultScreenValue
-        {
-            get
-            {
-                return _previousDefaultScreenValueGetter(this);
-            }
-            set
-            {
-                _previousDefaultScreenValueSetter(this, value);
-            }
-        }
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousDefaultScreenValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
                     new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousDefaultScreenValue", "PreviousDefaultScreenValue"),
                     (ESpace o) => PreviousDefaultScreenValuePropertyMetadata,
@@ -888,17 +720,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata SplashScreenPropertyMetadata =
         new PropertyMetadata("SplashScreen", "SplashScreen", true);
-        public IWebDestinationWithUrl SplashScreen
-        {
-            get
-            {
-                return _splashScreenGetter(this);
-            }
-            set
-            {
-                _splashScreenSetter(this, value);
-            }
-        }
         public static readonly SplashScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl> SplashScreenPropertyDescriptor = new SplashScreenPropertyDescriptor<ESpace, IWebDestinationWithUrl>(
                     new PropertyDescriptorInfo(PropertyType.ModuleBasedScreenWithUrlFK, "SplashScreen", "Splash Screen", null, "Web"),
                     (ESpace o) => SplashScreenPropertyMetadata,
@@ -912,17 +733,6 @@ namespace ServiceStudio.Model
         #region Property PreviousSplashScreenValue
         public static readonly PropertyMetadata PreviousSplashScreenValuePropertyMetadata =
         new PropertyMetadata("PreviousSplashScreenValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
-        public PreviousValue PreviousSplashScreenValue
-        {
-            get
-            {
-                return _previousSplashScreenValueGetter(this);
-            }
-            set
-            {
-                _previousSplashScreenValueSetter(this, value);
-            }
-        }
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousSplashScreenValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
                     new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousSplashScreenValue", "PreviousSplashScreenValue"),
                     (ESpace o) => PreviousSplashScreenValuePropertyMetadata,
@@ -937,17 +747,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata GlobalErrorHandlerPropertyMetadata =
         new PropertyMetadata("GlobalErrorHandler", "GlobalErrorHandler", true);
-        public IExceptionHandler GlobalErrorHandler
-        {
-            get
-            {
-                return _globalErrorHandlerGetter(this);
-            }
-            set
-            {
-                _globalErrorHandlerSetter(this, value);
-            }
-        }
         /// <summary>
         /// Shown as a web-flow foreign key labelled "Global Exception Handler".
         /// </summary>
@@ -964,17 +763,6 @@ namespace ServiceStudio.Model
         #region Property PreviousGlobalErrorHandlerValue
         public static readonly PropertyMetadata PreviousGlobalErrorHandlerValuePropertyMetadata =
         new PropertyMetadata("PreviousGlobalErrorHandlerValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
-        public PreviousValue PreviousGlobalErrorHandlerValue
-        {
-            get
-            {
-                return _previousGlobalErrorHandlerValueGetter(this);
-            }
-            set
-            {
-                _previousGlobalErrorHandlerValueSetter(this, value);
-            }
-        }
         public static readonly PreviousValuePropertyDescriptor<ESpace> PreviousGlobalErrorHandlerValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ESpace>(
                     new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousGlobalErrorHandlerValue", "PreviousGlobalErrorHandlerValue"),
                     (ESpace o) => PreviousGlobalErrorHandlerValuePropertyMetadata,
@@ -990,17 +778,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UseThemeErrorHandlerPropertyMetadata =
         new PropertyMetadata("UseThemeErrorHandler", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public bool UseThemeErrorHandler
-        {
-            get
-            {
-                return _useThemeErrorHandlerGetter(this);
-            }
-            set
-            {
-                _useThemeErrorHandlerSetter(this, value);
-            }
-        }
         /// <summary>
         /// The descriptor reports false as the default.
         /// </summary>
@@ -1015,17 +792,6 @@ namespace ServiceStudio.Model
         #region Property DefaultTransition
         public static readonly PropertyMetadata DefaultTransitionPropertyMetadata =
         new PropertyMetadata("DefaultTransition", "DefaultTransition", true);
-        public TransitionType DefaultTransition
-        {
-            get
-            {
-                return _defaultTransitionGetter(this);
-            }
-            set
-            {
-                _defaultTransitionSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, TransitionType> DefaultTransitionPropertyDescriptor = new EnumPropertyDescriptor<ESpace, TransitionType>(
             new PropertyDescriptorInfo(PropertyType.Enum, "DefaultTransition", "Default Transition", (obj) => ((ESpace)obj).DefaultTransitionDefaultValue),
             (ESpace o) => DefaultTransitionPropertyMetadata,
@@ -1037,20 +803,6 @@ namespace ServiceStudio.Model
         #region Property Timeout
         public static readonly PropertyMetadata TimeoutPropertyMetadata =
         new PropertyMetadata("Timeout", "Timeout", true);
-        /// <summary>
-        /// Nullable: null means no timeout value has been set, which is different from zero.
-        /// </summary>
-        public int? Timeout
-        {
-            get
-            {
-                return _timeoutGetter(this);
-            }
-            set
-            {
-                _timeoutSetter(this, value);
-            }
-        }
         /// <summary>
         /// Edited as an integer and labelled "Server Request Timeout". Nulls pass through the
         /// NullableIntegerPropertyDescriptor unchanged.
@@ -1070,17 +822,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata MandatoryValidatorMsgPropertyMetadata =
         new PropertyMetadata("MandatoryValidatorMsg", "MandatoryInput", false, "\"Required field!\"", false);
-        public string MandatoryValidatorMsg
-        {
-            get
-            {
-                return _mandatoryValidatorMsgGetter(this);
-            }
-            set
-            {
-                _mandatoryValidatorMsgSetter(this, value);
-            }
-        }
         /// <summary>
         /// The default is computed per instance through MandatoryValidatorMsgDefaultValue. The
         /// final false is passed on to StringPropertyDescriptor, as it is for every message
@@ -1097,17 +838,6 @@ namespace ServiceStudio.Model
         #region Property IntegerValidatorMsg
         public static readonly PropertyMetadata IntegerValidatorMsgPropertyMetadata =
         new PropertyMetadata("IntegerValidatorMsg", "InvalidInteger", false, "\"Integer expected!\"", false);
-        public string IntegerValidatorMsg
-        {
-            get
-            {
-                return _integerValidatorMsgGetter(this);
-            }
-            set
-            {
-                _integerValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> IntegerValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "IntegerValidatorMsg", "Invalid Integer", (obj) => ((ESpace)obj).IntegerValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => IntegerValidatorMsgPropertyMetadata,
@@ -1119,17 +849,6 @@ namespace ServiceStudio.Model
         #region Property DecimalValidatorMsg
         public static readonly PropertyMetadata DecimalValidatorMsgPropertyMetadata =
         new PropertyMetadata("DecimalValidatorMsg", "InvalidDecimal", false, "\"Decimal expected!\"", false);
-        public string DecimalValidatorMsg
-        {
-            get
-            {
-                return _decimalValidatorMsgGetter(this);
-            }
-            set
-            {
-                _decimalValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> DecimalValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DecimalValidatorMsg", "Invalid Decimal", (obj) => ((ESpace)obj).DecimalValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => DecimalValidatorMsgPropertyMetadata,
@@ -1141,17 +860,6 @@ namespace ServiceStudio.Model
         #region Property CurrencyValidatorMsg
         public static readonly PropertyMetadata CurrencyValidatorMsgPropertyMetadata =
         new PropertyMetadata("CurrencyValidatorMsg", "InvalidCurrency", false, "\"Currency expected!\"", false);
-        public string CurrencyValidatorMsg
-        {
-            get
-            {
-                return _currencyValidatorMsgGetter(this);
-            }
-            set
-            {
-                _currencyValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> CurrencyValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "CurrencyValidatorMsg", "Invalid Currency", (obj) => ((ESpace)obj).CurrencyValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => CurrencyValidatorMsgPropertyMetadata,
@@ -1163,17 +871,6 @@ namespace ServiceStudio.Model
         #region Property DateValidatorMsg
         public static readonly PropertyMetadata DateValidatorMsgPropertyMetadata =
         new PropertyMetadata("DateValidatorMsg", "InvalidDate", false, "\"Date expected!\"", false);
-        public string DateValidatorMsg
-        {
-            get
-            {
-                return _dateValidatorMsgGetter(this);
-            }
-            set
-            {
-                _dateValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> DateValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DateValidatorMsg", "Invalid Date", (obj) => ((ESpace)obj).DateValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => DateValidatorMsgPropertyMetadata,
@@ -1185,17 +882,6 @@ namespace ServiceStudio.Model
         #region Property TimeValidatorMsg
         public static readonly PropertyMetadata TimeValidatorMsgPropertyMetadata =
         new PropertyMetadata("TimeValidatorMsg", "InvalidTime", false, "\"Time expected!\"", false);
-        public string TimeValidatorMsg
-        {
-            get
-            {
-                return _timeValidatorMsgGetter(this);
-            }
-            set
-            {
-                _timeValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> TimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "TimeValidatorMsg", "Invalid Time", (obj) => ((ESpace)obj).TimeValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => TimeValidatorMsgPropertyMetadata,
@@ -1207,17 +893,6 @@ namespace ServiceStudio.Model
         #region Property DateTimeValidatorMsg
         public static readonly PropertyMetadata DateTimeValidatorMsgPropertyMetadata =
         new PropertyMetadata("DateTimeValidatorMsg", "InvalidDateTime", false, "\"DateTime expected!\"", false);
-        public string DateTimeValidatorMsg
-        {
-            get
-            {
-                return _dateTimeValidatorMsgGetter(this);
-            }
-            set
-            {
-                _dateTimeValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> DateTimeValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "DateTimeValidatorMsg", "Invalid DateTime", (obj) => ((ESpace)obj).DateTimeValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => DateTimeValidatorMsgPropertyMetadata,
@@ -1229,17 +904,6 @@ namespace ServiceStudio.Model
         #region Property TextValidatorMsg
         public static readonly PropertyMetadata TextValidatorMsgPropertyMetadata =
         new PropertyMetadata("TextValidatorMsg", "InvalidText", false, "\"Text expected!\"", false);
-        public string TextValidatorMsg
-        {
-            get
-            {
-                return _textValidatorMsgGetter(this);
-            }
-            set
-            {
-                _textValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> TextValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "TextValidatorMsg", "Invalid Text", (obj) => ((ESpace)obj).TextValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => TextValidatorMsgPropertyMetadata,
@@ -1251,17 +915,6 @@ namespace ServiceStudio.Model
         #region Property PhoneNumberValidatorMsg
         public static readonly PropertyMetadata PhoneNumberValidatorMsgPropertyMetadata =
         new PropertyMetadata("PhoneNumberValidatorMsg", "InvalidPhone", false, "\"Phone Number expected!\"", false);
-        public string PhoneNumberValidatorMsg
-        {
-            get
-            {
-                return _phoneNumberValidatorMsgGetter(this);
-            }
-            set
-            {
-                _phoneNumberValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> PhoneNumberValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "PhoneNumberValidatorMsg", "Invalid Phone", (obj) => ((ESpace)obj).PhoneNumberValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => PhoneNumberValidatorMsgPropertyMetadata,
@@ -1273,17 +926,6 @@ namespace ServiceStudio.Model
         #region Property NumericPasswordValidatorMsg
         public static readonly PropertyMetadata NumericPasswordValidatorMsgPropertyMetadata =
         new PropertyMetadata("NumericPasswordValidatorMsg", "InvalidNumericPassword", false, "\"Numeric Password expected!\"", false);
-        public string NumericPasswordValidatorMsg
-        {
-            get
-            {
-                return _numericPasswordValidatorMsgGetter(this);
-            }
-            set
-            {
-                _numericPasswordValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> NumericPasswordValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "NumericPasswordValidatorMsg", "Invalid Numeric Password", (obj) => ((ESpace)obj).NumericPasswordValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => NumericPasswordValidatorMsgPropertyMetadata,
@@ -1295,17 +937,6 @@ namespace ServiceStudio.Model
         #region Property EmailValidatorMsg
         public static readonly PropertyMetadata EmailValidatorMsgPropertyMetadata =
         new PropertyMetadata("EmailValidatorMsg", "InvalidEmail", false, "\"Email expected!\"", false);
-        public string EmailValidatorMsg
-        {
-            get
-            {
-                return _emailValidatorMsgGetter(this);
-            }
-            set
-            {
-                _emailValidatorMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> EmailValidatorMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "EmailValidatorMsg", "Invalid Email", (obj) => ((ESpace)obj).EmailValidatorMsgDefaultValue, "Validation Messages"),
             (ESpace o) => EmailValidatorMsgPropertyMetadata,
@@ -1321,17 +952,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UpgradeCompleteMsgPropertyMetadata =
         new PropertyMetadata("UpgradeCompleteMsg", "UpgradeComplete", false, "\"Your application has been updated to the latest version.\"", false);
-        public string UpgradeCompleteMsg
-        {
-            get
-            {
-                return _upgradeCompleteMsgGetter(this);
-            }
-            set
-            {
-                _upgradeCompleteMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeCompleteMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeCompleteMsg", "Upgrade Complete", (obj) => ((ESpace)obj).UpgradeCompleteMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeCompleteMsgPropertyMetadata,
@@ -1343,17 +963,6 @@ namespace ServiceStudio.Model
         #region Property UpgradeFailedMsg
         public static readonly PropertyMetadata UpgradeFailedMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedMsg", "UpgradeFailed", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
-        public string UpgradeFailedMsg
-        {
-            get
-            {
-                return _upgradeFailedMsgGetter(this);
-            }
-            set
-            {
-                _upgradeFailedMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedMsg", "Upgrade Failed", (obj) => ((ESpace)obj).UpgradeFailedMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeFailedMsgPropertyMetadata,
@@ -1369,17 +978,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UpgradeFailedOnResourcesMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedOnResourcesMsg", "UpgradeFailedOnResources", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app.\"", false);
-        public string UpgradeFailedOnResourcesMsg
-        {
-            get
-            {
-                return _upgradeFailedOnResourcesMsgGetter(this);
-            }
-            set
-            {
-                _upgradeFailedOnResourcesMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnResourcesMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnResourcesMsg", "Upgrade Failed on Resources", (obj) => ((ESpace)obj).UpgradeFailedOnResourcesMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeFailedOnResourcesMsgPropertyMetadata,
@@ -1391,17 +989,6 @@ namespace ServiceStudio.Model
         #region Property UpgradeFailedOnDataModelMsg
         public static readonly PropertyMetadata UpgradeFailedOnDataModelMsgPropertyMetadata =
         new PropertyMetadata("UpgradeFailedOnDataModelMsg", "UpgradeFailedOnDataModel", false, "\"An error occurred while trying to update the app. If you want to retry the update, restart the app. If the problem persists you can reinstall, but all local data will be lost.\"", false);
-        public string UpgradeFailedOnDataModelMsg
-        {
-            get
-            {
-                return _upgradeFailedOnDataModelMsgGetter(this);
-            }
-            set
-            {
-                _upgradeFailedOnDataModelMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeFailedOnDataModelMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeFailedOnDataModelMsg", "Upgrade Failed on Data Model", (obj) => ((ESpace)obj).UpgradeFailedOnDataModelMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeFailedOnDataModelMsgPropertyMetadata,
@@ -1413,17 +1000,6 @@ namespace ServiceStudio.Model
         #region Property UpgradeRequiredMsg
         public static readonly PropertyMetadata UpgradeRequiredMsgPropertyMetadata =
         new PropertyMetadata("UpgradeRequiredMsg", "UpgradeRequired", false, "\"Your application needs to be updated. Tap here to update.\"", false);
-        public string UpgradeRequiredMsg
-        {
-            get
-            {
-                return _upgradeRequiredMsgGetter(this);
-            }
-            set
-            {
-                _upgradeRequiredMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredMsg", "Upgrade Required", (obj) => ((ESpace)obj).UpgradeRequiredMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeRequiredMsgPropertyMetadata,
@@ -1435,17 +1011,6 @@ namespace ServiceStudio.Model
         #region Property UpgradeRequiredDataLossMsg
         public static readonly PropertyMetadata UpgradeRequiredDataLossMsgPropertyMetadata =
         new PropertyMetadata("UpgradeRequiredDataLossMsg", "UpgradeRequiredDataLoss", false, "\"Your application needs to be updated. Unsaved data will be lost. Tap here to update.\"", false);
-        public string UpgradeRequiredDataLossMsg
-        {
-            get
-            {
-                return _upgradeRequiredDataLossMsgGetter(this);
-            }
-            set
-            {
-                _upgradeRequiredDataLossMsgSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> UpgradeRequiredDataLossMsgPropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "UpgradeRequiredDataLossMsg", "Upgrade Required with Data Loss", (obj) => ((ESpace)obj).UpgradeRequiredDataLossMsgDefaultValue, "Upgrade Messages"),
             (ESpace o) => UpgradeRequiredDataLossMsgPropertyMetadata,
@@ -1461,17 +1026,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DefaultSMSEncodingPropertyMetadata =
         new PropertyMetadata("DefaultSMSEncoding", "DefaultSmsEncoding", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public SMSEncoding DefaultSMSEncoding
-        {
-            get
-            {
-                return _defaultSMSEncodingGetter(this);
-            }
-            set
-            {
-                _defaultSMSEncodingSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, SMSEncoding> DefaultSMSEncodingPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSEncoding>(
             new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSEncoding", "Default SMS Encoding", (obj) => ((ESpace)obj).DefaultSMSEncodingDefaultValue, "SMS"),
             (ESpace o) => DefaultSMSEncodingPropertyMetadata,
@@ -1486,17 +1040,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata DefaultSMSSlotPropertyMetadata =
         new PropertyMetadata("DefaultSMSSlot", "DefaultSmsSlot", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public SMSSlot DefaultSMSSlot
-        {
-            get
-            {
-                return _defaultSMSSlotGetter(this);
-            }
-            set
-            {
-                _defaultSMSSlotSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, SMSSlot> DefaultSMSSlotPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSSlot>(
             new PropertyDescriptorInfo(PropertyType.Enum, "DefaultSMSSlot", "Default SMS Slot", (obj) => ((ESpace)obj).DefaultSMSSlotDefaultValue, "SMS"),
             (ESpace o) => DefaultSMSSlotPropertyMetadata,
@@ -1508,17 +1051,6 @@ namespace ServiceStudio.Model
         #region Property DefaultDeliveryReport
         public static readonly PropertyMetadata DefaultDeliveryReportPropertyMetadata =
         new PropertyMetadata("DefaultDeliveryReport", "DefaultDeliveryReport", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public SMSDeliveryReport DefaultDeliveryReport
-        {
-            get
-            {
-                return _defaultDeliveryReportGetter(this);
-            }
-            set
-            {
-                _defaultDeliveryReportSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, SMSDeliveryReport> DefaultDeliveryReportPropertyDescriptor = new EnumPropertyDescriptor<ESpace, SMSDeliveryReport>(
             new PropertyDescriptorInfo(PropertyType.Enum, "DefaultDeliveryReport", "Default Delivery Report", (obj) => ((ESpace)obj).DefaultDeliveryReportDefaultValue, "SMS"),
             (ESpace o) => DefaultDeliveryReportPropertyMetadata,
@@ -1534,17 +1066,6 @@ namespace ServiceStudio.Model
         /// </summary>
         public static readonly PropertyMetadata UseCookiesPropertyMetadata =
         new PropertyMetadata("UseCookies", "UseCookies", true, "true");
-        public bool UseCookies
-        {
-            get
-            {
-                return _useCookiesGetter(this);
-            }
-            set
-            {
-                _useCookiesSetter(this, value);
-            }
-        }
         public static readonly BooleanPropertyDescriptor<ESpace> UseCookiesPropertyDescriptor = new BooleanPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.Boolean, "UseCookies", "Use Cookies", (obj) => ((ESpace)obj).UseCookiesDefaultValue, "Advanced"),
             (ESpace o) => UseCookiesPropertyMetadata,
@@ -1556,17 +1077,6 @@ namespace ServiceStudio.Model
         #region Property IsMultitenant
         public static readonly PropertyMetadata IsMultitenantPropertyMetadata =
         new PropertyMetadata("IsMultitenant", "IsMultitenant", true);
-        public bool IsMultitenant
-        {
-            get
-            {
-                return _isMultitenantGetter(this);
-            }
-            set
-            {
-                _isMultitenantSetter(this, value);
-            }
-        }
         /// <summary>
         /// Shown only when the MultiTenant model feature is active.
         /// </summary>
@@ -1582,17 +1092,6 @@ namespace ServiceStudio.Model
         #region Property WebScreenRenderingMode
         public static readonly PropertyMetadata WebScreenRenderingModePropertyMetadata =
         new PropertyMetadata("WebScreenRenderingMode", "WebScreenRenderingMode", true);
-        public WebScreenRenderingMode WebScreenRenderingMode
-        {
-            get
-            {
-                return _webScreenRenderingModeGetter(this);
-            }
-            set
-            {
-                _webScreenRenderingModeSetter(this, value);
-            }
-        }
         public static readonly EnumPropertyDescriptor<ESpace, WebScreenRenderingMode> WebScreenRenderingModePropertyDescriptor = new EnumPropertyDescriptor<ESpace, WebScreenRenderingMode>(
             new PropertyDescriptorInfo(PropertyType.Enum, "WebScreenRenderingMode", "Web Screen Rendering Mode", (obj) => ((ESpace)obj).WebScreenRenderingModeDefaultValue, "Advanced"),
             (ESpace o) => WebScreenRenderingModePropertyMetadata,
@@ -1604,17 +1103,6 @@ namespace ServiceStudio.Model
         #region Property WebServicesNamespace
         public static readonly PropertyMetadata WebServicesNamespacePropertyMetadata =
         new PropertyMetadata("WebServicesNamespace", "WebServicesNamespace", false, string.Empty, false);
-        public string WebServicesNamespace
-        {
-            get
-            {
-                return _webServicesNamespaceGetter(this);
-            }
-            set
-            {
-                _webServicesNamespaceSetter(this, value);
-            }
-        }
         public static readonly StringPropertyDescriptor<ESpace> WebServicesNamespacePropertyDescriptor = new StringPropertyDescriptor<ESpace>(
             new PropertyDescriptorInfo(PropertyType.String, "WebServicesNamespace", "Web Services Namespace", null, "Advanced"),
             (ESpace o) => WebServicesNamespacePropertyMetadata,
@@ -1626,17 +1114,6 @@ namespace ServiceStudio.Model
         #region Property IsInIsolated
         public static readonly PropertyMetadata IsInIsolatedPropertyMetadata =
         new PropertyMetadata("IsInIsolated", "IsInIsolated", false, string.Empty, false, false, false, false, false, false, false, false, true, false, false, false, false, true);
-        public bool IsInIsolated
-        {
-            get
-            {
-                return _isInIsolatedGetter(this);
-            }
-            set
-            {
-                _isInIsolatedSetter(this, value);
-            }
-        }
         /// <summary>
         /// Gated by the MarkInIsolatedDB model feature, and reports false as its default.
         /// </summary>
@@ -1652,17 +1129,6 @@ namespace ServiceStudio.Model
         #region Property IsSUFree
         public static readonly PropertyMetadata IsSUFreePropertyMetadata =
         new PropertyMetadata("IsSUFree", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public bool IsSUFree
-        {
-            get
-            {
-                return _isSUFreeGetter(this);
-            }
-            set
-            {
-                _isSUFreeSetter(this, value);
-            }
-        }
         /// <summary>
         /// Gated by the SUFreeModule model feature. The metadata display name is null.
         /// </summary>
@@ -1678,17 +1144,6 @@ namespace ServiceStudio.Model
         #region Property CreatedByTool
         public static readonly PropertyMetadata CreatedByToolPropertyMetadata =
         new PropertyMetadata("CreatedByTool", null, false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, true);
-        public CreatedByTool CreatedByTool
-        {
-            get
-            {
-                return _createdByToolGetter(this);
-            }
-            set
-            {
-                _createdByToolSetter(this, value);
-            }
-        }
         /// <summary>
         /// The default comes from CreatedByToolDefaultValue. The display name in the metadata is
         /// null.

@@ -73,23 +73,6 @@ namespace ServiceStudio.Model
         {
             private sealed partial class InvalidateSignatureOperation : InvalidateCacheOperation
             {
-                protected override void ChangeValue ()
-                {
-                    // The element is resolved from its compound key when the value changes, not
-                    // held directly. A fresh visited set is passed, so each run starts with
-                    // nothing marked.
-                    eSpace.signatureManager.InvalidateSignature(CompoundKeyResolver.GetObject(topLevelReferenceableElementCompoundKey, eSpace) as ITopLevelReferenceableElement, new System.Collections.Generic.HashSet<ITopLevelReferenceableElement>());
-                }
-
-                public static void Create (ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement)
-                {
-                    Operation.CreateAndAddCacheFieldOperation(eSpace, () => new InvalidateSignatureOperation(eSpace, topLevelReferenceableElement));
-                }
-
-                public override string ToString ()
-                {
-                    return base.ToString() + ", " + topLevelReferenceableElementCompoundKey;
-                }
 
                 public override bool Equals (object obj)
                 {
@@ -98,12 +81,6 @@ namespace ServiceStudio.Model
                     InvalidateSignatureOperation otherOper = obj as InvalidateSignatureOperation;
                     return otherOper != null && base.Equals(obj) &&
                         topLevelReferenceableElementCompoundKey == otherOper.topLevelReferenceableElementCompoundKey;
-                }
-
-                public override int GetHashCode ()
-                {
-                    // This is built from the same parts as Equals, so equal operations hash alike.
-                    return base.GetHashCode() ^ topLevelReferenceableElementCompoundKey.GetHashCode();
                 }
             }
 
@@ -152,12 +129,6 @@ namespace ServiceStudio.Model
                     return deprecatedInvalidSignaturesKeys.Remove(signature.CompoundKey);
                 }
 
-                public Dictionary<ObjectKey, SignatureInfo> GetAllWithSignatureInfos()
-                {
-                    // Invalid entries carry no signature, so there is no SignatureInfo to return.
-                    throw new NotSupportedException("Invalid signatures do not support this method.");
-                }
-
                 public IEnumerable<CompoundKey> GetAllCompoundKeys()
                 {
                     // This is a lazy view over the shared cache. It reflects later changes and
@@ -182,24 +153,6 @@ namespace ServiceStudio.Model
                     }
 
                     return deprecatedInvalidSignaturesKeys.Contains(signature.CompoundKey);
-                }
-
-                public void Clear()
-                {
-                    if (useNewImplementation)
-                    {
-                        // The keys are copied with ToList before removing. Removing from a
-                        // Dictionary while enumerating it throws. Only Invalid entries are
-                        // dropped; entries in other states stay.
-                        foreach (ObjectKey objKey in signaturesCache.Where(entry => entry.Value.State == SignatureState.Invalid).Select(entry => entry.Key).ToList())
-                        {
-                            signaturesCache.Remove(objKey);
-                        }
-                    }
-                    else
-                    {
-                        deprecatedInvalidSignaturesKeys.Clear();
-                    }
                 }
             }
 
@@ -246,13 +199,6 @@ namespace ServiceStudio.Model
                     return deprecatedNotNeededSignaturesKeys.Remove(signature.CompoundKey);
                 }
 
-                public Dictionary<ObjectKey, SignatureInfo> GetAllWithSignatureInfos()
-                {
-                    // NotNeeded entries carry no signature, so there is no SignatureInfo to
-                    // return.
-                    throw new NotSupportedException("NotNeeded signatures do not support this method.");
-                }
-
                 public IEnumerable<CompoundKey> GetAllCompoundKeys()
                 {
                     if (useNewImplementation)
@@ -265,23 +211,6 @@ namespace ServiceStudio.Model
                     }
 
                     return deprecatedNotNeededSignaturesKeys;
-                }
-
-                public void Clear()
-                {
-                    if (useNewImplementation)
-                    {
-                        // The keys are materialised before removing, because the dictionary cannot
-                        // change while it is being enumerated.
-                        foreach (ObjectKey objKey in signaturesCache.Where(entry => entry.Value.State == SignatureState.NotNeeded).Select(entry => entry.Key).ToList())
-                        {
-                            signaturesCache.Remove(objKey);
-                        }
-                    }
-                    else
-                    {
-                        deprecatedNotNeededSignaturesKeys.Clear();
-                    }
                 }
 
                 public bool Contains(ObjectKey objectKey, SignatureWrapper signature = null)
@@ -299,39 +228,6 @@ namespace ServiceStudio.Model
 
             private sealed partial class RemoveSignatureOperation : Operation
             {
-                private RemoveSignatureOperation (ESpace eSpace, ITopLevelReferenceableElement referenceableElement)
-                {
-                    this.eSpace = eSpace;
-                    // Only the compound key is stored. Undo and Redo resolve the object again each
-                    // time they run.
-                    referenceableElementCompoundKey = referenceableElement.AsAbstractObject.Id.CompoundKey;
-                }
-
-                public static void Create (ESpace eSpace, ITopLevelReferenceableElement referenceableElementCompoundKey)
-                {
-                    Operation.CreateAndAdd(eSpace.InstanceId, () => new RemoveSignatureOperation(eSpace, referenceableElementCompoundKey));
-                }
-
-                public override void Undo ()
-                {
-                    // Undo re-adds the signature that the operation removed.
-                    eSpace.signatureManager.AddSignature(CompoundKeyResolver.GetObject(referenceableElementCompoundKey, eSpace) as ITopLevelReferenceableElement);
-                }
-
-                public override void Redo ()
-                {
-                    // Redo repeats the removal on the element resolved from the stored key.
-                    eSpace.signatureManager.RemoveSignature(CompoundKeyResolver.GetObject(referenceableElementCompoundKey, eSpace) as ITopLevelReferenceableElement);
-                }
-
-                public override void Dispose ()
-                {
-                }
-
-                public override string ToString ()
-                {
-                    return "Remove Signature " + eSpace.Key + ", " + referenceableElementCompoundKey;
-                }
             }
 
             private partial class SignatureElements
@@ -353,100 +249,8 @@ namespace ServiceStudio.Model
 
             private sealed partial class SignatureSerializer : BaseXmlSerializer
             {
-                public SignatureSerializer (
-                    ISignatureVisibleReferenceElement referenceElement,
-                    bool referenceElementBeingSerializedIsHidden,
-                    bool includeCompatibilitySignature,
-                    bool isForRegeneratingReferenceElementsSignature = false)
-                {
-                    externalDependencies = new System.Collections.Generic.HashSet<GlobalObjectKey>();
-                    anonTypes = new System.Collections.Generic.HashSet<IAnonymousType>();
-
-                    referenceElementBeingSerialized = referenceElement;
-                    this.referenceElementBeingSerializedIsHidden = referenceElementBeingSerializedIsHidden;
-
-                    attributeSerializer = new SignatureAttributeSerializer<IPropertyMetadata>(InnerAddAttribute, AddElement);
-                    referenceElementOwnerKey = referenceElementBeingSerialized.AsAbstractObject.GetGlobalObjectKey().OwnerKey;
-
-                    this.isForRegeneratingReferenceElementsSignature = isForRegeneratingReferenceElementsSignature;
-
-                    // The compatibility tree exists only when it was requested. A null
-                    // CompatibilitySignature makes every later step write to the full signature
-                    // only.
-                    currentElement = new SignatureElements()
-                    {
-                        FullSignature = new XElement(referenceElementBeingSerialized.AsAbstractObject.TagName),
-                        CompatibilitySignature = includeCompatibilitySignature ? new XElement(referenceElementBeingSerialized.AsAbstractObject.TagName) : null
-                    };
-
-                    // Attributes, then property elements, then children are written into the root
-                    // element. Child serialisation moves currentElement and puts it back, so the
-                    // root stays current between these calls.
-                    referenceElementBeingSerialized.SavePropertyAttributes(this);
-                    referenceElementBeingSerialized.SavePropertyElements(this);
-                    referenceElementBeingSerialized.SaveChildren(this);
-                }
 
                 public override bool IsSignatureSerializer { get { return true; } }
-
-                private void AddProperty (IPropertyMetadata property, Action<XElement> action)
-                {
-                    if (!property.ExcludeFromSignature)
-                    {
-                        action(currentElement.FullSignature);
-                        bool isPublicCusomPropertyBeingIncluded = false;
-                        // A reference to a public property has no exclude-from-compatibility flag,
-                        // so the rule is checked here. The unique id of a ReferenceStructure or
-                        // ReferenceEntity under a property reference is forced into the
-                        // compatibility signature.
-                        if (referenceElementBeingSerialized.GetParent() is Reference reference)
-                        {
-                            // A reference to a public property does not have the exclude from compatibility signature flag so we need to check it here
-                            isPublicCusomPropertyBeingIncluded = (reference.ReferenceKind == ReferenceKind.Property) && ((property == AbstractType.UniqueIdPropertyMetadata) &&
-                            ((referenceElementBeingSerialized is ReferenceStructure) || (referenceElementBeingSerialized is ReferenceEntity)));
-                        }
-                        // Content goes to the compatibility tree only if one is still active for
-                        // this subtree.
-                        if (isPublicCusomPropertyBeingIncluded ||
-                            property.IncludeInCompatibilitySignature)
-                            if (currentElement.CompatibilitySignature != null)
-                                action(currentElement.CompatibilitySignature);
-                    }
-                }
-
-                private void AddProperty (IPropertyMetadata property, Action<XElement> fullSigAction, Action<XElement> compatibilitySigAction)
-                {
-                    // Properties excluded from the signature are written to neither tree.
-                    if (!property.ExcludeFromSignature)
-                    {
-                        fullSigAction(currentElement.FullSignature);
-
-                        // The compatibility tree can get a different value from the full tree, for
-                        // example the compatible reference key.
-                        if (property.IncludeInCompatibilitySignature)
-                        {
-                            if (currentElement.CompatibilitySignature != null)
-                            {
-                                compatibilitySigAction(currentElement.CompatibilitySignature);
-                            }
-                        }
-                    }
-                }
-
-                private void AddElement (bool includeInCompatibilitySignature, string tagName)
-                {
-                    // This moves the cursor down into the new child element. The caller must
-                    // restore currentElement afterwards.
-                    currentElement.FullSignature = currentElement.FullSignature.AddElement(tagName);
-
-                    // Once a subtree is left out of compatibility, the cursor becomes null, so
-                    // nothing beneath it reaches the compatibility signature.
-                    if (currentElement.CompatibilitySignature != null)
-                        currentElement.CompatibilitySignature =
-                            (includeInCompatibilitySignature) ?
-                                currentElement.CompatibilitySignature.AddElement(tagName) :
-                                null;
-                }
 
                 public override void AddElement (IPropertyMetadata property, string value)
                 {
@@ -461,89 +265,6 @@ namespace ServiceStudio.Model
                 protected override void InnerAddAttribute (IPropertyMetadata property, string value)
                 {
                     AddProperty(property, (elem) => { elem.Add(new XAttribute(property.Name, value)); });
-                }
-
-                // Never serialize hashes if you are making a signature serializer.
-                public override bool ShouldSerializeHash (HashType hash, AbstractObject owner)
-                {
-                    // Hashes never go into a signature.
-                    return false;
-                }
-
-                public override void SaveReference (IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject)
-                {
-                    // Reference properties are expected never to be excluded from the signature.
-                    DebugExtensions.MustBeFalse(referenceProperty.ExcludeFromSignature);
-
-                    // A null reference writes nothing and adds no dependency.
-                    if (referedObject == null) return;
-
-                    string refKeyFmt1 = referedObject.GetGlobalReferenceKey();
-                    string refKeyFmt2 = referedObject.GetCompatibleReferenceKey();
-
-                    // The full signature gets the global reference key; the compatibility
-                    // signature gets the compatible key.
-                    InnerAddAttribute(referenceProperty, refKeyFmt1, refKeyFmt2);
-
-                    // check if the referenced object has an anonymous parent type.
-                    AnonymousStructure parentStruct = referedObject.FindParentOrSelf<AnonymousStructure>();
-                    // Fields of a non-system anonymous structure bring in their types as
-                    // dependencies. Their anonymous types are collected as well.
-                    if (parentStruct != null && !parentStruct.FromSystemStructure)
-                    {
-                        parentStruct.Attributes.Apply((AnonymousStructureAttribute field) => AddToDependencies(field.Type));
-                        RecursivelyAddAnonymousTypes(parentStruct);
-                    }
-                    if (referedObject is ListType list && !list.FromSystemStructure)
-                    {
-                        RecursivelyAddAnonymousTypes(list);
-                        if (list.ElementType != null)
-                            AddToDependencies(list.ElementType);
-                    }
-                    // System objects and objects from system structures never become dependencies.
-                    if (!referedObject.AbstractObjectKind.IsSystemObject && !referedObject.FromSystemStructure)
-                    {
-                        DebugExtensions.MustBeTrue(
-                            referedObject.IsOrIsInside<IReferenceableElement>()
-                            || referedObject.IsOrIsInside<IReferenceElement>()
-                            || referedObject is IAnonymousType
-                        );
-
-                        AddToDependencies(referedObject);
-                    }
-                }
-
-                private void AddToDependencies (AbstractObject referedObject)
-                {
-                    if (referedObject == null)
-                        return;
-
-                    // A dependency is recorded at its top-level reference element. If there is
-                    // none, it is recorded at its top-level referenceable element. Otherwise the
-                    // object itself is kept.
-                    var top = referedObject.FindParentOrSelf<ITopLevelReferenceElement>();
-                    if (top == null)
-                    {
-                        if (referedObject.FindParentOrSelf<ITopLevelReferenceableElement>() is ITopLevelReferenceableElement topLevelReferenceableElement)
-                        {
-                            referedObject = topLevelReferenceableElement.AsAbstractObject;
-                        }
-                    }
-                    else
-                    {
-                        referedObject = top.AsAbstractObject;
-                    }
-                    // Anything inside the element being serialised is not external.
-                    if (!referedObject.IsChildOf(referenceElementBeingSerialized.AsAbstractObject))
-                    {
-                        GlobalObjectKey refKey = referedObject.GetGlobalObjectKey();
-                        // Keys whose owner is the unknown module are not recorded. The set ignores
-                        // duplicates.
-                        if (refKey.OwnerKey != Constants.UnknownESpaceKey)
-                        {
-                            externalDependencies.Add(refKey);
-                        }
-                    }
                 }
 
                 protected override void InnerSaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children, int count)
@@ -588,16 +309,6 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override bool ShouldSave(AbstractObject parent, CollectionMetadata collection)
-                {
-                    return IsPresentInSignature(collection.Index) && !collection.ExcludeFromSignature;
-                }
-
-                public override bool ShouldSave (AbstractObject obj, IPropertyMetadata property)
-                {
-                    return !property.ExcludeFromSignature;
-                }
-
                 private bool ExcludeFromSignature(IXmlSerializable obj)
                 {
                     // Top-level reference elements are always left out of the signature.
@@ -632,71 +343,9 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count)
-                {
-                    // Cacheable children are not expected to go through a signature serializer.
-                    throw new InvalidOperationException();
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, string value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, int value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, int? value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, long value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, long? value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, bool value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, Enum value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
-                public override void AddAttribute(IPropertyMetadata property, Guid value)
-                {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
                 public override void AddAttribute(IPropertyMetadata property, ObjectKey value, bool fullFormat = false)
                 {
                     attributeSerializer.AddAttribute(property, value);
-                }
-
-                public IEnumerable<GlobalObjectKey> ExternalDependencies
-                {
-                    get
-                    {
-                        return externalDependencies;
-                    }
-                }
-
-                public SignatureElements SignatureElements
-                {
-                    get
-                    {
-                        return currentElement;
-                    }
                 }
 
                 public SignatureInfo SignatureInfo
@@ -719,25 +368,6 @@ namespace ServiceStudio.Model
                         IEnumerable<Pair<CompoundTypeKind, Guid>> anonymousTypesSignatures = anonTypes.Select(t => Pair.Create(t.Kind, t.UniqueId));
 
                         return new SignatureInfo(fullSignature, anonymousTypesSignatures);
-                    }
-                }
-
-                public FullElementSignature FullElementSignature
-                {
-                    get
-                    {
-                        // A new SignatureInfo is built on every read.
-                        return SignatureInfo.FullElementSignature;
-                    }
-                }
-
-                public override void AddAttribute (IPropertyMetadata property, PreviousValue value)
-                {
-                    // Previous values are allowed only when regenerating reference element
-                    // signatures. A null value is always ignored.
-                    if (value != null && !property.ExcludeFromSignature && !isForRegeneratingReferenceElementsSignature)
-                    {
-                        throw new InvalidOperationException("Previous Values can not go to signatures");
                     }
                 }
             }

@@ -112,38 +112,6 @@ namespace ServiceStudio.Model
 		}
 
 		/// <summary>
-		/// Records that the given bytes are now the last full save. LastSavePath must already be
-		/// empty when this is called.
-		/// </summary>
-		public void MarkAsSaved(byte[] eSpaceBytes)
-		{
-			LastSavePath.MustBeEmpty();
-			WasModifiedSinceLastSave = false;
-			LastSaveDateTime = DateTime.Now;
-			SetLastFullSave(eSpaceBytes);
-			SimulateUploadedAndNotModifed = false;
-		}
-
-		public IEnumerable<Hash> GetVersionHashes()
-		{
-			return versionsManager.GetVersionHashes();
-		}
-
-		internal IEnumerable<VerifyCache> AllVerifyCaches
-		{
-			get {
-				// Returns a snapshot array taken under the module lock, so callers can enumerate
-				// it while caches are added or removed.
-				EnterLockESpace();
-				try {
-					return verifyCaches.Values.ToArray ();
-				} finally {
-					ExitLockESpace ();
-				}
-			}
-		}
-
-		/// <summary>
 		/// Queues a hidden warning until the cache for objectKey is rebuilt. Queuing the same
 		/// message twice for one key fails the MustBeTrue check.
 		/// </summary>
@@ -179,74 +147,6 @@ namespace ServiceStudio.Model
 			} finally {
 				ExitLockESpace();
 			}
-		}
-
-		public bool ContainsVerifyCache(ObjectKey objectKey)
-		{
-			EnterLockESpace();
-			try {
-				return verifyCaches.ContainsKey(objectKey);
-			} finally {
-				ExitLockESpace();
-			}
-		}
-
-		internal VerifyCache GetVerifyCache(ObjectKey objectKey)
-		{
-			EnterLockESpace();
-			try {
-				// The indexer throws when no cache exists for the key; use TryGetVerifyCache when
-				// absence is expected.
-				return verifyCaches[objectKey];
-			} finally {
-				ExitLockESpace();
-			}
-		}
-
-		internal VerifyCache TryGetVerifyCache(ObjectKey objectKey)
-		{
-			EnterLockESpace();
-			try {
-				return verifyCaches.GetValueOrDefault(objectKey);
-			} finally {
-				ExitLockESpace();
-			}
-		}
-
-		internal void AddVerifyCache(VerifyCache verifyCache)
-		{
-			EnterLockESpace();
-			try {
-				// Dictionary.Add throws if a cache is already registered for the same ObjectKey.
-				verifyCaches.Add(verifyCache.ObjectKey, verifyCache);
-			} finally {
-				ExitLockESpace();
-			}
-		}
-
-		internal void RemoveVerifyCache(VerifyCache verifyCache)
-		{
-			EnterLockESpace();
-			try {
-				// The cache must be present in verifyCaches. It may or may not also be in
-				// invalidVerifyCaches.
-				verifyCaches.Remove(verifyCache.ObjectKey).AndCheckResult();
-				invalidVerifyCaches.Remove (verifyCache.ObjectKey);
-			} finally {
-				ExitLockESpace();
-			}
-		}
-
-		internal IEnumerable<AbstractObject> ObjectsWithOutdatedCacheProperties {
-			get { return objectsWithOutdatedCacheProperties; }
-		}
-		internal void OnCachePropertyInvalidation(AbstractObject obj)
-		{
-			objectsWithOutdatedCacheProperties.Add (obj);
-		}
-
-		internal bool HasOutdatedCacheProperties {
-			get { return !objectsWithOutdatedCacheProperties.IsEmpty(); }
 		}
 
 		/// <summary>
@@ -287,51 +187,6 @@ namespace ServiceStudio.Model
 				if (!parentVerifyCache.Messages.IsEmpty()) {
 					parentVerifyCache.Invalidate(this);
 				}
-			}
-		}
-
-		/// <summary>
-		/// The lookup table is built lazily and indexed by the enum's integer value. This requires
-		/// TypeKind values to run 0,1,2,… with no gaps. Kind 0 maps to null. Every other kind needs
-		/// exactly one non-generic basic type, or Single throws.
-		/// </summary>
-		public AbstractType GetBasicTypeForUnderlyingType(TypeKind underlyingType)
-		{
-			if (basicTypeForUnderlyingType == null) {
-				var values = Enum.GetValues (typeof(TypeKind));
-				basicTypeForUnderlyingType = new AbstractType[values.Length];
-
-				for (int i = 0; i < values.Length; i++) {
-					var value = (TypeKind)values.GetValue (i);
-					(((int)value) == i).MustBeTrue ();
-					basicTypeForUnderlyingType [i] = value == 0 ? null : BasicTypes.Single (type => type.UnderlyingType == value && !(type is AbstractGenericType));
-				}
-			}
-			return basicTypeForUnderlyingType [(int)underlyingType];
-		}
-
-		internal bool Closed {
-			get {
-				return closed;
-			}
-		}
-
-		/// <summary>
-		/// Idempotent: the closed flag is set first, so a second call does nothing. The locks are
-		/// disposed last, after the instance is removed from ESpaceInstances and its storage is
-		/// cleaned up.
-		/// </summary>
-		public void Close ()
-		{
-			if (!closed) {
-				closed = true;
-				
-				IsPreviewModeActive = false;
-				ESpaceInstances.RemoveEspace (this);
-				Oml.Dispose ();
-				Storage.Cleanup (InstanceId);
-				modelLock.Dispose ();
-				scopeModelCollectionIterationLock.Dispose();
 			}
 		}
 
@@ -400,51 +255,6 @@ namespace ServiceStudio.Model
 				} catch (Exception exn) {
 					Runtime.Instance.LogException (exn);
 					oml.SetErrorOccurredDuringReferersLoad ();
-				}
-			}
-		}
-
-		private void LoadRebindData(OmlLoader loader)
-		{
-			if (!oml.NeedsRebindDataRebuild) {
-				try {
-					rebindManager.Load (loader);
-				} catch (Exception exn) {
-					Runtime.Instance.LogException (exn);
-					oml.SetErrorOccurredDuringRebindDataLoad ();
-				}
-			}
-		}
-
-		private void LoadCompilationUnits ()
-		{
-			if (!oml.NeedsCompilationUnitsListRebuild) {
-				try {
-					using (XElementReader reader = oml.GetFragmentXmlReader ("CompilationUnits")) {
-						compilationUnitsManager.Load (reader);
-					}
-				} catch (Exception exn) {
-					Runtime.Instance.LogException (exn);
-					oml.SetErrorOccurredDuringCompilationUnitsListLoad ();
-				}
-			}
-		}
-
-		private void LoadLicensedFeatures()
-		{
-			if (!oml.NeedsLicensedFeaturesListRebuild)
-			{
-				try
-				{
-					using (XElementReader reader = oml.GetFragmentXmlReader("LicensedFeatures"))
-					{
-						licensedFeaturesManager.Load(reader);
-					}
-				}
-				catch (Exception exn)
-				{
-					Runtime.Instance.LogException(exn);
-					oml.SetErrorOccurredDuringLicensedFeaturesListLoad();
 				}
 			}
 		}
@@ -533,44 +343,11 @@ namespace ServiceStudio.Model
 			});
 		}
 
-		public void RebuildCompilationUnitsList ()
-		{
-			DoWithoutTrackingChanges(() =>
-			{
-				compilationUnitsManager.Clear();
-				this.DoForSelfAndAllChildren(obj =>
-				{
-					if (obj.AbstractObjectKind.IsCompilationUnit)
-					{
-						compilationUnitsManager.Add(obj);
-					}
-				});
-			});
-			
-			SetModified();
-		}
-
-		internal void InvalidateAllTypesUniqueIds()
-		{
-			this.GetAllChildrenOfType<AbstractType>().Apply(type => type.InvalidateUniqueId());
-		}
-		
-		private void InvalidateAllTypesUndefinedUniqueIds()
-		{
-			AnonymousStructures.Apply(s => s.InvalidateUniqueIdIfUndefined());
-			ListTypes.Apply(l => l.InvalidateUniqueIdIfUndefined());
-		}
-
 		private void LoadSignature()
 		{
 			using (XElementReader reader = oml.GetFragmentXmlReader("Signature")) {
 				signatureManager.Load(reader);
 			}
-		}
-
-		private void LoadVersions(OmlLoader loader)
-		{
-			versionsManager.Load(loader);
 		}
 
 		private void SaveVerifyCaches (Saver saver)
@@ -634,113 +411,6 @@ namespace ServiceStudio.Model
 					throw;
 			}
 		}
-
-		private void CopySignatureFromOML(Oml copyFrom)
-		{
-			try {
-				oml.SetFragmentBinary("Signature", copyFrom.GetFragmentBinary("Signature"));
-			}
-			catch(Exception e) {
-				if(Runtime.Instance.SubmittingFeedback)
-					Runtime.Instance.LogException(e);
-				else
-					throw;
-			}
-		}
-
-		private void SaveRebindData(Saver saver)
-		{
-			rebindManager.Save(saver);
-		}
-
-		private void SaveLostTranslations(Saver saver)
-		{
-		}
-
-		private void SaveVersions(Saver saver)
-		{
-			versionsManager.Save(saver);
-		}
-
-		public void OnSave()
-		{
-			versionsManager.OnSaveOrUpload();
-		}
-
-		public void OnUpload()
-		{
-			versionsManager.OnSaveOrUpload();
-		}
-
-		public void OnUpgrade(Hash fromHash, DateTime fromModifiedDate)
-		{
-			versionsManager.OnUpgrade(fromHash, fromModifiedDate);
-		}
-
-		public void OnEspaceChanged()
-		{
-			versionsManager.OnEspaceChanged();
-		}
-
-		public bool IsNewEspace
-		{
-			get
-			{
-				return versionsManager.IsNewEspace;
-			}
-		}
-
-		internal IEnumerable<AbstractObject> ExpressionsPendingRebind
-		{
-			get
-			{
-				return expressionsPendingRebind;
-			}
-		}
-
-		internal void SetRebindIsPending(ParsedExpression expr, bool value)
-		{
-			if (value)
-			{
-				expressionsPendingRebind.Add(expr).AndCheckResult();
-			}
-			else
-			{
-				expressionsPendingRebind.Remove(expr).AndCheckResult();
-			}
-		}
-
-		internal void ClearPendingExpressionRebinds()
-		{
-			// Clearing the flag on each expression removes it from the set, so the loop iterates
-			// over a copy. The set must be empty afterwards.
-			if(expressionsPendingRebind.Any()) 
-			{
-				expressionsPendingRebind.ToArray().Apply(expr => expr.ClearRebindIsPendingFlag());
-				expressionsPendingRebind.IsEmpty().MustBeTrue("Expected expressionsPendingRebind to be empty after calling ClearPendingExpressionRebinds()");
-			}
-		}
-
-		internal bool HasExpressionsWithPendingRebind
-		{
-			get
-			{
-				return !expressionsPendingRebind.IsEmpty();
-			}
-		}
-
-		internal bool HasNonUserStateExpressionsWithPendingRebind
-		{
-			get
-			{
-				return expressionsPendingRebind.Any(e => !e.IsUserStateExpression);
-			}
-		}
-        
-		public int OnReferedByNameNameChange(IReferedByName obj)
-		{
-			return rebindManager.OnNameChange(obj);
-		}
 		
 		/// <summary>
 		/// Zombie objects are ignored by all the register and unregister overloads. The reference
@@ -779,12 +449,6 @@ namespace ServiceStudio.Model
 		{
 			if (!((IObject)obj).AsAbstractObject.IsZombie) {
 				UnregisterNamedReference(obj, previousValue.PreviousName);
-			}
-		}
-
-		public IEnumerable<Pair<string, IEnumerable<CompoundKey>>> ObjectsByReferenceName {
-			get {
-				return rebindManager.ObjectsByReferenceName;
 			}
 		}
 
@@ -838,16 +502,6 @@ namespace ServiceStudio.Model
 			}
 		}
 
-		internal void RegisterLostTranslation(AbstractObject parent, TextResource resource, string defaultLangValue)
-		{
-			lostTranslationsManager.Register(parent.GetFullResourceName(resource.Name), resource, defaultLangValue);
-		}
-
-		internal TextResource RebindLostTranslation(AbstractObject parent, string resourceName)
-		{
-			return lostTranslationsManager.Rebind(parent, parent.GetFullResourceName(resourceName));
-		}
-
 		internal void RegisterCompilationUnit (AbstractObject obj)
 		{
 			if (obj.AbstractObjectKind.IsCompilationUnit) {
@@ -856,28 +510,6 @@ namespace ServiceStudio.Model
 				}
 				compilationUnitsManager.Add (obj);
 			}
-		}
-
-		/// <summary>
-		/// When a compilation unit is removed, its referers and its list entry are dropped. For any
-		/// other object, only the compiler-level links from its unit to its referers' units are
-		/// removed.
-		/// </summary>
-		internal void UnregisterCompilationUnit(AbstractObject obj)
-		{
-			if (obj.AbstractObjectKind.IsCompilationUnit) {
-				referersManager.OnDelete(obj);
-				compilationUnitsManager.Remove(obj);
-			} else {
-				foreach (AbstractObject referer in obj.Referers) {
-					referersForCompilerManager.RemoveReferer(obj.OwnerCompilationUnit, referer.OwnerCompilationUnit);
-				}
-			}
-		}
-
-		public bool CompilationUnitsListContains(CompoundKey fullCompoundKey)
-		{
-			return compilationUnitsManager.Contains(fullCompoundKey);
 		}
 	}
 }

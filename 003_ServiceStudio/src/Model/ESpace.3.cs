@@ -53,18 +53,6 @@ namespace ServiceStudio.Model
     {
         #region Extended AbstractObject '
 
-        public IModelLock GetLocker(bool enabled, string featureToggleName)
-        {
-            // Under the new concurrency mechanism every caller shares this module's single model
-            // lock and the arguments are ignored; otherwise each call builds a per-feature lock
-            // whose tracking label is the feature name joined to this module's key.
-            return FeaturesProvider.Values.NewModelConcurrencyMechanism
-                       ? this.modelLock
-                       : this.readerWriterLockManager
-                               .GetLock(enabled, featureToggleName)
-                               .WithTracking($"{featureToggleName}:{this.Key}");
-        }
-
 
         internal void EnterUpgradeableReadLock()
         {
@@ -75,24 +63,6 @@ namespace ServiceStudio.Model
         internal void ExitUpgradeableReadLock()
         {
             this.modelLock.ExitUpgradeableReadLock();
-        }
-
-
-        /// <summary>
-        /// Taking the write lock while this thread already holds it raises LockRecursionException,
-        /// which is rethrown with a message stating that changes must happen inside an open
-        /// command; the original exception is kept as the inner one.
-        /// </summary>
-        internal override void EnterWriteLock()
-        {
-            try
-            {
-                this.modelLock.EnterWriteLock();
-            }
-            catch (LockRecursionException ex)
-            {
-                throw new InvalidOperationException("No command is open. The model cannot be changed outside the scope of a command!", ex);
-            }
         }
 
 
@@ -249,44 +219,6 @@ namespace ServiceStudio.Model
         #region Versioning
 
         /// <summary>
-        /// Records the foreign module's earlier identities as base versions of this one, so later
-        /// merges can recognize shared ancestry. The header hash is the hash last stored, and the
-        /// computed general hash reflects its current in-memory state.
-        /// </summary>
-        public void MarkESpaceMergedWith(ESpace foreign)
-        {
-            // Must be read before any version is added, because these values describe the foreign
-            // module as it stood before the merge.
-            bool hasHashBeforeUpgrades = foreign.HashBeforeUpgrades != Hash.InvalidHash;
-            Hash generalHashBeforeMerge = foreign.GetHash(HashType.General);
-            // When the foreign module was upgraded on load, its pre-upgrade modification date is
-            // used; otherwise the header date is used.
-            DateTime lastModifiedDateBeforeMerge = foreign.LastModifiedUtcBeforeUpgrades ?? foreign.Oml.Header.LastModifiedUTC;
-
-            LogVersionsTelemetry(versionsManager?.Versions, "[ESpace.MarkESpaceMergedWith] Local versions");
-            LogVersionsTelemetry(foreign.versionsManager?.Versions, "[ESpace.MarkESpaceMergedWith] Foreign versions");
-
-            versionsManager.AddBasedOnVersion(foreign.Oml.Header.GeneralHash, lastModifiedDateBeforeMerge);
-            LogMergeVersionTelemetry("[ESpace.MarkESpaceMergedWith] Add Header GeneralHash", foreign.Oml.Header.GeneralHash, lastModifiedDateBeforeMerge);
-
-            // The pre-upgrade hash is added only when it exists and differs from both hashes
-            // already recorded, so the same version is not added twice.
-            if (hasHashBeforeUpgrades && foreign.HashBeforeUpgrades != generalHashBeforeMerge &&
-                foreign.HashBeforeUpgrades != foreign.Oml.Header.GeneralHash)
-            {
-                versionsManager.AddBasedOnVersion(foreign.HashBeforeUpgrades, lastModifiedDateBeforeMerge);
-                LogMergeVersionTelemetry("[ESpace.MarkESpaceMergedWith] Add HashBeforeUpgrades", foreign.HashBeforeUpgrades, lastModifiedDateBeforeMerge);
-            }
-
-            // The current general hash is paired with the header date rather than the pre-upgrade
-            // date, because it reflects the module after any load upgrades.
-            versionsManager.AddBasedOnVersion(generalHashBeforeMerge, foreign.Oml.Header.LastModifiedUTC);
-            LogMergeVersionTelemetry("[ESpace.MarkESpaceMergedWith] Add GetHash Type General", generalHashBeforeMerge, foreign.Oml.Header.LastModifiedUTC);
-
-            LogVersionsTelemetry(versionsManager?.Versions, "[ESpace.MarkESpaceMergedWith] Final Local versions");
-        }
-
-        /// <summary>
         /// Only the first 15 versions are serialized, which bounds the size of the debug log entry.
         /// </summary>
         private void LogVersionsTelemetry(IEnumerable<IVersion> versions, string message)
@@ -329,45 +261,6 @@ namespace ServiceStudio.Model
         internal void OnTopLevelReferenceableElementRemoved(ITopLevelReferenceableElement topLevelReferenceableElement)
         {
             this.signatureManager.OnTopLevelReferenceableElementRemoved(topLevelReferenceableElement);
-        }
-
-        /// <summary>
-        /// This method is internal dependency to be used by other middle model classes. All clients are
-        /// affected by changes in this ESpace.
-        /// </summary>
-        /// <param name="topLevelReferenceableElement">The top level element changed </param>
-        /// <param name="invalidatedSignatures"></param>
-        public void OnTopLevelReferenceableElementChanged(ITopLevelReferenceableElement topLevelReferenceableElement, HashSet<ITopLevelReferenceableElement> invalidatedSignatures)
-        {
-            // Invalidation stops when signatures will be regenerated wholesale anyway or when the
-            // element has been removed from the model.
-            if (!this.oml.NeedsSignatureRegeneration && !topLevelReferenceableElement.AsAbstractObject.IsZombie)
-            {
-                this.signatureManager.InvalidateSignature(topLevelReferenceableElement, invalidatedSignatures);
-
-                // The change bubbles up through each referenceable parent, so an element change
-                // also invalidates every enclosing signature.
-                ITopLevelReferenceableElement newParent = topLevelReferenceableElement.AsAbstractObject.GetParent() as ITopLevelReferenceableElement;
-                if (newParent != null)
-                {
-                    this.OnTopLevelReferenceableElementChanged(newParent, invalidatedSignatures);
-                }
-
-                // Folder signatures depend on the elements they hold, so every folder is
-                // invalidated when an element that can sit in a folder changes.
-                if (topLevelReferenceableElement is IObjectWithModelFolder)
-                {
-                    this.Folders.Apply(f => this.OnTopLevelReferenceableElementChanged(f, invalidatedSignatures));
-                }
-            }
-        }
-
-        /// <summary>
-        /// make sure all changes are propagated to signature, as all are asynch
-        /// </summary>
-        public void UpdateSignatures()
-        {
-            this.signatureManager.UpdateSignatures();
         }
 
         #endregion !
@@ -445,13 +338,6 @@ namespace ServiceStudio.Model
             this.oml.Header.PresenterState = null;
         }
 
-
-        public void StorePresenterState()
-        {
-            var presenter = Runtime.Instance.GetAggregator(this);
-            this.oml.Header.PresenterState = presenter?.GetPresenterState().SerializeToString();
-        }
-
         #endregion !
 
         public bool SignatureRegenerationPhaseCompleted
@@ -473,8 +359,6 @@ namespace ServiceStudio.Model
                 this.signatureRegenerationDuringLoadCompleted = value;
             }
         }
-
-        public long GlobalGeneration => this.globalGeneration;
 
         /// <summary>
         /// Each modification advances the generation counter, clears the pre-upgrade hash and date,
@@ -574,27 +458,6 @@ namespace ServiceStudio.Model
 
         public Guid InstanceId => this.oml.InstanceId;
 
-        public static ESpace Create(string moduleName, IInformationForESpaceUpgrade informationForUpgrader, SegmentationKind espaceType = SegmentationKind.RegularModule, bool isTemplatesBundleESpace = false, Action<ESpace> afterCreateAction = null, PlatformServerVersion targetPlatform = PlatformServerVersion.ServiceStudio10, ObjectKey appKey = null, string moduleDescription = "")
-        {
-            // Creation runs without change tracking, then verification, and only after that
-            // enables the locks, so set-up does not contend with the model lock.
-            var espace = new ESpace(false, informationForUpgrader, espaceType, isTemplatesBundleESpace, false, targetPlatform, appKey);
-
-            espace.DoWithoutTrackingChanges(() =>
-            {
-                espace.SetName(moduleName);
-                espace.Description = moduleDescription;
-
-                afterCreateAction?.Invoke(espace);
-            });
-
-            espace.Verify();
-
-            espace.InitializeModelLock();
-
-            return espace;
-        }
-
         public static ESpace CreateForRefreshReferences(
             SegmentationKind eSpaceType,
             bool espaceIsIsolated)
@@ -604,6 +467,14 @@ namespace ServiceStudio.Model
             var espace = CreateUnregistered("Dummy_ARR", eSpaceType);
 
             espace.IsInIsolated = espaceIsIsolated;
+
+            return espace;
+        }
+
+        internal static ESpace CreateForSignatureCalculation(ESpace sourceESpace)
+        {
+            var espace = new ESpace(true, espaceType: sourceESpace.ESpaceType, isSignatureCalculationEspace: true);
+            espace.SetName("Dummy_SignatureGen");
 
             return espace;
         }
@@ -619,57 +490,6 @@ namespace ServiceStudio.Model
             espace.SetName(name);
 
             return espace;
-        }
-
-        internal static ESpace CreateForSignatureCalculation(ESpace sourceESpace)
-        {
-            var espace = new ESpace(true, espaceType: sourceESpace.ESpaceType, isSignatureCalculationEspace: true);
-            espace.SetName("Dummy_SignatureGen");
-
-            return espace;
-        }
-
-        /// <summary>
-        /// The managers are built before the system objects, since object creation may reach them.
-        /// For new modules, verification precedes clearing the modified flag, so set-up itself
-        /// leaves no unsaved changes.
-        /// </summary>
-        private void CommonInit(bool isNew, bool skipInitialObjectsCreation = false, PlatformServerVersion targetPlatform = PlatformServerVersion.ServiceStudio10)
-        {
-            this.oml.Header.Key = this.Key;
-
-            this.IsZombie = false;
-
-            this.referersManager = new ReferersManager<IReferer, AbstractObject>(this, compilerOnly: false);
-            this.referersForCompilerManager = new ReferersManager<AbstractObject, AbstractObject>(this, compilerOnly: true);
-            this.signatureManager = new SignatureManager(this, this.SignatureManagerReaderWriterLock);
-            this.rebindManager = new RebindManager(this);
-            this.lostTranslationsManager = new LostTranslationsManager(this);
-            this.versionsManager = new VersionsManager(this);
-            this.compilationUnitsManager = new CompilationUnitsManager();
-            this.compilationUnitsManager.Add(this);
-            this.softwareUnitsManager = new SoftwareUnitsManager(this);
-
-            this.CreateSystemObjects();
-
-            if (isNew)
-            {
-                this.SetName(null);
-
-                this.InitializeDefaultValues();
-                this.OnAfterInit();
-
-                if (!skipInitialObjectsCreation)
-                {
-                    this.CreateInitialObjects(targetPlatform);
-                }
-
-                this.EndCommandCleanup();
-
-                this.Verify();
-
-                this.WasModifiedSinceLastSave = false;
-            }
         }
 
 

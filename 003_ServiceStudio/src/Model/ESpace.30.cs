@@ -7,7 +7,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Reference;
+using static ServiceStudio.Model.Reference;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;

@@ -110,67 +110,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void HandleUnavailableObjects()
-            {
-                // Breadth-first walk over (affected object, unavailable reference key) pairs. Each
-                // pair is processed at most once, so cycles among referers terminate; the same
-                // object can still be visited again with a different key.
-                var objectsToCheck = new Queue<(AbstractObject AffectedObject, ObjectKey UnavailableReferenceKey)>(unavailableObjects);
-                var visitedObjects = new HashSet<(AbstractObject AffectedObject, ObjectKey UnavailableReferenceKey)>();
-                while (!objectsToCheck.IsEmpty())
-                {
-                    var currentPair = objectsToCheck.Dequeue();
-                    if (visitedObjects.Contains(currentPair))
-                        continue;
-                    visitedObjects.Add(currentPair);
-                    var (affectedObject, unavailableReferenceKey) = currentPair;
-                    AbstractObject invalidReference;
-                    // The unavailable key is recorded on the nearest top-level reference element;
-                    // when there is none, the affected object must sit inside an anonymous type,
-                    // which then becomes the unit whose referers are walked.
-                    var topLevelReferenceElement = affectedObject.FindParentOrSelf<ITopLevelReferenceElement>();
-                    if (topLevelReferenceElement != null)
-                    {
-                        if (topLevelReferenceElement.UnavailableReferences == null)
-                        {
-                            topLevelReferenceElement.UnavailableReferences = new List<ObjectKey>();
-                        }
-                        // Duplicate keys are skipped so UnavailableReferences stays a set even
-                        // when several paths reach the same element.
-                        if (!topLevelReferenceElement.UnavailableReferences.Contains(unavailableReferenceKey))
-                        {
-                            topLevelReferenceElement.UnavailableReferences.Add(unavailableReferenceKey);
-                        }
-                        invalidReference = topLevelReferenceElement.AsAbstractObject;
-                    }
-                    else
-                    {
-                        invalidReference = affectedObject.FindParentOrSelf<IAnonymousType>().AndCheckNotNull().AsAbstractObject;
-                    }
-                    // Referers of the element and of every descendant are enqueued with the same
-                    // key, so unavailability spreads transitively to everything that depends on
-                    // it.
-                    invalidReference.DoForSelfAndAllChildren(obj =>
-                    {
-                        if (obj.HasReferers)
-                        {
-                            // We need to explicitly iterate through every referer here because of nested references.
-                            foreach (AbstractObject referer in obj.Referers)
-                            {
-                                // We need to use the below type check to identify the references to AnonymousTypes.
-                                IObject owner = referer.FindParentOrSelf<IAnonymousType>()
-                                            ?? (IObject)referer.FindParentOrSelf<ITopLevelReferenceElement>();
-
-                                if (owner != null)
-                                {
-                                    objectsToCheck.Enqueue((owner.AsAbstractObject, unavailableReferenceKey));
-                                }
-                            }
-                        }
-                    });
-                }
-            }
-
             private void LoadReferedButNotLoadedObjects(Dictionary<ITopLevelReferenceElement, (bool hidden, Guid compatibilityHash, Guid fullHash)> valuesToSetAfterDeserialization)
             {
                 var loadedObjectCount = 0;
@@ -250,111 +189,9 @@ namespace ServiceStudio.Model
                 MarkAsUnavailable(item.Obj, item.Referers, unavailableReferenceKey, hiddenObjectOwnerESpace);
             }
 
-            private void MarkAsUnavailable(AbstractObject obj, Reference unavailableReference)
-            {
-                MarkAsUnavailable(obj, obj.Referers.Cast<IReferer>(), unavailableReference.ReferenceKey, unavailableReference);
-            }
-
-            /// <summary>
-            /// With a hidden owner, referers keep their references; otherwise each referer is
-            /// queued for HandleUnavailableObjects and then has its references to obj cleaned up.
-            /// </summary>
-            private void MarkAsUnavailable(AbstractObject obj, IEnumerable<IReferer> referers, ObjectKey unavailableReferenceKey, Reference hiddenObjectOwnerESpace)
-            {
-                var markUnavailable = true;
-
-                // The referers are enumerated twice here, so the sequence must be re-enumerable.
-                referers.Apply(referer =>
-                {
-                    if (hiddenObjectOwnerESpace != null)
-                    {
-                        markUnavailable = false;
-                    }
-                    else
-                    {
-                        var pair = (referer as AbstractObject, unavailableReferenceKey);
-                        unavailableObjects.Add(pair);
-                    }
-                });
-
-                if (markUnavailable)
-                {
-                    referers.Apply(referer => referer.CleanupReferences(obj));
-                }
-            }
-
-            private ObjectKey TryGetKey(GlobalObjectKey originalKey, AbstractObject parent, string objectTagName, CollectionIndex collectionIndex)
-            {
-                ObjectKey key;
-                var parentKey = parent?.Key;
-
-                // Keys with an original key are memoized, so every occurrence of the same global
-                // key maps to one local key.
-                if (originalKey.Key != null)
-                {
-                    if (!originalKeysToKeysMappings.TryGetValue(originalKey, out key))
-                    {
-                        // Keys that need a parent take the mapped parent key; with no parent
-                        // object, the owner's key must itself be parentless, and a fresh key is
-                        // minted and remembered for it.
-                        if (originalKey.Key.NeedsParent)
-                        {
-                            key = originalKey.Key.Duplicate();
-                            var originalOwnerKey = new GlobalObjectKey(originalKey.OwnerKey, originalKey.Key.Parent);
-                            if (parentKey == null)
-                            {
-                                originalKey.Key.Parent.NeedsParent.MustBeFalse();
-                                if (!originalKeysToKeysMappings.TryGetValue(originalOwnerKey, out parentKey))
-                                {
-                                    parentKey = ObjectKey.NewKey();
-                                    originalKeysToKeysMappings.Add(originalOwnerKey, parentKey);
-                                }
-                                key.Parent = parentKey;
-                            }
-                            else
-                            {
-                                // When a parent object is given, it must agree with the key
-                                // already mapped for the owner.
-                                originalKeysToKeysMappings[originalOwnerKey].MustBeEqualTo(parentKey);
-                                key.Parent = parentKey;
-                            }
-                        }
-                        else
-                        {
-                            key = AbstractObjectKind.WithTagName(objectTagName).NewKey(parent, collectionIndex);
-                            key.NeedsParent.MustBeFalse();
-                        }
-                        originalKeysToKeysMappings.Add(originalKey, key);
-                    }
-                }
-                else
-                {
-                    // Without an original key a new key is always minted, which requires a real
-                    // collection.
-                    collectionIndex.MustNotBeEqualTo(CollectionIndex.Null);
-                    key = AbstractObjectKind.WithTagName(objectTagName).NewKey(parent, collectionIndex);
-                    if (key.NeedsParent)
-                    {
-                        key.Parent = parentKey;
-                    }
-                }
-
-                return key;
-            }
-
             #endregion Private Methods
 
             #region Overriden Methods
-
-            public override void LoadChildren(AbstractObject parent, CollectionIndex collectionIndex)
-            {
-                // Only collections that belong in a signature are loaded; others are silently
-                // skipped.
-                if (SignatureManager.IsPresentInSignature(collectionIndex))
-                {
-                    base.LoadChildren(parent, collectionIndex);
-                }
-            }
 
             public override bool LoadCacheableChildren(AbstractObject parent, CollectionIndex collectionIndex)
             {
@@ -389,87 +226,6 @@ namespace ServiceStudio.Model
 
                 return key;
             }
-
-            protected override ObjectKey GetReferenceKey(IReferer referer, string referenceKeyString, out GlobalCompoundKey compoundKey, out string objectTagName)
-            {
-                compoundKey = Oml.OmlAttrParser.ParseReferenceKey<GlobalCompoundKey>(
-                    referenceKeyString,
-                    GlobalCompoundKey.Parse,
-                    systemCompoundKey => GlobalCompoundKey.Create((SystemCompoundKey)systemCompoundKey),
-                    out objectTagName).AndCheckNotNull();
-
-                // An empty tag name means no kind is known to mint a key, so the key is taken
-                // directly from the compound key.
-                if (objectTagName.IsEmpty())
-                {
-                    return compoundKey.GetObjectKey();
-                }
-
-                var key = TryGetKey(compoundKey.GetGlobalObjectKey(), null, objectTagName, CollectionIndex.Null);
-                return key;
-            }
-
-            protected override bool TryGetReferedButNotLoadedObject(ObjectKey key, out AbstractObject obj)
-            {
-                if (referedButNotLoadedObjects.TryGetValue(key, out var tuple))
-                {
-                    obj = tuple.Item1;
-                    return true;
-                }
-
-                obj = null;
-                return false;
-            }
-
-            protected override bool TryGetAlreadyLoadedObject(GlobalCompoundKey compoundKey, IReferer referer, out AbstractObject reference)
-            {
-                reference = compoundKey.TryGetObject(ownerESpace);
-                return reference != null;
-            }
-
-            protected override void AcknowledgeFullLoadOfPartiallyLoadedObject(AbstractObject obj)
-            {
-                // The object must have been tracked as partially loaded; AndCheckResult fails
-                // otherwise.
-                referedButNotLoadedObjects.Remove(obj.Key).AndCheckResult();
-            }
-
-            protected override void AcknowledgeReferedButNotLoadedObject(AbstractObject reference, GlobalCompoundKey compoundKey, IReferer referer)
-            {
-                var referersQueue = new Queue<IReferer>();
-                referersQueue.Enqueue(referer);
-                // Add throws if the key is already tracked; later referers go through
-                // AcknowledgeNewRefererToReferedButNotLoadedObject.
-                referedButNotLoadedObjects.Add(reference.Key, (reference, compoundKey, referersQueue));
-            }
-
-            protected override void AcknowledgeNewRefererToReferedButNotLoadedObject(AbstractObject reference, IReferer referer)
-            {
-                referedButNotLoadedObjects[reference.Key].Referers.Enqueue(referer);
-            }
-
-            protected override void ForceLoadOfReferedButNotLoadedObjects()
-            {
-                // Nothing to do. We just end the method execution here, otherwise the Espace would fully load its child references
-            }
-
-            protected override string FilterPropertyName(string elementName, string propertyName)
-            {
-                var pair = Pair.Create(elementName, propertyName);
-                return !ModelConstants.OriginalPropertyNames.ContainsKey(pair) ? propertyName : ModelConstants.OriginalPropertyNames[pair];
-            }
-
-            protected override void InnerLoadObject(AbstractObject obj, AbstractObject parent, bool isLazyLoading = false)
-            {
-                base.InnerLoadObject(obj, parent, isLazyLoading);
-                loadedObjects.Add(obj).AndCheckResult();
-                recentlyLoadedObject.Add(obj).AndCheckResult();
-            }
-
-            public override bool ShouldLoad(CollectionMetadata collection)
-            {
-                return SignatureManager.IsPresentInSignature(collection.Index) && !collection.ExcludeFromSignature;
-            }
             #endregion Overriden Methods
         }
 
@@ -488,51 +244,7 @@ namespace ServiceStudio.Model
                 validSignatures = new ValidSignaturesCollection(keyMap);
             }
 
-            private IEnumerable<IAnonymousType> AnonymousTypes
-            {
-                get
-                {
-                    // Distinct keeps a type referenced by several signatures from being yielded
-                    // twice.
-                    var referedTypeKeys = ValidSignatureValues.SelectMany(sig => sig.ReferedAnonymousTypes).Distinct();
-
-                    foreach (var typeReference in referedTypeKeys)
-                    {
-                        var uniqueId = typeReference.Second;
-                        switch (typeReference.First)
-                        {
-                            case CompoundTypeKind.AnonymousStructType:
-                                var structure = owner.AnonymousStructures.SingleOrDefault(s => s.UniqueId == uniqueId);
-                                if (structure != null)
-                                    yield return structure;
-                                break;
-                            case CompoundTypeKind.AnonymousListType:
-                                var listType = owner.ListTypes.SingleOrDefault(l => l.UniqueId == uniqueId);
-                                if (listType != null)
-                                    yield return listType;
-                                break;
-                            default:
-                                // Only struct and list anonymous kinds are expected; any other
-                                // kind throws.
-                                throw new InvalidOperationException("There's a case missing in this switch");
-                        }
-                    }
-                }
-            }
-
             #region Public Methods
-
-            public void OnNewTopLevelReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement)
-            {
-                owner.SetModified();
-                AddSignature(topLevelReferenceableElement);
-            }
-
-            public void OnTopLevelReferenceableElementRemoved(ITopLevelReferenceableElement topLevelReferenceableElement)
-            {
-                owner.SetModified();
-                RemoveSignature(topLevelReferenceableElement);
-            }
 
             public void AddSignature(ITopLevelReferenceableElement topLevelReferenceableElement)
             {

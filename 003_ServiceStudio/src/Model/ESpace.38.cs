@@ -1,7 +1,7 @@
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Implementation.Oml.Oml;
+using static BridaNia.Model.Implementation.Oml.Oml;
 using BridaNia.Model.Implementation.Oml.Signatures;
 using BridaNia.Model.Implementation.Signatures;
 using BridaNia.Model.Presenter;
@@ -152,27 +152,6 @@ namespace ServiceStudio.Model
                 topLevelReferenceableElement.OnAfterInvalidateSignature(invalidatedSignatures);
             }
 
-            public bool GeneratingSignature
-            {
-                get
-                {
-                    return generatingSignature;
-                }
-            }
-             
-            public bool CollectingReferenceElements
-            {
-                get
-                {
-                    return collectingReferenceElements;
-                }
-            }
-
-            SignatureSerializer GenerateElementSignature(ITopLevelReferenceElement topLevelReferenceElement, bool topLevelReferenceElementIsHidden, bool isForRegeneratingReferenceElementsSignature = false)
-            {
-                return new SignatureSerializer(topLevelReferenceElement, topLevelReferenceElementIsHidden, true, isForRegeneratingReferenceElementsSignature);
-            }
-
             ITopLevelReferenceElement CreateTopLevelReferenceElement(ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement)
             {
                 // If the temporary module already holds an element for the same global key (for
@@ -274,26 +253,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            
-            public Pair<FullElementSignature, XElement> GetSignatureForDebugPurposes(ITopLevelReferenceableElement topLevelReferenceableElement)
-            {
-                DebugExtensions.MustBeTrue(topLevelReferenceableElement.NeedsSignature());
-                DebugExtensions.MustBeTrue(topLevelReferenceableElement.CanBeReferenced());
-
-                SignatureSerializer serializer = null;
-                // No compound key is given, and the computed signature is only captured, never
-                // stored in the valid set.
-                var info = new ReferenceElementInfo(topLevelReferenceableElement, null);
-                UpdateSignatures(info.ToEnumerable(), (info_, sigSerializer) => { serializer = sigSerializer; });
-                return Pair.Create(serializer.FullElementSignature, serializer.SignatureElements.CompatibilitySignature);
-            }
-
-            public Pair<FullElementSignature, XElement> GetSignatureForDebugPurposes(ITopLevelReferenceElement topLevelReferenceElement)
-            {
-                var serializer = GenerateElementSignature(topLevelReferenceElement, topLevelReferenceElement.Hidden);
-                return Pair.Create(serializer.FullElementSignature, serializer.SignatureElements.CompatibilitySignature);
-            }
-
 
             /// <summary>
             /// Returns only what is cached in the valid set, with no compatibility XML; null when
@@ -359,14 +318,6 @@ namespace ServiceStudio.Model
                 owner.SetModified();
             }
 
-            public void RegenerateAllReferenceElementsSignatureHashes()
-            {
-                foreach (var refElement in owner.GetAllChildrenOfType<ITopLevelReferenceElement>())
-                {
-                    RegenerateReferenceElementSignatureHash(refElement);
-                }
-            }
-
             /// <summary>
             /// Recomputes the hashes stored on a reference element from its current content, with
             /// no temporary module involved.
@@ -377,11 +328,6 @@ namespace ServiceStudio.Model
 
                 topLevelReferenceElement.FullSignatureHash = signature.FullSignatureHash;
                 topLevelReferenceElement.CompatibilitySignatureHash = ((ElementSignature)signature).CompatibilitySignatureHash;
-            }
-
-            public void UpdateSignatures()
-            {
-                UpdateSignatures(InvalidSignatureCompoundKeys);
             }
 
             /// <summary>
@@ -647,14 +593,6 @@ namespace ServiceStudio.Model
                 get
                 {
                     return validSignatures.GetAllWithSignatureInfos().Values;
-                }
-            }
-
-            internal IEnumerable<CompoundKey> NotNeededSignaturesCompoundKeys
-            {
-                get
-                {
-                    return notNeededSignaturesCompoundKeys.GetAllCompoundKeys();
                 }
             }
 

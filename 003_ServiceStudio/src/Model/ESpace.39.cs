@@ -129,24 +129,6 @@ namespace ServiceStudio.Model
                 softwareUnitsObjects = null;
             }
 
-            private void Add(AbstractObject obj)
-            {
-                SoftwareUnitClass softwareUnit = obj.SoftwareUnitClass;
-                Add(softwareUnit);
-
-                // Object paths are kept only in unit test runs, so outside tests
-                // GetSummaryAsString finds no details and returns an empty list.
-                if (Runtime.Instance.RunningUnitTests && softwareUnit != SoftwareUnitClass.None)
-                {
-                    List<string> paths = softwareUnitsObjects.GetValueOrDefault(softwareUnit);
-                    paths ??= [];
-                    // The trailing dot is part of the stored path text used in the detailed
-                    // summary.
-                    paths.Add(obj.GetPath() + ".");
-                    softwareUnitsObjects[softwareUnit] = paths;
-                }
-            }
-
             private void Add(SoftwareUnitClass softwareUnit)
             {
                 // None is never counted. Each other class counts one per occurrence, for example
@@ -184,72 +166,6 @@ namespace ServiceStudio.Model
                     }
                     writer.EndElement();
                 }
-            }
-
-            private void CollectSoftwareUnits()
-            {
-                // The result stays cached until Invalidate is called, so repeated saves and
-                // summaries don't walk the model again.
-                if (isValid)
-                    return;
-
-                softwareUnits = new Dictionary<SoftwareUnitClass, int>();
-                softwareUnitsObjects = new Dictionary<SoftwareUnitClass, List<string>>();
-
-                // Expressions may contribute units through the visitor as well as through the
-                // objects themselves.
-                ExpressionSUVisitor exprVisitor = new(this);
-
-                OwnerEspace.DoForSelfAndAllChildren(obj =>
-                {
-                    if (obj.IsSoftwareUnit)
-                        Add(obj);
-
-                    // Test if object has expression
-                    if (obj is ParsedExpression expObj)
-                    {
-                        // Visit all the expression tree (if it has one)
-                        if (expObj.RootExpressionElement != null)
-                            expObj.RootExpressionElement.Accept(exprVisitor);
-                    }
-
-                    return;
-                });
-
-                // Set only after the full walk, so a walk that throws leaves the cache invalid and
-                // the next call retries.
-                isValid = true;
-            }
-
-            public string GetSummaryAsString(bool detailedVersion, out List<string> details)
-            {
-                CollectSoftwareUnits();
-
-                details = [];
-                IEnumerable<KeyValuePair<SoftwareUnitClass, int>> summary = GetSUSummary();
-                StringBuilder sb = new();
-                foreach (KeyValuePair<SoftwareUnitClass, int> kvp in summary)
-                {
-                    sb.Append(Enum.GetName(typeof(SoftwareUnitClass), kvp.Key)).Append(": ").Append(kvp.Value).AppendLine();
-                }
-
-                // The details list holds one entry per summary line, in the same name order, so
-                // both can be paired by index. It stays empty when no paths were recorded.
-                if (detailedVersion && softwareUnitsObjects.Any())
-                {
-                    foreach (KeyValuePair<SoftwareUnitClass, int> kvp in summary)
-                    {
-                        List<string> suObjects = softwareUnitsObjects.GetValueOrDefault(kvp.Key, []);
-                        string detail = "";
-                        foreach (string s in suObjects.OrderBy(s => s))
-                        {
-                            detail += " - " + s + "\n";
-                        }
-                        details.Add(detail);
-                    }
-                }
-
-                return sb.ToString();
             }
 
             public IEnumerable<KeyValuePair<SoftwareUnitClass, int>> GetSUSummary()
@@ -330,72 +246,9 @@ namespace ServiceStudio.Model
 
             #region public methods
 
-            /// <summary>
-            /// Rebuild the list
-            /// </summary>
-            public void RebuildObjectsForToolbar()
-            {
-                // Unregistered eSpaces keep no toolbar; every public entry point returns early in
-                // this case.
-                if (ESpaceInstances.IsUnregisteredESpace(ownerESpace)) return;
-
-                lock (orderedObjectsForToolbar)
-                {
-                    // all the existing objects stop being used in the toolbar.
-                    orderedObjectsForToolbar.Apply(o => o.IsToolbarObject = false);
-                    orderedObjectsForToolbar.Clear();
-                    // Each object goes through the ordered insert, so the rebuilt list comes out
-                    // sorted with no separate sort step.
-                    foreach (AbstractObject valueObj in ownerESpace.GetAllChildrenOfType<DesiredType>().Select(obj => obj.AsAbstractObject).Where(obj => obj.IsValidForToolbar()))
-                    {
-                        AddObjectToToolbar(valueObj);
-                    }
-                }
-            }
-
             #endregion
 
             #region private methods
-
-            /// <summary>
-            /// Adds an AbstractObject or updates it
-            /// </summary>
-            internal void AddOrUpdateObjectToToolbar(AbstractObject objToAdd)
-            {
-                if (ESpaceInstances.IsUnregisteredESpace(ownerESpace)) return;
-
-                // The flag is what marks membership in the list, so an object already marked is
-                // only refreshed and never inserted a second time.
-                if (objToAdd.IsToolbarObject)
-                {
-                    UpdateObjectInToolbar(objToAdd);
-                }
-                else
-                {
-                    AddObjectToToolbar(objToAdd);
-                }
-            }
-
-            /// <summary>
-            /// Remove an object from the toolbar
-            /// </summary>
-            internal void RemoveObjectFromToolbar(AbstractObject objToRemove)
-            {
-                if (ESpaceInstances.IsUnregisteredESpace(ownerESpace)) return;
-
-                lock (orderedObjectsForToolbar)
-                {
-                    if (orderedObjectsForToolbar.Remove(objToRemove))
-                    {
-                        objToRemove.IsToolbarObject = false;
-                        Operations.RemoveObjectFromToolbar(objToRemove);
-                        // Removing an element keeps the remaining order, so both counters advance
-                        // together and no sort is requested.
-                        orderedObjectsForToolbarGeneration++;
-                        lastSortOrderedObjectsForToolbarGeneration++;
-                    }
-                }
-            }
 
             /// <summary>
             /// Sorts the list based on the alphabetic order of the name of the references
@@ -464,44 +317,6 @@ namespace ServiceStudio.Model
                 {
                     orderedObjectsForToolbarGeneration++;
                     Operations.UpdateObjectInToolbar(objToUpdate);
-                }
-            }
-
-            /// <summary>
-            /// Orders first by the enclosing Reference, with objects that have no Reference before
-            /// those that have one, then by direct parent, then by the objects themselves. Two
-            /// objects under the same Reference and parent compare as the objects do.
-            /// </summary>
-            private int CompareObjectsForToolbar(AbstractObject objA, AbstractObject objB)
-            {
-                Reference refObjA = objA.FindParent<Reference>();
-                Reference refObjB = objB.FindParent<Reference>();
-
-                // A result of 0 here is treated by AddObjectToToolbar as "already present", so the
-                // comparer also decides what counts as a duplicate.
-                if (refObjA != null && refObjB != null && refObjA != refObjB)
-                {
-                    return AbstractObjectComparer.Default.Compare(refObjA, refObjB);
-                }
-                else if (refObjA != null && refObjB == null)
-                {
-                    return 1;
-                }
-                else if (refObjA == null && refObjB != null)
-                {
-                    return -1;
-                }
-
-                AbstractObject parentA = objA.GetParent();
-                AbstractObject parentB = objB.GetParent();
-
-                if (parentA != null && parentB != null && parentA != parentB)
-                {
-                    return AbstractObjectComparer.Default.Compare(parentA, parentB);
-                }
-                else
-                {
-                    return AbstractObjectComparer.Default.Compare(objA, objB);
                 }
             }
 

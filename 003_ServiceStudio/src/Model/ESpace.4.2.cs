@@ -33,31 +33,6 @@ namespace ServiceStudio.Model
         {
             private sealed partial class SignatureSerializer : BaseXmlSerializer
             {
-                private void RecursivelyAddAnonymousTypes(IAnonymousType anonType)
-                {
-                    // The set insert doubles as the visited check: a type already gathered stops
-                    // the walk, which keeps cyclic references (a structure whose list type points
-                    // back to it) from recursing forever.
-                    if (anonType == null || !anonTypes.Add(anonType))
-                    {
-                        return;
-                    }
-
-                    // Cache properties are refreshed once per distinct type, before its attributes
-                    // and list type are read for the walk.
-                    anonType.AsAbstractType.RefreshCacheProperties();
-                    if (anonType is AnonymousStructure anonStructure)
-                    {
-                        // Attributes whose type is not anonymous become null through the "as" cast
-                        // and are ignored by the null guard above.
-                        anonStructure.Attributes.Apply(attr => RecursivelyAddAnonymousTypes(attr.Type as IAnonymousType));
-                        RecursivelyAddAnonymousTypes(anonStructure.ListType);
-                    }
-                    else if (anonType is ListType listType)
-                    {
-                        RecursivelyAddAnonymousTypes(listType.ElementType as IAnonymousType);
-                    }
-                }
             }
 
             private sealed partial class ValidSignaturesCollection : ISignaturesCollection<ObjectKey>
@@ -74,40 +49,6 @@ namespace ServiceStudio.Model
                     deprecatedValidSignatures = new Dictionary<ObjectKey, SignatureInfo>();
                 }
 
-                public bool Add(ObjectKey key, SignatureWrapper signature = null)
-                {
-                    if (useNewImplementation)
-                    {
-                        // The indexer overwrites any existing entry for the key, whatever its
-                        // state, so adding twice is allowed here; signature must be non-null
-                        // despite the default, since its Info is read.
-                        signaturesCache[key] =
-                           new SignatureWrapper(SignatureState.Valid, signature.Info);
-                        return true;
-                    }
-
-                    // Dictionary.Add throws on a duplicate key, so the legacy path rejects a
-                    // second Add for the same key, unlike the cache path.
-                    deprecatedValidSignatures.Add(key, signature.Info);
-                    return true;
-                }
-
-                public bool Remove(ObjectKey key, SignatureWrapper signature = null, bool skipCheckResult = false)
-                {
-                    if (useNewImplementation)
-                    {
-                        // Short-circuit order matters: an entry in any state other than Valid is
-                        // left in the shared cache and the call returns false.
-                        return signaturesCache.TryGetValue(key, out SignatureWrapper cachedValue) && 
-                               cachedValue.State == SignatureState.Valid &&
-                               signaturesCache.Remove(key);
-                    }
-
-                    // Unless skipCheckResult is set, the removal result goes through
-                    // AndCheckResult.
-                    return skipCheckResult ? deprecatedValidSignatures.Remove(key) : deprecatedValidSignatures.Remove(key).AndCheckResult();
-                }
-
                 public Dictionary<ObjectKey, SignatureInfo> GetAllWithSignatureInfos()
                 {
                     // The cache path builds a new filtered dictionary on each call, so changes to
@@ -120,19 +61,6 @@ namespace ServiceStudio.Model
                                         kvp => kvp.Key,
                                         kvp => kvp.Value.Info)
                                : deprecatedValidSignatures;
-                }
-
-                public bool Contains(ObjectKey key, SignatureWrapper signature = null)
-                {
-                    if (useNewImplementation)
-                    {
-                        // Contains agrees with Remove: only entries in Valid state count as
-                        // present.
-                        return signaturesCache.TryGetValue(key, out SignatureWrapper cachedValue) && 
-                               cachedValue.State == SignatureState.Valid;
-                    }
-
-                    return deprecatedValidSignatures.ContainsKey(key);
                 }
 
                 public void Clear()

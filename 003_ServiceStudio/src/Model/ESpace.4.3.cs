@@ -43,53 +43,6 @@ namespace ServiceStudio.Model
 
         private partial class OmlLoader : Loader<CompoundKey>
         {
-            public OmlLoader()
-            {
-                referedButNotLoadedObjects = new Dictionary<ObjectKeys.ObjectKey, ReferedButNotLoadedObject>();
-            }
-
-            protected override void ForceLoadOfReferedButNotLoadedObjects()
-            {
-                // Each pass must take the entry it resolves out of the map, or this loop never
-                // ends. In normal mode the removal is a side effect of resolving the reference,
-                // and the check below asserts it happened; in recover mode it is removed
-                // explicitly.
-                while (!referedButNotLoadedObjects.IsEmpty())
-                {
-                    var refObj = referedButNotLoadedObjects.First().Value;
-                    CompoundKey referredCompoundKey = refObj.CompoundKey;
-                    AbstractObject referer = refObj.Referer;
-                    loaderTraceSwitch.StartOperation("Loading refered object " + referredCompoundKey + " because of reference from " + referer.Id);
-                    AbstractObject reference = null;
-                    if (recoverMode)
-                    {
-                        // In recover mode a failing lookup is swallowed and treated as "not
-                        // found", so one broken reference does not abort the whole load.
-                        try { reference = WeakReferences.CompoundKeyResolver.TryGetObject(referredCompoundKey, referer); }
-                        catch { }
-                    } else reference = WeakReferences.CompoundKeyResolver.TryGetObject(referredCompoundKey, referer);
-                    
-                    // Only recover mode tolerates an unresolved reference: the entry is dropped,
-                    // the referer's placeholder for it is fetched, and the referer is deleted so
-                    // no dangling reference survives the load. Single throws if the referer holds
-                    // no placeholder, or more than one, for that key.
-                    if (recoverMode && (reference == null))
-                    {
-                        ObjectKeys.ObjectKey objKey = WeakReferences.CompoundKeyResolver.GetObjectKey(referredCompoundKey, referer.OwnerESpace);
-                        referedButNotLoadedObjects.Remove(objKey).AndCheckResult();
-                        reference = referer.As<ServiceStudio.Model.Interfaces.IReferer>().ReferedObjects.Single(referedObject => referedObject.Key == objKey);
-                        referer.Delete();
-                    } else {
-                        // Outside recover mode a missing or mismatched target is a hard failure.
-                        // After resolution the key must no longer be pending, which guarantees
-                        // progress of the enclosing loop.
-                        reference.MustBeSet("Could not find object at {0}", referredCompoundKey);
-                        reference.MustBe(refObj.Reference);
-                        referedButNotLoadedObjects.ContainsKey(reference.Key).MustBeFalse();
-					}
-                    loaderTraceSwitch.EndOperation("Loading refered object " + referredCompoundKey + " because of reference from " + referer.Id);
-                }
-            }
         }
 
         #endregion
@@ -119,12 +72,6 @@ namespace ServiceStudio.Model
             public void Register(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj, string referenceName)
             {
                 AddListener(obj.AsAbstractObject.Id.CompoundKey, referenceName);
-            }
-
-            public void UnregisterAll(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj)
-            {
-                foreach (var propertyName in obj.UnboundReferencesNames)
-                    RemoveListener(obj.AsAbstractObject.Id.CompoundKey, propertyName);
             }
 
             public void Unregister(ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName obj, string referenceName)
@@ -196,78 +143,12 @@ namespace ServiceStudio.Model
                 return rebindedReferences;
             }
 
-            public IEnumerable<BridaNia.RuntimeCommon.Pair<string, IEnumerable<CompoundKey>>> ObjectsByReferenceName
-            {
-                get
-                {
-                    foreach (var pair in objectsByReferenceName)
-                        yield return new BridaNia.RuntimeCommon.Pair<string, IEnumerable<CompoundKey>>(pair.Key, pair.Value.AsEnumerable());
-                }
-            }
-
             public void Clear()
             {
                 objectsByReferenceName.Clear();
             }
 
-            private IEnumerable<CompoundKey> GetListeners(String referenceName)
-            {
-                List<CompoundKey> objKeys;
-                return objectsByReferenceName.TryGetValue(referenceName, out objKeys) ? objKeys : Enumerable.Empty<CompoundKey>();
-            }
-
             #region Operations
-
-            /// <summary>
-            /// The undo operation is recorded before the dictionary changes so the step can be
-            /// reverted. Duplicates are not filtered, so registering the same key twice adds it
-            /// twice.
-            /// </summary>
-            private void AddListener(CompoundKey objKey, string referenceName)
-            {
-                RebindManager.AddListenerOperation.Create(OwnerESpace, this, objKey, referenceName);
-
-                List<CompoundKey> objsKeys;
-                if (!objectsByReferenceName.TryGetValue(referenceName, out objsKeys))
-                {
-                    objsKeys = new List<CompoundKey>();
-                    objectsByReferenceName.Add(referenceName, objsKeys);
-                }
-                objsKeys.Add(objKey);
-            }
-
-            /// <summary>
-            /// Removes one occurrence of the key. Empty lists are dropped so GetListeners and the
-            /// saved data never hold names without listeners.
-            /// </summary>
-            private void RemoveListener(CompoundKey objKey, string referenceName)
-            {
-                RebindManager.RemoveListenerOperation.Create(OwnerESpace, this, objKey, referenceName);
-
-                List<CompoundKey> objsKeys;
-                if (objectsByReferenceName.TryGetValue(referenceName, out objsKeys))
-                {
-                    objsKeys.Remove(objKey);
-                    if (objsKeys.Count == 0) objectsByReferenceName.Remove(referenceName);
-                }
-            }
-
-            private void RemoveListeners(List<CompoundKey> objsKeys, string referenceName)
-            {
-                List<CompoundKey> objKeys;
-                // No undo operation is recorded when there is nothing to remove or the name has no
-                // listeners.
-                if (objsKeys != null && objectsByReferenceName.TryGetValue(referenceName, out objKeys))
-                {
-                    RebindManager.RemoveListenersOperation.Create(OwnerESpace, this, objsKeys, referenceName);
-
-                    foreach (CompoundKey objKey in objsKeys)
-                    {
-                        objKeys.Remove(objKey);
-                    }
-                    if (objKeys.Count == 0) objectsByReferenceName.Remove(referenceName);
-                }
-            }
 
             #endregion
         }
@@ -294,39 +175,6 @@ namespace ServiceStudio.Model
             {
                 AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
                 return GetReferers(referedAbstractObj.CollectionMetadata.Index, referedAbstractObj.Key);
-            }
-
-            public IEnumerable<CompoundKey> GetReferers<ObjectType>(ReferredType referedObj) where ObjectType : ServiceStudio.Model.Interfaces.IObject
-            {
-                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
-                return GetReferers<ObjectType>(referedAbstractObj.CollectionMetadata.Index, referedAbstractObj.Key);
-            }
-
-            public void AddReferer(ReferredType referedObj, RefererType referer)
-            {
-                // References to the module itself are not tracked, so add, remove and delete all
-                // return early for an ESpace target.
-                if (referedObj is ESpace) return;
-                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
-                AddReferer(referer.GetType(), new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key), WeakReferences.CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj));
-            }
-
-            public void RemoveReferer(ReferredType referedObj, RefererType referer)
-            {
-                if (referedObj is ESpace) return;
-
-                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
-                // Removal goes through CallSafe, unlike AddReferer.
-                CallSafe(() => RemoveReferer(referer.GetType(),
-                                                new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key),
-                                                WeakReferences.CompoundKeyCreator.Create(referer.AsAbstractObject, referedAbstractObj)));
-            }
-
-            public void OnDelete(ReferredType referedObj)
-            {
-                if (referedObj is ESpace) return;
-                AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
-                OnDelete(new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key));
             }
 
             public override void Clear()
@@ -520,19 +368,6 @@ namespace ServiceStudio.Model
                 eSpace.ModelFeaturesManager.Store(omlHeader);
 
                 saver.Oml.WriteTo(stream, fileFilter);
-            }
-
-            public void SaveESpaceContent()
-            {
-                using (saverTraceSwitch.TraceOperation("Save eSpace content"))
-                {
-                    // currentWriter is only valid inside this using block; Writer returns a
-                    // disposed writer afterwards.
-                    using (currentWriter = oml.GetESpaceXmlWriter())
-                    {
-                        InnerSaveObject(eSpace);
-                    }
-                }
             }
 
             public void Save()

@@ -8,9 +8,9 @@ using BridaNia.RuntimeCommon;
 
 // Core
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.Merge;
 using ServiceStudio.Commands.LegacyIntelliWarp;

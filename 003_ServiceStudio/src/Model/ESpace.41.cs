@@ -18,9 +18,9 @@ using Object = BridaNia.ObjectKeys.Object;
 using BridaNia.Model;
 
 using ServiceStudio.Commands;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.JavaScript;
+using static ServiceStudio.Model.JavaScript;
 using ServiceStudio.Model.JavaScript.Implementation;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.PluginAPI.Commands;

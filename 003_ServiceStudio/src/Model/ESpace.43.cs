@@ -45,7 +45,6 @@ namespace ServiceStudio.Model
     {
         private partial class ESpaceScopeEntry : AbstractObjectScopeEntry
         {
-            private ESpace Owner { get => (ESpace)OwnerObject; }
             public ESpaceScopeEntry(ScopeEntry parent, AbstractObject context, ESpace owner)
                 : base(parent, context, owner) { }
             protected override IEnumerable<ScopeEntry> GetChildren()
@@ -68,13 +67,6 @@ namespace ServiceStudio.Model
                 this.versions = new Stack<IVersion>();
                 this.eSpace = eSpace;
             }
-
-            /// <summary>
-            /// The setter rebuilds the stack from the reversed sequence, because enumerating a
-            /// stack yields top first; pushing in reverse keeps the same top. For example, a stack
-            /// enumerating A, B, C is rebuilt with A on top again.
-            /// </summary>
-            internal Stack<IVersion> Versions { get => versions; set => versions = new Stack<IVersion>(value.Reverse()); }
 
 
             public void Load(IXmlDeserializer loader)
@@ -280,10 +272,6 @@ namespace ServiceStudio.Model
         /// </summary>
         internal sealed partial class GlobalHasRecordCycleVisitor : RecursiveVisitor
         {
-            public GlobalHasRecordCycleVisitor(ESpace espace)
-            {
-                OwnerESpace = espace;
-            }
 
             /// <summary>
             /// Reset current traversed elems
@@ -325,49 +313,6 @@ namespace ServiceStudio.Model
                 // current path, so the same record reached by two separate branches is not taken
                 // for a cycle.
                 currentVisited.Remove(recordObject.Key);
-            }
-
-            /// <summary>
-            /// Visit specific attribute that refers to a structure
-            /// </summary>
-            /// <param name="attribute">Attribute to be visited</param>
-            /// <returns>Whether to visit children or not</returns>
-            public override VisitorResult OnEnter(AbstractAttribute attribute)
-            {
-                // The attribute is remembered only while no cycle is known yet for the current
-                // structure, and never for anonymous structure attributes.
-                if (!IsStructureRecursive(CurrentStructure) && !(attribute is AnonymousStructureAttribute))
-                    currentAttribute = attribute;
-
-                AbstractRecord str = attribute.AttributeType as AbstractRecord;
-                ListType listType = attribute.AttributeType as ListType;
-                if (listType != null)
-                {
-                    // For a list attribute, the list's element record is followed.
-                    str = listType.ElementType as AbstractRecord;
-                }
-
-                if (str != null)
-                {
-                    // When the feature is on, a structure that was already checked is not walked
-                    // again; its recursive status is passed on to the current structure instead.
-                    if (knownStructures.Contains(str.Key) && !(str.Key == CurrentStructure.Key)
-                        && FeaturesProvider.Values.HasCyclicRecordVisitor_skipVerifiedSTructures)
-                    {
-                        if (recursiveStructures.Contains(str.Key))
-                        {
-                            recursiveStructures.Add(CurrentStructure.Key);
-                        }
-                        return VisitorResult.SkipChildrenAndSelf;
-                    }
-                    else
-                    {
-                        str.Accept(this);
-                    }
-                }
-                // Children are skipped here because the referenced record has already been walked
-                // through its own Accept call.
-                return VisitorResult.SkipChildren;
             }
 
             /// <summary>

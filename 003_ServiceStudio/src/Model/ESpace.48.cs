@@ -24,42 +24,12 @@ namespace ServiceStudio.Model
                           IObjectWithWritableName, IObjectWithEntities
     {
         #region RoleExceptions
-
-        private RoleExceptionsCollection _roleExceptions;
         /// <summary>
         /// While an import runs, a new ESpace starts with role exceptions marked as not loaded.
         /// Outside an import the flag starts true. Only a non-null set or an add turns it on later,
         /// and nothing here turns it off.
         /// </summary>
         private bool _roleExceptionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public RoleExceptionsCollection RoleExceptions
-            {
-            get
-                {
-                // The getter creates the collection on first read and stores it in the field
-                // directly, bypassing the setter. So reading alone never marks the collection as
-                // loaded.
-                _roleExceptions = Collections.Initialize(_roleExceptions, this, RoleExceptionsCollectionMetadata, null);
-                return _roleExceptions;
-                }
-            set
-                {
-                // Assigning null clears the collection but leaves the loaded flag and any previous
-                // parent untouched.
-                if (value != null)
-                    {
-                    // A collection assigned from outside is reparented to this ESpace before it is
-                    // stored, so its children resolve to this module.
-                    value.Parent = this;
-                    _roleExceptionsIsLoaded = true;
-                    }
-
-                // The field is always overwritten, even with null. The next read then recreates an
-                // empty collection through the getter.
-                _roleExceptions = value;
-                }
-            }
 
         /// <summary>
         /// This runs when a role exception is attached to this module. The collection is made to
@@ -95,32 +65,11 @@ namespace ServiceStudio.Model
         #endregion
 
         #region EntityDiagrams
-
-        private EntityDiagramsCollection _entityDiagrams;
         /// <summary>
         /// Entity diagrams follow the same rule as role exceptions: the collection is not loaded
         /// while importing, and a non-null set or an add marks it loaded.
         /// </summary>
         private bool _entityDiagramsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public EntityDiagramsCollection EntityDiagrams
-            {
-            get
-                {
-                _entityDiagrams = Collections.Initialize(_entityDiagrams, this, EntityDiagramsCollectionMetadata, null);
-                return _entityDiagrams;
-                }
-            set
-                {
-                if (value != null)
-                    {
-                    value.Parent = this;
-                    _entityDiagramsIsLoaded = true;
-                    }
-
-                _entityDiagrams = value;
-                }
-            }
 
         private void AddEntityDiagramHandler(Flows.EntityDiagram child)
             {
@@ -141,31 +90,10 @@ namespace ServiceStudio.Model
         #endregion
 
         #region UserScriptActions
-
-        private UserScriptActionsCollection _userScriptActions;
         /// <summary>
         /// User script actions have the same import-dependent starting state.
         /// </summary>
         private bool _userScriptActionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public UserScriptActionsCollection UserScriptActions
-            {
-            get
-                {
-                _userScriptActions = Collections.Initialize(_userScriptActions, this, UserScriptActionsCollectionMetadata, null);
-                return _userScriptActions;
-                }
-            set
-                {
-                if (value != null)
-                    {
-                    value.Parent = this;
-                    _userScriptActionsIsLoaded = true;
-                    }
-
-                _userScriptActions = value;
-                }
-            }
 
         private void AddUserScriptActionHandler(ScriptFlows.UserScriptAction child)
             {
@@ -186,31 +114,10 @@ namespace ServiceStudio.Model
         #endregion
 
         #region BuiltinScriptActions
-
-        private BuiltinScriptActionsCollection _builtinScriptActions;
         /// <summary>
         /// Builtin script actions have the same import-dependent starting state.
         /// </summary>
         private bool _builtinScriptActionsIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public BuiltinScriptActionsCollection BuiltinScriptActions
-            {
-            get
-                {
-                _builtinScriptActions = Collections.Initialize(_builtinScriptActions, this, BuiltinScriptActionsCollectionMetadata, null);
-                return _builtinScriptActions;
-                }
-            set
-                {
-                if (value != null)
-                    {
-                    value.Parent = this;
-                    _builtinScriptActionsIsLoaded = true;
-                    }
-
-                _builtinScriptActions = value;
-                }
-            }
 
         private void AddBuiltinScriptActionHandler(BuiltinScriptAction child)
             {
@@ -231,31 +138,10 @@ namespace ServiceStudio.Model
         #endregion
 
         #region MetaEntities
-
-        private MetaEntitiesCollection _metaEntities;
         /// <summary>
         /// Meta entities have the same import-dependent starting state.
         /// </summary>
         private bool _metaEntitiesIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public MetaEntitiesCollection MetaEntities
-            {
-            get
-                {
-                _metaEntities = Collections.Initialize(_metaEntities, this, MetaEntitiesCollectionMetadata, null);
-                return _metaEntities;
-                }
-            set
-                {
-                if (value != null)
-                    {
-                    value.Parent = this;
-                    _metaEntitiesIsLoaded = true;
-                    }
-
-                _metaEntities = value;
-                }
-            }
 
         private void AddMetaEntityHandler(MetaEntity child)
             {
@@ -276,31 +162,10 @@ namespace ServiceStudio.Model
         #endregion
 
         #region TutorialBlocks
-
-        private TutorialBlocksCollection _tutorialBlocks;
         /// <summary>
         /// Tutorial blocks have the same import-dependent starting state.
         /// </summary>
         private bool _tutorialBlocksIsLoaded = !ESpaceLastSerializedImporter.IsImporting;
-
-        public TutorialBlocksCollection TutorialBlocks
-            {
-            get
-                {
-                _tutorialBlocks = Collections.Initialize(_tutorialBlocks, this, TutorialBlocksCollectionMetadata, null);
-                return _tutorialBlocks;
-                }
-            set
-                {
-                if (value != null)
-                    {
-                    value.Parent = this;
-                    _tutorialBlocksIsLoaded = true;
-                    }
-
-                _tutorialBlocks = value;
-                }
-            }
 
         private void AddTutorialBlockHandler(ScriptFlows.TutorialBlock child)
             {

@@ -84,41 +84,6 @@ namespace ServiceStudio.Model
         }
 
         /// <summary>
-        /// Gets the bytes of the model, for a given query/screen that is being tested.
-        /// </summary>
-        /// <returns>The model bytes.</returns>
-        public byte[] GetBytesForTestQuery(IQueryInstanceProvider query, out HashSet<AbstractObject> savedObjects)
-        {
-            // The current thread is registered before serializing, so objects skip updating their
-            // save caches while test-query bytes are produced. The finally block unregisters it
-            // even if the write throws, so later saves on this thread are not silently affected.
-            try
-            {
-                // The set is shared between threads, so every add and remove takes its lock.
-                lock (ThreadsThatSkipSaveCachesUpdate)
-                {
-                    ThreadsThatSkipSaveCachesUpdate.Add(Thread.CurrentThread);
-                }
-
-                using (var mem = new MemoryStream())
-                {
-                    // The objects to save are computed from the query, and the same set is passed
-                    // to WriteTo and returned to the caller. This keeps both views consistent.
-                    savedObjects = GetObjectsToSave(query);
-                    WriteTo(mem, query, savedObjects);
-                    return mem.ToArray();
-                }
-            }
-            finally
-            {
-                lock (ThreadsThatSkipSaveCachesUpdate)
-                {
-                    ThreadsThatSkipSaveCachesUpdate.Remove(Thread.CurrentThread);
-                }
-            }
-        }
-
-        /// <summary>
         /// Get the bytes of the current model. This method might fail if any fragment fails to serialize.<br />
         /// Requires access to the caches of the nested VerifyCaches in case they already exist (read-only)
         /// </summary>
@@ -298,45 +263,6 @@ namespace ServiceStudio.Model
             }
         }
 
-        internal void AddPendingHiddenWarning(ObjectKey objectKey, VerifyMessage msg)
-        {
-            EnterLockESpace();
-            try
-            {
-                if (!pendingHiddenWarnings.TryGetValue(objectKey, out var msgs))
-                {
-                    msgs = new HashSet<VerifyMessage>();
-                    pendingHiddenWarnings.Add(objectKey, msgs);
-                }
-                // Asserts that the same message was not already pending for this object.
-                msgs.Add(msg).MustBeTrue();
-            }
-            finally
-            {
-                ExitLockESpace();
-            }
-        }
-
-        internal IEnumerable<VerifyMessage> TryPopPendingHiddenWarnings(ObjectKey objectKey)
-        {
-            EnterLockESpace();
-            try
-            {
-                if (pendingHiddenWarnings.TryGetValue(objectKey, out var msgs))
-                {
-                    // The entry is removed, so pending warnings are handed out only once. A second
-                    // call for the same key returns an empty sequence.
-                    pendingHiddenWarnings.Remove(objectKey);
-                    return msgs;
-                }
-                return Enumerable.Empty<VerifyMessage>();
-            }
-            finally
-            {
-                ExitLockESpace();
-            }
-        }
-
         internal void RemoveVerifyCache(VerifyCache verifyCache)
         {
             EnterLockESpace();
@@ -382,56 +308,6 @@ namespace ServiceStudio.Model
             get
             {
                 return (!objectsWithOutdatedCacheProperties.IsEmpty());
-            }
-        }
-
-        /// <summary>
-        /// Recalculates the cached properties of all objects that have requested to be refreshed.
-        /// </summary>
-        internal void RefreshAllOutdatedCacheProperties()
-        {
-            // First() is re-read on every pass instead of enumerating the set, because refreshing
-            // can invalidate and add further objects. The object is removed before its refresh, so
-            // an invalidation raised during the refresh re-queues it and the loop handles it
-            // again.
-            while (!objectsWithOutdatedCacheProperties.IsEmpty())
-            {
-                AbstractObject obj = objectsWithOutdatedCacheProperties.First();
-                objectsWithOutdatedCacheProperties.Remove(obj);
-
-                // Zombie objects are dropped from the set without being refreshed.
-                if (!obj.IsZombie)
-                {
-                    obj.RefreshCacheProperties();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Invalidates the verify cache of an object or property if it contained messages
-        /// </summary>
-        internal void InvalidateVerifyCacheIfContainsMessages(ObjectKey objectKey)
-        {
-            var cache = TryGetVerifyCache(objectKey);
-            if (cache == null)
-            {
-                return;
-            }
-
-            if (!cache.Messages.IsEmpty())
-            {
-                cache.Invalidate(this);
-            }
-
-            // A property's messages are also shown through its parent object's cache, so that
-            // cache is invalidated too when it holds messages.
-            if (cache.BelongsToPropertyObject)
-            {
-                var parent = cache.ParentCache;
-                if (!parent.Messages.IsEmpty())
-                {
-                    parent.Invalidate(this);
-                }
             }
         }
 
@@ -490,88 +366,6 @@ namespace ServiceStudio.Model
             scopeModelCollectionIterationLock.Dispose();
         }
 
-        private void LoadVerifyCaches(OmlLoader loader)
-        {
-            try
-            {
-                loader.LoadChildrenInSeparateFragment("VerifyCaches", () =>
-                {
-                    var verifyCache = new VerifyCache(loader, VerifyCachesReaderWriterLock);
-                    // During a full verify, caches are still read from the fragment so the load
-                    // stays consistent, but they are not registered. The full verify will recreate
-                    // them.
-                    if (!Oml.NeedsFullVerify)
-                    {
-                        // do not need to add to verifyCaches during a FullVerify
-                        EnterLockESpace();
-                        try
-                        {
-                            verifyCaches.Add(verifyCache.ObjectKey, verifyCache);
-                        }
-                        finally
-                        {
-                            ExitLockESpace();
-                        }
-                    }
-                    return verifyCache;
-                });
-            }
-            catch
-            {
-                // On load error, only throw if no full verify is needed
-                if (!oml.NeedsFullVerify)
-                {
-                    throw;
-                }
-            }
-
-            if (Oml.NeedsFullVerify)
-            {
-                // if we are doing a full verify then verifyCaches from OML cannot be used
-                EnterLockESpace();
-                try
-                {
-                    // This also drops anything registered before the flag was set, since OML
-                    // caches are unusable during a full verify.
-                    verifyCaches.Clear();
-                }
-                finally
-                {
-                    ExitLockESpace();
-                }
-            }
-            else
-            {
-                // call OnAfterLoad
-                foreach (var message in AllVerifyCaches)
-                {
-                    message.OnAfterLoad(this);
-                }
-            }
-        }
-
-        private void LoadReferers()
-        {
-            // A load failure is logged and flagged on the OML instead of failing the open. The
-            // flag is presumably what makes the referers be rebuilt. The same pattern applies to
-            // rebind data, compilation units and licensed features below.
-            if (!oml.NeedsReferersRebuild)
-            {
-                try
-                {
-                    using (var xml = oml.GetFragmentXmlReader("ReferersData"))
-                        referersManager.Load(xml);
-                    using (var xml = oml.GetFragmentXmlReader("ReferersForCompilerData"))
-                        referersForCompilerManager.Load(xml);
-                }
-                catch (Exception exception)
-                {
-                    this.GetGeneralLogger().LogException(exception);
-                    oml.SetErrorOccurredDuringReferersLoad();
-                }
-            }
-        }
-
         private void LoadRebindData(OmlLoader loader)
         {
             if (!oml.NeedsRebindDataRebuild)
@@ -622,93 +416,6 @@ namespace ServiceStudio.Model
             }
         }
 
-        public void RebuildReferers()
-        {
-            DoWithoutTrackingChanges(() =>
-            {
-                referersManager.Clear();
-                referersForCompilerManager.Clear();
-                this.DoForSelfAndAllChildren((obj) =>
-                {
-                    if (obj is IReferer referer)
-                    {
-                        foreach (var referedObj in referer.ReferedObjects)
-                        {
-                            // References to system objects are not indexed, neither for referers
-                            // nor between compilation units.
-                            if (!referedObj.AbstractObjectKind.IsSystemObject)
-                            {
-                                referersManager.AddReferer(referedObj, referer);
-                                // The compiler index records dependencies between owning
-                                // compilation units rather than between individual objects.
-                                referersForCompilerManager.AddReferer(referedObj.OwnerCompilationUnit,
-                                    referer.AsAbstractObject.OwnerCompilationUnit);
-                            }
-                        }
-                    }
-                });
-            });
-            // The rebuild itself is not tracked as a change. The model is still marked modified,
-            // so the rebuilt index gets saved.
-            SetModified();
-        }
-
-        public void RebuildRebindData()
-        {
-            DoWithoutTrackingChanges(() =>
-            {
-                rebindManager.Clear();
-                this.DoForSelfAndAllChildren((obj) =>
-                {
-                    if (obj is IObjectWithPropertiesReferedByName objectWithNamedReferences)
-                    {
-                        foreach (var unboundReferenceName in objectWithNamedReferences.UnboundReferencesNames)
-                        {
-                            // Only names that are still unbound are registered. Resolved
-                            // references need no rebind entry.
-                            RegisterNamedReference(objectWithNamedReferences, unboundReferenceName);
-                        }
-                    }
-                });
-            });
-            SetModified();
-        }
-
-        public void RebuildVerifyCaches()
-        {
-            EnterLockESpace();
-            try
-            {
-                // Hidden messages for elements that previously existed in ESpace,
-                // may have been manually added to the VerifyCache by the user.
-                // Record them, to be copied into the cache when the object will be analysed (at a later stage in ILM).
-                pendingHiddenWarnings.Clear();
-                foreach (var cache in verifyCaches)
-                {
-                    // The hidden messages are captured before the caches are cleared. They are
-                    // keyed by object so they can be re-applied when each object's new cache is
-                    // created.
-                    pendingHiddenWarnings.Add(cache.Key, cache.Value.OwnHiddenMessages.LegacyToHashSet());
-                }
-                verifyCaches.Clear();
-            }
-            finally
-            {
-                ExitLockESpace();
-            }
-
-            // Caches are recreated outside the model lock, since InitVerifyCache may register them
-            // through AddVerifyCache, which takes the lock itself.
-            this.DoForSelfAndAllChildren((obj) =>
-            {
-                if (obj.NeedsVerifyCache)
-                {
-                    obj.InitVerifyCache(false);
-                }
-            });
-            // No need to save the model because verifyCachesManager is not saved in the model
-        }
-
         public void RebuildCompilationUnitsList()
         {
             DoWithoutTrackingChanges(() =>
@@ -744,48 +451,9 @@ namespace ServiceStudio.Model
             });
         }
 
-        private void LoadSignature()
-        {
-            using (var xml = oml.GetFragmentXmlReader("Signature"))
-                signatureManager.Load(xml);
-        }
-
         private void LoadVersions(OmlLoader loader)
         {
             versionsManager.Load(loader);
-        }
-
-        private void SaveVerifyCaches(Saver saver)
-        {
-            // Only verified caches that contain messages are persisted. Ordering by object key
-            // keeps the fragment's content stable between saves of an unchanged model.
-            saver.SaveChildrenInSeparateFragment("VerifyCaches", AllVerifyCaches.Where(c => c.IsVerified && c.HasMessages).OrderBy(c => c.ObjectKey));
-        }
-
-        private void SaveReferers()
-        {
-            using (var xml = oml.GetFragmentXmlWriter("ReferersData"))
-                referersManager.Save(xml);
-            using (var xml = oml.GetFragmentXmlWriter("ReferersForCompilerData"))
-                referersForCompilerManager.Save(xml);
-        }
-
-        private void SaveCompilationUnits()
-        {
-            using (var xml = oml.GetFragmentXmlWriter("CompilationUnits"))
-                compilationUnitsManager.Save(xml);
-        }
-
-        private void SaveSoftwareUnits()
-        {
-            using (var xml = oml.GetFragmentXmlWriter("SoftwareUnits"))
-                softwareUnitsManager.Save(xml);
-        }
-
-        private void SaveLicensedFeatures()
-        {
-            using (var xml = oml.GetFragmentXmlWriter("LicensedFeatures"))
-                licensedFeaturesManager.Save(xml);
         }
 
         private void SaveUnusedDependencies()

@@ -100,40 +100,6 @@ namespace ServiceStudio.Model {
             }
         }        
 
-        public void RunPendingRebinds(HashSet<AbstractObject> objectsBlockingRebind = null) {
-            // Rebinding one expression can queue others; the cap of 20 passes stops expressions
-            // that keep re-queuing each other.
-            const int maxLoopIterations = 20;
-            int currLoopIterations = 0;
-
-            bool recursiveRebinds = DoRecursiveRebinds;
-            DoRecursiveRebinds = false;  // We don't want rebind to be called on the objects that are going to rebind, or need to be refreshed.
-
-            try {
-                while (expressionsPendingRebind.Any() && currLoopIterations < maxLoopIterations) {
-                    // The snapshot lets the loop remove zombies and lets Rebind add or remove
-                    // entries without invalidating the enumeration.
-                    foreach(var expr in expressionsPendingRebind.ToArray()){
-                        // Zombie expressions are dropped instead of rebound, so the outer loop can
-                        // reach an empty list.
-                        if(expr.IsZombie) {
-                            expressionsPendingRebind.Remove(expr);
-                        }else {
-                            expr.Rebind(objectsBlockingRebind);
-                        }
-                    }
-                    currLoopIterations++;
-                }
-                // If we have any expression that shouldn't be in this list, we have a bug
-                expressionsPendingRebind.Where(e => e.GetObjectsBlockingRebind().IsEmpty()).MustBeEmpty("After running RunPendingRebinds, the expressionsPendingRebind collection should be empty.");
-            } finally {
-                // Reset in finally so an exception during Rebind cannot leave a stale depth for
-                // the next run.
-                CurrentRebindDepth = 0;
-                DoRecursiveRebinds = recursiveRebinds;
-            }
-        }
-
         private static IEnumerable<CollectionMetadata> GetReferenceCollectionsMetadata(bool groupByOwner, string folderName) {
             // Without grouping by owner no collection applies; any folder name not listed below
             // also yields nothing.

@@ -109,14 +109,6 @@ namespace ServiceStudio.Model
                     this.refererCompoundKey = refererCompoundKey;
                 }
 
-                public static void Create(ESpace eSpace, ReferersManager<RefererType, ReferredType> referersManager, Type type, CompoundKeyPart referedObj,
-                    CompoundKey refererCompoundKey)
-                {
-                    // The operation is built through a factory and recorded against this module's
-                    // instance id, so undo history stays per module.
-                    CreateAndAdd(eSpace.InstanceId, () => new AddRefererOperation(referersManager, type, referedObj, refererCompoundKey));
-                }
-
                 public override void Undo()
                 {
                     // Undo passes null for the third argument, the same value Redo of the remove
@@ -145,12 +137,6 @@ namespace ServiceStudio.Model
                     this.referedObj = referedObj;
                     this.refererCompoundKey = refererCompoundKey;
                     this.type = type;
-                }
-
-                public static void Create(ESpace eSpace, ReferersManager<RefererType, ReferredType> referersManager, Type type,
-                    CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
-                {
-                    CreateAndAdd(eSpace.InstanceId, () => new RemoveRefererOperation(referersManager, type, referedObj, refererCompoundKey));
                 }
 
                 public override void Undo()

@@ -19,7 +19,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using IObject = ServiceStudio.Model.Interfaces.IObject;
 using Constants = BridaNia.RuntimeCommon.Constants;
@@ -31,13 +31,6 @@ namespace ServiceStudio.Model {
 
         private sealed partial class SignatureManager {
             private sealed partial class AddSignatureOperation : Operation {
-                private AddSignatureOperation(ESpace eSpace, ITopLevelReferenceableElement referenceableElement) {
-                    this.eSpace = eSpace;
-                    // Keeps the compound key rather than the element itself. Undo and Redo resolve
-                    // it against the eSpace each time, so they act on whatever instance currently
-                    // carries that key.
-                    referenceableElementCompoundKey = referenceableElement.AsAbstractObject.Id.CompoundKey;
-                }
 
                 public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElement) {
                     // The factory builds the operation only when the undo machinery calls it,
@@ -54,39 +47,9 @@ namespace ServiceStudio.Model {
                     var referenceableElement = (ITopLevelReferenceableElement) CompoundKeyResolver.GetObject(referenceableElementCompoundKey, eSpace);
                     eSpace.signatureManager.AddSignature(referenceableElement);
                 }
-
-                public override void Dispose() { }
-
-                public override string ToString() {
-                    return $"Add Signature {eSpace.Key}, {referenceableElementCompoundKey}";
-                }
             }
 
             private partial class ReferenceElementInfo {
-                public ReferenceElementInfo(ITopLevelReferenceableElement referenceableElement, CompoundKey compoundKey = null) {
-                    ReferenceableElement = referenceableElement;
-                    CompoundKey = compoundKey;
-
-                    AbstractObject parent = referenceableElement.AsAbstractObject.GetParent();
-
-                    // Depth is the number of ancestors. An element with no parent has depth 0; an
-                    // element under the eSpace, which itself has no parent, has depth 1.
-                    while (parent != null) {
-                        depth++;
-
-                        parent = parent.GetParent();
-                    }
-                }
-
-                /// <summary>
-                /// Orders shallower elements first. Elements at the same depth are ordered by their
-                /// Key, so the order is fixed for a given set.
-                /// </summary>
-                public int CompareTo(ReferenceElementInfo other) {
-                    int retVal = depth.CompareTo(other.depth);
-
-                    return retVal == 0 ? ReferenceableElement.AsAbstractObject.Key.CompareTo(other.ReferenceableElement.AsAbstractObject.Key) : retVal;
-                }
             }
 
             private sealed partial class InvalidateSignatureOperation : InvalidateCacheOperation {
@@ -108,25 +71,6 @@ namespace ServiceStudio.Model {
                 public static void Create(ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement) {
                     CreateAndAddCacheFieldOperation(eSpace, () => new InvalidateSignatureOperation(eSpace, topLevelReferenceableElement));
                 }
-
-                public override string ToString() {
-                    return base.ToString() + ", " + topLevelReferenceableElementCompoundKey;
-                }
-
-                public override bool Equals(object obj) {
-                    var other = obj as InvalidateSignatureOperation;
-
-                    // Two operations are equal only when the base cache operation matches and they
-                    // target the same element. Repeated invalidations of one element therefore
-                    // compare equal.
-                    return other != null && base.Equals(obj) && topLevelReferenceableElementCompoundKey == other.topLevelReferenceableElementCompoundKey;
-                }
-
-                public override int GetHashCode() {
-                    // Combines the same two parts that Equals compares, so equal operations hash
-                    // alike.
-                    return base.GetHashCode() ^ topLevelReferenceableElementCompoundKey.GetHashCode();
-                }
             }
 
             public partial class InvalidSignaturesCollection : ISignaturesCollection<ObjectKey> {
@@ -134,33 +78,8 @@ namespace ServiceStudio.Model {
                     invalidSignaturesCache = signaturesCache;
                 }
 
-                public bool Add(ObjectKey objectKey, SignatureWrapper signature = null) {
-                    // Invalid and not-needed entries share one dictionary keyed by object key.
-                    // This overwrites whatever entry was stored under the key, whatever its state,
-                    // and keeps only the compound key of the given wrapper, not its signature.
-                    invalidSignaturesCache[objectKey] = new SignatureWrapper(SignatureState.Invalid, null, signature.CompoundKey);
-
-                    return true;
-                }
-
-                public bool Remove(ObjectKey objectKey, SignatureWrapper signature = null, bool skipCheckResult = false) {
-                    // Removes the entry only when it is in the Invalid state. An entry of another
-                    // state under the same key is left alone and the call returns false, so this
-                    // collection never drops entries it does not own.
-                    return invalidSignaturesCache.TryGetValue(objectKey, out SignatureWrapper currentValue) && currentValue.State == SignatureState.Invalid && invalidSignaturesCache.Remove(objectKey);
-                }
-
                 public Dictionary<ObjectKey, SignatureInfo> GetAllWithSignatureInfos() {
                     throw new NotSupportedException("Invalid signatures do not support this method.");
-                }
-
-                public IEnumerable<CompoundKey> GetAllCompoundKeys() {
-                    return invalidSignaturesCache.Where(entry => entry.Value.State == Model.SignatureState.Invalid)
-                        .Select(entry => entry.Value.CompoundKey);
-                }
-
-                public bool Contains(ObjectKey objectKey, SignatureWrapper signature = null) {
-                    return invalidSignaturesCache.TryGetValue(objectKey, out SignatureWrapper currentValue) && currentValue.State == Model.SignatureState.Invalid;
                 }
 
                 public void Clear() {
@@ -182,26 +101,8 @@ namespace ServiceStudio.Model {
                     notNeededSignaturesCache = signaturesCache;
                 }
 
-                public bool Add(ObjectKey objectKey, SignatureWrapper signature = null) {
-                    // Overwrites any entry under this key, including an Invalid one, so one object
-                    // key holds a single state at a time.
-                    notNeededSignaturesCache[objectKey] = new SignatureWrapper(SignatureState.NotNeeded, null, signature.CompoundKey);
-
-                    return true;
-                }
-
-                public bool Remove(ObjectKey objectKey, SignatureWrapper signature = null, bool skipCheckResult = false) {
-                    // Returns false and keeps the entry unless it is in the NotNeeded state.
-                    return notNeededSignaturesCache.TryGetValue(objectKey, out SignatureWrapper currentValue) && currentValue.State == SignatureState.NotNeeded && notNeededSignaturesCache.Remove(objectKey);
-                }
-
                 public Dictionary<ObjectKey, SignatureInfo> GetAllWithSignatureInfos() {
                     throw new NotSupportedException("NotNeeded signatures do not support this method.");
-                }
-
-                public IEnumerable<CompoundKey> GetAllCompoundKeys() {
-                    return notNeededSignaturesCache.Where(entry => entry.Value.State == Model.SignatureState.NotNeeded)
-                        .Select(entry => entry.Value.CompoundKey);
                 }
 
                 public void Clear() {
@@ -215,19 +116,9 @@ namespace ServiceStudio.Model {
                         notNeededSignaturesCache.Remove(objectKey);
                     }
                 }
-
-                public bool Contains(ObjectKey objectKey, SignatureWrapper signature = null) {
-                    return notNeededSignaturesCache.TryGetValue(objectKey, out SignatureWrapper currentValue) && currentValue.State == Model.SignatureState.NotNeeded;
-                }
             }
 
             private sealed partial class RemoveSignatureOperation : Operation {
-                private RemoveSignatureOperation(ESpace eSpace, ITopLevelReferenceableElement referenceableElement) {
-                    this.eSpace = eSpace;
-                    // Stores the compound key so Undo and Redo can find the element again after it
-                    // was replaced by another instance with the same key.
-                    referenceableElementCompoundKey = referenceableElement.AsAbstractObject.Id.CompoundKey;
-                }
 
                 public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElementCompoundKey) {
                     CreateAndAdd(eSpace.InstanceId, () => new RemoveSignatureOperation(eSpace, referenceableElementCompoundKey));
@@ -245,24 +136,9 @@ namespace ServiceStudio.Model {
                     var referenceableElement = (ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(referenceableElementCompoundKey, eSpace);
                     eSpace.signatureManager.RemoveSignature(referenceableElement);
                 }
-
-                public override void Dispose() { }
-
-                public override string ToString() {
-                    return $"Remove Signature {eSpace.Key}, {referenceableElementCompoundKey}";
-                }
             }
 
             private partial class SignatureElements {
-                /// <summary>
-                /// Copies only the two XElement references, not the trees. Restoring a clone points
-                /// writing back at the same parent elements.
-                /// </summary>
-                public SignatureElements Clone() {
-                    return new SignatureElements {
-                        FullSignature = FullSignature, CompatibilitySignature = CompatibilitySignature
-                    };
-                }
             }
 
             private sealed partial class SignatureSerializer : BaseXmlSerializer {
@@ -288,8 +164,6 @@ namespace ServiceStudio.Model {
                     referenceElementBeingSerialized.SavePropertyElements(this);
                     referenceElementBeingSerialized.SaveChildren(this);
                 }
-
-                public override bool IsSignatureSerializer => true;
 
                 private void AddProperty(IPropertyMetadata property, Action<XElement> action) {
                     // A property excluded from the signature is written to neither form.
@@ -336,88 +210,6 @@ namespace ServiceStudio.Model {
                     }
                 }
 
-                private void AddElement(bool includeInCompatibilitySignature, string tagName) {
-                    // Writing moves into the new child element. The caller restores the previous
-                    // position afterwards.
-                    currentElement.FullSignature = currentElement.FullSignature.AddElement(tagName);
-
-                    if (currentElement.CompatibilitySignature != null) {
-                        // When the aggregator is left out of the compatibility form, that form is
-                        // set to null. Everything beneath it is then skipped there until the
-                        // previous element is restored.
-                        currentElement.CompatibilitySignature = includeInCompatibilitySignature ? currentElement.CompatibilitySignature.AddElement(tagName) : null;
-                    }
-                }
-
-                public override void AddElement(IPropertyMetadata property, string value) {
-                    AddProperty(property, elem => {
-                        elem.Add(new XElement(property.Name, value));
-                    });
-                }
-
-                private void InnerAddAttribute(IPropertyMetadata property, string fullSigValue, string compatibilitySigValue) {
-                    AddProperty(property, elem => {
-                        elem.Add(new XAttribute(property.Name, fullSigValue));
-                    }, elem => {
-                        elem.Add(new XAttribute(property.Name, compatibilitySigValue));
-                    });
-                }
-
-                protected override void InnerAddAttribute(IPropertyMetadata property, string value) {
-                    AddProperty(property, elem => {
-                        elem.Add(new XAttribute(property.Name, value));
-                    });
-                }
-
-                /// <summary>
-                /// Hashes are never part of a signature.
-                /// </summary>
-                public override bool ShouldSerializeHash(HashType hash, AbstractObject owner) {
-                    return false;
-                }
-
-                public override void SaveReference(IReferer referer, IPropertyMetadata referenceProperty, IPropertyMetadata previousValueProperty, AbstractObject referedObject) {
-                    // Reference properties must never be excluded from the signature; this asserts
-                    // it.
-                    referenceProperty.ExcludeFromSignature.MustBeFalse();
-
-                    if (referedObject == null)
-                        return;
-
-                    // The full form records the global reference key and the compatibility form
-                    // records the compatible key.
-                    string fullKey = referedObject.GetGlobalReferenceKey();
-                    string compatibilityKey = referedObject.GetCompatibleReferenceKey();
-                    InnerAddAttribute(referenceProperty, fullKey, compatibilityKey);
-                    var anonymousStructureParent = referedObject.FindParentOrSelf<AnonymousStructure>();
-
-                    // Field types of a non-system anonymous structure are added as dependencies,
-                    // because the reference relies on them.
-                    if (anonymousStructureParent != null && !anonymousStructureParent.FromSystemStructure) {
-                        anonymousStructureParent.Attributes.Apply(field => {
-                            AddToDependencies(field.Type);
-                        });
-
-                        RecursivelyAddAnonymousTypes(anonymousStructureParent);
-                    }
-
-                    // A non-system list type depends on its element type. A null element type adds
-                    // nothing.
-                    if (referedObject is ListType typeList && !typeList.FromSystemStructure) {
-                        RecursivelyAddAnonymousTypes(typeList);
-                        if (typeList.ElementType != null)
-                            AddToDependencies(typeList.ElementType);
-                    }
-
-                    // Any non-system referenced object must be, or be inside, a referenceable or
-                    // reference element, or be an anonymous type, before it is recorded.
-                    if (!referedObject.AbstractObjectKind.IsSystemObject && !referedObject.FromSystemStructure) {
-                        (referedObject.IsOrIsInside<IReferenceableElement>() || referedObject.IsOrIsInside<IReferenceElement>() || referedObject is IAnonymousType)
-                            .MustBeTrue();
-                        AddToDependencies(referedObject);
-                    }
-                }
-
                 private void AddToDependencies(AbstractObject referedObject) {
                     if (referedObject != null) {
                         // Each dependency is raised to its top-level reference element. Failing
@@ -442,43 +234,6 @@ namespace ServiceStudio.Model {
                                 externalDependencies.Add(key);
                             }
                         }
-                    }
-                }
-
-                protected override void InnerSaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children, int count) {
-                    bool includeInCompatibilitySignature;
-                    // Only aggregator names that match a CollectionIndex value are checked against
-                    // the signature rules. Any other name goes to the full signature only.
-                    if (!aggregatorTagName.IsEmpty() && Enum.IsDefined(typeof(CollectionIndex), aggregatorTagName)) {
-                        var aggregatorEnum = (CollectionIndex) Enum.Parse(typeof(CollectionIndex), aggregatorTagName);
-
-                        // Collections that are not present in the signature are skipped entirely,
-                        // together with all their children.
-                        if (!IsPresentInSignature(aggregatorEnum))
-                            return;
-
-                        includeInCompatibilitySignature = ModelConstants.IncludeInCompatibilitySignature[aggregatorEnum];
-                    } else {
-                        includeInCompatibilitySignature = false;
-                    }
-
-                    // Saved so the writing position returns to this element even when saving a
-                    // child throws.
-                    SignatureElements previousElement = currentElement.Clone();
-                    try {
-                        // An empty aggregator name writes the children directly into the current
-                        // element, without a wrapping tag.
-                        if (!aggregatorTagName.IsEmpty())
-                            AddElement(includeInCompatibilitySignature, aggregatorTagName);
-
-                        // The filtered children are put into an array before any child is saved,
-                        // so the whole filter runs first.
-                        children.Where(child => !ExcludeFromSignature((IXmlSerializable) child))
-                            .ToArray()
-                            .AsEnumerable()
-                            .Apply(child => InnerSaveObject((IXmlSerializable) child));
-                    } finally {
-                        currentElement = previousElement;
                     }
                 }
 

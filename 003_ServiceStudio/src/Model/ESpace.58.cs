@@ -35,9 +35,6 @@ namespace ServiceStudio.Model {
     public sealed partial class ESpace {
 
         private sealed partial class SignatureManager {
-            public SignatureManager(ESpace owner) {
-                this.owner = owner;
-            }
 
             public XDocument Save() {
                 Oml.Writer writer = new Oml.Writer();
@@ -125,52 +122,12 @@ namespace ServiceStudio.Model {
 
                 return writer.SaveToDocument();
             }
-
-            private IEnumerable<IAnonymousType> AnonymousTypes {
-                get {
-                    // Several signatures can refer to the same anonymous type; Distinct makes each
-                    // one yield at most once, so its signature is written once.
-                    foreach (Pair<CTypeKind, Guid> kind in ValidSignatureValues.SelectMany(info => info.ReferedAnonymousTypes).Distinct()) {
-                        Guid uniqueId = kind.Second;
-                        switch (kind.First) {
-                            case CTypeKind.AnonymousStructure: {
-                                    // A referenced type that no longer exists on the owner is
-                                    // skipped silently. SingleOrDefault throws if two structures
-                                    // share a UniqueId.
-                                    AnonymousStructure structure = owner.AnonymousStructures.SingleOrDefault(s => s.UniqueId == uniqueId);
-                                    if (structure != null) {
-                                        yield return structure;
-                                    }
-                                }
-                                break;
-                            case CTypeKind.ListType: {
-                                    ListType structure = owner.ListTypes.SingleOrDefault(s => s.UniqueId == uniqueId);
-                                    if (structure != null) {
-                                        yield return structure;
-                                    }
-                                }
-                                break;
-                            // Only structures and list types are expected here; any new compound
-                            // type kind must get its own case, or saving throws.
-                            default:
-                                throw new InvalidOperationException("There's a case missing in this switch");
-                        }
-                    }
-                }
-            }
         }
 
         private sealed partial class SoftwareUnitsManager {
             private sealed partial class ExpressionSUVisitor : ExpressionElementVisitor {
                 public ExpressionSUVisitor(SoftwareUnitsManager manager) {
                     this.manager = manager;
-                }
-
-                public override VisitorResult OnEnter(CompoundIdentifier element) {
-                    if (element.ReferedObject is AbstractResource) {
-                        manager.Add(SoftwareUnitClass.WebResourceExpression);
-                    }
-                    return base.OnEnter(element);
                 }
 
                 public override VisitorResult OnEnter(CallFunction element) {
@@ -250,18 +207,6 @@ namespace ServiceStudio.Model {
                     Parent = Id.NULL.ToString(),
                     IsExternal = IsExternal.ToString()
                 }.ToRow();
-            }
-            
-            public void Add(SoftwareUnitClass suClass) {
-                int currentValue;
-                // Static files are never counted.
-                if (suClass == SoftwareUnitClass.StaticFile) {
-                    return;
-                } else if (softwareElemsReferences.TryGetValue(suClass, out currentValue)) {
-                    softwareElemsReferences[suClass] = currentValue + 1;
-                } else {
-                    softwareElemsReferences.Add(suClass, 1);
-                }
             }
 
             private Dictionary<SoftwareUnitClass, int> softwareElemsReferences = new Dictionary<SoftwareUnitClass, int>();

@@ -39,40 +39,6 @@ namespace ServiceStudio.Model
         IObjectWithJsModule, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithServerSideController, IObjectWithScriptDependencies,
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
-        // Indexes all the named references
-        // Example: An action has as property the name of an Entity.
-        // That Entity reference made by the name will be indexed by this class to improve the performance.
-        public void RegisterNamedReference(IObjectWithPropertiesReferedByName obj, String referenceName)
-        {
-            // Zombie objects are ignored so that a deleted object never re-enters the rebind
-            // index. The name must not be empty.
-            if (!obj.AsAbstractObject.IsZombie)
-                rebindManager.Register(obj, referenceName.AndCheckNotEmpty());
-        }
-
-        public void RegisterNamedReference(IObjectWithPropertiesReferedByName obj, PreviousValue previousValue)
-        {
-            if (!obj.AsAbstractObject.IsZombie)
-                RegisterNamedReference(obj, previousValue.PreviousName);
-        }
-
-        public void UnregisterAllNamedReferences(IObjectWithPropertiesReferedByName obj)
-        {
-            if (!obj.AsAbstractObject.IsZombie)
-                rebindManager.UnregisterAll(obj);
-        }
-
-        public void UnregisterNamedReference(IObjectWithPropertiesReferedByName obj, String referenceName)
-        {
-            if (!obj.AsAbstractObject.IsZombie)
-                rebindManager.Unregister(obj, referenceName);
-        }
-
-        public void UnregisterNamedReference(IObjectWithPropertiesReferedByName obj, PreviousValue previousValue)
-        {
-            if (!obj.AsAbstractObject.IsZombie)
-                UnregisterNamedReference(obj, previousValue.PreviousName);
-        }
 
         #region Properties
 
@@ -84,75 +50,9 @@ namespace ServiceStudio.Model
             }
         }
 
-        /// <summary>
-        /// The eSpace itself is never reported as referenced.
-        /// </summary>
-        internal IEnumerable<CompoundKey> GetReferers(AbstractObject obj)
-        {
-            if (obj == this)
-                return Enumerable.Empty<CompoundKey>();
-
-            return referersManager.GetReferers(obj);
-        }
-
-        internal IEnumerable<CompoundKey> GetReferers<ObjectType>(AbstractObject obj) where ObjectType : IObject
-        {
-            // While referers are pending a rebuild the index is stale, so nothing is returned
-            // rather than a partial answer. The untyped overload above does not check this.
-            if (obj == this || oml.NeedsReferersRebuild)
-                return Enumerable.Empty<CompoundKey>();
-
-            return referersManager.GetReferers<ObjectType>(obj);
-        }
-
         #endregion
 
         #region Internal Methods
-
-        /// <summary>
-        /// Updates are skipped while a rebuild is pending, because the rebuild will repopulate both
-        /// indexes. The referer and the referred object must belong to the same eSpace.
-        /// </summary>
-        internal void AddReferer(AbstractObject obj, IReferer referer)
-        {
-            if (!oml.NeedsReferersRebuild)
-            {
-                obj.MustNotBe(this);
-                obj.OwnerESpace.MustBe(referer.AsAbstractObject.OwnerESpace);
-
-                referersManager.AddReferer(obj, referer);
-
-                // Compiler dependencies are tracked per compilation unit, so references between
-                // objects are also recorded as a dependency between their owning units.
-                referersForCompilerManager.AddReferer(obj.OwnerCompilationUnit, referer.AsAbstractObject.OwnerCompilationUnit);
-            }
-        }
-
-        internal void RemoveReferer(AbstractObject obj, IReferer referer)
-        {
-            if (!oml.NeedsReferersRebuild)
-            {
-                obj.MustNotBe(this);
-
-                referersManager.RemoveReferer(obj, referer);
-
-                referersForCompilerManager.RemoveReferer(obj.OwnerCompilationUnit, referer.AsAbstractObject.OwnerCompilationUnit);
-            }
-        }
-
-        /// <summary>
-        /// Both the reference index and the named-reference index are cleared for the object. A
-        /// deleted object could otherwise be rebound by name later.
-        /// </summary>
-        internal void OnDelete(AbstractObject obj)
-        {
-            obj.MustNotBe(this);
-
-            referersManager.OnDelete(obj);
-
-            if (obj is IObjectWithPropertiesReferedByName)
-                rebindManager.UnregisterAll((IObjectWithPropertiesReferedByName)obj);
-        }
 
         internal void RegisterLostTranslation(AbstractObject parent, TextResource resource, string defaultLangValue)
         {
@@ -162,17 +62,6 @@ namespace ServiceStudio.Model
         internal TextResource RebindLostTranslation(AbstractObject parent, string resourceName)
         {
             return lostTranslationsManager.Rebind(parent, parent.GetFullResourceName(resourceName));
-        }
-
-        internal void RegisterCompilationUnit(AbstractObject obj)
-        {
-            if (obj.AbstractObjectKind.IsCompilationUnit)
-            {
-                // Need to create the list, otherwise the LoadOML goes boom
-                if (compilationUnitsManager == null)
-                    compilationUnitsManager = new CompilationUnitsManager();
-                compilationUnitsManager.Add(obj);
-            }
         }
 
         /// <summary>

@@ -17,17 +17,17 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.FlowDocument;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.UserSettings.Settings;
+using static ServiceStudio.UserSettings.Settings;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

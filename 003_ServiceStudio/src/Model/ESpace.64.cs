@@ -11,11 +11,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 
 using ITrackableObject = ServiceStudio.Undo.ITrackableObject;
 

@@ -12,11 +12,11 @@ using ServiceStudio.Common;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model;
 

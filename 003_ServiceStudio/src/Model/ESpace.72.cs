@@ -40,17 +40,6 @@ namespace ServiceStudio.Model
             }
         }
 
-
-        internal void EnterUpgradeableReadLock()
-        {
-            modelLock.EnterUpgradeableReadLock();
-        }
-
-        internal void ExitUpgradeableReadLock()
-        {
-            modelLock.ExitUpgradeableReadLock();
-        }
-
         internal override void EnterWriteLock()
         {
             try
@@ -66,112 +55,12 @@ namespace ServiceStudio.Model
             }
         }
 
-        internal override void ExitWriteLock()
-        {
-            modelLock.ExitWriteLock();
-        }
-
-        internal override void EnterExclusiveOperation()
-        {
-            modelLock.EnterExclusiveOperation();
-        }
-
-        internal override void ExitExclusiveOperation()
-        {
-            modelLock.ExitExclusiveOperation();
-        }
-
-        internal void ExecuteWithCleanPermissions(Action action)
-        {
-            modelLock.ExecuteWithCleanPermissions(action);
-        }
-
-        public void DoReadOperation(Action action)
-        {
-            modelLock.DoReadOperation(action);
-        }
-
-        public T DoReadOperation<T>(Func<T> func)
-        {
-            return modelLock.DoReadOperation(func);
-        }
-
-        public void ExecuteInTaskWithSameModelPermissions(Action action, Action<Task> waitAction)
-        {
-            modelLock.ExecuteInTaskWithSamePermissions(action, waitAction);
-        }
-
-        internal void DoModelChangeAffectingScopeCaches(bool isLazyLoading, Action modelChangeAction)
-        {
-            // During lazy loading the change runs directly; otherwise it runs exclusively against
-            // iteration over scope model collections.
-            if (isLazyLoading)
-            {
-                modelChangeAction();
-            }
-            else
-            {
-                ScopeModelCollectionIterationLock.DoExclusiveOperation(modelChangeAction);
-            }
-        }
-
-        /// <summary>
-        /// Refreshing is allowed either when locking is off entirely or when this thread holds the
-        /// write lock.
-        /// </summary>
-        internal bool CanRefreshCachePropertiesNow => !modelLock.Enabled || modelLock.HoldsWriteLock;
-
-        internal bool CanRefreshVerifyCacheNow => !modelLock.Enabled || modelLock.HoldsWriteLock;
-
-        internal bool ModelLockIsEnabled => modelLock.Enabled;
-
-        internal bool HoldsModelWriteLock => modelLock.HoldsWriteLock;
-
-        private void InitializeModelLock()
-        {
-            if (!ESpaceInstances.IsUnregisteredESpace(this))
-            {
-                // The scope iteration lock is enabled for every registered module, whichever
-                // concurrency mechanism is in use.
-                scopeModelCollectionIterationLock.Enabled = true;
-                if (FeaturesProvider.Values.NewModelConcurrencyMechanism)
-                {
-                    modelLock.Enabled = true;
-                    verifyCacheLock.Enabled = true;
-                }
-            }
-        }
-
-        public static IEnumerable<ESpace> EnterOnExceptionMode()
-        {
-            // Only modules whose lock is currently enabled are disabled and returned, so
-            // ExitOnExceptionMode re-enables exactly those and leaves modules that were already
-            // disabled as they were.
-            var enabledESpaces = ESpaceInstances.LoadedESpaces.Where(e => e.modelLock.Enabled).ToArray();
-            enabledESpaces.Apply(e => e.modelLock.Enabled = false);
-            return enabledESpaces;
-        }
-
-        public static void ExitOnExceptionMode(IEnumerable<ESpace> unlockedESpaces)
-        {
-            unlockedESpaces.Apply(e => e.modelLock.Enabled = true);
-        }
-
         public void MarkESpaceMergedWith(ESpace foreign)
         {
             // Both the header hash and the freshly computed general hash of the foreign module are
             // recorded as base versions, with the foreign module's last-modified time.
             versionsManager.AddBasedOnVersion(foreign.Oml.Header.GeneralHash, foreign.Oml.Header.LastModifiedUTC, false);
             versionsManager.AddBasedOnVersion(foreign.GetHash(HashType.General), foreign.Oml.Header.LastModifiedUTC, false);
-        }
-        internal void OnNewTopLevelReferenceableElement(ITopLevelReferenceableElement topLevelReferenceableElement)
-        {
-            signatureManager.OnNewTopLevelReferenceableElement(topLevelReferenceableElement);
-        }
-
-        internal void OnTopLevelReferenceableElementRemoved(ITopLevelReferenceableElement topLevelReferenceableElement)
-        {
-            signatureManager.OnTopLevelReferenceableElementRemoved(topLevelReferenceableElement);
         }
 
         public void OnTopLevelReferenceableElementChanged(ITopLevelReferenceableElement topLevelReferenceableElement, HashSet<ITopLevelReferenceableElement> invalidatedSignatures)
@@ -204,27 +93,6 @@ namespace ServiceStudio.Model
             signatureManager.UpdateSignatures();
         }
 
-        public AbstractObject ObjectInEdition
-        {
-            get
-            {
-                var key = oml.Header.ObjectInEdition;
-                // A stored key that no longer resolves yields null rather than an exception.
-                return key == null ? null : CompoundKeyResolver.TryGetObject(key, this);
-            }
-            set
-            {
-                oml.Header.ObjectInEdition = CompoundKeyCreator.Create(value, this);
-            }
-        }
-
-        public string PresenterState => oml.Header.PresenterState;
-
-        public void ClearPresenterState()
-        {
-            oml.Header.PresenterState = null;
-        }
-
         public void StorePresenterState()
         {
             var aggregatorPresenter = Runtime.Instance.GetAggregator(this);
@@ -233,104 +101,12 @@ namespace ServiceStudio.Model
         }
 
         private bool signatureRegenerationDuringLoadCompleted;
-        public bool SignatureRegenerationPhaseCompleted
-        {
-            get => signatureRegenerationDuringLoadCompleted;
-            private set
-            {
-                // One-way flag: once true it can never be set again, not even to true, so the
-                // completion of signature regeneration during load is recorded exactly once.
-                if (signatureRegenerationDuringLoadCompleted) throw new InvalidOperationException($"The field {nameof(SignatureRegenerationPhaseCompleted)} cannot be set once its value is true.");
-                signatureRegenerationDuringLoadCompleted = value;
-            }
-        }
 
         private long globalGeneration = 0;
         public long GlobalGeneration
         {
             get { return globalGeneration; }
         }
-
-        public void SetModified()
-        {
-            // The cache invalidation is registered before the state changes below, and it replays
-            // SetModified on the same object.
-            Operations.CreateInvalidateCache<ESpace>(this, Operations.CacheType.Modified, obj => obj.SetModified());
-            // Generation is bumped on every modification, so readers can compare two values to
-            // tell whether the model changed between them.
-            globalGeneration++;
-            WasModifiedSinceLastSave = true;
-            oml.Header.LastModifiedUTC = DateTime.UtcNow;
-            // Any edit means the module no longer matches the version it was directly upgraded
-            // from, so that link is reset.
-            oml.Header.DirectUpgradeFrom = BridaNia.FrameworkExtensions.Hash.InvalidHash;
-            LastChangedBy = string.Empty;
-            InvalidateNeedsSignatureCaches();
-            SimulateUploadedAndNotModifed = false;
-            softwareUnitsManager.Invalidate();
-        }
-
-        protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
-        {
-            base.OnAfterCollectionUpdate(collection, reason);
-            // Every collection change counts as a modification; the base handling runs first.
-            SetModified();
-        }
-
-        public BridaNia.Model.Implementation.Oml.Oml Oml => oml;
-
-        public string ActivationCode
-        {
-            get
-            {
-                // A missing code is exposed as an empty string, and the setter stores null as
-                // empty, so null and empty compare equal and never trigger a change.
-                return oml.Header.ActivationCode ?? string.Empty;
-            }
-            set
-            {
-                value = value ?? string.Empty;
-                if (ActivationCode != value)
-                {
-                    oml.Header.ActivationCode = value;
-
-                    // The activation code is compiled into the client, so compiling the new one won't reflect the new one
-                    // if we don't regenerate the signature of the eSpace.
-                    IncreaseViewGeneration();
-                    SetModified();
-                }
-            }
-        }
-
-        public string ProductId => oml.Header.ProductId ?? string.Empty;
-        public string ProductName => oml.Header.ProductName ?? string.Empty;
-        public bool IsOpenSource => oml.Header.IsOpenSourceProduct;
-
-        public string GetProductKeyCache() => oml.GetProductKeyCache();
-
-        public void SetProductData(string productId, string productName, string productKey, bool isOpenSource)
-        {
-            oml.SetProductData(productId, productName, productKey, isOpenSource);
-            // Product data changes also bump the view generation so that the client is regenerated
-            // with the new data, as for the activation code.
-            IncreaseViewGeneration();
-            SetModified();
-        }
-
-        public IEnumerable<Pair<string, IEnumerable<CompoundKey>>> RebindManagerObjectsByReferenceName => rebindManager.ObjectsByReferenceName;
-
-        public void ClearRebindManagerData()
-        {
-            // Marks the module modified only when there was data to clear, so clearing an empty
-            // manager leaves the saved state untouched.
-            if (!rebindManager.ObjectsByReferenceName.IsEmpty())
-            {
-                rebindManager.Clear();
-                SetModified();
-            }
-        }
-
-        public Guid InstanceId => oml.InstanceId;
 
         public static ESpace Create(
             string moduleName, IInformationForESpaceUpgrade informationForUpgrader, SegmentationKind espaceType = default(SegmentationKind), bool isTemplatesBundleESpace = false,
@@ -352,30 +128,6 @@ namespace ServiceStudio.Model
             // registered ones the new concurrency locks are enabled only when that feature is on.
             space.InitializeModelLock();
             return space;
-        }
-        public static ESpace CreateForRefreshReferences(BridaNia.MetaModel.Enumerations.SegmentationKind eSpaceType, bool espaceIsIsolated)
-        {
-            var espace = CreateUnregistered("Dummy_ARR", eSpaceType);
-            espace.IsInIsolated = espaceIsIsolated;
-            return espace;
-        }
-        /// <summary>
-        /// Use this to create an ESpace not registered as session in the runtime and not registered as loaded espace on ESpaceInstances
-        /// </summary>
-        public static ESpace CreateUnregistered(string name, SegmentationKind espaceType = default(SegmentationKind), bool isTemplatesBundleESpace = false)
-        {
-            var newEspace = new ESpace(unregister: true, upgradeInformation: null, espaceType: espaceType, isTemplatesBundleESpace: isTemplatesBundleESpace);
-            newEspace.SetName(name);
-            return newEspace;
-        }
-        /// <summary>
-        /// DO NOT use this unless you are creating an ESpace to be used internally in a method to support the calculation of signatures and hashes of an ESpace
-        /// </summary>
-        internal static ESpace CreateForSignatureCalculation(ESpace sourceESpace)
-        {
-            var espace = new ESpace(unregister: true, upgradeInformation: null, espaceType: sourceESpace.ESpaceType, isTemplatesBundleESpace: false, createForSignatureCalculation: true);
-            espace.SetName("Dummy_SignatureGen");
-            return espace;
         }
 
         private void CommonInit(bool isNew, bool skipInitialObjectsCreation = false, PlatformServerVersion targetPlatform = default(PlatformServerVersion))
@@ -416,43 +168,6 @@ namespace ServiceStudio.Model
                 this.Verify();
                 WasModifiedSinceLastSave = false;
             }
-        }
-
-        [DebuggerNonUserCode]
-        internal void LoadCacheableCollection(AbstractObject parent, CollectionIndex collectionIndex)
-        {
-            // While a full load is in progress exceptions propagate unwrapped; outside it they are
-            // wrapped in LazyLoadException carrying the module, parent and collection.
-            if (loader.Loading)
-            {
-                InnerLoadCacheableCollection(parent, collectionIndex);
-            }
-            else
-            {
-                try
-                {
-                    InnerLoadCacheableCollection(parent, collectionIndex);
-                }
-                catch (Exception e)
-                {
-                    throw new LazyLoadException(this, parent, collectionIndex, e);
-                }
-            }
-        }
-
-        [DebuggerNonUserCode]
-        private void InnerLoadCacheableCollection(AbstractObject parent, CollectionIndex collectionIndex)
-        {
-            // Lazy loading writes into the model, so read-only mode is lifted and change tracking
-            // is suppressed so that loading does not count as an edit.
-            DisableReadOnlyModeIn(() =>
-            DoWithoutTrackingChanges(() =>
-                { loader.LazyLoadCollection(parent, collectionIndex); }));
-        }
-
-        static public ESpace Load(byte[] bytes, string productKey, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool skipUpgradesForForge = false)
-        {
-            return ESpace.Load(bytes, null, productKey, null, informationForUpgrader, isAvailable, skipUpgradesForForge);
         }
 
         public static ESpace Load(byte[] bytes, string initialLastSavePath, string productKey, bool? forceModifiedFlag, IInformationForESpaceUpgrade informationForUpgrader, Predicate<ModelFeature> isAvailable = null, bool skipUpgradesForForge = false, bool? isIsolated = null)

@@ -24,7 +24,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using Visibility = BridaNia.Model.Visibility;
 using CollectionIndexExtensions = BridaNia.Model.Implementation.CollectionIndexExtensions;
@@ -74,14 +74,6 @@ namespace ServiceStudio.Model
         {
             private partial class AddRefererOperation : Operation
             {
-                private AddRefererOperation(ESpace.ReferersManager<RefererType, ReferredType> referersManager,
-                    System.Type type, CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
-                {
-                    this.referersManager = referersManager;
-                    this.type = type;
-                    this.referedObj = referedObj;
-                    this.refererCompoundKey = refererCompoundKey;
-                }
 
                 public static void Create(ESpace eSpace, ESpace.ReferersManager<RefererType, ReferredType> referersManager, System.Type type,
                     CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
@@ -91,66 +83,15 @@ namespace ServiceStudio.Model
                     // even though Undo does not use it.
                     CreateAndAdd(eSpace.InstanceId, () => new ESpace.ReferersManager<RefererType, ReferredType>.AddRefererOperation(referersManager, type, referedObj, refererCompoundKey));
                 }
-                public override void Undo()
-                {
-                    referersManager.RemoveReferer(referedObj, refererCompoundKey);
-                }
-
-                public override void Redo()
-                {
-                    referersManager.AddReferer(type, referedObj, refererCompoundKey);
-                }
-
-                public override void Dispose()
-                {
-                }
-
-                public override string ToString()
-                {
-                    return $"RefererManager.AddReferer {referedObj}, {refererCompoundKey}";
-                }
             }
 
             private partial class RemoveRefererOperation : Operation
             {
-                /// <summary>
-                /// Stores the type because undoing a removal calls AddReferer, which needs it.
-                /// </summary>
-                private RemoveRefererOperation(ESpace.ReferersManager<RefererType, ReferredType> referersManager,
-                    System.Type type, CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
-                {
-                    this.referersManager = referersManager;
-                    this.referedObj = referedObj;
-                    this.refererCompoundKey = refererCompoundKey;
-                    this.type = type;
-                }
                 
                 public static void Create(ESpace eSpace, ESpace.ReferersManager<RefererType, ReferredType> referersManager, System.Type type,
                     CompoundKeyPart referedObj, CompoundKey refererCompoundKey)
                 {
                     CreateAndAdd(eSpace.InstanceId, () => new ESpace.ReferersManager<RefererType, ReferredType>.RemoveRefererOperation(referersManager, type, referedObj, refererCompoundKey));
-                }
-
-                /// <summary>
-                /// Undoing a removal re-adds the referer with the original type, object and key.
-                /// </summary>
-                public override void Undo()
-                {
-                    referersManager.AddReferer(type, referedObj, refererCompoundKey);
-                }
-
-                public override void Redo()
-                {
-                    referersManager.RemoveReferer(referedObj, refererCompoundKey);
-                }
-
-                public override void Dispose()
-                {
-                }
-
-                public override string ToString()
-                {
-                    return $"RefererManager.RemoveReferer {referedObj}, {refererCompoundKey}";
                 }
             }
         }
@@ -180,15 +121,6 @@ namespace ServiceStudio.Model
         {
             private partial class SignatureElements
             {
-                public SignatureElements Clone()
-                {
-                    // A shallow copy: both instances share the same XElement objects.
-                    return new ESpace.SignatureManager.SignatureElements()
-                    {
-                        FullSignature = this.FullSignature,
-                        CompatibilitySignature = this.CompatibilitySignature
-                    };
-                }
             }
 
             private partial class SignatureInfo
@@ -215,100 +147,6 @@ namespace ServiceStudio.Model
             #region Signature serializer
             private sealed partial class SignatureSerializer : BaseXmlSerializer
             {
-                public SignatureSerializer(ISignatureVisibleReferenceElement referenceElement, bool referenceElementBeingSerializedIsHidden, bool includeCompatibilitySignature, bool isForRegeneratingReferenceElementsSignature = false)
-                {
-                    this.externalDependencies = new HashSet<GlobalObjectKey>();
-                    this.anonTypes = new HashSet<ServiceStudio.Model.Interfaces.IAnonymousType>();
-
-                    this.referenceElementBeingSerialized = referenceElement;
-                    this.referenceElementBeingSerializedIsHidden = referenceElementBeingSerializedIsHidden;
-                    this.attributeSerializer = new SignatureAttributeSerializer<IPropertyMetadata>(this.InnerAddAttribute, this.AddElement);
-                    // The owner key of the element being serialized is captured once, before
-                    // saving starts.
-                    this.referenceElementOwnerKey = this.referenceElementBeingSerialized.AsAbstractObject.GetGlobalObjectKey().OwnerKey;
-                    this.isForRegeneratingReferenceElementsSignature = isForRegeneratingReferenceElementsSignature;
-
-                    // Both signatures start as an element with the serialized object's tag name;
-                    // the compatibility one is built only when includeCompatibilitySignature is
-                    // set, and null means every later compatibility write is skipped.
-                    this.currentElement = new SignatureElements()
-                    {
-                        FullSignature = new System.Xml.Linq.XElement(this.referenceElementBeingSerialized.AsAbstractObject.TagName),
-                        CompatibilitySignature = includeCompatibilitySignature ? new System.Xml.Linq.XElement(this.referenceElementBeingSerialized.AsAbstractObject.TagName) : null,
-                    };
-
-                    // The whole serialization runs inside the constructor, so the object holds the
-                    // finished signatures once it is built. Attributes, then property elements,
-                    // then children are saved in that order, matching the order the XML is built
-                    // in.
-                    this.referenceElementBeingSerialized.SavePropertyAttributes(this);
-                    this.referenceElementBeingSerialized.SavePropertyElements(this);
-                    this.referenceElementBeingSerialized.SaveChildren(this);
-                }
-
-                public override bool IsSignatureSerializer => true;
-
-                private void AddProperty(IPropertyMetadata property, Action<System.Xml.Linq.XElement> action)
-                {
-                    // Properties marked ExcludeFromSignature appear in neither signature.
-                    if (property.ExcludeFromSignature)
-                    {
-                        return;
-                    }
-
-                    action.Invoke(this.currentElement.FullSignature);
-
-                    // Compatibility-signature rule: under a parent Reference whose ReferenceKind
-                    // is Action, the UniqueId property of a ReferenceStructure or ReferenceEntity
-                    // also goes into the compatibility signature, even when its metadata does not
-                    // ask for that.
-                    bool hackueroc = false;
-                    if (this.referenceElementBeingSerialized.GetParent() is Reference referenceElement)
-                    {
-                        hackueroc = referenceElement.ReferenceKind == ReferenceKind.Action
-                                    && property == AbstractType.UniqueIdPropertyMetadata
-                                    && (this.referenceElementBeingSerialized is ReferenceStructure
-                                        || this.referenceElementBeingSerialized is ReferenceEntity);
-                    }
-
-                    // The full signature already holds the property at this point; the
-                    // compatibility signature only gets a copy when it exists, because it is null
-                    // when not requested or after a nested element was left out of it.
-                    if (hackueroc || property.IncludeInCompatibilitySignature)
-                    { 
-                        if (this.currentElement.CompatibilitySignature != null)
-                        {
-                            action.Invoke(this.currentElement.CompatibilitySignature);
-                        }
-                    }
-                }
-
-                /// <summary>
-                /// Variant that writes different content to the full and the compatibility
-                /// signatures. Unlike the single-action overload, it does not apply the
-                /// Action-reference UniqueId rule.
-                /// </summary>
-                private void AddProperty(IPropertyMetadata property, Action<System.Xml.Linq.XElement> fullSigAction,
-                    Action<System.Xml.Linq.XElement> compatibilitySigAction)
-                {
-                    if (property.ExcludeFromSignature)
-                    {
-                        return;
-                    }
-
-                    fullSigAction.Invoke(this.currentElement.FullSignature);
-                    // Properties not flagged for compatibility stop here, after the full signature
-                    // has been written.
-                    if (!property.IncludeInCompatibilitySignature)
-                    {
-                        return;
-                    }
-
-                    if (this.currentElement.CompatibilitySignature != null)
-                    {
-                        compatibilitySigAction.Invoke(this.currentElement.CompatibilitySignature);
-                    }
-                }
 
                 private void AddElement(bool includeInCompatibilitySignature, string tagName)
                 {
@@ -326,11 +164,6 @@ namespace ServiceStudio.Model
                             : null;
                     }
                 }
-
-                public override void AddElement(IPropertyMetadata property, string value)
-                {
-                    this.AddProperty(property, elem => elem.Add(new System.Xml.Linq.XElement(property.Name, value)));
-                }
             }
             #endregion
 
@@ -346,23 +179,6 @@ namespace ServiceStudio.Model
                 {
                     this.eSpace = eSpace;
                     this.referenceableElementCompoundKey = referenceableElement.AsAbstractObject.Id.CompoundKey;
-                }
-
-                public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElementCompoundKey)
-                {
-                    CreateAndAdd(eSpace.InstanceId, () => new ESpace.SignatureManager.RemoveSignatureOperation(eSpace, referenceableElementCompoundKey));
-                }
-
-                public override void Undo()
-                {
-                    // This assumes the key still resolves to an ITopLevelReferenceableElement; the
-                    // cast throws if the resolved object is of another type.
-                    eSpace.signatureManager.AddSignature((ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(this.referenceableElementCompoundKey, eSpace));
-                }
-
-                public override void Redo()
-                {
-                    eSpace.signatureManager.RemoveSignature((ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(this.referenceableElementCompoundKey, eSpace));
                 }
 
                 public override void Dispose()
@@ -389,21 +205,6 @@ namespace ServiceStudio.Model
                     this.referenceableElementCompoundKey = referenceableElement.AsAbstractObject.Id.CompoundKey;
                 }
 
-                public static void Create(ESpace eSpace, ITopLevelReferenceableElement referenceableElement)
-                {
-                    CreateAndAdd(eSpace.InstanceId, () => new ESpace.SignatureManager.AddSignatureOperation(eSpace, referenceableElement));
-                }
-
-                public override void Undo()
-                {
-                    eSpace.signatureManager.RemoveSignature((ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(this.referenceableElementCompoundKey, eSpace));
-                }
-
-                public override void Redo()
-                {
-                    eSpace.signatureManager.AddSignature((ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(this.referenceableElementCompoundKey, eSpace));
-                }
-
                 public override void Dispose()
                 {
                 }
@@ -418,47 +219,10 @@ namespace ServiceStudio.Model
             #region InvalidateSignatureOperation
             sealed partial class InvalidateSignatureOperation : InvalidateCacheOperation
             {
-                /// <summary>
-                /// The cache operation is keyed on the owner module's InstanceId, this module's Key
-                /// and CacheType.Signature. Equals and GetHashCode also add the element key, so
-                /// invalidations count as equal only when they target the same element.
-                /// </summary>
-                InvalidateSignatureOperation(ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement) :
-                    base(eSpace.OwnerESpace.InstanceId, eSpace.Key, CacheType.Signature)
-                {
-                    this.eSpace = eSpace;
-                    this.topLevelReferenceableElementCompoundKey = topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey;
-                }
-
-                protected override void ChangeValue()
-                {
-                    // A fresh, empty set is passed on every replay, so no elements are treated as
-                    // already handled from an earlier run.
-                    eSpace.signatureManager.InvalidateSignature((ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(this.topLevelReferenceableElementCompoundKey, eSpace), new HashSet<ITopLevelReferenceableElement>());
-                }
-
-                public static void Create(ESpace eSpace, ITopLevelReferenceableElement topLevelReferenceableElement)
-                {
-                    Operation.CreateAndAddCacheFieldOperation(eSpace, () => new ESpace.SignatureManager.InvalidateSignatureOperation(eSpace, topLevelReferenceableElement));
-                }
 
                 public override string ToString()
                 {
                     return $"{base.ToString()}, {topLevelReferenceableElementCompoundKey}";
-                }
-
-                public override bool Equals(object obj)
-                {
-                    if (obj is InvalidateSignatureOperation other)
-                    {
-                        // Base equality must hold as well, so the same element key under a
-                        // different module or cache type is not equal.
-                        return base.Equals(obj) && this.topLevelReferenceableElementCompoundKey == other.topLevelReferenceableElementCompoundKey;
-                    }
-                    else
-                    {
-                        return false;
-                    }
                 }
 
                 public override int GetHashCode()

@@ -69,14 +69,6 @@ namespace ServiceStudio.Model {
 
                 #region Override
 
-                void InnerAddAttribute(IPropertyMetadata property, string fullSigValue, string compatibilitySigValue) {
-                    AddProperty(property, elem => elem.Add(new XAttribute(property.Name, fullSigValue)), elem => elem.Add(new XAttribute(property.Name, compatibilitySigValue)));
-                }
-
-                protected override void InnerAddAttribute(IPropertyMetadata property, string value) {
-                    AddProperty(property, elem => elem.Add(new XAttribute(property.Name, value)));
-                }
-
                 public override bool ShouldSerializeHash(ServiceStudio.Hashes.HashType hash, AbstractObject owner) {
                     return false;
                 }
@@ -128,125 +120,8 @@ namespace ServiceStudio.Model {
                     }
                 }
 
-                /// <summary>
-                /// Dependencies are recorded at the top-level element, so a reference to any nested
-                /// object counts as a dependency on the element that contains it. A reference
-                /// element parent is preferred over a referenceable element parent.
-                /// </summary>
-                private void AddToDependencies(AbstractObject referedObject) {
-                    if (referedObject == null) {
-                        return;
-                    }
-
-                    ITopLevelReferenceElement parent = referedObject.FindParentOrSelf<ITopLevelReferenceElement>();
-                    if (parent != null) {
-                        referedObject = parent.AsAbstractObject;
-                    }
-                    else {
-                        var topReferenceableElementF = referedObject.FindParentOrSelf<ITopLevelReferenceableElement>();
-                        if (topReferenceableElementF != null) {
-                            referedObject = topReferenceableElementF.AsAbstractObject;
-                        }
-                    }
-
-                    // Don't add internal references
-                    if (referedObject.IsChildOf(referenceElementBeingSerialized.AsAbstractObject)) {
-                        return;
-                    }
-
-                    // An object whose key has the unknown module as owner cannot be recorded as an
-                    // outside dependency, so it is left out.
-                    GlobalObjectKey objectKey = referedObject.GetGlobalObjectKey();
-                    if (objectKey.OwnerKey == BridaNia.RuntimeCommon.Constants.UnknownESpaceKey) {
-                        return;
-                    }
-                    externalDependencies.Add(objectKey);
-                }
-
-                /// <summary>
-                /// A named collection that is not present in the signature is dropped with all its
-                /// children. Whether the aggregator goes to the compatibility signature comes from
-                /// IncludeInCompatibilitySignature. An unnamed collection, or a name that is not a
-                /// CollectionIndex, is never included there.
-                /// </summary>
-                protected override void InnerSaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children, int count) {
-                    bool included;
-                    if (!aggregatorTagName.IsEmpty() && Enum.IsDefined(typeof(CollectionIndex), aggregatorTagName)) {
-                        var index = (CollectionIndex)Enum.Parse(typeof(CollectionIndex), aggregatorTagName);
-                        if (!SignatureManager.IsPresentInSignature(index)) {
-                            return;
-                        }
-                        included = ModelConstants.IncludeInCompatibilitySignature[index];
-                    }
-                    else {
-                        included = false;
-                    }
-
-                    // currentElement is a copy saved before the aggregator and its children are
-                    // appended, and it is put back afterwards even when a child throws, so later
-                    // siblings are added at the right level.
-                    var lastElement = currentElement.Clone();
-                    try {
-                        if (!aggregatorTagName.IsEmpty()) {
-                            AddElement(included, aggregatorTagName);
-                        }
-
-                        // The filtered children are copied to an array before the loop, so changes
-                        // to the child collection while saving do not affect this enumeration.
-                        children
-                            .Where(child => !ExcludeFromSignature(child))
-                            .ToArray()
-                            .AsEnumerable()
-                            .Apply(child => {
-                                InnerSaveObject(child);
-                            });
-                    }
-                    finally {
-                        currentElement = lastElement;
-                    }
-                }
-
-                public override bool ShouldSave(AbstractObject parent, CollectionMetadata collection) {
-                    return SignatureManager.IsPresentInSignature(collection.Index) &&
-                           !collection.ExcludeFromSignature;
-                }
-
                 public override bool ShouldSave(AbstractObject obj, IPropertyMetadata property) {
                     return !property.ExcludeFromSignature;
-                }
-
-                /// <summary>
-                /// Nested top-level reference elements get signatures of their own, so they are
-                /// never inlined into the parent's signature.
-                /// </summary>
-                private bool ExcludeFromSignature(IXmlSerializable obj) {
-                    if (obj is ITopLevelReferenceElement) {
-                        return true;
-                    }
-
-                    AbstractObject o = obj as AbstractObject;
-                    return o != null && o.ExcludeFromSignature;
-                }
-
-                /// <summary>
-                /// Each object becomes one element. It goes to the compatibility signature unless
-                /// it is an AbstractObject marked ExcludeFromCompatibilitySignature. Attributes are
-                /// saved first, then property elements, then children, all below that element.
-                /// </summary>
-                private void InnerSaveObject(IXmlSerializable obj) {
-                    var oldElement = currentElement.Clone();
-                    try {
-                        AbstractObject aObj = obj as AbstractObject;
-                        bool compatible = aObj == null || !aObj.ExcludeFromCompatibilitySignature;
-                        AddElement(compatible, obj.TagName);
-
-                        obj.SavePropertyAttributes(this);
-                        obj.SavePropertyElements(this);
-                        obj.SaveChildren(this);
-                    }
-                    finally {
-                        currentElement = oldElement;
-                    }
                 }
 
                 public override void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) {
@@ -284,10 +159,6 @@ namespace ServiceStudio.Model {
                     attributeSerializer.AddAttribute(property, value);
                 }
 
-                public override void AddAttribute(IPropertyMetadata property, ObjectKey value, bool fullFormat) {
-                    attributeSerializer.AddAttribute(property, value);
-                }
-
                 /// <summary>
                 /// A previous value may reach this point only when it is null, when its property is
                 /// excluded from the signature, or while reference element signatures are being
@@ -311,27 +182,6 @@ namespace ServiceStudio.Model {
                 public SignatureElements SignatureElements {
                     get {
                         return currentElement;
-                    }
-                }
-
-                /// <summary>
-                /// Each read builds a new SignatureInfo from the current state. The top parent key
-                /// is set only when the direct parent is a top-level reference element, and is null
-                /// otherwise.
-                /// </summary>
-                public SignatureInfo SignatureInfo {
-                    get {
-                        var topParent = referenceElementBeingSerialized.AsAbstractObject.GetParent() as ITopLevelReferenceElement;
-                        return new SignatureInfo(
-                            new FullElementSignature(
-                                referenceElementBeingSerialized.OriginalKey,
-                                SignatureElements.CompatibilitySignature,
-                                externalDependencies,
-                                SignatureElements.FullSignature,
-                                referenceElementBeingSerializedIsHidden,
-                                topParent == null ? null : topParent.OriginalKey),
-                            anonTypes.Select(t => Pair.Create(t.Kind, t.UniqueId)));
-
                     }
                 }
 
@@ -452,42 +302,6 @@ namespace ServiceStudio.Model {
                 else {
                     notNeededSignaturesCompoundKeys.Contains(topLevelReferenceableElement.AsAbstractObject.Id.CompoundKey).MustBeFalse();
                 }
-            }
-
-            /// <summary>
-            /// Pass one sorts the keys. Elements that need no signature go to the not needed state,
-            /// and only those that can be referenced are collected. Elements that need a signature
-            /// but cannot be referenced stay invalid.
-            /// </summary>
-            private void UpdateSignatures(IEnumerable<CompoundKey> keys) {
-                // The count shown in the trace is of every invalid key, which can be larger than
-                // the keys passed in.
-                string operationName = string.Format("Analyzing {0} objects", invalidSignaturesCompoundKeys.Count);
-                TraceExtensions.StartOperation(traceSwitch, operationName);
-                var referencesToAdd = new List<ReferenceElementInfo>();
-                // The keys are copied first because this loop removes entries from
-                // invalidSignaturesCompoundKeys, which may be the very collection passed in.
-                foreach (CompoundKey compoundKey in keys.ToArray()) {
-                    ITopLevelReferenceableElement reference = (ITopLevelReferenceableElement)CompoundKeyResolver.GetObject(compoundKey, owner);
-
-                    if (!reference.NeedsSignature()) {
-                        notNeededSignaturesCompoundKeys.Add(compoundKey);
-                        invalidSignaturesCompoundKeys.Remove(compoundKey).AndCheckResult();
-                    }
-                    else if (reference.CanBeReferenced()) {
-                        referencesToAdd.Add(new ReferenceElementInfo(reference, compoundKey));
-                    }
-                }
-
-                // The collected elements are sorted by ReferenceElementInfo's own ordering before
-                // their signatures are rebuilt.
-                referencesToAdd.Sort();
-                TraceExtensions.EndOperation(traceSwitch, operationName);
-
-                operationName = string.Format("Updating the signatures of {0} objects", referencesToAdd.Count());
-                TraceExtensions.StartOperation(traceSwitch, operationName);
-                UpdateSignatures(referencesToAdd);
-                TraceExtensions.EndOperation(traceSwitch, operationName);
             }
         }
         #endregion

@@ -11,7 +11,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Help;
 using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.ServerActions.InTypes;
 using ServiceStudio.Model.Flows.ServerActions.OutTypes;
 using ServiceStudio.Model.NewRuntime;
@@ -32,7 +32,7 @@ using ServiceStudio.Model.Flows.Scripts;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ESpace
+    public sealed partial class ESpace : Interfaces.IParent<Flows.Process>, Interfaces.IParent<Flows.SMSFlow>, Interfaces.IParent<Flows.WebFlow>, Interfaces.IParent<InvisibleWebStyleSheet>, Interfaces.IParent<JavaScript>, Interfaces.IParent<NRFlows.WebFlow>
     {
         #region JavaScript
 

@@ -17,7 +17,7 @@ using ServiceStudio.Undo;
 using BridaNia.Model;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Concurrency;
-using ServiceStudio.Model.Entity;
+using static ServiceStudio.Model.Entity;
 using ServiceStudio.Common.FeatureManagement;
 
 namespace ServiceStudio.Model

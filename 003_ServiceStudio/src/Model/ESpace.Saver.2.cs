@@ -290,102 +290,6 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			/// <summary>
-			/// Overrides the base version of this method to delay writing the items in the <paramref name="children"/>
-			/// collection. However, the XML fragment for this collection is only saved if the collection doesn't already
-			/// have a cache fragment. In this case, the cache fragment was acknowledged earlier and this method simply
-			/// writes an empty <c><<paramref name="collection"/>.Name></c> (
-			/// <paramref name="collection"/>.<see cref="SerializableCollectionMetadata.Name">Name</see>) element. The
-			/// fragment is loaded only when (or if) the collection is inspected for a non-<see langword="null"/> or
-			/// cache validated element, at which point it must exist in the OML for the collection to be associated to
-			/// the <paramref name="parent"/> object.
-			/// </summary>
-			/// <typeparam name="Type">The type of the children.</typeparam>
-			/// <param name="parent">The owner of the collection.</param>
-			/// <param name="collection">The collection.</param>
-			/// <param name="children">The objects to save.</param>
-			public override void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count)
-			{
-				// If we have the cached fragment and the context doesn't require a new one, don't load the actual
-				// collection as we will just copy the fragment over as is.
-				//
-				// Note: this is the only thing we can do for now, since the OML store doesn't know about the
-				// structure of the model, it would be too expensive to include this knowledge in the store.
-				//
-				bool hasChildren;
-				if (isForTestQuery)
-				{
-					children = children.Where(c => objsToSave.Contains(c.AsAbstractObject)).ToArray();
-					hasChildren = !children.IsEmpty();
-					count = children.Count();
-				}
-				else
-				{
-					// Given a factory instead of the sequence, so children need not be loaded when
-					// cached state already answers.
-					hasChildren = parent.CacheableCollectionHasChildren(() => children, collection.Index);
-				}
-
-				// Otherwise, write a new empty collection
-				if (!hasChildren)
-				{
-					// With no children only an empty tag is written, and no fragment is created or
-					// reused.
-					currentWriter.AddEmptyElement(GetCollectionTagName(collection));
-					return;
-				}
-
-				currentWriter.StartElement(GetCollectionTagName(collection));
-				// HasChildren lets the loader tell a collection kept in a fragment from a truly
-				// empty one.
-				AddAttribute(FrameworkConstants.Properties.HasChildren, true);
-
-				bool hasCache = !isForTestQuery && parent.HasSaveCache(collection.Index);
-
-				// A full save rewrites every fragment, even those that have a save cache.
-				if (!hasCache || oml.NeedsFullSave)
-				{
-					// Note: concrete writer types are so we can unwind them using a try finally and they are
-					// closed, thus saving the OmlDocument as is supposed
-					//
-					var previousWriter = currentWriter;
-					Oml.Writer? writer = null;
-					try
-					{
-						currentWriter = writer = oml.GetFragmentXmlWriter(parent.Key, collection.Index);
-						saverTraceSwitch.StartOperation(() => $"Save fragment {parent.GetTraceMessage(collection.Index)}");
-						InnerSaveChildren(null, children, count);
-						if (!hasCache && !isForTestQuery)
-						{
-							// Marking the cache valid after writing lets later saves reuse this
-							// fragment instead of rewriting it.
-							parent.AcknowledgeSaveCache(collection.Index, true);
-						}
-					}
-					finally
-					{
-						// Dispose closes the fragment and stores it in the document, so the outer
-						// writer can only be restored afterwards.
-						writer?.Dispose();
-					}
-					currentWriter = previousWriter;
-					saverTraceSwitch.EndOperation(() => $"Save fragment {parent.GetTraceMessage(collection.Index)}");
-				}
-				else
-				{
-					if (missingFragmentGuardEnabled)
-					{
-						// Reused fragments are recorded so the save can check they still exist
-						// before the file is written.
-						reusedSaveCacheFragments.Add(Pair.Create(parent.Key, collection.Index));
-					}
-					saverTraceSwitch.WriteLine(() => $"Save cache used for fragment {parent.GetTraceMessage(collection.Index)}");
-				}
-
-				// Now actually close the OML element, the children are inside the "empty" OML element
-				currentWriter.EndElement();
-			}
-
 			private void InnerSaveObject(IXmlSerializable obj)
 			{
 				var previousObj = currentObj;
@@ -498,19 +402,6 @@ namespace ServiceStudio.Model
 				{
 					currentWriter.AddBinaryElement(property.Name, value);
 				}
-			}
-
-			public override void AddOwnKey(AbstractObject obj)
-			{
-				var parent =obj.GetParent();
-				CollectionIndex collectionIndex = parent != null ? obj.CollectionMetadata.Index : default(CollectionIndex);
-				var kind = obj.AbstractObjectKind;
-				// Objects keyed by their collection index or by a signature element position are
-				// found by position on load, so no explicit key is written.
-				if (!kind.UsesCollectionIndexAsKeyInside(parent, collectionIndex) && kind.SignatureElementIndex == 0)
-				{
-					base.AddOwnKey(obj);
-				}				
 			}
 		}
 	}

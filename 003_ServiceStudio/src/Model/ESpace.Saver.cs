@@ -17,30 +17,6 @@ namespace ServiceStudio.Model
     {
         private sealed partial class Saver : BaseXmlSerializer
         {
-            public BridaNia.Model.Implementation.Oml.Oml.Writer Writer => currentWriter;
-            
-            private Oml Oml => oml;
-
-            private Saver(ESpace eSpace, IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave, bool isForClone)
-            {
-                reusedSaveCacheFragments = new List<Pair<ObjectKey, CollectionIndex>>();
-                this.eSpace = eSpace;
-                this.objsToSave = objsToSave;
-                // A test query writes into a fresh Oml instead of the module's own.
-                if (query != null)
-                {
-                    oml = new Oml();
-                    isForTestQuery = true;
-                }
-                else
-                {
-                    oml = eSpace.Oml;
-                }
-                this.isForClone = isForClone;
-                // The guard applies only to real saves, not test queries, and only when the
-                // feature flag is on.
-                this.missingFragmentGuardEnabled = query is null && FeaturesProvider.GetValue<bool>("a766f887-148c-5e41-88ab-a75f31856e6f");
-            }
 
             #region Public Methods
             public static bool WriteTo(ESpace eSpace, Stream stream, Oml.FileFilter fileFilter, bool isForClone = false, TimeSpan? eSpaceLockingTimeout = null, bool skipUpdateSignatures = false) {

@@ -21,92 +21,6 @@ namespace ServiceStudio.Model
         {
             #region Private Methods
 
-            /// <summary>
-            /// Resolves every object that was referred to but never loaded. Anonymous types are
-            /// attached to the owner eSpace. Objects that are not stateless, or whose parent cannot
-            /// be resolved, are marked unavailable and skipped. An object whose top-level reference
-            /// is hidden is marked unavailable by its root key.
-            /// </summary>
-            private void LoadReferedButNotLoadedObjects(Dictionary<ITopLevelReferenceElement, System.ValueTuple<bool, System.Guid, System.Guid>> valuesToSetAfterDeserialization)
-            {
-                int processedObjects = 0;
-                int totalObjects = referedButNotLoadedObjects.Values.Count;
-                foreach ((AbstractObject, GlobalCompoundKey, Queue<IReferer>) item in referedButNotLoadedObjects.Values)
-                {
-                    AbstractObject parent = null;
-                    GlobalCompoundKey compoundKey = item.Item2;
-                    if (item.Item1 is IAnonymousType)
-                    {
-                        parent = ownerESpace;
-                        // An anonymous type must carry a unique id that is not empty, and the
-                        // owner must not already hold a structure with that id.
-                        Guid uniqueId = compoundKey.GetObjectKey().AsGuid.AndCheckNotEmpty();
-                        ownerESpace.TryGetAnonymousStructure(uniqueId).MustBeEqualTo(null);
-                    }
-                    else
-                    {
-                        try
-                        {
-                            if (!item.Item1.AbstractObjectKind.IsStatelessObject)
-                            {
-                                MarkAsUnavailable(item, compoundKey.GetObjectKey(), null);
-                                continue;
-                            }
-                            parent = item.Item2.Parent.GetObject(ownerESpace);
-                        }
-                        catch
-                        {
-                            MarkAsUnavailable(item, compoundKey.GetObjectKey(), null);
-                            continue;
-                        }
-                        var topLevelReferenceElement = parent as ITopLevelReferenceElement;
-                        if (parent != null && topLevelReferenceElement != null)
-                        {
-                            bool topLevelReferenceElementIsHidden = false;
-
-                            // A hidden flag that is still waiting to be applied after
-                            // deserialization takes precedence over the element's current Hidden
-                            // value.
-                            if (valuesToSetAfterDeserialization.ContainsKey(topLevelReferenceElement))
-                            {
-                                topLevelReferenceElementIsHidden = valuesToSetAfterDeserialization[topLevelReferenceElement].Item1;
-                            }
-                            else
-                            {
-                                topLevelReferenceElementIsHidden = topLevelReferenceElement.Hidden;
-                            }
-
-                            if (topLevelReferenceElementIsHidden)
-                            {
-                                // Passing the owning Reference stops the referers from being
-                                // cleaned up, so an object that is hidden but still loaded stays
-                                // attached.
-                                MarkAsUnavailable(item, compoundKey.Root.GetObjectKey(), parent.FindParentOrSelf<Reference>());
-                            }
-                        }
-                    }
-
-                    // The parent is set only when the object has none yet, so a parent it already
-                    // has is never replaced.
-                    if (parent != null && item.Item1.GetParent() == null)
-                    {
-                        item.Item1.LoadParent(parent);
-                    }
-
-                    loadedObjects.Add(item.Item1).AndCheckResult();
-                    recentlyLoadedObject.Add(item.Item1).AndCheckResult();
-
-                    item.Item1.IsZombie.MustBeFalse();
-
-                    progressReporter?.Invoke(processedObjects++, totalObjects);
-                }
-            }
-
-            private void MarkAsUnavailable(System.ValueTuple<AbstractObject, GlobalCompoundKey, Queue<IReferer>> item, ObjectKey unavailableReferenceKey, Reference hiddenObjectOwnerESpace)
-            {
-                MarkAsUnavailable(item.Item1, item.Item3, unavailableReferenceKey, hiddenObjectOwnerESpace);
-            }
-
             private void MarkAsUnavailable(AbstractObject obj, Reference unavailableReference)
             {
                 MarkAsUnavailable(obj, obj.Referers.Cast<IReferer>(), unavailableReference.ReferenceKey, unavailableReference);
@@ -220,37 +134,9 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public override bool LoadCacheableChildren(AbstractObject parent, CollectionIndex collectionIndex)
-            {
-                throw new System.InvalidOperationException();
-            }
-
             #endregion Protected Methods
 
             #region Loader Abstract Methods
-
-            protected override ObjectKey GetOwnKey(string objectTagName, AbstractObject parent)
-            {
-                GlobalObjectKey globalKey;
-                if (AbstractType.IsAnonymousType(objectTagName))
-                {
-                    // Anonymous types use their unique id both as the owner and as the key, so the
-                    // same type coming from different references maps to one key.
-                    ObjectKey uniqueKey = GetKey(FrameworkConstants.Properties.UniqueId);
-                    globalKey = new GlobalObjectKey(uniqueKey, uniqueKey);
-                }
-                else
-                {
-                    ObjectKey objectKey = GetKey(FrameworkConstants.Properties.OriginalKey);
-                    globalKey = new GlobalObjectKey(referenceBeingLoaded.ReferenceKey, objectKey);
-                }
-                var key = TryGetKey(globalKey, parent, objectTagName, CurrentCollectionIndex);
-                if (key.NeedsParent)
-                {
-                    key.Parent.MustBeSet();
-                }
-                return key;
-            }
 
             protected override ObjectKey GetReferenceKey(IReferer referer, string referenceKeyString, out GlobalCompoundKey compoundKey, out string objectTagName)
             {

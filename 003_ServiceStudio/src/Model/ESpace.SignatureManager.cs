@@ -120,66 +120,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Update Signatures
-            /// <summary>
-            /// The keys are copied with ToArray because the loop changes the state collections,
-            /// which may back the keys sequence being passed in.
-            /// </summary>
-            public void UpdateSignatures(IEnumerable<CompoundKey> keys)
-            {
-                var signatureStatusText = $"Analyzing {InvalidSignatureCompoundKeys.Count()} objects";
-                TraceExtensions.StartOperation(SignatureManager.traceSwitch, signatureStatusText);
-
-                var referenceableElementsToCheck = new List<ReferenceElementInfo>();
-                foreach (var compoundKey in keys.ToArray())
-                {
-                    var referenceableElement = (ITopLevelReferenceableElement) CompoundKeyResolver.GetObject(compoundKey, (AbstractObject) owner);
-                    // Elements that need no signature are moved from invalid to not needed;
-                    // elements that cannot be referenced stay invalid and are not rebuilt.
-                    if (!ImportExtensions.NeedsSignature(referenceableElement))
-                    {
-                        notNeededSignaturesCompoundKeys.Add(referenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.NotNeeded, null, compoundKey));
-                        invalidSignaturesCompoundKeys.Remove(referenceableElement.AsAbstractObject.Key, new SignatureWrapper(SignatureState.Invalid, null, compoundKey));
-
-                    }
-                    else if (ImportExtensions.CanBeReferenced(referenceableElement))
-                    {
-                        referenceableElementsToCheck.Add(new ReferenceElementInfo(referenceableElement, compoundKey));
-                    }
-                }
-                // The sort follows ReferenceElementInfo's own order, which fixes the order in
-                // which the signatures are rebuilt.
-                referenceableElementsToCheck.Sort();
-                TraceExtensions.EndOperation(SignatureManager.traceSwitch, signatureStatusText);
-
-                signatureStatusText = $"Updating the signatures of {referenceableElementsToCheck.Count()} objects";
-                TraceExtensions.StartOperation(SignatureManager.traceSwitch, signatureStatusText);
-                UpdateSignatures(referenceableElementsToCheck);
-                TraceExtensions.EndOperation(SignatureManager.traceSwitch, signatureStatusText);
-            }
-
-            /// <summary>
-            /// Every reference element is created before any root is registered, and root updates
-            /// stay blocked during registration so that no partial set is ever seen.
-            /// </summary>
-            private void UpdateSignatures(IEnumerable<ReferenceElementInfo> referenceableElements)
-            {
-                var topLevelReferenceableElements = referenceableElements;
-
-                foreach (var info in topLevelReferenceableElements)
-                    info.ReferenceElement = CreateTopLevelReferenceElement(eSpace, info.ReferenceableElement);
-
-                this.eSpace.PreventRootReferenceElementUpdates(true);
-
-                // Registration happens in a non-trackable block, so rebuilding signatures does not
-                // add steps to undo history.
-                using (this.eSpace.UndoManager.BeginNonTrackableBlock())
-                {
-                    foreach (var info in topLevelReferenceableElements)
-                        RegistReferenceElementRoot(info);
-
-                    this.eSpace.PreventRootReferenceElementUpdates(false);
-                }
-            }
 
             /// <summary>
             /// The signature of an invalid element is rebuilt first; the indexer then throws

@@ -19,7 +19,7 @@ using BridaNia.Model.Implementation.Expressions;
 using System.Linq;
 using StructureElement=ServiceStudio.Model.Structures.DataTypeElement;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;

@@ -7,7 +7,7 @@ using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
@@ -445,26 +445,6 @@ div.Feedback_AjaxWait {
 ";
 
             /// <summary>
-            /// Built-in actions treated as always present, including the two deprecated notify
-            /// actions handled below.
-            /// </summary>
-            private static readonly HashSet<ObjectKey> alwaysPresentBuiltinActions = new()
-            {
-                FixedKeys.AbortTransaction,
-                FixedKeys.CommitTransaction,
-                FixedKeys.LogMessage,
-                FixedKeys.ListAppend,
-                FixedKeys.ListDuplicate,
-                FixedKeys.ListInsert,
-                FixedKeys.ListRemove,
-                FixedKeys.ListClear,
-                FixedKeys.ListAppendAll,
-                FixedKeys.Deprecated_NotifyWidget,
-                FixedKeys.Deprecated_NotifyGetMessage,
-                FixedKeys.SetCurrentLocale
-            };
-
-            /// <summary>
             /// Regenerates reference web block signatures, invalidates local web block signatures,
             /// then renames or removes deprecated notify actions on the ServiceCenter reference and
             /// imports the new Notify action.
@@ -605,59 +585,6 @@ div.Feedback_AjaxWait {
                 // Deleted only after every referer has been retargeted, so no call is left
                 // pointing at it.
                 wrapperAction.Delete();
-            }
-
-            private static Flows.AbstractUserAction FindNotifyWidgetWrapperAction(ESpace eSpace)
-            {
-                // The wrapper's key comes from the module key plus " JSNotify", which makes the
-                // lookup tied to this module.
-                string keyString = $"{eSpace.Key} JSNotify";
-                ObjectKey key = BridaNia.Model.Implementation.Oml.Upgrader.KeyUpgrader.GetNewKeyFromString(keyString);
-
-                return eSpace.GetAllChildrenOfType<Flows.AbstractUserAction>().FirstOrDefault(act => act.Key == key);
-            }
-
-            private static ReferenceAction GetOrImportDeprecatedNotifyWidgetAction(ESpace eSpace)
-            {
-                bool changedService = false, changedAction = false;
-
-                Reference serviceCenterReference = eSpace.References.SingleOrDefault(r => r.IsServiceCenterReference);
-                if (serviceCenterReference == null)
-                {
-                    serviceCenterReference = new Reference(eSpace, null);
-                    serviceCenterReference.ReferenceKey = BridaNia.RuntimeCommon.Constants.ServiceCenterESpaceKey;
-                    changedService = true;
-                }
-
-                ReferenceAction notifyWidget = serviceCenterReference.ReferenceActions
-                                                       .SingleOrDefault(ra => ra.OriginalKey == FixedKeys.Deprecated_NotifyWidget);
-                if (notifyWidget == null)
-                {
-                    string actionName = "NotifyWidget";
-                    notifyWidget = new ReferenceAction(serviceCenterReference, actionName, FixedKeys.Deprecated_NotifyWidget);
-                    notifyWidget.OriginalName = actionName;
-                    changedAction = true;
-                }
-
-                if (changedService || changedAction)
-                {
-                    // Missing elements are filled in from the templates module; Single throws if
-                    // the template lacks the deprecated NotifyWidget action.
-                    ESpace templatesESpace = Runtime.Instance.GetTemplatesESpace();
-                    if (changedService)
-                    {
-                        serviceCenterReference.RefreshReferenceParent(templatesESpace.ServiceCenterReference);
-                    }
-
-                    if (changedAction)
-                    {
-                        ReferenceAction templateReferenceAction = templatesESpace.ServiceCenterReference.ReferenceActions
-                                                                                  .Single(ra => ra.OriginalKey == FixedKeys.Deprecated_NotifyWidget);
-                        notifyWidget.RefreshReference(templateReferenceAction, false, false);
-                    }
-                }
-
-                return notifyWidget;
             }
 
             private static ReferenceAction ImportNewNotifyAction(ESpace eSpace)

@@ -5,7 +5,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -184,31 +184,6 @@ namespace ServiceStudio.Model {
                         this.ExitWriteLock();
                     }
                 }
-            }
-            public AbstractRecord Type {
-                get { return _type; }
-                set { SetType(value, SetReason.PropertyChanged); }
-            }
-            public PreviousValue PreviousTypeValue {
-                get { return _previousTypeValue; }
-                // The setter is private because this value is managed only by SetType.
-                private set { SetPreviousTypeValue(value, SetReason.PropertyChanged); }
-            }
-            public AbstractEntity MasterEntity {
-                get { return _masterEntity; }
-                set { SetMasterEntity(value, SetReason.PropertyChanged); }
-            }
-            public string Style {
-                get { return _style; }
-                set { SetStyle(value, SetReason.PropertyChanged); }
-            }
-            public string DefaultCaptionStyle {
-                get { return _defaultCaptionStyle; }
-                set { SetDefaultCaptionStyle(value, SetReason.PropertyChanged); }
-            }
-            public string DefaultValueStyle {
-                get { return _defaultValueStyle; }
-                set { SetDefaultValueStyle(value, SetReason.PropertyChanged); }
             }
 
             public override IEnumerable<PropertyDescriptor> Properties {

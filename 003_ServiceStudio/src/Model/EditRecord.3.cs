@@ -13,7 +13,7 @@ using ServiceStudio.Merge;
 using ModelScope = ServiceStudio.Model.KnowledgeBase.Scope;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -438,20 +438,6 @@ namespace ServiceStudio.Model
 
       #region Child collections
 
-      public ISSSequence<WebWidgets.EditRecordRow> Rows {
-        get {return _rows;}
-        private set {
-          // The comparison is by reference, so assigning the same sequence instance records no
-          // undo step. The undo operation captures the old field through the getter and setter, so
-          // it has to be created before the field is overwritten.
-          if (((object)_rows != (object)value))
-          {
-            ServiceStudio.Undo.Operations.CreateChangeField(this, _rowsGetter, _rowsSetter);
-            _rows = value;
-          }
-        }
-      }
-
       internal override void MergeSequencesOrder()
       {
         base.MergeSequencesOrder();
@@ -642,14 +628,6 @@ namespace ServiceStudio.Model
       #endregion loading child collections
       
       #region Expressions
-
-      /// <summary>The EDITRECORD-specific SourceRecord property</summary>
-      public AbstractExpression SourceRecord
-      {
-        get {
-          return _sourceRecord;
-        }
-      }
 
       /// <summary>Sets the value of the EDITRECORD-specific SourceRecord property</summary>
       public void SetSourceRecord(string value)

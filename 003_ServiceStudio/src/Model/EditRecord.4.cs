@@ -7,7 +7,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;

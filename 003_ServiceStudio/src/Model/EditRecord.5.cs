@@ -64,48 +64,9 @@ public static partial class WebWidgets
             public override int HelpId => 17081;
             public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebBlock;
 
-            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-            {
-                get
-                {
-                    yield return Pair.Create((PropertyDescriptor)CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.EffectiveWidthPropertyDescriptor, AbstractTable.EffectiveWidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.EffectiveMarginLeftPropertyDescriptor, AbstractTable.EffectiveMarginLeftPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)EffectiveCaptionWidthPropertyDescriptor, EffectiveCaptionWidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)ValueWidthPropertyDescriptor, ValueWidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)EffectiveValueWidthPropertyDescriptor, EffectiveValueWidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)SourceRecordPropertyDescriptor, SourceRecordPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)TypeRecordDefinitionPropertyDescriptor, TypePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.WidthPropertyDescriptor, AbstractTable.WidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.MarginLeftPropertyDescriptor, AbstractTable.MarginLeftPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.MarginTopPropertyDescriptor, AbstractTable.MarginTopPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)DisplayColumnsPropertyDescriptor, DisplayColumnsPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)CaptionWidthPropertyDescriptor, CaptionWidthPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.CellHeightPropertyDescriptor, AbstractTable.CellHeightPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)AbstractTable.CellSpacingPropertyDescriptor, AbstractTable.CellSpacingPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)MasterEntityPropertyDescriptor, MasterEntityPropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)StylePropertyDescriptor, StylePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)DefaultCaptionStylePropertyDescriptor, DefaultCaptionStylePropertyMetadata);
-                    yield return Pair.Create((PropertyDescriptor)DefaultValueStylePropertyDescriptor, DefaultValueStylePropertyMetadata);
-                }
-            }
-
             #endregion
 
             #region Runtime Properties
-
-            /// <summary>
-            /// Each triplet holds a name, a flag and a type name; the flags follow the same pattern
-            /// as the matching RuntimeProperty arguments in the scope entry, false for Record and
-            /// true for Valid.
-            /// </summary>
-            public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties => new[]
-            {
-                Triplet.Create ("Record", false, "Record"),
-                Triplet.Create ("Valid", true, "Boolean"),
-                Triplet.Create ("Id", true, "Text"),
-            };
             #endregion
 
             #region Children

@@ -4,7 +4,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Undo;
 using AST = ServiceStudio.Model.AST;

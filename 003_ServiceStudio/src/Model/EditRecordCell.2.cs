@@ -8,7 +8,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;

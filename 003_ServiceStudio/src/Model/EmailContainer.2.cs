@@ -6,7 +6,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Properties;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Undo;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.PropertyDescriptors;

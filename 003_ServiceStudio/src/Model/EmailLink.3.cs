@@ -3,7 +3,7 @@ using System.IO;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Properties;
@@ -47,17 +47,6 @@ namespace ServiceStudio.Model
                     // and its click target.
                     yield return OnClickCollectionMetadata;
                     yield return ExtendedPropertiesCollectionMetadata;
-                }
-                /// <summary>
-                /// Overrides the base property list completely: only custom style, name, style and
-                /// visible are offered, and anything else the base kind declares is left out.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(StylePropertyDescriptor, StylePropertyMetadata);
-                    yield return Pair.Create(VisiblePropertyDescriptor, VisiblePropertyMetadata);
                 }
             }
         }

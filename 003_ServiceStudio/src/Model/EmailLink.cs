@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Enumerations;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
     using ServiceStudio.Model.API;

@@ -6,9 +6,8 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Visitors;
-using ServiceStudio.Model.Scope;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

@@ -28,6 +28,7 @@ using IBreakpointable = ServiceStudio.Model.Interfaces.IBreakpointable;
 using ServiceStudio.CopyPaste;
 using Variables = ServiceStudio.Model.Variables;
 using BridaNia.Communication.Identity;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
   public static partial class Nodes {

@@ -3,7 +3,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.Model;
 using System.Collections.Generic;
 using BridaNia.Model.Implementation;

@@ -15,6 +15,7 @@ using System.ComponentModel;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {
 	public static partial class NRNodes {
@@ -445,9 +446,6 @@ namespace ServiceStudio.Model {
 					CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 				}
 			}
-
-			private readonly static ObjectSelectorValueGetter<EmailScreen, ISSSequence<Variables.SerializableInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
-			private readonly static ObjectSelectorValueSetter<EmailScreen, ISSSequence<Variables.SerializableInputParameter>> _inputParametersSetter = (obj, value) => obj.InputParameters = value;
 
 			public ISSSequence<Variables.SerializableInputParameter> InputParameters {
 				get {

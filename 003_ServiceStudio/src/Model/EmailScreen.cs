@@ -11,11 +11,11 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -27,6 +27,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ConstantDBInput = ServiceStudio.Model.Variables.ConstantDBInputParameter;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -69,11 +70,11 @@ namespace ServiceStudio.Model
 			/// Each call returns a fresh wrapper over the live collection, so the result reflects
 			/// later changes. The same applies to the other sequence properties below.
 			/// </summary>
-			ISequence<IInputParameter> IEmail.InputParameters => new SequenceOfModelObjects<IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
+			ISequence<global::BridaNia.Model.IInputParameter> IEmail.InputParameters => new SequenceOfModelObjects<IInputParameter, ConstantDBInput>(() => InputParameters, c => c);
 
 			ISequence<ILocalVariable> IEmail.LocalVariables => new SequenceOfModelObjects<ILocalVariable, LocalVariable>(() => LocalVariables, c => c);
 
-			ISequence<IWidget> IEmail.Widgets => new SequenceOfModelObjects<IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
+			ISequence<global::BridaNia.Model.UI.IWidget> IEmail.Widgets => new SequenceOfModelObjects<IWidget, AbstractTopLevelWidget>(() => Widgets, c => c);
 
 			/// <summary>
 			/// The new object is created with this email as its owner and the key converted to an

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     using Serialization;
     using Services;
     using UI;
-    using Interfaces.WebWidgetInterfaces;
+    using static Interfaces.WebWidgetInterfaces;
     public static partial class WebWidgets
     {
         

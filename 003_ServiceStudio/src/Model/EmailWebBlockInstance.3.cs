@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
@@ -41,21 +41,6 @@ namespace ServiceStudio.Model
                     yield return ArgumentsCollectionMetadata;
                     yield return PlaceholderArgumentsCollectionMetadata;
                     yield return ReferenceParameterArgumentsCollectionMetadata;
-                }
-                /// <summary>
-                /// Replaces the base property list; the source web block and design mode sit
-                /// between the name and the custom-name pair.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties()
-                {
-                    yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                    yield return Pair.Create(SourceWebBlockPropertyDescriptor, SourceWebBlockPropertyMetadata);
-                    yield return Pair.Create(DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                    yield return Pair.Create(CustomNamePropertyDescriptor, CustomNamePropertyMetadata);
-                    // This flag decides whether the custom name counts as a suffix; it is listed
-                    // right after the custom name it qualifies.
-                    yield return Pair.Create(CustomNameIsSuffixPropertyDescriptor, CustomNameIsSuffixPropertyMetadata);
                 }
                 /// <summary>
                 /// Same single extended property as the e-mail container: "Id", flag true, type

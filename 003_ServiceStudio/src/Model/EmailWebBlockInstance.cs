@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using System.Collections.Generic;
 using System.Linq;

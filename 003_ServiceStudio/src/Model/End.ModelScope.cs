@@ -1,7 +1,7 @@
 #nullable enable
 using System.ComponentModel.Design;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 using Common;
 

@@ -16,6 +16,8 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractCreateEntity : AbstractEntityAction
         {
+            public abstract AbstractCreateEntityKind AbstractCreateEntityKind { get; }
+
             public sealed override AbstractEntityActionKind AbstractEntityActionKind
             {
                 get

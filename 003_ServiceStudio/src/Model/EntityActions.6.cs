@@ -24,7 +24,7 @@ namespace ServiceStudio.Model;
 
 public static partial class EntityActions
 {
-    public sealed partial class GetEntity : AbstractEntityAction, IExecuteScriptActionTarget, IAction, ICallable, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IInputParametersProvider, IReferedByName, IReferedInScope, IEntityAction
+    public sealed partial class GetEntity : AbstractEntityAction, IExecuteScriptActionTarget, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IInputParametersProvider, IReferedByName, IReferedInScope, IEntityAction
     {
     }
 
@@ -61,7 +61,7 @@ public static partial class EntityActions
         }
     }
 
-    public sealed partial class CreateOrUpdateAllEntity : EntityActions.AbstractCreateEntity, IEntityActionUpdate, IAction, ICallable, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IEntityAction
+    public sealed partial class CreateOrUpdateAllEntity : EntityActions.AbstractCreateEntity, IEntityActionUpdate, IAction, ICallable, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IEntityAction
     {
         public sealed partial class Kind : EntityActions.AbstractCreateEntityKind<EntityActions.CreateOrUpdateAllEntity.Kind>
         {

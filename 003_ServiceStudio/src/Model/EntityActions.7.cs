@@ -26,39 +26,6 @@ namespace ServiceStudio.Model
 		{
 			public sealed partial class Kind : AbstractCreateEntityKind<Kind>
 			{
-				public override string TagName
-				{
-					get { return "EntityActions.CreateOrUpdateEntity"; }
-				}
-
-				public override string DisplayName => "Create Or Update Entity";
-
-				/// <summary>
-				/// Kept out of generated documentation even though a DocName is supplied below.
-				/// </summary>
-				public override bool ExcludeFromAutoDoc => true;
-
-				/// <summary>
-				/// Loading and merging both build a bare instance from the key alone, so any state
-				/// must come from the serialized data afterwards rather than from either path.
-				/// </summary>
-				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-				{
-					return new CreateOrUpdateEntity(key);
-				}
-
-				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-				{
-					return new CreateOrUpdateEntity(key);
-				}
-
-				/// <summary>
-				/// The enum value is cast to the local key type, so it must stay within the range
-				/// that key type accepts.
-				/// </summary>
-				public override LocalKeyValue SignatureElementIndex => (LocalKeyValue)SignatureIndex.CreateOrUpdateEntity;
-				
-				public override string DocName => "CreateOrUpdateEntity";
 
 				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.CreateOrUpdateEntity;
 
@@ -91,25 +58,10 @@ namespace ServiceStudio.Model
 				/// constructor only accepts this type.
 				/// </summary>
 				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)owner;
-
-				public CreateOrUpdateEntityScopeCache(CreateOrUpdateEntity owner)
-					: base(owner)
-				{
-				}
-
-				/// <summary>
-				/// Adds no entries of its own beyond the base class, so its scope matches the
-				/// inherited create-entity scope.
-				/// </summary>
-				protected override void AddEntries()
-				{
-					base.AddEntries();
-				}
 			}
 
 			private partial class CreateOrUpdateEntityScopeEntry : AbstractCreateEntityScopeEntry
 			{
-				private CreateOrUpdateEntity Owner => (CreateOrUpdateEntity)this.OwnerObject;
 
 				public CreateOrUpdateEntityScopeEntry(ScopeEntry parent, AbstractObject context, CreateOrUpdateEntity owner) : base(parent,context, owner) { }
 			}

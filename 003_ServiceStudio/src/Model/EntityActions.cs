@@ -16,7 +16,7 @@ using ServiceStudio.WeakReferences;
 using StringUtils=BridaNia.RuntimeCommon.StringUtils;
 using System.Xml.Serialization;
 using System.ComponentModel;
-using ServiceStudio.Undo.Operation;
+using static ServiceStudio.Undo.Operation;
 using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model

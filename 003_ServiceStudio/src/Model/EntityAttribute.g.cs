@@ -28,7 +28,7 @@ namespace ServiceStudio.Model {
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
 
-    public sealed partial class EntityAttribute : AbstractEntityAttribute {
+    public sealed partial class EntityAttribute : AbstractEntityAttribute, IParent<AbstractMetadata> {
         #region Private Fields
 
         private string _createdBy;

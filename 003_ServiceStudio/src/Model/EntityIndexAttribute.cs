@@ -35,7 +35,7 @@ namespace ServiceStudio.Model {
             IDraggableObject,
             IDraggableType,
             ICustomCommandTarget,
-            IReferer {
+            IReferer, IParent<AbstractMetadata> {
 
         #region constructors
 
@@ -721,7 +721,7 @@ namespace ServiceStudio.Model {
             if (wasSet(AttributePropertyMetadata)) OnPropertyUpdate(AttributePropertyMetadata);
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
 
             var m = (EntityIndexAttribute)(Match.ForeignObject);

@@ -63,7 +63,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IReferedByName,
             ServiceStudio.Model.Interfaces.IObjectWithWritableName,
             ServiceStudio.Model.Interfaces.IObjectWithCalculatedName,
-            ServiceStudio.Model.Interfaces.IReferer
+            ServiceStudio.Model.Interfaces.IReferer, IParent<AbstractMetadata>
         {
             /********************************************************************
              *         CLASS META-ATTRIBUTES

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.Model.Logic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Design;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 using Common;
 

@@ -297,7 +297,7 @@ namespace ServiceStudio.Model {
   ╚══════════════════════════════════════════════════════════════════════════════════════════╝*/
     }
 
-    public sealed partial class ErrorHandler {
+    public sealed partial class ErrorHandler : IParent<AbstractMetadata> {
 
       #region Kind
       

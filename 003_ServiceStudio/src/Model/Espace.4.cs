@@ -22,7 +22,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Common.Versioning;
+using static ServiceStudio.Common.Versioning;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Framework.Model;
 
@@ -581,22 +581,6 @@ namespace ServiceStudio.Model
         }
 
         /// <summary>
-        /// Loads an ESpace as read only from an xml file not connected to the IDE.
-        /// </summary>
-        /// <param name="path">File path</param>
-        /// <param name="informationForUpgrader">Information for the upgrader</param>
-        /// <param name="isAvailable">Optional predicate to filter features</param>
-        /// <returns>The ESpace loaded</returns>
-        public static ESpace LoadUnregisteredAndReadOnly(
-            string path,
-            string productKey,
-            IInformationForESpaceUpgrade informationForUpgrader,
-            Predicate<BridaNia.MetaModel.ModelFeatures.ModelFeature> isAvailable = null)
-        {
-            return LoadUnregisteredAndReadOnly(path, path, productKey, informationForUpgrader, isAvailable);
-        }
-
-        /// <summary>
         /// Loads an ESpace as read only from an xml file not connected to the IDE. 
         /// The file is restored from <paramref name="path"/>, but the <paramref name="initialLastSavePath"/> is stored in the corresponding ESpace.
         /// </summary>
@@ -640,27 +624,6 @@ namespace ServiceStudio.Model
         {
             return Load(path, false, false, recoverMode, initialLastSavePath, productKey, forceModifiedFlag, informationForUpgrader, isAvailable,
                 isIsolated, cancellationToken);
-        }
-
-        /// <summary>
-        /// Get the last OML save that was loaded/saved from this ESpace.
-        /// </summary>
-        /// <returns>The byte[] of the last OML saved.</returns>
-        public byte[] GetLastFullSave()
-        {
-            // Returns null when nothing was saved yet, or when the backing file is gone.
-            if (lastFullSave == null || !File.Exists(lastFullSave.Path))
-            {
-                return null;
-            }
-
-            byte[] lastFullSaveBytes = null;
-            lastFullSave.Read(s =>
-            {
-                lastFullSaveBytes = new byte[s.Length];
-                s.ReadExactly(lastFullSaveBytes);
-            });
-            return lastFullSaveBytes;
         }
 
         /// <summary>
@@ -858,15 +821,6 @@ namespace ServiceStudio.Model
             // The undo command id is updated even when Saver reports that no save was performed.
             UndoManager.UpdateCurrentCommandId(this);
             return performedSave;
-        }
-
-        private void WriteTo(Stream stream, IQueryInstanceProvider query, HashSet<AbstractObject> objsToSave)
-        {
-            bool filter(string filename, Guid guid) =>
-                filesToSkipForTestQuery.Contains(filename) ||
-                    additionalFilesToSkipForTestQuery.Contains(filename);
-
-            Saver.WriteTo(this, stream, filter, query, objsToSave);
         }
 
         /// <summary>

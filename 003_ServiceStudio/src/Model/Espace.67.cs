@@ -50,11 +50,6 @@ namespace ServiceStudio.Model
         {
             internal partial class ReplaceUserIdVisitor : GenerateTextVisitor
             {
-                public ReplaceUserIdVisitor(ScopeEntryRoot scope, bool trimFormatting)
-                    : base(scope, trimFormatting)
-
-                {
-                }
                 public override VisitorResult OnEnter(CompoundIdentifier element)
                 {
                     // Matches only an unresolved Session.UserId (ReferedObject is null), so a
@@ -80,26 +75,6 @@ namespace ServiceStudio.Model
         {
             private partial class VersionOperation : Undo.Operation
             {
-
-                private VersionOperation(VersionsManager versionsManager, Version version)
-                {
-                    this.version = version;
-                    this.versionsManager = versionsManager;
-                    // Captures the manager's base before the version is pushed, so Undo can
-                    // restore it later. Peek in Undo and Redo throws on an empty stack, so these
-                    // paths assume at least one version exists.
-                    basedOnHash = versionsManager.basedOnHash;
-                    basedOnDate = versionsManager.basedOnLastModifiedDate;
-                }
-
-
-                public static void Push(VersionsManager versionsManager, Version version)
-                {
-                    // The undo operation is registered before the push, so the recorded base still
-                    // reflects the state before this version.
-                    CreateAndAdd(versionsManager.eSpace.InstanceId, () => new VersionOperation(versionsManager, version));
-                    versionsManager.Versions.Push(version);
-                }
 
                 public override void Undo()
                 {
@@ -160,74 +135,12 @@ namespace ServiceStudio.Model
                     versionsManager.Versions.Push(version);
                     Logger.Log(Observability.LogLevel.Info, "[ESpace.VersionsManager.Redo] End");
                 }
-
-                public override void Dispose()
-                {
-                }
             }
 
             internal sealed partial class Version : IVersion, IXmlSerializable
             {
 
-                /// <summary>
-                /// Used during loading: the instance adds itself to the stack and its fields are
-                /// filled afterwards by LoadPropertyAttributes, so the stack order is the order of
-                /// the XML elements.
-                /// </summary>
-                public Version(Stack<IVersion> versions)
-                {
-                    versions.Push(this);
-                }
-
-                public Version(Hash generalHash, DateTime? date = null)
-                {
-                    var now = DateTime.UtcNow;
-                    // Drops sub-second ticks so the value matches what the XML holds at one-second
-                    // resolution. For example, 12:00:05.7 becomes 12:00:05, with the Kind kept.
-                    ModifiedDate = Truncate(date ?? now, TimeSpan.TicksPerSecond);
-                    // SaveDate keeps full precision and is always the construction time, even when
-                    // a modified date is given.
-                    SaveDate = now;
-                    GeneralHash = generalHash.Value;
-                }
-
-                /// <summary>
-                /// A default ModifiedDate means no valid date was recorded, for example when the
-                /// attribute was missing on load.
-                /// </summary>
-                public bool IsModifiedDateValid => ModifiedDate != default;
-
                 #region IXmlSerializable Members
-
-                void IXmlSerializable.LoadPropertyAttributes(IObjectAttributeReader loader)
-                {
-                    ModifiedDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsModifiedDate);
-                    SaveDate = loader.GetDateTime(FrameworkConstants.Properties.VersionsSaveDate);
-                    GeneralHash = loader.GetGuid(FrameworkConstants.Properties.VersionsHash);
-                }
-
-                void IXmlSerializable.LoadPropertyElements(IObjectAttributeReader loader)
-                {
-                }
-
-                void IXmlSerializable.LoadChildren(IXmlDeserializer loader)
-                {
-                }
-
-                void IXmlSerializable.SavePropertyAttributes(IXmlSerializer saver)
-                {
-                    saver.AddAttribute(FrameworkConstants.Properties.VersionsModifiedDate, ModifiedDate);
-                    saver.AddAttribute(FrameworkConstants.Properties.VersionsSaveDate, SaveDate);
-                    saver.AddAttribute(FrameworkConstants.Properties.VersionsHash, GeneralHash);
-                }
-
-                void IXmlSerializable.SavePropertyElements(IXmlSerializer saver)
-                {
-                }
-
-                void IXmlSerializable.SaveChildren(IXmlSerializer saver)
-                {
-                }
 
                 string IXmlSerializable.TagName
                 {
@@ -235,13 +148,6 @@ namespace ServiceStudio.Model
                     {
                         return "Version";
                     }
-                }
-
-                private static DateTime Truncate(DateTime dateTime, long resolution)
-                {
-                    // Subtracts the remainder: with 10,000,000 ticks per second, 123,456,789 ticks
-                    // become 120,000,000.
-                    return new DateTime(dateTime.Ticks - dateTime.Ticks % resolution, dateTime.Kind);
                 }
                 #endregion
 

@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ExcelToRecordList : AbstractNode,
             IActionNode,
-            IExcelToRecordListNode
+            IExcelToRecordListNode, IParent<AbstractMetadata>
         {
             /// <summary>
             /// The order here sets the order in which the expression slots are listed: file first,
@@ -453,33 +453,6 @@ namespace ServiceStudio.Model
                , remove: false);
             private static Func<ExcelToRecordList, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static Action<ExcelToRecordList, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-            /// <summary>
-            /// The metadata collection is created automatically and accepts imports, but not paste
-            /// or drop.
-            /// </summary>
-            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-                CollectionIndex.Metadata,
-                ModelAPICollectionName: null,
-                isOrdered: false,
-                isUnique: false,
-                isAutoCreated: true,
-                isExpression: false,
-                isFeature: false,
-                isDescription: false,
-                needsUpgradeCheck: false,
-                itemDisplayName: null,
-                itemDisplayNamePlural: "All",
-                isReadOnly: false,
-                kind: typeof(AbstractMetadataKind),
-                popAtRuntime: false,
-                renderItems: true,
-                isSmallItems: false,
-                isLookup: false,
-                hasAcceptImportTarget: true,
-                hasAcceptPasteTarget: false,
-                hasAcceptDropTarget: false,
-                isDropTargetAsSibling: false,
-                isSignatureCalculatedByType: false);
             private static Func<ExcelToRecordList, AbstractExpression> _fileGetter = obj => obj._file;
             private static Action<ExcelToRecordList, AbstractExpression> _fileSetter = (obj, val) => obj._file = val;
             private static Func<ExcelToRecordList, AbstractExpression> _sheetNameGetter = obj => obj._sheetName;

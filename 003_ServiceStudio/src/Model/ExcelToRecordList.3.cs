@@ -21,10 +21,11 @@ namespace ServiceStudio.Model {
     public static partial class Nodes {
         public sealed partial class ExcelToRecordList : AbstractNode, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, IExcelToRecordListNode {
 
-            #region Metadata
-
+            
             public new static readonly CollectionMetadata
                 MetadataCollectionMetadata = new CollectionMetadata(typeof(AbstractMetadata), "Metadata", 20720);
+
+            #region Metadata
 
             /// <summary>
             /// Children are chosen by the requested view type: the intermediate view gets Metadata
@@ -91,10 +92,6 @@ namespace ServiceStudio.Model {
 
             #region Properties
 
-            public static readonly CollectionMetadata
-                SheetNameCollectionMetadata = new CollectionMetadata(typeof(System.String), "SheetName", false, 20875),
-                FileCollectionMetadata = new CollectionMetadata(typeof(BridaNia.Internal.Db.Binary), "File", false, 20877);
-
             /// <summary>
             /// File is yielded before SheetName; code that reads these collections in sequence
             /// depends on that order.
@@ -107,14 +104,6 @@ namespace ServiceStudio.Model {
             }
 
 
-            /// <summary>
-            /// Both properties default to an empty string when no value is stored.
-            /// </summary>
-            public static readonly PropertyMetadata
-                FilePropertyMetadata = FileCollectionMetadata.CreateAssociatedPropertyMetadata(p => p.File, (p, val) => p.SetFile(val))
-                        .SetGetDefaultValueAction(obj => ""),
-                SheetNamePropertyMetadata = SheetNameCollectionMetadata.CreateAssociatedPropertyMetadata(p => p.SheetName, (p, val) => p.SetSheetName(val))
-                        .SetGetDefaultValueAction(obj => "");
 
             public override IEnumerable<string> PreviousNames {
                 get {

@@ -52,13 +52,6 @@ namespace ServiceStudio.Model
 					return base.GetChildren().Concat(GetRuntimeProperties());
 				}
 
-				private IEnumerable<ScopeEntry> GetRuntimeProperties()
-				{
-					// Exposes the moment the sub-process closed as a DateTime that expressions can
-					// read; the true flag is passed as given to RuntimeProperty.
-					yield return new RuntimeProperty(this, this.context, "ClosedInstant", true, TypeKind.DateTime);
-				}
-
 				protected override IEnumerable<ScopeEntry> GetExtraChildren()
 				{
 					// With no sub-process assigned there are no outputs to show, so the node adds

@@ -606,13 +606,13 @@ namespace ServiceStudio.Model {
         /// Argument synchronization keeps no state, so null is returned and the after-hook ignores
         /// it.
         /// </summary>
-        object IArgumentParametersConsumer<IInputParameter>.OnBeforeSynchronizeArguments()
+        object IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.OnBeforeSynchronizeArguments()
         {
             return null;
         }
-        void IArgumentParametersConsumer<IInputParameter>.OnAfterSynchronizeArguments(object stateBeforeSynchronization) { }
+        void IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.OnAfterSynchronizeArguments(object stateBeforeSynchronization) { }
 
-        IEnumerable<IArgument<IInputParameter>> IArgumentParametersConsumer<IInputParameter>.Arguments
+        IEnumerable<IArgument<global::ServiceStudio.Model.Interfaces.IInputParameter>> IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.Arguments
         {
             get { return Arguments.Cast<IArgument<IInputParameter>>(); }
         }
@@ -620,12 +620,12 @@ namespace ServiceStudio.Model {
         /// The query supplies the parameters that the arguments are matched against. When the query
         /// is null, there is no provider.
         /// </summary>
-        IArgumentParametersProvider<IInputParameter> IArgumentParametersConsumer<IInputParameter>.ParametersProvider
+        IArgumentParametersProvider<global::ServiceStudio.Model.Interfaces.IInputParameter> IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.ParametersProvider
         {
             get { return Query; }
         }
 
-        PropertyDescriptor IArgumentParametersConsumer<IInputParameter>.ParametersProviderPropertyDescriptor
+        PropertyDescriptor IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.ParametersProviderPropertyDescriptor
         {
             get { return QueryPropertyDescriptor; }
         }
@@ -633,7 +633,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// No previous provider value is tracked for this node.
         /// </summary>
-        PreviousValue IArgumentParametersConsumer<IInputParameter>.PreviousParametersProviderValue
+        PreviousValue IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.PreviousParametersProviderValue
         {
             get { return null; }
         }
@@ -641,7 +641,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// New arguments are created with this node as their parent.
         /// </summary>
-        IArgument<IInputParameter> IArgumentParametersConsumer<IInputParameter>.CreateNewArgument()
+        IArgument<global::ServiceStudio.Model.Interfaces.IInputParameter> IArgumentParametersConsumer<global::ServiceStudio.Model.Interfaces.IInputParameter>.CreateNewArgument()
         {
             return new ServiceStudio.Model.Argument(this);
         }

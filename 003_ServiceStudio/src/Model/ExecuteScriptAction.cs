@@ -5,37 +5,14 @@ namespace ServiceStudio.Model
         /// <summary>
         /// ExecuteScriptAction model class.
         /// </summary>
-        public sealed partial class ExecuteScriptAction : AbstractNode, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IExecuteScriptActionConsumerBehavior
+        public sealed partial class ExecuteScriptAction : AbstractNode, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithCalculatedName, ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IReferer, ServiceStudio.Model.Interfaces.IExecuteScriptActionConsumerBehavior, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument>, ServiceStudio.Model.Interfaces.IParent<ScriptActionCallback>
         {
             #region Param0 CollectionMetadata interface
-            /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{Argument}.OnChildUpdate"/>
-            void ServiceStudio.Model.Interfaces.IParent<Argument>.OnChildUpdate(Argument child,
-                                                                                               ServiceStudio.Serialization.Metadata originalChangeMetadata,
-                                                                                               AbstractObject originalChangeMetadataOwner,
-                                                                                               bool ignoreChangeTracking)
-            {
-                // The owner reports the change under the Arguments collection's metadata, so a
-                // child edit shows up as a change of the parent's collection.
-                OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
-                OnAfterChildUpdated(child);
-            }
-
-            /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{Argument}.GetChildCollectionMetadata"/>
-            ServiceStudio.Serialization.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<Argument>.GetChildCollectionMetadata(Argument child)
-            {
-                return ArgumentsCollectionMetadata;
-            }
-
-            /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{Argument}.GetChildCollection"/>
-            ISSCollection<Argument> ServiceStudio.Model.Interfaces.IParent<Argument>.GetChildCollection(Argument child)
-            {
-                return Arguments;
-            }
             #endregion
             #region Param1 CollectionMetadata interface
             /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{ScriptActionCallback}.OnChildUpdate"/>
             void ServiceStudio.Model.Interfaces.IParent<ScriptActionCallback>.OnChildUpdate(ScriptActionCallback child,
-                                                                                               ServiceStudio.Serialization.Metadata originalChangeMetadata,
+                                                                                               ServiceStudio.Model.Metadata originalChangeMetadata,
                                                                                                AbstractObject originalChangeMetadataOwner,
                                                                                                bool ignoreChangeTracking)
             {
@@ -46,7 +23,7 @@ namespace ServiceStudio.Model
             }
 
             /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{ScriptActionCallback}.GetChildCollectionMetadata"/>
-            ServiceStudio.Serialization.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ScriptActionCallback>.GetChildCollectionMetadata(ScriptActionCallback child)
+            ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ScriptActionCallback>.GetChildCollectionMetadata(ScriptActionCallback child)
             {
                 return CallbackCollectionMetadata;
             }
@@ -100,7 +77,7 @@ namespace ServiceStudio.Model
 
             /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{AbstractMetadata}.OnChildUpdate"/>
             void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child,
-                                                                                               ServiceStudio.Serialization.Metadata originalChangeMetadata,
+                                                                                               ServiceStudio.Model.Metadata originalChangeMetadata,
                                                                                                AbstractObject originalChangeMetadataOwner,
                                                                                                bool ignoreChangeTracking)
             {
@@ -109,7 +86,7 @@ namespace ServiceStudio.Model
             }
 
             /// <inheritdoc cref="ServiceStudio.Model.Interfaces.IParent{AbstractMetadata}.GetChildCollectionMetadata"/>
-            ServiceStudio.Serialization.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
+            ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.GetChildCollectionMetadata(AbstractMetadata child)
             {
                 return MetadataCollectionMetadata;
             }

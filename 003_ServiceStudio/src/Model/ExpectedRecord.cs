@@ -29,7 +29,7 @@ using ServiceStudio.DragDrop;
 namespace ServiceStudio.Model
 {
 
-    public sealed partial class ExpectedRecord : AbstractPredefinedRecord, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature
+    public sealed partial class ExpectedRecord : AbstractPredefinedRecord, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>, IParent<ExpectedRecordAttributeValue>
     {
         private ISSCollection<ExpectedRecordAttributeValue> _attributeValues;
         private ISSSequence<AbstractMetadata> _metadata;

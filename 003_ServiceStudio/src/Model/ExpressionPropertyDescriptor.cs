@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.MetaModel.Enumerations;
     using ServiceStudio.Scope;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Verify;
     using ServiceStudio.Expressions.ExpressionElements;
     using ServiceStudio.Expressions;

@@ -14,7 +14,7 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ExtendedEvent
+    public sealed partial class ExtendedEvent : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument>
     {
         #region [Private synchronization] Properties
 

@@ -36,7 +36,7 @@ using BridaNia.Internal.Common;
 using BridaNia.Model.Enumerations;
 
 namespace ServiceStudio.Model {
-    public sealed partial class ExtendedProperty : AbstractExtendedProperty, BridaNia.Model.IExtendedProperty, IObjectWithCustomizableCollectionMetadataVisibility, IObjectThatMayContainJavaScript {
+    public sealed partial class ExtendedProperty : AbstractExtendedProperty, BridaNia.Model.IExtendedProperty, IObjectWithCustomizableCollectionMetadataVisibility, IObjectThatMayContainJavaScript, IParent<AbstractMetadata> {
         #region API
 
         string BridaNia.Model.IExtendedProperty.Property {

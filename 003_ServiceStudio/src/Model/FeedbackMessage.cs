@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 {
   public static partial class NRNodes
   {
-    public sealed partial class FeedbackMessage : IMessageNode, IObjectWithWritableLabel
+    public sealed partial class FeedbackMessage : IMessageNode, IObjectWithWritableLabel, IParent<AbstractMetadata>
     {
       #region Properties
 

@@ -3,7 +3,7 @@
 
 namespace ServiceStudio.Model
 {
-    using Nodes;
+    using static Nodes;
     using System;
     using BridaNia.ObjectKeys;
     using BridaNia.Internal.Db;
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
 
 namespace ServiceStudio.Model
 {
-    using Nodes;
+    using static Nodes;
     using System;
     using BridaNia.ObjectKeys;
     using BridaNia.Internal.Db;

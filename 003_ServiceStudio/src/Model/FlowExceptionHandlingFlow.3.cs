@@ -9,7 +9,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;

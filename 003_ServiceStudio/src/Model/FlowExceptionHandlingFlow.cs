@@ -11,13 +11,13 @@ namespace ServiceStudio.Model {
     using BridaNia.Model;
     using System.Linq;
     using BridaNia.Model.Concurrency;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.NewRuntime;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.Nodes.ActionNodes;
-    using ServiceStudio.Model.NRNodes;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -270,18 +270,6 @@ namespace ServiceStudio.Model
                     }
                 }
                 
-                /// <summary>
-                /// Loading and merging both build a fresh instance from the given key only; no
-                /// other state is copied at this point.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key) {
-                    return new Flows.OnActivityOpen(key);
-                }
-                
-                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key) {
-                    return new Flows.OnActivityOpen(key);
-                }
-                
                 public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex {
                     get {
                         // Fixed signature element index for this kind. It must stay stable, since
@@ -313,12 +301,6 @@ namespace ServiceStudio.Model
                     }
                 }
                 
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
-                    get {
-                        return SoftwareUnitClass.IntegrationArtifact;
-                    }
-                }
-                
                 /// <summary>
                 /// The tracked properties come from the base flow types: the user read-only
                 /// sessions setting, plus created by, last modified by and date, and last merged by
@@ -333,16 +315,6 @@ namespace ServiceStudio.Model
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)Flows.AbstractActionFlow.LastModifiedDatePropertyDescriptor, Flows.AbstractActionFlow.LastModifiedDatePropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)Flows.AbstractActionFlow.LastMergedByPropertyDescriptor, Flows.AbstractActionFlow.LastMergedByPropertyMetadata);
                         yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)Flows.AbstractActionFlow.LastMergedDatePropertyDescriptor, Flows.AbstractActionFlow.LastMergedDatePropertyMetadata);
-                    }
-                }
-                
-                /// <summary>
-                /// This kind has no runtime properties, so this is always an empty sequence.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
-                    get {
-                        // ReSharper disable once ArrangeRedundantParentheses  // For code commenting
-                        return Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
                 

@@ -426,170 +426,21 @@ namespace ServiceStudio.Model
             /// </summary>
             private static readonly Func<Process, ISSSequence<Variables.ProcessInput>> _inputParametersGetter = (Process obj) => obj._inputParameters;
             private static readonly Action<Process, ISSSequence<Variables.ProcessInput>> _inputParametersSetter = (Process obj, ISSSequence<Variables.ProcessInput> val) => obj._inputParameters = val;
-            /// <summary>
-            /// Ordered sequence of inputs, aggregated by the process. Every child must have a name.
-            /// The collection is part of the interface and carries dependencies.
-            /// </summary>
-            private static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ProcessInput,
-                name: "InputParameters",
-                isAggregate: true,
-                hasReferences: false,
-                hasDependencies: true,
-                hasBlobs: false,
-                hasValues: true,
-                allChildObjectsHaveName: true,
-                identifier: null,
-                baseKindTypeName: "All",
-                isExpression: false,
-                kindOfType: typeof(Variables.ProcessInput.Kind),
-                isInterruptingRebuild: false,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: true,
-                isCascadingReference: false, 
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             private static readonly Func<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersGetter = (Process obj) => obj._outputParameters;
             private static readonly Action<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersSetter = (Process obj, ISSSequence<Variables.ProcessOutput> val) => obj._outputParameters = val;
-            /// <summary>
-            /// Outputs interrupt a rebuild when they change, while inputs (see
-            /// InputParametersCollectionMetadata) do not. Keep this asymmetry if the two are merged
-            /// or copied.
-            /// </summary>
-            private static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ProcessOutput,
-                name: "OutputParameters",
-                isAggregate: true,
-                hasReferences: false,
-                hasDependencies: true,
-                hasBlobs: false,
-                hasValues: true,
-                allChildObjectsHaveName: true,
-                identifier: null,
-                baseKindTypeName: "All",
-                isExpression: false,
-                kindOfType: typeof(Variables.ProcessOutput.Kind),
-                isInterruptingRebuild: true,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: true,
-                isCascadingReference: false, 
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             private static readonly Func<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksGetter = (Process obj) => obj._processCallbacks;
             private static readonly Action<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksSetter = (Process obj, ISSCollection<AbstractProcessCallback> val) => obj._processCallbacks = val;
-            /// <summary>
-            /// Callbacks are not part of the interface (isInterface false) and carry no
-            /// dependencies. Actions, by contrast, are marked as interface.
-            /// </summary>
-            private static readonly CollectionMetadata ProcessCallbacksCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ProcessCallbacks,
-                name: "ProcessCallbacks",
-                isAggregate: true,
-                hasReferences: false,
-                hasDependencies: false,
-                hasBlobs: false,
-                hasValues: true,
-                allChildObjectsHaveName: true,
-                identifier: null,
-                baseKindTypeName: "All",
-                isExpression: false,
-                kindOfType: typeof(AbstractProcessCallbackKind),
-                isInterruptingRebuild: false,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: false,
-                isCascadingReference: false,
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             private static readonly Func<Process, ISSCollection<AbstractProcessAction>> _processActionsGetter = (Process obj) => obj._processActions;
             private static readonly Action<Process, ISSCollection<AbstractProcessAction>> _processActionsSetter = (Process obj, ISSCollection<AbstractProcessAction> val) => obj._processActions = val;
-            private static readonly CollectionMetadata ProcessActionsCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ProcessActions,
-                name: "ProcessActions",
-                isAggregate: true,
-                hasReferences: false,
-                hasDependencies: false,
-                hasBlobs: false,
-                hasValues: true,
-                allChildObjectsHaveName: true,
-                identifier: null,
-                baseKindTypeName: "All",
-                isExpression: false,
-                kindOfType: typeof(AbstractProcessActionKind),
-                isInterruptingRebuild: false,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: true,
-                isCascadingReference: false,
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             private static readonly Func<Process, ISSCollection<SyntheticEntity>> _processEntitiesGetter = (Process obj) => obj._processEntities;
             private static readonly Action<Process, ISSCollection<SyntheticEntity>> _processEntitiesSetter = (Process obj, ISSCollection<SyntheticEntity> val) => obj._processEntities = val;
-            /// <summary>
-            /// Unlike the other collections, this one is not an aggregate, and its metadata name
-            /// "ProcessEntity" differs from the field name. It is identified as "Entities" under
-            /// the "Data" base kind. Renaming these strings changes how the collection is found,
-            /// not just how it is labelled.
-            /// </summary>
-            private static readonly CollectionMetadata ProcessEntitiesCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.ProcessEntities,
-                name: "ProcessEntity",
-                isAggregate: false,
-                hasReferences: false,
-                hasDependencies: false,
-                hasBlobs: false,
-                hasValues: true,
-                allChildObjectsHaveName: true,
-                identifier: "Entities",
-                baseKindTypeName: "Data",
-                isExpression: false,
-                kindOfType: typeof(SyntheticEntity.Kind),
-                isInterruptingRebuild: false,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: false,
-                isCascadingReference: false, 
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             private static readonly Func<Process, AbstractExpression> _inboxDetailGetter = (Process obj) => obj._inboxDetail;
             private static readonly Action<Process, AbstractExpression> _inboxDetailSetter = (Process obj, AbstractExpression val) => obj._inboxDetail = val;
-            /// <summary>
-            /// Holds the Detail expression. It is flagged as having blobs and no values, the
-            /// reverse of the parameter collections. It is neither an aggregate nor named.
-            /// </summary>
-            private static readonly CollectionMetadata InboxDetailCollectionMetadata = new CollectionMetadata(
-                index: CollectionIndex.InboxDetailEntityReference,
-                name: "Detail",
-                isAggregate: false,
-                hasReferences: false,
-                hasDependencies: false,
-                hasBlobs: true,
-                hasValues: false,
-                allChildObjectsHaveName: false,
-                identifier: null,
-                baseKindTypeName: null,
-                isExpression: false,
-                kindOfType: typeof(AbstractExpressionKind),
-                isInterruptingRebuild: false,
-                isTransient: false,
-                isSingleReference: false,
-                isInterface: false,
-                isCascadingReference: false, 
-                acceptsTransientDependencyOf: false,
-                serializeValidationMessage: null,
-                saveValidationMessage: null);
 
             /// <summary>
             /// Writes go through SetName rather than the Name property, so any rename logic in

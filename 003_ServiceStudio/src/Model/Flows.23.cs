@@ -12,11 +12,11 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.PropertyDescriptors;
     using System.Diagnostics.CodeAnalysis;
     using ServiceStudio.Commands;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
 
     public static partial class Flows {
 
-        public sealed partial class WebFlow : AbstractServerScreenFlow, BridaNia.Model.UI.Web.IWebFlow {
+        public sealed partial class WebFlow : AbstractServerScreenFlow, BridaNia.Model.UI.Web.IWebFlow, IParent<ServerFlowExceptionHandlingFlow> {
             /// <summary>
             /// Identifies the single-valued exception-handler slot among this flow's child
             /// collections. The same value is used to build FlowExceptionHandlerCollectionMetadata

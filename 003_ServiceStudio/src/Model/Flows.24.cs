@@ -674,6 +674,8 @@ namespace ServiceStudio.Model
                 ifNode.LinkTo(raiseError);
             }
 
+            public abstract AbstractActivityCallbackKind AbstractActivityCallbackKind { get; }
+
             public sealed override AbstractActivityActionKind AbstractActivityActionKind => AbstractActivityCallbackKind;
 
             public IParent<AbstractActivityCallback> Parent => (IParent<AbstractActivityCallback>)GetParent();

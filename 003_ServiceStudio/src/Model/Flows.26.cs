@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
 
     public static partial class Flows
     {
-        public abstract partial class AbstractUserAction : AbstractStandaloneActionFlow, IServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IDownloadAndOpenTarget, INonStubTestableAction, IObjectWithCustomLocalsScopeFolder
+        public abstract partial class AbstractUserAction : AbstractStandaloneActionFlow, IServerAction, IServerExecuteActionClientSideTarget, IInputParametersProvider, IDownloadAndOpenTarget, INonStubTestableAction, IObjectWithCustomLocalsScopeFolder, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>
         {
             public sealed override string Name { get { return _name; } }
 

@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
         // ESpace elements
         ///////////////////////////////////////////////////////////////////
 
-        public partial class CustomCallbackFlow : AbstractCustomActionFlow, IFlow, IFlowSignature, IObjectSignature, IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, IPluginCallback
+        public partial class CustomCallbackFlow : AbstractCustomActionFlow, IFlow, IFlowSignature, IObjectSignature, global::BridaNia.Model.IObject, BridaNia.Model.Logic.IAction, BridaNia.Model.Logic.IActionSignature, IPluginCallback
         {
             #region Properties
 

@@ -6,9 +6,9 @@ namespace ServiceStudio.Model
 	using BridaNia.Model.UI;
 	using BridaNia.Model.UI.Web;
 	using BridaNia.Model.V1.Internal;
-	using ServiceStudio.Model.Links;
-	using ServiceStudio.Model.Nodes;
-	using ServiceStudio.Model.Variables;
+	using static ServiceStudio.Model.Links;
+	using static ServiceStudio.Model.Nodes;
+	using static ServiceStudio.Model.Variables;
 	
 	#region EXTERNAL_KEYS
 	#endregion

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;

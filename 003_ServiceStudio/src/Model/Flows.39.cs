@@ -15,9 +15,9 @@ namespace ServiceStudio.Model
   using ServiceStudio.Import;
   using ServiceStudio.Model.API.V1;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.Model.Nodes;
+  using static ServiceStudio.Model.Nodes;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.Variables;
+  using static ServiceStudio.Model.Variables;
   using ServiceStudio.PluginAPI.DragDrop;
   using ServiceStudio.Properties;
   using ServiceStudio.Serialization;

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model {
   using ServiceStudio.DragDrop;
   using ServiceStudio.Import;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.Model.Nodes;
+  using static ServiceStudio.Model.Nodes;
   using ServiceStudio.Model.PropertyDescriptors;
   using ServiceStudio.Scope;
   using ServiceStudio.Serialization;

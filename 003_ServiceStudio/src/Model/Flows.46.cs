@@ -229,17 +229,6 @@ public static partial class Flows {
             }
         }
 
-        public override PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name) {
-            if (name == NamePropertyDescriptor.Name)
-                return NamePropertyDescriptor;
-            if (name == DescriptionPropertyDescriptor.Name)
-                return DescriptionPropertyDescriptor;
-            if (name == CustomObjectImplKeyPropertyDescriptor.Name)
-                return CustomObjectImplKeyPropertyDescriptor;
-
-            return base.GetPropertyByName(name);
-        }
-
         protected override void ValidateProperties(Action<VerifyMessage> addMessage) {
             base.ValidateProperties(addMessage);
 
@@ -267,15 +256,6 @@ public static partial class Flows {
 
         PropertyMetadata ICustomObject.CustomObjectImplKeyPropertyMetadata { get { return CustomObjectImplKeyPropertyMetadata; } }
 
-        /// <summary>
-        /// Returns null when no plugin currently provides this implementation key. Callers in this
-        /// class check for that.
-        /// </summary>
-        public CustomObjectDescriptor GetCustomObjectDescriptor()
-        {
-            return PluginProvider.GetImplementation(CustomObjectImplKey);
-        }
-
         public IEnumerable<ICustomProperty> GetCustomProperties() {
             return CustomProperties.Cast<ICustomProperty>();
         }
@@ -288,50 +268,6 @@ public static partial class Flows {
 
         PluginsAPI.IModelObject PluginsAPI.IModelObject.GetParent() { return GetParent(); }
 
-        /// <summary>
-        /// The plugin descriptor is not notified for merge-driven renames, nor when no plugin
-        /// implementation is resolved. Base handling always runs.
-        /// </summary>
-        protected override void OnBeforeNameChange(string oldName, string newName, SetReason reason)
-        {
-            base.OnBeforeNameChange(oldName, newName, reason);
-
-            if (GetCustomObjectDescriptor() != null && reason != SetReason.Merge)
-                GetCustomObjectDescriptor().OnBeforeNameChange(this, oldName, newName);
-        }
-
-        /// <summary>
-        /// Children or properties whose validity depends on this flow's collections get their
-        /// cached verification cleared. This is skipped for objects created in the current command
-        /// and when the descriptor is unresolved.
-        /// </summary>
-        protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason) {
-            base.OnAfterCollectionUpdate(collection, reason);
-            if (!CreatedDuringCurrentCommand && GetCustomObjectDescriptor() != null)
-            {
-                // When the descriptor reports dependent children, each custom-object child and
-                // each of its custom properties drop their cached verify results.
-                if (GetCustomObjectDescriptor().GetHasDependentChilds())
-                {
-                    DirectChildren.OfType<ICustomObject>().Apply(child =>
-                    {
-                        child.AsAbstractObject.InvalidateSelfVerifyCache();
-                        child.GetCustomProperties().Apply(property =>
-                        {
-                            property.AsAbstractObject.InvalidateSelfVerifyCache();
-                        });
-                    });
-                }
-                if (GetCustomObjectDescriptor().GetHasDependentProperties())
-                {
-                    CustomProperties.Apply(prop =>
-                    {
-                        prop.InvalidateSelfVerifyCache();
-                    });
-                }
-            }
-        }
-
         protected override Icon InnerGetIcon() {
             // Falls back to the base icon when the descriptor is unresolved or supplies no icon
             // resource.
@@ -339,126 +275,6 @@ public static partial class Flows {
             if (iconResource != null)
                 return iconResource.ToIcon();
             return base.InnerGetIcon();
-        }
-        
-        #endregion
-
-        #region Child Collections
-
-        public ISSSequence<CustomProperty> CustomProperties
-        {
-            get { return _customProperties; }
-            private set
-            {
-                // Undo is recorded only for an actual reference change.
-                if (_customProperties != value)
-                {
-                    Operations.CreateChangeField(this, _customPropertiesGetter, _customPropertiesSetter);
-                    _customProperties = value;
-                }
-            }
-        }
-
-        public ISSSequence<CustomActionInput> InputParameters
-        {
-            get { return _inputParameters; }
-            private set
-            {
-                if (_inputParameters != value)
-                {
-                    Operations.CreateChangeField(this, _inputParametersGetter, _inputParametersSetter);
-                    _inputParameters = value;
-                }
-            }
-        }
-
-        public ISSSequence<CustomActionOutput> OutputParameters
-        {
-            get { return _outputParameters; }
-            private set
-            {
-                if (_outputParameters != value)
-                {
-                    Operations.CreateChangeField(this, _outputParametersGetter, _outputParametersSetter);
-                    _outputParameters = value;
-                }
-            }
-        }
-
-        public ISSSequence<ExtendedProperty> ExtendedProperties
-        {
-            get { return _extendedProperties; }
-            private set
-            {
-                if (_extendedProperties != value)
-                {
-                    Operations.CreateChangeField(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
-                    _extendedProperties = value;
-                }
-            }
-        }
-
-        /// <summary>
-        /// Applies the foreign object's ordering to each child collection unless the match skips
-        /// it. A ChildMoved update is raised only when MergeOrderWith reports that the order
-        /// actually changed.
-        /// </summary>
-        internal override void MergeSequencesOrder()
-        {
-            base.MergeSequencesOrder();
-            // The matched foreign object is cast without a check, so it must be an
-            // AbstractCustomActionFlow.
-            var foreignFlow = (AbstractCustomActionFlow)Match.ForeignObject;
-
-            if (!Match.SkipProperty(CollectionIndex.CustomProperties) && CustomProperties != null && CustomProperties.MergeOrderWith(foreignFlow.CustomProperties))
-                OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
-
-            if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(foreignFlow.InputParameters))
-                OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
-
-            if (!Match.SkipProperty(CollectionIndex.OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(foreignFlow.OutputParameters))
-                OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
-
-            if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreignFlow.ExtendedProperties))
-                OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
-        }
-
-        /// <summary>
-        /// Custom and extended properties must match the exact singleton kind. Input and output
-        /// kinds are matched by type, and every kind must also allow this parent.
-        /// </summary>
-        public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
-        {
-            switch (collectionIndex)
-            {
-                case CollectionIndex.CustomProperties:
-                    return childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this);
-                case CollectionIndex.InputParameters:
-                    return childKind is CustomActionInput.Kind && childKind.IsAllowedIn(this);
-                case CollectionIndex.OutputParameters:
-                    return childKind is CustomActionOutput.Kind && childKind.IsAllowedIn(this);
-                case CollectionIndex.ExtendedProperties:
-                    return childKind == ExtendedProperty.Kind.Instance && childKind.IsAllowedIn(this);
-                default:
-                    return base.AcceptsKindInCollection(collectionIndex, childKind);
-            }
-        }
-
-        protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
-        {
-            switch (collectionIndex)
-            {
-                case CollectionIndex.CustomProperties:
-                    return _customProperties;
-                case CollectionIndex.InputParameters:
-                    return _inputParameters;
-                case CollectionIndex.OutputParameters:
-                    return _outputParameters;
-                case CollectionIndex.ExtendedProperties:
-                    return _extendedProperties;
-                default:
-                    return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
-            }
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
@@ -482,6 +298,48 @@ public static partial class Flows {
                     return;
             }
         }
+
+        protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.CustomProperties:
+                    return _customProperties;
+                case CollectionIndex.InputParameters:
+                    return _inputParameters;
+                case CollectionIndex.OutputParameters:
+                    return _outputParameters;
+                case CollectionIndex.ExtendedProperties:
+                    return _extendedProperties;
+                default:
+                    return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+            }
+        }
+
+        /// <summary>
+        /// Custom and extended properties must match the exact singleton kind. Input and output
+        /// kinds are matched by type, and every kind must also allow this parent.
+        /// </summary>
+        public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
+        {
+            switch (collectionIndex)
+            {
+                case CollectionIndex.CustomProperties:
+                    return childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.InputParameters:
+                    return childKind is CustomActionInput.Kind && childKind.IsAllowedIn(this);
+                case CollectionIndex.OutputParameters:
+                    return childKind is CustomActionOutput.Kind && childKind.IsAllowedIn(this);
+                case CollectionIndex.ExtendedProperties:
+                    return childKind == ExtendedProperty.Kind.Instance && childKind.IsAllowedIn(this);
+                default:
+                    return base.AcceptsKindInCollection(collectionIndex, childKind);
+            }
+        }
+        
+        #endregion
+
+        #region Child Collections
 
         /// <summary>
         /// Rebuilds a child sequence during load. An empty sequence is replaced by a fresh one of

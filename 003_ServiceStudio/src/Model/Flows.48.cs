@@ -124,6 +124,8 @@ namespace ServiceStudio.Model
 
 			#region Kind
 
+			public abstract AbstractFlowWithScopeKind AbstractFlowWithScopeKind { get; }
+
 			public sealed override AbstractFlowKind AbstractFlowKind
 			{
 				get
@@ -389,6 +391,8 @@ namespace ServiceStudio.Model
 
 			#endregion
 			#region Kind
+
+			public abstract AbstractScreenActionFlowKind AbstractScreenActionFlowKind { get; }
 
 			public sealed override AbstractContentNodeActionFlowKind AbstractContentNodeActionFlowKind
 			{

@@ -8,8 +8,8 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Undo.Serialization;
 using Action = ServiceStudio.Model.Nodes.Action;
@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     public static partial class Flows
     {
         public sealed partial class WebServiceMethod :
-            AbstractStandaloneActionFlow, IInputParametersProvider
+            AbstractStandaloneActionFlow, IInputParametersProvider, IParent<SerializableInputParameter>, IParent<SerializableOutputParameter>
         {
             /// <summary>
             /// This lists, for a requested element type, the child collections of this flow that

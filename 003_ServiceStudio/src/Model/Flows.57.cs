@@ -14,7 +14,7 @@ using BridaNia.RuntimeCommon;
 using System.Diagnostics;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Processes;
 using ServiceStudio.Model.Properties;
 using BridaNia.Model.Plugins;
@@ -25,7 +25,7 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic.Extensions;
 using System.Linq.Extensions;
-using ServiceStudio.Model.ProcessActions;
+using static ServiceStudio.Model.ProcessActions;
 using System.Reactive.Linq;
 using ServiceStudio.Model.API;
 using System.Collections.Generic.Extensions;
@@ -40,6 +40,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
@@ -49,17 +50,17 @@ namespace ServiceStudio.Model
             // --- API ---
             ITriggerOwner
         {
-            public static readonly AggregateMetadataCollection InputParametersCollectionMetadata;
 
-            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
-
-            public static readonly AggregateMetadataCollection ProcessCallbacksCollectionMetadata;
-
-            public static readonly AggregateMetadataCollection ProcessActionsCollectionMetadata;
+            public static readonly CollectionMetadata InboxDetailCollectionMetadata;
 
             public static readonly AggregateMetadataCollection ProcessEntitiesCollectionMetadata;
 
-            public static readonly CollectionMetadata InboxDetailCollectionMetadata;
+            public static readonly AggregateMetadataCollection ProcessActionsCollectionMetadata;
+
+            public static readonly AggregateMetadataCollection ProcessCallbacksCollectionMetadata;
+
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
+            public static readonly AggregateMetadataCollection InputParametersCollectionMetadata;
 
             public override AbstractObject Scope { get { return this; } }
             public SkiaImageCache SkiaImageProvider
@@ -67,11 +68,9 @@ namespace ServiceStudio.Model
                 get { return SkiaExtensions.ProcessImageProvider; }
             }
 
-            private sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Kind>
+            public sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Kind>
             {
                 public override String TagName { get { return "Processes.Process"; } }
-                public override String DisplayName { get { return Constants.ServerFlow_Kind_DisplayName; } }
-                public override Icon Icon { get { return ServerFlow_Kind_Icon; } }
                 protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
                 {
                     return new Process(key);
@@ -79,16 +78,6 @@ namespace ServiceStudio.Model
                 protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
                 {
                     return new Process(key);
-                }
-                public override Boolean IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-
-                    if(BaseIsAllowedInKind(parentKind))
-                    {
-                        return parentKind == ESpace.Kind.Instance;
-                    }
-
-                    return false;
                 }
 
                 public override AbstractObject CreateReferenceOnImport(CreateReferenceOnImportArgs args)
@@ -107,34 +96,9 @@ namespace ServiceStudio.Model
 
                 public override Nodes.AbstractGoToDestinationNodeKind GoToDestinationNodeKind { get { return Model.Nodes.ProcessFlowGoToDestination.Kind.Instance; } }
 
-                public override RuntimeKind RuntimeKind { get { return RuntimeKind.RuntimeKind_RemoteTest | RuntimeKind.RuntimeKind_Server; } }
-
-                public override Int32 PropertyHelpId => 4068;
-                public override Int32 HelpId => 4069;
-
                 public override Boolean IsLicensedFeature { get { return true; } }
                 public override String DocName { get { return "ServerFlow"; } }
                 public override Boolean DocSummary { get { return true; } }
-
-
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.ServerAction; } }
-
-                public override IEnumerable<RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return AbstractScreenFlow.NamePropertyDescriptor.Pair(NamePropertyMetadata);
-                        yield return AbstractScreenFlow.DescriptionPropertyDescriptor.Pair(DescriptionPropertyMetadata);
-                        yield return AbstractScreenFlow.CreatedByPropertyDescriptor.Pair(CreatedByPropertyMetadata);
-                        yield return AbstractScreenFlow.LastModifiedByPropertyDescriptor.Pair(LastModifiedByPropertyMetadata);
-                        yield return AbstractScreenFlow.LastModifiedDatePropertyDescriptor.Pair(LastModifiedDatePropertyMetadata);
-                        yield return AbstractScreenFlow.LastMergedByPropertyDescriptor.Pair(LastMergedByPropertyMetadata);
-                        yield return AbstractScreenFlow.LastMergedDatePropertyDescriptor.Pair(LastMergedDatePropertyMetadata);
-                        yield return AbstractScreenFlow.FolderPropertyDescriptor.Pair(FolderPropertyMetadata);
-                        yield return AbstractFlow.ProcessHistoryEnabledPropertyDescriptor.Pair(AbstractFlow.ProcessHistoryEnabledPropertyMetadata);
-                    }
-                }
-                public override IEnumerable<Triplet<String, Boolean, String>> RuntimeProperties { get { yield break; } }
 
                 public override IEnumerable<CollectionMetadata> Children
                 {

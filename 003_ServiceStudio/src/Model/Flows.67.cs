@@ -16,7 +16,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Types;
 using BridaNia.Model.UI;
 using BridaNia.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.NodeProperties;
 
 #region abstract flows

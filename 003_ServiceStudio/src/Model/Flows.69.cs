@@ -20,7 +20,7 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Actions;
 	using ServiceStudio.Model.Expressions;
-	using ServiceStudio.Model.Variables;
+	using static ServiceStudio.Model.Variables;
 	using ServiceStudio.UserSettings;
 	using ServiceStudio.Undo;
 	using ServiceStudio.ServerCommunications;

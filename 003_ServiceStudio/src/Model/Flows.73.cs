@@ -1,13 +1,13 @@
 using BridaNia.Model.UI.Web;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ESpace;
+using static ServiceStudio.Model.ESpace;
 using BridaNia.Model;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Service;
-using ServiceStudio.Model.Variables;
+using static BridaNia.Model.Service;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model
 {

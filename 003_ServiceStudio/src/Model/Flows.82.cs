@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
         /// interface list only re-declares contracts the base class must already satisfy, making
         /// them visible on this type.
         /// </summary>
-        public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
+        public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
         {
         }
     }

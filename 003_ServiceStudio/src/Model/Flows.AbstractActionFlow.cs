@@ -83,6 +83,8 @@ namespace ServiceStudio.Model
 				return true;
 			}
 
+			public abstract AbstractActionFlowKind AbstractActionFlowKind { get; }
+
 			public sealed override AbstractFlowWithScopeKind AbstractFlowWithScopeKind { get { return AbstractActionFlowKind; } }
 
 			private void SetCreatedBy(string value, SetReason reason)

@@ -28,6 +28,8 @@ namespace ServiceStudio.Model
 				return false;
 			}
 
+			public abstract AbstractActivityNodeActionKind AbstractActivityNodeActionKind { get; }
+
 			public sealed override AbstractActivityActionKind AbstractActivityActionKind { get { return AbstractActivityNodeActionKind; } }
 			
 			IIntermediateObjectKind IIntermediateObject.IntermediateObjectKind { get { return AbstractActivityNodeActionKind; } }

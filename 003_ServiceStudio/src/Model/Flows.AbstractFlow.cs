@@ -2,7 +2,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model
 {

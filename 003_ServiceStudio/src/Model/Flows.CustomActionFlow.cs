@@ -24,7 +24,7 @@ using ServiceStudio.Common;
 
 namespace ServiceStudio.Model
 {
-    using Variables;
+    using static Variables;
 
     public static partial class Flows
     {

@@ -6,7 +6,7 @@ using BridaNia.Model;
 using BridaNia.Model.Common;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
@@ -14,6 +14,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CrashAPI;
 using System.Linq;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

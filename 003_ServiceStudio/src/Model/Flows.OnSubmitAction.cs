@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Flows
     {
-        public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription
+        public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IParent<ServiceStudio.Model.Variables.LocalVariable>
         {
             static OnSubmitAction()
             {
@@ -144,7 +144,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
                 OnSubmitAction foreignOnSubmitAction = (OnSubmitAction)Match.ForeignObject;

@@ -10,11 +10,10 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.Common;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
-using ServiceStudio.Model.Scope;
 using CoreServices = ServiceStudio.Model.Core.CoreServices;
 using ServiceStudio.Model;
 

@@ -6,7 +6,7 @@ using BridaNia.Model.Common;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;

@@ -416,7 +416,7 @@ namespace ServiceStudio.Model {
  
  using System; 
  using BridaNia.Internal.Db;
- using ServiceStudio.Model.Variables;
+ using static ServiceStudio.Model.Variables;
  using Expressions = ServiceStudio.ExpressionParser.Expressions;
  using ExpressionNamespace = ServiceStudio.Model.Expressions;
  

@@ -7,7 +7,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Logic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model {
     public static partial class Flows {

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System.Text;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ObjectKeys;

@@ -152,88 +152,6 @@ namespace ServiceStudio.Model
             #region Destination
 
             /// <summary>
-            /// SMS Destination
-            /// </summary>
-            public ISMSDestinationWithUrl Destination
-            {
-                get
-                {
-                    return _destination;
-                }
-                set
-                {
-                    // Assigning the same instance returns early, so no undo step is recorded and
-                    // no change handlers run.
-                    if(ReferenceEquals(_destination, value))
-                        return;
-
-                    // The kind is checked before the undo action is built, so an invalid
-                    // destination throws without touching the undo history; null is always allowed
-                    // and clears the link.
-                    if(value is not null
-                       && !_allowedDestinationKinds.Contains(value.KindId))
-                        throw new System.InvalidOperationException(
-                            "The destination isn't valid for this Link node.");
-
-                    // Runs before the change is applied, so the previous value, caches and wire
-                    // source are cleared while the old destination is still current.
-                    CanExecuteAction canExecuteDel = () =>
-                    {
-                        BeforeDestinationPropertyChanged();
-                        return true;
-                    };
-                    // Captured up front so the undo action records the value being replaced.
-                    ISMSDestinationWithUrl oldValue = _destination;
-                    ExecuteAction executeDel = () =>
-                    {
-                        // The current field is read when the action runs rather than when it was
-                        // built, so a redo or a replay after other edits reports the right old
-                        // value to the change handler.
-                        ISMSDestinationWithUrl old = _destination;
-                        oldValue = old;
-
-                        // The kind is checked again here because the action may run again later
-                        // through redo, not only at this assignment.
-                        if((value is not null)
-                           && !_allowedDestinationKinds.Contains(value.KindId))
-                            throw new System.InvalidOperationException(
-                                "The destination isn't valid for this Link node.");
-
-                        _destination = value;
-                        OnDestinationPropertyChanged(old, value);
-                    };
-                    // All changes go through an undoable action, so the handlers above also run on
-                    // undo and redo.
-                    ValueUndoAction<ISMSDestinationWithUrl> valueAction = ValueUndoAction<ISMSDestinationWithUrl>.Create(canExecuteDel, executeDel, this, DestinationPropertyDescriptor, oldValue, value, Resources.DestinationUndoDescription, DestinationElementName);
-                    ExecuteUndoableAction(valueAction);
-                }
-            }
-
-            /// <summary>
-            /// <see cref="Destination"/> Property Metadata
-            /// </summary>
-            private static readonly PropertyMetadata DestinationPropertyMetadata =
-                new PropertyMetadata<GoToSMSDestination, ISMSDestinationWithUrl>(false,
-                                     markAsPersistent: false,
-                                     getterMethod: obj => obj.Destination,
-                                     setterMethod: (obj, val) => obj.Destination = val,
-                                     defaultValue: default(ISMSDestinationWithUrl),
-                                     optionalWetherInstanceIsNeeded: true,
-                                     customExportValue: (obj) => null);
-
-            /// <summary>
-            /// The display name and internal name are both "Destination"; DestinationPropertyName
-            /// returns this descriptor's Name.
-            /// </summary>
-            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor DestinationPropertyDescriptor =
-                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor("Destination",
-                                                        typeof(ISMSDestinationWithUrl),
-                                                        typeof(GoToSMSDestination),
-                                                        "Destination",
-                                                        "Destination",
-                                                        Descriptions.GoToDestinationPropertyDescription);
-
-            /// <summary>
             /// <see cref="Destination"/> PropertyCollection
             /// </summary>
             public PropertyCollection DestinationProperties
@@ -261,32 +179,6 @@ namespace ServiceStudio.Model
             #region PreviousDestinationValue
 
             /// <summary>
-            /// Previous value of the SMS Destination
-            /// </summary>
-            internal PreviousValue PreviousDestinationValue
-            {
-                get
-                {
-                    return _previousDestinationValue;
-                }
-                set
-                {
-                    _previousDestinationValue = value;
-                }
-            }
-
-            /// <summary>
-            /// No description is given, so this property has no help text.
-            /// </summary>
-            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor PreviousDestinationValuePropertyDescriptor =
-                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor("PreviousDestinationValue",
-                                                        typeof(PreviousValue),
-                                                        typeof(GoToSMSDestination),
-                                                        "PreviousDestinationValue",
-                                                        "PreviousDestinationValue",
-                                                        null);
-
-            /// <summary>
             /// <see cref="PreviousDestinationValue"/> PropertyCollection
             /// </summary>
             public PropertyCollection PreviousDestinationValueProperties
@@ -307,17 +199,6 @@ namespace ServiceStudio.Model
                     return PreviousDestinationValuePropertyDescriptor.Name;
                 }
             }
-
-            /// <summary>
-            /// <see cref="PreviousDestinationValue"/> Property Metadata
-            /// </summary>
-            private static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata =
-                new PropertyMetadata<GoToSMSDestination, PreviousValue>(false,
-                                     markAsPersistent: false,
-                                     getterMethod: obj => obj.PreviousDestinationValue,
-                                     setterMethod: (obj, val) => obj.PreviousDestinationValue = val,
-                                     defaultValue: default(PreviousValue),
-                                     customExportValue: (obj) => null);
 
             #endregion PreviousDestinationValue
 

@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     using PluginAPI.Model;
     using Interfaces;
-    using WebWidgets;
+    using static WebWidgets;
     using System;
     using System.Linq;
     using BridaNia.Model.Implementation.Enumerations;

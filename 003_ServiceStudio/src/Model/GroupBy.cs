@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
 {
     public static partial class DataSetOperations
     {
-        public sealed partial class GroupBy : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation
+        public sealed partial class GroupBy : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ServiceStudio.Model.Interfaces.IParent<AggregateAttribute>, ServiceStudio.Model.Interfaces.IParent<DetailsAttribute>, ServiceStudio.Model.Interfaces.IParent<GroupByAttribute>
         {
             #region Implementation of IGroupByOperation
 

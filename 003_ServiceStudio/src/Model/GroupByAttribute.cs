@@ -32,7 +32,7 @@ namespace ServiceStudio.Model {
     using MetaModel.Enumerations;
     using DataSetOperations = Nodes.DataSetOperations;
 
-    public sealed partial class GroupByAttribute : AbstractObject, IGroupByAttribute, IReferedInScope, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName {
+    public sealed partial class GroupByAttribute : AbstractObject, IGroupByAttribute, IReferedInScope, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName, IParent<AbstractMetadata>, IParent<AttributeReference> {
         #region Fields
 
         private string _name;

@@ -140,10 +140,6 @@ namespace ServiceStudio.Model
                     get { return (HighlightContainer)owner; }
                 }
 
-                public HighlightContainerScopeCache(HighlightContainer owner)
-                    : base(owner)
-                { }
-
                 protected override void AddEntries()
                 {
                     // Only the base entries are added, so name lookup here matches any container.
@@ -164,10 +160,6 @@ namespace ServiceStudio.Model
                     // owner.
                     get { return (HighlightContainer)OwnerObject; }
                 }
-
-                public HighlightContainerScopeEntry(ScopeEntry parent, AbstractObject context, HighlightContainer owner)
-                    : base(parent, context, owner)
-                { }
             }
 
             #endregion

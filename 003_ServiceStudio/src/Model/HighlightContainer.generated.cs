@@ -627,7 +627,7 @@ namespace ServiceStudio.Model{
             /// ScopeCache created by <see cref="HighlightContainer"/>.
             /// </summary>
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelTypeBuilder", "11.55.210.63015")]
-            internal partial class HighlightContainerScopeCache : TutorialWidgets.AbstractContainer.AbstractContainerScopeCache
+            private partial class HighlightContainerScopeCache : TutorialWidgets.AbstractContainer.AbstractContainerScopeCache
             {
                 public HighlightContainerScopeCache(TutorialWidgets.HighlightContainer container) : base(container)
                 {
@@ -645,7 +645,7 @@ namespace ServiceStudio.Model{
             ///  the page/screen based on Target.
             /// </summary>
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelTypeBuilder", "11.55.210.63015")]
-            public new partial class HighlightContainerScopeEntry : TutorialWidgets.AbstractContainer.AbstractContainerScopeEntry
+            private new partial class HighlightContainerScopeEntry : TutorialWidgets.AbstractContainer.AbstractContainerScopeEntry
             {
 
                 /// <summary>

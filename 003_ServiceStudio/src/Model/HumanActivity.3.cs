@@ -35,6 +35,7 @@ using NRRedundantAttributes = BridaNia.Model.Data.Relational.RedundantAttributes
 using NRWebBlocks = BridaNia.Model.UserInterfaces.WebWidgets;
 
 using static BridaNia.Internal.Db.BridaNiaModel;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

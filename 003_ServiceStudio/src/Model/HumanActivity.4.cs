@@ -16,6 +16,7 @@ using BridaNia.Model.Processes.Nodes;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Expressions;
 using BridaNia.Model;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

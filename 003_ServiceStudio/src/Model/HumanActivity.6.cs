@@ -214,70 +214,18 @@ namespace ServiceStudio.Model
             #region Properties
 
             #region Name
-
-            /// <summary>
-            /// Name is written through SetName rather than the setter, so any logic in SetName runs
-            /// on every write made through this metadata.
-            /// </summary>
-            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).Name,
-                WriteFunc = (o, val) => ((HumanActivity)o).SetName(val),
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor NamePropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, string>("Name", NamePropertyMetadata);
             #endregion
 
             #region User
-
-            /// <summary>
-            /// Writes go through an expression conversion that targets an Object-typed expression;
-            /// InboxLabel, DueDate and ActivationInstant use the same wrapper with Text and
-            /// DateTime.
-            /// </summary>
-            public static readonly PropertyMetadata UserPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).User,
-                WriteFunc = new PropertyWriteWithExpressionConversion<AbstractNamedProcessActivity>((o, val) => ((HumanActivity)o).User = val, TypeKind.Object),
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor UserPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, ServiceStudio.Expressions.AbstractExpression>("User", UserPropertyMetadata);
             #endregion
 
             #region EventTrigger
-
-            public static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).EventTrigger,
-                WriteFunc = (o, val) => ((HumanActivity)o).EventTrigger = val,
-                SanitizeFunc = o => null
-            };
-            /// <summary>
-            /// The default value comes from the instance's EventTriggerDefaultValue, so it can
-            /// differ per node; the field itself starts at Trigger.Never.
-            /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor EventTriggerPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, Trigger>("EventTrigger", EventTriggerPropertyMetadata, (o) => ((HumanActivity)o).EventTriggerDefaultValue);
             #endregion
 
             #region EventProvider
-
-            public static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).EventProvider,
-                WriteFunc = (o, val) => ((HumanActivity)o).EventProvider = val,
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor EventProviderPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, AbstractEntity>("EventProvider", EventProviderPropertyMetadata);
             #endregion
 
             #region PreviousEventProviderValue
-
-            public static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).PreviousEventProviderValue,
-                WriteFunc = (o, val) => ((HumanActivity)o).PreviousEventProviderValue = val,
-                SanitizeFunc = o => null
-            };
             /// <summary>
             /// Holds the provider that was set before the current one; it has a descriptor but is
             /// absent from the Kind's property list.
@@ -286,24 +234,9 @@ namespace ServiceStudio.Model
             #endregion
 
             #region ActivityScreen
-
-            public static readonly PropertyMetadata ActivityScreenPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).ActivityScreen,
-                WriteFunc = (o, val) => ((HumanActivity)o).ActivityScreen = val,
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor ActivityScreenPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, Model.Interfaces.IWebScreen>("ActivityScreen", ActivityScreenPropertyMetadata);
             #endregion
 
             #region PreviousActivityScreenValue
-
-            public static readonly PropertyMetadata PreviousActivityScreenValuePropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).PreviousActivityScreenValue,
-                WriteFunc = (o, val) => ((HumanActivity)o).PreviousActivityScreenValue = val,
-                SanitizeFunc = o => null
-            };
             /// <summary>
             /// Same pattern as PreviousEventProviderValue, for the activity screen.
             /// </summary>
@@ -311,80 +244,25 @@ namespace ServiceStudio.Model
             #endregion
 
             #region InboxLabel
-
-            public static readonly PropertyMetadata InboxLabelPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).InboxLabel,
-                WriteFunc = new PropertyWriteWithExpressionConversion<AbstractNamedProcessActivity>((o, val) => ((HumanActivity)o).InboxLabel = val, TypeKind.Text),
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor InboxLabelPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, ServiceStudio.Expressions.AbstractExpression>("InboxLabel", InboxLabelPropertyMetadata);
             #endregion
 
             #region InboxInstructions
-
-            /// <summary>
-            /// Instructions are a plain string, not an expression, so they are written directly
-            /// without conversion.
-            /// </summary>
-            public static readonly PropertyMetadata InboxInstructionsPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).InboxInstructions,
-                WriteFunc = (o, val) => ((HumanActivity)o).InboxInstructions = val,
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor InboxInstructionsPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, string>("InboxInstructions", InboxInstructionsPropertyMetadata);
             #endregion
 
             #region DueDate
-
-            public static readonly PropertyMetadata DueDatePropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).DueDate,
-                WriteFunc = new PropertyWriteWithExpressionConversion<AbstractNamedProcessActivity>((o, val) => ((HumanActivity)o).DueDate = val, TypeKind.DateTime),
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor DueDatePropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, ServiceStudio.Expressions.AbstractExpression>("DueDate", DueDatePropertyMetadata);
             #endregion
 
             #region Skippable
-
-            public static readonly PropertyMetadata SkippablePropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).Skippable,
-                WriteFunc = (o, val) => ((HumanActivity)o).Skippable = val,
-                SanitizeFunc = o => null
-            };
-            /// <summary>
-            /// The default comes from SkippableDefaultValue on the instance, while the field itself
-            /// starts as false.
-            /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor SkippablePropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, bool>("Skippable", SkippablePropertyMetadata, (o) => ((HumanActivity)o).SkippableDefaultValue);
             #endregion
 
             #region ActivationInstant
-
-            public static readonly PropertyMetadata ActivationInstantPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).ActivationInstant,
-                WriteFunc = new PropertyWriteWithExpressionConversion<AbstractNamedProcessActivity>((o, val) => ((HumanActivity)o).ActivationInstant = val, TypeKind.DateTime),
-                SanitizeFunc = o => null
-            };
-            public static readonly PropertyDescriptors.PropertyDescriptor ActivationInstantPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, ServiceStudio.Expressions.AbstractExpression>("ActivationInstant", ActivationInstantPropertyMetadata);
-            #endregion
-
-            #region Public
-
-            public static readonly PropertyMetadata PublicPropertyMetadata = new PropertyMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o).Public,
-                WriteFunc = (o, val) => ((HumanActivity)o).Public = val,
-                SanitizeFunc = o => null
-            };
             /// <summary>
             /// Public defaults to false for every instance.
             /// </summary>
             public static readonly PropertyDescriptors.PropertyDescriptor PublicPropertyDescriptor = PropertyDescriptors.PropertyDescriptorFactory.New<HumanActivity, bool>("Public", PublicPropertyMetadata, (o) => false);
+            #endregion
+
+            #region Public
             #endregion
             #endregion
 
@@ -427,63 +305,19 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Collections
-
-            /// <summary>
-            /// RuntimeName differs from the member name (OutputParameters rather than
-            /// ActivityOutputParameters); keep it as is when renaming the member.
-            /// </summary>
-            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._activityOutputParameters,
-                WriteFunc = (o, val) => ((HumanActivity)o)._activityOutputParameters = val,
-                RuntimeName = "OutputParameters"
-            };
             public static readonly CollectionExportDescriptor ActivityOutputParametersCollectionDescriptor = CollectionExportDescriptor.NewVariablesDescriptor<HumanActivity, Variables.ActivityOutput>(o => ((HumanActivity)o).ActivityOutputParameters, metadata: ActivityOutputParametersCollectionMetadata);
-            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._activityCallbacks,
-                WriteFunc = (o, val) => ((HumanActivity)o)._activityCallbacks = val,
-                RuntimeName = "Callbacks"
-            };
             /// <summary>
             /// Callbacks and actions are exported with precedence descriptors that include the key
             /// map component.
             /// </summary>
             public static readonly CollectionExportDescriptor ActivityCallbacksCollectionDescriptor = CollectionExportDescriptor.NewPrecedenceDescriptor<HumanActivity, Flows.AbstractActivityCallback>(o => ((HumanActivity)o).ActivityCallbacks, metadata: ActivityCallbacksCollectionMetadata, includeKeyMapComponent: true);
-            /// <summary>
-            /// The runtime name for actions is UITransitions, not the member name.
-            /// </summary>
-            public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._activityActions,
-                WriteFunc = (o, val) => ((HumanActivity)o)._activityActions = val,
-                RuntimeName = "UITransitions"
-            };
             public static readonly CollectionExportDescriptor ActivityActionsCollectionDescriptor = CollectionExportDescriptor.NewPrecedenceDescriptor<HumanActivity, AbstractActivityElementAction>(o => ((HumanActivity)o).ActivityActions, metadata: ActivityActionsCollectionMetadata, includeKeyMapComponent: true);
-            public static readonly CollectionMetadata PermissionsCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._permissions,
-                WriteFunc = (o, val) => ((HumanActivity)o)._permissions = val,
-                RuntimeName = "Permissions"
-            };
             public static readonly CollectionExportDescriptor PermissionsCollectionDescriptor = CollectionExportDescriptor.NewPermissionsDescriptor<HumanActivity>(o => ((HumanActivity)o).Permissions, metadata: PermissionsCollectionMetadata);
-            public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._eventFilters,
-                WriteFunc = (o, val) => ((HumanActivity)o)._eventFilters = val,
-                RuntimeName = "EventFilters"
-            };
             /// <summary>
             /// An event filter passes verification only if it has an attribute, that attribute is
             /// an identifier attribute, and it has a value; a null attribute or null value fails.
             /// </summary>
             public static readonly CollectionExportDescriptor EventFiltersCollectionDescriptor = CollectionExportDescriptor.NewKeyFilters<HumanActivity, EventFilter>(o => ((HumanActivity)o).EventFilters, verifyFilters: i => i.Attribute != null && i.Attribute.IsIdentifierAttribute && i.Value != null, metadata: EventFiltersCollectionMetadata);
-            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata()
-            {
-                ReadFunc = o => ((HumanActivity)o)._arguments,
-                WriteFunc = (o, val) => ((HumanActivity)o)._arguments = val,
-                RuntimeName = "Arguments"
-            };
             public static readonly CollectionExportDescriptor ArgumentsCollectionDescriptor = CollectionExportDescriptor.NewParameterDescriptor<HumanActivity, Argument>(o => ((HumanActivity)o).Arguments, metadata: ArgumentsCollectionMetadata);
             #endregion
         }

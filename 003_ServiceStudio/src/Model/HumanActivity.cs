@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
 {
     public static partial class ProcessNodes
     {
-        public sealed partial class HumanActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IHumanActivityNode, ITriggerWithFiltersOwner, ICustomCommandTarget, IObjectWithPropertiesReferedByName, IReferer
+        public sealed partial class HumanActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IHumanActivityNode, ITriggerWithFiltersOwner, ICustomCommandTarget, IObjectWithPropertiesReferedByName, IReferer, IParent<AbstractActivityElementAction>, IParent<Argument>, IParent<EventFilter>, IParent<Flows.AbstractActivityCallback>, IParent<Permission>, IParent<Variables.ActivityOutput>
         {
             #region Overrides
             /// <summary>

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using System.Linq;
     using BridaNia.RuntimeCommon;
     using PropertyDescriptors;
-    using Interfaces.WebWidgetInterfaces;
+    using static Interfaces.WebWidgetInterfaces;
     public static partial class WebWidgets
     {
         

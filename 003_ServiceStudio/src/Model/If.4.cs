@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
@@ -34,15 +34,6 @@ namespace ServiceStudio.Model
                 {
                     yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
                     yield return BranchesCollectionMetadata;
-                }
-
-                /// <summary>
-                /// Passes the base properties through one by one without adding any; this is where
-                /// an If-specific property would be appended after them.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties()
-                {
-                    foreach (Pair<PropertyDescriptor, PropertyMetadata> pair in base.Properties()) { yield return pair; }
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class SMSWidgets
     {
-        public sealed partial class If : SMSWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IIfWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode
+        public sealed partial class If : SMSWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IIfWidget, ServiceStudio.Model.Interfaces.IWidgetWithDesignMode, ServiceStudio.Model.Interfaces.IParent<SMSWidgets.IfBranch>
         {
             /// <summary>
             /// Kind is a per-type singleton, so kind comparisons elsewhere in this class use

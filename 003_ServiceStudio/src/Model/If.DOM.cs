@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
 
         #region If
 
-        public sealed partial class If : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IIfWidget
+        public sealed partial class If : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IIfWidget, ServiceStudio.Model.Interfaces.IParent<IfBranch>
         {
 
             void BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)

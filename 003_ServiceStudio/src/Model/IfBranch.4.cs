@@ -116,7 +116,7 @@ public static partial class SMSWidgets
                 OnPropertyUpdate(DesignModePropertyMetadata);
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 
@@ -127,7 +127,7 @@ public static partial class SMSWidgets
             if (Match.SkipProperty(DesignModePropertyMetadata)) { skippedProperties.Add(DesignModePropertyMetadata); return; }
             SetDesignMode(expected.DesignMode, SetReason.Merge);
         }
-        internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeExpressionsAndSQLExpressions(skippedProperties);
 
@@ -245,7 +245,7 @@ public static partial class SMSWidgets
 
     #region IfBranch
 
-    public sealed partial class IfBranch : AbstractSMSWidget, ITopLevelSMSWidgetParent
+    public sealed partial class IfBranch : AbstractSMSWidget, ITopLevelSMSWidgetParent, IParent<AbstractTopLevelWidget>
     {
 
         public override sealed AbstractSMSWidgetKind AbstractSMSWidgetKind => AbstractSMSWidgetKind<Kind>.Instance;

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed partial class IfBranch : AbstractNRWebWidget, Interfaces.ITopLevelWebWidgetParent
+        public sealed partial class IfBranch : AbstractNRWebWidget, Interfaces.ITopLevelWebWidgetParent, Interfaces.IParent<AbstractTopLevelWidget>
         {
 
             protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor)
@@ -694,7 +694,7 @@ namespace ServiceStudio.Model
 
     namespace Interfaces
     {
-        namespace NRWebWidgetInterfaces
+        public static partial class NRWebWidgetInterfaces
         {
             [ForESpaceElementSelector("If Branch", "NRWebWidgets")]
             public interface IIfBranch
@@ -705,7 +705,7 @@ namespace ServiceStudio.Model
         }
     }
 
-    namespace NRWebWidgets
+    public static partial class NRWebWidgets
     {
         public sealed partial class IfBranch
             : NRWebWidgetInterfaces.IIfBranch

@@ -6,7 +6,7 @@ using BridaNia.Model;
 using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
 using BridaNia.Model.Operation;
 using BridaNia.Model.Implementation;

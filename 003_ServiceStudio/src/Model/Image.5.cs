@@ -88,35 +88,6 @@ namespace ServiceStudio.Model
                         ));
                     }
                 }
-                /// <summary>
-                /// Information about the widget's properties.
-                /// </summary>
-                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
-                {
-                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
-                    get 
-                    {
-                        // The check and the assignment are not locked. Two threads reading at once
-                        // may each build the sequence, and the last assignment wins. Both results
-                        // hold the same items, so readers see equal content either way.
-                        if (this._properties == null) 
-                        {
-                            // Built only while the cache is null, then reused on every later read.
-                            // Every descriptor added here must also appear in PropertyDescriptors,
-                            // or the editor will know a property's metadata but not list it, or
-                            // the reverse. Image adds three pairs, so this has the base count plus
-                            // 3.
-                            this._properties = CollectionUtils.Concat(
-                                base.Properties,
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.ActualImagePropertyDescriptor, TutorialWidgets.Image.ActualImagePropertyMetadata),
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.WidthPropertyDescriptor, TutorialWidgets.Image.WidthPropertyMetadata),
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Image.HeightPropertyDescriptor, TutorialWidgets.Image.HeightPropertyMetadata)
-                            );
-                        } 
-                        return this._properties;
-                    }
-                }
                 #endregion
             }
             #endregion
@@ -174,30 +145,6 @@ namespace ServiceStudio.Model
                                 TutorialWidgets.InlineExpression.ExamplePropertyDescriptor
                             }
                         ));
-                    }
-                }
-                /// <summary>
-                /// Information about the widget's properties.
-                /// </summary>
-                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
-                {
-                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
-                    get 
-                    {
-                        if (this._properties == null) 
-                        {
-                            // Pairs each descriptor with its own metadata. The order matches
-                            // PropertyDescriptors, base first and then Value, Style and Example,
-                            // so the two sequences line up item by item.
-                            this._properties = CollectionUtils.Concat(
-                                base.Properties,
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.ValuePropertyDescriptor, TutorialWidgets.InlineExpression.ValuePropertyMetadata),
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.StylePropertyDescriptor, TutorialWidgets.InlineExpression.StylePropertyMetadata),
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.InlineExpression.ExamplePropertyDescriptor, TutorialWidgets.InlineExpression.ExamplePropertyMetadata)
-                            );
-                        } 
-                        return this._properties;
                     }
                 }
                 /// <summary>
@@ -278,29 +225,6 @@ namespace ServiceStudio.Model
                                 TutorialWidgets.Link.URLPropertyDescriptor
                             }
                         ));
-                    }
-                }
-                /// <summary>
-                /// Information about the widget's properties.
-                /// </summary>
-                [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Code generated")]
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties 
-                {
-                    [SuppressMessage("Microsoft.Performance", "CA1818:DoNotConcatenateStringsInsideLoops", Justification = "Code generated")]
-                    get 
-                    {
-                        if (this._properties == null) 
-                        {
-                            // Pairs Value with the AbstractLink metadata and URL with the Link
-                            // metadata. This keeps the same order and count as
-                            // PropertyDescriptors, which is the base count plus 2.
-                            this._properties = CollectionUtils.Concat(
-                                base.Properties,
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.AbstractLink.ValuePropertyDescriptor, TutorialWidgets.AbstractLink.ValuePropertyMetadata),
-                                Pair.Create<PropertyDescriptor, PropertyMetadata>(TutorialWidgets.Link.URLPropertyDescriptor, TutorialWidgets.Link.URLPropertyMetadata)
-                            );
-                        } 
-                        return this._properties;
                     }
                 }
                 /// <summary>

@@ -24,21 +24,6 @@ namespace ServiceStudio.Model
             /// constructor rebuilds it item by item rather than sharing the sequence.
             /// </summary>
             private ISSSequence<ExtendedProperty> _extendedProperties;
-            /// <summary>
-            /// The setter replaces the whole sequence through UpdateProperty. Adding to the
-            /// existing sequence instead goes through the collection itself, not this setter.
-            /// </summary>
-            public override ISSSequence<ExtendedProperty> ExtendedProperties
-            {
-                get
-                {
-                    return _extendedProperties;
-                }
-                set
-                {
-                    UpdateProperty(ref _extendedProperties, value);
-                }
-            }
         }
     }
 }

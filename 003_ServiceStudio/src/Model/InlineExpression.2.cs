@@ -26,7 +26,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.UI;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
     public static partial class WebWidgets {
 		public sealed partial class InlineExpression : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IExpressionWidget, ServiceStudio.Model.Interfaces.IInlineExpressionWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, WebWidgetInterfaces.IInlineExpression, ServiceStudio.PluginAPI.Model.UI.Legacy.IInlineExpression, INonReferenceInlineExpressionWidget, IObjectThatMayContainJavaScript, IObjectWithWritableName {

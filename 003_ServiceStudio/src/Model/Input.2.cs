@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Internal.Db;
 using ServiceStudio.Serialization;
 using BridaNia.Model;

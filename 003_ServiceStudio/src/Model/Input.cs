@@ -9,7 +9,7 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Serialization;

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Verify;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using BridaNia.Model.Common;
     using BridaNia.Model;
     using BridaNia.Model.UI.Web.Widgets;

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.TextResources;
+    using static ServiceStudio.Model.TextResources;
     using static ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;

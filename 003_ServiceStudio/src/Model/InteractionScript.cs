@@ -306,7 +306,7 @@ namespace ServiceStudio.Model
 		#endregion Callbacks
 
 		#region Merging
-		internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
 		{
 			base.MergeRegularProperties(skippedProperties);
 			var localModule = (InteractionScript)Match.ForeignObject;

@@ -436,27 +436,6 @@ namespace ServiceStudio.Model {
             private static readonly Action<Nodes.InteractiveSMS, PreviousValue> _previousLargeAccountValueSetter = (obj, val) => obj._previousLargeAccountValue = val;
 
             /// <summary>
-            /// The <see cref="IPropertyMetadata"/> of the <see cref="Priority"/> property.
-            /// </summary>
-            /// <see cref="Priority"/>
-            internal static readonly new PropertyMetadata PriorityPropertyMetadata = new PropertyMetadata("Priority", "Priority", true, string.Empty, true, isBinaryProperty: false, isPrimaryKey: false, isReadOnly: false, isForceAutoGenerateXmlDiff: false, isPassword: false, isIgnoreXmlDiff: false, isDynamicDefault: false, isBigProp: false, isMergedProperty: false, isImmutable: false, isAbstractDetail: false, isDetailed: false, isLiteralUpdatable: false);
-            /// <summary>
-            /// The <see cref="IPropertyMetadata"/> of the <see cref="DeliveryReport"/> property.
-            /// </summary>
-            /// <see cref="DeliveryReport"/>
-            internal static readonly new PropertyMetadata DeliveryReportPropertyMetadata = new PropertyMetadata("DeliveryReport", "DeliveryReport", true, string.Empty, true, isBinaryProperty: false, isPrimaryKey: false, isReadOnly: false, isForceAutoGenerateXmlDiff: false, isPassword: false, isIgnoreXmlDiff: false, isDynamicDefault: false, isBigProp: false, isMergedProperty: false, isImmutable: false, isAbstractDetail: false, isDetailed: false, isLiteralUpdatable: false);
-            /// <summary>
-            /// The <see cref="IPropertyMetadata"/> of the <see cref="LargeAccount"/> property.
-            /// </summary>
-            /// <see cref="LargeAccount"/>
-            internal static readonly new PropertyMetadata LargeAccountPropertyMetadata = new PropertyMetadata("LargeAccount", "LargeAccount", true, string.Empty, true, isBinaryProperty: false, isPrimaryKey: false, isReadOnly: false, isForceAutoGenerateXmlDiff: false, isPassword: false, isIgnoreXmlDiff: false, isDynamicDefault: false, isBigProp: false, isMergedProperty: false, isImmutable: false, isAbstractDetail: false, isDetailed: false, isLiteralUpdatable: false);
-            /// <summary>
-            /// The <see cref="IPropertyMetadata"/> of the <see cref="PreviousLargeAccountValue"/> property.
-            /// </summary>
-            /// <see cref="PreviousLargeAccountValue"/>
-            internal static readonly new PropertyMetadata PreviousLargeAccountValuePropertyMetadata = new PropertyMetadata("PreviousLargeAccountValue", "", false, string.Empty, true, isBinaryProperty: false, isPrimaryKey: false, isReadOnly: false, isForceAutoGenerateXmlDiff: true, isPassword: false, isIgnoreXmlDiff: true, isDynamicDefault: false, isBigProp: false, isMergedProperty: false, isImmutable: false, isAbstractDetail: false, isDetailed: false, isLiteralUpdatable: true);
-
-            /// <summary>
             /// The property descriptor for the <see cref="InteractiveSMS.Priority"/> property.
             /// </summary>
             /// <seealso cref="InteractiveSMS.PriorityPropertyMetadata"/>

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class InteractiveSMS : AbstractNonQueueSMSContentNode, ISMSDestination, IDestination, IInputParametersProvider, IReferedByName, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IServerScreenFlowNodeWithLabeledNavigationLinks, IServerScreenFlowNode, IScreenFlowNode, IScreenFlowNodeWithLabeledNavigationLinks, IScreenFlowNodeWithNavigationLinks, INode, IObjectWithPropertiesReferedByName, IReferer
+        public sealed partial class InteractiveSMS : AbstractNonQueueSMSContentNode, ISMSDestination, IDestination, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IServerScreenFlowNodeWithLabeledNavigationLinks, IServerScreenFlowNode, IScreenFlowNode, IScreenFlowNodeWithLabeledNavigationLinks, IScreenFlowNodeWithNavigationLinks, INode, IObjectWithPropertiesReferedByName, IReferer
         {
             /// <summary>
             /// Kind lists the editable properties and child collections of an InteractiveSMS node,

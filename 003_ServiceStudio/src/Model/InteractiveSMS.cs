@@ -17,8 +17,8 @@ using System.Diagnostics;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 using System.Security;
 

@@ -98,7 +98,7 @@ namespace ServiceStudio.Model {
     using BridaNia.MetaModel.ModelFeatures;
     using BridaNia.Model.Implementation.Keys;
     
-    public sealed partial class InvisibleWebStyleSheet : AbstractStyleSheet, IReferenceableElement {
+    public sealed partial class InvisibleWebStyleSheet : AbstractStyleSheet, IReferenceableElement, IParent<AbstractMetadata> {
         public sealed override AbstractStyleSheetKind AbstractStyleSheetKind { get {
             return AbstractStyleSheetKind<Kind>.Instance;
         }}
@@ -622,7 +622,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         #region Properties
-        public override IEnumerable<PropertyDescriptor> Properties { get {
+        public override IEnumerable<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor> Properties { get {
             if(properties == null) {
                 // Built on first read and cached per instance; base descriptors come first.
                 properties = base.Properties.Concat(new PropertyDescriptor[] {
@@ -640,7 +640,7 @@ namespace ServiceStudio.Model {
         /// The six own properties are matched by exact, case-sensitive name before falling back to
         /// the base.
         /// </summary>
-        public override PropertyDescriptor GetPropertyByName(string name) {
+        public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GetPropertyByName(string name) {
             if(name == ValuePropertyDescriptor.Name) { return ValuePropertyDescriptor; }
             if(name == CreatedByPropertyDescriptor.Name) { return CreatedByPropertyDescriptor; }
             if(name == LastModifiedByPropertyDescriptor.Name) { return LastModifiedByPropertyDescriptor; }
@@ -1082,7 +1082,7 @@ namespace ServiceStudio.Model {
 
         
         #region Merge
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 
@@ -1210,7 +1210,7 @@ namespace ServiceStudio.Model {
         #endregion
 
         #region InnerAddModelFeaturesUsages
-        protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor?> addUsage)
+        protected override void InnerAddModelFeaturesUsages(Action<ModelFeature, global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor?> addUsage)
         {
             base.InnerAddModelFeaturesUsages(addUsage);
 
@@ -1233,13 +1233,13 @@ namespace ServiceStudio.Model {
         /// None of this element's properties are shown to the user, in line with IsUserVisible
         /// being false.
         /// </summary>
-        internal override bool PropertyIsUserVisible(PropertyDescriptor prop)
+        internal override bool PropertyIsUserVisible(global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop)
         {
             return false;
         }
         #endregion
 
-        protected override IEnumerable<CssStyleDefinition> GetStyleDefinitions(out HashSet<string> localAllCssClasses, out HashSet<string> localReallyAllCssClasses)
+        protected override IEnumerable<CssStyleDefinition> GetStyleDefinitions(out System.Collections.Generic.HashSet<string> localAllCssClasses, out System.Collections.Generic.HashSet<string> localReallyAllCssClasses)
         {
             var result = base.GetStyleDefinitions(out localAllCssClasses, out localReallyAllCssClasses);
 
@@ -1251,13 +1251,13 @@ namespace ServiceStudio.Model {
             return result;
         }
 
-        public override PropertyDescriptor CssPropertyDescriptor => ValuePropertyDescriptor;
+        public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor CssPropertyDescriptor => ValuePropertyDescriptor;
         /// <summary>
         /// This sheet has a single CSS value and no user or generated split, so asking for either
         /// descriptor throws.
         /// </summary>
-        public override PropertyDescriptor UserCssPropertyDescriptor => throw new InvalidOperationException();
-        public override PropertyDescriptor GeneratedCssPropertyDescriptor => throw new InvalidOperationException();
+        public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor UserCssPropertyDescriptor => throw new InvalidOperationException();
+        public override global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor GeneratedCssPropertyDescriptor => throw new InvalidOperationException();
 
         public override string EffectiveValue {
             get {

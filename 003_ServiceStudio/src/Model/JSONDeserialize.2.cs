@@ -100,9 +100,6 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
     }
   }
 #region Original Properties
-    
-  // The JSONDeserialize can be named
-  public override string Name { get { return _name; } }
   private string _name;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
       name: "Node Name",
@@ -110,122 +107,30 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
       setValue: (obj, val) => obj.SetName(val),
       isEditable: true,
       isEditableForGeneratedProvider: (AbstractObject obj) => false);
-  public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.NamePropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => null,
-      compilationValueGetter:         (IObject obj) => null,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.NamePropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
-      
-
-  
-  // Internal definition of the Description property
-  public override string Description { get { return _description; } }
   private string _description;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string> DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, string>(
       name: LanguageUtils.GetString("PropertyDescriptorDescription"),
       getValue: (obj) => obj.Description,
       setValue: (obj, val) => obj.Description = val);
-  public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.DescriptionPropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => null,
-      compilationValueGetter:         (IObject obj) => null,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.DescriptionPropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
-      
-
-  
-  // Internal definition of the JSON property
-  public ServiceStudio.Expressions.AbstractExpression JSON { get { return _json; } }
   private ServiceStudio.Expressions.AbstractExpression _json;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression> JSONPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, ServiceStudio.Expressions.AbstractExpression>(
       name: LanguageUtils.GetString("PropertyDescriptorJSON"),
       getValue: (obj) => obj.JSON,
       setValue: (obj, val) => obj.SetJSON(val));
-  public static readonly PropertyMetadata JSONPropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.JSONPropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => null,
-      compilationValueGetter:         (IObject obj) => null,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.JSONPropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.EvaluateExpression);
-      
-
-  
-  // Internal definition of the Type property
-  public AbstractType Type { get { return _type; } set { _type = value; } }
   private AbstractType _type;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType> TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, AbstractType>(
       name: LanguageUtils.GetString("PropertyDescriptorType"),
       getValue: (obj) => obj.Type,
       setValue: (obj, val) => obj.Type = val);
-  public static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.TypePropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => null,
-      compilationValueGetter:         (IObject obj) => null,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.TypePropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
-      
-
-  /// <summary>
-  /// The previous type value has a descriptor and metadata but is neither listed in Properties nor
-  /// serialized.
-  /// </summary>
-  public PreviousValue PreviousTypeValue { get { return _previousTypeValue; } set { _previousTypeValue = value; } }
   private PreviousValue _previousTypeValue;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue> PreviousTypeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, PreviousValue>(
       getValue: (obj) => obj.PreviousTypeValue,
       setValue: (obj, val) => obj.PreviousTypeValue = val);
-  public static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.PreviousTypeValuePropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => null,
-      compilationValueGetter:         (IObject obj) => null,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.PreviousTypeValuePropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
-      
-
-  
-  // Internal definition of the DateFormat property
-  public BridaNia.Model.Implementation.Enumerations.JSONDateFormat DateFormat { get { return _dateFormat; } set { _dateFormat = value; } }
   private BridaNia.Model.Implementation.Enumerations.JSONDateFormat _dateFormat;
-  /// <summary>
-  /// Local is used as both the default and the compilation value for DateFormat whenever the
-  /// property is not set explicitly.
-  /// </summary>
-  public readonly BridaNia.Model.Implementation.Enumerations.JSONDateFormat DateFormatDefaultValue = BridaNia.Model.Implementation.Enumerations.JSONDateFormat.Local;
   protected static readonly ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat> DateFormatPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ObjectSpecificPropertyDescriptor<JSONDeserialize, BridaNia.Model.Implementation.Enumerations.JSONDateFormat>(
       name: LanguageUtils.GetString("PropertyDescriptorDateFormat"),
       getValue: (obj) => obj.DateFormat,
       setValue: (obj, val) => obj.DateFormat = val);
-  public static readonly PropertyMetadata DateFormatPropertyMetadata = new PropertyMetadata(
-      objectKind:                     Kinds.JSONDeserializeNode,
-      propertyDescriptorGetter:       (IObject obj) => JSONDeserialize.DateFormatPropertyDescriptor,
-      isFromSystemStructure:          false,
-      defaultValueGetter:             (IObject obj) => ((JSONDeserialize) obj).DateFormatDefaultValue,
-      compilationValueGetter:         (IObject obj) => ((JSONDeserialize) obj).DateFormatDefaultValue,
-      isDefaultValueOverridden:       false,
-      supportsVersioning:             false,
-      valueGetter:                    (JSONDeserialize o) => JSONDeserialize.DateFormatPropertyDescriptor.GetValue(o),
-      compilationPreprocessingStepId: Metadata.CompilationPreprocessingStepId.None);
       
 
 #region Backing Fields
@@ -235,20 +140,6 @@ public sealed partial class JSONDeserialize:AbstractNode, IActionNode, IJSONDese
   
 #endregion
 #endregion
-  protected static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-      objectKind:                k => k.ModelFeature != ModelFeatures.ModelFeatures.ElementsMetadata,
-      hierarchyPath:             "Metadata",
-      isOrdered:                 true,
-      defaultValueGetter:        (IObject obj) => null,
-      compilationValueGetter:    (IObject obj) => null,
-      valueGetter:               (IObject obj) => ((JSONDeserialize) obj)._metadata,
-      valueSetter:               (IObject obj, ISSSequence<AbstractMetadata> val) => ((JSONDeserialize) obj)._metadata = val,
-      previousGetter:            obj => null,
-      addEntry:                  (JSONDeserialize p, AbstractMetadata child) => { p.Metadata = Collections.Initialize(p.Metadata, p, MetadataCollectionMetadata); p.Metadata.Add(child).AndCheckResult(); },
-      removeEntry:               (JSONDeserialize p, AbstractMetadata child, int indexInParent) => { p.Metadata.RemoveAt(indexInParent); },
-      isFromSystemStructure: x => x.FromSystemStructure,
-      isEditable:                true,
-      supportsVersioning:        true);
     
 #region Serialization
   

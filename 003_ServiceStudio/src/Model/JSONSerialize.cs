@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             IReferedInScope, 
             IReferedByName,
             IObjectWithDescription,
-            IObjectWithWritableName
+            IObjectWithWritableName, Interfaces.IParent<AbstractMetadata>
         {
             #region Wrap IFlowNode
 #pragma warning disable CS8603 // Possible null reference return.

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        public sealed partial class JSOutputParameter : AbstractOutputParameter
+        public sealed partial class JSOutputParameter : AbstractOutputParameter, IParent<AbstractMetadata>
         {
             /// <summary>
             /// Metadata can hold an empty sequence rather than null, so emptiness is checked
@@ -116,7 +116,6 @@ namespace ServiceStudio.Model
                 }
             }
             static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "DataType", true, "OwnerESpace.GetTextType()", true, true, true, true, false, true, false, false, false, false, false, false, false, false, null);
-            static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
             static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
             static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
             static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);

@@ -34,7 +34,7 @@ using BridaNia.MetaModel;
 namespace ServiceStudio.Model
 {
 
-    public sealed partial class JavaScript: AbstractObject, IObject, IIntermediateObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IObjectSignature, IObjectWithChangeTracking, IObjectThatMayContainJavaScript, IObjectWithSyntaxValidation
+    public sealed partial class JavaScript: AbstractObject, global::ServiceStudio.Model.Interfaces.IObject, IIntermediateObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, IObjectSignature, IObjectWithChangeTracking, IObjectThatMayContainJavaScript, IObjectWithSyntaxValidation, IParent<AbstractMetadata>
     {
         #region Kind
     

@@ -25,7 +25,7 @@ using BridaNia.Model.Logic.Nodes;
 using ExportContentId = BridaNia.RuntimeCommon.Pair<string, ServiceStudio.Model.AbstractObject>;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 using ServiceStudio.JavascriptExpressions;
 using ServiceStudio.LightweightExpressions;
 using ServiceStudio.ServerCommunications;

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRNodes
     {
-        public sealed partial class JavascriptNode : AbstractNode, IActionNode, IJavaScriptNode
+        public sealed partial class JavascriptNode : AbstractNode, IActionNode, IJavaScriptNode, IParent<AbstractMetadata>, IParent<Argument>, IParent<Variables.JSInputParameter>, IParent<Variables.JSOutputParameter>
         {
             /// <summary>
             /// The debugger steps over this long type dispatch instead of into it.

@@ -7,7 +7,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;

@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
     using System;
     using System.Collections.Generic;
     using BridaNia.RuntimeCommon;
-    using WebWidgets;
+    using static WebWidgets;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Model.Interfaces;
     using BridaNia.Model.Implementation.Enumerations;

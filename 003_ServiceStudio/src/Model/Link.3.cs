@@ -7,7 +7,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.WarningValidation;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;

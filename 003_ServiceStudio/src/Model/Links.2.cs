@@ -670,13 +670,6 @@ namespace ServiceStudio.Model {
                     , ServiceStudio.DragDrop.IDropTarget
                     , ServiceStudio.DragDrop.IDraggableObject
                     , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget {
-            BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IConnector.Metadata {
-                get {
-                    return new ServiceStudio.Model.API.SequenceOfModelObjects<BridaNia.Model.IMetadata, AbstractMetadata>
-                       (() => Metadata,
-                        c => c);
-                }
-            }
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IConnector.TextResources {
                 get {
                     // Text resources may be absent. In that case an empty sequence is returned,
@@ -685,14 +678,8 @@ namespace ServiceStudio.Model {
                     return ret ?? Enumerable.Empty<BridaNia.Model.ITextResource>();
                 }
             }
-            T BridaNia.Model.IConnector.CreateMetadata<T>(string name, string managedBy) {
-                return ServiceStudio.Model.API.ModelFactory.Create<T>(this, null, name, managedBy);
-            }
             void BridaNia.Model.IConnector.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value) {
                 CreateOrUpdateTranslation(CultureExtensions.ToCultureInfo(culture), id, value);
-            }
-            void BridaNia.Model.IConnector.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior) {
-                CreateOrUpdateTranslationBehavior(id, behavior);
             }
             public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override string TagName {
@@ -723,26 +710,11 @@ namespace ServiceStudio.Model {
                 public override string DocName { get { return "ConnectorComment"; } }
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.LogicFlowComment; } }
                 /// <summary>
-                /// The target node comes first, then the label, and this order is the one exposed
-                /// by the kind.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        yield return BridaNia.RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractLink.TargetNodePropertyDescriptor, AbstractLink.TargetNodePropertyMetadata);
-                        yield return BridaNia.RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)Comment.LabelPropertyDescriptor, Comment.LabelPropertyMetadata);
-                    }
-                }
-                /// <summary>
                 /// Comment connectors expose no runtime properties.
                 /// </summary>
                 public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
                     get {
                         return Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
-                    }
-                }
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children {
-                    get {
-                        yield return AbstractLink.MetadataCollectionMetadata;
                     }
                 }
             }   // Kind
@@ -761,19 +733,7 @@ namespace ServiceStudio.Model {
                 public CommentScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Comment owner) : base(parent, context, owner) {
                 }
             }   // CommentScopeEntry
-
-            /// <summary>
-            /// These accessors read and write the raw label field for undo records, without going
-            /// through the Label property.
-            /// </summary>
-            private static readonly System.Func<Comment, string> _labelGetter = (obj) => obj._label;
             private static readonly Action<Comment, string> _labelSetter = (obj, val) => obj._label = val;
-            public static readonly PropertyMetadata LabelPropertyMetadata = new PropertyMetadata("Label", "Label", false, null, false, false, false, false, true, false, false, true, false, false, true, true, false, false, BridaNia.Model.Implementation.DotNetType.String);
-            public static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LabelPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Comment, string>(
-                new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.String, "Label", ServiceStudio.Model.Properties.Resources.CommentLabelPropertyName, ServiceStudio.Model.Properties.Resources.CommentLabelPropertyDescription, true, false, false, true, true, true, true, obj => null, null),
-                o => LabelPropertyMetadata,
-                obj => obj.Label,
-                (obj, val) => obj.Label = val);
         }
     }
 }

@@ -52,12 +52,6 @@ namespace ServiceStudio.Model
             #endregion Kind            
             
             #region Properties
-            /// <summary>
-            /// The same identifier string feeds both the descriptor and the metadata, so the two
-            /// stay paired as one property; changing one without the other splits them.
-            /// </summary>
-            public static readonly PropertyDescriptors.PropertyDescriptor StatusPropertyDescriptor = new ModelPropertyDescriptor(new PropertyIdentifier( XmlExtensions.ConvertFromString("54d7fde7-d0e2-461c-8750-ac154bbabcfa", XmlExtensions.ModelObjectIdentifier)),true);
-            public static readonly PropertyMetadata StatusPropertyMetadata = new ModelPropertyMetadata(new PropertyIdentifier( XmlExtensions.ConvertFromString("54d7fde7-d0e2-461c-8750-ac154bbabcfa", XmlExtensions.ModelObjectIdentifier)),true);
 
         #endregion
         }

@@ -4,7 +4,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Utility;
 using ServiceStudio.WeakReferences;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace ServiceStudio.Model {
         /// Otherwise derives from AbstractSwitchLink rather than AbstractLink, so its Kind builds
         /// on AbstractSwitchLinkKind.
         /// </summary>
-        public sealed partial class Otherwise : AbstractSwitchLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+        public sealed partial class Otherwise : AbstractSwitchLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractSwitchLinkKind<Kind> {
                 /// <summary>
                 /// Casting to PropertyDescriptor lets every pair share the element type
@@ -40,7 +40,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public sealed partial class Relationship : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
+        public sealed partial class Relationship : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector, IReferer {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
                 /// <summary>
                 /// Each enumeration yields exactly one collection, the metadata collection; the
@@ -60,7 +60,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public sealed partial class Sequence : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+        public sealed partial class Sequence : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 
@@ -75,7 +75,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// True keeps the same metadata as Sequence: one metadata collection and the target node.
         /// </summary>
-        public sealed partial class True : AbstractLink, IConnector, IObject, IObjectSignature, IActionConnector, IProcessConnector {
+        public sealed partial class True : AbstractLink, IConnector, global::BridaNia.Model.IObject, IObjectSignature, IActionConnector, IProcessConnector {
             public sealed partial class Kind : AbstractLinkKind<Kind> {
                 public override IEnumerable<CollectionMetadata> LinkCollectionMetadata    { get { yield return MetadataCollectionMetadata; } }
 

@@ -50,10 +50,19 @@ namespace ServiceStudio.Model
             }
 
             #endregion
+            public abstract AbstractSwitchLinkKind AbstractSwitchLinkKind { get; }
+
             public sealed override ServiceStudio.Model.AbstractLinkKind AbstractLinkKind { get => AbstractSwitchLinkKind; }
         }
         public sealed partial class Comment : AbstractLink, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, BridaNia.Model.Processes.IProcessConnector, BridaNia.Model.Processes.Nodes.ICommentConnector, BridaNia.Model.Logic.Nodes.ICommentConnector, Interfaces.IObjectWithWritableLabel
         {
+
+            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LabelPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<Links.Comment>(
+                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Label", "Label", null, null, false, false, false, true, true, true, false, (obj) => null, null),
+                    (vm) => LabelPropertyMetadata,
+                    _labelGetter,
+                    (obj, val) => obj.Label = val,
+                    false);
             #region IConnector interface
 
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IConnector.Metadata
@@ -66,19 +75,9 @@ namespace ServiceStudio.Model
                 }
             }
 
-            System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.IConnector.TextResources
-            {
-                get => TextResources?.Resources ?? System.Linq.Enumerable.Empty<BridaNia.Model.ITextResource>();
-            }
-
             T BridaNia.Model.IConnector.CreateMetadata<T>(string name, string managedBy)
             {
                 return ServiceStudio.Model.API.ModelFactory.Create<T>(this, null, name, managedBy);
-            }
-
-            void BridaNia.Model.IConnector.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
-            {
-                CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             }
 
             void BridaNia.Model.IConnector.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
@@ -357,18 +356,10 @@ namespace ServiceStudio.Model
             #region Property Descriptors
 
             private static readonly System.Func<Links.Comment, string> _labelGetter = (obj) => obj._label;
-            private static readonly System.Action<Links.Comment, string> _labelSetter = (obj, val) => obj._label = val;
 
             private static readonly PropertyMetadata LabelPropertyMetadata = new PropertyMetadata("Label", "Label", false/*optional*/, string.Empty,
                         false/*translatable*/, false/*isIdentifier*/, false /*memberAttribute*/, false /*Seems to only be true in native plugin type properties*/, true /*browsable*/, false /*isLoadedByDependency*/, false /*notSerializable*/, false/*sensitive*/, false /*workspaceSpecific*/,
                         false/*group*/, false/*isDataMemberOfGroup*/, false /*enforceWriteProtectionByPropertyShield*/, false, false /*isHighAvailabilityProperty*/, null);
-
-            private static readonly ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor LabelPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<Links.Comment>(
-                    new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Label", "Label", null, null, false, false, false, true, true, true, false, (obj) => null, null),
-                    (vm) => LabelPropertyMetadata,
-                    _labelGetter,
-                    (obj, val) => obj.Label = val,
-                    false);
 
             public override IEnumerable<PropertyDescriptors.PropertyDescriptor> Properties
             {

@@ -519,10 +519,8 @@ namespace ServiceStudio.Model
                     return this._displayName;
                 }
             }
-            #endregion DisplayName, Context Menu & Edit mode
-
-            #region Verify
-
+            
+            
             public static readonly PropertyMetadata StatusPropertyMetadata = new PropertyMetadata(
                 "Status",
                 "",
@@ -543,6 +541,9 @@ namespace ServiceStudio.Model
                 false,
                 true,
                 null);
+            #endregion DisplayName, Context Menu & Edit mode
+
+            #region Verify
 
             public static readonly EnumPropertyDescriptor<Links.Navigation, NavigationLinkStatus>
                 StatusPropertyDescriptor = new EnumPropertyDescriptor<Links.Navigation,

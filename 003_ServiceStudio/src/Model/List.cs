@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
 {
     public static partial class TutorialWidgets // List
     {
-        public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget
+        public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>
         {
             /// <summary>
             /// Every List reports the same shared kind instance.
@@ -278,7 +278,7 @@ namespace ServiceStudio.Model
                 this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildDeleted, null, null, false);
                 this.OnAfterChildRemoved(child, indexInParent);
             }
-            void ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.OnChildUpdate(TutorialWidgets.ListItem child, BridaNia.Model.Implementation.Metadata originalChangeMetadata, BridaNia.Model.Implementation.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            void ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>.OnChildUpdate(TutorialWidgets.ListItem child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 this.OnCollectionUpdate(this.ItemsCollectionMetadata, BridaNia.Model.Implementation.UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 this.OnAfterChildUpdated(child);

@@ -23,7 +23,7 @@ using System.Collections.Generic;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 using WebUI = ServiceStudio.PluginAPI.Info.WebUI;

@@ -18,12 +18,12 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+    using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Verify;

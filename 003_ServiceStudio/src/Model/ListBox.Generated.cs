@@ -2,7 +2,7 @@
 #pragma warning disable 108 // Member hides a member in base class
 #pragma warning disable 618 // Type or member is obsolete
 namespace ServiceStudio.Model {
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Serialization;
     using Dependency = System.Tuple<ServiceStudio.Serialization.ISSSerializable, object>;
 

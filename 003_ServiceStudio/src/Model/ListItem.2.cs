@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
 
     public static partial class TutorialWidgets
     {
-        public sealed partial class ListItem : AbstractTutorialWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent
+        public sealed partial class ListItem : AbstractTutorialWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, IParent<AbstractTopLevelWidget>
         {
             /// <summary>
             /// Each branch maps a queried child type to the collections that can hold such a child

@@ -26,7 +26,7 @@ using ModelFeature = BridaNia.MetaModel.ModelFeatures.ModelFeature;
 
 namespace ServiceStudio.Model {
 
-    public sealed partial class ListLiteralItem: AbstractObject, IIntermediateObject {
+    public sealed partial class ListLiteralItem: AbstractObject, IIntermediateObject, IParent<AbstractMetadata> {
         static ListLiteralItem() {
             ValuePropertyMetadata = new PropertyMetadata(
                 "Value",
@@ -703,7 +703,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        internal override void MergeExpressionsAndSQLExpressions( HashSet<PropertyMetadata> skippedProperties ) {
+        internal override void MergeExpressionsAndSQLExpressions( System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties ) {
             base.MergeExpressionsAndSQLExpressions( skippedProperties );
 
             var fo = (ListLiteralItem)Match.ForeignObject;

@@ -2,7 +2,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -17,7 +17,7 @@ using ServiceStudio.Verify;
 namespace ServiceStudio.Model {
 
     public static partial class SMSWidgets {
-        public sealed partial class ListRecords: AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget {
+        public sealed partial class ListRecords: AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget, IParent<AbstractTopLevelWidget> {
 
 
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => AbstractTopLevelWidgetKind<Kind>.Instance;

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Implementation.Keys;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
+    using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;
@@ -18,12 +19,12 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
-    using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+    using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Verify;

@@ -538,7 +538,7 @@ namespace ServiceStudio.Model {
         //
         #region Merge methods
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
             var foreignElement = (LocalizedImage)Match.ForeignObject;
 

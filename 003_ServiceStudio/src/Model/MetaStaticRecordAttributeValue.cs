@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 	/// <summary>
 	/// Represents an attribute value on a static record
 	/// </summary>
-	public sealed partial class MetaStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferer
+	public sealed partial class MetaStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferer, IParent<AbstractMetadata>
 	{
 		#region Properties
 

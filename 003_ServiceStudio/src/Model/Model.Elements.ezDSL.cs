@@ -15,7 +15,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.WeakReferences;

@@ -7,7 +7,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ReferenceWaitActivity;
+using static ServiceStudio.Model.ReferenceWaitActivity;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -22,6 +22,7 @@ using System.Linq.Expressions;
 using System.Reactive;
 using SSC = ServiceStudio.Serialization.EXtensionsForServiceStudio;
 using TriggerKind = BridaNia.Model.Implementation.Enumerations.Trigger;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 namespace ServiceStudio.Model {
     public static partial class ProcessNodes {
         public sealed partial class WaitActivity : AbstractNamedProcessActivity, BridaNia.Model.Processes.Nodes.IWaitNode {
@@ -146,10 +147,6 @@ namespace ServiceStudio.Model {
             /// </summary>
             private partial class WaitActivityScopeEntry : AbstractNamedProcessActivityScopeEntry {
                 private WaitActivity Owner { get { return (WaitActivity)OwnerObject; } }
-
-
-                public WaitActivityScopeEntry(ScopeEntry parent, AbstractObject context, WaitActivity owner) : base(parent, context, owner) {
-                }
 
                 protected override IEnumerable<ScopeEntry> GetChildren() {
                     // Runtime properties come after the base children, so any lookup that takes

@@ -11,8 +11,10 @@ namespace ServiceStudio.Model
     //--------------------------------------------------
     public static partial class TestFlows
     {
-        public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName
+        public abstract partial class AbstractTestCase : AbstractTestFlow, IObjectWithWritableName, IParent<ServiceStudio.Model.TestFlows.Setup>, IParent<ServiceStudio.Model.TestFlows.TearDown>
         {
+            public abstract AbstractTestCaseKind AbstractTestCaseKind { get; }
+
             public sealed override AbstractTestFlowKind AbstractTestFlowKind { get { return AbstractTestCaseKind; } }
 
             #region Name
@@ -274,7 +276,7 @@ namespace ServiceStudio.Model
                 return SetupCollectionMetadata;
             }
 
-            ServiceStudio.Model.Interfaces.ISSCollection<ServiceStudio.Model.TestFlows.Setup> IParent<ServiceStudio.Model.TestFlows.Setup>.GetChildCollection(ServiceStudio.Model.TestFlows.Setup child)
+            ServiceStudio.Model.ISSCollection<ServiceStudio.Model.TestFlows.Setup> IParent<ServiceStudio.Model.TestFlows.Setup>.GetChildCollection(ServiceStudio.Model.TestFlows.Setup child)
             {
                 return Setup.ToSSSequence();
             }
@@ -321,7 +323,7 @@ namespace ServiceStudio.Model
                 return TearDownCollectionMetadata;
             }
 
-            ServiceStudio.Model.Interfaces.ISSCollection<ServiceStudio.Model.TestFlows.TearDown> IParent<ServiceStudio.Model.TestFlows.TearDown>.GetChildCollection(ServiceStudio.Model.TestFlows.TearDown child)
+            ServiceStudio.Model.ISSCollection<ServiceStudio.Model.TestFlows.TearDown> IParent<ServiceStudio.Model.TestFlows.TearDown>.GetChildCollection(ServiceStudio.Model.TestFlows.TearDown child)
             {
                 return TearDown.ToSSSequence();
             }

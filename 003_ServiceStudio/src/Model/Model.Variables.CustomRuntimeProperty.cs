@@ -158,15 +158,10 @@ namespace ServiceStudio.Model
 
 		#region Property storage
 		private static readonly Func<Variables.CustomRuntimeProperty, String> _createdByGetter = (obj) => obj._createdBy;
-		private static readonly Action<Variables.CustomRuntimeProperty, String> _createdBySetter = (obj, val) => obj._createdBy = val;
 		private static readonly Func<Variables.CustomRuntimeProperty, String> _lastModifiedByGetter = (obj) => obj._lastModifiedBy;
-		private static readonly Action<Variables.CustomRuntimeProperty, String> _lastModifiedBySetter = (obj, val) => obj._lastModifiedBy = val;
 		private static readonly Func<Variables.CustomRuntimeProperty, DateTime> _lastModifiedDateGetter = (obj) => obj._lastModifiedDate;
-		private static readonly Action<Variables.CustomRuntimeProperty, DateTime> _lastModifiedDateSetter = (obj, val) => obj._lastModifiedDate = val;
 		private static readonly Func<Variables.CustomRuntimeProperty, String> _lastMergedByGetter = (obj) => obj._lastMergedBy;
-		private static readonly Action<Variables.CustomRuntimeProperty, String> _lastMergedBySetter = (obj, val) => obj._lastMergedBy = val;
 		private static readonly Func<Variables.CustomRuntimeProperty, DateTime> _lastMergedDateGetter = (obj) => obj._lastMergedDate;
-		private static readonly Action<Variables.CustomRuntimeProperty, DateTime> _lastMergedDateSetter = (obj, val) => obj._lastMergedDate = val;
 		#endregion
 
 		#region Property metadata
@@ -181,26 +176,12 @@ namespace ServiceStudio.Model
 		#region Collection metadata
 		private static readonly Func<Variables.CustomRuntimeProperty, ISSSequence<AbstractMetadata>> _metadataGetter = (obj) => obj._metadata;
 		private static readonly Action<Variables.CustomRuntimeProperty, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-		private ISSSequence<AbstractMetadata> _metadata;
-		
-		public ISSSequence<AbstractMetadata> Metadata
-		{
-			get
-			{
-				return _metadata;
-			}
-			set
-			{
-				_metadata = value;
-			}
-		}
 
 		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.collidx7f3ae02aa4eb4b5bbe5f59ac092fb14f, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		#endregion
 
 		#region Variable
 		private static readonly Func<Variables.CustomRuntimeProperty, ServiceStudio.Expressions.AbstractExpression> _variableGetter = (obj) => obj._variable;
-		private static readonly Action<Variables.CustomRuntimeProperty, ServiceStudio.Expressions.AbstractExpression> _variableSetter = (obj, val) => obj._variable = val;
 			
 		private ServiceStudio.Expressions.AbstractExpression _variable;
 

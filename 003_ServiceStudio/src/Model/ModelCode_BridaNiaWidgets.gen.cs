@@ -12,7 +12,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -21,6 +21,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 
 
@@ -70,27 +71,6 @@ namespace ServiceStudio.Model
             /// </summary>
             ServiceStudio.PluginAPI.Model.IWidgetDataSource ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor.DataSource =>
                 GetMostUsedDataSource();
-
-            /// <summary>
-            /// Only AbstractWebWidget instances contribute sources. Every expression of every
-            /// expression collection is tried, and expressions that resolve to no data source are
-            /// skipped.
-            /// </summary>
-            private static IEnumerable<IWidgetDataSource> GetDataSources(ServiceStudio.PluginAPI.Model.UI.IWidget widget)
-            {
-                if (widget is AbstractWebWidget webWidget)
-                {
-                    foreach (AbstractExpression expr in webWidget.Expressions.SelectMany(collection => collection.GetCollection(webWidget).Cast<AbstractExpression>()))
-                    {
-                        var dataSource = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(expr);
-
-                        if (dataSource != null)
-                        {
-                            yield return dataSource;
-                        }
-                    }
-                }
-            }
 
             /// <summary>
             /// A block instance is tested before the generic container case. This way only the

@@ -15,9 +15,9 @@ using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -281,7 +281,7 @@ namespace ServiceStudio.Model {
             obj.DoForSelfAndAllChildren(o => o.InvalidateSelfVerifyCache());
         }
 
-        public static string SafeDisplayName(this IObject obj) {
+        public static string SafeDisplayName(this global::ServiceStudio.Model.Interfaces.IObject obj) {
             if (obj == null) {
                 return string.Empty;
             }

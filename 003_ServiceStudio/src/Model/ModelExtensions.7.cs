@@ -8,11 +8,11 @@ using ServiceStudio.Clone;
 using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model

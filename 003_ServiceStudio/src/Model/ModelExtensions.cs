@@ -16,6 +16,7 @@ using ServiceStudio.Telemetry;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.WeakReferences;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class ModelExtensions {

@@ -732,7 +732,7 @@ namespace ServiceStudio.Model
         /// Each audit property is either copied from the matched foreign folder through its setter,
         /// recording undo and raising updates, or added to the skipped set for the caller.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
             ModelFolder match = (ModelFolder)Match.ForeignObject;

@@ -64,19 +64,6 @@ namespace ServiceStudio.Model
 			{ get { return SoftwareUnitClass.ServerUI; } }
 
 			#region Properties
-			
-			/// <summary>
-			/// Destination is the only property this kind exposes.
-			/// </summary>
-			public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties
-			{
-				get
-				{
-					yield return BridaNia.RuntimeCommon.Pair.Create(
-						DestinationPropertyDescriptor as ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor,
-						DestinationPropertyMetadata);
-				}
-			}
 
 			public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Triplet<string,bool,string>> RuntimeProperties
 			{

@@ -176,15 +176,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NREvents.AbstractClientSideEvent.DestinationPropertyDescriptor, NREvents.AbstractClientSideEvent.DestinationPropertyMetadata);
                     }
                 }
-
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
-                        yield return AbstractClientSideEvent.MetadataCollectionMetadata;
-                    }
-                }
             }
         }
     }

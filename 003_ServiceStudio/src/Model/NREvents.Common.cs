@@ -44,6 +44,8 @@ namespace ServiceStudio.Model
             void IUILifeCycleEvent.SetTranslationBehavior(string id, BridaNia.Model.Enumerations.TranslationBehavior behavior)
                 => CreateOrUpdateTranslationBehavior(id, behavior);
 
+            public abstract AbstractLifecycleEventKind AbstractLifecycleEventKind { get; }
+
             public sealed override NREvents.AbstractClientSideEventKind AbstractClientSideEventKind => AbstractLifecycleEventKind;
 
             /// <summary>

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NREvents
     {
-        public sealed partial class OnAfterFetch : AbstractClientSideEvent, IUILifeCycleEvent, IObject, IObjectSignature
+        public sealed partial class OnAfterFetch : AbstractClientSideEvent, IUILifeCycleEvent, global::BridaNia.Model.IObject, IObjectSignature
         {
             /// <summary>
             /// Scope entry used when names are resolved from an OnAfterFetch. All resolution
@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed partial class OnDestroy : AbstractLifecycleEvent, IUILifeCycleEvent, IObject, IObjectSignature
+        public sealed partial class OnDestroy : AbstractLifecycleEvent, IUILifeCycleEvent, global::BridaNia.Model.IObject, IObjectSignature
         {
             /// <summary>
             /// Type descriptor for the destroy lifecycle event. It defines the tag, labels, allowed
@@ -168,7 +168,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        public sealed partial class OnInitialize : AbstractLifecycleEvent, IUILifeCycleEvent, IObject, IObjectSignature
+        public sealed partial class OnInitialize : AbstractLifecycleEvent, IUILifeCycleEvent, global::BridaNia.Model.IObject, IObjectSignature
         {
             /// <summary>
             /// Type descriptor for the initialize lifecycle event. Apart from the names and the
@@ -205,46 +205,14 @@ namespace ServiceStudio.Model
                     return new OnInitialize(key);
                 }
 
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-                    // Same parent rule as OnDestroy: the base checks must pass and the parent's
-                    // kind must be an NRNodes.AbstractWebInteractiveContentNodeKind.
-                    return BaseIsAllowedInKind(parentKind) && parentKind is NRNodes.AbstractWebInteractiveContentNodeKind;
-                }
-
                 public override string DocName
                 {
                     get { return "OnInitialize"; }
                 }
 
-                public override SoftwareUnitClass SoftwareUnitClass
-                {
-                    get { return SoftwareUnitClass.NREventsOnInitialize; }
-                }
-
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // Same two properties, in the same order, as OnDestroy: destination first,
-                        // then the scalability warning.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractClientSideEvent.DestinationPropertyDescriptor, AbstractClientSideEvent.DestinationPropertyMetadata);
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractLifecycleEvent.ScalabilityWarningPropertyDescriptor, AbstractLifecycleEvent.ScalabilityWarningPropertyMetadata);
-                    }
-                }
-
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
-                }
-
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return AbstractClientSideEvent.ArgumentsCollectionMetadata;
-                        yield return AbstractClientSideEvent.MetadataCollectionMetadata;
-                    }
                 }
 
                 public Kind()
@@ -254,12 +222,6 @@ namespace ServiceStudio.Model
 
             private partial class OnInitializeScopeCache : AbstractLifecycleEvent.AbstractLifecycleEventScopeCache
             {
-                private OnInitialize Owner
-                {
-                    // The constructor only takes an OnInitialize, so the base's owner is always of
-                    // this type when the cast runs.
-                    get { return (OnInitialize)owner; }
-                }
 
                 public OnInitializeScopeCache(OnInitialize owner)
                     : base(owner)
@@ -276,10 +238,6 @@ namespace ServiceStudio.Model
 
             private partial class OnInitializeScopeEntry : AbstractLifecycleEvent.AbstractLifecycleEventScopeEntry
             {
-                private OnInitialize Owner
-                {
-                    get { return (OnInitialize)OwnerObject; }
-                }
 
                 public OnInitializeScopeEntry(ScopeEntry parent, AbstractObject context, OnInitialize owner)
                     : base(parent, context, owner)

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.Interfaces;
 

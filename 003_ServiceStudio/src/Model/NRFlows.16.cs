@@ -9,11 +9,10 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Base;
-using ServiceStudio.Model.ExtendedProperties;
+using static ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Scope;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;
@@ -171,97 +170,16 @@ namespace ServiceStudio.Model
             #region IsAsync
 
             /// <summary>
-            /// The read-only XML attribute and the read-only metadata below go together, so the
-            /// setter is for the model's own use rather than for user edits.
-            /// </summary>
-            [XmlReadOnly(Properties.ResourceStrings.ActionFlow_IsAsyncPropertyDescriptionName, Properties.ResourceStrings.ActionFlow_IsAsyncPropertyDisplayName)]
-            public bool IsAsync
-            {
-                get => _isAsync;
-                set
-                {
-                    // The equality guard keeps unchanged assignments from raising change
-                    // notifications, so undo and refresh only see real edits.
-                    if (_isAsync != value)
-                    {
-                        _isAsync = value;
-                        RaisePropertyChanged(null, AccessType.Write);
-                    }
-                }
-            }
-
-            /// <summary>
             /// Starting from the shared default means a freshly created flow matches what omitted
             /// serialization implies.
             /// </summary>
             private bool _isAsync = IsAsyncDefaultValue;
 
             /// <summary>
-            /// IsAsync is read-only to the user, and its default value is kept out of serialized
-            /// output so files stay unchanged when it is not set.
-            /// </summary>
-            public static PropertyMetadata IsAsyncPropertyMetadata { get; } = new PropertyMetadata.Builder(PropertyAccess.ReadOnly)
-                .SetSerializedNameHandler(nameof(IsAsync), PropertyBehaviors.PreventBooleanDefaultValueSerialization)
-                .SetXmlSerialized()
-                .SetVersionControlSerialized(new VersionControlStateDifferencePredicate(PropertyCompareFunctions.NonBooleanWithInheritanceProperty))
-                .SetSnapshotSerialized()
-                .SetDuplicationSerialized()
-                .SetScaffoldingSerialized()
-                .SetOverridePredicate<IObject>(delegate { return false; })
-                .SetUndoableWithRefresh(RefreshCheckerPredicate)
-                .Build();
-
-            /// <summary>
-            /// The override is a three-state value that either follows inheritance or forces the
-            /// asynchronous setting on or off.
-            /// </summary>
-            [XmlReadOnly(Properties.ResourceStrings.ActionFlow_IsAsyncOverridePropertyDescriptionName, Properties.ResourceStrings.ActionFlow_IsAsyncOverridePropertyDisplayName)]
-            public Enumerations.BooleanWithInheritance IsAsyncOverride
-            {
-                get => _isAsyncOverride;
-                set
-                {
-                    // Only a real change raises the notification and the tooltip and scalability
-                    // invalidations below; assigning the current value does nothing.
-                    if (_isAsyncOverride != value)
-                    {
-                        _isAsyncOverride = value;
-                        RaisePropertyChanged(null, AccessType.Write);
-
-                        // Notify Esapce views that their tooltip might have updated
-                        InvalidateESpaceViewsTooltipCaches();
-
-                        // Notify Create/Detail screen hub of possible scalability warning invalidation
-                        NREvents.AbstractLifecycleEvent lifecycleEvent = Application?.FindModelObject(Identifier, true) as NREvents.AbstractLifecycleEvent;
-                        // Only a flow whose identifier resolves to a lifecycle event is told to
-                        // re-check its scalability warning; when there is no Application or the
-                        // lookup finds some other kind of object, nothing is notified.
-                        lifecycleEvent?.InvalidateScalabilityWarning();
-                    }
-                }
-            }
-
-            /// <summary>
             /// A new flow starts at the shared default, so it matches a flow whose override was
             /// never written.
             /// </summary>
             private Enumerations.BooleanWithInheritance _isAsyncOverride = IsAsyncOverrideDefaultValue;
-
-            /// <summary>
-            /// Unlike IsAsync, this property is read-write and may also be written on the server,
-            /// so edits to it are what drive asynchronous behaviour here.
-            /// </summary>
-            public static PropertyMetadata IsAsyncOverridePropertyMetadata { get; } = new PropertyMetadata.Builder(PropertyAccess.ReadWrite)
-                .MakeWriteableOnServer()
-                .SetSerializedNameHandler(nameof(IsAsyncOverride))
-                .SetXmlSerialized()
-                .SetVersionControlSerialized()
-                .SetSnapshotSerialized()
-                .SetDuplicationSerialized()
-                .SetScaffoldingSerialized()
-                .SetOverridePredicate<IObject>(obj => ((AbstractClientExceptionHandlingFlow)obj).IsAsyncOverrideDefaultValue)
-                .SetUndoableWithRefresh(RefreshCheckerPredicate)
-                .Build();
 
             private bool _isAsyncValueIsValid;
 

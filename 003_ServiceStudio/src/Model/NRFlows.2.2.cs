@@ -28,6 +28,8 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractClientScreenActionFlow : Flows.AbstractScreenActionFlow, IClientActionFlow, IObjectWithCustomizableCollectionMetadataVisibility, IObjectWithCustomToolOrder
         {
             /// <inheritdoc />
+            public abstract AbstractClientScreenActionFlowKind AbstractClientScreenActionFlowKind { get; }
+
             public sealed override Flows.AbstractScreenActionFlowKind AbstractScreenActionFlowKind { get { return AbstractClientScreenActionFlowKind; } }
 
             #region Property "IsAsync"

@@ -9,7 +9,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;

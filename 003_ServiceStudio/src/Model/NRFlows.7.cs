@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRFlows
     {
-        public abstract partial class AbstractClientActionFlow
+        public abstract partial class AbstractClientActionFlow : IParent<Variables.GenericOutputParameter>
         {
             #region IParent<GenericOutputParameter> implementation (for OutputParameters)
 

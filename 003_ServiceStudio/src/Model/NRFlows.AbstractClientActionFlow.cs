@@ -17,7 +17,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
@@ -30,7 +30,7 @@ using ServiceStudio.PluginAPI.Model;
 namespace ServiceStudio.Model {
     public static partial class NRFlows {
         public abstract partial class AbstractClientActionFlow : Flows.AbstractStandaloneActionFlow,
-                global::BridaNia.Model.Logic.IClientAction, global::ServiceStudio.Model.Interfaces.IClientActionFlowWithChildJsController, global::BridaNia.Model.IFlow {
+                global::BridaNia.Model.Logic.IClientAction, global::ServiceStudio.Model.Interfaces.IClientActionFlowWithChildJsController, global::BridaNia.Model.IFlow, Interfaces.IParent<Variables.GenericInputParameter>, Interfaces.IParent<Variables.GenericOutputParameter> {
 
             #region IFlow API
 
@@ -306,6 +306,8 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// Returns the client action kind for this Flow.
             /// </summary>
+            public abstract AbstractClientActionFlowKind AbstractClientActionFlowKind { get; }
+
             public sealed override Flows.AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind => AbstractClientActionFlowKind;
 
             public sealed override string Name => _name;

@@ -31,6 +31,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Import;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -48,7 +49,7 @@ namespace ServiceStudio.Model
 			ServiceStudio.Model.Interfaces.IWebDestinationWithUrl,
 			ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IWebDestination,
 			ServiceStudio.Model.Interfaces.IObjectWithDescription,
-			PluginAPI.DragDrop.IDraggableModelObject<PluginAPI.Model.UI.IExternalURL>
+			PluginAPI.DragDrop.IDraggableModelObject<PluginAPI.Model.UI.IExternalURL>, IParent<AbstractMetadata>, IParent<Variables.ConstantDBInputParameter>
 		{
 			#region Merge
 			
@@ -709,7 +710,7 @@ namespace ServiceStudio.Model
 			/// Skipped properties are collected so the caller can tell which ones the merge left
 			/// untouched; the rest take the foreign value with the Merge reason.
 			/// </summary>
-			internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+			internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
 			{
 				base.MergeRegularProperties(skippedProperties);
 				var foreignObject = (WebExternalSite)Match.ForeignObject;

@@ -11,7 +11,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;

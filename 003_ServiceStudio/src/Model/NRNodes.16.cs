@@ -191,11 +191,6 @@ namespace ServiceStudio.Model {
 
             #region Property Holders
 
-            private string _label;
-            private BridaNia.Model.Implementation.Enumerations.FeedbackMessageType _type;
-            private ISSSequence<AbstractMetadata> _metadata;
-            private ServiceStudio.Expressions.AbstractExpression _message;
-
             #endregion // Property Holders
 
             #region Protected Methods
@@ -229,26 +224,6 @@ namespace ServiceStudio.Model {
             #endregion // Protected Methods
 
             #region Constructors
-
-            /// <summary>
-            /// Used when loading or merging an existing step by key; label and type are not reset
-            /// here, so stored values are kept.
-            /// </summary>
-            public FeedbackMessage(BridaNia.ObjectKeys.ObjectKey key)
-                : base(key) {
-                InitializeMetadata();
-            }
-
-            /// <summary>
-            /// Used when creating a new step in a flow; it applies the declared defaults for label
-            /// and type, which the key-based constructor does not.
-            /// </summary>
-            public FeedbackMessage(ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent)
-                : base(parent) {
-                InitializeMetadata();
-                Label = FeedbackMessage.LabelPropertyMetadata.DefaultValue;
-                Type = FeedbackMessage.TypePropertyMetadata.DefaultValue;
-            }
 
             #endregion // Constructors
 

@@ -9,7 +9,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.Links;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -26,34 +26,6 @@ namespace ServiceStudio.Model {
         public sealed partial class WebBlock : AbstractWebInteractiveContentNode, IBlock, IClientWebBlock {
             #region Kind
             public sealed partial class Kind : AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind> {
-                /// <summary>
-                /// The order of the child collections is significant for iteration. The
-                /// block-specific script and event collections come before the inherited lifecycle,
-                /// parameter, data and widget collections, and links come last.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children {
-                    get {
-                        yield return AbstractObject.TextResourcesCollectionMetadata;
-                        yield return NRNodes.WebBlock.JavaScriptCollectionMetadata;
-                        yield return NRNodes.WebBlock.OnRenderJavascriptCollectionMetadata;
-                        yield return NRNodes.WebBlock.OnParametersChangedCollectionMetadata;
-                        yield return NRNodes.WebBlock.CustomEventsCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.OnInitializeCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.OnReadyCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.OnRenderCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.OnDestroyCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.InputParametersCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.ScreenDataSetsCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.DataActionsCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.ClientActionsCollectionMetadata;
-                        yield return NRNodes.AbstractWebInteractiveContentNode.ScriptDependenciesCollectionMetadata;
-                        yield return NRNodes.AbstractWebContentNode.StyleSheetCollectionMetadata;
-                        yield return NRNodes.AbstractWebContentNode.WidgetsCollectionMetadata;
-                        yield return NRNodes.AbstractContentNode.LocalVariablesCollectionMetadata;
-                        yield return NRNodes.AbstractContentNode.MetadataCollectionMetadata;
-                        yield return AbstractNode.LinksCollectionMetadata;
-                    }
-                }
             }
             #endregion
         }

@@ -6,9 +6,9 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -16,7 +16,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using Navigation = ServiceStudio.Model.Links.Navigation;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model

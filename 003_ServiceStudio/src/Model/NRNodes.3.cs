@@ -29,7 +29,7 @@ using ServiceStudio.Model.API;
 
     public static partial class NRNodes
     {
-        public abstract partial class AbstractContentNode : AbstractNode, BridaNia.Model.IFlowNode, IObjectWithWritableName, IContentNode
+        public abstract partial class AbstractContentNode : AbstractNode, BridaNia.Model.IFlowNode, IObjectWithWritableName, IContentNode, IParent<AbstractMetadata>, IParent<Variables.LocalVariable>
         {
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {
@@ -62,6 +62,8 @@ using ServiceStudio.Model.API;
             {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractContentNodeKind AbstractContentNodeKind { get; }
 
             public sealed override AbstractNodeKind AbstractNodeKind
             {
@@ -583,7 +585,7 @@ private void SetName(string value, SetReason reason)
                 // Raised after the merge so listeners see the merged name.
                 if (wasSet(NamePropertyMetadata)) OnPropertyUpdate(NamePropertyMetadata);
             }
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
                 var otherAbsCNode = (AbstractContentNode)this.Match.ForeignObject;

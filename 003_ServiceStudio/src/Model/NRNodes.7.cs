@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget,
             ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
             IReferedInScope, IObjectWithChangeTracking, IObjectThatMayContainJavaScript, IObjectWithSyntaxValidation,
-            Interfaces.IBreakpointable, Interfaces.IWatchable, IObjectWithDescription, IObjectWithWritableName
+            Interfaces.IBreakpointable, Interfaces.IWatchable, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractLightweightExpression>
         {
             #region storage
 
@@ -325,7 +325,6 @@ namespace ServiceStudio.Model
             /// partly match.
             /// </summary>
             private static string GetScopeObjectRefNameForParameter(string parameterName) => $"$parameters.{parameterName}";
-            private static string GetScopeObjectRefNameForAction(string actionName) => $"$actions.{actionName}";
 
             /// <summary>
             /// Input and output parameters share the "$parameters" prefix; only client screen

@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
 {
  public static partial class NRWebWidgets
  {
-  public sealed partial class If : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf
+  public sealed partial class If : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf, Model.Interfaces.IParent<NRWebWidgets.IfBranch>
   {
    /// <summary>
    /// Builds the property and collection metadata once per type, together with the static getter
@@ -615,7 +615,7 @@ namespace ServiceStudio.Model
      return BranchesCollectionMetadata;
     }
 
-    ServiceStudio.Undo.ISSCollection<NRWebWidgets.IfBranch> Model.Interfaces.IParent<NRWebWidgets.IfBranch>.GetChildCollection(NRWebWidgets.IfBranch child)
+    ServiceStudio.Model.ISSCollection<NRWebWidgets.IfBranch> Model.Interfaces.IParent<NRWebWidgets.IfBranch>.GetChildCollection(NRWebWidgets.IfBranch child)
     {
      return Branches;
     }

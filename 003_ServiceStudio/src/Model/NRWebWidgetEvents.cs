@@ -35,11 +35,12 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model;
 
 public static partial class NRWebWidgetEvents {
-    public sealed partial class EventHandler : NREvents.AbstractClientSideEvent, IBuiltinEvent, IUILifeCycleEvent, IObjectThatTriggersEvent, IInputParametersProvider, ServiceStudio.PluginAPI.Model.UI.IEventHandler {
+    public sealed partial class EventHandler : NREvents.AbstractClientSideEvent, IBuiltinEvent, IUILifeCycleEvent, IObjectThatTriggersEvent, IInputParametersProvider, ServiceStudio.PluginAPI.Model.UI.IEventHandler, IParent<Variables.GenericInputParameter> {
         
         private string _eventName;
         private BridaNia.Model.Implementation.Enumerations.ValidationBehavior _validation;

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model {
 				WidgetInterfaces.NRWebWidgetInterfaces.IPlaceholderArgument, 
 				IClientPlaceholderArgumentWidget, 
 				BridaNia.Model.UI.IWidgetSignature, 
-				BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidgetSignature {
+				BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidgetSignature, IParent<AbstractReferenceTopLevelWidget> {
 			/// <summary>
 			/// The static constructor wires raw field accessors for undo and property accessors for
 			/// descriptors; the descriptors call through the public properties, so edits made

@@ -20,7 +20,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, ITextWidget, IText, IHtmlElementWidget, IWidgetWithExtendedChildren<ReferenceExtendedProperty>, IWidget, IWidgetWithEditableText, IWidgetWithFormatting
+        public sealed partial class ReferenceText : AbstractReferenceTopLevelWidget, ITextWidget, IText, IHtmlElementWidget, IWidgetWithExtendedChildren<ReferenceExtendedProperty>, IWidget, IWidgetWithEditableText, IWidgetWithFormatting, IParent<ReferenceExtendedProperty>
         {
             [DebuggerNonUserCode]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
@@ -538,7 +538,7 @@ namespace ServiceStudio.Model
                 if (wasSet(StylePropertyMetadata)) { OnPropertyUpdate(StylePropertyMetadata); }
             }
 
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
                 var foreignWidget = (NRWebWidgets.ReferenceText)Match.ForeignObject;
@@ -548,7 +548,7 @@ namespace ServiceStudio.Model
                 else { this.SetValue(foreignWidget.Value, SetReason.Merge); }
             }
 
-            internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeExpressionsAndSQLExpressions(skippedProperties);
                 var foreignWidget = (NRWebWidgets.ReferenceText)Match.ForeignObject;

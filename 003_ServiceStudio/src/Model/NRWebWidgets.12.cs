@@ -10,7 +10,7 @@ using ServiceStudio.Import;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Undo;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.DataSource;
+using static ServiceStudio.Model.DataSource;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model;
@@ -26,7 +26,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.Commands;
 using static ServiceStudio.Model.Helpers.ModelFactory;
@@ -217,7 +217,7 @@ namespace ServiceStudio.Model
       PropertyDescriptor IWebBlockInstanceWidget.SourceWebBlockPropertyDescriptor => SourceWebBlockPropertyDescriptor;
     }
 
-    public sealed partial class Text : AbstractTopLevelWidget, IText
+    public sealed partial class Text : AbstractTopLevelWidget, IText, IParent<ExtendedProperty>
     {
       ISequence<IMetadata> BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 

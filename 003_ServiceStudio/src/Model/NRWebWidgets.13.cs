@@ -3,7 +3,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Interfaces;

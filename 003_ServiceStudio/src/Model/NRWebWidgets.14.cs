@@ -33,7 +33,7 @@ using AbstractParameterLocation = ServiceStudio.Model.Legacy.AbstractParameterLo
 
     using ServiceStudio.Import;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;

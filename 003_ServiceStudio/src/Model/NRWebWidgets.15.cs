@@ -6,14 +6,14 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using System.Linq;
 namespace ServiceStudio.Model
 {
 	 public static partial class NRWebWidgets
 	{
 		// BEGIN_CLASS_WebBlockInstance
-		 public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IWebBlockInstance, IClientWebBlockInstanceWidget
+		 public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IWebBlockInstance, IClientWebBlockInstanceWidget, IParent<Argument>, IParent<CustomEventHandler>, IParent<PlaceholderArgument>
 		{
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildCollections
             {

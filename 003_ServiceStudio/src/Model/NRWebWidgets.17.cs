@@ -36,7 +36,7 @@ using ServiceStudio.Visitors;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.CarouselInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.CarouselCardInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.CommonInterfaces;
@@ -60,7 +60,7 @@ using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ModalDialogInterfaces.P
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.AccordionInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.NavbarInterfaces;
 using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ActionSheetInterfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.UIProviders;

@@ -14,82 +14,6 @@ namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
         public partial class CustomWidget : AbstractTopLevelWidget, IReferenceableCustomObject, IGridChildWidget, IObjectWithSizeProperties, IObjectWithExtendedProperties, IObjectWithExtendedEvents, IWebCustomWidget, IWidgetWithDesignMode, Interfaces.NRWebWidgetInterfaces.ICustomWidget, ServiceStudio.PluginAPI.Model.UI.IWidgetWithPlaceholders, ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers, IWidgetThatCanHandleDrop, CustomWidgetCommonBehaviors.ICustomWidgetCommon, IWidgetWithFormatting {
 
-            /// <summary>
-            /// The default value is null while EmptyValue is an empty string, so an unset width and
-            /// an explicitly empty one are represented differently.
-            /// </summary>
-            public static readonly SSPropertyMetadata WidthPropertyMetadata = new SSPropertyMetadata(Strings.WidthPropertyPropertyInfo, PropertyMetadata.PropertyType.String, (o) => WidthPropertyMetadata) {
-                GetObjDefaultValue = (obj) => null,
-                EmptyValue = string.Empty,
-                IsCategorized = true,
-                PropertyCategory = Strings.LayoutPropertyCategory,
-                PropertyIndex = 4
-            };
-
-            public static readonly SSPropertyMetadata MarginLeftPropertyMetadata = new SSPropertyMetadata(Strings.MarginLeftPropertyInfo, PropertyMetadata.PropertyType.String, (o) => MarginLeftPropertyMetadata) {
-                GetObjDefaultValue = (obj) => null,
-                EmptyValue = string.Empty,
-                IsCategorized = true,
-                PropertyCategory = Strings.LayoutPropertyCategory,
-                PropertyIndex = 6
-            };
-
-            /// <summary>
-            /// Unlike width and margin left, no GetObjDefaultValue is set here.
-            /// </summary>
-            public static readonly SSPropertyMetadata MarginTopPropertyMetadata = new SSPropertyMetadata(Strings.MarginTopPropertyInfo, PropertyMetadata.PropertyType.String, (o) => MarginTopPropertyMetadata) {
-                EmptyValue = string.Empty,
-                IsCategorized = true,
-                PropertyCategory = Strings.LayoutPropertyCategory,
-                PropertyIndex = 5
-            };
-
-            /// <summary>
-            /// The default is computed per instance. The cast means this metadata is only valid for
-            /// CustomWidget objects.
-            /// </summary>
-            public static readonly SSPropertyMetadata EffectiveWidthPropertyMetadata = new SSPropertyMetadata(Strings.EffectiveWidthPropertyPropertyInfo, PropertyMetadata.PropertyType.EffectiveWidthType, (o) => EffectiveWidthPropertyMetadata) {
-                GetObjDefaultValue = (obj) => ((CustomWidget)obj).EffectiveWidthDefaultValue,
-                EmptyValue = EffectiveWidthType.ContentFlow,
-                IsCategorized = true,
-                PropertyCategory = Strings.LayoutPropertyCategory,
-                PropertyIndex = 3
-            };
-
-            /// <summary>
-            /// The default comes from the instance, as with the effective width. ContentFlow is the
-            /// value treated as empty.
-            /// </summary>
-            public static readonly SSPropertyMetadata EffectiveMarginLeftPropertyMetadata = new SSPropertyMetadata(Strings.EffectiveMarginLeftPropertyPropertyInfo, PropertyMetadata.PropertyType.EffectiveMarginLeftType, (o) => EffectiveMarginLeftPropertyMetadata) {
-                GetObjDefaultValue = (obj) => ((CustomWidget)obj).EffectiveMarginLeftDefaultValue,
-                EmptyValue = EffectiveMarginLeftType.ContentFlow,
-                IsCategorized = true,
-                PropertyCategory = Strings.LayoutPropertyCategory,
-                PropertyIndex = 5
-            };
-
-
-            /// <summary>
-            /// These fields back the layout and identity settings described by the metadata above.
-            /// </summary>
-            string _name;
-            Guid _customObjectImplKey;
-            string _width;
-            string _marginLeft;
-            string _marginTop;
-            EffectiveWidthType _effectiveWidth;
-            EffectiveMarginLeftType _effectiveMarginLeft;
-
-            /// <summary>
-            /// The child collections stay null until the first child of their kind is contained.
-            /// </summary>
-            ISSSequence<CustomProperty> _customProperties;
-            ISSSequence<CustomPlaceholderWidget> _childPlaceholders;
-            ISSSequence<NRWebWidgetEvents.EventHandler> _eventHandlers;
-            ISSSequence<ExtendedEvent> _extendedEvents;
-            ISSSequence<ExtendedProperty> _extendedProperties;
-            AbstractExpression _visible;
-
 
             // Overridden methods
             #region Overridden properties and methods
@@ -193,6 +117,10 @@ namespace ServiceStudio.Model {
                     this.CustomProperties.Where((p) => p.IsBuiltInProperty).Apply((o) => o.InvalidateSelfVerifyCache());
                 }
             }
+            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata<CustomWidget, ExtendedProperty>(SerializationXmlTags.ExtendedPropertyCollectionXmlTag, (obj) => obj._extendedProperties, (obj, val) => obj._extendedProperties = val);
+            private static readonly CollectionMetadata ExtendedEventsCollectionMetadata = new CollectionMetadata<CustomWidget, ExtendedEvent>(SerializationXmlTags.ExtendedEventCollectionXmlTag, (obj) => obj._extendedEvents, (obj, val) => obj._extendedEvents = val);
+            private static readonly CollectionMetadata EventHandlersCollectionMetadata = new CollectionMetadata<CustomWidget, NRWebWidgetEvents.EventHandler>(SerializationXmlTags.NRWebEventHandlerCollectionXmlTag, (obj) => obj._eventHandlers, (obj, val) => obj._eventHandlers = val);
+            private static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata<CustomWidget, CustomPlaceholderWidget>(NRWebWidgets.CustomPlaceholderWidget.CollectionTag, (obj) => obj._childPlaceholders, (obj, val) => obj._childPlaceholders = val);
 
             /// <summary>
             /// Each metadata ties a collection to its serialization tag and to the backing field,
@@ -200,10 +128,6 @@ namespace ServiceStudio.Model {
             /// Collections.Initialize is given this metadata when it creates the collection.
             /// </summary>
             private static readonly CollectionMetadata CustomPropertiesCollectionMetadata = new CollectionMetadata<CustomWidget, CustomProperty>(SerializationXmlTags.NRWebWidgetPropertyCollectionXmlTag, (obj) => obj._customProperties, (obj, val) => obj._customProperties = val);
-            private static readonly CollectionMetadata ChildPlaceholdersCollectionMetadata = new CollectionMetadata<CustomWidget, CustomPlaceholderWidget>(NRWebWidgets.CustomPlaceholderWidget.CollectionTag, (obj) => obj._childPlaceholders, (obj, val) => obj._childPlaceholders = val);
-            private static readonly CollectionMetadata EventHandlersCollectionMetadata = new CollectionMetadata<CustomWidget, NRWebWidgetEvents.EventHandler>(SerializationXmlTags.NRWebEventHandlerCollectionXmlTag, (obj) => obj._eventHandlers, (obj, val) => obj._eventHandlers = val);
-            private static readonly CollectionMetadata ExtendedEventsCollectionMetadata = new CollectionMetadata<CustomWidget, ExtendedEvent>(SerializationXmlTags.ExtendedEventCollectionXmlTag, (obj) => obj._extendedEvents, (obj, val) => obj._extendedEvents = val);
-            private static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata<CustomWidget, ExtendedProperty>(SerializationXmlTags.ExtendedPropertyCollectionXmlTag, (obj) => obj._extendedProperties, (obj, val) => obj._extendedProperties = val);
             #endregion
 
         }

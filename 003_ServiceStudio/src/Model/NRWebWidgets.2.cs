@@ -6,7 +6,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
@@ -30,7 +30,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model;
 
@@ -133,6 +133,8 @@ public static partial class NRWebWidgets
                                                                            "ontouchstart", "ontouchmove", "ontouchend"};
 
         #region Public member variables
+
+        public abstract AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get; }
 
         public override sealed AbstractNRWebWidgetKind AbstractNRWebWidgetKind => AbstractTopLevelWidgetKind;
 

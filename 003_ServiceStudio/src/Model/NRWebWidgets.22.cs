@@ -5,7 +5,7 @@ using C5;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.PluginAPI.DragDrop;

@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Generic;
 
-using ServiceStudio.Commands.Menu;
+using static ServiceStudio.Commands.Menu;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.PluginAPI.Model;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -20,52 +22,6 @@ namespace ServiceStudio.Model
     {
         public sealed partial class PlaceholderArgument : AbstractNRWebWidget, IClientPlaceholderArgumentWidget
         {
-            /// <summary>
-            /// Each attribute names an element kind that the child widgets collection is declared
-            /// to hold.
-            /// </summary>
-            [IObject.Type(typeof(AbstractVariable))]
-            [IObject.Type(typeof(AbstractWidget))]
-            [IObject.Type(typeof(Argument))]
-            [IObject.Type(typeof(CustomEventHandler))]
-            [IObject.Type(typeof(CustomProperty))]
-            [IObject.Type(typeof(ExtendedEvent))]
-            [IObject.Type(typeof(ExtendedProperty))]
-            [IObject.Type(typeof(NRWebWidgets.PlaceholderArgument))]
-            [IObject.Type(typeof(IClientPlaceholderWidget))]
-            [IObject.Type(typeof(ICustomEventsConsumer))]
-            [IObject.Type(typeof(ICustomObject))]
-            [IObject.Type(typeof(IHtmlElementWidget))]
-            [IObject.Type(typeof(IIfWidget))]
-            [IObject.Type(typeof(IInputOrOutputParameter))]
-            [IObject.Type(typeof(IInputParameter))]
-            [IObject.Type(typeof(IInputParametersConsumer))]
-            [IObject.Type(typeof(IInputParametersProvider))]
-            [IObject.Type(typeof(IIntermediateObject))]
-            [IObject.Type(typeof(IIntermediateObjectWithCommands))]
-            [IObject.Type(typeof(IObjectThatMayContainJavaScript))]
-            [IObject.Type(typeof(IObjectWithCalculatedName))]
-            [IObject.Type(typeof(IObjectWithChangeTracking))]
-            [IObject.Type(typeof(IObjectWithDefaultValue))]
-            [IObject.Type(typeof(IObjectWithDestinationProperty))]
-            [IObject.Type(typeof(IObjectWithMetadata))]
-            [IObject.Type(typeof(IObjectWithPropertiesReferedByName))]
-            [IObject.Type(typeof(IObjectWithTypeConversions))]
-            [IObject.Type(typeof(IObjectWithTypeProperty))]
-            [IObject.Type(typeof(IObjectWithWritableName))]
-            [IObject.Type(typeof(IParameter))]
-            [IObject.Type(typeof(IPlaceholderWidget))]
-            [IObject.Type(typeof(IReferableWidget))]
-            [IObject.Type(typeof(IReferedByName))]
-            [IObject.Type(typeof(IReferenceableElement))]
-            [IObject.Type(typeof(ITreeElementWithTypeHierarchyRoot))]
-            [IObject.Type(typeof(IWatchable))]
-            [IObject.Type(typeof(IWebBlockInstanceWidget))]
-            [IObject.Type(typeof(IWidget))]
-            [IObject.Type(typeof(NREvents.AbstractClientSideEvent))]
-            [IObject.Type(typeof(CustomWidget))]
-            [IObject.Type(typeof(Variables.AbstractInputParameter))]
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata("ChildWidgets", _ => _.ChildWidgets);
 
             public override IEnumerable<CollectionMetadata> GetChildObjectsCollectionsWithMetadata<Type>()
             {
@@ -177,12 +133,6 @@ namespace ServiceStudio.Model
                 }
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
-
-            /// <summary>
-            /// The placeholder is stored as a client placeholder widget reference, so this property
-            /// points at a placeholder of the web block rather than holding a copy of it.
-            /// </summary>
-            public static readonly PropertyDescriptor PlaceholderPropertyDescriptor = IPlaceholderArgumentWidget.PlaceholderDescriptor.CreateReferenceW<ClientPlaceholderWidgetReference>(_ => _.Placeholder);
 
             /// <summary>
             /// Placeholder is the only property descriptor this element exposes.

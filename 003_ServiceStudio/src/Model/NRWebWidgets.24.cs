@@ -249,12 +249,14 @@ namespace ServiceStudio.Model {
     }
 }
 
-namespace ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces {
+namespace ServiceStudio.Model.Interfaces {
     using C5;
 
     /// <summary>
     /// Defines the methods that ReferenceCustomWidget must implement.
     /// </summary>
+public static partial class NRWebWidgetInterfaces
+{
     public partial interface ICustomWidget : ServiceStudio.Model.Interfaces.IWebCustomWidget, NRWebWidgetInterfaces.IAbstractTopLevelWidget {
     }
 
@@ -282,4 +284,5 @@ namespace ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces {
             set;
         }
     }
+}
 }

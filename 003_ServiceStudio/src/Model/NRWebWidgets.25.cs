@@ -7,7 +7,7 @@ using C5;
 using SkiaSharp;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Resources;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -26,18 +26,10 @@ namespace ServiceStudio.Model {
 			/// a software unit of the web block class.
 			/// </summary>
 			public partial class Kind : AbstractReferenceTopLevelWidgetKind<Kind> {
-				public override string TagName { get { return "NRWebWidgets.ReferencePlaceholder"; } }
-				public override string DisplayName { get { return "Placeholder"; } }
-				public override int HelpId { get { return 17137; } }
-				public override Icon Icon { get { return NRWebWidgetsImageResources.placeholder; } }
 
 				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
 					ReferencePlaceholder instance = new ReferencePlaceholder(key);
 					return instance;
-				}
-
-				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
-					return new ReferencePlaceholder(key);
 				}
 
 				/// <summary>
@@ -50,11 +42,7 @@ namespace ServiceStudio.Model {
 							 (parentKind ==
 							  AbstractReferenceTopLevelWidgetKind<ReferenceInterfaceWebBlockInstance.Kind>.Instance)));
 				}
-
-				public override bool IsSoftwareUnit { get { return true; } }
 				public override bool GenerateScriptingMetadata { get { return true; } }
-				public override string DocName { get { return "Placeholder"; } }
-				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.WebBlock; } }
 			}
 			#endregion
 			public static CollectionMetadata ChildWidgetsCollectionMetadata;
@@ -224,27 +212,6 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft {
-				get {
-					return _effectiveMarginLeft;
-				}
-				set {
-					_effectiveMarginLeft = value;
-				}
-			}
-
-			/// <summary>
-			/// Kept as a string, so no format or range is enforced at this point.
-			/// </summary>
-			public string Height {
-				get {
-					return _height;
-				}
-				set {
-					_height = value;
-				}
-			}
-
 			/// <summary>
 			/// The getter resolves through the stored key's provider, so it always reflects the
 			/// object currently registered under that key; the setter keeps only the key, so a null
@@ -256,60 +223,6 @@ namespace ServiceStudio.Model {
 				}
 				set {
 					_originalKey = value.Key;
-				}
-			}
-
-			public ObjectKey OriginalKey {
-				get {
-					return _originalKey;
-				}
-				set {
-					_originalKey = value;
-				}
-			}
-
-			public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets {
-				get {
-					return _childWidgets;
-				}
-				set {
-					// The add delegate reinitializes the sequence before adding so a child can be
-					// restored when the collection is still empty; the remove delegate works by
-					// position, so indexes must match the current order.
-					Collections.SetCollectionProperty(ref _childWidgets, value, this, ChildWidgetsCollectionMetadata, null, 
-						delegate(AbstractReferenceTopLevelWidget child)  {
-							// Goes through the property rather than the field so the collection
-							// metadata and this owner are reapplied on initialization.
-							ChildWidgets = Collections.Initialize(ChildWidgets, this, ChildWidgetsCollectionMetadata, null);
-							// AndCheckResult surfaces a failed add instead of letting the child be
-							// silently dropped.
-							ChildWidgets.Add(child).AndCheckResult();
-						}
-					, 
-						delegate(int indexInParent)  {
-							ChildWidgets.RemoveAt(indexInParent);
-						}
-					);
-				}
-			}
-
-			public ISSSequence<ReferenceExtendedProperty> ExtendedProperties {
-				get {
-					return _extendedProperties;
-				}
-				set {
-					// Same add and remove pattern as ChildWidgets, applied to the extended
-					// properties collection and its metadata.
-					Collections.SetCollectionProperty(ref _extendedProperties, value, this, ExtendedPropertiesCollectionMetadata, null, 
-						delegate(ReferenceExtendedProperty child)  {
-							ExtendedProperties = Collections.Initialize(ExtendedProperties, this, ExtendedPropertiesCollectionMetadata, null);
-							ExtendedProperties.Add(child).AndCheckResult();
-						}
-					, 
-						delegate(int indexInParent)  {
-							ExtendedProperties.RemoveAt(indexInParent);
-						}
-					);
 				}
 			}
 
@@ -339,7 +252,6 @@ namespace ServiceStudio.Model {
 				public override string TagName { get { return "NRWebWidgets.ReferencePlaceholderArgument"; } }
 				public override string DisplayName { get { return "Placeholder Content"; } }
 				public override int HelpId { get { return 17141; } }
-				public override Icon Icon { get { return NRWebWidgetsImageResources.placeholderArgument; } }
 
 				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
 					ReferencePlaceholderArgument instance = new ReferencePlaceholderArgument(key);

@@ -9,7 +9,7 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using CollectionSignature = BridaNia.Model.CollectionSignature;
 using CustomWidgetMetadata = ServiceStudio.Model.CollectionUtils.CustomWidgetMetadata;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Commands;

@@ -6,7 +6,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;

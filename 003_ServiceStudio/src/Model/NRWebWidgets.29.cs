@@ -5,7 +5,7 @@ using BridaNia.Internal.Db;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;

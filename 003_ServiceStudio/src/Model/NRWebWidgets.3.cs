@@ -26,13 +26,13 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.RuntimeCommon;
-    using CustomWidgetCommonBehaviors;
+    using static CustomWidgetCommonBehaviors;
     using ServiceStudio.Model.Properties;
     using EventHandler = NRWebWidgetEvents.EventHandler;
 
     public static partial class NRWebWidgets {
 
-        public partial class CustomWidget : AbstractTopLevelWidget, IWebCustomWidget, IWidgetWithFormatting {
+        public partial class CustomWidget : AbstractTopLevelWidget, IWebCustomWidget, IWidgetWithFormatting, IParent<CustomPlaceholderWidget>, IParent<CustomProperty>, IParent<EventHandler>, IParent<ExtendedEvent>, IParent<ExtendedProperty> {
             /// <summary>
             /// Replaces the read-only placeholder collection with a writable sequence before the
             /// loader fills it. The same pattern is applied to each of the five child collections,

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Common;
 using BridaNia.RuntimeCommon;

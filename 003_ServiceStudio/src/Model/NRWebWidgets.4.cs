@@ -99,6 +99,19 @@ namespace ServiceStudio.Model {
                     IndirectService: false
                     , false, false, false, false, false, false, false, false, false, null
                 );
+            public static readonly BridaNia.Model.Implementation.PropertyMetadata EffectiveMarginLeftPropertyMetadata =
+                new BridaNia.Model.Implementation.PropertyMetadata(
+                    SqlPropertyName: @"EffectiveMarginLeft",
+                    ServerPropertyName: null,
+                    IsIdentifier: false,
+                    ServerDefaultValue: string.Empty,
+                    IsMandatory: true,
+                    OnlyServer: false,
+                    IsExternal: false,
+                    IsInherited: false,
+                    IndirectService: false
+                    , false, false, false, false, false, false, false, false, true, null
+                );
             /// <summary>
             /// The effective width has no server property name, so it maps to no server field here.
             /// </summary>
@@ -114,168 +127,6 @@ namespace ServiceStudio.Model {
                     IsInherited: false,
                     IndirectService: false
                     , false, false, false, false, false, false, false, false, true, null
-                );
-            public static readonly BridaNia.Model.Implementation.PropertyMetadata EffectiveMarginLeftPropertyMetadata =
-                new BridaNia.Model.Implementation.PropertyMetadata(
-                    SqlPropertyName: @"EffectiveMarginLeft",
-                    ServerPropertyName: null,
-                    IsIdentifier: false,
-                    ServerDefaultValue: string.Empty,
-                    IsMandatory: true,
-                    OnlyServer: false,
-                    IsExternal: false,
-                    IsInherited: false,
-                    IndirectService: false
-                    , false, false, false, false, false, false, false, false, true, null
-                );
-            /// <summary>
-            /// Custom properties are stored in the server field "Properties". Of the indirect
-            /// operations, only add is enabled.
-            /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata CustomPropertiesCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.CUSTOMPROPERTIES,
-                    defaultServerField: @"Properties",
-                    indirectSet: false,
-                    indirectGet: false,
-                    indirectAdd: true,
-                    indirectAddOrUpdate: false,
-                    indirectClear: false,
-                    indirectRemove: false,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: @"All",
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(CustomProperty.Kind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: false,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
-                );
-            /// <summary>
-            /// Placeholders allow indirect set as well as indirect add. The other widget
-            /// collections here allow indirect add and, for event handlers only, indirect remove.
-            /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata ChildPlaceholdersCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.CHILDPLACEHOLDERS,
-                    defaultServerField: @"Placeholders",
-                    indirectSet: true,
-                    indirectGet: false,
-                    indirectAdd: true,
-                    indirectAddOrUpdate: false,
-                    indirectClear: false,
-                    indirectRemove: false,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: @"All",
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(NRWebWidgets.CustomPlaceholderWidget.Kind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: false,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
-                );
-            /// <summary>
-            /// Event handlers are the only collection here with indirect remove enabled. They are
-            /// also left out of the UBD structure.
-            /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata EventHandlersCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.EVENTHANDLERS,
-                    defaultServerField: @"EventHandlers",
-                    indirectSet: false,
-                    indirectGet: false,
-                    indirectAdd: true,
-                    indirectAddOrUpdate: false,
-                    indirectClear: false,
-                    indirectRemove: true,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: @"All",
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(NRWebWidgetEvents.EventHandler.Kind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: true,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
-                );
-            /// <summary>
-            /// Extended events use the server field "Events" and, like event handlers, are left out
-            /// of the UBD structure.
-            /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata ExtendedEventsCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.EXTENDEDEVENTS,
-                    defaultServerField: @"Events",
-                    indirectSet: false,
-                    indirectGet: false,
-                    indirectAdd: true,
-                    indirectAddOrUpdate: false,
-                    indirectClear: false,
-                    indirectRemove: false,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: @"All",
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(ExtendedEvent.Kind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: true,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
-                );
-            /// <summary>
-            /// Extended properties are kept in the UBD structure, unlike the two event collections.
-            /// </summary>
-            public static readonly BridaNia.Model.Implementation.CollectionMetadata ExtendedPropertiesCollectionMetadata =
-                new BridaNia.Model.Implementation.CollectionMetadata(
-                    index: BridaNia.Model.Implementation.CollectionIndex.EXTENDEDPROPERTIES,
-                    defaultServerField: @"ExtendedProperties",
-                    indirectSet: false,
-                    indirectGet: false,
-                    indirectAdd: true,
-                    indirectAddOrUpdate: false,
-                    indirectClear: false,
-                    indirectRemove: false,
-                    indirectRemoveAll: false,
-                    attrName: null,
-                    attrUse: @"All",
-                    indirectTradeByNumericID: false,
-                    enumType: typeof(ExtendedProperty.Kind),
-                    IsClearedInDataList: false,
-                    IsClearedInService: false,
-                    IsIndependentFromParent: false,
-                    HavePluginImplementation: false,
-                    OmitUBDStructure: false,
-                    OnlyClient: false,
-                    IsSocialStrCollAttribute: false,
-                    IsSocialDataColAttribute: false,
-                    AlwaysSaveSQL: false,
-                    CleanOnGenerate: false
                 );
             #endregion Properties Metadata
             #region Members

@@ -20,7 +20,7 @@ using BridaNia.Communication.Rest;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -604,7 +604,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Public API
             /// </summary>
-            ICustomWidget IObjectWithWidgets.CreateWidget(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor)
+            global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget IObjectWithWidgets.CreateWidget(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor)
             {
                 // Plugins cannot create any widget directly under an If. Custom widgets are
                 // rejected here.

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.UI.Mobile.Widgets;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Properties;
 
@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// <para>Defines a placeholder for dynamically shown content in a "if" widget branch of a Reactive Web Screen. To show the dynamic content of this widget, change the value of the corresponding screen "if" widget.</para>
         /// </summary>
-        public sealed partial class ReferenceIfBranch : AbstractReferenceNRWebWidget, IIfBranch
+        public sealed partial class ReferenceIfBranch : AbstractReferenceNRWebWidget, IIfBranch, IParent<AbstractReferenceTopLevelWidget>
         {
             [DebuggerNonUserCode]
             public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

@@ -22,7 +22,7 @@ using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -34,7 +34,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Commands;
 using ServiceStudio.ExpressionParser;
@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// This class represents the top level web widget placeholder of a referenced web block.
 		/// </summary>
-		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, IObjectWithDescription, IObjectWithWritableName, IAbstractNRWebWidget, IAbstractWebWidget, IReferencePlaceholder
+		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IClientPlaceholderWidget, IPlaceholderWidget, IObjectWithExtendedProperties, IGridChildWidgetWithHeight, IObjectWithDescription, IObjectWithWritableName, IAbstractNRWebWidget, IAbstractWebWidget, IReferencePlaceholder, IParent<AbstractReferenceTopLevelWidget>
 		{
 		
 			private void SetMarginLeft(string value, SetReason reason)
@@ -649,27 +649,6 @@ namespace ServiceStudio.Model
 					yield break;
 				}
 			}
-		
-			/// <summary>
-			/// Contains this widget's child widgets.
-			/// </summary>
-			public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
-			{
-				get
-				{
-					return _childWidgets;
-				}
-				private set
-				{
-					if(_childWidgets != value)
-					{
-						// The old sequence is recorded for undo before the reference is swapped.
-						// An identical reference is ignored.
-						Operations.CreateChangeField<ReferencePlaceholder, ISSSequence<AbstractReferenceTopLevelWidget>>(this, _childWidgetsGetter, _childWidgetsSetter);
-						_childWidgets = value;
-					}
-				}
-			}
 			
 			/// <summary>
 			/// The widget extended properties.
@@ -688,6 +667,27 @@ namespace ServiceStudio.Model
 						// same way.
 						Operations.CreateChangeField<ReferencePlaceholder, ISSSequence<ReferenceExtendedProperty>>(this, _extendedPropertiesGetter, _extendedPropertiesSetter);
 						_extendedProperties = value;
+					}
+				}
+			}
+		
+			/// <summary>
+			/// Contains this widget's child widgets.
+			/// </summary>
+			public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
+			{
+				get
+				{
+					return _childWidgets;
+				}
+				private set
+				{
+					if(_childWidgets != value)
+					{
+						// The old sequence is recorded for undo before the reference is swapped.
+						// An identical reference is ignored.
+						Operations.CreateChangeField<ReferencePlaceholder, ISSSequence<AbstractReferenceTopLevelWidget>>(this, _childWidgetsGetter, _childWidgetsSetter);
+						_childWidgets = value;
 					}
 				}
 			}

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
 	public static partial class NRWebWidgets
 	{
 		#region ReferencePlaceholder
-		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IWidgetSignature, IPlaceholderWidgetSignature, IReferencePlaceholder
+		public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IWidgetSignature, IPlaceholderWidgetSignature, IReferencePlaceholder, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
 		{
 		#region Children
 		void IParent<AbstractReferenceTopLevelWidget>.OnChildUpdate(AbstractReferenceTopLevelWidget child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) // interface version: IParent<AbstractReferenceTopLevelWidget>
@@ -108,11 +108,6 @@ namespace ServiceStudio.Model
 		}
 		#endregion
 		#region Expressions
-		/// <summary>
-		/// Style (style) of this ReferencePlaceholder. Null if this expression was not set.
-		/// </summary>
-		[ModelIgnoreUndo]
-		public AbstractExpression Style { get { return _style; } }
 		/// <summary>
 		/// This API is meant to be used by plugins. It is equivalent to call: this.Style.SetExpression(...). There is no need to subscribe the Select event for this expression.
 		/// </summary>

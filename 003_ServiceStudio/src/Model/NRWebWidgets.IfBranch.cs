@@ -13,7 +13,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 //======================= UserCodeBlockStart:USINGS_TOP - insert custom code here ========================
 using System.Reflection;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 //======================= UserCodeBlockEnd:USINGS_TOP - insert custom code here ========================
 
 namespace ServiceStudio.Model

@@ -5,7 +5,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Scope;
 using BridaNia.Model;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

@@ -18,7 +18,6 @@ using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Scope;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;
 //======================= UserCodeBlockEnd:USINGS_TOP - insert custom code here ========================

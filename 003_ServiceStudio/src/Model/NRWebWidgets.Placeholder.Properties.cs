@@ -12,7 +12,7 @@ using NoInterface = BridaNia.Model.Implementation.Types.NoInterface;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 //======================= UserCodeBlockStart:USINGS_TOP - insert custom code here ========================
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 //======================= UserCodeBlockEnd:USINGS_TOP - insert custom code here ========================
 
 namespace ServiceStudio.Model

@@ -12,7 +12,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Scope;
@@ -44,7 +44,6 @@ namespace ServiceStudio.Model
 
             public override string TagName { get { return "NRWebWidgets.PlaceholderArgument"; } }
             public override string DisplayName { get { return "Placeholder Content"; } }
-            public override Icon Icon => _icon;
             /// <summary>
             /// Loading and merging both build a plain instance from the key alone; the key must
             /// already identify the stored object.
@@ -78,14 +77,12 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool IsSoftwareUnit => true;
             public override bool GenerateScriptingMetadata => true;
-            public override string DocName => "PlaceholderArgument";
             /// <summary>
             /// Both the default property and navigation resolve to the placeholder reference, so
             /// selecting or navigating from this content leads to the placeholder it fills.
             /// </summary>
             public sealed override PropertyDescriptor DefaultPropertyForKind => PlaceholderPropertyDescriptor;
             public sealed override PropertyDescriptor NavigationProperty => PlaceholderPropertyDescriptor;
-            public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.PlaceholderArgument;
             public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
 
                 get

@@ -20,7 +20,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
@@ -28,12 +28,13 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using ICustomObject = global::ServiceStudio.Model.Interfaces.ICustomObject;
 
 namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, ICustomWidgetCommon
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
         {
             /// <summary>
             /// The widget is identified by the descriptor's GUID, which it stores instead of the

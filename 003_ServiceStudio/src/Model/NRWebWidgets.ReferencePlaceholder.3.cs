@@ -163,33 +163,6 @@ namespace ServiceStudio.Model
                 /// </summary>
                 /// <remarks>Hand written to include a callback</remarks>
                 string _name;
-                /// <summary>
-                /// The getter first lets a pending computation fill the name, so reading it may
-                /// trigger work rather than just return the field.
-                /// </summary>
-                public new string Name
-                {
-                    get
-                    {
-                        CheckToBeComputed(NamePropertyMetadata.ID);
-                        return _name;
-                    }
-                    set
-                    {
-                        // Every assignment goes through the overridable internal setter, so a
-                        // subclass hook or change notification always runs.
-                        SetNameInternal(value);
-                    }
-                }
-                
-                /// <summary>
-                /// Writes the field with no notification; callers that need undo or listeners must
-                /// use SetNameInternal.
-                /// </summary>
-                internal void SetName(string name)
-                {
-                    _name = name;
-                }
                 public override void SetNameInternal(string name)
                 {
                     // The old value is captured before the write so the notification can carry
@@ -206,20 +179,6 @@ namespace ServiceStudio.Model
                 /// </summary>
                 /// <remarks>Hand written to include a callback</remarks>
                 string _description;
-                public override string Description
-                {
-                    get
-                    {
-                        // As with Name, reading Description may first compute the value for this
-                        // property id.
-                        CheckToBeComputed(DescriptionPropertyMetadata.ID);
-                        return _description;
-                    }
-                    set
-                    {
-                        SetDescriptionInternal(value);
-                    }
-                }
                 
                 /// <summary>
                 /// Align of the object
@@ -404,15 +363,6 @@ namespace ServiceStudio.Model
                     public override Icon Icon
                     {
                         get { return _icon; }
-                    }
-
-                    /// <summary>
-                    /// Loader and merge both build the widget from an existing key, so the identity
-                    /// of the stored object is kept.
-                    /// </summary>
-                    protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-                    {
-                        return new ReferencePlaceholder(key);
                     }
 
                     protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)

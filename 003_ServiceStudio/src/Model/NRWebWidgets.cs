@@ -22,6 +22,9 @@ namespace ServiceStudio.Model
             AbstractObject IDraggableKind.CreateInstanceInParent (AbstractObject parent) {
                 return CreateInstanceInParent ((IParent<AbstractReferenceTopLevelWidget>) parent);
             }
+
+            /// <summary>Creates a new widget of this kind inside the given parent.</summary>
+            public abstract AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent);
             /// <summary>
             /// Parents are compared by kind singleton identity, so a new reference container kind
             /// must be added here before widgets can be dropped into it.
@@ -60,6 +63,9 @@ namespace ServiceStudio.Model
             AbstractObject IDraggableKind.CreateInstanceInParent (AbstractObject parent) {
                 return CreateInstanceInParent ((IParent<AbstractTopLevelWidget>) parent);
             }
+
+            /// <summary>Creates a new widget of this kind inside the given parent.</summary>
+            public abstract AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent);
 
             /// <summary>
             /// Any web content node kind is accepted through the type test, so new screen-like

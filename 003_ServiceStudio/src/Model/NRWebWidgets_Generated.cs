@@ -154,7 +154,7 @@ namespace ServiceStudio.Model
             #endregion
         }
 
-        public sealed partial class ReferenceCustomPlaceholderWidget : IWebCustomPlaceholderWidget
+        public sealed partial class ReferenceCustomPlaceholderWidget : IWebCustomPlaceholderWidget, Interfaces.IParent<AbstractReferenceTopLevelWidget>
         {
             #region IWidgetSignature automatic implementations
             System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource> BridaNia.Model.UI.IWidgetSignature.TextResources {
@@ -456,8 +456,7 @@ namespace ServiceStudio.Model
                 AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            #region ChildWidgets
-
+            
             public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
             {
                 get { return _childWidgets; }
@@ -471,6 +470,8 @@ namespace ServiceStudio.Model
                     }
                 }
             }
+
+            #region ChildWidgets
             #endregion
 
             internal override void MergeSequencesOrder()

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             , IObjectWithDescription
             , IObjectWithWritableName
             , IObjectWithPropertiesReferedByName
-            , IReferer
+            , IReferer, IParent<AbstractMetadata>
         {
 			BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata
             {

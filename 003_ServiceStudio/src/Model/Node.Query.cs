@@ -17,11 +17,11 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Common.FeatureManagement;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
 
     public static partial class Nodes
     {
-        public sealed partial class SimpleQuery : AbstractQuery, IInputParametersProvider
+        public sealed partial class SimpleQuery : AbstractQuery, IInputParametersProvider, IParent<AbstractQueryOrderItem>, IParent<Argument>, IParent<QueryCondition>, IParent<SimpleQueryRecord>, IParent<Variables.SimpleQueryParameter>
         {
             /// <summary>
             /// Matching is by exact type equality, not by assignability. Asking for a base or

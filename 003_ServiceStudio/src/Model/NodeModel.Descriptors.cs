@@ -34,13 +34,13 @@ namespace ServiceStudio.Model
                 /// </summary>
                 public static readonly PropertyMetadata SubjectPropertyMetadata = new PropertyMetadata("Subject", "Subject", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
+                private static readonly Action<EmailScreen, ISSSequence<Variables.SerializableInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
+
                 /// <summary>
                 /// The setter replaces the whole sequence, so callers can swap the shared empty
                 /// placeholder for a real collection.
                 /// </summary>
                 private static readonly Func<EmailScreen, ISSSequence<Variables.SerializableInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
-
-                private static readonly Action<EmailScreen, ISSSequence<Variables.SerializableInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
 
                 /// <summary>
                 /// The Input Parameters Collection Metadata

@@ -18,7 +18,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.WebWidgets.DOMOperations;
 using ServiceStudio.Model.WebWidgets.Grid;
 using ServiceStudio.Model.WebWidgets.Grid.AggregateKPI;
@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
             ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget,
             ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent,
             ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithPreparation,
-            ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithDescription
+            ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ConstantDBInputParameter>
         {
             // Returns the child collections of this node that can hold elements of the exact type
             // argument. The match is on type identity, not assignability, so a subtype not listed

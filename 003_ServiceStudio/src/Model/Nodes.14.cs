@@ -36,17 +36,17 @@ namespace ServiceStudio.Model
 
 			internal static readonly Func<Nodes.JSONDeserialize, JSONDateFormat> _dateFormatGetter = obj => obj._dateFormat;
 			internal static readonly Action<Nodes.JSONDeserialize, JSONDateFormat> _dateFormatSetter = (obj, val) => { obj._dateFormat = val; };
+			internal static readonly PropertyMetadata DateFormatPropertyMetadata = new PropertyMetadata("DateFormat", "DateFormat", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+			internal static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
+			internal static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "DataType", false, string.Empty, true, true, true, true, false, true, false, true, false, false, false, false, false, false, null);
+			internal static readonly PropertyMetadata JSONPropertyMetadata = new PropertyMetadata("JSON", "JSONString", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+			internal static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
 			/// <summary>
 			/// The positional flags must stay consistent with the matching PropertyDescriptorInfo
 			/// and descriptor kinds set up in the static constructor.
 			/// </summary>
 			internal static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false, null);
-			internal static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
-			internal static readonly PropertyMetadata JSONPropertyMetadata = new PropertyMetadata("JSON", "JSONString", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-			internal static readonly PropertyMetadata TypePropertyMetadata = new PropertyMetadata("Type", "DataType", false, string.Empty, true, true, true, true, false, true, false, true, false, false, false, false, false, false, null);
-			internal static readonly PropertyMetadata PreviousTypeValuePropertyMetadata = new PropertyMetadata("PreviousTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
-			internal static readonly PropertyMetadata DateFormatPropertyMetadata = new PropertyMetadata("DateFormat", "DateFormat", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
 #pragma warning disable 618
 			internal static readonly Func<Nodes.JSONDeserialize, ISSSequence<NRAction.AbstractMetadata>> _metadataGetter = (obj => obj._metadata);

@@ -195,7 +195,7 @@ namespace ServiceStudio.Model {
             /// MergeExpressionsAndSQLExpressions. Skipped properties are collected so the caller
             /// knows what was not taken.
             /// </summary>
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
                 base.MergeRegularProperties(skippedProperties);
                 RecordListToExcel foreignObj = (RecordListToExcel)Match.ForeignObject;
                 if (Match.SkipProperty(NamePropertyMetadata)) { skippedProperties.Add(NamePropertyMetadata); }
@@ -204,7 +204,7 @@ namespace ServiceStudio.Model {
                 else { SetDescription(foreignObj.Description, SetReason.Merge); }
             }
 
-            internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties) {
+            internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
                 base.MergeExpressionsAndSQLExpressions(skippedProperties);
                 RecordListToExcel foreignObj = (RecordListToExcel)Match.ForeignObject;
                 // The foreign list is passed so the skip decision can consider the incoming
@@ -319,7 +319,7 @@ namespace ServiceStudio.Model {
                     // Builds the lookup from all attributes of the element type, not only constant
                     // database types, so a selected column stays bound even if its type is not
                     // exportable; verification reports such columns instead.
-                    var possibleFields = new HashSet<RecordAttributeReference>(GetPossibleFields(false));
+                    var possibleFields = new System.Collections.Generic.HashSet<RecordAttributeReference>(GetPossibleFields(false));
                     // Iterates a snapshot because attributes may be reassigned while looping, so
                     // the live selection is never enumerated during the change.
                     foreach (var existingAttribute in AttributeSelection.ToArray()) {

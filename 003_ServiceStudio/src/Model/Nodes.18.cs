@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
     {
         
         //------------------------------------------------------------------------------------Web External Site
-        public sealed partial class WebExternalSite : AbstractNode, IExternalSite , IWebFlowNode
+        public sealed partial class WebExternalSite : AbstractNode, IExternalSite , IWebFlowNode, IParent<AbstractMetadata>, IParent<Variables.ConstantDBInputParameter>
         {
             /// <summary>
             /// Swaps a placeholder collection for a real sequence sized for the number of children

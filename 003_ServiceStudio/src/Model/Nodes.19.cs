@@ -378,31 +378,9 @@ public static partial class Nodes {
             }
         }
 
-        public string Description {
-            get { return _description; }
-            // Public setters always pass SetReason.PropertyChanged. The Set methods shown here do
-            // not branch on the reason.
-            set { SetDescription(value, SetReason.PropertyChanged); }
-        }
-
-        public byte[] Image {
-            get { return _image; }
-            set { SetImage(value, SetReason.PropertyChanged); }
-        }
-
-        public global::BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance HTTPSecurity {
-            get { return _httpSecurity; }
-            set { SetHTTPSecurity(value, SetReason.PropertyChanged); }
-        }
-
-        public global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance IntegratedAuthentication {
-            get { return _integratedAuthentication; }
-            set { SetIntegratedAuthentication(value, SetReason.PropertyChanged); }
-        }
-
-        public int? Cache {
-            get { return _cache; }
-            set { SetCache(value, SetReason.PropertyChanged); }
+        public bool Public {
+            get { return _public; }
+            set { SetPublic(value, SetReason.PropertyChanged); }
         }
 
         public bool IsFrequentDestination {
@@ -410,9 +388,31 @@ public static partial class Nodes {
             set { SetIsFrequentDestination(value, SetReason.PropertyChanged); }
         }
 
-        public bool Public {
-            get { return _public; }
-            set { SetPublic(value, SetReason.PropertyChanged); }
+        public int? Cache {
+            get { return _cache; }
+            set { SetCache(value, SetReason.PropertyChanged); }
+        }
+
+        public global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance IntegratedAuthentication {
+            get { return _integratedAuthentication; }
+            set { SetIntegratedAuthentication(value, SetReason.PropertyChanged); }
+        }
+
+        public global::BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance HTTPSecurity {
+            get { return _httpSecurity; }
+            set { SetHTTPSecurity(value, SetReason.PropertyChanged); }
+        }
+
+        public byte[] Image {
+            get { return _image; }
+            set { SetImage(value, SetReason.PropertyChanged); }
+        }
+
+        public string Description {
+            get { return _description; }
+            // Public setters always pass SetReason.PropertyChanged. The Set methods shown here do
+            // not branch on the reason.
+            set { SetDescription(value, SetReason.PropertyChanged); }
         }
 
         [global::System.Diagnostics.DebuggerNonUserCode]

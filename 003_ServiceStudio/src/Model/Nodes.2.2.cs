@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
             ServiceStudio.DragDrop.IDropTarget,
             ServiceStudio.DragDrop.IDraggableObject,
             ServiceStudio.PluginAPI.DragDrop.IDraggableType,
-            ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
+            ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
             #region Model API
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata

@@ -14,7 +14,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Common;
 
 using FormReplaceType = ServiceStudio.Common.FormReplaceType;
@@ -25,6 +25,8 @@ namespace ServiceStudio.Model
 	{
 		public abstract partial class AbstractQueueSMSContentNode : AbstractSMSContentNode, IObjectWithPropertiesReferedByName, IReferer
 		{
+			public abstract AbstractQueueSMSContentNodeKind AbstractQueueSMSContentNodeKind { get; }
+
 			public override sealed AbstractSMSContentNodeKind AbstractSMSContentNodeKind
 			{
 				get

@@ -193,20 +193,6 @@ namespace ServiceStudio.Model
 												return Enumerable.Empty<Triplet<string, bool, string>>();
 											}
 									}
-
-								/// <summary>
-								/// Child collections are links, selected columns, then metadata.
-								/// AttributeSelection holds the exported columns.
-								/// </summary>
-								public override IEnumerable<CollectionMetadata> Children
-									{
-										get
-											{
-												yield return AbstractNode.LinksCollectionMetadata;
-												yield return RecordListToExcel.AttributeSelectionCollectionMetadata;
-												yield return RecordListToExcel.MetadataCollectionMetadata;
-											}
-									}
 							}
 					}
 			}

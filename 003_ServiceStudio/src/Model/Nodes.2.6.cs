@@ -31,26 +31,11 @@ namespace ServiceStudio.Model {
 			/// </summary>
 			private BridaNia.Model.Implementation.Enumerations.Priority _priority = InteractiveSMS.PriorityPropertyMetadata.DefaultValue;
 
-			public BridaNia.Model.Implementation.Enumerations.Priority PriorityDefaultValue => InteractiveSMS.PriorityPropertyMetadata.DefaultValue;
-			
-			public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor PriorityPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor(
-				keyName: "Priority",
-				source: "SamplesApp_CS",
-				isReadOnly: false,
-				getter: obj => ((Nodes.InteractiveSMS)(obj)).Priority,
-				setter: (obj, val) => ((Nodes.InteractiveSMS)(obj)).Priority = ((BridaNia.Model.Implementation.Enumerations.Priority)val)
-			);
-
 			/// <summary>
 			/// Static field initializers run in textual order. This delegate must be created before
 			/// PriorityPropertyMetadata captures it, or the metadata would receive null.
 			/// </summary>
 			private static InteractiveSMSisDefaultValueFunc PriorityMetadataIsDefaultValueFunc = new InteractiveSMSisDefaultValueFunc(PriorityMetadataIsDefaultValue);
-			/// <summary>
-			/// One delegate type, shared by all three properties, to decide whether a node still
-			/// holds its default.
-			/// </summary>
-			private delegate bool InteractiveSMSisDefaultValueFunc(ServiceStudio.Model.Interfaces.IObject obj);
 			
 			public static readonly PropertyMetadata PriorityPropertyMetadata = new PropertyMetadata(
 				enumCSDeclaration: null,
@@ -60,6 +45,11 @@ namespace ServiceStudio.Model {
 				isDefaultValue: InteractiveSMS.PriorityMetadataIsDefaultValueFunc,
 				setDefaultValueOnCreation: true
 			);
+			/// <summary>
+			/// One delegate type, shared by all three properties, to decide whether a node still
+			/// holds its default.
+			/// </summary>
+			private delegate bool InteractiveSMSisDefaultValueFunc(ServiceStudio.Model.Interfaces.IObject obj);
 			
 			/// <summary>
 			/// A value counts as default when it equals the metadata default. Throws if obj is not
@@ -94,16 +84,6 @@ namespace ServiceStudio.Model {
 			
 			private BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance _deliveryReport = InteractiveSMS.DeliveryReportPropertyMetadata.DefaultValue;
 
-			public BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance DeliveryReportDefaultValue => InteractiveSMS.DeliveryReportPropertyMetadata.DefaultValue;
-			
-			public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor DeliveryReportPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor(
-				keyName: "DeliveryReport",
-				source: "SamplesApp_CS",
-				isReadOnly: false,
-				getter: obj => ((Nodes.InteractiveSMS)(obj)).DeliveryReport,
-				setter: (obj, val) => ((Nodes.InteractiveSMS)(obj)).DeliveryReport = ((BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance)val)
-			);
-
 			/// <summary>
 			/// Must stay above DeliveryReportPropertyMetadata, for the same initializer-order
 			/// reason as the Priority delegate.
@@ -127,36 +107,6 @@ namespace ServiceStudio.Model {
 			#endregion
 			
 			#region LargeAccount
-
-			/// <summary>
-			/// A reference to a sending phone, not an owned child.
-			/// </summary>
-			public Nodes.ApplicationPhone LargeAccount
-			{
-				get
-				{
-					return _largeAccount;
-				}
-				set
-				{
-					if (_largeAccount != value)
-					{
-						// Moving the handler from the old phone to the new one keeps exactly one
-						// subscription. Without the unhook, the old phone would keep invalidating
-						// this node's self-verify cache and would keep it reachable.
-						if (_largeAccount != null) {
-							_largeAccount.OnUsageTypeChanged -= InvalidateSelfVerifyCache;
-						}
-
-						_largeAccount = value;
-
-						// Null clears the reference and leaves no subscription behind.
-						if (_largeAccount != null) {
-							_largeAccount.OnUsageTypeChanged += InvalidateSelfVerifyCache;
-						}
-					}
-				}
-			}
 			
 			/// <summary>
 			/// Held beside LargeAccount but never changed by its setter. Only callers set it.
@@ -184,18 +134,6 @@ namespace ServiceStudio.Model {
 			private PreviousValue _previousLargeAccountValue = InteractiveSMS.PreviousLargeAccountValuePropertyMetadata.DefaultValue;
 
 			public Nodes.ApplicationPhone LargeAccountDefaultValue => InteractiveSMS.LargeAccountPropertyMetadata.DefaultValue;
-			
-			/// <summary>
-			/// Free reference descriptor. The setter casts, so a value that is not an
-			/// ApplicationPhone throws.
-			/// </summary>
-			public static readonly ServiceStudio.Model.PropertyDescriptors.FreeRefPropertyDescriptor LargeAccountPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.FreeRefPropertyDescriptor(
-				keyName: "LargeAccount",
-				source: "SamplesApp_CS",
-				isReadOnly: false,
-				getter: obj => ((Nodes.InteractiveSMS)(obj)).LargeAccount,
-				setter: (obj, val) => ((Nodes.InteractiveSMS)(obj)).LargeAccount = ((Nodes.ApplicationPhone)val)
-			);
 
 			/// <summary>
 			/// Declared before LargeAccountPropertyMetadata so the delegate is non-null when

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +35,7 @@ using WeakReferenceResolver = ServiceStudio.WeakReferences.WeakReferenceResolver
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         #region Abstract Classes
-        public abstract partial class AbstractContentNode : AbstractNode, IContentNode, IFlowNode, IContentObject, IReferedByName, IServerContentNode, IWidgetOwner, ITopLevelWidgetParent, IObjectWithPreparation, IObjectWithWritableName {
+        public abstract partial class AbstractContentNode : AbstractNode, IContentNode, IFlowNode, IContentObject, IReferedByName, IServerContentNode, IWidgetOwner, ITopLevelWidgetParent, IObjectWithPreparation, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.LocalVariable> {
             #region IFlowNode interface
 
             ISequence<IMetadata> IFlowNode.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
@@ -52,6 +53,8 @@ namespace ServiceStudio.Model {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
             #endregion
+
+            public abstract AbstractContentNodeKind AbstractContentNodeKind { get; }
 
             public sealed override AbstractNodeKind AbstractNodeKind {
                 get { return AbstractContentNodeKind; }

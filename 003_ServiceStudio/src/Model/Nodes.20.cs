@@ -355,21 +355,6 @@ namespace ServiceStudio.Model {
                 AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            public ISSCollection<Permission> Permissions {
-                get {
-                    return this._permissions;
-                }
-                private set {
-                    if (!object.ReferenceEquals(this._permissions, value)) {
-                        // The undo record is created before the field is assigned, so that undo
-                        // captures the old collection. Assigning the same instance is skipped, so
-                        // it leaves no undo entry.
-                        global::ServiceStudio.Undo.Operations.CreateChangeField<Nodes.WebScreen, ISSCollection<Permission>>(this, this._permissionsGetter, this._permissionsSetter);
-                        this._permissions = value;
-                    }
-                }
-            }
-
             public ISSSequence<ExtendedProperty> ScreenExtendedProperties {
                 get {
                     // Extended properties are loaded lazily. Every read goes through this check
@@ -386,6 +371,21 @@ namespace ServiceStudio.Model {
                         // reference. Keep the index in step with the one used by the getter.
                         global::ServiceStudio.Undo.Operations.CreateChangeCacheableCollectionField<Nodes.WebScreen, ISSSequence<ExtendedProperty>>(this, this._screenExtendedPropertiesGetter, this._screenExtendedPropertiesSetter, (global::BridaNia.Model.Implementation.CollectionIndex)WebScreen.CollectionIndexOf.ScreenExtendedProperties);
                         this._screenExtendedProperties = value;
+                    }
+                }
+            }
+
+            public ISSCollection<Permission> Permissions {
+                get {
+                    return this._permissions;
+                }
+                private set {
+                    if (!object.ReferenceEquals(this._permissions, value)) {
+                        // The undo record is created before the field is assigned, so that undo
+                        // captures the old collection. Assigning the same instance is skipped, so
+                        // it leaves no undo entry.
+                        global::ServiceStudio.Undo.Operations.CreateChangeField<Nodes.WebScreen, ISSCollection<Permission>>(this, this._permissionsGetter, this._permissionsSetter);
+                        this._permissions = value;
                     }
                 }
             }

@@ -17,7 +17,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Reflection;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.WeakReferences;
@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class Nodes
 	{
-		public abstract partial class AbstractNonQueueSMSContentNode : AbstractSMSContentNode, INodeWithScreenActions, IServerScreenFlowNodeWithNavigationLinks
+		public abstract partial class AbstractNonQueueSMSContentNode : AbstractSMSContentNode, INodeWithScreenActions, IServerScreenFlowNodeWithNavigationLinks, IParent<Flows.NonQueueSMSPreparation>, IParent<Flows.SMSScreenAction>, IParent<SMSPattern>
 		{
 			#region Children management
 

@@ -13,7 +13,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using BridaNia.MetaModel.ModelFeatures;

@@ -11,14 +11,14 @@ using ServiceStudio.Common;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.SMSWidgets;
+using static ServiceStudio.Model.SMSWidgets;
 using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model {
     
     public static partial class Nodes {
         
-        public abstract partial class AbstractSMSContentNode : AbstractContentNode, ITopLevelSMSWidgetParent, IInputParametersProvider, IReferedByName, IBreakpointable, IObjectWithChangeTracking, IObjectWithDescription {
+        public abstract partial class AbstractSMSContentNode : AbstractContentNode, ITopLevelSMSWidgetParent, IInputParametersProvider, IReferedByName, IBreakpointable, IObjectWithChangeTracking, IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<Variables.SerializableInputParameter> {
             
             /// <summary>
             /// The generic content kind is always the SMS-specific kind. Being sealed, subclasses

@@ -447,11 +447,13 @@ public static partial class Nodes {
       }
     }
 
+    
+    
+    public ISMSDestinationWithUrl Destination { get { return _destination; } set { SetDestination(value, SetReason.PropertyChanged); } }
+
     #endregion
 
     #region Properties
-
-    public ISMSDestinationWithUrl Destination { get { return _destination; } set { SetDestination(value, SetReason.PropertyChanged); } }
 
     public PreviousValue PreviousDestinationValue { get { return _previousDestinationValue; } private set { SetPreviousDestinationValue(value, SetReason.PropertyChanged); } }
 

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
 
     public static partial class Nodes
     {
-        public sealed partial class WaitForMessage
+        public sealed partial class WaitForMessage : IParent<AbstractMetadata>, IParent<Permission>
         {
             /// <summary>
             /// A permission changed in place: the permissions collection is reported as updated

@@ -24,6 +24,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.MetaModel;
 using BridaNia.Model;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Common.FeatureManagement;
     using ServiceStudio.Scope;
     using ServiceStudio.Flows;
-    using ServiceStudio.Model.Collections;
+    using static ServiceStudio.Model.Collections;
     using ServiceStudio.Variables;
 
     public static partial class Nodes
@@ -173,46 +173,32 @@ namespace ServiceStudio.Model
                 LastMergedBy = "";
                 LastMergedDate = DateTime.MinValue.ToLocalTime();
             }
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Name property.
+            /// </summary>
+                        public static PropertyDescriptor NamePropertyDescriptor { get; }
 #region Name
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.Name property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor NamePropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.Name property.
             /// </summary>
             #endregion
-            public static PropertyMetadata NamePropertyMetadata { get; }
             private string _name;
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.Name property.
             /// </summary>
             #endregion
-            public string Name
-            {
-                get { return _name; }
-                set
-                {
-                    var backup = Name;
-                    // Name goes through SetName, while the other fields are assigned directly. The
-                    // change event is compared against the value that was passed in, not the
-                    // stored one.
-                    this.SetName(value);
-                    // Raised only when the value really changes, so setting the same value adds no
-                    // undo entry or change notification.
-                    if (backup != value)
-                    {
-                        // Name edits are tagged as user changes. The audit fields below are tagged
-                        // as background changes.
-                        Updated(nameof(Name), new PropertyValueChangedEventArgs(WaitForMessage.NamePropertyDescriptor, backup, value, OperationOrigin.User));
-                    }
 
-                }
-            }
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.Description property.
+            /// </summary>
+                        public static PropertyDescriptor DescriptionPropertyDescriptor { get; }
 #endregion
 
 #region Description
@@ -221,33 +207,22 @@ namespace ServiceStudio.Model
             /// Gets the property descriptor of the WaitForMessage.Description property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor DescriptionPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.Description property.
             /// </summary>
             #endregion
-            public static PropertyMetadata DescriptionPropertyMetadata { get; }
             private string _description;
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.Description property.
             /// </summary>
             #endregion
-            public string Description
-            {
-                get { return _description; }
-                set
-                {
-                    var backup = Description;
-                    _description = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(Description), new PropertyValueChangedEventArgs(WaitForMessage.DescriptionPropertyDescriptor, backup, value, OperationOrigin.User));
-                    }
 
-                }
-            }
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.IsFrequentDestination property.
+            /// </summary>
+                        public static PropertyDescriptor IsFrequentDestinationPropertyDescriptor { get; }
 #endregion
 
 #region IsFrequentDestination
@@ -256,210 +231,132 @@ namespace ServiceStudio.Model
             /// Gets the property descriptor of the WaitForMessage.IsFrequentDestination property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor IsFrequentDestinationPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.IsFrequentDestination property.
             /// </summary>
             #endregion
-            public static PropertyMetadata IsFrequentDestinationPropertyMetadata { get; }
             private bool _isFrequentDestination;
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.IsFrequentDestination property.
             /// </summary>
             #endregion
-            public bool IsFrequentDestination
-            {
-                get { return _isFrequentDestination; }
-                set
-                {
-                    var backup = IsFrequentDestination;
-                    _isFrequentDestination = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(IsFrequentDestination), new PropertyValueChangedEventArgs(WaitForMessage.IsFrequentDestinationPropertyDescriptor, backup, value, OperationOrigin.User));
-                    }
-
-                }
-            }
 #endregion
 
 #region CreatedBy
             private string _createdBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.CreatedBy property.
+            /// </summary>
+                        public static PropertyDescriptor CreatedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.CreatedBy property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor CreatedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.CreatedBy property.
             /// </summary>
             #endregion
-            public static PropertyMetadata CreatedByPropertyMetadata { get; }
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.CreatedBy property.
             /// </summary>
             #endregion
-            public string CreatedBy
-            {
-                get { return _createdBy; }
-                set
-                {
-                    var backup = _createdBy;
-                    _createdBy = value;
-                    if (backup != value)
-                    {
-                        // Audit fields use the Background origin, which keeps them apart from user
-                        // edits in change tracking.
-                        Updated(nameof(CreatedBy), new PropertyValueChangedEventArgs(WaitForMessage.CreatedByPropertyDescriptor, backup, value, OperationOrigin.Background));
-                    }
-
-                }
-            }
 #endregion
 
 #region LastModifiedBy
             private string _lastModifiedBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedBy property.
+            /// </summary>
+                        public static PropertyDescriptor LastModifiedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.LastModifiedBy property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor LastModifiedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.LastModifiedBy property.
             /// </summary>
             #endregion
-            public static PropertyMetadata LastModifiedByPropertyMetadata { get; }
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.LastModifiedBy property.
             /// </summary>
             #endregion
-            public string LastModifiedBy
-            {
-                get { return _lastModifiedBy; }
-                set
-                {
-                    var backup = _lastModifiedBy;
-                    _lastModifiedBy = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(LastModifiedBy), new PropertyValueChangedEventArgs(WaitForMessage.LastModifiedByPropertyDescriptor, backup, value, OperationOrigin.Background));
-                    }
-
-                }
-            }
 #endregion
 
 #region LastModifiedDate
             private DateTime _lastModifiedDate;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastModifiedDate property.
+            /// </summary>
+                        public static PropertyDescriptor LastModifiedDatePropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.LastModifiedDate property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor LastModifiedDatePropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.LastModifiedDate property.
             /// </summary>
             #endregion
-            public static PropertyMetadata LastModifiedDatePropertyMetadata { get; }
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.LastModifiedDate property.
             /// </summary>
             #endregion
-            public DateTime LastModifiedDate
-            {
-                get { return _lastModifiedDate; }
-                set
-                {
-                    var backup = _lastModifiedDate;
-                    _lastModifiedDate = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(LastModifiedDate), new PropertyValueChangedEventArgs(WaitForMessage.LastModifiedDatePropertyDescriptor, backup, value, OperationOrigin.Background));
-                    }
-
-                }
-            }
 #endregion
 
 #region LastMergedBy
             private string _lastMergedBy;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedBy property.
+            /// </summary>
+                        public static PropertyDescriptor LastMergedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.LastMergedBy property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor LastMergedByPropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.LastMergedBy property.
             /// </summary>
             #endregion
-            public static PropertyMetadata LastMergedByPropertyMetadata { get; }
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.LastMergedBy property.
             /// </summary>
             #endregion
-            public string LastMergedBy
-            {
-                get { return _lastMergedBy; }
-                set
-                {
-                    var backup = _lastMergedBy;
-                    _lastMergedBy = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(LastMergedBy), new PropertyValueChangedEventArgs(WaitForMessage.LastMergedByPropertyDescriptor, backup, value, OperationOrigin.Background));
-                    }
-
-                }
-            }
 #endregion
 
 #region LastMergedDate
             private DateTime _lastMergedDate;
+                        /// <summary>
+            /// Gets the property descriptor of the WaitForMessage.LastMergedDate property.
+            /// </summary>
+                        public static PropertyDescriptor LastMergedDatePropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property descriptor of the WaitForMessage.LastMergedDate property.
             /// </summary>
             #endregion
-            public static PropertyDescriptor LastMergedDatePropertyDescriptor { get; }
             #region doc
             /// <summary>
             /// Gets the property metadata of the WaitForMessage.LastMergedDate property.
             /// </summary>
             #endregion
-            public static PropertyMetadata LastMergedDatePropertyMetadata { get; }
             #region doc
             /// <summary>
             /// Gets or sets the WaitForMessage.LastMergedDate property.
             /// </summary>
             #endregion
-            public DateTime LastMergedDate
-            {
-                get { return _lastMergedDate; }
-                set
-                {
-                    var backup = _lastMergedDate;
-                    _lastMergedDate = value;
-                    if (backup != value)
-                    {
-                        Updated(nameof(LastMergedDate), new PropertyValueChangedEventArgs(WaitForMessage.LastMergedDatePropertyDescriptor, backup, value, OperationOrigin.Background));
-                    }
-
-                }
-            }
 #endregion
 
 #region InputParameters
@@ -469,40 +366,12 @@ namespace ServiceStudio.Model
             /// </summary>
             public ISSSequence<Variables.SerializableInputParameter> _inputParameters = null;
 
-            public ISSSequence<Variables.SerializableInputParameter> InputParameters
-            {
-                get
-                {
-                    return _inputParameters;
-                }
-                set
-                {
-                    _inputParameters = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, ISSSequence<Variables.SerializableInputParameter>> InputParametersCollectionMetadata { get; }
-
             
 #endregion
 
 #region LocalVariables
 
             public ISSSequence<Variables.LocalVariable> _localVariables = null;
-
-            public ISSSequence<Variables.LocalVariable> LocalVariables
-            {
-                get
-                {
-                    return _localVariables;
-                }
-                set
-                {
-                    _localVariables = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, ISSSequence<Variables.LocalVariable>> LocalVariablesCollectionMetadata { get; }
 
             
 #endregion
@@ -515,39 +384,11 @@ namespace ServiceStudio.Model
             /// </summary>
             public Flows.NonQueueSMSPreparation _preparation = null;
 
-            public Flows.NonQueueSMSPreparation Preparation
-            {
-                get
-                {
-                    return _preparation;
-                }
-                set
-                {
-                    _preparation = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, Flows.NonQueueSMSPreparation> PreparationCollectionMetadata { get; }
-
             
 #endregion
 
 #region ScreenActions
             public ISSCollection<Flows.SMSScreenAction> _screenActions = null;
-
-            public ISSCollection<Flows.SMSScreenAction> ScreenActions
-            {
-                get
-                {
-                    return _screenActions;
-                }
-                set
-                {
-                    _screenActions = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, ISSCollection<Flows.SMSScreenAction>> ScreenActionsCollectionMetadata { get; }
 #endregion
 
 #region SMSPatterns
@@ -557,24 +398,6 @@ namespace ServiceStudio.Model
             /// or a list that has not been loaded.
             /// </summary>
             public ISSSequence<SMSPattern> _smsPatterns = null;
-
-            public ISSSequence<SMSPattern> SMSPatterns
-            {
-                get
-                {
-                    // Loads the pattern list on first read only; a later read returns the same
-                    // instance without loading it again.
-                    SingleLoad(ref _smsPatterns, new Action<List<SMSPattern>>(LoadSMSPatterns));
-                    return _smsPatterns;
-                }
-                set
-                {
-                    // Assigning the list marks it as loaded, so a later read will not run the
-                    // loader over a list that was set directly.
-                    _smsPatternsIsLoaded = true;
-                    _smsPatterns = value;
-                }
-            }
 
             private bool _smsPatternsIsLoaded = false;
             private void LoadSMSPatterns(List<SMSPattern> tempCollection)
@@ -587,44 +410,15 @@ namespace ServiceStudio.Model
                 // of collections leaves this list out.
                 _smsPatternsIsLoaded = true;
             }
-            public static CollectionMetadata<WaitForMessage, ISSSequence<SMSPattern>> SMSPatternsCollectionMetadata { get; }
 #endregion
 
 #region Permissions
             public ISSCollection<Permission> _permissions = null;
-
-            public ISSCollection<Permission> Permissions
-            {
-                get
-                {
-                    return _permissions;
-                }
-                set
-                {
-                    _permissions = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, ISSCollection<Permission>> PermissionsCollectionMetadata { get; }
 #endregion
 
 #region Metadata
 
             public ISSSequence<AbstractMetadata> _metadata = null;
-
-            public ISSSequence<AbstractMetadata> Metadata
-            {
-                get
-                {
-                    return _metadata;
-                }
-                set
-                {
-                    _metadata = value;
-                }
-            }
-
-            public static CollectionMetadata<WaitForMessage, ISSSequence<AbstractMetadata>> MetadataCollectionMetadata { get; }
 
             
 #endregion

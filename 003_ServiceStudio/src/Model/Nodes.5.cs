@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public abstract partial class AbstractQuery : AbstractNode, BridaNia.Model.IFlowNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName, IReferer
+        public abstract partial class AbstractQuery : AbstractNode, BridaNia.Model.IFlowNode, IDownloadAndOpenTarget, IQueryInstanceProvider, IReferedInScope, IReferedByName, IWatchable, ITestableObject, IInputParametersProvider, IObjectWithLicensedCache, IObjectWithChangeTracking, IObjectWithProfilerMetrics, ITypeSuggestionsProvider, IRefreshQueryTarget, IObjectWithTypeDependentOnRecordDefinition, IObjectWithDescription, IObjectWithWritableName, IReferer, IParent<AbstractMetadata>
         {
             /// <summary>
             /// This fixed index identifies the metadata collection in loading, merging and kind
@@ -45,6 +45,8 @@ namespace ServiceStudio.Model
             {
                 this.CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractQueryKind AbstractQueryKind { get; }
 
             public sealed override AbstractNodeKind AbstractNodeKind { get { return AbstractQueryKind; } }
 

@@ -498,6 +498,8 @@ namespace ServiceStudio.Model
 
             #endregion
 
+            public abstract AbstractWebInteractiveContentNodeKind AbstractWebInteractiveContentNodeKind { get; }
+
             public sealed override AbstractWebContentNodeKind AbstractWebContentNodeKind => AbstractWebInteractiveContentNodeKind;
 
             #region Properties Private Setters / Getters

@@ -20,7 +20,7 @@ using BridaNia.Model.Concurrency;
 using PluginAPI = ServiceStudio.PluginAPI;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Variables;
 namespace ServiceStudio.Model
 {

@@ -44,7 +44,7 @@ using BridaNia.Model.Logic.Nodes;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         #region NodeAssign
-        public sealed partial class Assign : AbstractNode, IFlowNode, IActionNode, IAssignNode, IBreakpointable, IObjectWithWritableLabel {
+        public sealed partial class Assign : AbstractNode, IFlowNode, IActionNode, IAssignNode, IBreakpointable, IObjectWithWritableLabel, IParent<AbstractMetadata>, IParent<Assignment> {
             /* Specific members */
 
             private static readonly Func<ServiceStudio.Model.Nodes.Assign, string> _labelGetter = obj => obj._label;
@@ -359,7 +359,7 @@ namespace ServiceStudio.Model {
                 if (wasSet(LabelPropertyMetadata)) OnPropertyUpdate(LabelPropertyMetadata);
             }
 
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
                 base.MergeRegularProperties(skippedProperties);
                 // Merge copies the label from the matched foreign node unless the match says to
                 // skip it. Skipped properties are collected so the caller can report them.

@@ -137,7 +137,7 @@ namespace ServiceStudio.Model
 					dataSetDynamicSorts.Where(s => HealDataSetDynamicSort(s, getReplacements)).Apply(s => AddModifiedObjectAndProperties(s, AttributeSort.OriginalAttributePropertyDescriptor));
 				}
 
-				private void HealDynamicSortsByDefaultSort(Dictionary<AttributeSort, HashSet<string>> replacements, string defaultSortAttrName)
+				private void HealDynamicSortsByDefaultSort(Dictionary<AttributeSort, System.Collections.Generic.HashSet<string>> replacements, string defaultSortAttrName)
 				{
 					if (replacements.IsEmpty() || defaultSortAttrName.IsEmpty())
 					{
@@ -177,10 +177,10 @@ namespace ServiceStudio.Model
 				/// into defaultReplacements. A sort that fails with unresolved sources is marked
 				/// for removal. Every other sort is left out of both results.
 				/// </summary>
-				private HashSet<AttributeSort> GetDynamicSortsToRemove(IEnumerable<string> oldEntityNames, IEnumerable<AttributeSort> dynamicSortsToCheck, out Dictionary<AttributeSort, HashSet<string>> defaultReplacements)
+				private System.Collections.Generic.HashSet<AttributeSort> GetDynamicSortsToRemove(IEnumerable<string> oldEntityNames, IEnumerable<AttributeSort> dynamicSortsToCheck, out Dictionary<AttributeSort, System.Collections.Generic.HashSet<string>> defaultReplacements)
 				{
-					var toRemove = new HashSet<AttributeSort>();
-					defaultReplacements = new Dictionary<AttributeSort, HashSet<string>>();
+					var toRemove = new System.Collections.Generic.HashSet<AttributeSort>();
+					defaultReplacements = new Dictionary<AttributeSort, System.Collections.Generic.HashSet<string>>();
 
 					// If there is no order-by action, nothing is removed and defaultReplacements
 					// stays empty.
@@ -267,7 +267,7 @@ namespace ServiceStudio.Model
 					}
 				}
 
-				private void ReplaceLegacyWidgetsUsages(HashSet<EntityUsage> usages)
+				private void ReplaceLegacyWidgetsUsages(System.Collections.Generic.HashSet<EntityUsage> usages)
 				{
 					// A usage may point to a combo box, list box or image. Each attribute and its
 					// parent are replaced together so the pair stays consistent.

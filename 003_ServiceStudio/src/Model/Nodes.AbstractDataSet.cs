@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
     using Enumerations;
     using BridaNia.ObjectKeys;
     using System.Collections.Immutable;
-    using Metadata;
+    using static Metadata;
     using INamedParameter = Men.INamedParameter;
     using IONamedParameter = NoReactive.IONamedParameter;
     using Commands;

@@ -22,7 +22,7 @@ using EnumerationUtils = ServiceStudio.PluginAPI.Model.EnumerationUtils;
 namespace ServiceStudio.Model
 {
     using BridaNia.ObjectKeys;
-    using Metadata;
+    using static Metadata;
     using System.Collections.Immutable;
     using Commands;
     using Model;
@@ -88,6 +88,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// AbstractTerminalNode Implementation
             /// </summary>
+            public abstract AbstractDestinationNodeKind AbstractDestinationNodeKind { get; }
+
             public sealed override AbstractTerminalNodeKind AbstractTerminalNodeKind { get { return AbstractDestinationNodeKind; } }
             #endregion
         }

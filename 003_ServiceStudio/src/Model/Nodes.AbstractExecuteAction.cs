@@ -85,6 +85,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// AbstractNode Implementation
             /// </summary>
+            public abstract AbstractExecuteActionKind AbstractExecuteActionKind { get; }
+
             public sealed override AbstractNodeKind AbstractNodeKind { get { return AbstractExecuteActionKind; } }
             #endregion
         }

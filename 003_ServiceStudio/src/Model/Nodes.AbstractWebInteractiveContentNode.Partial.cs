@@ -5,8 +5,8 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -19,6 +19,7 @@ using C5;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 
 namespace ServiceStudio.Model
@@ -27,7 +28,7 @@ namespace ServiceStudio.Model
     {
         [ObjectContext(ObjectContextKind.WebRuntime)]
         public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode,
-                IInputParametersProvider, IReferedByName
+                IInputParametersProvider, IReferedByName, IParent<JavaScript>, IParent<SerializableInputParameter>, IParent<WebPreparation>, IParent<WebScreenAction>
         {
             /// <summary>
             /// After the base merge, adopts the foreign version's order of input parameters and

@@ -12,7 +12,7 @@ public static partial class Nodes {
 	/// This partial class may be extended by custom code of the platform.
 	/// Method-related platform partial implementation will be combined with this class during compilation.
 	/// </summary>
-	public sealed partial class AdvancedQuery : AbstractQuery , BridaNia.Model.IFlowNode , BridaNia.Model.IFlowNodeSignature , BridaNia.Model.IObjectSignature , BridaNia.Model.IObject , BridaNia.Model.Logic.Nodes.IActionNode , BridaNia.Model.Logic.Nodes.ISQLNode , ServiceStudio.Model.Interfaces.IInputParametersProvider , ServiceStudio.Model.Interfaces.IReferedByName , ServiceStudio.Model.Interfaces.IObject , ServiceStudio.Undo.ITrackableObject , ServiceStudio.Serialization.ISSSerializable , ServiceStudio.WeakReferences.IObjectWithIdentifier , ServiceStudio.Serialization.IXmlSerializable , ServiceStudio.Commands.ICommandTarget , ServiceStudio.Import.IImportTarget , ServiceStudio.CopyPaste.IPasteTarget , ServiceStudio.DragDrop.IDropTarget , ServiceStudio.DragDrop.IDraggableObject , ServiceStudio.PluginAPI.DragDrop.IDraggableType , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget , ServiceStudio.Model.Interfaces.IBreakpointable {
+	public sealed partial class AdvancedQuery : AbstractQuery , BridaNia.Model.IFlowNode , BridaNia.Model.IFlowNodeSignature , BridaNia.Model.IObjectSignature , BridaNia.Model.IObject , BridaNia.Model.Logic.Nodes.IActionNode , BridaNia.Model.Logic.Nodes.ISQLNode , ServiceStudio.Model.Interfaces.IInputParametersProvider , ServiceStudio.Model.Interfaces.IReferedByName , ServiceStudio.Model.Interfaces.IObject , ServiceStudio.Undo.ITrackableObject , ServiceStudio.Serialization.ISSSerializable , ServiceStudio.WeakReferences.IObjectWithIdentifier , ServiceStudio.Serialization.IXmlSerializable , ServiceStudio.Commands.ICommandTarget , ServiceStudio.Import.IImportTarget , ServiceStudio.CopyPaste.IPasteTarget , ServiceStudio.DragDrop.IDropTarget , ServiceStudio.DragDrop.IDraggableObject , ServiceStudio.PluginAPI.DragDrop.IDraggableType , ServiceStudio.PluginAPI.Commands.ICustomCommandTarget , ServiceStudio.Model.Interfaces.IBreakpointable, global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter> {
 
     [global::BridaNia.Internal.Db.ObjectIDAttribute((ushort) 299)]
     public static readonly global::ServiceStudio.Model.PropertyMetadata SQLPropertyMetadata = new global::ServiceStudio.Model.PropertyMetadata("SQL", "SQLStatement", false, "SELECT ", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
@@ -371,13 +371,13 @@ public static partial class Nodes {
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>.OnChildUpdate(global::ServiceStudio.Model.Variables.AdvancedQueryParameter child, global::ServiceStudio.Undo.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>.OnChildUpdate(global::ServiceStudio.Model.Variables.AdvancedQueryParameter child, ServiceStudio.Model.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             OnCollectionUpdate(QueryParametersCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
 
         global::ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>.GetChildCollectionMetadata(global::ServiceStudio.Model.Variables.AdvancedQueryParameter child) { return QueryParametersCollectionMetadata; }
-        global::ServiceStudio.Model.Interfaces.ISSCollection<global::ServiceStudio.Model.Variables.AdvancedQueryParameter> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>.GetChildCollection(global::ServiceStudio.Model.Variables.AdvancedQueryParameter child) { return QueryParameters; }
+        ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.Variables.AdvancedQueryParameter> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Variables.AdvancedQueryParameter>.GetChildCollection(global::ServiceStudio.Model.Variables.AdvancedQueryParameter child) { return QueryParameters; }
 
 
         void global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.AddChild(AdvancedQueryRecord child, bool isLazyLoading) {
@@ -400,13 +400,13 @@ public static partial class Nodes {
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.OnChildUpdate(AdvancedQueryRecord child, global::ServiceStudio.Undo.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.OnChildUpdate(AdvancedQueryRecord child, ServiceStudio.Model.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             OnCollectionUpdate(OutputStructureCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
 
         global::ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.GetChildCollectionMetadata(AdvancedQueryRecord child) { return OutputStructureCollectionMetadata; }
-        global::ServiceStudio.Model.Interfaces.ISSCollection<AdvancedQueryRecord> global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.GetChildCollection(AdvancedQueryRecord child) { return OutputStructure; }
+        ServiceStudio.Model.ISSCollection<AdvancedQueryRecord> global::ServiceStudio.Model.Interfaces.IParent<AdvancedQueryRecord>.GetChildCollection(AdvancedQueryRecord child) { return OutputStructure; }
 
 
         void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.AddChild(global::ServiceStudio.Model.Argument child, bool isLazyLoading) {
@@ -431,13 +431,13 @@ public static partial class Nodes {
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.OnChildUpdate(global::ServiceStudio.Model.Argument child, global::ServiceStudio.Undo.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.OnChildUpdate(global::ServiceStudio.Model.Argument child, ServiceStudio.Model.Metadata originalChangeMetadata, global::ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             OnCollectionUpdate(ArgumentsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
 
         global::ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.GetChildCollectionMetadata(global::ServiceStudio.Model.Argument child) { return ArgumentsCollectionMetadata; }
-        global::ServiceStudio.Model.Interfaces.ISSCollection<global::ServiceStudio.Model.Argument> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.GetChildCollection(global::ServiceStudio.Model.Argument child) { return Arguments; }
+        ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.Argument> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>.GetChildCollection(global::ServiceStudio.Model.Argument child) { return Arguments; }
 
 
         /// <summary>

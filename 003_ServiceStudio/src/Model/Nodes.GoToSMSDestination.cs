@@ -24,7 +24,7 @@ using BridaNia.Internal.Db;
 using BridaNia.Internal.Common;
 using BridaNia.Model;
 using BridaNia.Model.Common;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 
 using NRDocumentProperties = ServiceStudio.PluginAPI.NodeRenderer.DocumentProperties;
 using NRDataBinding = ServiceStudio.PluginAPI.NodeRenderer.DataBinding;
@@ -44,10 +44,11 @@ namespace ServiceStudio.Model
             private static readonly Action<GoToSMSDestination, Interfaces.ISMSDestinationWithUrl?> _destinationSetter = (obj, val) => obj._destination = val;
             private static readonly Func<GoToSMSDestination, PreviousValue?> _previousDestinationValueGetter = (obj) => obj._previousDestinationValue;
             private static readonly Action<GoToSMSDestination, PreviousValue?> _previousDestinationValueSetter = (obj, val) => obj._previousDestinationValue = val;
+        public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata = new PropertyMetadata("PreviousDestinationValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
+
+        public static readonly PropertyMetadata DestinationPropertyMetadata = new PropertyMetadata("Destination", "Destination", false, String.Empty, true, false, false, false, false, true, false, false, false, false, false, false, false, false, null);
 
 #region Properties Metadata
-        public static readonly PropertyMetadata DestinationPropertyMetadata = new PropertyMetadata("Destination", "Destination", false, String.Empty, true, false, false, false, false, true, false, false, false, false, false, false, false, false, null);
-        public static readonly PropertyMetadata PreviousDestinationValuePropertyMetadata = new PropertyMetadata("PreviousDestinationValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
 #endregion
 #region Properties Descriptors
         public static readonly PropertyDescriptors.DestinationPropertyDescriptor<GoToSMSDestination, Interfaces.ISMSDestinationWithUrl?> DestinationPropertyDescriptor = new PropertyDescriptors.DestinationPropertyDescriptor<GoToSMSDestination, Interfaces.ISMSDestinationWithUrl?>(new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Reference, "Destination", "Destination", "ServiceStudio.Framework/Images/SMSLink.ico", null, false, false, false, true, true, false, false, ((Interfaces.IObject obj) => null), null), ((GoToSMSDestination o) => DestinationPropertyMetadata), (obj) => obj.Destination, (obj, val) => obj.Destination = val, (obj) => obj.PreviousDestinationValue, (obj, val) => obj.PreviousDestinationValue = val);
@@ -512,31 +513,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        #endregion
-
-        #region Public Properties
-        public BridaNia.Model.Implementation.Enumerations.Priority Priority
-        {
-            get
-            {
-                return _priority;
-            }
-            set
-            {
-                SetPriority(value, SetReason.PropertyChanged);
-            }
-        }
-        public BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance DeliveryReport
-        {
-            get
-            {
-                return _deliveryReport;
-            }
-            set
-            {
-                SetDeliveryReport(value, SetReason.PropertyChanged);
-            }
-        }
         public ApplicationPhone? LargeAccount
         {
             get
@@ -548,19 +524,9 @@ namespace ServiceStudio.Model
                 SetLargeAccount(value, SetReason.PropertyChanged);
             }
         }
-        public PreviousValue? PreviousLargeAccountValue
-        {
-            get
-            {
-                return _previousLargeAccountValue;
-            }
-            // The setter is private because the previous value is only managed by the model
-            // itself.
-            private set
-            {
-                SetPreviousLargeAccountValue(value, SetReason.PropertyChanged);
-            }
-        }
+        #endregion
+
+        #region Public Properties
         #endregion
 
         [DebuggerNonUserCode()]

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IServerScreenFlowNode,
             ServiceStudio.Model.Interfaces.IScreenFlowNode,
             ServiceStudio.Model.Interfaces.IObjectWithDescription,
-            ServiceStudio.Model.Interfaces.IObjectWithWritableName
+            ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<Nodes.AbstractMetadata>
         {
             void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
             {
@@ -672,7 +672,7 @@ namespace ServiceStudio.Model
 			if(wasSet(IsDefaultPropertyMetadata))
 				OnPropertyUpdate(IsDefaultPropertyMetadata);
 		}
-		internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
 		{
 			base.MergeRegularProperties(skippedProperties);
 			// Each skipped property is collected for the caller; the others are copied from the

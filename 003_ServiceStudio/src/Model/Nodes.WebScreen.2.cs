@@ -13,7 +13,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Internal.Db;
 using ServiceStudio.ExpressionParser;
 using static ServiceStudio.Commands.CommandManager;

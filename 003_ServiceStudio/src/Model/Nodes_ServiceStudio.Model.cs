@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
             /// Container for the scope entries of the element
             /// Having it nested prevent it from being accidentaly used instead of the actual element.
             /// </summary>
-            public sealed partial class QueueSMSScopeEntry : global::ServiceStudio.Scope.ScopeEntry
+            private sealed partial class QueueSMSScopeEntry : global::ServiceStudio.Scope.ScopeEntry
             {
                 public QueueSMSScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Nodes.QueueSMS declarationObject) : base(parent, context, declarationObject)
                 {

@@ -1,7 +1,7 @@
 #pragma warning disable CS0162
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ObjectKeys;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 
 namespace ServiceStudio.Model

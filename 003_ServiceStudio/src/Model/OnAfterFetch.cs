@@ -4,12 +4,6 @@ using BridaNia.Model.Enumerations;
 namespace ServiceStudio.Model {
     public static partial class NREvents {
         public sealed partial class OnAfterFetch {
-            #region Kind
-
-            public interface Kind : AbstractLifecycleEventKind<OnAfterFetch> {
-            }
-
-            #endregion
 
             #region IUILifeCycleEvent
 

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model {
   #nullable enable
-  using ServiceStudio.Model.Flows;
+  using static ServiceStudio.Model.Flows;
   #pragma warning disable 109
   public static partial class SystemActions {
     [MetaClass(Description="Event triggered when there is a request to my web service or web block.")] [MetaMetaClass(typeof(MetaMetaClassOnBeginWebRequest))] public sealed partial class OnBeginWebRequest: AbstractSystemServerAction, BridaNia.Model.Logic.ISystemEvent {

@@ -29,13 +29,6 @@ namespace ServiceStudio.Model {
 	        /// OnChange Scope Entry
 	        /// </summary>
 	        private sealed partial class OnChangeScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
-	            /// <summary>
-	            /// The cast only holds because the constructors take the owner as an OnChange; it
-	            /// gives nested code typed access to its event.
-	            /// </summary>
-	            private OnChange Owner => (OnChange)OwnerObject;
-	
-	            public OnChangeScopeEntry(ScopeEntry parent, AbstractObject context, OnChange owner) : base(parent, context, owner) { }
 	        }
 
 	        /// <summary>
@@ -43,17 +36,6 @@ namespace ServiceStudio.Model {
 	        /// the base ajax cache supplies.
 	        /// </summary>
 	        private sealed partial class OnChangeScopeCache : AbstractBuiltinAjaxEventScopeCache {
-	            private OnChange Owner => (OnChange) owner;
-
-	            public OnChangeScopeCache(OnChange owner) : base(owner) { }
-
-	            /// <summary>
-	            /// Calling the base keeps every entry of the base chain; dropping that call would
-	            /// empty the scope seen by expressions.
-	            /// </summary>
-	            protected override void AddEntries() {
-	                base.AddEntries();
-	            }
 	        }
 
 		    /// <summary>

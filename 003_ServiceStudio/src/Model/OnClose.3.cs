@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	using BridaNia.Model.Logic;
 	using ServiceStudio.Model.Interfaces;
-	using ProcessNodes;
+	using static ProcessNodes;
 		
 	public static partial class Flows
 	{

@@ -6,12 +6,6 @@ namespace ServiceStudio.Model {
         public sealed partial class OnDestroy {
             #region Kind
 
-            /// <summary>
-            /// Marker interface that gives this event its own singleton kind.
-            /// </summary>
-            public interface Kind : AbstractLifecycleEventKind<OnDestroy> {
-            }
-
             #endregion
 
             #region IUILifeCycleEvent

@@ -19,43 +19,10 @@ namespace ServiceStudio.Model {
 		public sealed partial class OnInitialize: AbstractLifecycleEvent, IUILifeCycleEvent {
 			new 
 			public  sealed partial class Kind: AbstractLifecycleEventKind<OnInitialize.Kind> {
-
-				public override string TagName { 
-					get {
-						return "NREvents.OnInitialize";
-					}
-				}
-
-				public override string DisplayName { 
-					get {
-						return "On Initialize";
-					}
-				}
-
-				
-				
-				
-				public override bool ExcludeFromAutoDoc { 
-					get {
-						return true;
-					}
-				}
 				 
 
 
 				#region "Structure info"
-				/// <summary>
-				/// The loader and merge paths both build the event from its key alone. The
-				/// collections are then set up by the same constructor helper.
-				/// </summary>
-				protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
-					return new OnInitialize(key);
-				}
-
-				 
-				protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
-					return new OnInitialize(key);
-				}
 				#endregion
 			
 				//Kind Specific
@@ -66,12 +33,6 @@ namespace ServiceStudio.Model {
 					// check passes.
 					return BaseIsAllowedInKind(parentKind) && 
 					(parentKind == NRNodes.AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>.Instance);  
-				}
-				
-				public override string DocName { 
-					get {
-						return "OnInitialize";
-					}
 				}
 				
 				
@@ -95,12 +56,6 @@ namespace ServiceStudio.Model {
 						// properties are exposed in.
 						yield return Pair.Create(DestinationPropertyDescriptor as PropertyDescriptor, (PropertyMetadata)DestinationPropertyMetadata);
 						yield return Pair.Create(ScalabilityWarningPropertyDescriptor as PropertyDescriptor, (PropertyMetadata)ScalabilityWarningPropertyMetadata);		
-					}
-				}
-
-				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
-					get {
-						return Enumerable.Empty<Triplet<string, bool, string>>();
 					}
 				}
 
@@ -178,14 +133,6 @@ namespace ServiceStudio.Model {
 						return (OnInitialize)owner;
 					}
 				}
-				public OnInitializeScopeCache(OnInitialize owner): base(owner) {
-					
-				}
-
-				protected override void AddEntries() {
-					base.AddEntries();
-					
-				}
 			}
 			/// <summary>
 			/// Exposes the owner as this event type. The cast fails if the owning object is of
@@ -197,7 +144,6 @@ namespace ServiceStudio.Model {
 						return (OnInitialize) OwnerObject;
 					}
 				}
-				public OnInitializeScopeEntry(ScopeEntry parent, AbstractObject context, OnInitialize owner) : base(parent, context, owner) { }	
 			}
 			#endregion
 		}

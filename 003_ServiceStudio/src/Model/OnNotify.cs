@@ -27,7 +27,6 @@ namespace ServiceStudio.Model {
         /// </summary>
         public sealed partial class OnNotify : AbstractBuiltinAjaxEvent, BridaNia.Model.UI.Web.Events.IOnNotify {
             private sealed partial class OnNotifyScopeEntry : AbstractBuiltinAjaxEventScopeEntry {
-                private OnNotify Owner => (OnNotify)OwnerObject;
 
                 /// <summary>
                 /// Adds no members; the entry exists so that the scope lookup sees the event as an
@@ -38,7 +37,6 @@ namespace ServiceStudio.Model {
             }
 
             private sealed partial class OnNotifyScopeCache : AbstractBuiltinAjaxEventScopeCache {
-                private OnNotify Owner => (OnNotify)owner;
 
                 public OnNotifyScopeCache(OnNotify owner) : base(owner) { }
 

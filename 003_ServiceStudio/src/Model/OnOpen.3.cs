@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
 	using BridaNia.ObjectKeys;
 	using BridaNia.Model.Logic;
 	using ServiceStudio.Model.Interfaces;
-	using ProcessNodes;
+	using static ProcessNodes;
 	using System.Linq;
 		
 	public static partial class Flows

@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     using BridaNia.Model;
     using BridaNia.Model.Logic;
-    using ProcessNodes;
+    using static ProcessNodes;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Scope;
     using ServiceStudio.Undo;

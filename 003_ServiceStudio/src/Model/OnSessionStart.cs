@@ -1,7 +1,7 @@
 using ServiceStudio.Metadata;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model

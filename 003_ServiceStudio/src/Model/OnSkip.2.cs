@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model
 {
-	namespace Flows
+	public static partial class Flows
 	{
 		/// <summary>
 		/// Tells callers which of a skip callback's child collections can hold elements of a

@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Logic;
-    using ProcessNodes;
+    using static ProcessNodes;
     using ServiceStudio.Model.API;
     using ServiceStudio.Model.API.V1;
     using ServiceStudio.Model.Interfaces;

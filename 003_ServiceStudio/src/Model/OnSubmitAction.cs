@@ -22,29 +22,6 @@ namespace ServiceStudio.Model
     {
         public sealed partial class OnSubmitAction : Flows.AbstractContentNodeActionFlow, IObjectWithDescription
         {
-            public string Description
-            {
-                get
-                {
-                    return _description;
-                }
-                set
-                {
-                    _description = value;
-                }
-            }
-
-            public ISSSequence<Variables.LocalVariable> LocalVariables
-            {
-                get
-                {
-                    return _localVariables;
-                }
-                set
-                {
-                    _localVariables = value;
-                }
-            }
 
             /// <summary>
             /// Local variables are kept in LocalVariables; any other child type goes to the base

@@ -35,65 +35,12 @@ namespace ServiceStudio.Model {
 
             #region LINK OUTCOME
 
-            /// <summary>
-            /// Setting a new link runs four steps in order: disconnect the old link, record its
-            /// name as the previous value, swap and fire the change, then connect the new link.
-            /// Zombie links are neither disconnected nor recorded.
-            /// </summary>
-            public Links.Named LinkOutcome {
-                get { return _linkOutcome; }
-                set {
-                    if (value != _linkOutcome) {
-                        try {
-                            if (_linkOutcome != null && !_linkOutcome.IsZombie)
-                                _linkOutcome.Disconnect<Outcome>(this, LinkOutcomePropertyMetadata);
-
-                            // The previous name is captured before the field is overwritten, so it
-                            // is the name of the link being replaced. A null or zombie old link
-                            // records a PreviousValue holding null rather than leaving the earlier
-                            // record in place.
-                            PreviousLinkOutcomeValue = new PreviousValue(_linkOutcome != null && !_linkOutcome.IsZombie ? _linkOutcome.Name : null);
-                            Links.Named old = _linkOutcome;
-
-                            _linkOutcome = value;
-                            // FireProperty runs after the field is assigned but before Connect, so
-                            // listeners see the new value while it is not yet connected.
-                            FireProperty(LinkOutcomePropertyMetadata, old, value);
-
-                            if (_linkOutcome != null && !_linkOutcome.IsZombie)
-                                _linkOutcome.Connect(this, LinkOutcomePropertyDescriptor);
-                        } finally {
-                            // Needed for the link vs referer sync and properties pane Locked state.
-                            // Even if this is an assert error, it should still be reset.
-                            Links.Named linkOutcome = _linkOutcome;
-                            if (linkOutcome != null && !linkOutcome.IsZombie)
-                                linkOutcome.InvalidateSelfVerifyCache();
-                        }
-                    }
-                }
-            }
-
             public static readonly PropertyGenerator<Nodes.Outcome, AbstractObject, Links.Named> LinkOutcomeDescriptorRef =
                 PropertyGenerator.Create(delegate (Nodes.Outcome o) { return LinkOutcomePropertyMetadata; });
             #endregion
 
 
             #region PREVIOUS OUTCOME VALUE
-
-            /// <summary>
-            /// This only changes when the value differs by reference, so assigning the same
-            /// PreviousValue again fires no notification.
-            /// </summary>
-            public PreviousValue PreviousLinkOutcomeValue {
-                get { return _previousLinkOutcomeValue; }
-                set {
-                    if (value != _previousLinkOutcomeValue) {
-                        PreviousValue old = _previousLinkOutcomeValue;
-                        _previousLinkOutcomeValue = value;
-                        FireProperty(PreviousLinkOutcomeValuePropertyMetadata, old, value);
-                    }
-                }
-            }
 
             public static readonly PropertyGenerator<Nodes.Outcome, AbstractObject, PreviousValue> PreviousLinkOutcomeValueDescriptorRef =
                 PropertyGenerator.Create(delegate (Nodes.Outcome o) { return PreviousLinkOutcomeValuePropertyMetadata; });

@@ -297,7 +297,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+            internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
             {
                 base.MergeRegularProperties(skippedProperties);
                 PDFLink foreign = (PDFLink)(Match.ForeignObject);

@@ -30,7 +30,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.PluginAPI.DragDrop;
 
 namespace ServiceStudio.Model {
-    public sealed partial class Permission: AbstractObject, IIntermediateObject, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer {
+    public sealed partial class Permission: AbstractObject, IIntermediateObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer, IParent<AbstractMetadata> {
         private const ushort MetadataCollectionIndex = 398;
 
         public sealed override AbstractObjectKind AbstractObjectKind { get { return Kind.Instance; } }
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model {
         /// The foreign role is mapped to its local counterpart. If it has no local match or the
         /// match is a zombie, the candidate becomes null, and SetRole then deletes this permission.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
 
             Permission foreign = (Permission)Match.ForeignObject;

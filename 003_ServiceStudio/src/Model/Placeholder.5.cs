@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class WebWidgets
 	{
-		public sealed partial class Placeholder : AbstractTopLevelWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.IHtmlElementWidget, global::ServiceStudio.Model.Interfaces.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholder, global::ServiceStudio.Model.Interfaces.IServerPlaceholderWidget, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, global::ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, global::ServiceStudio.Model.Interfaces.IWidgetWithAlignment
+		public sealed partial class Placeholder : AbstractTopLevelWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.IHtmlElementWidget, global::ServiceStudio.Model.Interfaces.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholder, global::ServiceStudio.Model.Interfaces.IServerPlaceholderWidget, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, global::ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, global::ServiceStudio.Model.Interfaces.IWidgetWithAlignment, global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>, global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>
 		{
 			[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", Justification = "Validation would pollute the code and degrade performance and we are sure that this method is well used.")]
 			[global::System.Diagnostics.DebuggerNonUserCode]
@@ -420,12 +420,12 @@ namespace ServiceStudio.Model
 				OnAfterChildUpdated(child);
 			}
 
-			global::BridaNia.Model.Implementation.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollectionMetadata(AbstractTopLevelWidget child)
+			ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollectionMetadata(AbstractTopLevelWidget child)
 			{
 				return ChildWidgetsCollectionMetadata;
 			}
 
-			global::ServiceStudio.Undo.ISSCollection<AbstractTopLevelWidget> global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollection(AbstractTopLevelWidget child)
+			ServiceStudio.Model.ISSCollection<AbstractTopLevelWidget> global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollection(AbstractTopLevelWidget child)
 			{
 				return ChildWidgets;
 			}
@@ -465,12 +465,12 @@ namespace ServiceStudio.Model
 				OnAfterChildUpdated(child);
 			}
 
-			global::BridaNia.Model.Implementation.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.GetChildCollectionMetadata(ExtendedProperty child)
+			ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.GetChildCollectionMetadata(ExtendedProperty child)
 			{
 				return ExtendedPropertiesCollectionMetadata;
 			}
 
-			global::ServiceStudio.Undo.ISSCollection<ExtendedProperty> global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.GetChildCollection(ExtendedProperty child)
+			ServiceStudio.Model.ISSCollection<ExtendedProperty> global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>.GetChildCollection(ExtendedProperty child)
 			{
 				return ExtendedProperties;
 			}

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -39,14 +39,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			private partial class PlaceholderScopeEntry : WebWidgets.AbstractTopLevelWidget.AbstractTopLevelWidgetScopeEntry {
 				public PlaceholderScopeEntry(IScopeContext context, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent widgetParent) : base(context, widgetParent) { }
-
-				/// <summary>
-				/// Only "Id" is exposed, as Text. Its name and flag must stay in step with the text
-				/// child declared in the Kind, or expressions and text children would disagree.
-				/// </summary>
-				public override global::System.Collections.Generic.IEnumerable<ScopeEntry> GetChildren() {
-					yield return new RuntimeProperty(this, this.context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Text);
-				}
 			}
 		}
 	}

@@ -7,7 +7,7 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -32,18 +32,13 @@ namespace ServiceStudio.Model {
 				BridaNia.Model.UI.Mobile.Widgets.IPlaceholderContentWidget,
 				ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument,
 				ServiceStudio.Model.Interfaces.ITopLevelWebWidgetParent,
-				ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName {
+				ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, ServiceStudio.Model.Interfaces.IParent< NRWebWidgets.AbstractTopLevelWidget > {
 			#region Fields
 			private ServiceStudio.Model.Interfaces.IClientPlaceholderWidget _placeholder;
 			
 			private PreviousValue _previousPlaceholderValue;
 			
 			private ISSSequence< NRWebWidgets.AbstractTopLevelWidget > _childWidgets;
-			
-			public new ISSSequence< NRWebWidgets.AbstractTopLevelWidget > ChildWidgets {
-				get => _childWidgets;
-				set => _childWidgets = value;
-			}
 			
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				if (collectionIndex == CollectionIndex.Widgets) {
@@ -403,7 +398,7 @@ namespace ServiceStudio.Model {
 			}
 			#region Merge
 			
-			internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+			internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
 				base.MergeRegularProperties(skippedProperties);
 				// Match.ForeignObject is the same element from the other model being merged. The
 				// cast assumes the match pairs PlaceholderArgument with PlaceholderArgument.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using System.IO;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;
@@ -24,11 +24,6 @@ namespace ServiceStudio.Model
 
             #region Constructor
 
-            /// <exclude/>
-            public PlaceholderArgument(ObjectKey key) : base(key)
-            {
-            }
-
             #endregion
 
             #region Kind
@@ -36,17 +31,6 @@ namespace ServiceStudio.Model
             /// <exclude/>
             public sealed new partial class Kind : AbstractNRWebWidgetKind<Kind>
             {
-                /// <exclude/>
-                public override string TagName
-                {
-                    get { return "NRWebWidgets.PlaceholderArgument"; }
-                }
-
-                /// <exclude/>
-                public override string DisplayName
-                {
-                    get { return "Argument"; }
-                }
 
                 /// <exclude/>
                 public override Icon Icon
@@ -62,31 +46,6 @@ namespace ServiceStudio.Model
                     {
                         return true;
                     }
-                }
-
-                /// <exclude/>
-                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-                {
-                    return new PlaceholderArgument(key);
-                }
-
-                /// <exclude/>
-                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-                {
-                    return new PlaceholderArgument(key);
-                }
-
-                /// <exclude/>
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-                    // The allowed parent depends on IsNorreRioBuildWithWebPlaceholders: when it is
-                    // set, an argument may sit directly under a ReferenceCustomWidget, otherwise
-                    // only under a ReferenceCustomPlaceholderWidget. Both branches also require
-                    // BaseIsAllowedInKind to pass.
-                    return BaseIsAllowedInKind(parentKind) &&
-                        (IsNorreRioBuildWithWebPlaceholders?
-                        parentKind is ReferenceCustomWidget.Kind :
-                        parentKind is ReferenceCustomPlaceholderWidget.Kind);
                 }
 
                 /// <exclude/>
@@ -110,39 +69,6 @@ namespace ServiceStudio.Model
                     get
                     {
                         return SoftwareUnitClass.PlaceholderArgument;
-                    }
-                }
-
-                /// <exclude/>
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // Custom style is the only editable property, so nothing else about an
-                        // argument can be set in the property grid.
-                        yield return Pair.Create(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
-
-                /// <exclude/>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        // An argument exposes no runtime properties, so the sequence is always
-                        // empty.
-                        yield break;
-                    }
-                }
-
-                /// <exclude />
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        // The argument holds widgets through the shared child widget collection,
-                        // the same one the Scope method walks.
-                        yield return AbstractNRWebWidget.ChildWidgetsCollectionMetadata;
                     }
                 }
 

@@ -14,7 +14,7 @@ using ServiceStudio.PluginAPI.Commands;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model {

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Import;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Model;
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
     public static partial class WebWidgets
     {
         
-        public sealed partial class PlaceholderArgument : AbstractServerWebWidget
+        public sealed partial class PlaceholderArgument : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>
         {
             
 			#pragma warning disable 109
@@ -696,7 +696,7 @@ namespace ServiceStudio.Model
                 return ChildWidgetsCollectionMetadata;
             }
             
-            global::ServiceStudio.Model.Interfaces.ISSCollection<AbstractTopLevelWidget> ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollection(AbstractTopLevelWidget child)
+            ServiceStudio.Model.ISSCollection<AbstractTopLevelWidget> ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>.GetChildCollection(AbstractTopLevelWidget child)
             {
                 return ChildWidgets;
             }

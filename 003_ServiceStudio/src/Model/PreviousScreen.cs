@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
     /// <summary>
     /// Object that holds information about the previous opened screen.    
     /// </summary>
-    public sealed partial class PreviousScreen : AbstractObject  , BridaNia.Model.UI.Mobile.IPreviousScreen, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IClientSideDestination, ServiceStudio.Model.Interfaces.IDestination, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IWebDestination {
+    public sealed partial class PreviousScreen : AbstractObject  , BridaNia.Model.UI.Mobile.IPreviousScreen, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IClientSideDestination, ServiceStudio.Model.Interfaces.IDestination, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IWebDestination, Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>, Interfaces.IParent<ServiceStudio.Model.Variables.GenericInputParameter> {
         IEnumerable<string> BridaNia.Model.UI.Mobile.IPreviousScreen.TextResourcesIds {
             get {
                 return GetTextResourcesIds();
@@ -522,7 +522,7 @@ namespace ServiceStudio.Model {
             OnAfterChildRemoved (child, indexInParent);
         }
 
-        void Interfaces.IParent<ServiceStudio.Model.Variables.GenericInputParameter>.OnChildUpdate (ServiceStudio.Model.Variables.GenericInputParameter child, ServiceStudio.Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void Interfaces.IParent<ServiceStudio.Model.Variables.GenericInputParameter>.OnChildUpdate (ServiceStudio.Model.Variables.GenericInputParameter child, ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             OnCollectionUpdate(ServiceStudio.Model.PreviousScreen.InputParametersCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }
@@ -556,7 +556,7 @@ namespace ServiceStudio.Model {
             OnAfterChildRemoved (child, indexInParent);
         }
 
-        void Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>.OnChildUpdate (ServiceStudio.Model.AbstractMetadata child, ServiceStudio.Undo.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+        void Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>.OnChildUpdate (ServiceStudio.Model.AbstractMetadata child, ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
             OnCollectionUpdate(ServiceStudio.Model.PreviousScreen.MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);
         }

@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IObjectWithEntities,
             ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName,
             ServiceStudio.Model.Interfaces.IReferer,
-            ServiceStudio.Model.Interfaces.IObjectWithModelFolder
+            ServiceStudio.Model.Interfaces.IObjectWithModelFolder, IParent<AbstractProcessAction>, IParent<AbstractProcessCallback>, IParent<SyntheticEntity>, IParent<Variables.ProcessInput>, IParent<Variables.ProcessOutput>
         {
             // This answers per collection index whether this process holds any children there.
             // Vars maps to the input parameters and LocalVariables to the output parameters.

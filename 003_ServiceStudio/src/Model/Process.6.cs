@@ -55,12 +55,9 @@ namespace ServiceStudio.Model
                     return process;
                 }
 
-                public override string TagName
+                public override Icon Icon
                 {
-                    get
-                    {
-                        return "Flows.Process";
-                    }
+                    get { return _icon; }
                 }
 
                 public override string DisplayName
@@ -69,25 +66,6 @@ namespace ServiceStudio.Model
                     {
                         return "Process";
                     }
-                }
-
-                public override Icon Icon
-                {
-                    get { return _icon; }
-                }
-
-                /// <summary>
-                /// Loading and merging both use the key-only constructor. The standard nodes are
-                /// not created here because they come from the loaded or merged data.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-                {
-                    return new ServiceStudio.Model.Flows.Process(key);
-                }
-
-                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-                {
-                    return new ServiceStudio.Model.Flows.Process(key);
                 }
 
                 protected override string ESpaceTreeFolder
@@ -178,22 +156,6 @@ namespace ServiceStudio.Model
                 }
 
                 public override bool IsSoftwareUnit
-                {
-                    get
-                    {
-                        return true;
-                    }
-                }
-
-                public override string DocName
-                {
-                    get
-                    {
-                        return "Process";
-                    }
-                }
-
-                public override bool DocSummary
                 {
                     get
                     {

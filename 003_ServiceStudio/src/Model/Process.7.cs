@@ -58,25 +58,6 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                /// <summary>
-                /// Child collections of a process; the scope cache below reads the input and output
-                /// parameter collections listed here.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return NodesShownInESpaceTreeCollectionMetadata;
-                        yield return NodesNotShownInESpaceTreeCollectionMetadata;
-                        yield return MetadataCollectionMetadata;
-                        yield return InputParametersCollectionMetadata;
-                        yield return OutputParametersCollectionMetadata;
-                        yield return ProcessCallbacksCollectionMetadata;
-                        yield return ProcessActionsCollectionMetadata;
-                        yield return ProcessEntitiesCollectionMetadata;
-                    }
-                }
-
                 static Kind()
                 {
                     // The icon is loaded once per type, in the static constructor, and shared by

@@ -12,7 +12,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.API.V1;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using System.Net.Http;
 using System.Collections;
 using BridaNia.Model;
@@ -88,21 +88,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(FolderPropertyDescriptor, FolderPropertyMetadata);
                     }
                 }
-
-                /// <summary>
-                /// Runtime properties a process exposes for use in expressions. Each triplet holds
-                /// a name, a flag and a string. Here there is only "ProcessId".
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        // The name must match the one given in
-                        // ProcessScopeEntry.GetRuntimeProperties, and the flag there is also true.
-                        // Changing one without the other makes the two lists disagree.
-                        yield return Triplet.Create<string, bool, string>("ProcessId", true, "");
-                    }
-                }
             }
             #endregion
 
@@ -118,17 +103,6 @@ namespace ServiceStudio.Model
 
             private partial class ProcessScopeEntry : AbstractFlowWithScopeScopeEntry
             {
-                /// <summary>
-                /// Gives "ProcessId" to the scope. Its type comes from a lambda, so
-                /// GetProcessIdType is called only when the lambda is invoked, not when the entry
-                /// is built.
-                /// </summary>
-                protected override IEnumerable<Scope.ScopeEntry> GetRuntimeProperties()
-                {
-                    // The lambda captures context, so the type is resolved against the context
-                    // this entry holds when it is asked for.
-                    yield return new Scope.RuntimeProperty(this, context, "ProcessId", true, () => Owner.GetProcessIdType(context));
-                }
             }
         }
     }

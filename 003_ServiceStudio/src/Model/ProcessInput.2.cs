@@ -14,13 +14,13 @@ using BridaNia.MetaModel;
 using BridaNia.Model.Implementation.Keys;
 using ServiceStudio.Scope;
 using ServiceStudio.Common.Extensions;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model
 {
 	public static partial class Variables
 	{
-		public sealed partial class ProcessInput
+		public sealed partial class ProcessInput : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
 			static ProcessInput()
 			{

@@ -19,7 +19,7 @@ using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.Flows.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;

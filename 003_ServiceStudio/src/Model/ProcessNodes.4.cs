@@ -14,7 +14,7 @@ using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyMetadata;
+using static ServiceStudio.Model.PropertyMetadata;
 using ServiceStudio.Model.PropertyMetadata.Dependencies;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -31,6 +31,7 @@ using BridaNia.RuntimeCommon;
 using Map = System.Collections.Generic.HashSet<ServiceStudio.PluginAPI.DragDrop.IDraggableType>;
 using Set = System.Collections.Generic.HashSet<ServiceStudio.PluginAPI.DragDrop.IDraggableType>;
 using ServiceStudio.Model.API.V1;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
 	public static partial class ProcessNodes {

@@ -1,10 +1,10 @@
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
@@ -727,12 +727,6 @@ namespace ServiceStudio.Model
             }
             #endregion
 
-            /// <summary>
-            /// The only ordered collection (a sequence) on this node. Its order is merged in
-            /// MergeSequencesOrder.
-            /// </summary>
-            private ISSSequence<ActivityOutput> _activityOutputParameters;
-
             public ISSSequence<ActivityOutput> ActivityOutputParameters
             {
                 get
@@ -755,8 +749,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private ISSCollection<AbstractActivityCallback> _activityCallbacks;
-
             public ISSCollection<AbstractActivityCallback> ActivityCallbacks
             {
                 get
@@ -775,8 +767,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private ISSCollection<AbstractActivityElementAction> _activityActions;
-
             public ISSCollection<AbstractActivityElementAction> ActivityActions
             {
                 get
@@ -794,8 +784,6 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-
-            private ISSCollection<EventFilter> _eventFilters;
 
             public ISSCollection<EventFilter> EventFilters
             {

@@ -110,31 +110,6 @@ namespace ServiceStudio.Model
                 public override SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.ProcessElement; } }
                 #endregion
 
-                /// <summary>
-                /// The order of the yields sets the order of the properties in this kind's
-                /// metadata. Adding or moving one changes that order for every consumer.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create(XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create(YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                        yield return Pair.Create(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-                        yield return Pair.Create(LabelPropertyDescriptor, LabelPropertyMetadata);
-                        yield return Pair.Create(NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create(EventTriggerPropertyDescriptor, EventTriggerPropertyMetadata);
-                        yield return Pair.Create(PublicPropertyDescriptor, PublicPropertyMetadata);
-                        yield return Pair.Create(EventProviderPropertyDescriptor, EventProviderPropertyMetadata);
-                    }
-                }
-
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get

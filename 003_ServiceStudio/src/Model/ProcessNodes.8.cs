@@ -9,7 +9,7 @@ using BridaNia.Model;
 using BridaNia.Model.Processes.Nodes;
 using BridaNia.Model.Processes;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Commands;
 
 using C5;
@@ -321,32 +321,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Children
-
-            public C5.IList<ServiceStudio.Model.Argument> Arguments {
-                get {return _arguments;}
-                set {
-                    ISSCollection<ServiceStudio.Model.Argument> previousValue;
-                    bool changed;
-                    PropertyChanging<ServiceStudio.Model.Argument>(ArgumentsCollectionMetadata, value, true, out previousValue, out changed);
-
-                    // remove parent from current collection
-                    if (_arguments != null) {
-                        foreach (ServiceStudio.Model.Argument child in _arguments)
-                            child.SetParentNoCheck(GenericNoParentGuid.NoParentGuid, false, false);
-                    }
-
-                    _arguments = value;
-
-                    // check for null
-                    _arguments = Collections.Initialize<ServiceStudio.Model.Argument>(_arguments, this, ArgumentsCollectionMetadata);
-
-                    // add parent to new collection
-                    foreach (ServiceStudio.Model.Argument child in _arguments)
-                        child.SetParentNoCheck(this, false, false);
-
-                    PropertyChanged(ArgumentsCollectionMetadata, changed);
-                }
-            }
 
             // Set the parent of a child without removing it from the original parent
             public override void SetChildParentNoCheck(AbstractUnorderedChild child, bool isMoving, bool wasMoving, int zOrder) {

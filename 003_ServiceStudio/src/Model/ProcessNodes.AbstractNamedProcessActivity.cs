@@ -60,12 +60,6 @@ namespace ServiceStudio.Model {
 				protected override IEnumerable<ScopeEntry> GetChildren() {
 					return base.GetChildren().Concat(GetRuntimeProperties());
 				}
-
-				private IEnumerable<ScopeEntry> GetRuntimeProperties() {
-					// Mirrors the ActivityId entry the cache adds, so lookup by name and browsing
-					// the tree both show the same value.
-					yield return new RuntimeProperty(this, this.context, "ActivityId", true, () => Owner.GetActivityIdType(this.context));
-				}
 			}
 		}
 		#pragma warning restore 1591

@@ -75,36 +75,6 @@ namespace ServiceStudio.Model {
 					}
 				}
 				/// <summary>
-				/// Properties are yielded in a fixed order, which is the order they are listed for
-				/// editing.
-				/// </summary>
-				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
-					get {
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(XPropertyDescriptor, XPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(YPropertyDescriptor, YPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(DescriptionPropertyDescriptor, DescriptionPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(NamePropertyDescriptor, NamePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(ActivationInstantPropertyDescriptor, ActivationInstantPropertyMetadata);
-					}
-				}
-				/// <summary>
-				/// Each triplet gives the name, a flag and a type name; ActivityId has an empty
-				/// type name because its type is resolved per context from the owner instead.
-				/// </summary>
-				public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
-					get {
-						yield return Triplet.Create("ClosedInstant", true, "DateTime");
-						yield return Triplet.Create("ActivityId", true, "");
-					}
-				}
-				/// <summary>
 				/// Child collections in order: links, metadata, output parameters and the outgoing
 				/// flow.
 				/// </summary>

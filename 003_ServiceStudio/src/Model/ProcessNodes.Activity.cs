@@ -21,12 +21,13 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ICommand = ServiceStudio.Commands.ICommand;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
   public static partial class ProcessNodes
   {
-    public sealed partial class Activity : AbstractNamedProcessActivity, INodeWithFlow, IAutomaticActivityNode, IInputParametersProvider
+    public sealed partial class Activity : AbstractNamedProcessActivity, INodeWithFlow, IAutomaticActivityNode, IInputParametersProvider, IParent<Flows.Activity>, IParent<ServiceStudio.Model.Variables.ActivityOutput>
     {
       #region Overriden methods
 
@@ -268,7 +269,7 @@ namespace ServiceStudio.Model
         OnAfterChildRemoved(child, indexInParent);
       }
 
-      void IParent<ServiceStudio.Model.Variables.ActivityOutput>.OnChildUpdate(ServiceStudio.Model.Variables.ActivityOutput child, BridaNia.Model.Undo.Metadata originalChangeMetadata, BridaNia.Model.Implementation.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+      void IParent<ServiceStudio.Model.Variables.ActivityOutput>.OnChildUpdate(ServiceStudio.Model.Variables.ActivityOutput child, BridaNia.Model.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
       {
         OnCollectionUpdate(ActivityOutputParametersCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
         OnAfterChildUpdated(child);
@@ -317,7 +318,7 @@ namespace ServiceStudio.Model
         OnAfterChildRemoved(child, indexInParent);
       }
 
-      void IParent<Flows.Activity>.OnChildUpdate(Flows.Activity child, BridaNia.Model.Undo.Metadata originalChangeMetadata, BridaNia.Model.Implementation.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+      void IParent<Flows.Activity>.OnChildUpdate(Flows.Activity child, BridaNia.Model.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
       {
         OnCollectionUpdate(FlowCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
         OnAfterChildUpdated(child);

@@ -1,6 +1,6 @@
 using ServiceStudio.Resources;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
@@ -21,6 +21,7 @@ using ServiceStudio.Undo;
 using System.CodeDom;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {

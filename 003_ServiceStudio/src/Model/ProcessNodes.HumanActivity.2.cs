@@ -25,7 +25,7 @@ using GoldParser;
 using PropertyDescriptors;
 using Properties;
 using Translations;
-using Variables;
+using static Variables;
 using Signatures;
 using BridaNia.RuntimeCommon;
 using EnterpriseModelAPI = Model.API;

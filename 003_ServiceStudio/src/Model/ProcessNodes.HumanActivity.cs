@@ -66,13 +66,19 @@ namespace ServiceStudio.Model
         
             private static readonly Action<HumanActivity, bool> _publicSetter = ((obj, val) => obj._public = val);
 
-            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false);
+            public static readonly PropertyMetadata DueDatePropertyMetadata = new PropertyMetadata("DueDate", "DueDate", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
 
-            public static readonly PropertyMetadata UserPropertyMetadata = new PropertyMetadata("User", "User", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata InboxInstructionsPropertyMetadata = new PropertyMetadata("InboxInstructions", "Instructions", true, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
 
-            public static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata("EventTrigger", "Event", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, true);
+            public static readonly PropertyMetadata InboxLabelPropertyMetadata = new PropertyMetadata("InboxLabel", "Detail", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
 
-            public static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata("EventProvider", "EventEntity", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
+            /// <summary>
+            /// Plays the same role for the destination screen as PreviousEventProviderValue does
+            /// for the event provider. The two must be kept in step with ActivityScreen.
+            /// </summary>
+            public static readonly PropertyMetadata PreviousActivityScreenValuePropertyMetadata = new PropertyMetadata("PreviousActivityScreenValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
+
+            public static readonly PropertyMetadata ActivityScreenPropertyMetadata = new PropertyMetadata("ActivityScreen", "Destination", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
 
             /// <summary>
             /// Holds the last resolved closing event so a broken reference can still be shown or
@@ -81,19 +87,13 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly PropertyMetadata PreviousEventProviderValuePropertyMetadata = new PropertyMetadata("PreviousEventProviderValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
 
-            public static readonly PropertyMetadata ActivityScreenPropertyMetadata = new PropertyMetadata("ActivityScreen", "Destination", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata EventProviderPropertyMetadata = new PropertyMetadata("EventProvider", "EventEntity", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
 
-            /// <summary>
-            /// Plays the same role for the destination screen as PreviousEventProviderValue does
-            /// for the event provider. The two must be kept in step with ActivityScreen.
-            /// </summary>
-            public static readonly PropertyMetadata PreviousActivityScreenValuePropertyMetadata = new PropertyMetadata("PreviousActivityScreenValue", "", false, String.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true);
+            public static readonly PropertyMetadata EventTriggerPropertyMetadata = new PropertyMetadata("EventTrigger", "Event", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, true);
 
-            public static readonly PropertyMetadata InboxLabelPropertyMetadata = new PropertyMetadata("InboxLabel", "Detail", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata UserPropertyMetadata = new PropertyMetadata("User", "User", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
 
-            public static readonly PropertyMetadata InboxInstructionsPropertyMetadata = new PropertyMetadata("InboxInstructions", "Instructions", true, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false);
-
-            public static readonly PropertyMetadata DueDatePropertyMetadata = new PropertyMetadata("DueDate", "DueDate", false, String.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, true, false, false, false, false, false, true, false, false);
 
             /// <summary>
             /// This is the only property metadata here with a non-empty default. It is the text
@@ -272,12 +272,6 @@ namespace ServiceStudio.Model
             /// Start Date and Allow Skip are grouped under "Advanced".
             /// </summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.ExpressionPropertyDescriptor<HumanActivity> ActivationInstantPropertyDescriptor = new ExpressionPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Expression, "ActivationInstant", "Start Date", null, "Advanced", false, false, false, true, true, true, false, (obj =>  null )), (o => ActivationInstantPropertyMetadata), (obj => obj.ActivationInstant), null, null, CollectionIndex.ProcessNodes_HumanActivity_ActivationInstant, ActivationInstantPropertyMetadata, false);
-
-            /// <summary>
-            /// Public is the only descriptor here with ModelFeatures.StrongDependency. Its default
-            /// is the constant false, not an instance value.
-            /// </summary>
-            public static readonly ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity> PublicPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<HumanActivity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.PD_Boolean, "Public", "Public", null, null, false, false, false, true, true, false, false, (obj =>  false ), ModelFeatures.ModelFeatures.StrongDependency), (o => PublicPropertyMetadata), (obj => obj.Public), ((obj, val) => obj.Public = val));
         }
     }
 }

@@ -12,6 +12,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using System.Diagnostics;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model;
 
@@ -429,13 +430,13 @@ public static partial class ProcessNodes {
             SetName(value, SetReason.PropertyChanged);
         }
 
-        public BridaNia.Model.Implementation.Enumerations.Trigger EventTrigger { get => _eventTrigger; set => SetEventTrigger(value, SetReason.PropertyChanged); }
-
-        public AbstractEntity/*?*/ EventProvider { get => _eventProvider; set => SetEventProvider(value, SetReason.PropertyChanged); }
+        public bool Public { get => _public; set => SetPublic(value, SetReason.PropertyChanged); }
 
         public PreviousValue/*?*/ PreviousEventProviderValue { get => _previousEventProviderValue; private set => SetPreviousEventProviderValue(value, SetReason.PropertyChanged); }
 
-        public bool Public { get => _public; set => SetPublic(value, SetReason.PropertyChanged); }
+        public AbstractEntity/*?*/ EventProvider { get => _eventProvider; set => SetEventProvider(value, SetReason.PropertyChanged); }
+
+        public BridaNia.Model.Implementation.Enumerations.Trigger EventTrigger { get => _eventTrigger; set => SetEventTrigger(value, SetReason.PropertyChanged); }
         #endregion
 
         #region Accept

@@ -214,8 +214,6 @@ public sealed partial class SendEmailActivity
 		    }
         }
     }
-
-    public sealed override String Name { get { return _name; }}
     public void SetName(String value) { SetName(value, SetReason.PropertyChanged); }
 
     #endregion
@@ -342,12 +340,6 @@ public sealed partial class SendEmailActivity
         }
     }
 
-    public bool StoreContent
-    {
-        get { return _storeContent; }
-        set { SetStoreContent(value, SetReason.PropertyChanged); }
-    }
-
     #endregion
 	
 	#region EmailScreen
@@ -387,9 +379,6 @@ public sealed partial class SendEmailActivity
 		    }
         }
     }
-
-    public Nodes.EmailScreen EmailScreen { get { return _emailScreen; }
-                                          set { SetEmailScreen(value, SetReason.PropertyChanged); } }
 	#endregion
 				
 	#region PreviousEmailScreenValue

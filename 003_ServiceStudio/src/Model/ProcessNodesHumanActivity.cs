@@ -1,5 +1,5 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using System;
@@ -49,19 +49,6 @@ namespace ServiceStudio.Model {
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(DueDatePropertyDescriptor, DueDatePropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(SkippablePropertyDescriptor, SkippablePropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(ActivationInstantPropertyDescriptor, ActivationInstantPropertyMetadata);
-                    yield break;
-                }
-
-                /// <summary>
-                /// Each triplet is a name, a flag and a type name. ClosedBy and ActivityId carry an
-                /// empty type name. The three names ClosedBy, ClosedInstant and Skipped must match
-                /// the RuntimeProperty names that GetScopeMembers yields.
-                /// </summary>
-                public IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties() {
-                    yield return BridaNia.RuntimeCommon.Triplet.Create("ClosedBy", true, "");
-                    yield return BridaNia.RuntimeCommon.Triplet.Create("ClosedInstant", true, "DateTime");
-                    yield return BridaNia.RuntimeCommon.Triplet.Create("Skipped", true, "Boolean");
-                    yield return BridaNia.RuntimeCommon.Triplet.Create("ActivityId", true, "");
                     yield break;
                 }
             }

@@ -14,7 +14,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors;

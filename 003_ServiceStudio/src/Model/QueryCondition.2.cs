@@ -26,10 +26,11 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Hashes;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class QueryCondition
+    public sealed partial class QueryCondition : IParent<AbstractMetadata>
     {
         /// <summary>
         /// Accessors for the backing fields, passed to Operations.CreateChangeField so that undo
@@ -847,7 +848,7 @@ namespace ServiceStudio.Model
             OnAfterChildRemoved(child, indexInParent);
         }
 
-        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, BridaNia.Model.Implementation.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+        void IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, ServiceStudio.Model.Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             OnCollectionUpdate(QueryCondition.MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             OnAfterChildUpdated(child);

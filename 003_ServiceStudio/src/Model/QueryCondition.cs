@@ -12,7 +12,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
-using ServiceStudio.Scope.BuiltinFunctions;
+using static ServiceStudio.Scope.BuiltinFunctions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Verify;
 using BridaNia.Model.Implementation;

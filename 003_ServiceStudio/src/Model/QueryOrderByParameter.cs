@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
 
     #pragma warning disable 618, 612
 
-    public sealed class QueryOrderByParameter : AbstractQueryOrderItem, IReferer, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
+    public sealed class QueryOrderByParameter : AbstractQueryOrderItem, IReferer, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
     {
         public sealed override AbstractQueryOrderItemKind AbstractQueryOrderItemKind
         {

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class QueueBulkSMS : AbstractQueueSMSContentNode, IReferer, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
+        public sealed partial class QueueBulkSMS : AbstractQueueSMSContentNode, IReferer, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature
         {
             /// <summary>
             /// Kind lists the editable properties and child collections of a QueueBulkSMS node,

@@ -31,15 +31,12 @@ namespace ServiceStudio.Model
 		{
 			// Properties
 			private string _name;
-			private Expressions.AbstractExpression _msisdn;
-			private Nodes.InteractiveSMS _interactiveSMS;
 			private PreviousValue _previousInteractiveSMSValue;
 			private string _customName;
 			private bool _customNameIsSuffix;
 
 			// CSComponents
 			private ISSCollection<Argument> _arguments;
-			private ISSSequence<AbstractMetadata> _metadata;
 
 			private static readonly Func<QueueInteractiveSMS, string> _nameGetter =
 				(QueueInteractiveSMS obj) => obj._name;
@@ -296,23 +293,6 @@ namespace ServiceStudio.Model
 			#endregion
 
 			#region MSISDN: Expression
-
-			public AbstractExpression MSISDN
-			{
-				get
-				{
-					return _msisdn;
-				}
-			}
-
-			/// <summary>
-			/// Parses the text through the shared expression helper, which stores the result in the
-			/// MSISDN slot. Passing null clears the slot.
-			/// </summary>
-			public void SetMSISDN(string value)
-			{
-				AbstractExpression.SetExpression(this, MSISDNPropertyDescriptor, value);
-			}
 
 			#endregion
 

@@ -38,10 +38,6 @@ namespace ServiceStudio.Model
                 new StringMetadata(ModelFeatures.ModelFeatures.RequiredFeatures, "ServiceStudio.Model.QueueInteractiveSMS.CustomName", ViewModelAction.Custom) {Memory = Memory.Serializable, Getter = obj => obj.CustomName, Setter = (obj,val) => obj.CustomName=val, DefaultValue = null},
                 new BoolMetadata(ModelFeatures.ModelFeatures.RequiredFeatures, "ServiceStudio.Model.QueueInteractiveSMS.CustomNameIsSuffix", ViewModelAction.NotInTab, DefaultValueGetter: obj => false) {Memory = Memory.Serializable, Getter = obj => obj.CustomNameIsSuffix, Setter=(obj, val) => obj.CustomNameIsSuffix=val},
                 });
-
-            public override IEnumerable<CollectionMetadata> Children => children;
-
-            public override IEnumerable<PropertyMetadata> Properties => propertyMetadata;
         }
     }
 }

@@ -51,11 +51,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public void SetName(string val)
-            {
-                _name = val;
-            }
-
             public void SetMSISDN(string val)
             {
                 // The text is parsed into an expression in the context of this node before being

@@ -26,7 +26,6 @@ namespace ServiceStudio.Model
             #region Properties
 
             #region Name
-            private String _name;
 
             /// <summary>
             /// The name is calculated rather than stored by the user. A null _name means it has not
@@ -184,7 +183,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region PreviousInteractiveSMSValue
-            private PreviousValue _previousInteractiveSMSValue;
 
             public PreviousValue PreviousInteractiveSMSValue
             {
@@ -226,7 +224,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region CustomName
-            private String _customName;
 
             public string CustomName
             {
@@ -260,7 +257,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region CustomNameIsSuffix
-            private bool _customNameIsSuffix;
 
             public bool CustomNameIsSuffix
             {
@@ -442,7 +438,6 @@ namespace ServiceStudio.Model
             #region Child collections
 
             #region Arguments
-            private ISSCollection<Argument> _arguments = EmptyReadOnlyCollection<Argument>.Instance;
 
             public ISSCollection<Argument> Arguments
             {

@@ -192,11 +192,6 @@ namespace ServiceStudio.Model
             private partial class QueueSMSScopeEntry: AbstractQueueSMSContentNodeScopeEntry
             {
                 private QueueSMS Owner => (QueueSMS)OwnerObject;
-
-                public QueueSMSScopeEntry(ScopeEntry parent, AbstractObject context, QueueSMS owner)
-                    : base(parent, context, owner)
-                {
-                }
             }
         }
     }

@@ -202,71 +202,11 @@ namespace ServiceStudio.Model {
 
             #region MESSAGE
 
-            public ServiceStudio.Expressions.AbstractExpression Message {
-                get { return _message; }
-                set {
-                    if (_message != value) {
-                        var old = _message;
-                        _message = value;
-                        FireProperty(MessagePropertyMetadata, old, value);
-                    }
-                }
-            }
-
             public static readonly PropertyGenerator<Nodes.RaiseError, AbstractObject, ServiceStudio.Expressions.AbstractExpression> MessageDescriptorRef =
                 PropertyGenerator.Create(delegate(Nodes.RaiseError o){ return MessagePropertyMetadata; });
             #endregion
 
             #region MODEL SPECIFIC CODE
-
-            /// <summary>
-            /// Setting the exception disconnects the old one, fires the change, then connects the
-            /// new one. Zombie exceptions are skipped both when disconnecting and when connecting.
-            /// </summary>
-            public ServiceStudio.Model.Interfaces.IUserRaisableException Exception
-            {
-                get
-                {
-                    return this._exception;
-                }
-
-                set
-                {
-                    // The finally block runs even when the value is unchanged, so the current
-                    // exception's verify cache is invalidated on every assignment.
-                    try
-                    {
-                        if ((this._exception != value))
-                        {
-                            if (((this._exception != null)
-                                        && (this._exception.IsZombie == false)))
-                            {
-                                this._exception.Disconnect<Nodes.RaiseError>(this, ExceptionPropertyDescriptor);
-                            }
-
-                            var old = this._exception;
-                            this._exception = value;
-                            this.FireProperty(ExceptionPropertyMetadata, old, value);
-                            if (((this._exception != null)
-                                        && (this._exception.IsZombie == false)))
-                            {
-                                this._exception.Connect(this, ExceptionPropertyDescriptor);
-                            }
-                        }
-                    }
-                    finally
-                    {
-                        // The field is read once into a local, so the null and zombie check and
-                        // the call both use the same object.
-                        ServiceStudio.Model.Interfaces.IUserRaisableException exception = this._exception;
-                        if (((exception != null)
-                                    && (exception.IsZombie == false)))
-                        {
-                            exception.InvalidateSelfVerifyCache();
-                        }
-                    }
-                }
-            }
             #endregion
 
             #region GET TARGETS

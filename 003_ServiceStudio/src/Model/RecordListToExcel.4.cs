@@ -7,7 +7,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.ExtendedProperties;
+using static ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class RecordListToExcel
+        public sealed partial class RecordListToExcel : IParent<AbstractMetadata>, IParent<RecordListToExcelAttribute>
         {
             #region IRecordListToExcelNode
 

@@ -18,7 +18,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
@@ -35,7 +35,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class RecordListToExcelAttribute : AbstractObject, IIntermediateObject
+    public sealed partial class RecordListToExcelAttribute : AbstractObject, IIntermediateObject, IParent<AbstractMetadata>
     {
         #region Properties: Attribute, AttributeParent
 
@@ -780,7 +780,7 @@ namespace ServiceStudio.Model
         /// result that is null or a zombie becomes null, and SetAttribute then deletes this
         /// element. A skipped property is recorded so that the merge does not raise events for it.
         /// </summary>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 

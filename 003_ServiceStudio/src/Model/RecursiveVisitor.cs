@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model {
 	public abstract partial class RecursiveVisitor {

@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Interfaces;
 using System.Diagnostics;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {

@@ -314,7 +314,7 @@ namespace ServiceStudio.Model
 
         #endregion
 
-        public override IEnumerable<IObject> Referers
+        public override IEnumerable<global::ServiceStudio.Model.Interfaces.IObject> Referers
         {
             // A reference is never reported as being used by anything, so this always yields an
             // empty sequence.
@@ -470,9 +470,9 @@ namespace ServiceStudio.Model
         /// </summary>
         bool IReferer.InvalidatesCacheThroughoutSession => true;
 
-        bool IReferer.TryAddReferent(IObject value) => TryAddReferent(value);
+        bool IReferer.TryAddReferent(global::ServiceStudio.Model.Interfaces.IObject value) => TryAddReferent(value);
 
-        bool IReferer.TryRemoveReferent(IObject value) => TryRemoveReferent(value);
+        bool IReferer.TryRemoveReferent(global::ServiceStudio.Model.Interfaces.IObject value) => TryRemoveReferent(value);
 
         private sealed class TenantIdChecker : RecursiveVisitor
         {

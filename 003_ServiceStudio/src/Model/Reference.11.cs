@@ -11,8 +11,8 @@ using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Serialization;
 using Language = ServiceStudio.Model.Language;
 using IRegularAttribute = ServiceStudio.Model.Interfaces.IRegularAttribute;

@@ -4,7 +4,7 @@ using C5;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.WeakReferences;
 using ISearcher = ServiceStudio.Model.Interfaces.ISearcher;
 using ServiceStudio.PluginAPI;
@@ -23,7 +23,7 @@ using BridaNia.Model.Implementation.Keys;
 using BridaNia.Internal.Common;
 
 namespace ServiceStudio.Model {
-    public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ITopLevelReferenceElementParent, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDescription, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithCustomizableIcon, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsModule, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithServerSideController, IObjectWithClientEntities, IObjectWithClientVariables, IReferedInScope, IReferedByName, IObjectWithWritableName, IObjectWithEntities, IObjectWithModelFolder, IReferer {
+    public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ITopLevelReferenceElementParent, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithDescription, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithCustomizableIcon, IObjectWithTopLevelJsModel, IObjectWithJsModel, IObjectWithJsModule, IObjectWithTopLevelJsController, IObjectWithJsController, IObjectWithServerSideController, IObjectWithClientEntities, IObjectWithClientVariables, IReferedInScope, IReferedByName, IObjectWithWritableName, IObjectWithEntities, IObjectWithModelFolder, IReferer, IParent<ReferenceAction>, IParent<ReferenceClientAction>, IParent<ReferenceEntity>, IParent<ReferenceExtensionContent>, IParent<ReferenceImage>, IParent<ReferenceProcess>, IParent<ReferenceRole>, IParent<ReferenceServiceAPIMethod>, IParent<ReferenceStructure>, IParent<ReferenceTheme>, IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow> {
 
         /// <summary>
         /// Answers per collection slot whether this reference holds nothing there. List slots count
@@ -60,29 +60,6 @@ namespace ServiceStudio.Model {
         }
 
         /// <summary>
-        /// Adding a child follows a fixed order: the collection is changed inside
-        /// DoModelChangeAffectingScopeCaches so scope caches see the change, then OnAfterChildAdded
-        /// runs, and only then is the collection update raised. Listeners of OnCollectionUpdate
-        /// therefore see the child already inside and already post-processed. The same order is
-        /// used by every AddChild below.
-        /// </summary>
-        void IParent<ReferenceProcess>.AddChild(ReferenceProcess child, bool isLazyLoading) {
-            // isLazyLoading is passed straight through, so loading a model from storage and a user
-            // edit go through the same path and the owner decides how to treat each.
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                // The collection is created on first use, so it can be null until the first child
-                // arrives. The result is assigned back because Initialize may hand out a new
-                // instance, and Add would otherwise go to a collection this object doesn't hold.
-                ReferenceProcesses = Collections.Initialize(ReferenceProcesses, this, ReferenceProcessesCollectionMetadata);
-                // The result of Add is checked rather than ignored, so an add the collection
-                // refuses does not pass silently.
-                ReferenceProcesses.Add(child).AndCheckResult();
-            });
-            OnAfterChildAdded(child);
-            this.OnCollectionUpdate(ReferenceProcessesCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
-        }
-
-        /// <summary>
         /// Removal reverses the add order: the update is raised first and OnAfterChildRemoved runs
         /// last. The collection is not initialized here, so RemoveChild assumes it already exists,
         /// which holds whenever the child was added through AddChild. The same shape is used by
@@ -101,17 +78,6 @@ namespace ServiceStudio.Model {
         }
 
         /// <summary>
-        /// A change inside a child is reported as a ChildUpdated change on the collection that
-        /// holds it. The original change metadata, its owner and ignoreChangeTracking are passed on
-        /// unchanged, so change tracking higher up can still tell which property of which object
-        /// really changed.
-        /// </summary>
-        void IParent<ReferenceProcess>.OnChildUpdate(ReferenceProcess child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
-            this.OnCollectionUpdate(ReferenceProcessesCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
-            OnAfterChildUpdated(child);
-        }
-
-        /// <summary>
         /// The child argument is not used: every ReferenceProcess lives in the same collection, so
         /// the answer depends only on the type.
         /// </summary>
@@ -125,55 +91,6 @@ namespace ServiceStudio.Model {
         ISSCollection<ReferenceProcess> IParent<ReferenceProcess>.GetChildCollection(ReferenceProcess child) {
             return ReferenceProcesses;
         }
-        /// <summary>
-        /// Same add order as for processes: change under the scope-cache wrapper, then
-        /// OnAfterChildAdded, then the collection update.
-        /// </summary>
-        void IParent<ReferenceWebFlow>.AddChild(ReferenceWebFlow child, bool isLazyLoading) {
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                ReferenceWebFlows = Collections.Initialize(ReferenceWebFlows, this, ReferenceWebFlowsCollectionMetadata);
-                ReferenceWebFlows.Add(child).AndCheckResult();
-            });
-            OnAfterChildAdded(child);
-            this.OnCollectionUpdate(ReferenceWebFlowsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
-        }
-
-        void IParent<ReferenceWebFlow>.RemoveChild(ReferenceWebFlow child) {
-            int originalIndex = -1;
-            OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
-                ReferenceWebFlows.Remove(child).AndCheckResult();
-            });
-            this.OnCollectionUpdate(ReferenceWebFlowsCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
-            OnAfterChildRemoved(child, originalIndex);
-        }
-
-        void IParent<ReferenceWebFlow>.OnChildUpdate(ReferenceWebFlow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
-            this.OnCollectionUpdate(ReferenceWebFlowsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
-            OnAfterChildUpdated(child);
-        }
-
-        CollectionMetadata IParent<ReferenceWebFlow>.GetChildCollectionMetadata(ReferenceWebFlow child) {
-            return ReferenceWebFlowsCollectionMetadata;
-        }
-
-        ISSCollection<ReferenceWebFlow> IParent<ReferenceWebFlow>.GetChildCollection(ReferenceWebFlow child) {
-            return ReferenceWebFlows;
-        }
-        /// <summary>
-        /// The new-runtime web flow type shares its short name with ReferenceWebFlow, so it is
-        /// spelled out in full and kept in its own collection, ReferenceNRWebFlows. Children of the
-        /// two types never mix.
-        /// </summary>
-        void IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow>.AddChild(global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow child, bool isLazyLoading) {
-            OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () => {
-                // Lazily created like the other lists and assigned back for the same reason.
-                ReferenceNRWebFlows = Collections.Initialize(ReferenceNRWebFlows, this, ReferenceNRWebFlowsCollectionMetadata);
-                ReferenceNRWebFlows.Add(child).AndCheckResult();
-            });
-            OnAfterChildAdded(child);
-            this.OnCollectionUpdate(ReferenceNRWebFlowsCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
-        }
-
         void IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow>.RemoveChild(global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow child) {
             int originalIndex = -1;
             OwnerESpace.DoModelChangeAffectingScopeCaches(false, () => {
@@ -181,11 +98,6 @@ namespace ServiceStudio.Model {
             });
             this.OnCollectionUpdate(ReferenceNRWebFlowsCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
             OnAfterChildRemoved(child, originalIndex);
-        }
-
-        void IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow>.OnChildUpdate(global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
-            this.OnCollectionUpdate(ReferenceNRWebFlowsCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
-            OnAfterChildUpdated(child);
         }
 
         CollectionMetadata IParent<global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow>.GetChildCollectionMetadata(global::ServiceStudio.Model.NewRuntime.ReferenceWebFlow child) {

@@ -43,7 +43,7 @@ using ServiceStudio.ProcessWatcher;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, ITopLevelReferenceElementParent
+    public sealed partial class Reference : AbstractObject, BridaNia.Model.IReference, ITopLevelReferenceElementParent, IParent<ReferenceDatabaseView>, IParent<ReferenceModelFolder>, IParent<ReferenceResource>, IParent<ReferenceScript>, IParent<ReferenceSentinel>, IParent<ReferenceTheme>, IParent<ServiceStudio.Model.NewRuntime.ReferenceTheme>
     {
         #region IParent : Themes
 

@@ -359,95 +359,17 @@ namespace ServiceStudio.Model
             {
                 visitor.OnExit(this);
             }
-
-            [DebuggerNonUserCode()]
-            [FormatProperty("Label", true)]
-            public Expressions.AbstractExpression Label
-            {
-                [DebuggerNonUserCode()]
-                get { return _label; }
-                [DebuggerNonUserCode()]
-                set { _label = value; }
-            }
             private Expressions.AbstractExpression _label = null;
-
-            /// <summary>
-            /// Example text is limited by StringValidation to 200 characters.
-            /// </summary>
-            [StringValidation(200)]
-            public string Example
-            {
-                [DebuggerNonUserCode()]
-                get { return _example; }
-                [DebuggerNonUserCode()]
-                set { _example = value; }
-            }
             private string _example = string.Empty;
-
-            /// <summary>
-            /// Width, margins and height are kept as strings and checked by SizeFormatValidation,
-            /// not stored as numbers. An empty string is the initial value.
-            /// </summary>
-            [SizeFormatValidation]
-            public string Width
-            {
-                [DebuggerNonUserCode()]
-                get { return _width; }
-                [DebuggerNonUserCode()]
-                set { _width = value; }
-            }
             private string _width = String.Empty;
-
-            [SizeFormatValidation]
-            public string MarginLeft
-            {
-                [DebuggerNonUserCode()]
-                get { return _marginLeft; }
-                [DebuggerNonUserCode()]
-                set { _marginLeft = value; }
-            }
             private string _marginLeft = String.Empty;
-
-            [SizeFormatValidation]
-            public string MarginTop
-            {
-                [DebuggerNonUserCode()]
-                get { return _marginTop; }
-                [DebuggerNonUserCode()]
-                set { _marginTop = value; }
-            }
             private string _marginTop = String.Empty;
-
-            public EffectiveWidthType EffectiveWidth
-            {
-                [DebuggerNonUserCode()]
-                get { return _effectiveWidth; }
-                [DebuggerNonUserCode()]
-                set { _effectiveWidth = value; }
-            }
             /// <summary>
             /// The enum default value doubles as the "not yet set" marker that
             /// InitializeDefaultValues checks for.
             /// </summary>
             private EffectiveWidthType _effectiveWidth = default(EffectiveWidthType);
-
-            public EffectiveMarginLeftType EffectiveMarginLeft
-            {
-                [DebuggerNonUserCode()]
-                get { return _effectiveMarginLeft; }
-                [DebuggerNonUserCode()]
-                set { _effectiveMarginLeft = value; }
-            }
             private EffectiveMarginLeftType _effectiveMarginLeft = default(EffectiveMarginLeftType);
-
-            [SizeFormatValidation]
-            public string Height
-            {
-                [DebuggerNonUserCode()]
-                get { return _height; }
-                [DebuggerNonUserCode()]
-                set { _height = value; }
-            }
             private string _height = String.Empty;
 
             [DebuggerNonUserCode()]

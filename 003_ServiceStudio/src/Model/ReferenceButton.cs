@@ -319,26 +319,14 @@ namespace ServiceStudio.Model
                 }
             }
 
-
-            public string Example
+            public string MarginTop
             {
                 [System.Diagnostics.DebuggerNonUserCode]
-                get { return _example; }
+                get { return _marginTop; }
                 [System.Diagnostics.DebuggerNonUserCode]
                 set
                 {
-                    SetExample(value, SetReason.PropertyChanged);
-                }
-            }
-
-            public string Width
-            {
-                [System.Diagnostics.DebuggerNonUserCode]
-                get { return _width; }
-                [System.Diagnostics.DebuggerNonUserCode]
-                set
-                {
-                    SetWidth(value, SetReason.PropertyChanged);
+                    SetMarginTop(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -353,14 +341,26 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public string MarginTop
+            public string Width
             {
                 [System.Diagnostics.DebuggerNonUserCode]
-                get { return _marginTop; }
+                get { return _width; }
                 [System.Diagnostics.DebuggerNonUserCode]
                 set
                 {
-                    SetMarginTop(value, SetReason.PropertyChanged);
+                    SetWidth(value, SetReason.PropertyChanged);
+                }
+            }
+
+
+            public string Example
+            {
+                [System.Diagnostics.DebuggerNonUserCode]
+                get { return _example; }
+                [System.Diagnostics.DebuggerNonUserCode]
+                set
+                {
+                    SetExample(value, SetReason.PropertyChanged);
                 }
             }
 

@@ -83,27 +83,6 @@ namespace ServiceStudio.Model {
                 }
 
                 /// <summary>
-                /// Only the custom style is listed here; the check box exposes no layout properties
-                /// of its own.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-                        yield break;
-                    }
-                }
-
-                /// <summary>
-                /// No runtime properties, so nothing is read or set on the widget at run time
-                /// through this list.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties {
-                    get {
-                        return Enumerable.Empty<Triplet<string, bool, string>>();
-                    }
-                }
-
-                /// <summary>
                 /// Only the extended properties collection is exposed as a child list.
                 /// </summary>
                 public override IEnumerable<CollectionMetadata> Children {

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
   using BridaNia.ObjectKeys;
   using ServiceStudio.Expressions;
   using ServiceStudio.Properties;
-  using Variables;
+  using static Variables;
   using ServiceStudio.Serialization;
   using ServiceStudio.PluginAPI.DragDrop;
   using ServiceStudio.Model.Interfaces;

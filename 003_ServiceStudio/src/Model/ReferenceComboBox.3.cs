@@ -159,29 +159,10 @@ namespace ServiceStudio.Model {
             #region Model properties
 
             private string _width;
-            /// <summary>
-            /// Width is kept as free text and persisted; the setter goes through SetProperty so the
-            /// change passes through the model's change handling under property id 4028.
-            /// </summary>
-            public string Width {
-                get { return _width; }
-                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._width, (obj, val) => obj._width = val, value, MetadataStorageType.Persistent, "Width", 4028, () => GetProperty(obj => obj.Width), () => WidthPropertyMetadata); }
-            }
 
             private string _marginLeft;
-            public string MarginLeft {
-                get { return _marginLeft; }
-                // Same pattern as Width, stored under property id 4029.
-                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._marginLeft, (obj, val) => obj._marginLeft = val, value, MetadataStorageType.Persistent, "MarginLeft", 4029, () => GetProperty(obj => obj.MarginLeft), () => MarginLeftPropertyMetadata); }
-            }
 
             private string _marginTop;
-            public string MarginTop {
-                get { return _marginTop; }
-                // Same pattern as Width, stored under property id 4032; the ids do not run in
-                // sequence, so take each one from the code rather than counting on.
-                set { SetProperty<ReferenceComboBox, string, Model.Entries.StringEntry>(obj => obj._marginTop, (obj, val) => obj._marginTop = val, value, MetadataStorageType.Persistent, "MarginTop", 4032, () => GetProperty(obj => obj.MarginTop), () => MarginTopPropertyMetadata); }
-            }
 
             private Enumerations.EffectiveWidthType _effectiveWidth;
             public Enumerations.EffectiveWidthType EffectiveWidth {
@@ -205,12 +186,6 @@ namespace ServiceStudio.Model {
             #region SpecialList
 
             private ISSSequence<ReferenceSpecialListEntry> _specialList;
-            public ISSSequence<ReferenceSpecialListEntry> SpecialList {
-                get { return _specialList; }
-                // Set through SetChild, so the sequence is owned by this combo box as child
-                // objects rather than held as a plain reference.
-                set { SetChild(obj => obj._specialList, (obj, val) => obj._specialList = val, value, MetadataStorageType.Persistent, "SpecialList"); }
-            }
 
             /// <summary>
             /// Yields only the entries marked FromSystemStructure, so the result can be shorter
@@ -227,14 +202,6 @@ namespace ServiceStudio.Model {
             #region References
 
             private AbstractExpression _mandatory;
-            /// <summary>
-            /// Expression that decides whether a value is required; set through SetReference, so it
-            /// is held as a reference rather than owned as a child.
-            /// </summary>
-            public AbstractExpression Mandatory {
-                get { return _mandatory; }
-                set { SetReference(obj => obj._mandatory, (obj, val) => obj._mandatory = val, value, MetadataStorageType.Persistent, "Mandatory"); }
-            }
 
             #endregion
 

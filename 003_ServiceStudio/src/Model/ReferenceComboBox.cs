@@ -10,12 +10,13 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Implementation.Enumerations;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
+    using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
     using BridaNia.RuntimeCommon;
 
     using ServiceStudio.Expressions;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Commands;
     using ServiceStudio.PluginAPI.DragDrop;
@@ -26,7 +27,7 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
 
         [ModelObjectSyntax(HasSelector = true)]
-        public sealed partial class ReferenceComboBox {
+        public sealed partial class ReferenceComboBox : IParent<Model.ReferenceSpecialListEntry> {
             IEnumerable<ITextResource> IWidgetSignature.TextResources => this.TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
             void IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value) => CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
             void IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) => CreateOrUpdateTranslationBehavior(id, behavior);
@@ -51,13 +52,9 @@ namespace ServiceStudio.Model {
             [PropertySyntax(Name = "EffectiveMarginLeft", GenerateDescriptor = true, GenerateGetter = true, GenerateSetter = SetterKind.Private, Description = "Specifies the minimum distance from the left for the \'Combobox\' widget.")]
             partial void SetEffectiveMarginLeft(EffectiveMarginLeftType value, SetReason reason);
 
-            /// <summary>
-            /// Setting Width, MarginLeft or MarginTop goes through the generated setter. Empty
-            /// strings are stored as null, per ConvertEmptyStringToNull.
-            /// </summary>
-            public string Width {
-                get => this._width;
-                set => SetWidth(value, SetReason.PropertyChanged);
+            public string MarginTop {
+                get => this._marginTop;
+                set => SetMarginTop(value, SetReason.PropertyChanged);
             }
 
             public string MarginLeft {
@@ -65,21 +62,13 @@ namespace ServiceStudio.Model {
                 set => SetMarginLeft(value, SetReason.PropertyChanged);
             }
 
-            public string MarginTop {
-                get => this._marginTop;
-                set => SetMarginTop(value, SetReason.PropertyChanged);
-            }
-
-            [PropertySyntax(Name = "EffectiveWidth", GenerateDescriptor = true, GenerateGetter = true, GenerateSetter = SetterKind.Private, Description = "Specifies the minimum width for the \'Combobox\' widget.")]
-            public EffectiveWidthType EffectiveWidth {
-                get => this._effectiveWidth;
-                set => SetEffectiveWidth(value, SetReason.PropertyChanged);
-            }
-
-            [PropertySyntax(Name = "EffectiveMarginLeft", GenerateDescriptor = true, GenerateGetter = true, GenerateSetter = SetterKind.Private, Description = "Specifies the minimum distance from the left for the \'Combobox\' widget.")]
-            public EffectiveMarginLeftType EffectiveMarginLeft {
-                get => this._effectiveMarginLeft;
-                set => SetEffectiveMarginLeft(value, SetReason.PropertyChanged);
+            /// <summary>
+            /// Setting Width, MarginLeft or MarginTop goes through the generated setter. Empty
+            /// strings are stored as null, per ConvertEmptyStringToNull.
+            /// </summary>
+            public string Width {
+                get => this._width;
+                set => SetWidth(value, SetReason.PropertyChanged);
             }
 
             [DebuggerNonUserCode]

@@ -15,7 +15,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Serialization;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -9,7 +9,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Images;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Undo;

@@ -1,6 +1,6 @@
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
 using System;
@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
             , ICustomPlaceholderWidget
             , BridaNia.Model.UI.IWidgetSignature
             , BridaNia.Model.UI.Web.IContentSignature
-            , ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget
+            , ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget, Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>
         {
             #region BridaNia.Model.UI.IWidgetSignature
             /// <summary>

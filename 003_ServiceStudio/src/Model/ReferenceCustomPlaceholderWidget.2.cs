@@ -6,7 +6,7 @@ using C5;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -173,23 +173,6 @@ namespace ServiceStudio.Model
 
             private string _templateName = null;
 
-            public string TemplateName
-            {
-                get
-                {
-                    // Dereferencing runs before the field is read, so the value returned is the
-                    // one current after dereferencing.
-                    Dereferencing();
-                    return _templateName;
-                }
-                set
-                {
-                    // The assignment goes through WithChange, and the lambda writes the field
-                    // directly so the change can be replayed on the target object.
-                    WithChange().ByAssignment(ref _templateName, value, (obj, val) => obj._templateName = val);
-                }
-            }
-
             #endregion
 
             #region CustomReferenceVersion
@@ -213,23 +196,6 @@ namespace ServiceStudio.Model
             /// </summary>
             [CollectionMetadata(AllowedAsRoot = false)]
             private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = null;
-
-            /// <summary>
-            /// BlockChildCreation and RestrictiveVisibility limit this collection to the listed
-            /// types. AllowedAsRoot is false, so the collection cannot serve as a root.
-            /// </summary>
-            [CollectionMetadata(RestrictiveVisibility = true, AllowedTypes = new Type[] { typeof(AbstractWidget), typeof(IClientPlaceholderWidget), typeof(ICustomObject), typeof(IHtmlElementWidget), typeof(IIfWidget), typeof(IIntermediateObject), typeof(IObjectWithDefaultValue), typeof(IObjectWithPropertiesReferedByName), typeof(IObjectWithWritableName), typeof(IPlaceholderWidget), typeof(IReferedByName), typeof(IReferenceElement), typeof(ISignatureVisibleReferenceElement), typeof(IUserVisibleReferenceElement), typeof(IWatchable), typeof(IWebBlockInstanceWidget), typeof(IWidget), typeof(ReferenceCustomWidget) }, BlockChildCreation = true)]
-            public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
-            {
-                get
-                {
-                    return Collections.Get(ref _childWidgets, this, ChildWidgetsCollectionMetadata);
-                }
-                set
-                {
-                    Collections.CloneInto(value, ref _childWidgets, this, ChildWidgetsCollectionMetadata);
-                }
-            }
 
             /// <summary>
             /// The collection is initialized before the add because the backing field may still be

@@ -15,7 +15,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
@@ -291,6 +291,6 @@ namespace ServiceStudio.Model
             /// </summary>
             ServiceStudio.PluginAPI.Descriptors.Properties.RecordListProperty IWebCustomPlaceholderWidget.IteratedListProperty { get { return ((ServiceStudio.PluginAPI.Descriptors.IteratorPlaceholder)PlaceholderDescriptor).IteratedListProperty; } }
                     ServiceStudio.PluginAPI.Model.UI.IWidget IObjectWithWidgets.GetChildAtIndex(int index) { throw new InvalidOperationException(); }
-                    ServiceStudio.PluginAPI.Model.UI.ICustomWidget IPlaceholderWidget.Parent { get { return (ServiceStudio.PluginAPI.Model.UI.ICustomWidget)GetParent(); } }        }
+                    ServiceStudio.PluginAPI.Model.UI.ICustomWidget global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget.Parent { get { return (ServiceStudio.PluginAPI.Model.UI.ICustomWidget)GetParent(); } }        }
     }
 }

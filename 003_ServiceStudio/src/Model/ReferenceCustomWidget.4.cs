@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.NRWebWidgets.Scope;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;

@@ -2,7 +2,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;

@@ -21,7 +21,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.WeakReferences;
 using CustomWidgetCommonBehaviors;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.API;
 using BridaNia.Model.Enumerations;
 using ExtendedProperty = ServiceStudio.Model.Search.ExtendedProperty;

@@ -18,7 +18,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;

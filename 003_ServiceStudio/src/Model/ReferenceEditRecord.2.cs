@@ -6,7 +6,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceEditRecord
             : AbstractReferenceSingleRecordTable,
-            Interfaces.WebWidgetInterfaces.IEditRecord
+            Interfaces.WebWidgetInterfaces.IEditRecord, IParent<ReferenceEditRecordRow>
         {
             #region propertyDescriptors
             private static readonly Func<ReferenceEditRecord, string> _styleGetter = obj => obj._style;

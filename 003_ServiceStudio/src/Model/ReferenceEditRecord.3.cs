@@ -60,7 +60,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;

@@ -9,7 +9,7 @@ using BridaNia.Model.Plugins;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
@@ -246,31 +246,6 @@ namespace ServiceStudio.Model
               public sealed partial class Kind : WebWidgets.AbstractReferenceSingleRecordTableKind<WebWidgets.ReferenceEditRecord.Kind>
 
               {
-                public override string TagName
-                {
-                    // Stored models refer to the table by this tag, so changing it would break
-                    // loading of saved tables.
-                    get { return "WebWidgets.ReferenceEditRecord"; }
-                }
-
-                public override string DisplayName
-                {
-                    get { return "Edit Record"; }
-                }
-
-                /// <summary>
-                /// The table is built from its key alone on both load and merge; no extra state is
-                /// attached at creation.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-                {
-                    return new WebWidgets.ReferenceEditRecord(key);
-                }
-
-                protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-                {
-                    return new WebWidgets.ReferenceEditRecord(key);
-                }
                 
                 
                 public override string DocName
@@ -284,32 +259,9 @@ namespace ServiceStudio.Model
                                     get { return BridaNia.Model.Implementation.SoftwareUnitClass.Widget; }
                                   }
                 
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // The table itself exposes only custom style; its other settings come
-                        // through its child collections.
-                        yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
-                
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
                 {
                     get { return Enumerable.Empty<Triplet<string, bool, string>>(); }
-                }
-
-                
-
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        // The table's children are its rows plus extended properties, taken from
-                        // the intermediate-object descriptor rather than the cell one.
-                        yield return WebWidgets.AbstractReferenceTable.RowsCollectionMetadata;
-                        yield return WebWidgets.AbstractReferenceIntermediateObject.ExtendedPropertiesCollectionMetadata;
-                    }
                 }
               }
         

@@ -15,13 +15,14 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.HubEdition.RuntimePlatform;
 using System.Linq;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

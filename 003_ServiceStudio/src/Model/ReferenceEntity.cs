@@ -392,14 +392,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property Hidden
-        /// </summary>
-        public Boolean Hidden
-        {
-            get { return _hidden; }
-            set { SetHidden(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //HIDDEN;
 
 		#region ORIGINAL_SHOW_TENANT_IDENTIFIER_IMPL
@@ -436,14 +428,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property OriginalShowTenantIdentifier
-        /// </summary>
-        public Boolean OriginalShowTenantIdentifier
-        {
-            get { return _originalShowTenantIdentifier; }
-            set { SetOriginalShowTenantIdentifier(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //ORIGINAL_SHOW_TENANT_IDENTIFIER_IMPL;
 
@@ -484,14 +468,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property LogicalDatabase
-        /// </summary>
-        public String LogicalDatabase
-        {
-            get { return _logicalDatabase; }
-            set { SetLogicalDatabase(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //LOGICAL_DATABASE;
 
 		#region SUPPORTS_NULLS
@@ -529,14 +505,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property SupportsNulls
-        /// </summary>
-        public Boolean SupportsNulls
-        {
-            get { return _supportsNulls; }
-            set { SetSupportsNulls(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //SUPPORTS_NULLS;
 
 		#region SOURCE_CODE_EXCLUDED
@@ -573,14 +541,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property SourceCodeExcluded
-        /// </summary>
-        public Boolean SourceCodeExcluded
-        {
-            get { return _sourceCodeExcluded; }
-            set { SetSourceCodeExcluded(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //SOURCE_CODE_EXCLUDED;
 
@@ -621,14 +581,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property CreatedBy
-        /// </summary>
-        public String CreatedBy
-        {
-            get { return _createdBy; }
-            set { SetCreatedBy(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //CREATED_BY;
 
 		#region LAST_MODIFIED_BY
@@ -667,14 +619,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property LastModifiedBy
-        /// </summary>
-        public String LastModifiedBy
-        {
-            get { return _lastModifiedBy; }
-            set { SetLastModifiedBy(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //LAST_MODIFIED_BY;
 
@@ -715,14 +659,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property LastModifiedDate
-        /// </summary>
-        public DateTime LastModifiedDate
-        {
-            get { return _lastModifiedDate; }
-            set { SetLastModifiedDate(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //LAST_MODIFIED_DATE;
 
 		#region LAST_MERGED_BY
@@ -762,14 +698,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property LastMergedBy
-        /// </summary>
-        public String LastMergedBy
-        {
-            get { return _lastMergedBy; }
-            set { SetLastMergedBy(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //LAST_MERGED_BY;
 
 		#region LAST_MERGED_DATE
@@ -808,14 +736,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property LastMergedDate
-        /// </summary>
-        public DateTime LastMergedDate
-        {
-            get { return _lastMergedDate; }
-            set { SetLastMergedDate(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //LAST_MERGED_DATE;
 
 		#region ORIGINAL_KEY
@@ -852,14 +772,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property OriginalKey
-        /// </summary>
-        public ObjectKey OriginalKey
-        {
-            get { return _originalKey; }
-            set { SetOriginalKey(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //ORIGINAL_KEY;
 
@@ -900,14 +812,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property OriginalName
-        /// </summary>
-        public String OriginalName
-        {
-            get { return _originalName; }
-            set { SetOriginalName(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //ORIGINAL_NAME;
 
 		#region FULL_SIGNATURE_HASH
@@ -947,14 +851,6 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        /// <summary>
-        /// Gets the value of the property FullSignatureHash
-        /// </summary>
-        public Guid FullSignatureHash
-        {
-            get { return _fullSignatureHash; }
-            set { SetFullSignatureHash(value, ServiceStudio.Model.SetReason.PropertyChanged); }
-        }
 		#endregion //FULL_SIGNATURE_HASH;
 
 		#region COMPATIBILITY_SIGNATURE_HASH
@@ -991,14 +887,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property CompatibilitySignatureHash
-        /// </summary>
-        public Guid CompatibilitySignatureHash
-        {
-            get { return _compatibilitySignatureHash; }
-            set { SetCompatibilitySignatureHash(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //COMPATIBILITY_SIGNATURE_HASH;
 
@@ -1059,14 +947,6 @@ namespace ServiceStudio.Model
                     ExitWriteLock();
                 }
             }
-        }
-        /// <summary>
-        /// Gets the value of the property Folder
-        /// </summary>
-        public AbstractModelFolder Folder
-        {
-            get { return _folder; }
-            set { SetFolder(value, ServiceStudio.Model.SetReason.PropertyChanged); }
         }
 		#endregion //FOLDER;
 

@@ -27,7 +27,7 @@ using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model;
 
-public sealed class ReferenceEntityIndexAttribute : AbstractEntityIndexAttribute, IReferenceElement, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IReferer
+public sealed class ReferenceEntityIndexAttribute : AbstractEntityIndexAttribute, IReferenceElement, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IReferer
 {
 	public sealed class Kind : AbstractEntityIndexAttributeKind<Kind>
 	{

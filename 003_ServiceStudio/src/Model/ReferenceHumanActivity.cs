@@ -17,7 +17,7 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Metadata;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using System.Linq;
 using ServiceStudio.Common;

@@ -15,7 +15,7 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Import;
@@ -23,6 +23,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.HubEdition.RuntimePlatform;
 using System.Linq;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {

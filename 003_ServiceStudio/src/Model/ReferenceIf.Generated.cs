@@ -296,26 +296,9 @@ namespace ServiceStudio.Model {
                     _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
                 }
             }
-            
-            /// <summary>
-            /// The field is left out of XML serialization; the child collection is written through
-            /// its collection metadata instead.
-            /// </summary>
-            [NonSerializedXml]
-            private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets;
-            [NonSerializedXml]
-            [NonSerializedLuaInterface]
-            new public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets {
-                get {
-                    return this._childWidgets;
-                }
-                set {
-                    // Assigning the property goes through the cached Children metadata instead of
-                    // writing the field directly, so a replaced collection is set up the same way
-                    // as one that is loaded.
-                    CollectionMetadata.SetValueUsingCachedMetadata(AbstractObject.__COLLECTION_Children, value, ref this._childWidgets);
-                }
-            }
+
+            // CollectionMetadata holders for the children collections of this entity
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = CollectionMetadata.NewReflectedChildCollection(new BridaNia.Serialization.StaticString("ChildWidgets"), ServiceStudio.Reflection.Misc.GetType<WebWidgets.AbstractReferenceTopLevelWidget>(), ((Func<WebWidgets.ReferenceIfBranch,ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>)((obj) => { return obj._childWidgets; })), ((Action<WebWidgets.ReferenceIfBranch,ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>)((obj, val) => { obj._childWidgets = val; })), ((x) => { return x.FromSystemStructure; }));
 
             /// <summary>
             /// Scope cache for a branch: to the entries of the base widget it adds the branch's
@@ -371,17 +354,6 @@ namespace ServiceStudio.Model {
                 public static readonly BridaNia.Serialization.StaticString[] CommonSerializedPropertyNames = new BridaNia.Serialization.StaticString[] {
                         CustomStyle.SerializedName,
                         BridaNia.Internal.Db.AbstractObject.__PROPERTY.Description.SerializedName};
-            }
-
-            // CollectionMetadata holders for the children collections of this entity
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = CollectionMetadata.NewReflectedChildCollection(new BridaNia.Serialization.StaticString("ChildWidgets"), ServiceStudio.Reflection.Misc.GetType<WebWidgets.AbstractReferenceTopLevelWidget>(), ((Func<WebWidgets.ReferenceIfBranch,ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>)((obj) => { return obj._childWidgets; })), ((Action<WebWidgets.ReferenceIfBranch,ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget>>)((obj, val) => { obj._childWidgets = val; })), ((x) => { return x.FromSystemStructure; }));
-            
-            /// <summary>
-            /// The last lambda in the ChildWidgets metadata reads FromSystemStructure; LinkCheck
-            /// rejects a branch for which it is true.
-            /// </summary>
-            public ReferenceIfBranch(BridaNia.ObjectKeys.ObjectKey key) : 
-                    base(key) {
             }
             
             // Override CreateKindInstance

@@ -48,7 +48,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.HtmlModel.IHtmlElement,
             ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IAbstractTopLevelWidget,
             ServiceStudio.Model.Interfaces.IAbstractNRWebWidget,
-            ServiceStudio.Model.Interfaces.IAbstractWebWidget
+            ServiceStudio.Model.Interfaces.IAbstractWebWidget, IParent<ReferenceIfBranch>
         {
             // A widget with no text resources yields an empty sequence, never null, so callers can
             // enumerate without checking.

@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {
@@ -18,15 +18,6 @@ namespace ServiceStudio.Model
     
             public sealed partial class Kind : AbstractReferenceServerWebWidgetKind<Kind>
             {
-                private Kind()
-                    : base("ReferenceIfBranch", RenderKind.Web)
-                {
-                    // The child widgets collection is registered first, then the custom style
-                    // property, which keeps the same order as the other kinds here.
-                    RegisterChildWidgetsCollectionMetadata(ChildWidgetsCollectionMetadata, false);
-                    foreach (Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata> prop in PropertiesPerParentKind)
-                        Register(prop.Left, prop.Right, false, true);
-                }
 
                 /// <summary>
                 /// Kept in step with the constructor: the only collection listed is the one

@@ -1,7 +1,7 @@
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Expressions;
@@ -224,16 +224,6 @@ namespace ServiceStudio.Model {
 				), o => ActualImagePropertyMetadata,
                 obj => obj.ActualImage,
                 (obj, val) => obj.ActualImage = val);
-
-
-            /// <summary>
-            /// Reads and writes go through BookKeepingUtils with the descriptor, not straight to
-            /// the field, so a direct field assignment elsewhere skips whatever that layer records.
-            /// </summary>
-            public AbstractImage ActualImage {
-                get { return BookKeepingUtils.ReadPropertyValue(ActualImagePropertyDescriptor, this); }
-                set { BookKeepingUtils.SetPropertyValue(ActualImagePropertyDescriptor, this, value); }
-            }
 
             private AbstractImage _actualImage;
 

@@ -124,10 +124,6 @@
                  }
              }
 
-             // This is the image object that Children exposes. It is not listed in any collection
-             // metadata above, so it is reached only through Children.
-             private AbstractImage _actualImage;
-
              private Enumerations.ImageType _type;
 
              private string _style;

@@ -84,17 +84,6 @@ namespace ServiceStudio.Model
 
             #region get_Example
 
-            /// <summary>
-            /// Gets the value for the @Example property, Example
-            /// </summary>
-            public global::System.String Example
-            {
-                get
-                {
-                    return _example;
-                }
-            }
-
             #endregion
             #region HasExample
 
@@ -159,17 +148,6 @@ namespace ServiceStudio.Model
             #endregion
             #region get_Style
 
-            /// <summary>
-            /// Gets the value for the @Style property, Style
-            /// </summary>
-            public global::System.String Style
-            {
-                get
-                {
-                    return _style;
-                }
-            }
-
             #endregion
             #region HasStyle
 
@@ -217,19 +195,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region get_ExtendedProperties
-
-            /// <summary>
-            /// Gets unmodifiable view of (ReferenceExtendedProperty) items contained in the @ExtendedProperties property.
-            /// </summary>
-            public IReadOnlyList<ReferenceExtendedProperty> ExtendedProperties
-            {
-                get
-                {
-                    // Callers get a read-only view, so the list can only change through the
-                    // Insert, InsertAt and Remove members below.
-                    return _extendedProperties.AsReadOnlyList();
-                }
-            }
 
             #endregion
             #region ExtendedPropertiesInsert
@@ -344,20 +309,6 @@ namespace ServiceStudio.Model
             }
 
             #endregion
-
-            public ReferenceInlineExpression(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent)
-            {
-                // Both constructors create the child sequence, so _extendedProperties holds a
-                // ChildSequence as soon as construction completes.
-                this.InitializeCollections();
-            }
-
-            internal ReferenceInlineExpression(BridaNia.ObjectKeys.ObjectKey objectKey) : base(objectKey)
-            {
-                // The key-based constructor is internal and takes an ObjectKey rather than a
-                // parent.
-                this.InitializeCollections();
-            }
 
             #region Visitor/Transformer/Loader related
 

@@ -12,7 +12,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.Interfaces;

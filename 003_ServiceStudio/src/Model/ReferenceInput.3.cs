@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
 using ServiceStudio.Resources;
@@ -253,19 +253,6 @@ namespace ServiceStudio.Model {
 			private delegate void WidthSetter(ReferenceInputFilename obj, string val);
 			private static WidthGetter _widthGetter;
 			private static WidthSetter _widthSetter;
-
-			/// <summary>
-			/// Stored as a free string with no parsing or unit check. Null and empty are kept as
-			/// given.
-			/// </summary>
-			public string Width {
-				get {
-				return _width;
-				}
-				set {
-				_width = value;
-				}
-			}
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginLeft
@@ -281,18 +268,6 @@ namespace ServiceStudio.Model {
 			private delegate void MarginLeftSetter(ReferenceInputFilename obj, string val);
 			private static MarginLeftGetter _marginLeftGetter;
 			private static MarginLeftSetter _marginLeftSetter;
-
-			/// <summary>
-			/// Same rules as Width: the string is stored unchanged.
-			/// </summary>
-			public string MarginLeft {
-				get {
-				return _marginLeft;
-				}
-				set {
-				_marginLeft = value;
-				}
-			}
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.MarginTop
@@ -308,19 +283,6 @@ namespace ServiceStudio.Model {
 			private delegate void MarginTopSetter(ReferenceInputFilename obj, string val);
 			private static MarginTopGetter _marginTopGetter;
 			private static MarginTopSetter _marginTopSetter;
-
-			/// <summary>
-			/// Same rules as Width. There is no effective counterpart for the top margin in the
-			/// property list.
-			/// </summary>
-			public string MarginTop {
-				get {
-				return _marginTop;
-				}
-				set {
-				_marginTop = value;
-				}
-			}
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.EffectiveWidth
@@ -336,19 +298,6 @@ namespace ServiceStudio.Model {
 			private delegate void EffectiveWidthSetter(ReferenceInputFilename obj, EffectiveWidthType val);
 			private static EffectiveWidthGetter _effectiveWidthGetter;
 			private static EffectiveWidthSetter _effectiveWidthSetter;
-
-			/// <summary>
-			/// Paired with Width but stored independently. Setting Width does not update this value
-			/// in the shown code.
-			/// </summary>
-			public EffectiveWidthType EffectiveWidth {
-				get {
-				return _effectiveWidth;
-				}
-				set {
-				_effectiveWidth = value;
-				}
-			}
 			#endregion
 
 			#region ServiceStudio.Model.WebWidgets.ReferenceInputFilename.EffectiveMarginLeft
@@ -364,19 +313,6 @@ namespace ServiceStudio.Model {
 			private delegate void EffectiveMarginLeftSetter(ReferenceInputFilename obj, EffectiveMarginLeftType val);
 			private static EffectiveMarginLeftGetter _effectiveMarginLeftGetter;
 			private static EffectiveMarginLeftSetter _effectiveMarginLeftSetter;
-
-			/// <summary>
-			/// Paired with MarginLeft and, like EffectiveWidth, held separately from the raw
-			/// string.
-			/// </summary>
-			public EffectiveMarginLeftType EffectiveMarginLeft {
-				get {
-				return _effectiveMarginLeft;
-				}
-				set {
-				_effectiveMarginLeft = value;
-				}
-			}
 			#endregion
 
 			#endregion

@@ -3,7 +3,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -30,7 +30,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.UI;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using BridaNia.Internal.Db;
 
 namespace ServiceStudio.Model {

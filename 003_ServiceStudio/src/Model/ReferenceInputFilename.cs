@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;

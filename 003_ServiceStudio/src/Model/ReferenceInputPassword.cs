@@ -14,7 +14,7 @@ using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

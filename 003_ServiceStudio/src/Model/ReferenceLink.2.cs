@@ -14,7 +14,7 @@ using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Impl;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -150,13 +150,6 @@ namespace ServiceStudio.Model {
             /// the setter so both paths behave alike.
             /// </summary>
             private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = SSSequence<AbstractReferenceTopLevelWidget>.Create(c => c.FromSystemStructure);
-
-            public IList<AbstractReferenceTopLevelWidget> ChildWidgets {
-                get { return _childWidgets; }
-                // Assigning wraps the given list in a new sequence with the same selector rather
-                // than storing the caller's list.
-                set { _childWidgets = SSSequence<AbstractReferenceTopLevelWidget>.Create(value, c => c.FromSystemStructure); }
-            }
 
             #endregion
 

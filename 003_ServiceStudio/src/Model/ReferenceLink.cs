@@ -13,19 +13,19 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Serialization;
     using BridaNia.Model.Implementation;
 
     public static partial class WebWidgets
     {
-        public sealed partial class ReferenceLink : AbstractReferenceSubmitWidget, ILink, ILinkWidgetSignature
+        public sealed partial class ReferenceLink : AbstractReferenceSubmitWidget, ILink, ILinkWidgetSignature, ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>
         {
             static ReferenceLink()
             {
@@ -83,7 +83,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Every child lives in the same collection, so the child argument is not used.
             /// </summary>
-            BridaNia.Model.Implementation.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>.GetChildCollectionMetadata(WebWidgets.AbstractReferenceTopLevelWidget child)
+            ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>.GetChildCollectionMetadata(WebWidgets.AbstractReferenceTopLevelWidget child)
             {
                 return ChildWidgetsCollectionMetadata;
             }

@@ -10,17 +10,18 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Common;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
+    using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
     using BridaNia.RuntimeCommon;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using ServiceStudio.Verify;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Serialization;
     using BridaNia.Model.Implementation;
 

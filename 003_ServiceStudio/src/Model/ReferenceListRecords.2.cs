@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// ReferenceListRecords implementation (Reference ListRecords).
         /// </summary>
-        public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IListRecords, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent
+        public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IListRecords, ServiceStudio.Model.Interfaces.ILegacyWidgetWithFormatting, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>
         {
             #region HasCollection
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects = true)

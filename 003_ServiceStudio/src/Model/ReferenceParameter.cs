@@ -492,18 +492,6 @@ namespace ServiceStudio.Model
 
             private System.DateTime _lastModifiedDate = default(DateTime);
 
-            public System.DateTime LastModifiedDate
-            {
-                get
-                {
-                    return _lastModifiedDate;
-                }
-                set
-                {
-                    SetLastModifiedDate(value, SetReason.PropertyChanged);
-                }
-            }
-
             private string _lastMergedBy = string.Empty;
 
             public string LastMergedBy
@@ -519,18 +507,6 @@ namespace ServiceStudio.Model
             }
 
             private System.DateTime _lastMergedDate = default(DateTime);
-
-            public System.DateTime LastMergedDate
-            {
-                get
-                {
-                    return _lastMergedDate;
-                }
-                set
-                {
-                    SetLastMergedDate(value, SetReason.PropertyChanged);
-                }
-            }
 
             #endregion
         }

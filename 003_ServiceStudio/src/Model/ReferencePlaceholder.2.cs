@@ -12,7 +12,7 @@ namespace ServiceStudio.Model {
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Model.HtmlModel;
-	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+	using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 	using BridaNia.Model;
 	using BridaNia.Model.Implementation;
 	using ServiceStudio.Serialization;

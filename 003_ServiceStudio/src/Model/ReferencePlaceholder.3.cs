@@ -1,5 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;

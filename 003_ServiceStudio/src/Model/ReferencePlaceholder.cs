@@ -17,6 +17,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Undo;
 using BridaNia.Model.Implementation.Enumerations;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
@@ -370,14 +371,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Properties
-            
-            /// <summary>
-            /// Gets the name of this <see cref="ReferencePlaceholder"/>.
-            /// </summary>
-            public sealed override string Name
-            {
-                get { return _name; }
-            }
             
             /// <summary>
             /// Sets the name to the specified <paramref name="value"/>.

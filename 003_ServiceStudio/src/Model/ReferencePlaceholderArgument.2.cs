@@ -8,10 +8,10 @@ using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
-using ServiceStudio.Model.ExtendedProperties;
+using static ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -114,74 +114,6 @@ namespace ServiceStudio.Model
                 {
                 }
             }
-
-            /// <summary>
-            /// The static constructor fills the shared descriptors and metadata before any instance
-            /// or Kind member uses them.
-            /// </summary>
-            static ReferencePlaceholderArgument()
-            {
-                PropertyDescriptorList = new List<PropertyDescriptor>();
-
-                // Placeholder
-                PlaceholderPropertyDescriptor = new PropertyDescriptor(
-                    "Placeholder",
-                    "Reference to the placeholder parameter.",
-                    typeof(IClientPlaceholderWidget),
-                    delegate(IObject obj) { return ((ReferencePlaceholderArgument)obj).Placeholder; },
-                    delegate(IObject obj, object val) { ((ReferencePlaceholderArgument)obj).Placeholder = (IClientPlaceholderWidget)val;},
-                    PreviousPlaceholderPropertyReference,
-                    delegate(ReferencePlaceholderArgument obj) { return obj.PreviousPlaceholderValue; },
-                    delegate(ReferencePlaceholderArgument obj, PreviousValue val) { obj.PreviousPlaceholderValue = val; },
-                    PropertyDescriptor.PropertyDescriptorFlags.Design);
-                // The second delegate always returns null for this metadata; the last one reads
-                // the current Placeholder.
-                PlaceholderPropertyMetadata = CreatePropertyMetadata(PlaceholderPropertyDescriptor, null,
-                    delegate(IObject obj) { return null; },
-                    delegate(ReferencePlaceholderArgument o) { return o.Placeholder; });
-
-                // The generic getter returns null and the generic setter does nothing, so this
-                // value is read and written only through the typed delegates on
-                // _previousPlaceholderValue.
-                PreviousPlaceholderValuePropertyDescriptor = new PropertyDescriptor(
-                    "PreviousPlaceholderValue",
-                    "Previous Reference to the placeholder parameter.",
-                    typeof(PreviousValue),
-                    delegate { return null;},
-                    delegate { },
-                    PreviousPlaceholderPropertyReference,
-                    delegate(ReferencePlaceholderArgument obj) { return obj._previousPlaceholderValue; },
-                    delegate(ReferencePlaceholderArgument obj, PreviousValue val) { obj._previousPlaceholderValue = val; },
-                    PropertyDescriptor.PropertyDescriptorFlags.Design);
-                PreviousPlaceholderValuePropertyMetadata = CreatePropertyMetadata(PreviousPlaceholderValuePropertyDescriptor, null,
-                    delegate(IObject obj) { return null; },
-                    delegate(ReferencePlaceholderArgument o) { return o.PreviousPlaceholderValue; });
-
-                // The child-widgets sequence is created through OwnerCollection's factory, and its
-                // changes are undoable because of IsUndoable.
-                ChildWidgetsCollectionDescriptor = new CollectionDescriptor(
-                    delegate(AbstractObject obj) { return ((ReferencePlaceholderArgument)obj)._childWidgets; },
-                    delegate(AbstractObject obj, ISSSequence<AbstractReferenceTopLevelWidget> val) { ((ReferencePlaceholderArgument)obj)._childWidgets = val; },
-                    OwnerCollection<AbstractReferenceTopLevelWidget>.Factory,
-                    (a) => a.FromSystemStructure,
-                    CollectionDescriptor.CollectionDescriptorFlags.IsUndoable |
-                        CollectionDescriptor.CollectionDescriptorFlags.HasDataContentCode);
-
-                // ChildWidgetsCollectionMetadata is built after its descriptor; the order of these
-                // static assignments matters because each metadata reads a descriptor set just
-                // above it.
-                ChildWidgetsCollectionMetadata = CreateCollectionMetadata(ChildWidgetsCollectionDescriptor, null,
-                    delegate(ReferencePlaceholderArgument o) { return o.ChildWidgets; });
-            }
-            //-------------------------------------------
-            // References
-            //-------------------------------------------
-            //Placeholder
-            private IClientPlaceholderWidget _placeholder;
-            //PreviousPlaceholder
-            private PreviousValue _previousPlaceholderValue;
-            //ChildWidgets
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
 
             //-------------------------------------------
             // Getters / Setters

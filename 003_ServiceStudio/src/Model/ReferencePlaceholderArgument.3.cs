@@ -4,7 +4,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
@@ -26,45 +26,17 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind
             {
-                #region Properties
-            #region Public Properties
-                /// <summary>
-                /// The name of the widget in the ESM
-                /// </summary>
-                public override string TagName => "NRWebWidgets.ReferencePlaceholderArgument";
-
-                /// <summary>
-                /// The name of the widget that is displayed in the Properties window and Eclipse
-                /// </summary>
-                public override string DisplayName => "PlaceholderArgument";
                 
                 /// <summary>
                 /// Icon metadata information used to show the TreeView icon for the element.
                 /// </summary>
                 public override Icon Icon => _icon;
+                #region Properties
+            #region Public Properties
                 #endregion
                 #endregion
 
                 #region Methods
-                /// <summary>
-                /// Creates an instance of the Reference object
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-                {
-                    // Called when a stored model is read. The key comes from the saved data, so
-                    // the new object keeps the identity it had when it was saved.
-                    return new ReferencePlaceholderArgument(key);
-                }
-                
-                /// <summary>
-                /// Creates an instance of the Reference object
-                /// </summary>
-                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
-                {
-                    // Builds the same type as the loader path, so a merged argument cannot differ
-                    // in kind from one read from storage.
-                    return new ReferencePlaceholderArgument(key);
-                }
                 
                 /// <summary>
                 /// Reference Instantiation.

@@ -2,7 +2,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -607,7 +607,7 @@ namespace ServiceStudio.Model
 
             string[] IHtmlElement.CssClasses { get { return BridaNia.RuntimeCommon.EmptyArray<string>.Instance; } }
 
-            ICustomWidget IObjectWithWidgets.CreateWidget(CustomObjectDescriptor customObjectDescriptor)
+            global::ServiceStudio.PluginAPI.Model.UI.ICustomWidget IObjectWithWidgets.CreateWidget(CustomObjectDescriptor customObjectDescriptor)
             {
                 return this.CreateWidget(customObjectDescriptor);
             }

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     
     public sealed partial class ReferenceProcess :
         AbstractObject,
-        IProcessSignature
+        IProcessSignature, IParent<AbstractProcessAction>, IParent<AbstractReferenceActivity>, IParent<ReferenceProcessInput>, IParent<ReferenceProcessOutput>
     {
         /// <summary>
         /// Lists the child collections that can directly hold an element of the given type. A type

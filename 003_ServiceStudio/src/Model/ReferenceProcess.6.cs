@@ -194,24 +194,6 @@ namespace ServiceStudio.Model
             return FolderPropertyMetadata;
         }
 
-        public string Name
-        {
-            get { return this._name; }
-            set { SetPropertyValue(ref this._name, value, this.GetNameMetadata()); }
-        }
-
-        public string Description
-        {
-            get { return this._description; }
-            set { SetPropertyValue(ref this._description, value, this.GetDescriptionMetadata()); }
-        }
-
-        public string Label
-        {
-            get { return this._label; }
-            set { SetPropertyValue(ref this._label, value, this.GetLabelMetadata()); }
-        }
-
         public bool ExposeEntity
         {
             get { return this._exposeEntity; }
@@ -282,34 +264,6 @@ namespace ServiceStudio.Model
         {
             get { return this._folder; }
             set { SetPropertyValue(ref this._folder, value, this.GetFolderMetadata()); }
-        }
-
-        /// <summary>
-        /// Child collections may be null until the first Add, which creates them. Readers must
-        /// check for null or use the Count and Enumerate helpers.
-        /// </summary>
-        public ISSSequence<Variables.ReferenceProcessInput> InputParameters
-        {
-            get { return this._inputParameters; }
-            set { SetPropertyValue(ref this._inputParameters, value, this.GetInputParametersMetadata()); }
-        }
-
-        public ISSSequence<Variables.ReferenceProcessOutput> OutputParameters
-        {
-            get { return this._outputParameters; }
-            set { SetPropertyValue(ref this._outputParameters, value, this.GetOutputParametersMetadata()); }
-        }
-
-        public ISSCollection<AbstractProcessAction> ProcessActions
-        {
-            get { return this._processActions; }
-            set { SetPropertyValue(ref this._processActions, value, this.GetProcessActionsMetadata()); }
-        }
-
-        public ISSCollection<AbstractReferenceActivity> ReferenceActivities
-        {
-            get { return this._referenceActivities; }
-            set { SetPropertyValue(ref this._referenceActivities, value, this.GetReferenceActivitiesMetadata()); }
         }
 
         /// <summary>

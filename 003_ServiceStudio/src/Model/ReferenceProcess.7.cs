@@ -17,7 +17,7 @@ using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using DebugInformation = BridaNia.Model.Implementation.DebugInformation;

@@ -5,7 +5,7 @@ using System.Linq;
 using ProcessActions;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -22,7 +22,7 @@ using ServiceStudio.CopyPaste;
 using Variables;
 
 namespace ServiceStudio.Model {
-    public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
+    public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
         #region IProcessSignature
 
         string IProcessSignature.CreatedBy {
@@ -425,6 +425,15 @@ namespace ServiceStudio.Model {
             SetName(value, SetReason.PropertyChanged);
         }
 
+        public string Label {
+            get {
+                return _label;
+            }
+            set {
+                SetLabel(value, SetReason.PropertyChanged);
+            }
+        }
+
         /// <summary>
         /// The public setters below all pass PropertyChanged. Only the undo machinery calls the
         /// private setters with another reason.
@@ -435,123 +444,6 @@ namespace ServiceStudio.Model {
             }
             set {
                 SetDescription(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public string Label {
-            get {
-                return _label;
-            }
-            set {
-                SetLabel(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public bool ExposeEntity {
-            get {
-                return _exposeEntity;
-            }
-            set {
-                SetExposeEntity(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public byte[] Image {
-            get {
-                return _image;
-            }
-            set {
-                SetImage(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public string CreatedBy {
-            get {
-                return _createdBy;
-            }
-            set {
-                SetCreatedBy(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public string LastModifiedBy {
-            get {
-                return _lastModifiedBy;
-            }
-            set {
-                SetLastModifiedBy(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public DateTime LastModifiedDate {
-            get {
-                return _lastModifiedDate;
-            }
-            set {
-                SetLastModifiedDate(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public string LastMergedBy {
-            get {
-                return _lastMergedBy;
-            }
-            set {
-                SetLastMergedBy(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public DateTime LastMergedDate {
-            get {
-                return _lastMergedDate;
-            }
-            set {
-                SetLastMergedDate(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public ObjectKey OriginalKey {
-            get {
-                return _originalKey;
-            }
-            set {
-                SetOriginalKey(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public string OriginalName {
-            get {
-                return _originalName;
-            }
-            set {
-                SetOriginalName(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public Guid FullSignatureHash {
-            get {
-                return _fullSignatureHash;
-            }
-            set {
-                SetFullSignatureHash(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public Guid CompatibilitySignatureHash {
-            get {
-                return _compatibilitySignatureHash;
-            }
-            set {
-                SetCompatibilitySignatureHash(value, SetReason.PropertyChanged);
-            }
-        }
-
-        public AbstractModelFolder Folder {
-            get {
-                return _folder;
-            }
-            set {
-                SetFolder(value, SetReason.PropertyChanged);
             }
         }
 

@@ -22,7 +22,7 @@ using Task = System.Threading.Tasks.Task;
 using ServiceStudio.Model.Interfaces;
 using System.Linq;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using System.Threading.Tasks;
 using ServiceStudio.Model;
 using BridaNia.MetaModel.Enumerations;

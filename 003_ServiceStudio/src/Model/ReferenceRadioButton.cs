@@ -20,13 +20,14 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
@@ -516,33 +517,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Style Properties
-
-            /// <summary>
-            /// Style classes.
-            /// </summary>
-            public string Style
-            {
-                get { return _style; }
-                set { SetStyle(value, SetReason.PropertyChanged); }
-            }
-
-            /// <summary>
-            /// Default style classes for the captions.
-            /// </summary>
-            public string DefaultCaptionStyle
-            {
-                get { return _defaultCaptionStyle; }
-                set { SetDefaultCaptionStyle(value, SetReason.PropertyChanged); }
-            }
-
-            /// <summary>
-            /// Default style classes for the values.
-            /// </summary>
-            public string DefaultValueStyle
-            {
-                get { return _defaultValueStyle; }
-                set { SetDefaultValueStyle(value, SetReason.PropertyChanged); }
-            }
 
             #endregion
 

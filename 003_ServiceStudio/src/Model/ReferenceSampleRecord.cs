@@ -18,7 +18,7 @@ using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescr
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ReferenceSampleRecord : AbstractSampleRecord, IReferenceElement
+    public sealed partial class ReferenceSampleRecord : AbstractSampleRecord, IReferenceElement, IParent<ReferenceSampleRecordAttributeValue>
     {
         public override sealed AbstractSampleRecordKind AbstractSampleRecordKind { get; } = AbstractSampleRecordKind<Kind>.Instance;
 

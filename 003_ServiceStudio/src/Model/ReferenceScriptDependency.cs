@@ -30,7 +30,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ExpressionParser = ServiceStudio.ExpressionParser.BridaNia_NET_;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Common;
 using ServiceStudio.WeakReferences;
 

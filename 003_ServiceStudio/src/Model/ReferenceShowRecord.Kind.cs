@@ -25,26 +25,6 @@ namespace ServiceStudio.Model
                         yield return WebWidgets.ReferenceShowRecord.RowsCollectionMetadata;
                     }
                 }
-
-                /// <summary>
-                /// The size and margin descriptors here are the shared ones from
-                /// AbstractReferenceTable, not ones owned by ReferenceShowRecord, so other
-                /// reference tables that use them expose the same properties.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return AbstractWidget.CustomStylePropertyDescriptor.WithMetadata(AbstractWidget.CustomStylePropertyMetadata);
-                        yield return WebWidgets.AbstractReferenceTable.WidthPropertyDescriptor.WithMetadata(WebWidgets.AbstractReferenceTable.WidthPropertyMetadata);
-                        yield return WebWidgets.AbstractReferenceTable.MarginLeftPropertyDescriptor.WithMetadata(WebWidgets.AbstractReferenceTable.MarginLeftPropertyMetadata);
-                        yield return WebWidgets.AbstractReferenceTable.MarginTopPropertyDescriptor.WithMetadata(WebWidgets.AbstractReferenceTable.MarginTopPropertyMetadata);
-                        // Effective width and effective left margin are listed next to width and
-                        // left margin as separate properties.
-                        yield return WebWidgets.AbstractReferenceTable.EffectiveWidthPropertyDescriptor.WithMetadata(WebWidgets.AbstractReferenceTable.EffectiveWidthPropertyMetadata);
-                        yield return WebWidgets.AbstractReferenceTable.EffectiveMarginLeftPropertyDescriptor.WithMetadata(WebWidgets.AbstractReferenceTable.EffectiveMarginLeftPropertyMetadata);
-                    }
-                }
             }
         }
     }

@@ -23,18 +23,6 @@ namespace ServiceStudio.Model
                         yield return AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
                     }
                 }
-
-                /// <summary>
-                /// Custom style is the only property a cell exposes, so it has no size or margin
-                /// properties of its own.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return AbstractWidget.CustomStylePropertyDescriptor.WithMetadata(AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
             }
         }
     }

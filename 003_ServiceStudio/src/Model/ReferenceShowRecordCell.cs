@@ -5,7 +5,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Scope;
 using ServiceStudio.WeakReferences;

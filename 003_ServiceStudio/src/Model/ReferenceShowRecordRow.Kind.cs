@@ -23,17 +23,6 @@ namespace ServiceStudio.Model
                         yield return WebWidgets.ReferenceShowRecordRow.CellsCollectionMetadata;
                     }
                 }
-
-                /// <summary>
-                /// Custom style is the only property a row exposes.
-                /// </summary>
-                protected override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return AbstractWidget.CustomStylePropertyDescriptor.WithMetadata(AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
             }
         }
     }

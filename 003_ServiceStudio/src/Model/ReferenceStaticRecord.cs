@@ -25,7 +25,7 @@ using System.Diagnostics;
 namespace ServiceStudio.Model {
 	/// <summary>
 	///   A reference element that represents a static record in the Aggregate </summary>
-	public sealed partial class ReferenceStaticRecord : AbstractStaticRecord, BridaNia.Model.Data.IRecordSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IReferenceElementWithUsage {
+	public sealed partial class ReferenceStaticRecord : AbstractStaticRecord, BridaNia.Model.Data.IRecordSignature, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IUserVisibleReferenceElement, ServiceStudio.Model.Interfaces.IReferenceElement, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement, ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon, ServiceStudio.Model.Interfaces.IReferenceElementWithUsage, Interfaces.IParent<ReferenceStaticRecordAttributeValue> {
 
 		#region Fields, Properties, Events, Constructors & Destructors
 
@@ -612,7 +612,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+		internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
 			base.MergeRegularProperties(skippedProperties);
 			// During merge the matched foreign object is always a ReferenceStaticRecord.
 			// Properties the match chooses to skip are collected for the caller instead of being

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Merge;
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Common.FeatureManagement;
@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Scope;
 
     public static partial class WebWidgets {
-        public sealed partial class ReferenceTable: AbstractReferenceTable, ITableWidgetSignature, ITable, ILegacyWidgetWithFormatting {
+        public sealed partial class ReferenceTable: AbstractReferenceTable, ITableWidgetSignature, ITable, ILegacyWidgetWithFormatting, IParent<WebWidgets.ReferenceTableRow> {
             #region AbstractObject Overrides
             internal override void MergeSequencesOrder() {
                 base.MergeSequencesOrder();

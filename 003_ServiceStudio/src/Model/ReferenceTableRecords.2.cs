@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Expressions;
 
@@ -32,74 +32,19 @@ namespace ServiceStudio.Model
             /// </summary>
             private bool _showHeader = false;
             private string _style;
-            public new string Style
-            {
-                get => _style;
-                set => _style = value;
-            }
             private string _headerStyle;
-            public new string HeaderStyle
-            {
-                get => _headerStyle;
-                set => _headerStyle = value;
-            }
             private string _oddLineStyle;
-            public new string OddLineStyle
-            {
-                get => _oddLineStyle;
-                set => _oddLineStyle = value;
-            }
             private string _evenLineStyle;
-            public new string EvenLineStyle
-            {
-                get => _evenLineStyle;
-                set => _evenLineStyle = value;
-            }
             private DesignMode _designMode;
-            public new DesignMode DesignMode
-            {
-                get => _designMode;
-                set => _designMode = value;
-            }
             /// <summary>
             /// Starts null and is meant to be assigned once. Read HeaderRow before assuming a
             /// header row exists.
             /// </summary>
             ReferenceTableRecordsHeaderRow _headerRow = null;
             /// <summary>
-            /// Exposes the row through the interface as its abstract type. The getter returns the
-            /// same instance as the typed property.
-            /// </summary>
-            AbstractReferenceTableHeaderRow ITableRecords.HeaderRow => HeaderRow;
-
-            public ReferenceTableRecordsHeaderRow HeaderRow
-            {
-                get => _headerRow;
-                set
-                {
-                    // Checks that no header row is set yet before storing the new one. Replacing
-                    // an existing row breaks that rule.
-                    DebugExtensions.MustNotBeSet(HeaderRow);
-                    _headerRow = value;
-                }
-            }
-            /// <summary>
             /// Starts null and, like the header row, is meant to be assigned once.
             /// </summary>
             ReferenceTableRecordsDataRow _dataRow = null;
-
-            AbstractReferenceTableDataRow ITableRecords.DataRow => DataRow;
-
-            public ReferenceTableRecordsDataRow DataRow
-            {
-                get => _dataRow;
-                set
-                {
-                    // Checks that no data row is set yet before storing the new one.
-                    DebugExtensions.MustNotBeSet(DataRow);
-                    _dataRow = value;
-                }
-            }
             #endregion
 
             #region PropertyMetadata

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
@@ -462,7 +462,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Scope cache for this cell; all of its behavior comes from the base cell scope cache.
             /// </summary>
-            public sealed partial class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
+            private sealed partial class ReferenceTableRecordsDataCellScopeCache : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeCache
             {
                 public ReferenceTableRecordsDataCellScopeCache(WebWidgets.ReferenceTableRecordsDataCell owner)
                     : base(owner)
@@ -476,7 +476,7 @@ namespace ServiceStudio.Model
             /// Scope entry that presents the cell in scope lookups. It implements
             /// ITableRecordsDataCell so scope users can read its width and style.
             /// </summary>
-            public sealed partial class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry, ITableRecordsDataCell
+            private sealed partial class ReferenceTableRecordsDataCellScopeEntry : WebWidgets.AbstractReferenceTableRecordsCell.AbstractReferenceTableRecordsCellScopeEntry, ITableRecordsDataCell
             {
                 public ReferenceTableRecordsDataCellScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, WebWidgets.ReferenceTableRecordsDataCell element)
                     : base(parent, context, element)

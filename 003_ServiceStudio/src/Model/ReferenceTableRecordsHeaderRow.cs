@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     /// </summary>
     public static partial class WebWidgets
     {
-        public sealed partial class ReferenceTableRecordsHeaderRow : ServiceStudio.Model.WebWidgets.AbstractReferenceTableRecordsRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow
+        public sealed partial class ReferenceTableRecordsHeaderRow : ServiceStudio.Model.WebWidgets.AbstractReferenceTableRecordsRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ITableRecordsHeaderRow, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell>
         {
             /// <summary>
             /// Prepares the Cells collection before its children are loaded; any other collection
@@ -170,26 +170,6 @@ namespace ServiceStudio.Model
             #endregion
 
             #region Properties
-
-            /// <summary>Gets a list of ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell contained in Cells already in order, as defined at design-time.</summary>
-            public ServiceStudio.Model.ISSSequence<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell> Cells
-            {
-                get
-                {
-                    return _cells;
-                }
-
-                // Assigning the same instance records nothing; any other assignment first records
-                // the old field value so the change can be undone.
-                private set
-                {
-                    if(!ReferenceEquals(_cells, value))
-                    {
-                        ServiceStudio.Undo.Operations.CreateChangeField(this, _cellsGetter, _cellsSetter);
-                        _cells = value;
-                    }
-                }
-            }
 
             #endregion
         }

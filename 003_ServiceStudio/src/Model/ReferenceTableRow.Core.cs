@@ -10,24 +10,6 @@ namespace ServiceStudio.Model
         {
             #region Initialize
 
-            static ReferenceTableRow()
-            {
-                // These let undo read and write _cells without a public setter.
-                _cellsGetter = obj => obj._cells;
-                _cellsSetter = (obj, val) => obj._cells = val;
-            }
-
-            /// <summary>Default constructor is private so it only reachable from within the class</summary>
-            private ReferenceTableRow(ServiceStudio.Model.WebWidgets.ReferenceTable parent) : base(parent)
-            {
-            }
-
-            /// <summary>Default constructor is private so it only reachable from within the class</summary>
-            private ReferenceTableRow(BridaNia.ObjectKeys.ObjectKey key) : base(key)
-            {
-                _cells = ServiceStudio.Model.Collections.EmptySequence<ServiceStudio.Model.WebWidgets.ReferenceTableCell>();
-            }
-
 #endregion
 
 #region InitializeCollectionDuringLoad

@@ -3,7 +3,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

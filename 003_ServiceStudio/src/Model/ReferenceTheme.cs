@@ -26,7 +26,7 @@ using BridaNia.Model.UI.Web;
 
 namespace ServiceStudio.Model;
 
-public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme
+public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme, IParent<ReferenceInvisibleWebStyleSheet>, IParent<ReferenceThemeValues>, IParent<ReferenceWebStyleSheet>
 {
     #region IThemeSignature Members
 
@@ -1379,7 +1379,7 @@ public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme
     /// Copies each own property from the matched foreign theme unless the match says to skip it.
     /// Skipped properties are collected so the caller can tell which values were left untouched.
     /// </summary>
-    internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+    internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
     {
         base.MergeRegularProperties(skippedProperties);
         var foreignObject = (ReferenceTheme)Match.ForeignObject;
@@ -1603,7 +1603,7 @@ public sealed partial class ReferenceTheme : AbstractTheme, IReferenceTheme
         throw new InvalidOperationException();
     }
 
-    public override IEnumerable<AbstractThemeValues> GetThemeValuesByProps(HashSet<string> props)
+    public override IEnumerable<AbstractThemeValues> GetThemeValuesByProps(System.Collections.Generic.HashSet<string> props)
     {
         throw new InvalidOperationException();
     }

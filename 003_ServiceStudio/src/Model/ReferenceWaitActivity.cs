@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
         ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.ISignatureVisibleReferenceElement,
         ServiceStudio.Model.Interfaces.IObjectWithWritableOriginalName, ServiceStudio.Model.Interfaces.IObjectWithOriginalName, ServiceStudio.Model.Interfaces.IReadOnlyObjectWithMutableName,
         ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IObjectWithChangeTracking, ServiceStudio.Model.Interfaces.IInputParametersProvider,
-        ServiceStudio.Model.Interfaces.IReferedByName
+        ServiceStudio.Model.Interfaces.IReferedByName, Interfaces.IParent<Variables.ReferenceActivityOutput>
     {
         #region Fields
 

@@ -4,7 +4,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

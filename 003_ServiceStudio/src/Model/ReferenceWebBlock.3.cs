@@ -5,7 +5,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -14,7 +14,7 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.DragDrop;
 using SkiaSharp;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Common;
@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     [SuppressMessage("Roslynator", "RCS1141:Add 'param' element to documentation comment.")]
     public sealed partial class ReferenceWebBlock
         : AbstractReferenceWebBlock,
-        IReferenceWebBlock
+        IReferenceWebBlock, IParent<JavaScript>, IParent<ReferenceCustomRuntimeProperty>, IParent<ReferenceReferenceParameter>, IParent<ReferenceSerializableInputParameter>, IParent<ReferenceValidRuntimeProperty>, IParent<ReferenceWebStyleSheet>
     {
         #region Children accessors
         

@@ -12,7 +12,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Commands;
 using C5;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
     /// Dependency in the Referenced ESpace that defines the type of element.
     /// For example where it defines that it is a Screen.
     /// </summary>
-    public sealed partial class ReferenceWebBlock
+    public sealed partial class ReferenceWebBlock : IParent<ReferenceWebBlockCustomEvent>, IParent<ReferenceWebStyleSheet>, IParent<RichJavaScript>, IParent<WebWidgets.AbstractReferenceTopLevelWidget>
     {
         // This is the only way I found to just define the members of an interface explicitely, so that intellisense doesn't mix
         // them with members that were in the interface before it was converted to interface + abstract class

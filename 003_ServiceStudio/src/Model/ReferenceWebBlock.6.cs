@@ -18,7 +18,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.WebWidgets.Interfaces;
 using ServiceStudio.Model.WebWidgets.Validations;
 using NamingCommands = ServiceStudio.Model.Commands.Naming;
@@ -27,6 +27,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI;
 using JetBrains.Annotations;
 using ServiceStudio.Common;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {

@@ -11,6 +11,7 @@ using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Widgets;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model {
 	public sealed partial class ReferenceWebBlock:

@@ -18,10 +18,11 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.ObjectKeys;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, IBlockEventSignature
+    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, IBlockEventSignature, IParent<ReferenceGenericInputParameter>
     {
         public sealed class Kind : AbstractCustomEventKind<Kind>
         {

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 			global::ServiceStudio.Model.Interfaces.IClientWebBlockInstanceWidget,
 			global::ServiceStudio.Model.Interfaces.IPlaceholdersConsumer,
 			global::ServiceStudio.Model.Interfaces.IClientPlaceholdersConsumer,
-			global::ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance
+			global::ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IParent<ReferenceArgument>, IParent<ServiceStudio.Model.NRWebWidgets.ReferencePlaceholderArgument>
 		{		
 	
 			#region IWidgetSignature

@@ -10,11 +10,11 @@ namespace ServiceStudio.Model {
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using ServiceStudio.Model.Variables;
-    using ServiceStudio.Model.WebWidgets;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Properties;
-    using ServiceStudio.Runtime;
+    using static ServiceStudio.Runtime;
     using ServiceStudio.Serialization;
     using ServiceStudio.WeakReferences;
     using BridaNia.Model;

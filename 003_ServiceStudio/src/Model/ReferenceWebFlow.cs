@@ -3,7 +3,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using System;

@@ -825,7 +825,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
             var foreignObject = (ReferenceWebStyleSheet)Match.ForeignObject;

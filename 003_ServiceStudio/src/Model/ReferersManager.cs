@@ -15,21 +15,9 @@ namespace ServiceStudio.Model
             where ReferredType : IObject
         {
             #region Constructors
-            /// <summary>
-            /// The ignoreRefererType argument is not used here.
-            /// </summary>
-            public ReferersManager(ESpace ownerESpace, bool ignoreRefererType)
-            {
-                OwnerESpace = ownerESpace;
-            }
             #endregion //Constructors
 
             #region Public Methods
-            public IEnumerable<CompoundKey> GetReferers(ReferredType referedObj)
-            {
-                var abstractReferedObj = referedObj.AsAbstractObject;
-                return GetReferers(abstractReferedObj.CollectionMetadata.Index, abstractReferedObj.Key);
-            }
 
             public IEnumerable<CompoundKey> GetReferers<ObjectType>(ReferredType referedObj) where ObjectType : IObject
             {
@@ -72,26 +60,9 @@ namespace ServiceStudio.Model
                 AbstractObject referedAbstractObj = referedObj.AsAbstractObject;
                 base.OnDelete(new CompoundKeyPart(referedAbstractObj.CollectionMetadata.Index.ToLocalKeyValue(), referedAbstractObj.Key));
             }
-
-            public override void Clear()
-            {
-                // Clearing bypasses the undo operations, so it is only allowed while change
-                // tracking is off.
-                OwnerESpace.TrackChanges.MustBeFalse();
-                base.Clear();
-            }
             #endregion //Public Methods
 
             #region Overriden Methods
-            protected override void CreateAddRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
-            {
-                AddRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
-            }
-
-            protected override void CreateRemoveRefererOperation(Type type, CompoundKeyPart referedObjKeyPart, CompoundKey refererCompoundKey)
-            {
-                RemoveRefererOperation.Create(OwnerESpace, this, type, referedObjKeyPart, refererCompoundKey);
-            }
             #endregion //Overriden Methods
         }
     }

@@ -6,7 +6,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.ExtendedProperties;
+using static ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;

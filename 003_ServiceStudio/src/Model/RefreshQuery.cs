@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Nodes
     {
-        public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode
+        public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode, IParent<AbstractMetadata>, IParent<Argument>
         {
             #region Properties & Methods for IFlowNode
             

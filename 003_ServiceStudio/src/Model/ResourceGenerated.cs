@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 #pragma warning disable 0618
 namespace ServiceStudio.Model
 {
@@ -45,7 +46,7 @@ namespace ServiceStudio.Model
 	
 	public sealed partial class Resource : AbstractResource, ServiceStudio.Model.Interfaces.ITopLevelReferenceableElement,
 		BridaNia.Model.Data.IResource, BridaNia.Model.Data.IResourceSignature,
-		ServiceStudio.Model.Interfaces.IObjectWithWritableName
+		ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<AbstractMetadata>
 	{
 		#region Kind
 		public sealed class Kind : AbstractResourceKind<Resource.Kind>

@@ -30,7 +30,7 @@ using ServiceStudio.DragDrop;
 /// <summary>
 /// External JavaScript Code
 /// </summary>
-public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject {
+public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject, IParent<AbstractMetadata> {
 
     private void SetValue(AbstractExpression? value, SetReason reason) {
         // Setting the same expression again does nothing, so no undo entry or update event is
@@ -432,7 +432,7 @@ public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject
         }
     }
 
-    internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties) {
+    internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
         base.MergeExpressionsAndSQLExpressions(skippedProperties);
         RichJavaScript foreignObject = (RichJavaScript) Match!.ForeignObject!;
         // A skipped property is collected so the caller can leave it out of later merge event

@@ -144,10 +144,8 @@ namespace ServiceStudio.Model
 				((IBinaryDeserializer)reader).Read<IUserRaisableException>(out _exception);
 			}
 
-			#endregion
-
-			#region Properties
-
+			
+			
 			public IUserRaisableException Exception
 			{
 				get { return _exception; }
@@ -158,6 +156,10 @@ namespace ServiceStudio.Model
 			{
 				get { return _message; }
 			}
+
+			#endregion
+
+			#region Properties
 
 			public sealed override string DisplayName
 			{

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System.Collections;
 using System.Linq;
 using BridaNia.Model;
@@ -25,12 +26,13 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using NRNodes = CardServer.Model.Nodes;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 namespace ServiceStudio.Model { 
 
 	public static partial class Nodes {
 	
 
-		public sealed partial class SMSDestination: AbstractDestinationNode {
+		public sealed partial class SMSDestination: AbstractDestinationNode, IParent<Argument> {
 			/// <summary>
 			/// Maps a requested child type to the collections on this node that may hold such
 			/// children directly. Argument-typed requests only ever resolve to the Arguments

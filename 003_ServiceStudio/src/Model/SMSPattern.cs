@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
         ISMSPropertiesReferer,
         IObjectWithDestinationProperty,
         IObjectWithPropertiesReferedByName,
-        IIntermediateObject
+        IIntermediateObject, IParent<AbstractMetadata>, IParent<Argument>, IParent<SMSPatternToken>
     {
 /// <summary>
 /// Defines the kind of an <see cref="SMSPattern"/> object.

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.CrashAPI;
     using ServiceStudio.Commands;
-    using ServiceStudio.Undo.Operations;
+    using static ServiceStudio.Undo.Operations;
     using ServiceStudio.Hashes;
     using BridaNia.Communication;
     using ServiceStudio.PluginAPI.Commands;

@@ -1,6 +1,6 @@
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 
 	public static partial class Flows
     {
-		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination
+		public sealed partial class SMSScreenAction : AbstractScreenActionFlow, ISMSDestination, IParent<Variables.URLSerializableInputParameter>
 		{
 			/// <summary>
 			/// Maps a requested element type to the child collections of this action that may

@@ -355,17 +355,6 @@ namespace ServiceStudio.Model
                         return Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
-                
-                public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        // An If holds branches rather than widgets directly. Nested elements live
-                        // one level down, inside each branch.
-                        yield return BranchesCollectionMetadata;
-                    }
-                }
 
                 static Kind()
                 {

@@ -8,6 +8,7 @@ namespace ServiceStudio.Model {
     using BridaNia.FrameworkExtensions;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Model.PropertyDescriptors;
+    using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
     using ServiceStudio.Model.Interfaces;
     using RuntimeCommon = BridaNia.RuntimeCommon;
     using BridaNia.RuntimeCommon;

@@ -123,30 +123,6 @@ namespace ServiceStudio.Model
             #region Serializable Properties
 
             /// <summary>
-            /// See RecordSourcePropertyDescriptor
-            /// </summary>
-            public static PropertyDescriptor SourceRecordPropertyDescriptor
-                = new ShadowPropertyDescriptor(RecordSourcePropertyDescriptor, x => x["SourceRecord"] is not null, x => x["SourceRecord"], StringConstraint.Create(PropertyNames.SourceRecord));
-            /// <summary>
-            /// Saved as "SourceRecord" but shadows the general record source property. Its value is
-            /// constrained as a string under the SourceRecord property name.
-            /// </summary>
-            public static PropertyMetadata SourceRecordPropertyMetadata = PropertyMetadata.CreateFromDescriptor(SourceRecordPropertyDescriptor);
-
-            /// <summary>
-            /// The type of the widget's source record.
-            ///
-            /// For an empty widget in edit mode.
-            /// </summary>
-            public static PropertyDescriptor TypePropertyDescriptor
-                = new ShadowPropertyDescriptor(RecordTypePropertyDescriptor, x => x["Type"] is not null, x => x["Type"]);
-            /// <summary>
-            /// Read from the "Type" attribute when present, otherwise from the general record type
-            /// property.
-            /// </summary>
-            public static PropertyMetadata TypePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TypePropertyDescriptor);
-
-            /// <summary>
             /// These properties will be explicitly serialized on a ListRecords widget's Master child widget, therefore we
             /// hide these properties so as to not let the user touch them. This also prevents them from being accidentally serialized on other widgets.
             /// </summary>
@@ -157,10 +133,6 @@ namespace ServiceStudio.Model
             /// "Offline" or "Entity". All are hidden, so the editor never shows them here.
             /// </summary>
             public static PropertyMetadata OfflinePropertyMetadata = PropertyMetadata.CreateFromDescriptor(OfflinePropertyDescriptor);
-
-            public static PropertyDescriptor MasterEntityPropertyDescriptor
-                = new AliasPropertyDescriptor(EntitySource.MasterEntityPropertyDescriptor, "Entity") { Hidden = true };
-            public static PropertyMetadata MasterEntityPropertyMetadata = PropertyMetadata.CreateFromDescriptor(MasterEntityPropertyDescriptor);
 
             public static PropertyDescriptor ListRecords_MasterExtPropertyDescriptor
                 = new AliasPropertyDescriptor(EntitySource.MasterExtPropertyDescriptor, "Ext") { Hidden = true };

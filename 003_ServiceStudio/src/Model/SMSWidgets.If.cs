@@ -31,18 +31,6 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind : AbstractTopLevelWidgetKind<Kind>
             {
-                /// <summary>
-                /// Properties in editor order: custom style, then Condition, then DesignMode.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create((PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)If.ConditionPropertyDescriptor  , If.ConditionPropertyMetadata  );
-                        yield return Pair.Create((PropertyDescriptor)If.DesignModePropertyDescriptor , If.DesignModePropertyMetadata );
-                    }
-                }
 
                 /// <summary>
                 /// List of the owned collections' metadata.

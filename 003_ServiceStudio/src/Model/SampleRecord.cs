@@ -22,10 +22,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
-    using ServiceStudio.Undo.Operations;
+    using static ServiceStudio.Undo.Operations;
     using ServiceStudio.WeakReferences;
 
-    public sealed partial class SampleRecord : AbstractSampleRecord
+    public sealed partial class SampleRecord : AbstractSampleRecord, IParent<AbstractMetadata>, IParent<SampleRecordAttributeValue>
     {
         sealed public override AbstractSampleRecordKind AbstractSampleRecordKind
         {

@@ -133,15 +133,6 @@ namespace ServiceStudio.Model
                 o => DescriptionPropertyMetadata,
                 o => o.Description,
                 (o, val) => o.Description = val);
-
-        /// <summary>
-        /// String property "Description".
-        /// </summary>
-        [PublicAPI]
-        public string Description {
-            get { return DescriptionPropertyDescriptor.GetValue(this); }
-            set { DescriptionPropertyDescriptor.SetValue(this, value); }
-        }
         
         public static readonly StringPropertyDescriptor<WebScreen> TitlePropertyDescriptor =
             new StringPropertyDescriptor<WebScreen>(
@@ -149,15 +140,6 @@ namespace ServiceStudio.Model
                 o => TitlePropertyMetadata,
                 o => o.Title,
                 (o, val) => o.Title = val, true);
-
-        /// <summary>
-        /// String property "Title".
-        /// </summary>
-        [PublicAPI]
-        public string Title {
-            get { return TitlePropertyDescriptor.GetValue(this); }
-            set { TitlePropertyDescriptor.SetValue(this, value); }
-        }
 
         /// <summary>
         /// Returns the alternative title for the screen (without HTM tags)
@@ -257,15 +239,6 @@ namespace ServiceStudio.Model
                 o => PublicPropertyMetadata,
                 o => o.Public,
                 (o, val) => o.Public = val);
-    
-        /// <summary>
-        /// Collection property "Permissions".
-        /// </summary>
-        [PublicAPI]
-        public ISSCollection<Permission> Permissions {
-            get { return _permissions; }
-            private set { _permissions = value; }
-        }
         
         /// <summary>
         /// Getter for a child collection by kind.

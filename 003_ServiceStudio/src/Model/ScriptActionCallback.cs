@@ -886,7 +886,7 @@ namespace ServiceStudio.Model
                 OnPropertyUpdate(PreviousScriptActionValuePropertyMetadata);
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 

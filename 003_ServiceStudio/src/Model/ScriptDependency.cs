@@ -21,7 +21,7 @@ using ServiceStudio.Scope;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model {
-  public sealed partial class ScriptDependency : AbstractScriptDependency {
+  public sealed partial class ScriptDependency : AbstractScriptDependency, IParent<AbstractMetadata> {
 
 #region Class : Kind
 

@@ -4,7 +4,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
@@ -107,24 +107,9 @@ namespace ServiceStudio.Model
                     return BaseIsAllowedInKind(parentKind) &&
                         parentKind == AbstractObjectKind<ESpace.Kind>.Instance;
                 }
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-                {
-                    // Shared with TutorialBlock, which returns the same unit class.
-                    get { return BridaNia.Model.Implementation.SoftwareUnitClass.Tutorial; }
-                }
-                #endregion
 
-                #region Public Methods
-
-                /// <summary>
-                /// The Model Tree node folder name.
-                /// </summary>
-                protected override String ESpaceTreeFolder => "Tutorials";
-
-                #endregion
-
-                #region Public Properties
-
+                
+                
                 public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
                 {
                     get
@@ -135,6 +120,13 @@ namespace ServiceStudio.Model
                         yield return new BridaNia.RuntimeCommon.Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(Tutorial.FolderPropertyDescriptor, Tutorial.FolderPropertyMetadata);
                     }
                 }
+                #endregion
+
+                #region Public Methods
+
+                #endregion
+
+                #region Public Properties
 
                 public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
                 {

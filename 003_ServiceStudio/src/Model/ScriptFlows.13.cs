@@ -42,32 +42,6 @@ namespace ServiceStudio.Model
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return AbstractFlow.MetadataCollectionMetadata;
                 }
-
-                /// <summary>
-                /// Order here is the order consumers receive the pairs in, so reordering may change
-                /// how settings are listed in the editor.
-                /// </summary>
-                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create((PropertyDescriptor)AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor,
-                                             AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)NamePropertyDescriptor, NamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DescriptionPropertyDescriptor,
-                                                 DescriptionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)TutorialWindowPositionPropertyDescriptor,
-                                                 TutorialWindowPositionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)UsesMultipleESpacesPropertyDescriptor,
-                                                 UsesMultipleESpacesPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)WindowTitlePropertyDescriptor,
-                                                 WindowTitlePropertyMetadata);
-                        // Folder is listed because this kind implements IObjectWithModelFolder;
-                        // Tutorial implements it too but yields no properties.
-                        yield return Pair.Create((PropertyDescriptor)FolderPropertyDescriptor,
-                                                 FolderPropertyMetadata);
-                    }
-                }
             }
         }
 
@@ -80,19 +54,6 @@ namespace ServiceStudio.Model
                     yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
                     yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
                     yield return AbstractFlow.MetadataCollectionMetadata;
-                }
-
-                /// <summary>
-                /// A preparation flow exposes only the shared read-only-sessions setting; it has no
-                /// name, message or validation flag.
-                /// </summary>
-                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create((PropertyDescriptor)AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor,
-                                             AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-                    }
                 }
             }
         }
@@ -110,22 +71,6 @@ namespace ServiceStudio.Model
                     // shared set.
                     yield return AbstractTaskValidations.LocalVariablesCollectionMetadata;
                 }
-
-                private IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create((PropertyDescriptor)AbstractFlow.UserReadOnlySessionsInScreensPropertyDescriptor,
-                                             AbstractFlow.UserReadOnlySessionsInScreensPropertyMetadata);
-                        // HasValidations comes from the shared validations base, so it appears for
-                        // both AppliesTo and TaskValidations.
-                        yield return Pair.Create((PropertyDescriptor)AbstractTaskValidations.HasValidationsPropertyDescriptor,
-                                             AbstractTaskValidations.HasValidationsPropertyMetadata);
-                        // Message is the only property declared on this kind itself rather than on
-                        // a base flow class.
-                        yield return Pair.Create((PropertyDescriptor)MessagePropertyDescriptor, MessagePropertyMetadata);
-                    }
-                }
             }
         }
 
@@ -141,17 +86,6 @@ namespace ServiceStudio.Model
                     // Tutorial is the only kind here that holds an AppliesTo collection, which
                     // ties it to the AppliesTo validation flows.
                     yield return AppliesToCollectionMetadata;
-                }
-
-                private new IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // Yields nothing, so a Tutorial flow exposes no editable properties of its
-                        // own here; the 'new' modifier hides any inherited Properties member
-                        // rather than extending it.
-                        yield break;
-                    }
                 }
             }
         }

@@ -486,57 +486,149 @@ namespace ServiceStudio.Model
             }
             
             /// <summary>
-            /// Public setters always pass PropertyChanged as the reason. For Folder, this means
-            /// every public assignment goes through folder validation.
+            /// Assigning here also updates the referer lists of the old and new folders.
             /// </summary>
-            public TutorialType TutorialType
+            public AbstractModelFolder Folder
             {
                 get
                 {
-                    return _tutorialType;
+                    return _folder;
                 }
                 set
                 {
-                    SetTutorialType(value, SetReason.PropertyChanged);
+                    SetFolder(value, SetReason.PropertyChanged);
                 }
             }  
             
-            public bool OpenInBrowser
+            public string BaselineSolutionResourceName
             {
                 get
                 {
-                    return _openInBrowser;
+                    return _baselineSolutionResourceName;
                 }
                 set
                 {
-                    SetOpenInBrowser(value, SetReason.PropertyChanged);
+                    SetBaselineSolutionResourceName(value, SetReason.PropertyChanged);
                 }
             }  
             
-            public TutorialColumn TutorialColumn
+            public string BaselineSolutionName
             {
                 get
                 {
-                    return _tutorialColumn;
+                    return _baselineSolutionName;
                 }
                 set
                 {
-                    SetTutorialColumn(value, SetReason.PropertyChanged);
+                    SetBaselineSolutionName(value, SetReason.PropertyChanged);
                 }
             }  
             
-            /// <summary>
-            /// Reads return the normalised form, which may differ from the string last assigned.
-            /// </summary>
-            public string Category
+            public string BaselineESpaceInitialObject
             {
                 get
                 {
-                    return _category;
+                    return _baselineESpaceInitialObject;
                 }
                 set
                 {
-                    SetCategory(value, SetReason.PropertyChanged);
+                    SetBaselineESpaceInitialObject(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public string BaselineESpaceName
+            {
+                get
+                {
+                    return _baselineESpaceName;
+                }
+                set
+                {
+                    SetBaselineESpaceName(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public string BaselineResourceName
+            {
+                get
+                {
+                    return _baselineResourceName;
+                }
+                set
+                {
+                    SetBaselineResourceName(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public BaselineType BaselineType
+            {
+                get
+                {
+                    return _baselineType;
+                }
+                set
+                {
+                    SetBaselineType(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public int? HelpTopicId
+            {
+                get
+                {
+                    return _helpTopicId;
+                }
+                set
+                {
+                    SetHelpTopicId(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public int? ComponentId
+            {
+                get
+                {
+                    return _componentId;
+                }
+                set
+                {
+                    SetComponentId(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public string ForumTopic
+            {
+                get
+                {
+                    return _forumTopic;
+                }
+                set
+                {
+                    SetForumTopic(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public string PDFResourceName
+            {
+                get
+                {
+                    return _pdfResourceName;
+                }
+                set
+                {
+                    SetPDFResourceName(value, SetReason.PropertyChanged);
+                }
+            }  
+            
+            public bool IsReadOnlyTutorial
+            {
+                get
+                {
+                    return _isReadOnlyTutorial;
+                }
+                set
+                {
+                    SetIsReadOnlyTutorial(value, SetReason.PropertyChanged);
                 }
             }  
             
@@ -555,150 +647,58 @@ namespace ServiceStudio.Model
                 }
             }  
             
-            public bool IsReadOnlyTutorial
+            /// <summary>
+            /// Reads return the normalised form, which may differ from the string last assigned.
+            /// </summary>
+            public string Category
             {
                 get
                 {
-                    return _isReadOnlyTutorial;
+                    return _category;
                 }
                 set
                 {
-                    SetIsReadOnlyTutorial(value, SetReason.PropertyChanged);
+                    SetCategory(value, SetReason.PropertyChanged);
                 }
             }  
             
-            public string PDFResourceName
+            public TutorialColumn TutorialColumn
             {
                 get
                 {
-                    return _pdfResourceName;
+                    return _tutorialColumn;
                 }
                 set
                 {
-                    SetPDFResourceName(value, SetReason.PropertyChanged);
+                    SetTutorialColumn(value, SetReason.PropertyChanged);
                 }
             }  
             
-            public string ForumTopic
+            public bool OpenInBrowser
             {
                 get
                 {
-                    return _forumTopic;
+                    return _openInBrowser;
                 }
                 set
                 {
-                    SetForumTopic(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public int? ComponentId
-            {
-                get
-                {
-                    return _componentId;
-                }
-                set
-                {
-                    SetComponentId(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public int? HelpTopicId
-            {
-                get
-                {
-                    return _helpTopicId;
-                }
-                set
-                {
-                    SetHelpTopicId(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public BaselineType BaselineType
-            {
-                get
-                {
-                    return _baselineType;
-                }
-                set
-                {
-                    SetBaselineType(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public string BaselineResourceName
-            {
-                get
-                {
-                    return _baselineResourceName;
-                }
-                set
-                {
-                    SetBaselineResourceName(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public string BaselineESpaceName
-            {
-                get
-                {
-                    return _baselineESpaceName;
-                }
-                set
-                {
-                    SetBaselineESpaceName(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public string BaselineESpaceInitialObject
-            {
-                get
-                {
-                    return _baselineESpaceInitialObject;
-                }
-                set
-                {
-                    SetBaselineESpaceInitialObject(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public string BaselineSolutionName
-            {
-                get
-                {
-                    return _baselineSolutionName;
-                }
-                set
-                {
-                    SetBaselineSolutionName(value, SetReason.PropertyChanged);
-                }
-            }  
-            
-            public string BaselineSolutionResourceName
-            {
-                get
-                {
-                    return _baselineSolutionResourceName;
-                }
-                set
-                {
-                    SetBaselineSolutionResourceName(value, SetReason.PropertyChanged);
+                    SetOpenInBrowser(value, SetReason.PropertyChanged);
                 }
             }  
             
             /// <summary>
-            /// Assigning here also updates the referer lists of the old and new folders.
+            /// Public setters always pass PropertyChanged as the reason. For Folder, this means
+            /// every public assignment goes through folder validation.
             /// </summary>
-            public AbstractModelFolder Folder
+            public TutorialType TutorialType
             {
                 get
                 {
-                    return _folder;
+                    return _tutorialType;
                 }
                 set
                 {
-                    SetFolder(value, SetReason.PropertyChanged);
+                    SetTutorialType(value, SetReason.PropertyChanged);
                 }
             }  
             

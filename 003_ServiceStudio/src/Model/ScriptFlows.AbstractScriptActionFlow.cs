@@ -5,10 +5,10 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -27,6 +27,8 @@ namespace ServiceStudio.Model {
 			/// Sealed so every subclass reports the same scope kind; subclasses vary only through
 			/// AbstractScriptActionFlowKind.
 			/// </summary>
+			public abstract AbstractScriptActionFlowKind AbstractScriptActionFlowKind { get; }
+
 			public sealed override AbstractFlowWithScopeKind AbstractFlowWithScopeKind { get { return AbstractScriptActionFlowKind; } }
 			public override bool IsMetaObject { get { return true; } }
 

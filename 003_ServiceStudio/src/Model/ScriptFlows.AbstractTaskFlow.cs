@@ -13,6 +13,8 @@ namespace ServiceStudio.Model {
 			/// Sealed so every task flow and its subclasses report the same script action flow
 			/// kind.
 			/// </summary>
+			public abstract AbstractTaskFlowKind AbstractTaskFlowKind { get; }
+
 			public sealed override AbstractScriptActionFlowKind AbstractScriptActionFlowKind { get { return AbstractTaskFlowKind; } }
 
 			protected AbstractTaskFlow(AbstractObject parent) : base(parent) {

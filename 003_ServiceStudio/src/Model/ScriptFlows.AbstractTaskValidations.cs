@@ -13,11 +13,11 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ScriptNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.ScriptNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using TutorialWidgets = ServiceStudio.Model.SpecialObjects.TutorialWidgets;
 using ServiceStudio.Serialization;
@@ -29,13 +29,15 @@ namespace ServiceStudio.Model {
 	public static partial class ScriptFlows {
 		
 		[UsedImplicitly]
-		public abstract partial class AbstractTaskValidations : AbstractScriptActionFlow {
+		public abstract partial class AbstractTaskValidations : AbstractScriptActionFlow, IParent<LocalVariable> {
 
 
 			#region FlowKind
 			/// <summary>
 			/// Sealed so every subclass is classified under this kind.
 			/// </summary>
+			public abstract AbstractTaskValidationsKind AbstractTaskValidationsKind { get; }
+
 			public sealed override AbstractScriptActionFlowKind AbstractScriptActionFlowKind { get { return AbstractTaskValidationsKind; } }
 			#endregion
 

@@ -109,16 +109,18 @@ namespace ServiceStudio.Model
             {
                 return obj._windowTitle;
             };
+            public static readonly PropertyMetadata WindowTitlePropertyMetadata = new PropertyMetadata("WindowTitle", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata UsesMultipleESpacesPropertyMetadata = new PropertyMetadata("UsesMultipleESpaces", null, false, "false", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata TutorialWindowPositionPropertyMetadata = new PropertyMetadata("TutorialWindowPosition", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
+            public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, "", true, false, false, false, true, false, false, false, false, false, false, false, false, false);
+
+            
+            
+            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, "", false, false, false, false, false, true, false, false, false, false, false, true, false, false);
 
             #endregion
 
             #region Meta-data initialization
-
-            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, "", false, false, false, false, false, true, false, false, false, false, false, true, false, false);
-            public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, "", true, false, false, false, true, false, false, false, false, false, false, false, false, false);
-            public static readonly PropertyMetadata TutorialWindowPositionPropertyMetadata = new PropertyMetadata("TutorialWindowPosition", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
-            public static readonly PropertyMetadata UsesMultipleESpacesPropertyMetadata = new PropertyMetadata("UsesMultipleESpaces", null, false, "false", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
-            public static readonly PropertyMetadata WindowTitlePropertyMetadata = new PropertyMetadata("WindowTitle", null, false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false);
 
             /// <summary>
             /// The default-value delegate returns null, so the name has no default. Writes go

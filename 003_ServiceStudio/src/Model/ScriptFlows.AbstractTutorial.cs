@@ -15,6 +15,8 @@ namespace ServiceStudio.Model {
 			/// <summary>
 			/// Sealed so every tutorial reports the same task flow kind.
 			/// </summary>
+			public abstract AbstractTutorialKind AbstractTutorialKind { get; }
+
 			public sealed override AbstractTaskFlowKind AbstractTaskFlowKind { get { return AbstractTutorialKind; } }
 
 		#region Setters

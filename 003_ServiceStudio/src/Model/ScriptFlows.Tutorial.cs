@@ -14,7 +14,7 @@ namespace ServiceStudio.Model
 {
     public static partial class ScriptFlows
     {
-        public sealed partial class Tutorial : ScriptFlows.AbstractTutorial
+        public sealed partial class Tutorial : ScriptFlows.AbstractTutorial, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>
         {
             /// <summary>
             /// Lists every child collection of a tutorial that may hold an object of the given
@@ -578,27 +578,6 @@ namespace ServiceStudio.Model
 }
             }
 
-            public  ServiceStudio.Model.ScriptFlows.AppliesTo AppliesTo {
-                get {
-                    return _appliesTo; 
-                }
-                // The setter is private so that the slot is changed only through AddChild and
-                // RemoveChild, which add the scope-cache handling and the change notifications.
-                private set {
-                    // Compares references, not values, so an undo step is recorded only when a
-                    // different object (or null) is assigned. Setting the same instance again
-                    // changes nothing and adds no undo entry.
-                    if (!((object)_appliesTo == (object)value)) 
-                    {
-                        // The undo operation is created before the field is written, so it can
-                        // capture the old value through the getter. Moving it after the assignment
-                        // would make undo restore the new value.
-                        ServiceStudio.Undo.Operations.CreateChangeField<global::ServiceStudio.Model.ScriptFlows.Tutorial,global::ServiceStudio.Model.ScriptFlows.AppliesTo>(this, _appliesToGetter, _appliesToSetter);
-                        _appliesTo =value;
-                    }
-                }
-            }
-
             /// <summary>
             /// Enumerates the AppliesTo slot first, then the inherited collections: nodes shown in
             /// the tree, nodes not shown, and metadata.
@@ -699,14 +678,14 @@ namespace ServiceStudio.Model
                 OnAfterChildUpdated(child);
             }
 
-            ServiceStudio.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.GetChildCollectionMetadata(ServiceStudio.Model.ScriptFlows.AppliesTo child)
+            ServiceStudio.Model.CollectionMetadata ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.GetChildCollectionMetadata(ServiceStudio.Model.ScriptFlows.AppliesTo child)
             {
                 // Every AppliesTo child belongs to the same single collection, so the child
                 // argument is not consulted.
                 return   global::ServiceStudio.Model.ScriptFlows.Tutorial.AppliesToCollectionMetadata;
             }
 
-            ServiceStudio.Model.Interfaces.ISSCollection<ServiceStudio.Model.ScriptFlows.AppliesTo> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.GetChildCollection(ServiceStudio.Model.ScriptFlows.AppliesTo child)
+            ServiceStudio.Model.ISSCollection<ServiceStudio.Model.ScriptFlows.AppliesTo> ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.ScriptFlows.AppliesTo>.GetChildCollection(ServiceStudio.Model.ScriptFlows.AppliesTo child)
             {
                 // The child argument is ignored. The result is always the current single-slot
                 // sequence, which may hold nothing.

@@ -31,23 +31,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public new sealed partial class Kind : AbstractTutorialKind<Tutorial.Kind>
 			{
-				public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-				{
-					get
-					{
-						// The flow node collections come first, then metadata, then the AppliesTo
-						// collection specific to tutorials.
-						yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-						
-						yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-						
-						yield return AbstractFlow.MetadataCollectionMetadata;
-						
-						// Without this entry the AppliesTo collection is not part of the schema
-						// children of a tutorial.
-						yield return ScriptFlows.Tutorial.AppliesToCollectionMetadata;
-					}
-				}
 			}
 
 			#endregion

@@ -603,23 +603,6 @@ namespace ServiceStudio.Model
                     OnCollectionUpdate(LocalVariablesCollectionMetadata, UpdateReason.ChildMoved);
             }
 
-            // Returns all child collections
-            public sealed override IEnumerable<CollectionMetadata> ChildCollections
-            {
-                get
-                {
-                    // The order here fixes the order in which callers visit child collections:
-                    // parameters and variables first, then nodes, then metadata.
-                    yield return InputParametersCollectionMetadata;
-                    yield return OutputParametersCollectionMetadata;
-
-                    yield return LocalVariablesCollectionMetadata;
-                    yield return AbstractFlow.NodesShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.NodesNotShownInESpaceTreeCollectionMetadata;
-                    yield return AbstractFlow.MetadataCollectionMetadata;
-                }
-            }
-
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
                 switch (collectionIndex)

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             ITopLevelTutorialWidgetParent,
             IObjectWithTaskValidations,
             ITaskNode,
-            IObjectWithPreparation
+            IObjectWithPreparation, ServiceStudio.Model.Interfaces.IParent<InteractionScript>, ServiceStudio.Model.Interfaces.IParent<ScriptFlows.TaskPreparation>, ServiceStudio.Model.Interfaces.IParent<ScriptFlows.TaskValidations>, ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<Variables.ScriptTaskOutputParameter>
         {
             /// <summary>
             /// Runs while a saved task is being read, before its children are added. It replaces
@@ -577,18 +577,19 @@ namespace ServiceStudio.Model
                     obj => obj.ShowAsInfoTask,
                     (obj, val) => obj.ShowAsInfoTask = val);
             }
+            public static readonly PropertyMetadata ShowAsInfoTaskPropertyMetadata = new PropertyMetadata("ShowAsInfoTask", null, /*read-only = */ false, "false", /*needsOwnerToBeOnline = */ true);
+            public static readonly PropertyMetadata ShowInTaskListPropertyMetadata = new PropertyMetadata("ShowInTaskList", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
+            public static readonly PropertyMetadata AutoAdvancePropertyMetadata = new PropertyMetadata("AutoAdvance", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
 
-            #endregion
-            #region Metadata
-
+                        
             /// <summary>
             /// The default texts in these metadata entries are strings and must match the
             /// DefaultValue properties above.
             /// </summary>
             public static readonly PropertyMetadata TitlePropertyMetadata = new PropertyMetadata("Title", null, /*read-only = */ false, "", /*needsOwnerToBeOnline = */ true);
-            public static readonly PropertyMetadata AutoAdvancePropertyMetadata = new PropertyMetadata("AutoAdvance", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
-            public static readonly PropertyMetadata ShowInTaskListPropertyMetadata = new PropertyMetadata("ShowInTaskList", null, /*read-only = */ false, "true", /*needsOwnerToBeOnline = */ true);
-            public static readonly PropertyMetadata ShowAsInfoTaskPropertyMetadata = new PropertyMetadata("ShowAsInfoTask", null, /*read-only = */ false, "false", /*needsOwnerToBeOnline = */ true);
+
+            #endregion
+            #region Metadata
 
             #endregion
 

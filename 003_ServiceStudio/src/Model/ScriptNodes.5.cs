@@ -60,14 +60,6 @@ namespace ServiceStudio.Model
         {
         }
 
-        /// <summary>
-        /// Passing null for the original module name lets the base class decide what that value
-        /// means for a pointer created in place.
-        /// </summary>
-        public Pointer(Interfaces.IParent<AbstractNode> parent) : this(parent, null)
-        {
-        }
-
         public Pointer(Interfaces.IParent<AbstractNode> parent, string originalModuleName) : base(parent, originalModuleName)
         {
         }

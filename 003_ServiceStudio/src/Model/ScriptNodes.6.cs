@@ -77,20 +77,6 @@ namespace ServiceStudio.Model {
             public sealed new partial class Kind : AbstractNodeKind<Kind> {
 
                 /// <summary>
-                /// Gets the metadata of the properties and actions contained in this class.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        // Only position and the disabled flag are exposed. This step has no label
-                        // or other editable settings, so nothing further is shown, stored or
-                        // copied for it.
-                        yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                    }
-                }
-
-                /// <summary>
                 /// Gets the metadata of the collections contained in this class.
                 /// </summary>
                 public override IEnumerable<CollectionMetadata> Collections {
@@ -118,37 +104,6 @@ namespace ServiceStudio.Model {
             /// Represents the kind of a DragDropPointer instance.
             /// </summary>
             public sealed new partial class Kind : AbstractPointerKind<Kind> {
-
-                /// <summary>
-                /// Gets the metadata of the properties and actions contained in this class.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        // The pairs are grouped as shared node settings first (position, disabled,
-                        // label), then the drag source, then the drop target. Keep a new entry
-                        // inside its group so the editor lists related settings together.
-                        yield return Pair.Create((PropertyDescriptor)XPropertyDescriptor, XPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)YPropertyDescriptor, YPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)IsDisabledPropertyDescriptor, IsDisabledPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)LabelPropertyDescriptor, LabelPropertyMetadata);
-                        // Five entries describe the drag source. The drop target repeats target,
-                        // location, text position and folder name, and has no custom object kind
-                        // name of its own.
-                        yield return Pair.Create((PropertyDescriptor)DragSourceTargetPropertyDescriptor, DragSourceTargetPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DragSourceLocationPropertyDescriptor, DragSourceLocationPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DragSourceTextPositionPropertyDescriptor, DragSourceTextPositionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DragSourceCustomObjectKindNamePropertyDescriptor, DragSourceCustomObjectKindNamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DragSourceFolderNamePropertyDescriptor, DragSourceFolderNamePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DropTargetTargetPropertyDescriptor, DropTargetTargetPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DropTargetLocationPropertyDescriptor, DropTargetLocationPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DropTargetTextPositionPropertyDescriptor, DropTargetTextPositionPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DropTargetFolderNamePropertyDescriptor, DropTargetFolderNamePropertyMetadata);
-                        // The drop target carries its own X and Y coordinates, separate from the
-                        // node's X and Y above. Moving one pair never changes the other.
-                        yield return Pair.Create((PropertyDescriptor)DropTargetXPropertyDescriptor, DropTargetXPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptor)DropTargetYPropertyDescriptor, DropTargetYPropertyMetadata);
-                    }
-                }
 
                 /// <summary>
                 /// Gets the metadata of the collections contained in this class.

@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
 			}
 
 			/// Generic method to handle the update of a child collection
-			void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, BridaNia.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+			void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
 			{
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 				OnAfterChildUpdated(child);

@@ -234,13 +234,6 @@ namespace ServiceStudio.Model
             }
 
 
-            // Children and expressions
-
-
-
-            public AbstractExpression Target { get { return _target; } }
-
-
             /// <summary>
             /// The text is handed to AbstractExpression.SetExpression, which creates or updates the
             /// expression for the descriptor. The field itself changes through the SetReason
@@ -252,16 +245,10 @@ namespace ServiceStudio.Model
             }
 
 
-            public AbstractExpression TextPosition { get { return _textPosition; } }
-
-
             public void SetTextPosition(string value)
             {
                 AbstractExpression.SetExpression(this, TextPositionPropertyDescriptor, value);
             }
-
-
-            public AbstractExpression FolderName { get { return _folderName; } }
 
 
             public void SetFolderName(string value)
@@ -270,16 +257,10 @@ namespace ServiceStudio.Model
             }
 
 
-            public AbstractExpression TargetX { get { return _targetX; } }
-
-
             public void SetTargetX(string value)
             {
                 AbstractExpression.SetExpression(this, TargetXPropertyDescriptor, value);
             }
-
-
-            public AbstractExpression TargetY { get { return _targetY; } }
 
 
             public void SetTargetY(string value)
@@ -288,16 +269,10 @@ namespace ServiceStudio.Model
             }
 
 
-            public AbstractExpression CustomObjectKindName { get { return _customObjectKindName; } }
-
-
             public void SetCustomObjectKindName(string value)
             {
                 AbstractExpression.SetExpression(this, CustomObjectKindNamePropertyDescriptor, value);
             }
-
-
-            public AbstractExpression PropertyValue { get { return _propertyValue; } }
 
 
             public void SetPropertyValue(string value)

@@ -255,12 +255,6 @@ namespace ServiceStudio.Model
 					}
 				}
 			}
-
-			public System.Nullable<int> ShowAt
-			{
-				get { return _showAt; }
-				set { SetShowAt(value, SetReason.PropertyChanged); }
-			}
 			#endregion
 			#region HideAt
 			private void SetHideAt(System.Nullable<int> value, SetReason reason)
@@ -284,12 +278,6 @@ namespace ServiceStudio.Model
 						ExitWriteLock();
 					}
 				}
-			}
-
-			public System.Nullable<int> HideAt
-			{
-				get { return _hideAt; }
-				set { SetHideAt(value, SetReason.PropertyChanged); }
 			}
 			#endregion
 			#endregion

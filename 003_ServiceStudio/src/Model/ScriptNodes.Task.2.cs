@@ -5,12 +5,12 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Common;
 using ServiceStudio.Model;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model
 {
@@ -18,38 +18,23 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Task : AbstractContentNode, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithTaskValidations, ITaskNode, IObjectWithPreparation
 		{
-			public bool ShowInTaskList
-			{
-				get { return ShowInTaskListPropertyMetadata.Get(this); }
-				set { ShowInTaskListPropertyMetadata.Set(this, value); }
-			}
 
 			public bool ShowAsInfoTask
 			{
 				get { return ShowAsInfoTaskPropertyMetadata.Get(this); }
 				set { ShowAsInfoTaskPropertyMetadata.Set(this, value); }
 			}
-
-			/// <summary>
-			/// The title is localizable and has no default value, so an unset title reads as null.
-			/// </summary>
-			private static readonly PropertyMetadata<Task, string, string> TitlePropertyMetadata = new LocalizablePropertyMetadata<Task>(false, false, "Title", (obj) => null, o => (o)._title, (o, val) => (o)._title = val, false);
-			/// <summary>
-			/// Each flag's default comes from a per-instance default property rather than a
-			/// constant.
-			/// </summary>
-			private static readonly PropertyMetadata<Task, bool, bool> AutoAdvancePropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "AutoAdvance", obj => ((Task)obj).AutoAdvanceDefaultValue, o => (o)._autoAdvance, (o, val) => (o)._autoAdvance = val, false);
-			private static readonly PropertyMetadata<Task, bool, bool> ShowInTaskListPropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "ShowInTaskList", obj => ((Task)obj).ShowInTaskListDefaultValue, o => (o)._showInTaskList, (o, val) => (o)._showInTaskList = val, false);
-			private static readonly PropertyMetadata<Task, bool, bool> ShowAsInfoTaskPropertyMetadata = new CommonPropertyMetadata<Task, bool>(false, false, "ShowAsInfoTask", obj => ((Task)obj).ShowAsInfoTaskDefaultValue, o => (o)._showAsInfoTask, (o, val) => (o)._showAsInfoTask = val, false);
+			public bool ShowInTaskList
+			{
+				get { return ShowInTaskListPropertyMetadata.Get(this); }
+				set { ShowInTaskListPropertyMetadata.Set(this, value); }
+			}
 
 			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters = SSSequence<Variables.ScriptTaskOutputParameter>.CreateIsSet(null, false, true);
 			internal ScriptFlows.TaskPreparation _preparation = null;
 			internal ScriptFlows.TaskValidations _taskValidations = null;
 			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets = SSSequence<TutorialWidgets.AbstractTopLevelWidget>.CreateIsSet(null, false, true);
 			internal InteractionScript _interactionScript = null;
-
-			private static readonly CollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget> WidgetsCollectionMetadata = new ObjectCollectionMetadata<Task, TutorialWidgets.AbstractTopLevelWidget>(WidgetsCollection,
-				false, false, "Widgets", Ressources.Model.Task.WidgetsProperty, o => (o)._widgets, (o, val) => (o)._widgets = val, null, null, null);
 			/// <summary>
 			/// Exposed read-only; changes go through the add and remove methods so they pass
 			/// through the collection metadata.
@@ -78,11 +63,6 @@ namespace ServiceStudio.Model
 			}
 			private static readonly ChildMetadata<Task, InteractionScript, ITopLevelWidgetParent> InteractionScriptChildMetadata = new ChildMetadata<Task, InteractionScript, ITopLevelWidgetParent>(
 				false, false, "InteractionScript", Ressources.Model.Action.InteractionScriptProperty, o => (o)._interactionScript, (o, val) => (o)._interactionScript = val);
-			public InteractionScript InteractionScript
-			{
-				get { return InteractionScriptChildMetadata.Get(this); }
-				set { InteractionScriptChildMetadata.Set(this, value); }
-			}
 			private void InitializeInteractionScript(InteractionScript child)
 			{
 				// Initialization assumes no interaction script is attached yet; replacing an
@@ -90,10 +70,6 @@ namespace ServiceStudio.Model
 				DebugExtensions.MustNotBeSet(this.InteractionScript);
 				this.InteractionScript = child;
 			}
-			
-			private static readonly CollectionMetadata<Task, Variables.ScriptTaskOutputParameter> OutputParametersCollectionMetadata = new ObjectCollectionMetadata<Task, Variables.ScriptTaskOutputParameter>(OutputParametersCollection,
-				false, false, "OutputParameters", Ressources.Model.Task.OutputParametersProperty, o => (o)._outputParameters, (o, val) => (o)._outputParameters = val, null, null, null);
-			public IEnumerable<Variables.ScriptTaskOutputParameter> OutputParameters {get {return _outputParameters;}}
 			internal static readonly ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter> OutputParametersCollection = new ReadOnlyCollectionMetadata<Task, Variables.ScriptTaskOutputParameter>(false, false, "OutputParameters", Ressources.Model.Task.OutputParametersProperty, o => (o)._outputParameters);
 			public void AddOutputParameter(Variables.ScriptTaskOutputParameter child)
 			{
@@ -112,11 +88,6 @@ namespace ServiceStudio.Model
 			}
 			private static readonly ChildMetadata<Task, ScriptFlows.TaskPreparation, IObjectWithPreparation> TaskPreparationChildMetadata = new ChildMetadata<Task, ScriptFlows.TaskPreparation, IObjectWithPreparation>(
 				false, false, "Preparation", Ressources.Model.Task.TaskPreparationProperty, o => (o)._preparation, (o, val) => (o)._preparation = val);
-			public ScriptFlows.TaskPreparation Preparation
-			{
-				get { return TaskPreparationChildMetadata.Get(this); }
-				set { TaskPreparationChildMetadata.Set(this, value); }
-			}
 			private void InitializeTaskPreparation(ScriptFlows.TaskPreparation child)
 			{
 				// The preparation flow may be assigned here only once, while it is still unset.
@@ -126,11 +97,6 @@ namespace ServiceStudio.Model
 			
 			private static readonly ChildMetadata<Task, ScriptFlows.TaskValidations, IObjectWithTaskValidations> TaskValidationsChildMetadata = new ChildMetadata<Task, ScriptFlows.TaskValidations, IObjectWithTaskValidations>(
 				false, false, "TaskValidations", Ressources.Model.Task.TaskValidationsProperty, o => (o)._taskValidations, (o, val) => (o)._taskValidations = val);
-			public ScriptFlows.TaskValidations TaskValidations
-			{
-				get { return TaskValidationsChildMetadata.Get(this); }
-				set { TaskValidationsChildMetadata.Set(this, value); }
-			}
 			private void InitializeTaskValidations(ScriptFlows.TaskValidations child)
 			{
 				// The validations flow may be assigned here only once, while it is still unset.

@@ -17,6 +17,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Expressions.Visitors;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
@@ -154,36 +155,6 @@ namespace ServiceStudio.Model
 			{
 				get { return _autoAdvance; }
 				set { SetAutoAdvance(value, SetReason.PropertyChanged); }
-			}
-			
-			/// <summary>
-			/// This task will be present in the tasks list (right click, choose tasks)
-			/// </summary>
-			[PropertyDescriptorComparableAttribute()]
-			[PropertyDescriptorValidationOrder(int.MaxValue)]
-			[PropertyDescriptorAttribute()]
-			[TraceObserver()]
-			[LabelResourceAttribute("Show in task list")]
-			[DescriptionResourceAttribute("Allows the performer to navigate to the tasks skipping the tasks navigation")]
-			public bool ShowInTaskList
-			{
-				get { return _showInTaskList; }
-				set { SetShowInTaskList(value, SetReason.PropertyChanged); }
-			}
-			
-			/// <summary>
-			/// This task will be present as an info button to give additional task information.
-			/// </summary>
-			[PropertyDescriptorComparableAttribute()]
-			[PropertyDescriptorValidationOrder(int.MaxValue)]
-			[PropertyDescriptorAttribute()]
-			[TraceObserver()]
-			[LabelResourceAttribute("Show as an info task")]
-			[DescriptionResourceAttribute("Allows configuring this task as an unversioned left panel task ideal for contextual information")]
-			public bool ShowAsInfoTask
-			{
-				get { return _showAsInfoTask; }
-				set { SetShowAsInfoTask(value, SetReason.PropertyChanged); }
 			}
 			
 			/// <summary>

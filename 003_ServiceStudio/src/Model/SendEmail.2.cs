@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class Nodes
 	{
-		public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes.ISendEmailNode
+		public sealed partial class SendEmail : AbstractNode, BridaNia.Model.Logic.Nodes.ISendEmailNode, IParent<AbstractMetadata>, IParent<Argument>
 		{
 			/// <summary>
 			/// Lists the collections in which children of the given type may be found, including

@@ -24,6 +24,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Expressions;
 using ServiceStudio.Properties;
 using ServiceStudio.ServerCommunications;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -681,7 +682,7 @@ namespace ServiceStudio.Model
 			/// node name stays stable while the reference is unresolved. The result is fixed to the
 			/// kind's naming rules and length limit.
 			/// </summary>
-			private static string GetNamePrefix(IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
+			private static string GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind)
 			{
 				string prefix;
 				if (nameProvider == null)

@@ -8,7 +8,7 @@ using C5;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.TextResources.DifferenceAlgorithm;
 using ServiceStudio.Resources;
 using ServiceStudio.Expressions;
@@ -44,16 +44,6 @@ public static partial class Nodes
         /// metadata default is null.
         /// </summary>
         private ServiceStudio.Expressions.AbstractExpression _from;
-        public ServiceStudio.Expressions.AbstractExpression From
-        {
-            get
-            {
-                // CheckState runs before every read, so a node in a state that CheckState rejects
-                // is never read through this getter.
-                CheckState();
-                return _from;
-            }
-        }
 
         public void SetFrom(
             ServiceStudio.Expressions.AbstractExpression value)
@@ -74,12 +64,6 @@ public static partial class Nodes
 
         static partial void OnFromPropertyMetadataCreated(ref PropertyMetadata metadata);
 
-        /// <summary>
-        /// Built once per type when the class is initialised; the From getter, setter and loaders
-        /// all use this single instance.
-        /// </summary>
-        public static PropertyMetadata FromPropertyMetadata { get; } = CreateFromPropertyMetadata();
-
         private static PropertyMetadata CreateFromPropertyMetadata()
         {
             PropertyMetadata result = new ModelPropertyMetadata(ServiceStudio.DefaultWidgets.Application.CommonPropertyTypesV1.COMMONPROPERTYTYPES_EXPRESSIONMULTILINESTRING,
@@ -97,27 +81,11 @@ public static partial class Nodes
             OnFromPropertyMetadataCreated(ref result);
             return result;
         }
-        /// <summary>
-        /// Exposes the same metadata as collection metadata, so the SSX and XIF readers and the
-        /// pathname collector can address the expression as a child collection.
-        /// </summary>
-        public static CollectionMetadata FromCollectionMetadata
-        {
-            get { return SendEmail.FromPropertyMetadata; }
-        }
 
         /// <summary>
         /// Recipient list expression, handled in the same way as From.
         /// </summary>
         private ServiceStudio.Expressions.AbstractExpression _to;
-        public ServiceStudio.Expressions.AbstractExpression To
-        {
-            get
-            {
-                CheckState();
-                return _to;
-            }
-        }
 
         public void SetTo(
             ServiceStudio.Expressions.AbstractExpression value)
@@ -134,8 +102,6 @@ public static partial class Nodes
 
         static partial void OnToPropertyMetadataCreated(ref PropertyMetadata metadata);
 
-        public static PropertyMetadata ToPropertyMetadata { get; } = CreateToPropertyMetadata();
-
         private static PropertyMetadata CreateToPropertyMetadata()
         {
             PropertyMetadata result = new ModelPropertyMetadata(ServiceStudio.DefaultWidgets.Application.CommonPropertyTypesV1.COMMONPROPERTYTYPES_EXPRESSIONMULTILINESTRING,
@@ -151,23 +117,11 @@ public static partial class Nodes
             OnToPropertyMetadataCreated(ref result);
             return result;
         }
-        public static CollectionMetadata ToCollectionMetadata
-        {
-            get { return SendEmail.ToPropertyMetadata; }
-        }
 
         /// <summary>
         /// CC expression, handled in the same way as From.
         /// </summary>
         private ServiceStudio.Expressions.AbstractExpression _cc;
-        public ServiceStudio.Expressions.AbstractExpression CC
-        {
-            get
-            {
-                CheckState();
-                return _cc;
-            }
-        }
 
         public void SetCC(
             ServiceStudio.Expressions.AbstractExpression value)
@@ -184,8 +138,6 @@ public static partial class Nodes
 
         static partial void OnCCPropertyMetadataCreated(ref PropertyMetadata metadata);
 
-        public static PropertyMetadata CCPropertyMetadata { get; } = CreateCCPropertyMetadata();
-
         private static PropertyMetadata CreateCCPropertyMetadata()
         {
             PropertyMetadata result = new ModelPropertyMetadata(ServiceStudio.DefaultWidgets.Application.CommonPropertyTypesV1.COMMONPROPERTYTYPES_EXPRESSIONMULTILINESTRING,
@@ -201,23 +153,11 @@ public static partial class Nodes
             OnCCPropertyMetadataCreated(ref result);
             return result;
         }
-        public static CollectionMetadata CCCollectionMetadata
-        {
-            get { return SendEmail.CCPropertyMetadata; }
-        }
 
         /// <summary>
         /// BCC expression, handled in the same way as From.
         /// </summary>
         private ServiceStudio.Expressions.AbstractExpression _bcc;
-        public ServiceStudio.Expressions.AbstractExpression BCC
-        {
-            get
-            {
-                CheckState();
-                return _bcc;
-            }
-        }
 
         public void SetBCC(
             ServiceStudio.Expressions.AbstractExpression value)
@@ -234,8 +174,6 @@ public static partial class Nodes
 
         static partial void OnBCCPropertyMetadataCreated(ref PropertyMetadata metadata);
 
-        public static PropertyMetadata BCCPropertyMetadata { get; } = CreateBCCPropertyMetadata();
-
         private static PropertyMetadata CreateBCCPropertyMetadata()
         {
             PropertyMetadata result = new ModelPropertyMetadata(ServiceStudio.DefaultWidgets.Application.CommonPropertyTypesV1.COMMONPROPERTYTYPES_EXPRESSIONMULTILINESTRING,
@@ -250,10 +188,6 @@ public static partial class Nodes
                 hideFromPropertyGrid: true);
             OnBCCPropertyMetadataCreated(ref result);
             return result;
-        }
-        public static CollectionMetadata BCCCollectionMetadata
-        {
-            get { return SendEmail.BCCPropertyMetadata; }
         }
 
         /// <summary>
@@ -367,14 +301,6 @@ public static partial class Nodes
         /// EmailScreen property.
         /// </summary>
         private PreviousValue _previousEmailScreenValue;
-        public PreviousValue PreviousEmailScreenValue
-        {
-            get
-            {
-                CheckState();
-                return _previousEmailScreenValue;
-            }
-        }
 
         public void SetPreviousEmailScreenValue(
             PreviousValue value)
@@ -390,8 +316,6 @@ public static partial class Nodes
         partial void OnPreviousEmailScreenValueSet(ServiceStudio.Model.DataTypes.AbstractDataType previousValue);
 
         static partial void OnPreviousEmailScreenValuePropertyMetadataCreated(ref PropertyMetadata metadata);
-
-        public static PropertyMetadata PreviousEmailScreenValuePropertyMetadata { get; } = CreatePreviousEmailScreenValuePropertyMetadata();
 
         private static PropertyMetadata CreatePreviousEmailScreenValuePropertyMetadata()
         {
@@ -713,7 +637,7 @@ public static partial class Nodes
         /// Each interface type maps to the collections whose children can implement it. Any type
         /// not listed here is passed to the ESpace element type check instead.
         /// </summary>
-        public new IEnumerable<CollectionMetadata> GetIOPropertiesReferences<Type>() where Type : class, IObject
+        public new IEnumerable<CollectionMetadata> GetIOPropertiesReferences<Type>() where Type : class, global::ServiceStudio.Model.Interfaces.IObject
         {
             if (typeof(Type) == typeof(Argument))
             {

@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SendEmail
             : AbstractNode,
-            ServiceStudio.Model.Interfaces.IReferer
+            ServiceStudio.Model.Interfaces.IReferer, IParent<AbstractMetadata>, IParent<Argument>, IParent<TypeConversion>
         {
             #region StoreContent
 

@@ -90,37 +90,12 @@ namespace ServiceStudio.Model
                                      string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, 
                                      false, null);
             /// <summary>
-            /// StoreContent is persisted under the name LogContent, with a default of false.
-            /// Renaming the attribute would break loading of saved models that use the old name.
-            /// </summary>
-            public static PropertyMetadata StoreContentPropertyMetadata = 
-                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.StoreContent), "LogContent", false, 
-                                     "false", true, false, false, false, false, false, false, false, false, false, false, false, false, 
-                                     false, null);
-            /// <summary>
-            /// Email is the persisted attribute name for EmailScreen. The last argument yields no
-            /// kind filter when the owning eSpace uses the new runtime; otherwise it restricts the
-            /// reference to email screen nodes.
-            /// </summary>
-            public static PropertyMetadata EmailScreenPropertyMetadata = 
-                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.EmailScreen), "Email", false, 
-                                     string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, 
-                                     false, o => o.OwnerESpace.IsNewRuntime ? null : AbstractWebContentNodeKind<EmailScreen.Kind>.Instance);
-            /// <summary>
             /// PreviousEmailScreenValue, CustomName and CustomNameIsSuffix have an empty persisted
             /// name. Their flags differ from the public fields above.
             /// </summary>
             public static PropertyMetadata PreviousEmailScreenValuePropertyMetadata = 
                 new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.PreviousEmailScreenValue), "", false, 
                                      string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, 
-                                     true, null);
-            public static PropertyMetadata CustomNamePropertyMetadata = 
-                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.CustomName), "", false, 
-                                     string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, 
-                                     true, null);
-            public static PropertyMetadata CustomNameIsSuffixPropertyMetadata = 
-                new PropertyMetadata(nameof(ServiceStudio.Model.Nodes.SendEmail.CustomNameIsSuffix), "", false, 
-                                     string.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, 
                                      true, null);
             private static Func<SendEmail, ISSCollection<Argument>> _argumentsGetter = 
                         obj => obj._arguments;

@@ -19,6 +19,7 @@ using Xml = BridaNia.Internal.Db;
 using BridaNia.Model.Common;
 using Links = ServiceStudio.Model.Logic.Links;
 using ServiceStudio.Model.API.V1;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
@@ -299,16 +300,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Sets the StoreContent property.
-            /// </summary>
-            
-            public bool StoreContent
-            {
-                get { return this._storeContent; }
-                set { this.SetStoreContent(value, SetReason.PropertyChanged); }
-            }
-
-            /// <summary>
             /// Keeps referer bookkeeping in sync: the new screen gains this node as a referer
             /// before the old one loses it.
             /// </summary>
@@ -387,16 +378,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            /// <summary>
-            /// Sets the EmailScreen property.
-            /// </summary>
-            
-            public EmailScreen EmailScreen
-            {
-                get { return this._emailScreen; }
-                set { this.SetEmailScreen(value, SetReason.PropertyChanged); }
-            }
-
             public PreviousValue PreviousEmailScreenValue
             {
                 get { return this._previousEmailScreenValue; }
@@ -429,16 +410,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            /// <summary>
-            /// Sets the CustomName property.
-            /// </summary>
-            
-            public string CustomName
-            {
-                get { return this._customName; }
-                set { this.SetCustomName(value, SetReason.PropertyChanged); }
-            }
-
             private void SetCustomNameIsSuffix(bool value, SetReason reason)
             {
                 if (this._customNameIsSuffix != value)
@@ -456,16 +427,6 @@ namespace ServiceStudio.Model
                         this.ExitWriteLock();
                     }
                 }
-            }
-
-            /// <summary>
-            /// Sets the CustomNameIsSuffix property.
-            /// </summary>
-            
-            public bool CustomNameIsSuffix
-            {
-                get { return this._customNameIsSuffix; }
-                set { this.SetCustomNameIsSuffix(value, SetReason.PropertyChanged); }
             }
 
             #endregion

@@ -39,7 +39,7 @@ using System.Xml.XPath;
 namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets {
-        public sealed partial class Placeholder: NRWebWidgets.AbstractTopLevelWidget, global::BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidget, global::BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IClientPlaceholderWidget {
+        public sealed partial class Placeholder: NRWebWidgets.AbstractTopLevelWidget, global::BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidget, global::BridaNia.Model.UI.Mobile.Widgets.IPlaceholderWidgetSignature, IClientPlaceholderWidget, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty> {
             /// <summary>
             /// Lists every collection under which an object of exactly Type can appear anywhere in
             /// the subtree, nested widgets included. The match is on the exact type, not on

@@ -1,3 +1,4 @@
+using ServiceStudio.Scope;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,9 +12,8 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Flows.Nodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Scope;
-using ServiceStudio.Model.Theme;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Theme;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model

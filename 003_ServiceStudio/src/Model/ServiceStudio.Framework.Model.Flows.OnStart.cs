@@ -1,3 +1,4 @@
+using ServiceStudio.Scope;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -13,9 +14,8 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Flows.Nodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Scope;
-using ServiceStudio.Model.Theme;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Theme;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model

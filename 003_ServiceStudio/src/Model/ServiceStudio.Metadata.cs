@@ -4,7 +4,7 @@ using System.Linq;
 using C5;
 
 using BridaNia.Communication.Identity;
-using BridaNia.Communication.Identity.Extensions;
+using static BridaNia.Communication.Identity.Extensions;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;
@@ -30,7 +30,7 @@ public static partial class Nodes {
 	/// <summary>
 	/// <para>A screen flow node that receives an SMS</para>
 	/// </summary>
-	public sealed partial class WaitForMessage : AbstractNode, ISMSDestinationWithUrl {
+	public sealed partial class WaitForMessage : AbstractNode, ISMSDestinationWithUrl, IParent<Flows.NonQueueSMSPreparation>, IParent<Flows.SMSScreenAction>, IParent<Model.Permission>, IParent<SMSPattern>, IParent<Variables.LocalVariable>, IParent<Variables.SerializableInputParameter> {
 
 		/// <summary>
 		/// Each collection is reordered only when the merge match does not skip it and the local

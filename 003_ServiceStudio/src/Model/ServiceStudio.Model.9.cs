@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
 
 
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
     using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.WebWidgetEvents;
 

@@ -9,7 +9,7 @@ using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Metadata;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 using BridaNia.Internal.Db;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class ScriptNodes
 	{
-		public sealed partial class Task : Nodes.AbstractContentNode, IReferedInScope, IReferedByName, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IObjectWithTaskValidations, ITaskNode, INode, IObjectWithPreparation
+		public sealed partial class Task : Nodes.AbstractContentNode, IReferedInScope, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IObjectWithTaskValidations, ITaskNode, INode, IObjectWithPreparation
 		{
 			// OutputParameters
 			public ISSSequence<ServiceStudio.Model.Variables.ScriptTaskOutputParameter> OutputParameters
@@ -44,28 +44,6 @@ namespace ServiceStudio.Model
 			{
 				get { return _taskValidations; }
 				private set { if (_taskValidations != value) { Operations.CreateChangeField(this, _taskValidationsGetter, _taskValidationsSetter); _taskValidations = value; } }
-			}
-
-			// Widgets
-			public ISSSequence<ServiceStudio.Model.TutorialWidgets.AbstractTopLevelWidget> Widgets
-			{
-				// Widgets is a cacheable collection and loads lazily. Every read through this
-				// property makes sure it is loaded first, so callers never see the unloaded state.
-				get
-				{
-					EnsureCacheableCollectionIsLoaded(() => _widgets, CollectionIndex.Widgets, ref _widgetsIsLoaded);
-					return _widgets;
-				}
-
-				// The equality check comes first, so assigning the current value records nothing.
-				// Changes go through the cacheable-collection variant of the change operation,
-				// which also receives the collection index, unlike the plain fields above.
-				private set
-				{
-					if (_widgets == value) return;
-					Operations.CreateChangeCacheableCollectionField(this, _widgetsGetter, _widgetsSetter, CollectionIndex.Widgets);
-					_widgets = value;
-				}
 			}
 
 			// InteractionScript

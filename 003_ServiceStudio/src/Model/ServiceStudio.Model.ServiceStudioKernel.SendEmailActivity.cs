@@ -120,9 +120,8 @@ namespace ServiceStudio.Model
         /// <remarks>
         /// This AST node specifies the properties that shape the e-mail to be sent.
         /// </remarks>
-        public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode
+        public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.Argument>
         {
-            private ISSCollection<global::ServiceStudio.Model.Argument> _arguments;
             public ISSCollection<global::ServiceStudio.Model.Argument> Arguments
             {
                 get
@@ -143,11 +142,6 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-
-            private global::ServiceStudio.Expressions.AbstractExpression _from;
-            private global::ServiceStudio.Expressions.AbstractExpression _to;
-            private global::ServiceStudio.Expressions.AbstractExpression _cc;
-            private global::ServiceStudio.Expressions.AbstractExpression _bcc;
             /// <summary>
             /// The order here is the order in which child collections are listed. The expression
             /// collections come after the inherited, argument, metadata and link collections.
@@ -387,19 +381,6 @@ namespace ServiceStudio.Model
                 return base.GetChildCollectionMetadataForKind(kind);
             }
 
-
-            /// <summary>
-            /// From and the other expressions are read-only properties. They change through the
-            /// string setters below, or through AddExpression and RemoveExpression.
-            /// </summary>
-            public global::ServiceStudio.Expressions.AbstractExpression From
-            {
-                get
-                {
-                    return _from;
-                }
-            }
-
             /// <summary>
             /// The text is handed to AbstractExpression.SetExpression together with the From
             /// descriptor. Setting To, CC and BCC works the same way with their own descriptors.
@@ -409,38 +390,14 @@ namespace ServiceStudio.Model
                 ServiceStudio.Expressions.AbstractExpression.SetExpression(this, FromPropertyDescriptor, value);
             }
 
-            public global::ServiceStudio.Expressions.AbstractExpression To
-            {
-                get
-                {
-                    return _to;
-                }
-            }
-
             public void SetTo(string value)
             {
                 ServiceStudio.Expressions.AbstractExpression.SetExpression(this, ToPropertyDescriptor, value);
             }
 
-            public global::ServiceStudio.Expressions.AbstractExpression CC
-            {
-                get
-                {
-                    return _cc;
-                }
-            }
-
             public void SetCC(string value)
             {
                 ServiceStudio.Expressions.AbstractExpression.SetExpression(this, CCPropertyDescriptor, value);
-            }
-
-            public global::ServiceStudio.Expressions.AbstractExpression BCC
-            {
-                get
-                {
-                    return _bcc;
-                }
             }
 
             public void SetBCC(string value)

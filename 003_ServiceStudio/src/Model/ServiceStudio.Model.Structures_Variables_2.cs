@@ -32,11 +32,6 @@ namespace ServiceStudio.Model {
             
             #region L3 - Members
 
-            
-            
-            
-            private ISSSequence<AbstractMetadata> _metadata;
-
 
 
 

@@ -237,30 +237,6 @@ namespace ServiceStudio.Model
                 
                 #region IMetaModelObjectKind Implementation
                 
-                /// <summary>
-                /// The list is produced lazily with yield, so it is rebuilt on every enumeration.
-                /// Reordering the lines changes the order in which callers see the properties.
-                /// </summary>
-                public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        // Each descriptor is cast to the base PropertyDescriptor type so every
-                        // Pair has the same type arguments and fits the declared IEnumerable
-                        // element type. Without the cast, Pair.Create would infer the more
-                        // specific descriptor type.
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)TextPropertyDescriptor, TextPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)IsReminderPropertyDescriptor, IsReminderPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)DesignModePropertyDescriptor, DesignModePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)CreatedByPropertyDescriptor, CreatedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastModifiedByPropertyDescriptor, LastModifiedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastModifiedDatePropertyDescriptor, LastModifiedDatePropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastMergedByPropertyDescriptor, LastMergedByPropertyMetadata);
-                        yield return Pair.Create((PropertyDescriptors.PropertyDescriptor)LastMergedDatePropertyDescriptor, LastMergedDatePropertyMetadata);
-                    }
-                }
-                
                 #region Runtime Properties
 
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties

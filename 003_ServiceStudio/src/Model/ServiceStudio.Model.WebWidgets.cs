@@ -10,7 +10,7 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.Serialization;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.Model.UI.Web.Widgets;
 using Expression = ServiceStudio.Expressions.Expression;

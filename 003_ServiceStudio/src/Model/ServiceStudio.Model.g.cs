@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class SystemRole : AbstractRole, BridaNia.Model.Logic.IRoleSignature
+    public sealed partial class SystemRole : AbstractRole, BridaNia.Model.Logic.IRoleSignature, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
         BridaNia.Model.IFolderSignature BridaNia.Model.Logic.IRoleSignature.Folder
         {
@@ -383,7 +383,7 @@ namespace ServiceStudio.Model
             this.OnAfterChildRemoved(child, indexInParent);
         }
         void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate
-            (AbstractMetadata child, ServiceStudio.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            (AbstractMetadata child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
         {
             this.OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
             this.OnAfterChildUpdated(child);

@@ -348,12 +348,6 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            /// <summary>
-            /// This key-only constructor skips both locking and OnAfterInit.
-            /// </summary>
-            private OnInitialize(BridaNia.ObjectKeys.ObjectKey key) : base (key) {
-            }
-
             [ModelAPIConstructor()]
             internal OnInitialize(ServiceStudio.Model.Interfaces.IParent<NREvents.OnInitialize> parent, BridaNia.ObjectKeys.ObjectKey key) : base (((ServiceStudio.Model.Interfaces.IObject)(parent)).AsAbstractObject, key) {
                 EnterWriteLock();
@@ -642,12 +636,6 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            /// <summary>
-            /// The key-only path has no lock and no OnAfterInit.
-            /// </summary>
-            private OnParametersChanged(BridaNia.ObjectKeys.ObjectKey key) : base (key) {
-            }
-
             [ModelAPIConstructor()]
             internal OnParametersChanged(ServiceStudio.Model.Interfaces.IParent<NREvents.OnParametersChanged> parent, BridaNia.ObjectKeys.ObjectKey key) : base (((ServiceStudio.Model.Interfaces.IObject)(parent)).AsAbstractObject, key) {
                 EnterWriteLock();
@@ -909,12 +897,6 @@ namespace ServiceStudio.Model {
                 finally {
                     ExitWriteLock();
                 }
-            }
-
-            /// <summary>
-            /// The key-only path has no lock and no OnAfterInit.
-            /// </summary>
-            private OnReady(BridaNia.ObjectKeys.ObjectKey key) : base (key) {
             }
 
             [ModelAPIConstructor()]

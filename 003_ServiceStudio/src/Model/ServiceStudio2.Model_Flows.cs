@@ -11,7 +11,7 @@ using BridaNia.C5;
 using System.Reactive.Subjects;
 using BridaNia.ObjectKeys;
 using System.Runtime.CompilerServices;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.Model.Concurrency;
 
 namespace ServiceStudio.Model{

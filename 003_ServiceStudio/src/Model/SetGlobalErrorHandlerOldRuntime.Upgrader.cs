@@ -8,7 +8,7 @@ using BridaNia.Model.Implementation.Expressions;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;

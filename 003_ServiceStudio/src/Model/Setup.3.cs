@@ -5,7 +5,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
       ServiceStudio.Model.Interfaces.ITopLevelSMSWidgetParent,
       ServiceStudio.Model.Interfaces.ITopLevelWidgetParent,
       ServiceStudio.Model.Interfaces.IRecordCompositeWidget,
-      ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition
+      ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, IParent<AbstractTopLevelWidget>
     {
       [DebuggerNonUserCode]
       public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

@@ -14,7 +14,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -26,13 +26,13 @@ namespace ServiceStudio.Model
 {
 	public static partial class WebWidgets
 	{
-		partial class ShowRecord
+		partial class ShowRecord : IParent<ShowRecordRow>
 		{
 			/// <summary>
 			/// Types that may appear somewhere beneath a row; a lookup here is only reached after
 			/// the two narrower checks below fail.
 			/// </summary>
-			private static readonly HashSet<Type> TypesWithChildrenInRows = new HashSet<Type> {
+			private static readonly System.Collections.Generic.HashSet<Type> TypesWithChildrenInRows = new System.Collections.Generic.HashSet<Type> {
 				typeof(AbstractWidget),
 				typeof(Argument),
 				typeof(CustomEventHandler),
@@ -95,7 +95,7 @@ namespace ServiceStudio.Model
 			/// Types that may sit under the extended properties as well as under rows, so both
 			/// collections are returned.
 			/// </summary>
-			private static readonly HashSet<Type> TypesWithChildrenInExtendedPropertiesAndRows = new HashSet<Type> {
+			private static readonly System.Collections.Generic.HashSet<Type> TypesWithChildrenInExtendedPropertiesAndRows = new System.Collections.Generic.HashSet<Type> {
 				typeof(ExtendedProperty),
 				typeof(IObjectThatMayContainJavaScript),
 				typeof(IObjectWithMetadata),
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Types that a row itself may be, used for direct-child lookups.
 			/// </summary>
-			private static readonly HashSet<Type> TypesWithDirectChildrenInRows = new HashSet<Type> {
+			private static readonly System.Collections.Generic.HashSet<Type> TypesWithDirectChildrenInRows = new System.Collections.Generic.HashSet<Type> {
 				typeof(AbstractWidget),
 				typeof(IAjaxRefreshTarget),
 				typeof(IHtmlElementWidget),

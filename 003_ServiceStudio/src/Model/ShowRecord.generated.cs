@@ -32,47 +32,6 @@ namespace ServiceStudio.Model
             /// Created lazily on first access to Rows; it stays null until then.
             /// </summary>
             private ISSSequence<ShowRecordRow> _rows = null;
-            public ISSSequence<ShowRecordRow> Rows
-            {
-                get
-                {
-                    if (_rows == null)
-                    {
-                        _rows = CreateNewSsSequense<ShowRecordRow>();
-                        // The handlers are attached through AddChildCollection's callback, so they
-                        // hook up only when the collection is registered.
-                        AddChildCollection(_rows, RowsCollectionMetadata,
-                            delegate
-                            {
-                                _rows.OnInsertItem += delegate(int index, ShowRecordRow item)
-                                {
-                                    // Any insert or remove marks the owner dirty so the change is
-                                    // saved.
-                                    MakeOwnerDirty();
-                                };
-                                _rows.OnRemoveItem += delegate(int index, ShowRecordRow item)
-                                {
-                                    MakeOwnerDirty();
-                                };
-                                // Changing the rows clears the widget cache up to the minimum-cell
-                                // level, since cached layout depends on the rows.
-                                _rows.OnInsertItem += ClearCacheUpTo(_widgetCache_MinimumCell);
-                                _rows.OnRemoveItem += ClearCacheUpTo(_widgetCache_MinimumCell);
-                            });
-                    }
-                    return _rows;
-                }
-                set
-                {
-                    // Assigns into the existing collection rather than replacing it, so the hooked
-                    // handlers survive. Each row's Index is renumbered to match its position, e.g.
-                    // rows 0, 1, 2.
-                    this.Rows.Assign(value, delegate(int index, ShowRecordRow item)
-                    {
-                        item.Index = index;
-                    });
-                }
-            }
             #endregion
 
             #endregion

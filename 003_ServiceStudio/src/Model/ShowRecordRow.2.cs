@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.ObjectKeys;

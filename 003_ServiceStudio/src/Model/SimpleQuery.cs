@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
         /// Represents a query that returns 0 or more records of an entity or a structure.
         /// </summary>
         public sealed partial class SimpleQuery :
-            AbstractQuery, IInputParametersProvider, IArgumentParametersConsumer<IInputParameter>
+            AbstractQuery, IInputParametersProvider, IArgumentParametersConsumer<IInputParameter>, IParent<Argument>
         {
             #region Creation
 

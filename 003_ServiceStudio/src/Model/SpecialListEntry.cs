@@ -6,8 +6,8 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.PropertyMetadata;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.PropertyMetadata;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -23,7 +23,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class SpecialListEntry : AbstractSpecialListEntry, IReferenceableElement
+    public sealed partial class SpecialListEntry : AbstractSpecialListEntry, IReferenceableElement, IParent<AbstractMetadata>
     {
         public sealed override AbstractSpecialListEntryKind AbstractSpecialListEntryKind { get { return AbstractSpecialListEntryKind<Kind>.Instance; } }
         public ComboBox Parent { get { return (ComboBox)GetParent(); } }

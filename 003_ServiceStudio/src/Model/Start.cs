@@ -4,7 +4,7 @@ using C5;
 using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.TextResources.DifferenceAlgorithm;
 using ServiceStudio.Resources;
 using ServiceStudio.Expressions;

@@ -18,7 +18,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Metadata;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Structure;
+using static ServiceStudio.Model.Structure;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -28,7 +28,7 @@ using IDynamicObject = ServiceStudio.Model.Interfaces.IDynamicObject;
 
 namespace ServiceStudio.Model
 {
-	public sealed partial class StaticRecord : AbstractReferenceableStaticRecord, IRecord
+	public sealed partial class StaticRecord : AbstractReferenceableStaticRecord, IRecord, IParent<StaticRecordAttributeValue>
 	{
 
 		#region IRecord

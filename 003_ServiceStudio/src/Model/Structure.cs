@@ -30,6 +30,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using StructureObjectKind = ServiceStudio.Model.AbstractReferenceableStructureKind<ServiceStudio.Model.Structure.Kind>;
 using ReferenceObjectKind = ServiceStudio.Model.AbstractObjectKind<ServiceStudio.Model.Reference.Kind>;
 using AttributeObjectKind = ServiceStudio.Model.AbstractReferenceableStructureAttributeKind<ServiceStudio.Model.StructureAttribute.Kind>;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 
 namespace ServiceStudio.Model
@@ -872,7 +873,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
             Structure fo = (Structure)Match.ForeignObject;

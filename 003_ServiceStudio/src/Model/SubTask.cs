@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
 {
     public static partial class TutorialWidgets
     {
-        public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName
+        public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName, IParent<Variables.LocalVariable>
         {
             public sealed override AbstractTutorialWidgetKind AbstractTutorialWidgetKind
             {

@@ -7,7 +7,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Scope;
@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     public static partial class Nodes
     {
         [LoadObjects]
-        public sealed partial class Switch : AbstractNode, BridaNia.Model.Logic.Nodes.ISwitchNode, IObjectWithWritableLabel
+        public sealed partial class Switch : AbstractNode, BridaNia.Model.Logic.Nodes.ISwitchNode, IObjectWithWritableLabel, IParent<AbstractMetadata>, IParent<SwitchCondition>
         {
             #region Properties
 

@@ -32,7 +32,7 @@ using BridaNia.Model.Logic.Nodes;
 
 namespace ServiceStudio.Model {
   //<Body>
-  public sealed partial class SwitchCondition: AbstractObject, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, ISwitchCondition, IIntermediateObject, IObjectThatCanBeUnused {
+  public sealed partial class SwitchCondition: AbstractObject, BridaNia.Model.IConnector, BridaNia.Model.Logic.IActionConnector, ISwitchCondition, IIntermediateObject, IObjectThatCanBeUnused, IParent<AbstractMetadata> {
 
     BridaNia.Model.IFlowNode BridaNia.Model.IConnector.Source {
       get {
@@ -705,7 +705,7 @@ namespace ServiceStudio.Model {
     }
     //</CallEventsForMergedProperties>
     //<MergeOverride>
-    internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+    internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
       base.MergeRegularProperties(skippedProperties);
       SwitchCondition match = (SwitchCondition) Match.ForeignObject;
       if (Match.SkipProperty(LinkPropertyMetadata)) {
@@ -723,7 +723,7 @@ namespace ServiceStudio.Model {
     //</MergeOverride>
 
     //<MergeOverrideExpressions>
-    internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties) {
+    internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
       base.MergeExpressionsAndSQLExpressions(skippedProperties);
       SwitchCondition match = (SwitchCondition) Match.ForeignObject;
       if (Match.SkipProperty(ValuePropertyMetadata, match?.Value)) {

@@ -41,12 +41,6 @@ namespace ServiceStudio.Model {
             // Concrete Input Parameter to which this object delegates (most) things to.
             public readonly static PropertyMetadata ConcreteInputParameterPropertyMetadata = PropertyMetadata.CreateGetMember<SyntheticInputParameter, IInputParameter>(obj => obj.ConcreteInputParameter, (obj, val) => obj.ConcreteInputParameter = val, obj => null, o => ConcreteInputParameterPropertyMetadata, obj => obj._concreteInputParameter, (obj, val) => obj._concreteInputParameter = val, w => { w.InvalidateHashes(HashType.CompilationInterface); });
             private IInputParameter _concreteInputParameter;
-
-            public IInputParameter ConcreteInputParameter
-            {
-                get { return _concreteInputParameter; }
-                set { _concreteInputParameter = value; }
-            }
             
             /// <summary>
             /// Returns this same object typed as ISyntheticObject, so callers can reach the
@@ -72,12 +66,6 @@ namespace ServiceStudio.Model {
             public static readonly CollectionMetadata MetadataCollectionMetadata =
                 new ModelMetadata((SyntheticInputParameter obj) => obj._metadata,
                                   (SyntheticInputParameter obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val);
-            
-            public ISSSequence<AbstractMetadata> Metadata
-            {
-                get { return _metadata; }
-                set { _metadata = value; }
-            }
 
             public void InitializeMetadataWithElement(AbstractMetadata child) {
                 // Must run before Add, because the empty sequence is not an owned, tracked

@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Provides the synthetic input parameter variable (the automatically generated variable that mirrors the parameter in the "parent" process/block).
     /// </summary>
-    public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject
+    public sealed partial class SyntheticInputParameter : AbstractInputParameter, ISyntheticObject, IParent<AbstractMetadata>
     {
       static SyntheticInputParameter()
       {

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
 		, IDraggableObject
 		, ServiceStudio.PluginAPI.DragDrop.IDraggableType
 		, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget
-		, BridaNia.Model.IObjectSignature
+		, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>
 	{
 		/// <summary>
 		/// Every instance reports the same singleton kind.

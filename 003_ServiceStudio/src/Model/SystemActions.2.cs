@@ -8,7 +8,7 @@ using BridaNia.Model.Logic;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using BridaNia.Model.Logic.Nodes;

@@ -1,5 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using System;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 

@@ -6,7 +6,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Model;

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model;
     using ServiceStudio.Model.Exceptions;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Commands;
@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IAbstractServerWebWidget,
             ServiceStudio.Model.Interfaces.IServerWidget,
             ServiceStudio.Model.Interfaces.IAbstractWebWidget,
-            ServiceStudio.Model.Interfaces.IObjectWithWritableName
+            ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.TableRow>
         {
             // This lists the child collections that may hold objects of type Type at any depth,
             // including objects nested inside rows. Types are matched by exact equality, not by

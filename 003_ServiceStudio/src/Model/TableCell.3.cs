@@ -9,7 +9,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using System.Diagnostics;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model
 {

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class TableRecords :
             AbstractTable,
-            Interfaces.WebWidgetInterfaces.ITableRecords
+            Interfaces.WebWidgetInterfaces.ITableRecords, IParent<TableRecordsDataRow>, IParent<TableRecordsHeaderRow>
 
         {
             #region IParent<TableRecordsHeaderRow>

@@ -20,7 +20,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ITableRecordsWidget = BridaNia.Model.UI.Web.Widgets.ITableRecordsWidget;
 using IRowWidget = BridaNia.Model.UI.Web.Widgets.IRowWidget;
 

@@ -277,18 +277,6 @@ namespace ServiceStudio.Model
 
 		public sealed partial class TableRecordsDataRow
 		{
-			/// <summary>
-			/// The cells collection is serialized first, at position 0. Assigning it goes through
-			/// ToggleContainer, which keeps the collection registered under
-			/// CellsCollectionMetadata, rather than writing _cells directly.
-			/// </summary>
-			[ServiceStudio.Serialization.SSSerializable(0)]
-			[ServiceStudio.Serialization.SSContainedItemsCollection(typeof(CellsCollectionMetadata))]
-			public ISSSequence<TableRecordsDataCell> Cells
-			{
-				get { return _cells; }
-				set { ToggleContainer(_cells, value, v => _cells = v, CellsCollectionMetadata); }
-			}
 
 			/// <summary>
 			/// This is true when at least one cell does not come from the system structure. A row

@@ -2,7 +2,7 @@ namespace ServiceStudio.Model
 {
     using BridaNia.Model.UI.Web.Widgets;
     using BridaNia.RuntimeCommon;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using System.Collections.Generic;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;

@@ -3,7 +3,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using RuntimeCommon = BridaNia.RuntimeCommon;
 
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 
@@ -21,13 +21,6 @@ namespace ServiceStudio.Model
                 :
                     AbstractRowScopeCache
             {
-                private TableRecordsHeaderRow Owner => (TableRecordsHeaderRow)owner;
-
-                public TableRecordsHeaderRowScopeCache(TableRecordsHeaderRow owner) : base(owner) { }
-
-                protected override void AddEntries() {
-                    base.AddEntries();
-                }
             }
 
             // Note: the entries for extended properties are not supported for compatibility reasons.
@@ -37,13 +30,6 @@ namespace ServiceStudio.Model
                 :
                     AbstractRowScopeEntry
             {
-                /// <summary>
-                /// Casts the entry's owner object; this entry is only ever constructed with a
-                /// TableRecordsHeaderRow, so the cast holds.
-                /// </summary>
-                private TableRecordsHeaderRow Owner => (TableRecordsHeaderRow)OwnerObject;
-
-                public TableRecordsHeaderRowScopeEntry(ScopeEntry parent, AbstractObject context, TableRecordsHeaderRow owner) : base(parent, context, owner) { }
 
                 /// <summary>
                 /// Unlike TableRow's entry, this adds no runtime properties, so "Id" is not offered
@@ -63,13 +49,6 @@ namespace ServiceStudio.Model
                 :
                     AbstractRowKind<TableRecordsHeaderRow.Kind>
             {
-                /// <summary>
-                /// TagName identifies this kind in stored models, so changing it would stop
-                /// existing models from loading as header rows.
-                /// </summary>
-                public override string TagName => "WebWidgets.TableRecordsHeaderRow";
-                public override string DocName => "Header Row";
-                public override string DisplayName => "Header row";
 
                 /// <summary>
                 /// Loading and merging both build a plain instance from the key; any state comes
@@ -89,30 +68,6 @@ namespace ServiceStudio.Model
                 }
 
                 #region RowKind
-
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.WebScreen;
-
-                /// <summary>
-                /// Order of this list is the order properties are described; NameDisplay and
-                /// RichText are extra compared with a plain TableRow.
-                /// </summary>
-                public override IEnumerable<RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
-                    get {
-                        yield return RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)TableRecordsHeaderRow.NamePropertyDescriptor, TableRecordsHeaderRow.NamePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)TableRecordsHeaderRow.StylePropertyDescriptor, TableRecordsHeaderRow.StylePropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)TableRecordsHeaderRow.NameDisplayPropertyDescriptor, TableRecordsHeaderRow.NameDisplayPropertyMetadata);
-                        yield return RuntimeCommon.Pair.Create((ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)TableRecordsHeaderRow.RichTextPropertyDescriptor, TableRecordsHeaderRow.RichTextPropertyMetadata);
-                    }
-                }
-
-                public override IEnumerable<RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
-                    get {
-                        // Exposes "Id" as a runtime property of type Text; the second value is
-                        // true for it.
-                        yield return RuntimeCommon.Triplet.Create("Id", true, "Text");
-                    }
-                }
 
                 public override IEnumerable<CollectionMetadata> Children {
                     get {

@@ -1,5 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using BridaNia.ObjectKeys;
@@ -11,6 +11,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using System.Collections.Generic;
 using System.Linq;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 
 namespace ServiceStudio.Model

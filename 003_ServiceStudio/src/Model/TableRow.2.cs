@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Model.Expressions;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;

@@ -8,7 +8,7 @@ using ServiceStudio.Model.Interfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Internal.Common;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Commands;
@@ -57,23 +57,6 @@ namespace ServiceStudio.Model
         //WebWidgets.TableRow
         public sealed partial class TableRow : AbstractRow, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, IAjaxRefreshTarget
         {
-            // Cells is kept out of the property grid twice, by the Invisible view state and by
-            // Browsable(false); it stays persistent, so it is still saved and loaded with the row.
-            [SupportsProcessAutomation]
-            [ProcessPropertyGroup("") ]
-            [global::ServiceStudio.ComponentModel.PropertyViewState(global::ServiceStudio.ComponentModel.PropertyViewState.Invisible)]
-            [global::ServiceStudio.ComponentModel.PropertyCategoryAttribute("Configuration")]
-            [global::System.ComponentModel.Browsable(false)]
-            [Persistent]//WebWidgets.TableRow.Cells
-            public CollectionMetadata<ServiceStudio.WeakReferences.ObjectIdentifier128Bit, AbstractWidget> Cells
-            {
-                // Read-only: callers change the contents of the collection, never replace it, so
-                // the metadata below always describes the same backing field.
-                get
-                {
-                    return this.Cells_;
-                }
-            }
 
             // The first argument must match the backing field name "Cells_" exactly, since the
             // metadata finds the collection by that name. Element type is AbstractWidget, and the

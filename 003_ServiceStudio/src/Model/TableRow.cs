@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
     using System.Linq;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.PropertyDescriptors;
     using BridaNia.RuntimeCommon;
@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class TableRow
+        public sealed partial class TableRow : IParent<TableCell>
         {
             #region Model Interface Using Class --------------------------------------
 

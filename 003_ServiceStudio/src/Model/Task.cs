@@ -18,8 +18,8 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.ScriptFlows;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.ScriptFlows;
 using MetadataIndex = BridaNia.MetaModel.MetadataIndex;
 #pragma warning disable CA1005 // ignore warning that an array of size 1 will be created
 namespace ServiceStudio.Model {

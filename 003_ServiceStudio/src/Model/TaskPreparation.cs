@@ -12,7 +12,7 @@ using ServiceStudio.Scope;
 using BridaNia.Internal.Db;
 using System.Diagnostics;
 using TutorialWidgets = ServiceStudio.Model.TutorialWidgets;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 using ServiceStudio.Verify;
 using ServiceStudio.CopyPaste;
 

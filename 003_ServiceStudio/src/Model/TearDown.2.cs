@@ -1,9 +1,9 @@
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 
 #pragma warning disable S1117 // Local variables should not shadow class fields

@@ -185,7 +185,7 @@ namespace ServiceStudio.Model {
 
         #region Aux Functions
 
-        static Func<Match, CollectionMetadata, bool> CreateSkipSetupChildrenFunction(IObject newFlowNode) {
+        static Func<Match, CollectionMetadata, bool> CreateSkipSetupChildrenFunction(global::ServiceStudio.Model.Interfaces.IObject newFlowNode) {
             return (match, collection) => {
                 // List types, anonymous structures and their attributes are never skipped, even
                 // when they exist only locally.
@@ -202,11 +202,11 @@ namespace ServiceStudio.Model {
         }
 
         static void OverrideMatches(
-            IEnumerable<IObject> templateFlowNodes,
-            IObject templateFlowNode,
-            IObject newFlowNode,
+            IEnumerable<global::ServiceStudio.Model.Interfaces.IObject> templateFlowNodes,
+            global::ServiceStudio.Model.Interfaces.IObject templateFlowNode,
+            global::ServiceStudio.Model.Interfaces.IObject newFlowNode,
             MatchTree tree,
-            IEnumerable<IObject> flowNodesOfSameType) {
+            IEnumerable<global::ServiceStudio.Model.Interfaces.IObject> flowNodesOfSameType) {
 
             traceSwitch.StartOperation($"Override matches");
 
@@ -231,12 +231,12 @@ namespace ServiceStudio.Model {
             traceSwitch.EndOperation($"Override matches");
         }
         
-        static List<IObject> OverrideMatchesForNode(
-            IObject templateNode,
-            IObject targetNode,
+        static List<global::ServiceStudio.Model.Interfaces.IObject> OverrideMatchesForNode(
+            global::ServiceStudio.Model.Interfaces.IObject templateNode,
+            global::ServiceStudio.Model.Interfaces.IObject targetNode,
             MatchTree tree,
             string nodeTypeForTrace,
-            Func<List<IObject>> additionalContentToPreserveGetter = null) {
+            Func<List<global::ServiceStudio.Model.Interfaces.IObject>> additionalContentToPreserveGetter = null) {
 
             traceSwitch.StartOperation($"Override matches for {nodeTypeForTrace} {templateNode.SafeDisplayName()}");
 
@@ -257,7 +257,7 @@ namespace ServiceStudio.Model {
             return contentToPreserve;
         }
 
-        static void SetMergeAction(IObject templateNode, IObject newNode, List<IObject> localContentToPreserve, string nodeTypeForTrace) {
+        static void SetMergeAction(global::ServiceStudio.Model.Interfaces.IObject templateNode, global::ServiceStudio.Model.Interfaces.IObject newNode, List<global::ServiceStudio.Model.Interfaces.IObject> localContentToPreserve, string nodeTypeForTrace) {
             traceSwitch.StartOperation($"SetIsChecked for {nodeTypeForTrace} {templateNode.SafeDisplayName()}");
             // Checks the whole match of the new node, so all template content below it is merged
             // in.
@@ -358,7 +358,7 @@ namespace ServiceStudio.Model {
             };
         }
 
-        static List<IObject> MatchPlaceholders(MatchTree tree, IWebScreen templateScreen, IWebBlockInstanceWidget templateLayoutBlockInstance, IWebScreen newScreen, IWebBlockInstanceWidget targetLayoutBlockInstance) {
+        static List<global::ServiceStudio.Model.Interfaces.IObject> MatchPlaceholders(MatchTree tree, IWebScreen templateScreen, IWebBlockInstanceWidget templateLayoutBlockInstance, IWebScreen newScreen, IWebBlockInstanceWidget targetLayoutBlockInstance) {
             var contentToPreserve = new List<IObject>();
 
             // Placeholders are matched only when both layout instances sit directly under their
@@ -406,7 +406,7 @@ namespace ServiceStudio.Model {
             return contentToPreserve;
         }
 
-        static void OverrideMatch(MatchTree tree, IObject localObj, IObject foreignObj) {
+        static void OverrideMatch(MatchTree tree, global::ServiceStudio.Model.Interfaces.IObject localObj, global::ServiceStudio.Model.Interfaces.IObject foreignObj) {
             OverrideMatch(tree, localObj?.AsAbstractObject, foreignObj?.AsAbstractObject);
         }
 

@@ -12,7 +12,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using BridaNia.MetaModel;
 

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model {
     /// <summary>
     /// Represents a Service Studio TestCaseFolder.
     /// </summary>
-    public sealed partial class TestCaseFolder : AbstractObject, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription, IReferer {
+    public sealed partial class TestCaseFolder : AbstractObject, IObjectWithWritableName, IObjectWithModelFolder, IObjectWithDescription, IReferer, IParent<AbstractMetadata>, IParent<TestFlows.Setup>, IParent<TestFlows.TearDown>, IParent<TestFlows.TestCaseInsideFolder> {
         /// <summary>
         /// The kind of test case folder.
         /// </summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

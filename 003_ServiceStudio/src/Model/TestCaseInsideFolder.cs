@@ -8,7 +8,7 @@ using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Resources;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.Model.Implementation;

@@ -10,14 +10,14 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using Newtonsoft.Json;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model {
     public static partial class TestFlows {

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TestStub
             : AbstractTestFlow
-            , Interfaces.ITestableAction
+            , Interfaces.ITestableAction, ServiceStudio.Model.Interfaces.IParent<Variables.GenericInputParameter>, ServiceStudio.Model.Interfaces.IParent<Variables.GenericOutputParameter>
         {
             [System.Diagnostics.DebuggerNonUserCode]
             public override sealed System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 {
 public static partial class TestNodes {
 
-  public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IReferedByName, BridaNia.Model.IObjectSignature, IBreakpointable, IWatchable, IObjectWithTypeDependentOnRecordDefinition, IObjectWithWritableName, IObjectWithCalculatedName, IReferer {
+  public sealed partial class ExecuteQuery : AbstractNode, IReferedInScope, ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, PluginAPI.DragDrop.IDraggableType, PluginAPI.Commands.ICustomCommandTarget, IReferedByName, BridaNia.Model.IObjectSignature, IBreakpointable, IWatchable, IObjectWithTypeDependentOnRecordDefinition, IObjectWithWritableName, IObjectWithCalculatedName, IReferer, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<Argument> {
     [System.Diagnostics.DebuggerNonUserCode]
     protected sealed override void CallOnExitOfVisitor(RecursiveVisitor visitor) {
       visitor.OnExit(this);

@@ -108,7 +108,7 @@ namespace ServiceStudio.Model {
                 }
             }
         }
-        public sealed partial class DataAssert : TestNodes.AbstractAssert, IReferer, IObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, BridaNia.Model.IObjectSignature
+        public sealed partial class DataAssert : TestNodes.AbstractAssert, IReferer, global::ServiceStudio.Model.Interfaces.IObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, BridaNia.Model.IObjectSignature
         {
             public sealed partial class Kind : TestNodes.AbstractAssertKind<TestNodes.DataAssert.Kind>
             {

@@ -33,6 +33,8 @@ namespace ServiceStudio.Model
 
 		public abstract partial class AbstractAssert : AbstractNode, IBreakpointable, IParent<AbstractMetadata>, IObjectWithWritableLabel {
 
+			public abstract AbstractAssertKind AbstractAssertKind { get; }
+
 			public sealed override AbstractNodeKind AbstractNodeKind { get { return AbstractAssertKind; } }
 
 			/// <summary>
@@ -283,7 +285,7 @@ namespace ServiceStudio.Model
 			/// were left unset. The label is applied through SetLabel so that undo and update
 			/// events still fire.
 			/// </summary>
-			internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+			internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
 				base.MergeRegularProperties(skippedProperties);
                 AbstractAssert foreignMatch = (AbstractAssert) Match.ForeignObject;
 				if (Match.SkipProperty(LabelPropertyMetadata)) {

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Model

@@ -3,7 +3,7 @@
 using C5;
 using BridaNia.ObjectKeys;
 using ServiceStudio.CopyPaste;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;

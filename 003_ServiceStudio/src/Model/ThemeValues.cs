@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 #pragma warning disable RCS1036 // Remove unnecessary blank line.
 
 #region Using Directives
@@ -49,7 +50,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// A ThemeValues within a ESpace.
     /// </summary>
-    public sealed class ThemeValues : AbstractThemeValues, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature
+    public sealed class ThemeValues : AbstractThemeValues, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IParent<AbstractMetadata>
     {
         #region Constructors
 

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Undo;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.Nodes;
+	using static ServiceStudio.Model.Nodes;
 
 	using IInputParameter = Variables.AbstractInputParameter;
 	using IOutputParameter = Variables.AbstractOutputParameter;
@@ -86,7 +86,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using BridaNia.Model;
     using BridaNia.Model.Implementation;
 

@@ -15,7 +15,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Flows.CommonBlocks;
 using ServiceStudio.Model.Flows.MergeBlocks;
 using ServiceStudio.Model.Interfaces;

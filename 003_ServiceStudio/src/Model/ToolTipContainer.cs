@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -362,16 +363,6 @@ public static partial class TutorialWidgets
         }
 
         #region ToolTip children
-        /// <summary>
-        /// Gets the ToolTip.
-        /// </summary>
-        public AbstractExpression ToolTip
-        {
-            get
-            {
-                return this._toolTip;
-            }
-        }
 
         /// <summary>
         /// A text associated with this container, used to show extra information (tooltip) in the Tutorial stage.

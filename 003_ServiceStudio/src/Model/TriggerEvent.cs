@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     public static partial class NRNodes
     {
         /// <summary>Flow node that triggers an event.</summary>
-		public sealed partial class TriggerEvent : AbstractNode, IObjectThatTriggersEvent
+		public sealed partial class TriggerEvent : AbstractNode, IObjectThatTriggersEvent, IParent<AbstractMetadata>, IParent<Argument>
         {
             /// <summary>
             /// The order of the collections here decides the order in which child collections are

@@ -18,7 +18,7 @@ using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.PropertyDescriptors;
 using Colors = ServiceStudio.Model.WebStyles.Colors;
 using Font = ServiceStudio.Model.WebStyles.Font;
@@ -308,7 +308,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Class to represent a Sub-Task in e-Space.
         /// </summary>
-        public sealed partial class SubTask: AbstractTutorialWidget, IReferedInScope, IReferedByName, IObject, IHtmlElementWidget, ITopLevelTutorialWidgetParent
+        public sealed partial class SubTask: AbstractTutorialWidget, IReferedInScope, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, IHtmlElementWidget, ITopLevelTutorialWidgetParent
         {
             #region Inner Classes
             //-----------------------------------------------------------------

@@ -31,11 +31,11 @@ namespace ServiceStudio.Model
 {
     public static partial class TutorialWidgets
     {
-        public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IHtmlElementWidget, IWidget, IContentObject, IHtmlElement, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName
+        public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IHtmlElementWidget, IWidget, IContentObject, IHtmlElement, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName
         {
         }
 
-        public sealed partial class SubTasksContainer : AbstractTopLevelWidget, IHtmlElementWidget, IWidget, IContentObject, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IHtmlElement
+        public sealed partial class SubTasksContainer : AbstractTopLevelWidget, IHtmlElementWidget, IWidget, IContentObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IHtmlElement
         {
             public sealed partial class Kind: AbstractTopLevelWidgetKind<Kind>
             {

@@ -71,14 +71,6 @@ namespace ServiceStudio.Model
             /// directly skips the Style setter.
             /// </summary>
             public TutorialStyle _style = TutorialStyle.Info;
-            public TutorialStyle Style {
-                get {
-                    return this._style;
-                }
-                set {
-                    this._style = value;
-                }
-            }
         }
 
         #endregion

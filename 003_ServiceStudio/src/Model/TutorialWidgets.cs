@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.V1.Internal;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
-    using ScriptNodes;
+    using static ScriptNodes;
     using ScriptNodes.Expressions;
     using ServiceStudio;
     using ServiceStudio.Commands;
@@ -57,10 +57,12 @@ using ServiceStudio.UserSettings;
         /// <summary>
         /// Defines the properties that all kind of Container Widgets must have.
         /// </summary>
-        public abstract partial class AbstractContainer : AbstractTopLevelWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent
+        public abstract partial class AbstractContainer : AbstractTopLevelWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, ITopLevelWidgetParent, IParent<AbstractTopLevelWidget>
         {        
             /// <summary>Resolves the AbstractTopLevelWidgetKind as an AbstractContainerKind</summary>
             /// <value>Reference to the AbstractContainerKind for this Element</value>
+            public abstract AbstractContainerKind AbstractContainerKind { get; }
+
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractContainerKind; } }
         
             private ISSSequence<AbstractTopLevelWidget> _childWidgets;
@@ -456,6 +458,8 @@ using ServiceStudio.UserSettings;
         {        
             /// <summary>Resolves the AbstractTopLevelWidgetKind as an AbstractLinkKind</summary>
             /// <value>Reference to the AbstractLinkKind for this Element</value>
+            public abstract AbstractLinkKind AbstractLinkKind { get; }
+
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractLinkKind; } }
         
             private AbstractExpression _value;

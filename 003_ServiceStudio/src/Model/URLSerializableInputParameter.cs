@@ -173,17 +173,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// The change-tracking fields default to null for names and to default(DateTime) for
-            /// dates, which means the value has never been set. They keep the creator, the last
-            /// modifier and the last merger of this parameter.
-            /// </summary>
-            public static readonly PropertyMetadata CreatedByPropertyMetadata = PropertyMetadata.CreateGetMember<URLSerializableInputParameter, string>(obj => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, obj => null, o => CreatedByPropertyMetadata, obj => obj._createdBy, (obj, val) => obj._createdBy = val);
-            public static readonly PropertyMetadata LastModifiedByPropertyMetadata = PropertyMetadata.CreateGetMember<URLSerializableInputParameter, string>(obj => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val, obj => null, o => LastModifiedByPropertyMetadata, obj => obj._lastModifiedBy, (obj, val) => obj._lastModifiedBy = val);
-            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = PropertyMetadata.CreateGetMember<URLSerializableInputParameter, System.DateTime>(obj => obj.LastModifiedDate, (obj, val) => obj.LastModifiedDate = val, obj => default(System.DateTime), o => LastModifiedDatePropertyMetadata, obj => obj._lastModifiedDate, (obj, val) => obj._lastModifiedDate = val);
-            public static readonly PropertyMetadata LastMergedByPropertyMetadata = PropertyMetadata.CreateGetMember<URLSerializableInputParameter, string>(obj => obj.LastMergedBy, (obj, val) => obj.LastMergedBy = val, obj => null, o => LastMergedByPropertyMetadata, obj => obj._lastMergedBy, (obj, val) => obj._lastMergedBy = val);
-            public static readonly PropertyMetadata LastMergedDatePropertyMetadata = PropertyMetadata.CreateGetMember<URLSerializableInputParameter, System.DateTime>(obj => obj.LastMergedDate, (obj, val) => obj.LastMergedDate = val, obj => default(System.DateTime), o => LastMergedDatePropertyMetadata, obj => obj._lastMergedDate, (obj, val) => obj._lastMergedDate = val);
-
-            /// <summary>
             /// Same rule as the synthetic parameter: only IIntermediateObject yields the inherited
             /// metadata collection. Other types go to the selector check.
             /// </summary>

@@ -5,7 +5,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Commands;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model {

@@ -5,6 +5,7 @@ namespace ServiceStudio.Model
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.Logic;
     using BridaNia.MetaModel.Enumerations;
+    using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;

@@ -11,11 +11,11 @@ using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.ScriptNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.ScriptNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model
@@ -28,21 +28,6 @@ namespace ServiceStudio.Model
         {
 
             #region Property Metadata
-
-            /// <summary>
-            /// The setter goes through SetName, so edits made through property metadata are
-            /// canonized and checked, unlike direct field writes.
-            /// </summary>
-            public static readonly PropertyMetadata NamePropertyMetadata = new PropertyMetadata(obj => obj.Name, (obj, val) => obj.SetName(val), typeof(string), "Name", PropertyOptions.Common);
-            public static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata(obj => obj.Description, (obj, val) => obj.Description = val, typeof(string), "Description");
-            public static readonly PropertyMetadata IsFunctionPropertyMetadata = new PropertyMetadata(obj => obj.IsFunction, (obj, val) => obj.IsFunction = val, typeof(bool), "IsFunction");
-            public static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata(obj => obj.Image, (obj, val) => obj.Image = val, typeof(byte[]));
-            /// <summary>
-            /// Read-only: there is no setter, so this value cannot be changed through property
-            /// metadata.
-            /// </summary>
-            public static readonly PropertyMetadata HasValidationsPropertyMetadata = new PropertyMetadata(obj => obj.HasValidations, null, typeof(bool));
-            public static readonly PropertyMetadata FolderPropertyMetadata = new PropertyMetadata(obj => obj.Folder, (obj, val) => obj.Folder = val, typeof(AbstractModelFolder));
 
             #endregion
 
@@ -153,30 +138,6 @@ namespace ServiceStudio.Model
             // above; the return value is not needed.
             new ExceptionCatcher(model.CreateIdentifier(-1), false, usa.Children);
             return usa;
-        }
-
-        /// <summary>
-        /// Sets the UserScriptAction’s name by checking if the new name is valid.
-        /// </summary>
-        /// <param name="newName"></param>
-        public void SetName(string newName)
-        {
-            // Canonization runs first so that the identifier check and the uniqueness check below
-            // both see the final form of the name; the current name is passed along with the new
-            // one.
-            newName = PluginsInvoker.InvokeCanonizeUserScriptActionName(newName, Name);
-
-            // Throws or asserts on a name that is not a valid identifier before anything is
-            // stored.
-            Utils.AssertValidIdentifier(newName);
-
-            // This uniqueness and reserved-name check is only a debug assertion, so in a release
-            // build a duplicate or reserved name is still stored. Callers that need enforcement
-            // should call IsValidNewName themselves first.
-            Debug.Assert(IsValidNewName(newName), String.Format("The name '{0}' is invalid because it is already in use or it is reserved.", newName));
-
-            //After we control whether the new name is valid
-            _name = newName;
         }
 
         public static bool IsValidNewName(string newName)
@@ -513,13 +474,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region IExecuteScriptActionTarget
-
-        /// <summary>
-        /// Reports validations only when both the stored flag and the validity marker are set; the
-        /// marker starts false and nothing shown sets it true, so a stored true flag alone never
-        /// makes this return true.
-        /// </summary>
-        public override bool HasValidations => _hasValidations && _hasValidationsValueIsValid;
 
         #endregion
 

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
 {
 	public static partial class ScriptNodes
 	{
-		public sealed partial class Validate : AbstractNode
+		public sealed partial class Validate : AbstractNode, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
 			[DebuggerNonUserCode]
 			public override sealed IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

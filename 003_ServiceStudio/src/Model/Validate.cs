@@ -22,7 +22,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Types;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.ProcessWatcher;
 
 namespace ServiceStudio.Model {

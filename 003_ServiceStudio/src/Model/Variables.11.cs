@@ -505,72 +505,15 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-
-            // Properties defined in the meta data
-            public AbstractType Type
+            public AbstractModelFolder Folder
             {
                 get
                 {
-                    return _type;
+                    return _folder;
                 }
                 set
                 {
-                    SetType(value, SetReason.PropertyChanged);
-                }
-            }
-            public PreviousValue PreviousTypeValue
-            {
-                get
-                {
-                    return _previousTypeValue;
-                }
-                private set
-                {
-                    SetPreviousTypeValue(value, SetReason.PropertyChanged);
-                }
-            }
-            public string CreatedBy
-            {
-                get
-                {
-                    return _createdBy;
-                }
-                set
-                {
-                    SetCreatedBy(value, SetReason.PropertyChanged);
-                }
-            }
-            public string LastModifiedBy
-            {
-                get
-                {
-                    return _lastModifiedBy;
-                }
-                set
-                {
-                    SetLastModifiedBy(value, SetReason.PropertyChanged);
-                }
-            }
-            public DateTime LastModifiedDate
-            {
-                get
-                {
-                    return _lastModifiedDate;
-                }
-                set
-                {
-                    SetLastModifiedDate(value, SetReason.PropertyChanged);
-                }
-            }
-            public string LastMergedBy
-            {
-                get
-                {
-                    return _lastMergedBy;
-                }
-                set
-                {
-                    SetLastMergedBy(value, SetReason.PropertyChanged);
+                    SetFolder(value, SetReason.PropertyChanged);
                 }
             }
             public DateTime LastMergedDate
@@ -584,15 +527,72 @@ namespace ServiceStudio.Model
                     SetLastMergedDate(value, SetReason.PropertyChanged);
                 }
             }
-            public AbstractModelFolder Folder
+            public string LastMergedBy
             {
                 get
                 {
-                    return _folder;
+                    return _lastMergedBy;
                 }
                 set
                 {
-                    SetFolder(value, SetReason.PropertyChanged);
+                    SetLastMergedBy(value, SetReason.PropertyChanged);
+                }
+            }
+            public DateTime LastModifiedDate
+            {
+                get
+                {
+                    return _lastModifiedDate;
+                }
+                set
+                {
+                    SetLastModifiedDate(value, SetReason.PropertyChanged);
+                }
+            }
+            public string LastModifiedBy
+            {
+                get
+                {
+                    return _lastModifiedBy;
+                }
+                set
+                {
+                    SetLastModifiedBy(value, SetReason.PropertyChanged);
+                }
+            }
+            public string CreatedBy
+            {
+                get
+                {
+                    return _createdBy;
+                }
+                set
+                {
+                    SetCreatedBy(value, SetReason.PropertyChanged);
+                }
+            }
+            public PreviousValue PreviousTypeValue
+            {
+                get
+                {
+                    return _previousTypeValue;
+                }
+                private set
+                {
+                    SetPreviousTypeValue(value, SetReason.PropertyChanged);
+                }
+            }
+
+            // Properties defined in the meta data
+            public AbstractType Type
+            {
+                get
+                {
+                    return _type;
+                }
+                set
+                {
+                    SetType(value, SetReason.PropertyChanged);
                 }
             }
             /// <summary>

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        public sealed partial class LocalVariable
+        public sealed partial class LocalVariable : IParent<AbstractMetadata>
         {
             #region IParent<Metadata,Metadata> Members
 

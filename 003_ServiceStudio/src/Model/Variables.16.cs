@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
         /// Represents a parameter of a ScriptNodes.Task.
         /// This parameter will belong to a tree and cannot be shared with other tasks.
         /// </summary>
-        public sealed partial class ScriptTaskOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter
+        public sealed partial class ScriptTaskOutputParameter : AbstractGenericOutputParameter, BridaNia.Model.IParameter, Interfaces.IParent<AbstractMetadata>
         {
             #region IParameterSignature
 
@@ -846,52 +846,18 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #endregion
-
-            #region properties
-
             /// <summary>
-            /// Name of the user who created the object.
+            /// Date and time when this object was last merged.
             /// </summary>
-            public string CreatedBy
+            public DateTime LastMergedDate
             {
                 get
                 {
-                    return _createdBy;
+                    return _lastMergedDate;
                 }
                 set
                 {
-                    SetCreatedBy(value, SetReason.PropertyChanged);
-                }
-            }
-
-            /// <summary>
-            /// Name of the user who last modified the object.
-            /// </summary>
-            public string LastModifiedBy
-            {
-                get
-                {
-                    return _lastModifiedBy;
-                }
-                set
-                {
-                    SetLastModifiedBy(value, SetReason.PropertyChanged);
-                }
-            }
-
-            /// <summary>
-            /// Date and time when this object was last modified.
-            /// </summary>
-            public DateTime LastModifiedDate
-            {
-                get
-                {
-                    return _lastModifiedDate;
-                }
-                set
-                {
-                    SetLastModifiedDate(value, SetReason.PropertyChanged);
+                    SetLastMergedDate(value, SetReason.PropertyChanged);
                 }
             }
 
@@ -911,19 +877,55 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// Date and time when this object was last merged.
+            /// Date and time when this object was last modified.
             /// </summary>
-            public DateTime LastMergedDate
+            public DateTime LastModifiedDate
             {
                 get
                 {
-                    return _lastMergedDate;
+                    return _lastModifiedDate;
                 }
                 set
                 {
-                    SetLastMergedDate(value, SetReason.PropertyChanged);
+                    SetLastModifiedDate(value, SetReason.PropertyChanged);
                 }
             }
+
+            /// <summary>
+            /// Name of the user who last modified the object.
+            /// </summary>
+            public string LastModifiedBy
+            {
+                get
+                {
+                    return _lastModifiedBy;
+                }
+                set
+                {
+                    SetLastModifiedBy(value, SetReason.PropertyChanged);
+                }
+            }
+
+            
+            
+            /// <summary>
+            /// Name of the user who created the object.
+            /// </summary>
+            public string CreatedBy
+            {
+                get
+                {
+                    return _createdBy;
+                }
+                set
+                {
+                    SetCreatedBy(value, SetReason.PropertyChanged);
+                }
+            }
+
+            #endregion
+
+            #region properties
 
             /// <inheritdoc/>
             public new Interfaces.IParent<SerializableInputParameter> Parent => (Interfaces.IParent<SerializableInputParameter>) GetParent();

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
     public static partial class Variables
     {
         [ScopeEntryInfo("SerializableInputParameter")]
-        public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter
+        public sealed partial class SerializableInputParameter : AbstractSerializableInputParameter, IParent<AbstractMetadata>
         {
 
             #region Constructor

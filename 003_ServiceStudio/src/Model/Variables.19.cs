@@ -300,55 +300,9 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #region Architectural Properties
-            /// <summary>
-            /// Only CreatedBy passes false in the third position, while the LastModified and
-            /// LastMerged entries below pass true; every other argument is the same across all
-            /// five.
-            /// </summary>
-            public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata(
-                    nameof(CreatedBy),
-                    "CreatedBy",
-                    false,
-                    string.Empty,
-                    false,
-                    false,
-                    false,
-                    false,
-                    true,
-                    false,
-                    true,
-                    false,
-                    true,
-                    false,
-                    false,
-                    false,
-                    false,
-                    true);
-
-            public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata(
-                nameof(LastModifiedBy),
-                "LastModifiedBy",
-                true,
-                string.Empty,
-                false,
-                false,
-                false,
-                false,
-                true,
-                false,
-                true,
-                false,
-                true,
-                false,
-                false,
-                false,
-                false,
-                true);
-
-            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata(
-                nameof(LastModifiedDate),
-                "LastModifiedDate",
+            public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata(
+                nameof(LastMergedDate),
+                "LastMergedDate",
                 true,
                 string.Empty,
                 false,
@@ -386,9 +340,9 @@ namespace ServiceStudio.Model
                 false,
                 true);
 
-            public static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata(
-                nameof(LastMergedDate),
-                "LastMergedDate",
+            public static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata(
+                nameof(LastModifiedDate),
+                "LastModifiedDate",
                 true,
                 string.Empty,
                 false,
@@ -405,6 +359,53 @@ namespace ServiceStudio.Model
                 false,
                 false,
                 true);
+
+            public static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata(
+                nameof(LastModifiedBy),
+                "LastModifiedBy",
+                true,
+                string.Empty,
+                false,
+                false,
+                false,
+                false,
+                true,
+                false,
+                true,
+                false,
+                true,
+                false,
+                false,
+                false,
+                false,
+                true);
+
+                        /// <summary>
+            /// Only CreatedBy passes false in the third position, while the LastModified and
+            /// LastMerged entries below pass true; every other argument is the same across all
+            /// five.
+            /// </summary>
+            public static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata(
+                    nameof(CreatedBy),
+                    "CreatedBy",
+                    false,
+                    string.Empty,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true,
+                    false,
+                    true,
+                    false,
+                    true,
+                    false,
+                    false,
+                    false,
+                    false,
+                    true);
+
+            #region Architectural Properties
 
             public static readonly PropertyDescriptors.StringPropertyDescriptor<URLSerializableInputParameter> CreatedByPropertyDescriptor =
                 new PropertyDescriptors.StringPropertyDescriptor<URLSerializableInputParameter>(

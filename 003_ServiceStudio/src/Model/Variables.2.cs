@@ -79,6 +79,8 @@ namespace ServiceStudio.Model {
 
         public abstract partial class AbstractConstantDBInputParameter {
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameterSignature.DataType => Type;
+            public abstract AbstractConstantDBInputParameterKind AbstractConstantDBInputParameterKind { get; }
+
             public override sealed Variables.AbstractInputParameterKind AbstractInputParameterKind {
                 get {
                     return AbstractConstantDBInputParameterKind;

@@ -41,6 +41,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Defines the AbstractVariableKind of this object
             /// </summary>
+            public abstract AbstractGlobalClientVariableKind AbstractGlobalClientVariableKind { get; }
+
             public sealed override AbstractVariableKind AbstractVariableKind
             {
                 get
@@ -632,6 +634,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Defines the AbstractNonBuiltinRuntimePropertyKind of this object
             /// </summary>
+            public abstract AbstractCustomRuntimePropertyKind AbstractCustomRuntimePropertyKind { get; }
+
             public sealed override AbstractNonBuiltinRuntimePropertyKind AbstractNonBuiltinRuntimePropertyKind
             {
                 get

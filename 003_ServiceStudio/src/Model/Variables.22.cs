@@ -29,7 +29,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Undo.Interfaces;
-using ServiceStudio.Merge.MatchTree;
+using static ServiceStudio.Merge.MatchTree;
 
 namespace ServiceStudio.Model {
     public static partial class Variables {

@@ -236,6 +236,8 @@ namespace ServiceStudio.Model
         }
         public abstract partial class AbstractScopedVariable : AbstractVariable
         {
+            public abstract AbstractScopedVariableKind AbstractScopedVariableKind { get; }
+
             public sealed override AbstractVariableKind AbstractVariableKind { get { return AbstractScopedVariableKind; } }
 
             static AbstractScopedVariable()
@@ -279,6 +281,8 @@ namespace ServiceStudio.Model
         }
         public abstract partial class AbstractValidRuntimeProperty : AbstractNonBuiltinRuntimeProperty
         {
+            public abstract AbstractValidRuntimePropertyKind AbstractValidRuntimePropertyKind { get; }
+
             public sealed override AbstractNonBuiltinRuntimePropertyKind AbstractNonBuiltinRuntimePropertyKind { get { return AbstractValidRuntimePropertyKind; } }
             public override bool IsUserVisible { get { return false; } }
             public AbstractType FilterValidType(AbstractType type) { return type; }
@@ -308,6 +312,8 @@ namespace ServiceStudio.Model
         {
             private static readonly Func<AbstractVariableWithoutStorage, string> _descriptionGetter = obj => obj._description;
             private static readonly Action<AbstractVariableWithoutStorage, string> _descriptionSetter = (obj, val) => obj._description = val;
+
+            public abstract AbstractVariableWithoutStorageKind AbstractVariableWithoutStorageKind { get; }
 
             public sealed override AbstractScopedVariableKind AbstractScopedVariableKind { get { return AbstractVariableWithoutStorageKind; } }
 
@@ -517,17 +523,11 @@ namespace ServiceStudio.Model
         }
         public sealed partial class CustomRuntimeProperty : AbstractCustomRuntimeProperty
         {
-            private static readonly Func<CustomRuntimeProperty, AbstractExpression> _variableGetter = obj => obj._variable;
             private static readonly Action<CustomRuntimeProperty, AbstractExpression> _variableSetter = (obj, val) => obj._variable = val;
-            private static readonly Func<CustomRuntimeProperty, string> _createdByGetter = obj => obj._createdBy;
             private static readonly Action<CustomRuntimeProperty, string> _createdBySetter = (obj, val) => obj._createdBy = val;
-            private static readonly Func<CustomRuntimeProperty, string> _lastModifiedByGetter = obj => obj._lastModifiedBy;
             private static readonly Action<CustomRuntimeProperty, string> _lastModifiedBySetter = (obj, val) => obj._lastModifiedBy = val;
-            private static readonly Func<CustomRuntimeProperty, DateTime> _lastModifiedDateGetter = obj => obj._lastModifiedDate;
             private static readonly Action<CustomRuntimeProperty, DateTime> _lastModifiedDateSetter = (obj, val) => obj._lastModifiedDate = val;
-            private static readonly Func<CustomRuntimeProperty, string> _lastMergedByGetter = obj => obj._lastMergedBy;
             private static readonly Action<CustomRuntimeProperty, string> _lastMergedBySetter = (obj, val) => obj._lastMergedBy = val;
-            private static readonly Func<CustomRuntimeProperty, DateTime> _lastMergedDateGetter = obj => obj._lastMergedDate;
             private static readonly Action<CustomRuntimeProperty, DateTime> _lastMergedDateSetter = (obj, val) => obj._lastMergedDate = val;
 
             public sealed override AbstractCustomRuntimePropertyKind AbstractCustomRuntimePropertyKind { get { return AbstractCustomRuntimePropertyKind<CustomRuntimeProperty.Kind>.Instance; } }

@@ -7,7 +7,7 @@ using System.ComponentModel;
 
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
@@ -30,14 +30,15 @@ using ServiceStudio.Identifiers;
 using ModelExtensions = ServiceStudio.Model.Model.ModelExtensions;
 using ServiceStudio.Model.Visitors;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.Model.TextResources;
+using static ServiceStudio.Model.TextResources;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
 using DocumentationToolsDTO = ServiceStudio.Model.Model.DocumentationToolsDTO;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {
 	public static partial class Variables

@@ -188,24 +188,6 @@ namespace ServiceStudio.Model
             }
 
             #endregion
-
-            public string Description
-            {
-                get { return _description; }
-                // The field is updated on the calling thread before the change notification is
-                // queued, so readers on this thread see the new value at once.
-                set
-                {
-                    string oldDescription = _description;
-                    _description = value;
-
-                    // The notification is sent through the main-thread dispatcher with both the
-                    // new and the old description, so the tracked change carries both values.
-                    Dispatcher.MainThreadDispatcher.Write(new System.Action(
-                        delegate { OnPropertyChanged(TrackableProperty.Create(this, _description, oldDescription, AbstractOutputParameter.DescriptionPropertyMetadata)); }
-                    ));
-                }
-            }
             
 
             private string _description;

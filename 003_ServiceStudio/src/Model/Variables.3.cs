@@ -333,6 +333,8 @@ namespace ServiceStudio.Model
                 }
             }
 
+            public abstract AbstractSerializableInputParameterKind AbstractSerializableInputParameterKind { get; }
+
             public sealed override AbstractInputParameterKind AbstractInputParameterKind => AbstractSerializableInputParameterKind;
 
             #region Properties

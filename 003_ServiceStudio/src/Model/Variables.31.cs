@@ -52,41 +52,6 @@ namespace ServiceStudio.Model {
 			#region Type
 			private AbstractType _type;
 			
-			/// <summary>
-			/// Gets or sets the <see cref="Type"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="Type"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override AbstractType Type {
-				get {
-					return _type;
-				}
-				set {
-					// A setter must not be called with the value the property already holds. A
-					// repeated assignment trips this assertion rather than being ignored, so
-					// callers compare first. The same rule applies to every setter in this class.
-					Assert(value != _type);
-					// OnPropertySetting sees the old and new values before the field changes.
-					// OnPropertySet runs after it, with the stored value. Swapping these steps
-					// would give both notifications the same value.
-					OnPropertySetting(TypePropertyDescriptor, _type, value);
-					_type = value;
-					OnPropertySet(TypePropertyDescriptor, _type);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="Type"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> TypePropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.Type = global::ServiceStudio.Model.Variables.JSOutputParameter.TypePropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_TypeDefaultValue
-			);
-			
 			
 			/// <summary>
 			/// The default Type is read from the instance, unlike the other properties, whose
@@ -98,25 +63,6 @@ namespace ServiceStudio.Model {
 			
 			#region PreviousTypeValue
 			private PreviousValue _previousTypeValue;
-			
-			/// <summary>
-			/// Gets or sets the <see cref="PreviousValue"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="PreviousValue"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override PreviousValue PreviousTypeValue {
-				get {
-					return _previousTypeValue;
-				}
-				set {
-					Assert(value != _previousTypeValue);
-					OnPropertySetting(PreviousTypeValuePropertyDescriptor, _previousTypeValue, value);
-					_previousTypeValue = value;
-					OnPropertySet(PreviousTypeValuePropertyDescriptor, _previousTypeValue);
-				}
-			}
 			
 			
 			/// <summary>
@@ -136,35 +82,6 @@ namespace ServiceStudio.Model {
 			#region CreatedBy
 			private string _createdBy;
 			
-			/// <summary>
-			/// Gets or sets the <see cref="CreatedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="CreatedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override string CreatedBy {
-				get {
-					return _createdBy;
-				}
-				set {
-					Assert(value != _createdBy);
-					OnPropertySetting(CreatedByPropertyDescriptor, _createdBy, value);
-					_createdBy = value;
-					OnPropertySet(CreatedByPropertyDescriptor, _createdBy);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="CreatedBy"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> CreatedByPropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.CreatedBy = global::ServiceStudio.Model.Variables.JSOutputParameter.CreatedByPropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_CreatedByDefaultValue
-			);
-			
 			
 			private static object get_CreatedByDefaultValue(Model.Interfaces.IObject obj) => null;
 			
@@ -173,35 +90,6 @@ namespace ServiceStudio.Model {
 			#region LastModifiedBy
 			private string _lastModifiedBy;
 			
-			/// <summary>
-			/// Gets or sets the <see cref="LastModifiedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="LastModifiedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override string LastModifiedBy {
-				get {
-					return _lastModifiedBy;
-				}
-				set {
-					Assert(value != _lastModifiedBy);
-					OnPropertySetting(LastModifiedByPropertyDescriptor, _lastModifiedBy, value);
-					_lastModifiedBy = value;
-					OnPropertySet(LastModifiedByPropertyDescriptor, _lastModifiedBy);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="LastModifiedBy"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> LastModifiedByPropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.LastModifiedBy = global::ServiceStudio.Model.Variables.JSOutputParameter.LastModifiedByPropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_LastModifiedByDefaultValue
-			);
-			
 			
 			private static object get_LastModifiedByDefaultValue(Model.Interfaces.IObject obj) => null;
 			
@@ -209,35 +97,6 @@ namespace ServiceStudio.Model {
 			
 			#region LastModifiedDate
 			private System.DateTime _lastModifiedDate;
-			
-			/// <summary>
-			/// Gets or sets the <see cref="LastModifiedDate"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="LastModifiedDate"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override System.DateTime LastModifiedDate {
-				get {
-					return _lastModifiedDate;
-				}
-				set {
-					Assert(value != _lastModifiedDate);
-					OnPropertySetting(LastModifiedDatePropertyDescriptor, _lastModifiedDate, value);
-					_lastModifiedDate = value;
-					OnPropertySet(LastModifiedDatePropertyDescriptor, _lastModifiedDate);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="LastModifiedDate"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> LastModifiedDatePropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.LastModifiedDate = global::ServiceStudio.Model.Variables.JSOutputParameter.LastModifiedDatePropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_LastModifiedDateDefaultValue
-			);
 			
 			
 			/// <summary>
@@ -252,35 +111,6 @@ namespace ServiceStudio.Model {
 			#region LastMergedBy
 			private string _lastMergedBy;
 			
-			/// <summary>
-			/// Gets or sets the <see cref="LastMergedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="LastMergedBy"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override string LastMergedBy {
-				get {
-					return _lastMergedBy;
-				}
-				set {
-					Assert(value != _lastMergedBy);
-					OnPropertySetting(LastMergedByPropertyDescriptor, _lastMergedBy, value);
-					_lastMergedBy = value;
-					OnPropertySet(LastMergedByPropertyDescriptor, _lastMergedBy);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="LastMergedBy"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> LastMergedByPropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.LastMergedBy = global::ServiceStudio.Model.Variables.JSOutputParameter.LastMergedByPropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_LastMergedByDefaultValue
-			);
-			
 			
 			private static object get_LastMergedByDefaultValue(Model.Interfaces.IObject obj) => null;
 			
@@ -288,35 +118,6 @@ namespace ServiceStudio.Model {
 			
 			#region LastMergedDate
 			private System.DateTime _lastMergedDate;
-			
-			/// <summary>
-			/// Gets or sets the <see cref="LastMergedDate"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="LastMergedDate"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override System.DateTime LastMergedDate {
-				get {
-					return _lastMergedDate;
-				}
-				set {
-					Assert(value != _lastMergedDate);
-					OnPropertySetting(LastMergedDatePropertyDescriptor, _lastMergedDate, value);
-					_lastMergedDate = value;
-					OnPropertySet(LastMergedDatePropertyDescriptor, _lastMergedDate);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="LastMergedDate"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> LastMergedDatePropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.LastMergedDate = global::ServiceStudio.Model.Variables.JSOutputParameter.LastMergedDatePropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_LastMergedDateDefaultValue
-			);
 			
 			
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1804")]
@@ -326,35 +127,6 @@ namespace ServiceStudio.Model {
 			
 			#region Folder
 			private AbstractModelFolder _folder;
-			
-			/// <summary>
-			/// Gets or sets the <see cref="Folder"/> of the <see cref="IRegularTypedParameterDescriptor"/>.
-			/// </summary>
-			
-			
-			/// <value>The <see cref="Folder"/> of the <see cref="IRegularTypedParameterDescriptor"/>.</value>
-			[OSEPInclude]
-			public override AbstractModelFolder Folder {
-				get {
-					return _folder;
-				}
-				set {
-					Assert(value != _folder);
-					OnPropertySetting(FolderPropertyDescriptor, _folder, value);
-					_folder = value;
-					OnPropertySet(FolderPropertyDescriptor, _folder);
-				}
-			}
-			
-			
-			/// <summary>
-			/// The <see cref="PropertyMetadata{TState}"/> for <see cref="Folder"/>.
-			/// </summary>
-			public static readonly PropertyMetadata<JSOutputParameter> FolderPropertyMetadata = new PropertyMetadata<JSOutputParameter>(
-				o => o.Folder = global::ServiceStudio.Model.Variables.JSOutputParameter.FolderPropertyDescriptor.DefaultValue,
-				so => null,
-				global::ServiceStudio.Model.Variables.JSOutputParameter.get_FolderDefaultValue
-			);
 			
 			
 			private static object get_FolderDefaultValue(Model.Interfaces.IObject obj) => null;
@@ -391,40 +163,6 @@ namespace ServiceStudio.Model {
 			#endregion
 			#region ChildAPI
 			#region Metadata Child Metadata
-				
-				/// <summary>
-				/// Gets the sequence of <see cref="AbstractMetadata" /> that are holded by this object.
-				/// </summary>
-				public override global::BridaNia.C5.ISequence<global::ServiceStudio.Model.AbstractMetadata> Metadata {
-					get {
-						// Reading Metadata records this collection with the scope tracking before
-						// returning it. Code that reads _metadata directly bypasses that step.
-						this.Scope(global::ServiceStudio.Model.Variables.JSOutputParameter.MetadataCollectionMetadata);
-						// The field can still be null here if no child has been added yet. The
-						// setter below initializes it on first use.
-						return _metadata; 
-					}
-				}
-				
-				/// <summary>
-				/// The <see cref="PropertyMetadata{TState}"/> for <see cref="Metadata"/>.
-				/// </summary>
-				public static readonly CollectionMetadata<JSOutputParameter, AbstractMetadata> MetadataCollectionMetadata
-					= new CollectionMetadata<JSOutputParameter, AbstractMetadata> (
-						"Metadata",
-						false,
-						o => o._metadata,
-						(o, val) => o._metadata = val ,
-						c => c.AbstractObjectKind.ModelFeature == null || c.AbstractObjectKind.ModelFeature != global::ServiceStudio.ModelFeatures.ModelFeatures.ElementsMetadata
-					).SetAggregation(AggregationKind.Composite)
-					.SetSetter((o, child) => {
-					// Initialize runs before every add, so the first child creates the collection
-					// and later adds reuse it. AndCheckResult makes a refused add visible instead
-					// of silently dropping it.
-					o.Metadata = Collections.Initialize<AbstractMetadata>(o.Metadata, o, MetadataCollectionMetadata);
-					o.Metadata.Add(child).AndCheckResult();}
-				)
-					.SetAddRemove((o, indexInParent) => o.Metadata.RemoveAt(indexInParent));
 				#endregion
 			#endregion
 			

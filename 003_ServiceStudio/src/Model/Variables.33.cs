@@ -23,7 +23,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Properties;
-using ServiceStudio.Scope.ScopeExtensions;
+using static ServiceStudio.Scope.ScopeExtensions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;

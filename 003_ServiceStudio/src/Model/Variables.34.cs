@@ -160,11 +160,6 @@ namespace ServiceStudio.Model {
 namespace ServiceStudio.Model {
 	public static partial class Variables {
 		public sealed partial class WebReferenceGenericOutputParameter : Variables.AbstractGenericOutputParameter {
-			/// <summary>
-			/// The backing field starts null and is created lazily by AddMetadata, so readers must
-			/// allow for a null sequence.
-			/// </summary>
-			protected override ISSSequence<AbstractMetadata> Metadata { get { return _metadata; } set { _metadata = value; } }
 
 			public static ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor OriginalDescriptionPropertyDescriptor { get; } = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor("OriginalDescription", Kind.Instance, obj => ((WebReferenceGenericOutputParameter)obj).OriginalDescription);
 

@@ -262,15 +262,6 @@ public static partial class Variables
                     Variables.ActivityOutput.LastMergedDatePropertyMetadata);
             }
 
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                get
-                {
-                    // Activity outputs carry only the Metadata child collection.
-                    yield return ActivityOutput.MetadataCollectionMetadata;
-                }
-            }
-
             #endregion
         }
     }

@@ -41,7 +41,7 @@ using ServiceStudio.ExpressionParser;
 namespace ServiceStudio.Model {
     public static partial class Variables
     {
-        public sealed partial class ActivityOutput: AbstractActivityOutput, IParameter, IOutputParameter, IActivityOutputParameter
+        public sealed partial class ActivityOutput: AbstractActivityOutput, IParameter, IOutputParameter, IActivityOutputParameter, Interfaces.IParent<AbstractMetadata>
         {
             #region --- Constructors ---
             

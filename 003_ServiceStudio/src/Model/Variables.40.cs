@@ -20,6 +20,7 @@ using ServiceStudio.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.ExpressionParser;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model {
     /// <summary>

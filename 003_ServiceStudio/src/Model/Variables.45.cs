@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Collections;
+    using static ServiceStudio.Model.Collections;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Serialization;

@@ -170,7 +170,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject {
+        public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, Model.Interfaces.IParent<CustomProperty> {
             /// <summary>
             /// This explicit interface implementation exposes Type as DataType. The setter goes
             /// through TryCast, so only values that cast to AbstractSerializableType are stored,

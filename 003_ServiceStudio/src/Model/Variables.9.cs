@@ -36,7 +36,7 @@ namespace ServiceStudio.Model {
         /// test attribute values and an ordered metadata sequence, and records creator, last
         /// modifier and last merger with dates.
         /// </summary>
-        public sealed partial class GenericInputParameter : AbstractGenericInputParameter {
+        public sealed partial class GenericInputParameter : AbstractGenericInputParameter, IParent<AbstractMetadata>, IParent<TestAttributeValue> {
 
             #region Base Overrides
 

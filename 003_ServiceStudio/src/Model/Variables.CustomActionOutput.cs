@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 {
     public static partial class Variables
     {
-        public partial class CustomActionOutput : AbstractSerializableOutputParameter, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.PluginAPI.Model.Integration.ICustomActionOutput
+        public partial class CustomActionOutput : AbstractSerializableOutputParameter, ServiceStudio.Model.Interfaces.ICustomObject, ServiceStudio.PluginAPI.Model.Integration.ICustomActionOutput, IParent<AbstractMetadata>, IParent<CustomProperty>
         {
             internal override void MergeSequencesOrder()
             {

@@ -15,6 +15,7 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 
 namespace ServiceStudio.Model
@@ -208,13 +209,6 @@ namespace ServiceStudio.Model
 			/// </summary>
 			[NonSerialized]
 			private ISSSequence<AbstractMetadata> _metadata = new SSSequence<AbstractMetadata>(x => x.FromSystemStructure);
-			public ISSSequence<AbstractMetadata> Metadata
-			{
-				get
-				{
-					return _metadata;
-				}
-			}
 		}
 	}
 }

@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
 {
     partial class Variables
     {
-        partial class ProcessOutput
+        partial class ProcessOutput : Model.Interfaces.IParent<AbstractMetadata>
         {
             #region Child collections
 

@@ -107,32 +107,6 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public string CreatedBy
-            {
-                get
-                {
-                    return _createdBy;
-                }
-
-                set
-                {
-                    SetCreatedBy(value, SetReason.PropertyChanged);
-                }
-            }
-
-            public string LastModifiedBy
-            {
-                get
-                {
-                    return _lastModifiedBy;
-                }
-
-                set
-                {
-                    SetLastModifiedBy(value, SetReason.PropertyChanged);
-                }
-            }
-
             public DateTime LastModifiedDate
             {
                 get
@@ -143,19 +117,6 @@ namespace ServiceStudio.Model
                 set
                 {
                     SetLastModifiedDate(value, SetReason.PropertyChanged);
-                }
-            }
-
-            public string LastMergedBy
-            {
-                get
-                {
-                    return _lastMergedBy;
-                }
-
-                set
-                {
-                    SetLastMergedBy(value, SetReason.PropertyChanged);
                 }
             }
 

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
@@ -19,7 +20,7 @@ namespace ServiceStudio.Model
     {
         [BridaNia.Model.ExternalConcept("SerializableOutputParameter", "ServiceStudio.Framework.Model", false, false)]
         [DebuggerDisplay("SerializableOutputParameter - {Name.Value,nq}")]
-        public sealed partial class SerializableOutputParameter : AbstractSerializableOutputParameter
+        public sealed partial class SerializableOutputParameter : AbstractSerializableOutputParameter, IParent<AbstractMetadata>
         {
             #region IOutputParameter
             /// <see cref="BridaNia.Model.IParameter.DataType"/>

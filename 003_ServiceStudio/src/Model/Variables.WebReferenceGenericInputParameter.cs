@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 	public static partial class Variables
 	{
 		#region Operations
-		public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter
+		public sealed partial class GenericOutputParameter : AbstractGenericOutputParameter, IParent<AbstractMetadata>
 		{
 			#region Getters and Setters
 			#region Metadata

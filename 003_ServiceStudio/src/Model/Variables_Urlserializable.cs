@@ -143,13 +143,14 @@ namespace ServiceStudio.Model {
                 }
             }  // SetPreviousTypeValue
 
-            #endregion Privates
-            #region Properties
-
+                        
             public string /*?*/ Description {
                 get { return _description; }
                 set { SetDescription(value, SetReason.PropertyChanged); }
             }  // Description
+
+            #endregion Privates
+            #region Properties
 
 
             BridaNia.Model.Types.ITypeSignature BridaNia.Model.IParameter.DataType {
@@ -191,18 +192,22 @@ namespace ServiceStudio.Model {
 
             #region Overrides of Variables.AbstractInputParameter
 
+            public abstract AbstractURLSerializableInputParameterKind AbstractURLSerializableInputParameterKind { get; }
+
             public sealed override Variables.AbstractInputParameterKind AbstractInputParameterKind {
                 get { return AbstractURLSerializableInputParameterKind; }
             }  // AbstractInputParameterKind
 
-            #endregion Overrides
-
-            #region Properties
-
+            
+            
             public PreviousValue PreviousTypeValue {
                 get { return _previousTypeValue; }
                 protected set { SetPreviousTypeValue(value, SetReason.PropertyChanged); }
             }  // PreviousTypeValue
+
+            #endregion Overrides
+
+            #region Properties
 
 
             public override IEnumerable<PropertyDescriptor> Properties {
@@ -269,8 +274,7 @@ namespace ServiceStudio.Model {
                 return (type as AbstractURLSerializableType);
             }  // FilterValidType
 
-            #endregion HasSpecificProperties
-
+            
             public ISSSequence<AbstractMetadata> Metadata {
                 get {
                     return _metadata;
@@ -282,6 +286,8 @@ namespace ServiceStudio.Model {
                     }
                 }
             }  // Metadata
+
+            #endregion HasSpecificProperties
 
 
             internal override void MergeSequencesOrder() {
@@ -388,7 +394,7 @@ namespace ServiceStudio.Model {
             }  // ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.RemoveChild
 
 
-            void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, ServiceStudio.Undo.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
+            void ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate(AbstractMetadata child, ServiceStudio.Model.Metadata originalChangeMetadata, ServiceStudio.Model.AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }  // ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>.OnChildUpdate
@@ -420,12 +426,14 @@ namespace ServiceStudio.Model {
                 get { return BasicTypes.GetTextType(OwnerESpace); }
             }  // TypeDefaultValue
 
+                        
+            
+            public static PropertyMetadata DescriptionPropertyMetadata;
+
             #endregion Predefined
             #region Generated
 
             #region Base
-
-            public static PropertyMetadata DescriptionPropertyMetadata;
 
             private static Func<Variables.AbstractURLSerializableInputParameter, string> _descriptionGetter = delegate(Variables.AbstractURLSerializableInputParameter obj) {
                 return obj._description;

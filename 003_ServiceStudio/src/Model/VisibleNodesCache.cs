@@ -7,7 +7,7 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model
 {

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
     public static partial class ProcessNodes
     {
         // Wait activity node of a logic process
-        public sealed partial class WaitActivity
+        public sealed partial class WaitActivity : ServiceStudio.Model.Interfaces.IParent<AbstractActivityElementAction>, ServiceStudio.Model.Interfaces.IParent<EventFilter>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Flows.AbstractActivityCallback>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ActivityOutput>
         {
             /// <summary>
             /// Recreates one child collection of this wait activity during deserialization, sized

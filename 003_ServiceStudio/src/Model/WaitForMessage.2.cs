@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Serialization;
-	using ServiceStudio.Undo.Operations;
+	using static ServiceStudio.Undo.Operations;
 	using ServiceStudio.WeakReferences;
 	using System;
 	using System.Collections.Generic;

@@ -5,11 +5,11 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;
@@ -28,6 +28,7 @@ using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class Nodes {

@@ -1,6 +1,6 @@
 using System.Drawing;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.CrashAPI;
     using ServiceStudio.Commands;
-    using ServiceStudio.Undo.Operations;
+    using static ServiceStudio.Undo.Operations;
     using ServiceStudio.Hashes;
     using BridaNia.Communication;
     using ServiceStudio.PluginAPI.Commands;
@@ -246,14 +246,10 @@ namespace ServiceStudio.Model
                 }
             }
 
-            #endregion
-
-            #endregion
-
-            #region Properties
-
-            #region Read-Only Properties
-
+            
+            
+            
+            
             public override sealed String Name
             {
                 get
@@ -261,6 +257,14 @@ namespace ServiceStudio.Model
                     return _name;
                 }
             }
+
+            #endregion
+
+            #endregion
+
+            #region Properties
+
+            #region Read-Only Properties
 
             #endregion
 
@@ -273,63 +277,15 @@ namespace ServiceStudio.Model
                 SetName(value, SetReason.PropertyChanged);
             }
 
-            public String Description
+            public DateTime LastMergedDate
             {
                 get
                 {
-                    return _description;
+                    return _lastMergedDate;
                 }
                 set
                 {
-                    SetDescription(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
-                }
-            }
-
-            public Boolean IsFrequentDestination
-            {
-                get
-                {
-                    return _isFrequentDestination;
-                }
-                set
-                {
-                    SetIsFrequentDestination(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
-                }
-            }
-
-            public String CreatedBy
-            {
-                get
-                {
-                    return _createdBy;
-                }
-                set
-                {
-                    SetCreatedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
-                }
-            }
-
-            public String LastModifiedBy
-            {
-                get
-                {
-                    return _lastModifiedBy;
-                }
-                set
-                {
-                    SetLastModifiedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
-                }
-            }
-
-            public DateTime LastModifiedDate
-            {
-                get
-                {
-                    return _lastModifiedDate;
-                }
-                set
-                {
-                    SetLastModifiedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastMergedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
                 }
             }
 
@@ -345,15 +301,63 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public DateTime LastMergedDate
+            public DateTime LastModifiedDate
             {
                 get
                 {
-                    return _lastMergedDate;
+                    return _lastModifiedDate;
                 }
                 set
                 {
-                    SetLastMergedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                    SetLastModifiedDate(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                }
+            }
+
+            public String LastModifiedBy
+            {
+                get
+                {
+                    return _lastModifiedBy;
+                }
+                set
+                {
+                    SetLastModifiedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                }
+            }
+
+            public String CreatedBy
+            {
+                get
+                {
+                    return _createdBy;
+                }
+                set
+                {
+                    SetCreatedBy(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                }
+            }
+
+            public Boolean IsFrequentDestination
+            {
+                get
+                {
+                    return _isFrequentDestination;
+                }
+                set
+                {
+                    SetIsFrequentDestination(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
+                }
+            }
+
+            public String Description
+            {
+                get
+                {
+                    return _description;
+                }
+                set
+                {
+                    SetDescription(value, ServiceStudio.Model.Properties.SetReason.PropertyChanged);
                 }
             }
 

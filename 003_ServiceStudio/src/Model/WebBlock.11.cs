@@ -23,6 +23,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Verify;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 
 namespace ServiceStudio.Model

@@ -6,7 +6,7 @@ using ServiceStudio.Framework.ModelFeatures.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;

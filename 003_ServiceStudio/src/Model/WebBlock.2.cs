@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
                                              , ServiceStudio.Model.Interfaces.IServerWebBlock
                                              , ServiceStudio.PluginAPI.Model.UI.IWebBlock
                                              , ServiceStudio.Model.Interfaces.INodeWithFlowInNameUsedInReference
-                                             , ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning
+                                             , ServiceStudio.Model.Interfaces.IObjectWithUnusedParametersWarning, ServiceStudio.Model.Interfaces.IParent<Flows.OnSubmitAction>, ServiceStudio.Model.Interfaces.IParent<RichJavaScript>, ServiceStudio.Model.Interfaces.IParent<Variables.CustomRuntimeProperty>, ServiceStudio.Model.Interfaces.IParent<Variables.ReferenceParameter>, ServiceStudio.Model.Interfaces.IParent<Variables.ValidRuntimeProperty>, ServiceStudio.Model.Interfaces.IParent<WebBlockCustomEvent>
         {
             //
             // Collection accessors

@@ -14,8 +14,8 @@ using BridaNia.Model.Concurrency;
 namespace ServiceStudio.Model
 {
     using PropertyDescriptors;
-    using Variables;
-    using Flows;
+    using static Variables;
+    using static Flows;
     using BridaNia.RuntimeCommon;
     using BridaNia.Internal.Db;
     using ServiceStudio.Merge;

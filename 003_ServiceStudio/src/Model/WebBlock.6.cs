@@ -13,8 +13,8 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Enumerations;
     using BridaNia.RuntimeCommon;
     using UIFormEnumerations = BridaNia.Model.UI.Web.Enumerations;
-    using Variables;
-    using Flows;
+    using static Variables;
+    using static Flows;
     using ServiceStudio.Common.FeatureManagement;
     using BridaNia.ServiceStudio.ShortcutKeys;
     using ServiceStudio.Common;

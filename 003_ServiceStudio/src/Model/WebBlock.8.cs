@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Serialization;
 
 namespace ServiceStudio.Model

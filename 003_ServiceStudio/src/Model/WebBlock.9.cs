@@ -24,41 +24,6 @@ namespace ServiceStudio.Model
             public sealed partial class Kind
             {
                 /// <summary>
-                /// Each entry is a triplet of a property name, a flag and a handler name. Here the
-                /// events runtime property is paired with false and with the handler that calls
-                /// block events when a parameter is modified.
-                /// </summary>
-                public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        yield return BridaNia.RuntimeCommon.Triplet.Create<string, bool, string>(BlockRuntimePropertiesHelper.UIBlockInput_Events, false, "CallBlockEventsIfParameterModified");
-                    }
-                }
-                /// <summary>
-                /// The base collections are yielded first, so they keep their positions. The
-                /// block-specific collections are appended after them in a fixed order.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        foreach (CollectionMetadata savedMetadata in base.Children)
-                        {
-                            yield return savedMetadata;
-                        }
-                        yield return WebBlock.ReferenceParametersCollectionMetadata;
-                        yield return WebBlock.CustomRuntimePropertiesCollectionMetadata;
-                        yield return WebBlock.ValidRuntimePropertyCollectionMetadata;
-                        // The offline valid runtime properties collection comes from the shared
-                        // helper and is not defined on WebBlock.
-                        yield return OfflineValidRuntimePropertiesHelper.ValidRuntimePropertyCollectionMetadata;
-                        yield return WebBlock.OnSubmitActionCollectionMetadata;
-                        yield return WebBlock.OnRenderJavascriptCollectionMetadata;
-                        yield return WebBlock.CustomEventsCollectionMetadata;
-                    }
-                }
-                /// <summary>
                 /// Diff generation is turned off for the subtrees of the collections listed here.
                 /// These are the base ones plus the on-submit action and on-render JavaScript
                 /// collections.

@@ -26,6 +26,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Scope;
 using ServiceStudio.DragDrop;
 using ServiceStudio.WeakReferences;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
@@ -183,7 +185,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            BridaNia.Model.ISequence<IInputParameter> IBlock.InputParameters
+            BridaNia.Model.ISequence<global::BridaNia.Model.IInputParameter> IBlock.InputParameters
             {
                 get
                 {
@@ -205,7 +207,7 @@ namespace ServiceStudio.Model
                  }
             }
 
-            BridaNia.Model.ISequence<IWidget> IBlock.Widgets
+            BridaNia.Model.ISequence<global::BridaNia.Model.UI.IWidget> IBlock.Widgets
             {
                 get
                 {

@@ -13,7 +13,7 @@ using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Scope;
@@ -22,6 +22,7 @@ using ServiceStudio.Undo;
 using BridaNia.Model.Concurrency;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
@@ -434,7 +435,7 @@ namespace ServiceStudio.Model {
             /// so a broken instance keeps its name. The result is adjusted to the kind's naming
             /// rules and trimmed. It may be null or empty when there is nothing to derive from.
             /// </summary>
-            private static string GetNamePrefix(IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind) {
+            private static string GetNamePrefix(global::ServiceStudio.Model.Interfaces.IObject nameProvider, PreviousValue previousValue, AbstractObjectKind kind) {
                 string fixedName;
                 if(nameProvider == null) {
                     fixedName = previousValue == null ? null : previousValue.PreviousNameUsedInReference;

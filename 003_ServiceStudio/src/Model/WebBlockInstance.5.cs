@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Filter;
+using static ServiceStudio.Model.Filter;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Common;
 using BridaNia.Model;
 using BridaNia.Model.UI;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.Implementation;
 using BridaNia.Internal.Db;

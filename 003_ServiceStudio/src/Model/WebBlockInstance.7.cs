@@ -12,7 +12,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Resources;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
@@ -233,22 +233,6 @@ namespace ServiceStudio.Model
                     .OrderByDescending(n => n.count)
                     .Select(group => group.widgetDataSource)
                     .FirstOrDefault();
-            }
-
-            // Lazily yields one entry per argument whose value resolves to a data source, in
-            // argument order. Arguments with no data source are skipped. Duplicates are kept,
-            // since GetMostUsedDataSource counts them.
-            private static IEnumerable<IWidgetDataSource> GetDataSources(WebBlockInstance widget)
-            {
-                foreach (var source in widget.Arguments.Select(arg => arg.Value))
-                {
-                    var result = UIProviders.DataSourceOperations.TryGetDataSource(source);
-                    if (result != null)
-                    {
-                        yield return result;
-                    }
-                }
-
             }
             #endregion
         }

@@ -3,7 +3,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio.Expressions;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;

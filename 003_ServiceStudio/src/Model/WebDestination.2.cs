@@ -20,6 +20,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation;
 using IsFunc = System.Func<BridaNia.Model.Implementation.MaybeModelObject, bool>;
 using BridaNia.Model.Implementation.Keys;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 
 namespace ServiceStudio.Model

@@ -9,7 +9,7 @@ using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
-using ServiceStudio.Model.ESpace;
+using static ServiceStudio.Model.ESpace;
 using ServiceStudio.Model.ESpace.Decompiled;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;

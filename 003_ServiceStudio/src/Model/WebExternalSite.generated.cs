@@ -18,7 +18,6 @@ namespace ServiceStudio.Model
 			public sealed override AbstractNodeKind AbstractNodeKind { get { return AbstractNodeKind<Kind>.Instance; } }
 			#region Properties
 			#region Name
-			string _name;
 			private void SetName(string value, SetReason reason)
 			{
 				// Names are normalized before comparing, so setting a value that only differs by
@@ -64,7 +63,6 @@ namespace ServiceStudio.Model
 			public void SetName(string value){SetName(value, SetReason.PropertyChanged); }
 			#endregion Name
 			#region Description
-			string _description;
 			private void SetDescription(string value, SetReason reason)
 			{
 				// Unlike the other text fields, Description keeps its new lines and only
@@ -93,7 +91,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion Description
 			#region FixedURL
-			string _fixedURL;
 			private void SetFixedURL(string value, SetReason reason)
 			{
 				// The URL is stored on a single line; embedded new lines are stripped.
@@ -123,7 +120,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion FixedURL
 			#region IsFrequentDestination
-			bool _isFrequentDestination;
 			/// <summary>
 			/// Booleans and dates need no normalization, so only the equality check guards against
 			/// redundant undo entries.
@@ -152,7 +148,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion IsFrequentDestination
 			#region CreatedBy
-			string _createdBy;
 			private void SetCreatedBy(string value, SetReason reason)
 			{
 				value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
@@ -179,7 +174,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion CreatedBy
 			#region LastModifiedBy
-			string _lastModifiedBy;
 			private void SetLastModifiedBy(string value, SetReason reason)
 			{
 				value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
@@ -206,7 +200,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion LastModifiedBy
 			#region LastModifiedDate
-			DateTime _lastModifiedDate;
 			/// <summary>
 			/// DateTime equality compares ticks, so setting the same instant again does nothing.
 			/// </summary>
@@ -234,7 +227,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion LastModifiedDate
 			#region LastMergedBy
-			string _lastMergedBy;
 			private void SetLastMergedBy(string value, SetReason reason)
 			{
 				value = StringUtils.FixEmptyStringAndRemoveNewLines(value);
@@ -261,7 +253,6 @@ namespace ServiceStudio.Model
 			}
 			#endregion LastMergedBy
 			#region LastMergedDate
-			DateTime _lastMergedDate;
 			private void SetLastMergedDate(DateTime value, SetReason reason)
 			{
 				if (_lastMergedDate != value)

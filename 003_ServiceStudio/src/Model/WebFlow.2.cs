@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
 using BridaNia.Model.Implementation.Enumerations;
@@ -26,7 +26,7 @@ using ServiceStudio.Model.API.V1;
 
 namespace ServiceStudio.Model
 {
-    using Nodes;
+    using static Nodes;
 
     public static partial class Flows
     {

@@ -10,9 +10,9 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model;
     using BridaNia.Model;
     using System.Linq;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.NRNodes;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;

@@ -1,7 +1,7 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using System.Collections.Generic;
 using System.Diagnostics;
 using BridaNia.Model.UI.Web;

@@ -14,7 +14,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.ModelExtensions;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.UserSettings;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model;
@@ -36,7 +36,7 @@ using System.Xml.Serialization;
 
 namespace ServiceStudio.Model
 {
-	public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithOriginalDescription, IObjectWithDescription, IObjectWithModelFolder, IReferer
+	public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithOriginalDescription, IObjectWithDescription, IObjectWithModelFolder, IReferer, IParent<WebReferenceExternalSchema>, IParent<WebReferenceImport>, IParent<WebReferenceMethod>, IParent<WebReferenceStructure>
 	{
 		#region trackCollectionGetter
 		/// <summary>

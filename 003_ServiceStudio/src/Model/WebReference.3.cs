@@ -17,7 +17,7 @@ using ServiceStudio.Undo;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, ITrackableObject
+    public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, ITrackableObject, IParent<AbstractMetadata>, IParent<WebReferenceExternalSchema>
     {
         #region IParent<WebReferenceExternalSchema> members
 

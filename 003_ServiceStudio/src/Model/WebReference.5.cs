@@ -15,7 +15,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 
 namespace ServiceStudio.Model
 {

@@ -8,7 +8,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Variables;

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
 
     public static partial class Variables
     {
-        public sealed partial class WebReferenceGenericOutputParameter
+        public sealed partial class WebReferenceGenericOutputParameter : ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
             /// <summary>
             /// Normalizes the value before comparing, so an input that differs only by what the

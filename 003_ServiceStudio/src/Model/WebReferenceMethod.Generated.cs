@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     
     
     
-    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName
+    public sealed partial class WebReferenceMethod : AbstractActionSignature, IObjectWithOriginalName, IObjectWithDescription, IObjectWithWritableName, IParent<AbstractMetadata>, IParent<Variables.WebReferenceGenericInputParameter>, IParent<Variables.WebReferenceGenericOutputParameter>
     {
          /// <summary>
          /// The kind singleton identifies this object as a web service method among action

@@ -1,6 +1,6 @@
 using ServiceStudio.Identifiers;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Serialization;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Implementation;

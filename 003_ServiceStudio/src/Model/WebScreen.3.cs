@@ -45,51 +45,9 @@ namespace ServiceStudio.Model
 
 			private AbstractExpression _title;
 
-			public BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance? HTTPSecurityDefaultValue
-			{
-				// Web screens inherit HTTP security by default, while Mobile and NA default to
-				// None; any other platform has no default and returns null.
-				get => ExecutionPlatform switch
-				{
-					ExecutionPlatform.Mobile => BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance.None, 
-					ExecutionPlatform.Web => BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance.Inherited, 
-					ExecutionPlatform.NA => BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance.None, 
-					_ => null, 
-				};
-			}
-
-			public BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance? IntegratedAuthenticationDefaultValue
-			{
-				// Same split as HTTPSecurityDefaultValue: Web inherits, and Mobile and NA default
-				// to False.
-				get => ExecutionPlatform switch
-				{
-					ExecutionPlatform.Mobile => BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.False, 
-					ExecutionPlatform.Web => BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.Inherited, 
-					ExecutionPlatform.NA => BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance.False, 
-					_ => null, 
-				};
-			}
-
 			#region Properties
 
 			#region Description
-			public string Description
-			{
-				get
-				{
-					// Loaded on first read. With no loader, the field keeps its initial value, and
-					// it is still marked as loaded, so no later read tries again.
-					if (!_descriptionIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_description = loader.GetString(DescriptionPropertyMetadata);
-						_descriptionIsLoaded = true;
-					}
-					return _description;
-				}
-			}
 
 			private void OnDescriptionChanged(ACancellationToken? cancel)
 			{
@@ -98,186 +56,36 @@ namespace ServiceStudio.Model
 			#endregion
 
 			#region Image
-			public byte[] Image
-			{
-				get
-				{
-					// The loaded array is handed out as it is, so a caller that writes into it
-					// changes the stored image.
-					if (!_imageIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_image = loader.GetBlob(ImagePropertyMetadata);
-						_imageIsLoaded = true;
-					}
-					return _image;
-				}
-			}
 
 			private void OnImageChanged() { }
 			#endregion
 
 			#region HTTPSecurity
-			public BridaNia.Model.Implementation.Enumerations.HTTPSecurityWithCertificatesAndInheritance HTTPSecurity
-			{
-				get
-				{
-					if (!_httpSecurityIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_httpSecurity = loader.GetHTTPSecurityWithCertificatesAndInheritance(HTTPSecurityPropertyMetadata);
-						_httpSecurityIsLoaded = true;
-					}
-					return _httpSecurity;
-				}
-				set
-				{
-					// ChangeProperty receives the field and not the getter, so a set before any
-					// read compares against the field's initial value and not the stored one.
-					ChangeProperty(HTTPSecurityPropertyMetadata, _httpSecurity, value, val => _httpSecurity = val);
-				}
-			}
 
 			private void OnHTTPSecurityChanged() { }
 			#endregion
 
 			#region IntegratedAuthentication
-			public BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance IntegratedAuthentication
-			{
-				get
-				{
-					if (!_integratedAuthenticationIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_integratedAuthentication = loader.GetBooleanWithInheritance(IntegratedAuthenticationPropertyMetadata);
-						_integratedAuthenticationIsLoaded = true;
-					}
-					return _integratedAuthentication;
-				}
-				set
-				{
-					ChangeProperty(IntegratedAuthenticationPropertyMetadata, _integratedAuthentication, value, val => _integratedAuthentication = val);
-				}
-			}
 
 			private void OnIntegratedAuthenticationChanged() { }
 			#endregion
 
 			#region Cache
-			/// <summary>
-			/// Null means no cache value was given.
-			/// </summary>
-			public int? Cache
-			{
-				get
-				{
-					if (!_cacheIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_cache = loader.GetInteger(CachePropertyMetadata);
-						_cacheIsLoaded = true;
-					}
-					return _cache;
-				}
-				set
-				{
-					ChangeProperty(CachePropertyMetadata, _cache, value, val => _cache = val);
-				}
-			}
 
 			private void OnCacheChanged() { }
 			#endregion
 
 			#region IsFrequentDestination
-			public bool IsFrequentDestination
-			{
-				get
-				{
-					if (!_isFrequentDestinationIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_isFrequentDestination = loader.GetBoolean(IsFrequentDestinationPropertyMetadata);
-						_isFrequentDestinationIsLoaded = true;
-					}
-					return _isFrequentDestination;
-				}
-				set
-				{
-					ChangeProperty(IsFrequentDestinationPropertyMetadata, _isFrequentDestination, value, val => _isFrequentDestination = val);
-				}
-			}
 
 			private void OnIsFrequentDestinationChanged() { }
 			#endregion
 
 			#region Public
-			public bool Public
-			{
-				get
-				{
-					if (!_publicIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null)
-							_public = loader.GetBoolean(PublicPropertyMetadata);
-						_publicIsLoaded = true;
-					}
-					return _public;
-				}
-				set
-				{
-					ChangeProperty(PublicPropertyMetadata, _public, value, val => _public = val);
-				}
-			}
 
 			private void OnPublicChanged() { }
 			#endregion
 
 			#region Permissions
-			public ISSCollection<Permission> Permissions
-			{
-				get
-				{
-					if (!_permissionsIsLoaded)
-					{
-						var loader = Loader;
-						// The boolean stored under the same metadata tells whether the collection
-						// has saved content; when it is false the loader is skipped and an empty
-						// collection is built.
-						if (loader != null && loader.GetBoolean(PermissionsPropertyMetadata))
-						{
-							System.Diagnostics.Trace.TraceInformation("[ModelBackend] Loading collection '{0}.{1}'", Name, PermissionsPropertyMetadata);
-							var watcher = Activities.UIWatcher;
-							if (watcher != null)
-							{
-								var msg = Localization.ModelLoad(Name, PermissionsPropertyMetadata);
-								watcher.ReportActivity(msg);
-							}
-							// LoadCollection fills the collection through this node, probably
-							// through the Add methods below; the loaded flag is set only after it
-							// returns.
-							loader.LoadCollection(this);
-						}
-						_permissionsIsLoaded = true;
-					}
-					if (_permissions is null)
-					{
-						// Created empty when nothing was loaded, so callers never get null and can
-						// add to it without checking first.
-						_permissions = new SSTypedCollection<Permission, WebScreen>((WebScreen)this, PermissionsCollectionMetadata);
-					}
-					return _permissions;
-				}
-				private set
-				{
-					_permissions = value;
-				}
-			}
 
 			private void AddPermissions(Permission child, ArrayList<ACancellationToken> cancel)
 			{
@@ -303,37 +111,6 @@ namespace ServiceStudio.Model
 			#endregion
 
 			#region ScreenExtendedProperties
-			public ISSSequence<ExtendedProperty> ScreenExtendedProperties
-			{
-				get
-				{
-					if (!_screenExtendedPropertiesIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null && loader.GetBoolean(ScreenExtendedPropertiesPropertyMetadata))
-						{
-							System.Diagnostics.Trace.TraceInformation("[ModelBackend] Loading collection '{0}.{1}'", Name, ScreenExtendedPropertiesPropertyMetadata);
-							var watcher = Activities.UIWatcher;
-							if (watcher != null)
-							{
-								var msg = Localization.ModelLoad(Name, ScreenExtendedPropertiesPropertyMetadata);
-								watcher.ReportActivity(msg);
-							}
-							loader.LoadCollection(this);
-						}
-						_screenExtendedPropertiesIsLoaded = true;
-					}
-					if (_screenExtendedProperties is null)
-					{
-						_screenExtendedProperties = new SSTypedSequence<ExtendedProperty, WebScreen>((WebScreen)this, ScreenExtendedPropertiesCollectionMetadata);
-					}
-					return _screenExtendedProperties;
-				}
-				private set
-				{
-					_screenExtendedProperties = value;
-				}
-			}
 
 			private void AddScreenExtendedProperties(ExtendedProperty child, ArrayList<ACancellationToken> cancel)
 			{
@@ -364,37 +141,6 @@ namespace ServiceStudio.Model
 			#endregion
 
 			#region Title
-			public AbstractExpression Title
-			{
-				get
-				{
-					if (!_titleIsLoaded)
-					{
-						var loader = Loader;
-						if (loader != null && loader.GetBoolean(TitlePropertyMetadata))
-						{
-							System.Diagnostics.Trace.TraceInformation("[ModelBackend] Loading property '{0}.{1}'", Name, TitlePropertyMetadata);
-							var watcher = Activities.UIWatcher;
-							if (watcher != null)
-							{
-								var msg = Localization.ModelLoad(Name, nameof(Title));
-								watcher.ReportActivity(msg);
-							}
-							// Loading goes through SetTitle, and so through ChangeProperty, so the
-							// text is turned into an expression in the same way as a user edit.
-							SetTitle(loader.GetString(TitlePropertyMetadata));
-						}
-						_titleIsLoaded = true;
-					}
-					return _title;
-				}
-			}
-
-			/// <summary>
-			/// A plain string is wrapped with this node's LocId and converted with keepLocalizable
-			/// false; the overload that takes a LocalizableString keeps it localizable.
-			/// </summary>
-			public void SetTitle(string value) => SetTitle(LocalizableString.Create(LocId, value), false);
 			public void SetTitle(LocalizableString value) => SetTitle(value, true);
 			private void SetTitle(LocalizableString value, bool keepLocalizable)
 			{

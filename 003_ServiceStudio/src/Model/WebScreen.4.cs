@@ -10,7 +10,7 @@ using SkiaSharp;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Flows;
 using ServiceStudio.Serialization;

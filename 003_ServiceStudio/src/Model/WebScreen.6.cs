@@ -30,6 +30,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using CssColor = BridaNia.Model.UI.CssColor;
 using URLStructure = BridaNia.Model.Enumerations.URLStructure;
+using IInputParameter = global::ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Model
 {
@@ -77,7 +78,7 @@ namespace ServiceStudio.Model
             /// Titles are single-line, so newlines are removed here, unlike Description, where they
             /// are only normalized.
             /// </summary>
-            private void SetTitle(string value, SetReason reason)
+            partial void SetTitle(string value, SetReason reason)
             {
                 value = value.FixEmptyStringAndRemoveNewLines();
 
@@ -131,7 +132,7 @@ namespace ServiceStudio.Model
             /// The byte array is compared by reference, so the same bytes in a new array still
             /// count as a change and create an undo entry.
             /// </summary>
-            private void SetImage(byte[] value, SetReason reason)
+            partial void SetImage(byte[] value, SetReason reason)
             {
                 // Don't modify the value if the new value is the same
                 if (_image != value)
@@ -150,7 +151,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void SetCustomURL(bool value, SetReason reason)
+            partial void SetCustomURL(bool value, SetReason reason)
             {
                 // Don't modify the value if the new value is the same
                 if (_customURL != value)
@@ -172,7 +173,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Page names are single-line; newlines are removed before comparing, just like Title.
             /// </summary>
-            private void SetPageName(string value, SetReason reason)
+            partial void SetPageName(string value, SetReason reason)
             {
                 value = value.FixEmptyStringAndRemoveNewLines();
 
@@ -193,7 +194,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void SetURLStructure(BridaNia.Model.Implementation.Enumerations.URLStructure value, SetReason reason)
+            partial void SetURLStructure(BridaNia.Model.Implementation.Enumerations.URLStructure value, SetReason reason)
             {
                 // Don't modify the value if the new value is the same
                 if (_urlStructure != value)
@@ -212,7 +213,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void SetPublic(bool value, SetReason reason)
+            partial void SetPublic(bool value, SetReason reason)
             {
                 // Don't modify the value if the new value is the same
                 if (_public != value)
@@ -354,11 +355,11 @@ namespace ServiceStudio.Model
             /// These sequences are rebuilt on every access but read the live collections, so
             /// callers must not rely on getting the same instance back.
             /// </summary>
-            ISequence<IInputParameter> IScreen.InputParameters => new API.SequenceOfModelObjects<IInputParameter, Variables.SerializableInputParameter>(() => InputParameters, c => c);
+            ISequence<global::BridaNia.Model.IInputParameter> IScreen.InputParameters => new API.SequenceOfModelObjects<IInputParameter, Variables.SerializableInputParameter>(() => InputParameters, c => c);
 
             ISequence<ILocalVariable> IScreen.LocalVariables => new API.SequenceOfModelObjects<ILocalVariable, Variables.LocalVariable>(() => LocalVariables, c => c);
 
-            ISequence<IWidget> IScreen.Widgets => new API.SequenceOfModelObjects<IWidget, NRWebWidgets.AbstractTopLevelWidget>(() => Widgets, c => c);
+            ISequence<global::BridaNia.Model.UI.IWidget> IScreen.Widgets => new API.SequenceOfModelObjects<IWidget, NRWebWidgets.AbstractTopLevelWidget>(() => Widgets, c => c);
             
             /// <summary>
             /// The new parameter takes this screen as its owner; the public key is converted to the

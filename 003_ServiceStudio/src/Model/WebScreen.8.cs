@@ -231,32 +231,6 @@ public static partial class NRNodes
             }
 
             /// <summary>
-            /// Lists the child collections. The lifecycle event lists sit alongside inputs, data
-            /// sets and actions, and Permissions is specific to screens.
-            /// </summary>
-            public override IEnumerable<CollectionMetadata> Children
-            {
-                get
-                {
-                    yield return AbstractNode.LinksCollectionMetadata;
-                    yield return AbstractContentNode.LocalVariablesCollectionMetadata;
-                    yield return AbstractContentNode.MetadataCollectionMetadata;
-                    yield return AbstractWebContentNode.StyleSheetCollectionMetadata;
-                    yield return AbstractWebContentNode.WidgetsCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.OnInitializeCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.OnReadyCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.OnRenderCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.OnDestroyCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.InputParametersCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.ScreenDataSetsCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.DataActionsCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.ClientActionsCollectionMetadata;
-                    yield return AbstractWebInteractiveContentNode.ScriptDependenciesCollectionMetadata;
-                    yield return WebScreen.PermissionsCollectionMetadata;
-                }
-            }
-
-            /// <summary>
             /// Title and TitleExpression are mutually exclusive for translation. When DynamicTitles
             /// can be loaded, only the expression texts are shown to the user; when it can't, only
             /// the static Title is shown.

@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Undo;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Scope;
     using ServiceStudio.Verify;
     using System.Collections.Generic;

@@ -3,7 +3,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
 using BridaNia.Model.Implementation;

@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI.Model;
 using System.Collections.Generic;
 

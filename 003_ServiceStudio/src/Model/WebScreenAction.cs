@@ -13,7 +13,7 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Common.FeatureManagement;
 
     public static partial class Flows {
-        public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction {
+        public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, Interfaces.IParent<Variables.GenericOutputParameter>, Interfaces.IParent<Variables.URLSerializableInputParameter> {
             /// <summary>
             /// Maps a requested element type to the child collections of this flow that may hold it
             /// directly. Matching is by exact type equality, not assignability, so only the types

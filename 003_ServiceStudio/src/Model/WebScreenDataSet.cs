@@ -572,7 +572,7 @@ BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, I
         /// Merges the specific properties of this object with the original object which was imported by Merge process<br />
         /// </summary>
         /// <param name="skippedProperties">Returns the properties which were not merged and should not be updated</param>
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
             var foreignObject = (WebScreenDataSet)Match.ForeignObject;

@@ -5,7 +5,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Metadata;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -1476,7 +1476,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeRegularProperties(skippedProperties);
             var otherWebStyleSheet = (WebStyleSheet)Match.ForeignObject;
             if (MergeExtensions.SkipProperty(Match, ComesFromElsewherePropertyMetadata)) {
@@ -1517,7 +1517,7 @@ namespace ServiceStudio.Model {
 
         }
 
-        internal override void MergeExpressionsAndSQLExpressions(HashSet<PropertyMetadata> skippedProperties) {
+        internal override void MergeExpressionsAndSQLExpressions(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties) {
             base.MergeExpressionsAndSQLExpressions(skippedProperties);
 
             var otherWebStyleSheet = (WebStyleSheet)Match.ForeignObject;
@@ -2029,7 +2029,7 @@ namespace ServiceStudio.Model {
                 InvalidateStyleSheetDefinitionsCache();
                 var theme = Parent as ITopLevelReferenceableElement;
                 if (theme != null) {
-                    OwnerESpace.OnTopLevelReferenceableElementChanged(theme, new HashSet<ITopLevelReferenceableElement>());
+                    OwnerESpace.OnTopLevelReferenceableElementChanged(theme, new System.Collections.Generic.HashSet<ITopLevelReferenceableElement>());
                 }
             }
         }
@@ -2127,15 +2127,15 @@ namespace ServiceStudio.Model {
                     affectedWidgets = affectedWidgets.Where((w) => w.AbstractWidgetKind == abstractWidgetKind);
                 }
                 else {
-                    styleClassSuggestions = new Dictionary<AbstractWidgetKind, Dictionary<string, HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>>();
+                    styleClassSuggestions = new Dictionary<AbstractWidgetKind, Dictionary<string, System.Collections.Generic.HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>>();
                 }
 
                 foreach (var widget in affectedWidgets) {
                     var styles = widget.GetWidgetStyleClasses();
                     if (styles.Any()) {
-                        var widgetSuggestions = styleClassSuggestions.GetOrAdd(widget.AbstractWidgetKind, () => new Dictionary<string, HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>());
+                        var widgetSuggestions = styleClassSuggestions.GetOrAdd(widget.AbstractWidgetKind, () => new Dictionary<string, System.Collections.Generic.HashSet<BridaNia.ObjectKeys.GlobalObjectKey>>());
                         foreach (var style in styles) {
-                            widgetSuggestions.GetOrAdd(style, () => new HashSet<BridaNia.ObjectKeys.GlobalObjectKey>()).Add(widget.GetGlobalObjectKey());
+                            widgetSuggestions.GetOrAdd(style, () => new System.Collections.Generic.HashSet<BridaNia.ObjectKeys.GlobalObjectKey>()).Add(widget.GetGlobalObjectKey());
                         }
                     }       
                 }

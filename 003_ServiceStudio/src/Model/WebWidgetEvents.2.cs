@@ -10,7 +10,7 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -24,6 +24,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using GuiCommands = ServiceStudio.PluginAPI.Commands;
 using Utils = ServiceStudio.Model.Utils;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgetEvents {

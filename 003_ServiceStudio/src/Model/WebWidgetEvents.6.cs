@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Linq;
     using System;
-    using Flows;
+    using static Flows;
     using BridaNia.Model;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.PropertyDescriptors;

@@ -90,11 +90,6 @@ namespace ServiceStudio.Model
 
                 #region Constructors
 
-                public OnNotifyScopeCache ( WebWidgetEvents.OnNotify owner ) :
-                    base(owner)
-                {
-                }
-
                 #endregion
 
 
@@ -114,15 +109,6 @@ namespace ServiceStudio.Model
                 #endregion
 
                 #region Methods
-
-                /// <summary>
-                /// Adds no entries of its own, so the scope seen inside a notify event is exactly
-                /// what the base Ajax event cache provides.
-                /// </summary>
-                protected override void AddEntries (  )
-                {
-                    base.AddEntries(  );
-                }
                 #endregion
             }
 
@@ -131,11 +117,6 @@ namespace ServiceStudio.Model
             {
 
                 #region Constructors
-
-                public OnNotifyScopeEntry ( ServiceStudio.Scope.ScopeEntry parent , AbstractObject context , WebWidgetEvents.OnNotify owner ) :
-                    base(parent, context, owner)
-                {
-                }
 
                 #endregion
 
@@ -177,18 +158,6 @@ namespace ServiceStudio.Model
 
                 #region Methods
 
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
-                        // Arguments come from AbstractSubmitWidgetOnClickEvent, not
-                        // AbstractAjaxEvent, matching the submit-widget base this event derives
-                        // from.
-                        yield return WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
-                    }
-                }
-
 
                 /// <summary>
                 /// Buttons are the only click kind here with method, validation and confirmation
@@ -229,32 +198,6 @@ namespace ServiceStudio.Model
             {
 
                 #region Methods
-
-                /// <summary>
-                /// Same children and order as OnNotify, since both derive from
-                /// AbstractBuiltinAjaxEvent.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
-                        yield return WebWidgetEvents.AbstractAjaxEvent.ArgumentsCollectionMetadata;
-                    }
-                }
-
-
-                /// <summary>
-                /// Like OnNotify, a container click edits only the destination, using the Ajax
-                /// event descriptor rather than the submit-widget one.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgetEvents.AbstractAjaxEvent.DestinationPropertyDescriptor, WebWidgetEvents.AbstractAjaxEvent.DestinationPropertyMetadata);
-                    }
-                }
                 #endregion
             }
 
@@ -278,28 +221,6 @@ namespace ServiceStudio.Model
             {
 
                 #region Methods
-
-                public override System.Collections.Generic.IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return WebWidgetEvents.AbstractBuiltinWebWidgetEvent.MetadataCollectionMetadata;
-                        yield return WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.ArgumentsCollectionMetadata;
-                    }
-                }
-
-
-                /// <summary>
-                /// An email link shares the submit-widget base with buttons but exposes only the
-                /// destination, without method, validation or confirmation message.
-                /// </summary>
-                public override System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor, WebWidgetEvents.AbstractSubmitWidgetOnClickEvent.DestinationPropertyMetadata);
-                    }
-                }
                 #endregion
             }
 

@@ -17,7 +17,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgetEvents
     {
-        public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent
+        public abstract partial class AbstractAjaxEvent : AbstractBuiltinWebWidgetEvent, IParent<Argument>
         {
             #region BridaNia.Model.UI.Web.Events.IBuiltinEvent Implementation
 

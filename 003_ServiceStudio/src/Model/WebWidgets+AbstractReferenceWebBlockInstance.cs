@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 	{
 
 		#region AbstractReferenceWebBlockInstance
-		public abstract partial class AbstractReferenceWebBlockInstance : WebWidgets.AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature
+		public abstract partial class AbstractReferenceWebBlockInstance : WebWidgets.AbstractReferenceTopLevelWidget, ServiceStudio.Model.Interfaces.IReferenceWebBlockInstance, IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferencePlaceholderArgument>
 		{
 			#region AbstractReferenceWebBlockInstance_generatedCode
 			public BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue {

@@ -13,8 +13,8 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.CopyPaste;
@@ -83,6 +83,8 @@ namespace ServiceStudio.Model
             /// This is sealed so every subclass reports the same server widget kind, and the more
             /// specific top-level kind is exposed separately.
             /// </summary>
+            public abstract AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get; }
+
             public sealed override AbstractServerWebWidgetKind AbstractServerWebWidgetKind { get { return AbstractTopLevelWidgetKind; } }
 
             #endregion
@@ -201,7 +203,7 @@ namespace ServiceStudio.Model
         /// constructors that call one of the constructors in this class. 
         /// </summary>
         public abstract partial class AbstractTopLevelWidgetWithParentEditRecord : AbstractTopLevelWidget, BridaNia.Model.UI.IWidget, IHtmlElementWidget, ILegacyWidgetWithFormatting, IWidgetWithVisibility, IObjectWithExtendedProperties,
-            IWidgetWithParentEditRecord
+            IWidgetWithParentEditRecord, IParent<ExtendedProperty>
         {
             #region IObjectSignature
 
@@ -246,6 +248,8 @@ namespace ServiceStudio.Model
             /// This is sealed so subclasses keep reporting this kind at this level of the
             /// hierarchy.
             /// </summary>
+            public abstract AbstractTopLevelWidgetWithParentEditRecordKind AbstractTopLevelWidgetWithParentEditRecordKind { get; }
+
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractTopLevelWidgetWithParentEditRecordKind; } }
 
             #region Setters
@@ -386,13 +390,6 @@ namespace ServiceStudio.Model
             #endregion Setters
 
             #region Getters
-
-            /// <exception cref="ModelVerifyException">See <see cref="AbstractObject.PropertyExecute(Action)"/>.</exception>
-            public ServiceStudio.Model.Interfaces.IValidationWidget ParentEditRecord
-            {
-                get { return _parentEditRecord; }
-                set { SetParentEditRecord(value, SetReason.PropertyChanged); }
-            }
 
             /// <exception cref="ModelVerifyException">See <see cref="AbstractObject.PropertyExecute(Action)"/>.</exception>
             public PreviousValue PreviousParentEditRecordValue
@@ -747,14 +744,8 @@ namespace ServiceStudio.Model
                 return base.GetChildCollectionMetadataForKind(kind);
             }
 
-			/// <summary>Gets the <see cref="Visible"/> expression.</summary>
-			public AbstractExpression Visible { get { return _visible; } }
-
 			/// <exception cref="ModelVerifyException">See <see cref="AbstractObject.PropertyExecute(Action)"/>.</exception>
 			public void SetVisible( String value ) { AbstractExpression.SetExpression(this, VisiblePropertyDescriptor, value); }
-
-            /// <summary>Gets the <see cref="Enabled"/> expression.</summary>
-            public AbstractExpression Enabled { get { return _enabled;} }
 
             /// <exception cref="ModelVerifyException">See <see cref="AbstractObject.PropertyExecute(Action)"/>.</exception>
             public void SetEnabled(String value) { AbstractExpression.SetExpression(this, EnabledPropertyDescriptor, value); }

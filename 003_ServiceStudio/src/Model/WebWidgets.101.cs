@@ -5,7 +5,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.C5;
 using BridaNia.RuntimeCommon;
 

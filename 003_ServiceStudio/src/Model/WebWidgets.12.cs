@@ -8,7 +8,7 @@ using StringUtils = BridaNia.RuntimeCommon.StringUtils;
 using System.Runtime.Versioning;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Merge;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -10,7 +10,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class Button : AbstractSubmitWidget, IButtonWidget
+        public sealed partial class Button : AbstractSubmitWidget, IButtonWidget, IParent<WebWidgetEvents.ButtonOnClick>
         {
             # region Implementation of AbstractObject
 

@@ -12,7 +12,7 @@ using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Properties;
@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
             /// Explicit plugin-facing parent; the cast fails if the parent object is not a plugin
             /// custom widget.
             /// </summary>
-            PluginAPI.Model.UI.ICustomWidget IPlaceholderWidget.Parent => (PluginAPI.Model.UI.ICustomWidget)GetParent();
+            PluginAPI.Model.UI.ICustomWidget global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget.Parent => (PluginAPI.Model.UI.ICustomWidget)GetParent();
 
             /// <summary>
             /// The placeholder's name is its template name, so renaming is done through

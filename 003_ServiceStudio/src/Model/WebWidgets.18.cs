@@ -11,7 +11,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Visitors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -26,6 +26,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {

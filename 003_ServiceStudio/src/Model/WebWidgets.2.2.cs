@@ -19,6 +19,8 @@ public static partial class WebWidgets
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
 
+        public abstract AbstractReferenceInputKind AbstractReferenceInputKind { get; }
+
         public sealed override AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind => AbstractReferenceInputKind;
         private void SetMandatory(AbstractExpression value, SetReason reason)
         {

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
 	using BridaNia.MetaModel.Enumerations;
 	using BridaNia.MetaModel.ModelFeatures;
 	using BridaNia.Model.UI;
-	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+	using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.PluginAPI.Model;
 	using ServiceStudio.PluginAPI.Commands;

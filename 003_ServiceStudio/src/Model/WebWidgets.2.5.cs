@@ -9,7 +9,7 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Internal.Db;
 
 namespace ServiceStudio.Model

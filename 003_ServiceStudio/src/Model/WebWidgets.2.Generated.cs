@@ -22,7 +22,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 /*************************************************
 ** THIS FILE IS AUTO-GENERATED - DO NOT CHANGE ***
 *************************************************/

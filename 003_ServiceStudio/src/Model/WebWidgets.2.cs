@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using Object = ServiceStudio.PluginAPI.Model.Object;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 namespace ServiceStudio.Model
 {
@@ -22,7 +24,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Abstract base class for widgets of kind AbstractCell.
         /// </summary>
-        public abstract partial class AbstractCell : AbstractServerWebWidget
+        public abstract partial class AbstractCell : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>
         {
             #region ModelAPI Public Properties
 
@@ -58,6 +60,8 @@ namespace ServiceStudio.Model
             }
 
             #endregion
+
+            public abstract AbstractCellKind AbstractCellKind { get; }
 
             public sealed override AbstractServerWebWidgetKind AbstractServerWebWidgetKind { get { return AbstractCellKind; } }
             #region Properties

@@ -6,7 +6,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;

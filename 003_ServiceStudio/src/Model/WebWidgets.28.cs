@@ -20,7 +20,7 @@ using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ModelSearch = ServiceStudio.Model.Search;
 using ServiceStudio.Expressions;
 using Enumerations = BridaNia.Model.Implementation.Enumerations;

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 	using BridaNia.MetaModel.Enumerations;
 	using BridaNia.MetaModel.ModelFeatures;
 	using BridaNia.Model.UI;
-	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+	using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.PluginAPI.Model;
 	using ServiceStudio.PluginAPI.Commands;
@@ -74,15 +74,6 @@ namespace ServiceStudio.Model
 					ExitWriteLock();
 				}
 			}
-
-			/// <summary>
-			/// Don't use this constructor, unless it is for the Copy(ISSSerializable parent)
-			/// and the same Constructor of the inherited class.
-			/// Copy will use it to create a new object, without register it into persistence.
-			/// </summary>
-			protected AbstractReferenceSingleRecordTable(BridaNia.ObjectKeys.ObjectKey key):
-				base(key)
-			{}
 
 			/// <summary>
 			/// Don't use this constructor, unless it is for the Copy(ISSSerializable parent)

@@ -21,7 +21,7 @@ using ServiceStudio.Collections;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Expressions;
 using BridaNia.Model.Implementation.Enumerations;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Model

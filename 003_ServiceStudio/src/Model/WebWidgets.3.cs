@@ -10,6 +10,7 @@ namespace ServiceStudio.Model {
     using BridaNia.Model.Enumerations;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Web.Widgets;
+    using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
     using BridaNia.Model.Implementation;
     using ServiceStudio.Serialization;
     using ServiceStudio.Model.API;
@@ -45,6 +46,8 @@ namespace ServiceStudio.Model {
             void IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractContainerKind AbstractContainerKind { get; }
 
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind => AbstractContainerKind;
 

@@ -9,7 +9,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox, ISubmittableWidget, IHtmlElementWidget, IWidget, IContentObject, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ILegacyWidgetWithFormatting, IGridChildWidget, IObjectWithSizeProperties, IWidgetWithMandatory, IAbstractTopLevelWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecord, IAbstractTopLevelWidgetWithParentEditRecord, IWidgetWithVisibility, IObjectWithExtendedProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
+        public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IComboBox, ISubmittableWidget, IHtmlElementWidget, IWidget, IContentObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ILegacyWidgetWithFormatting, IGridChildWidget, IObjectWithSizeProperties, IWidgetWithMandatory, IAbstractTopLevelWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecordAndValidation, IWidgetWithParentEditRecord, IAbstractTopLevelWidgetWithParentEditRecord, IWidgetWithVisibility, IObjectWithExtendedProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
         {
             internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
             {
@@ -227,7 +227,7 @@ namespace ServiceStudio.Model
 
 
 
-        public sealed partial class ReferenceContainer : AbstractReferenceContainer, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature, IContainer, IAbstractContainer, IHtmlElementWidget, IWidget, IContentObject, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ILegacyWidgetWithFormatting, IWidgetWithVisibility, IObjectWithExtendedProperties, IContainerWidget, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
+        public sealed partial class ReferenceContainer : AbstractReferenceContainer, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, BridaNia.Model.UI.Web.Widgets.IContainerWidgetSignature, IContainer, IAbstractContainer, IHtmlElementWidget, IWidget, IContentObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, ServiceStudio.Model.HtmlModel.IHtmlElement, ILegacyWidgetWithFormatting, IWidgetWithVisibility, IObjectWithExtendedProperties, IContainerWidget, IGridChildWidgetWithHeight, IGridChildWidget, IObjectWithSizeProperties, IAbstractTopLevelWidget, IAbstractServerWebWidget, IServerWidget, IAbstractWebWidget
         {
             #region IWidgetSignature implementation
 

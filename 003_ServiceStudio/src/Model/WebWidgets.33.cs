@@ -3,7 +3,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using WebBlockWidget = ServiceStudio.Model.WebWidgets.WebBlock;
 using static ServiceStudio.ARTHelpers.ArtHelperDefinitions;
 

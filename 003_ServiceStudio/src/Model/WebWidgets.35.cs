@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
   {
     public sealed partial class ReferenceIf : AbstractReferenceTopLevelWidget
           , BridaNia.Model.UI.IWidgetSignature
-        , ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIf
+        , ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIf, Interfaces.IParent<WebWidgets.ReferenceIfBranch>
     {
       #region Methods and Properties
 

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 
   using ServiceStudio.Model.HtmlModel;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+  using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 
 
@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Widget that holds the child widgets of one branch (True or False) of an If widget.
     /// </summary>
-    public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IIfBranchWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIfBranch, ServiceStudio.Model.Interfaces.IIfBranchWidget, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IExpandableWidget
+    public sealed partial class ReferenceIfBranch : AbstractReferenceServerWebWidget, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IIfBranchWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIfBranch, ServiceStudio.Model.Interfaces.IIfBranchWidget, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IExpandableWidget, ServiceStudio.Model.Interfaces.IParent<AbstractReferenceTopLevelWidget>
     {
       public ReferenceIfBranch(WebWidgets.ReferenceIf parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceIfBranch>)parent)
       {
@@ -216,25 +216,6 @@ namespace ServiceStudio.Model
           yield return ReferenceIfBranch.ChildWidgetsCollectionMetadata;
         }
       }
-
-      /// <summary> Collection <see cref="ChildWidgets"/> metadata.</summary>
-      public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(
-        index: CollectionIndex.ReferenceIfBranch_ChildWidgets,
-        apiName: "Widgets",
-        isUserVisible: false,
-        allowInsertBefore: false,
-        allowInsertAfter: true,
-        allowModifications: false,
-        allowMoveUp: false,
-        allowMoveDown: true,
-        throwReadCodeSizeLimitActive: false,
-        helpKeyword: "All",
-        skipSubsequentValidationOnChildren: false,
-        collectionElementsType: typeof(AbstractReferenceTopLevelWidgetKind),
-        includeName: false,
-        claimBlockRefreshForLoopIteration: false,
-        requiresActiveClaim: false
-      );
 
       [DebuggerNonUserCode]
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "It's a compiled view.")]

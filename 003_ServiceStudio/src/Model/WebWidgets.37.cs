@@ -4,7 +4,7 @@ using System.Text;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Import;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 using PropertyDescriptorInfo = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo;

@@ -21,7 +21,7 @@ using ServiceStudio.ExpressionParser;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -33,48 +33,13 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IPlaceholder, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceExtendedProperty>
         {
-            public string Description
-            {
-                get => _description;
-                set => SetDescription(value, SetReason.PropertyChanged);
-            }
 
             public Align Align
             {
                 get => _align;
                 set => SetAlign(value, SetReason.PropertyChanged);
-            }
-
-            public string Style
-            {
-                get => _style;
-                set => SetStyle(value, SetReason.PropertyChanged);
-            }
-
-            public bool ThisOrAncestorIsAjaxRefreshed
-            {
-                get => _thisOrAncestorIsAjaxRefreshed;
-                private set => SetThisOrAncestorIsAjaxRefreshed(value, SetReason.PropertyChanged);
-            }
-
-            public string Width
-            {
-                get => _width;
-                set => SetWidth(value, SetReason.PropertyChanged);
-            }
-
-            public string MarginLeft
-            {
-                get => _marginLeft;
-                set => SetMarginLeft(value, SetReason.PropertyChanged);
-            }
-
-            public string MarginTop
-            {
-                get => _marginTop;
-                set => SetMarginTop(value, SetReason.PropertyChanged);
             }
 
             public EffectiveWidthType EffectiveWidth
@@ -87,12 +52,6 @@ namespace ServiceStudio.Model
             {
                 get => _effectiveMarginLeft;
                 set => SetEffectiveMarginLeft(value, SetReason.PropertyChanged);
-            }
-
-            public string Height
-            {
-                get => _height;
-                set => SetHeight(value, SetReason.PropertyChanged);
             }
 
             public ObjectKey OriginalKey { get => _originalKey; set => SetOriginalKey(value, SetReason.PropertyChanged); }
@@ -521,8 +480,6 @@ namespace ServiceStudio.Model
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
             #region Children
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets =
-                    OutSubset<AbstractReferenceTopLevelWidget>.Empty;
 
             public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
             {
@@ -540,9 +497,6 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties =
-                    OutSubset<ReferenceExtendedProperty>.Empty;
 
             public ISSSequence<ReferenceExtendedProperty> ExtendedProperties
             {

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Serialization;
+using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 #pragma warning disable CS1591
 
 namespace ServiceStudio.Model
@@ -32,7 +34,7 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class Image : AbstractTopLevelWidget
+        public sealed partial class Image : AbstractTopLevelWidget, IParent<ExtendedProperty>
         {
             void SetEffectiveWidth(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason)
             {
@@ -81,9 +83,9 @@ namespace ServiceStudio.Model
             public BridaNia.Model.Implementation.Enumerations.ImageCache Cache { get { return _cache; } set { SetCache(value, SetReason.PropertyChanged); } }
             public AbstractEntityAttribute Attribute { get { return _attribute; } set { SetAttribute(value, SetReason.PropertyChanged); } }
             public PreviousValue PreviousAttributeValue { get { return _previousAttributeValue; } private set { SetPreviousAttributeValue(value, SetReason.PropertyChanged); } }
-            public string Style { get { return _style; } set { SetStyle(value, SetReason.PropertyChanged); } }
-            public string MarginLeft { get { return _marginLeft; } set { SetMarginLeft(value, SetReason.PropertyChanged); } }
             public string MarginTop { get { return _marginTop; } set { SetMarginTop(value, SetReason.PropertyChanged); } }
+            public string MarginLeft { get { return _marginLeft; } set { SetMarginLeft(value, SetReason.PropertyChanged); } }
+            public string Style { get { return _style; } set { SetStyle(value, SetReason.PropertyChanged); } }
             public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth { get { return _effectiveWidth; } set { SetEffectiveWidth(value, SetReason.PropertyChanged); } }
             public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft { get { return _effectiveMarginLeft; } set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); } }
             [DebuggerNonUserCode]

@@ -10,8 +10,8 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Telemetry;
@@ -387,6 +387,8 @@ namespace ServiceStudio.Model
             {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractReferenceCellKind AbstractReferenceCellKind { get; }
 
             public sealed override AbstractReferenceServerWebWidgetKind AbstractReferenceServerWebWidgetKind => AbstractReferenceCellKind;
 

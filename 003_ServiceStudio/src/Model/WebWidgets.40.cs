@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.WeakReferences;
 using BridaNia.Internal.Db;
@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IReferencePlaceholder
+        public sealed partial class ReferencePlaceholder : AbstractReferenceTopLevelWidget, IReferencePlaceholder, IParent<ReferenceExtendedProperty>
         {
             void IParent<ReferenceExtendedProperty>.RemoveChild(ReferenceExtendedProperty child)
             {

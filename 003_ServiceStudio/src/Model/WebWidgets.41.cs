@@ -14,7 +14,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Serialization;
@@ -186,36 +186,6 @@ namespace ServiceStudio.Model
                         ExitWriteLock();
                     }
                 }
-            }
-
-            public string Width
-            {
-                get { return _width; }
-                set { SetWidth(value, SetReason.PropertyChanged); }
-            }
-
-            public string MarginLeft
-            {
-                get { return _marginLeft; }
-                set { SetMarginLeft(value, SetReason.PropertyChanged); }
-            }
-
-            public string MarginTop
-            {
-                get { return _marginTop; }
-                set { SetMarginTop(value, SetReason.PropertyChanged); }
-            }
-
-            public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
-            {
-                get { return _effectiveWidth; }
-                set { SetEffectiveWidth(value, SetReason.PropertyChanged); }
-            }
-
-            public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
-            {
-                get { return _effectiveMarginLeft; }
-                set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); }
             }
 
             [DebuggerNonUserCode]

@@ -3,12 +3,13 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 
 // Start of user code Imports
@@ -16,7 +17,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {
-		public sealed partial class ReferenceTableRecords : AbstractReferenceTable, IWidgetSignature, IWebWidgetSignature, ITableRecordsWidgetSignature, ITableRecords  {
+		public sealed partial class ReferenceTableRecords : AbstractReferenceTable, IWidgetSignature, IWebWidgetSignature, ITableRecordsWidgetSignature, ITableRecords, IParent<ReferenceTableRecordsDataRow>, IParent<ReferenceTableRecordsHeaderRow>  {
 			#region Construction
 			/// <summary>
 			/// This explicit implementation exposes the typed header row through the signature
@@ -478,7 +479,6 @@ namespace ServiceStudio.Model {
 			#endregion
 			#endregion
 			#region Expression management
-			public AbstractExpression LineCount { get { return _lineCount; } }
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2208", Justification="Allow configuring expression through string")]
 			public void SetLineCount(string value) { AbstractExpression.SetExpression(this, LineCountPropertyDescriptor, value); }
 			public sealed override IEnumerable<CollectionMetadata> Expressions {

@@ -18,17 +18,6 @@ namespace ServiceStudio.Model
     {
         public abstract partial class AbstractReferenceContainer
         {
-            /// <summary>
-            /// Used by InitializeDefaultValues and by the EffectiveMarginLeft descriptor as the
-            /// value that replaces Undefined.
-            /// </summary>
-            public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue
-            {
-                get
-                {
-                    return BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NotUsed;
-                }
-            }
 
             /// <summary>
             /// Builds the field accessors, the metadata and the property editor descriptors once
@@ -360,13 +349,13 @@ namespace ServiceStudio.Model
 
             internal static readonly PropertyMetadata MarginLeftPropertyMetadata;
 
-            internal static readonly PropertyMetadata MarginTopPropertyMetadata;
-
-            internal static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            internal static readonly PropertyMetadata HeightPropertyMetadata;
 
             internal static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
 
-            internal static readonly PropertyMetadata HeightPropertyMetadata;
+            internal static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+
+            internal static readonly PropertyMetadata MarginTopPropertyMetadata;
 
             internal static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
 

@@ -16,6 +16,7 @@ using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using IServerWebBlock = ServiceStudio.Model.Interfaces.IServerWebBlock;
 using IValidationWidget = ServiceStudio.Model.Interfaces.IValidationWidget;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
@@ -160,9 +161,6 @@ namespace ServiceStudio.Model
 
         #region ParentEditRecordProperty
 
-        /// Underlying backing field for the property.
-        private IValidationWidget _parentEditRecord;
-
         /// Private setter for the property.
         private void SetParentEditRecord(IValidationWidget value, SetReason reason)
         {
@@ -223,9 +221,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region PreviousParentEditRecordValueProperty
-
-        /// Underlying backing field for the property.
-        private PreviousValue _previousParentEditRecordValue;
 
         /// Private setter for the property.
         private void SetPreviousParentEditRecordValue(PreviousValue value, SetReason reason)

@@ -8,7 +8,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Resources;
 using ServiceStudio.Scope;
@@ -48,42 +48,6 @@ namespace ServiceStudio.Model
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected AbstractExpression _display;
 
-            public override PropertyMetadata MarginTopPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata;
-                }
-            }
-
-            public override PropertyMetadata EffectiveWidthPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata;
-                }
-            }
-
-            /// <summary>
-            /// The container's effective width defaults to Fluid, and its effective left margin
-            /// defaults to Auto. The input class uses the same defaults.
-            /// </summary>
-            public override object EffectiveWidthDefaultValue
-            {
-                get
-                {
-                    return EffectiveWidthType.Fluid;
-                }
-            }
-
-            public override PropertyMetadata EffectiveMarginLeftPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata;
-                }
-            }
-
             public override object EffectiveMarginLeftDefaultValue
             {
                 get
@@ -91,74 +55,6 @@ namespace ServiceStudio.Model
                     return EffectiveMarginLeftType.Auto;
                 }
             }
-
-            public override PropertyMetadata HeightPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata;
-                }
-            }
-
-            public BridaNia.Model.Implementation.Enumerations.Align Align { get { BridaNia.Model.Implementation.Enumerations.Align result = _align; 
-    #line hidden
-     // Every tracked setter follows this order: take the undo context before the field changes,
-     // assign, release the context, then raise the change. TrackUndo gets clones taken before the
-     // assignment, so undo restores the old value. OnPropertyChanged receives the same token,
-     // which may be null, and runs after the release.
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_AlignPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _align = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_AlignPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public string Style { get { string result = _style; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_StylePropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _style = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_StylePropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public string Width { get { string result = _width; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_WidthPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _width = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_WidthPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public string MarginLeft { get { string result = _marginLeft; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginLeftPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _marginLeft = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginLeftPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public string MarginTop { get { string result = _marginTop; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _marginTop = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_MarginTopPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public EffectiveWidthType EffectiveWidth { get { EffectiveWidthType result = _effectiveWidth; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _effectiveWidth = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveWidthPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public EffectiveMarginLeftType EffectiveMarginLeft { get { EffectiveMarginLeftType result = _effectiveMarginLeft; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _effectiveMarginLeft = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_EffectiveMarginLeftPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public string Height { get { string result = _height; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _height = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_HeightPropertyMetadata, cToken); 
-    #line hidden
-     } }
-            public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets { get { ISSSequence<AbstractReferenceTopLevelWidget> result = _childWidgets; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ChildWidgetsCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _childWidgets = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ChildWidgetsCollectionMetadata, cToken); 
-    #line hidden
-     } }
-            public ISSSequence<ReferenceExtendedProperty> ExtendedProperties { get { ISSSequence<ReferenceExtendedProperty> result = _extendedProperties; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _extendedProperties = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_ExtendedPropertiesCollectionMetadata, cToken); 
-    #line hidden
-     } }
-            public AbstractExpression Display { get { AbstractExpression result = _display; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_DisplayPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _display = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceContainer_DisplayPropertyMetadata, cToken); 
-    #line hidden
-     } }
 
             public static IEnumerable<CollectionMetadata> CollectionMetadatas
             {
@@ -251,143 +147,6 @@ namespace ServiceStudio.Model
             protected AbstractExpression _mandatory;
 
             /// <summary>
-            /// Mandatory is the only property in this class that records undo and raises a change.
-            /// </summary>
-            public AbstractExpression Mandatory { get { AbstractExpression result = _mandatory; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _mandatory = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata, cToken); 
-    #line hidden
-     } }
-
-            /// <summary>
-            /// Unlike Mandatory, this override and the layout overrides below write the field
-            /// directly. They do not call TrackUndo and do not call OnPropertyChanged.
-            /// </summary>
-            public override string Width
-            {
-                get
-                {
-                    return _width;
-                }
-                set
-                {
-                    _width = value;
-                }
-            }
-
-            public override string MarginLeft
-            {
-                get
-                {
-                    return _marginLeft;
-                }
-                set
-                {
-                    _marginLeft = value;
-                }
-            }
-
-            public override string MarginTop
-            {
-                get
-                {
-                    return _marginTop;
-                }
-                set
-                {
-                    _marginTop = value;
-                }
-            }
-
-            public override EffectiveWidthType EffectiveWidth
-            {
-                get
-                {
-                    return _effectiveWidth;
-                }
-                set
-                {
-                    _effectiveWidth = value;
-                }
-            }
-
-            public override EffectiveMarginLeftType EffectiveMarginLeft
-            {
-                get
-                {
-                    return _effectiveMarginLeft;
-                }
-                set
-                {
-                    _effectiveMarginLeft = value;
-                }
-            }
-
-            public override PropertyMetadata MandatoryPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MandatoryPropertyMetadata;
-                }
-            }
-
-            public override PropertyMetadata WidthPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_WidthPropertyMetadata;
-                }
-            }
-
-            public override PropertyMetadata MarginLeftPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MarginLeftPropertyMetadata;
-                }
-            }
-
-            public override PropertyMetadata MarginTopPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_MarginTopPropertyMetadata;
-                }
-            }
-
-            public override PropertyMetadata EffectiveWidthPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_EffectiveWidthPropertyMetadata;
-                }
-            }
-
-            public override object EffectiveWidthDefaultValue
-            {
-                get
-                {
-                    return EffectiveWidthType.Fluid;
-                }
-            }
-
-            public override PropertyMetadata EffectiveMarginLeftPropertyMetadata
-            {
-                get
-                {
-                    return ReferenceWidgetsMetadataRepository.AbstractReferenceInput_EffectiveMarginLeftPropertyMetadata;
-                }
-            }
-
-            public override object EffectiveMarginLeftDefaultValue
-            {
-                get
-                {
-                    return EffectiveMarginLeftType.Auto;
-                }
-            }
-
-            /// <summary>
             /// The new keyword hides the inherited static sequence, so callers get a different list
             /// depending on the static type they use. This one yields the Mandatory metadata first,
             /// then the Visible metadata.
@@ -472,12 +231,6 @@ namespace ServiceStudio.Model
             [PersistPropertyAttribute(PropertyValueModificationTracking.IgnoreFilterMembers, "IsExtendedPropertyFromSystemStructure", Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
 
-            public ISSSequence<ReferenceExtendedProperty> ExtendedProperties { get { ISSSequence<ReferenceExtendedProperty> result = _extendedProperties; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _extendedProperties = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceRow_ExtendedPropertiesCollectionMetadata, cToken); 
-    #line hidden
-     } }
-
             protected override void AddChild(AbstractObject child)
             {
                 if (child is ReferenceExtendedProperty)
@@ -550,12 +303,6 @@ namespace ServiceStudio.Model
         {
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected SingleRecordCellType _type;
-
-            public SingleRecordCellType Type { get { SingleRecordCellType result = _type; 
-    #line hidden
-     return result; } set { ReferenceModelContext cToken = ReferenceWidgetsMetadataRepository.AbstractReferenceSingleRecordCell_TypePropertyMetadata.TrackUndo(Clone(), (Serialization.ISSSerializable) Clone()); _type = value;  if (cToken != null) cToken.ReleaseContext();OnPropertyChanged(ReferenceWidgetsMetadataRepository.AbstractReferenceSingleRecordCell_TypePropertyMetadata, cToken); 
-    #line hidden
-     } }
 
             /// <summary>
             /// The default Type is Normal.

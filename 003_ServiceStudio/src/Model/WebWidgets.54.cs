@@ -5,7 +5,7 @@ using System.Reactive;
 using BridaNia.Model;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.CopyPaste;

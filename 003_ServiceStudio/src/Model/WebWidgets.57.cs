@@ -13,7 +13,7 @@ using ServiceStudio.Model.Exceptions;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 #pragma warning restore 108
 
 #pragma warning disable 1591
@@ -430,49 +430,9 @@ namespace ServiceStudio.Model
 			#region Fields
 			
 			/// <summary>
-			/// Caches access to the Example
-			/// </summary>
-			internal new string _example;
-			
-			/// <summary>
-			/// Caches access to the Width
-			/// </summary>
-			internal new string _width;
-			
-			/// <summary>
-			/// Caches access to the Margin Left
-			/// </summary>
-			internal new string _marginLeft;
-			
-			/// <summary>
-			/// Caches access to the Margin Top
-			/// </summary>
-			internal new string _marginTop;
-			
-			/// <summary>
-			/// Caches access to the Effective Width
-			/// </summary>
-			internal new BridaNia.Model.Implementation.Enumerations.EffectiveWidthType _effectiveWidth;
-			
-			/// <summary>
-			/// Caches access to the Effective Margin Left
-			/// </summary>
-			internal new BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType _effectiveMarginLeft;
-			
-			/// <summary>
-			/// Caches access to the Height
-			/// </summary>
-			internal new string _height;
-			
-			/// <summary>
 			/// Caches access to the On Click
 			/// </summary>
 			internal WebWidgetEvents.ButtonOnClick _onClick;
-			
-			/// <summary>
-			/// Caches access to the Label
-			/// </summary>
-			internal ServiceStudio.Expressions.AbstractExpression _label;
 			
 			#endregion // Fields
 			
@@ -491,182 +451,6 @@ namespace ServiceStudio.Model
 			
 			#region Property Getters
 			
-			public new BridaNia.Model.StringExpression LabelDefaultValue
-			{
-				// The "as" cast yields null when the underlying default label expression is not a
-				// StringExpression.
-				get { return LabelDefaultValueAsWebLabelExpression as BridaNia.Model.StringExpression; }
-			}
-			
-			public new string Example
-			{
-				get
-				{
-					// The getter first calls DelegateIfHiddenBehaviorIsLoadSet with the same key
-					// the setter uses. If this key and the key in the setter drift apart, the
-					// getter and the setter refer to different properties.
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Example");
-					return _example;
-				}
-				set
-				{
-					// Every setter opens an UndoScope before raising the change notification. The
-					// notification carries the old field value alongside the new one, so the
-					// change can be undone. The setter never writes the field directly.
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Example", new {Old = _example, New = value});
-					}
-				}
-			}
-			
-			public new string Width
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Width");
-					return _width;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Width", new {Old = _width, New = value});
-					}
-				}
-			}
-			
-			public new string MarginLeft
-			{
-				get
-				{
-					// The key here is spelled "Margin_Left", which differs from the "MarginLeft"
-					// attribute name used in the saved file and from the metadata name.
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Margin_Left");
-					return _marginLeft;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Margin_Left", new {Old = _marginLeft, New = value});
-					}
-				}
-			}
-			
-			public new string MarginTop
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Margin_Top");
-					return _marginTop;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Margin_Top", new {Old = _marginTop, New = value});
-					}
-				}
-			}
-			
-			public new BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Effective_Width");
-					return _effectiveWidth;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Effective_Width", new {Old = _effectiveWidth, New = value});
-					}
-				}
-			}
-			
-			public new BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue
-			{
-				// The value is default(T) for the enum, which is the member whose underlying value
-				// is zero. IsDefault compares against this getter, and so does the metadata
-				// default.
-				get { return default(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType); }
-			}
-			
-			public new BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Effective_Margin_Left");
-					return _effectiveMarginLeft;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Effective_Margin_Left", new {Old = _effectiveMarginLeft, New = value});
-					}
-				}
-			}
-			
-			public new BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue
-			{
-				get { return default(BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType); }
-			}
-			
-			public new string Height
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Height");
-					return _height;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.AbstractSubmitWidget:Height", new {Old = _height, New = value});
-					}
-				}
-			}
-			
-			public WebWidgetEvents.ButtonOnClick OnClick
-			{
-				get
-				{
-					// The event and label keys are scoped to Button itself, whereas the size and
-					// margin keys use the AbstractSubmitWidget prefix.
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.Button:OnClick");
-					return _onClick;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.Button:OnClick", new {Old = _onClick, New = value});
-					}
-				}
-			}
-			
-			/// <summary>
-			/// Label
-			/// </summary>
-			public ServiceStudio.Expressions.AbstractExpression Label
-			{
-				get
-				{
-					DelegateIfHiddenBehaviorIsLoadSet("ServiceStudio.Model.WebWidgets.Button:Label");
-					return _label;
-				}
-				set
-				{
-					using (new UndoScope("SetOnPropertyChanged", this, value))
-					{
-						SetOnPropertyChanged("ServiceStudio.Model.WebWidgets.Button:Label", new {Old = _label, New = value});
-					}
-				}
-			}
 			#endregion // Property Getters
 			
 			#region Overridden

@@ -30,32 +30,6 @@ namespace ServiceStudio.Model {
                 }
                 
                 /// <summary>
-                /// Returns a static field that is set only in the hand-written static constructor,
-                /// so the icon is loaded once for every checkbox.
-                /// </summary>
-                public override global::ServiceStudio.Properties.Resources.Icon Icon {
-                    get {
-                        return _icon;
-                    }
-                }
-                
-                /// <summary>
-                /// Objects built by the loader keep the key they were stored under, which lets
-                /// references to them resolve after loading.
-                /// </summary>
-                protected override global::ServiceStudio.Model.AbstractObject CreateInstanceFromLoader(global::BridaNia.ObjectKeys.ObjectKey key) {
-                    return new global::ServiceStudio.Model.WebWidgets.CheckBox(key);
-                }
-                
-                /// <summary>
-                /// A merge builds the object under the incoming key, just as loading does, so both
-                /// sides of the merge agree on its identity.
-                /// </summary>
-                protected override global::ServiceStudio.Model.AbstractObject CreateInstanceOnMerge(global::BridaNia.ObjectKeys.ObjectKey key) {
-                    return new global::ServiceStudio.Model.WebWidgets.CheckBox(key);
-                }
-                
-                /// <summary>
                 /// This overload takes no key, unlike the loader and merge paths, so the second
                 /// constructor argument is left null.
                 /// </summary>
@@ -116,16 +90,6 @@ namespace ServiceStudio.Model {
                 }
                 
                 /// <summary>
-                /// Checkboxes are classed as software units, consistent with IsSoftwareUnit
-                /// returning true.
-                /// </summary>
-                public override global::BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
-                    get {
-                        return global::BridaNia.Model.Implementation.SoftwareUnitClass.ReferenceWASOpt;
-                    }
-                }
-                
-                /// <summary>
                 /// The yield order sets the order in which properties are listed; the inherited and
                 /// checkbox-specific descriptors are interleaved on purpose, so do not regroup them
                 /// by owner.
@@ -146,30 +110,6 @@ namespace ServiceStudio.Model {
                         // are based on.
                         yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(global::ServiceStudio.Model.WebWidgets.CheckBox.EffectiveWidthPropertyDescriptor, global::ServiceStudio.Model.WebWidgets.CheckBox.EffectiveWidthPropertyMetadata);
                         yield return global::BridaNia.RuntimeCommon.Pair.Create<global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(global::ServiceStudio.Model.WebWidgets.CheckBox.EffectiveMarginLeftPropertyDescriptor, global::ServiceStudio.Model.WebWidgets.CheckBox.EffectiveMarginLeftPropertyMetadata);
-                    }
-                }
-                
-                /// <summary>
-                /// Each triplet holds a name, a flag and a type name; Id is the only entry with the
-                /// flag set to true.
-                /// </summary>
-                public override global::System.Collections.Generic.IEnumerable<global::BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties {
-                    get {
-                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("Valid", false, "Boolean");
-                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("ValidationMessage", false, "Text");
-                        yield return global::BridaNia.RuntimeCommon.Triplet.Create("Id", true, "Text");
-                    }
-                }
-                
-                /// <summary>
-                /// Metadata and ExtendedProperties come from base classes, and OnChange comes from
-                /// the validation base; every child collection must be listed here to take part.
-                /// </summary>
-                public override global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.CollectionMetadata> Children {
-                    get {
-                        yield return global::ServiceStudio.Model.AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-                        yield return global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetWithParentEditRecordAndValidation.OnChangeCollectionMetadata;
                     }
                 }
             }

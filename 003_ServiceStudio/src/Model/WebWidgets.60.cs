@@ -7,7 +7,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI.Web.Widgets;
 using System.ComponentModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Properties;
@@ -425,34 +425,6 @@ namespace ServiceStudio.Model
                         // fewer items than there are expressions.
                         if (widgetDataSource != null)
                         { yield return widgetDataSource; }
-                    }
-                }
-            }
-
-            /// <summary>
-            /// Yields the data sources of a widget and of every widget nested under it. The order
-            /// is pre-order: the widget's own sources come first, then each child's whole subtree
-            /// in child order.
-            /// </summary>
-            private static IEnumerable<IWidgetDataSource> RecursivelyGetDataSources(ServiceStudio.PluginAPI.Model.UI.IWidget widget)
-            {
-                // Own sources are yielded before any child is visited. Consumers that stop early
-                // therefore see the outer widget's sources first.
-                foreach (IWidgetDataSource dataSource in GetDataSources(widget))
-                {
-                    yield return dataSource;
-                }
-
-                // Each nesting level adds one more iterator layer. Every item from depth d passes
-                // through d enumerators before it reaches the caller, so deep trees cost more per
-                // item.
-                foreach (ServiceStudio.PluginAPI.Model.UI.IWidget innerWidget in InnerGetChildWidgets(widget))
-                {
-                    // The recursion ends at widgets whose child enumeration is empty. A cycle in
-                    // the child relation would recurse without end.
-                    foreach (IWidgetDataSource dataSource in RecursivelyGetDataSources(innerWidget))
-                    {
-                        yield return dataSource;
                     }
                 }
             }

@@ -16,7 +16,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.Extensions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.WeakReferences;
 
 namespace ServiceStudio.Model

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.Telemetry;
     using ServiceStudio.Undo;
     using ServiceStudio.WeakReferences;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
     using Nodes = ServiceStudio.Expressions.Nodes;
 

@@ -8,7 +8,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Serialization;
 using ServiceStudio.PluginAPI.DragDrop;

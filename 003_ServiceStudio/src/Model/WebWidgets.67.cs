@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Import;
 	using ServiceStudio.Model.HtmlModel;
 	using ServiceStudio.Model.Interfaces;
-	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+	using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
 	using ServiceStudio.Scope;
 	using ServiceStudio.Serialization;

@@ -231,6 +231,8 @@ namespace ServiceStudio.Model
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
+            public abstract AbstractReferenceRowKind AbstractReferenceRowKind { get; }
+
             public sealed override AbstractReferenceServerWebWidgetKind AbstractReferenceServerWebWidgetKind
             {
                 get { return AbstractReferenceRowKind; }
@@ -686,35 +688,11 @@ namespace ServiceStudio.Model
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
+            public abstract AbstractReferenceSingleRecordCellKind AbstractReferenceSingleRecordCellKind { get; }
+
             public sealed override AbstractReferenceCellWithColumnAndRowSpanKind AbstractReferenceCellWithColumnAndRowSpanKind
             {
                 get { return AbstractReferenceSingleRecordCellKind; }
-            }
-
-            /// <summary>
-            /// Sets the new value to the <b>Type</b> property.
-            /// </summary>
-            /// <param name="value">The new value for the <b>Type</b> property.</param>
-            /// <param name="reason">Reason why the property was set.</param>
-            private void SetType(BridaNia.Model.Implementation.Enumerations.SingleRecordCellType value, SetReason reason)
-            {
-                // Setting the same value is a no-op: no lock, no undo record and no update event.
-                if (_type != value)
-                {
-                    EnterWriteLock();
-                    try
-                    {
-                        // The undo record is taken under the write lock before the field changes,
-                        // and the update event fires before the lock is released.
-                        Undo.Operations.CreateChangeField(this, _typeGetter, _typeSetter, TypePropertyDescriptor.PropertyCSharpType);
-                        _type = value;
-                        OnPropertyUpdate(TypePropertyMetadata);
-                    }
-                    finally
-                    {
-                        ExitWriteLock();
-                    }
-                }
             }
 
             /// <summary>
@@ -791,18 +769,6 @@ namespace ServiceStudio.Model
                 {
                     return base.GetPropertyByName(name);
                 }
-            }
-
-            /// <summary>
-            /// Default value for the <b>Type</b> property.
-            /// </summary>
-            /// <value>
-            /// The default value for the <b>Type</b> property is 
-            /// <c>Model.Implementation.Enumerations.SingleRecordCellType.Title</c>.
-            /// </value>
-            public BridaNia.Model.Implementation.Enumerations.SingleRecordCellType TypeDefaultValue
-            {
-                get { return BridaNia.Model.Implementation.Enumerations.SingleRecordCellType.Title; }
             }
         }
     }

@@ -16,7 +16,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Scope;

@@ -171,9 +171,6 @@ namespace ServiceStudio.Model
 			}
 
 			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-			public Link(BridaNia.ObjectKeys.ObjectKey key) : this (key, default(System.Nullable<int>)) {}
-
-			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
 			public Link(IParent<WebWidgets.AbstractTopLevelWidget> parent) : this (parent, (string) null) {}
 
 			[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]

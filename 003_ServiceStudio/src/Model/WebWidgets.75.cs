@@ -14,7 +14,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.ExpressionParser;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Resources;
@@ -28,15 +28,6 @@ namespace ServiceStudio.Model {
         public sealed partial class ReferenceComboBox : AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidation, IComboBox {
 
             #region Constructors
-
-            /// <summary>
-            /// Private constructors force instances to be created through the Kind.
-            /// </summary>
-            private ReferenceComboBox(ObjectKey key) : base(key) {
-            }
-
-            private ReferenceComboBox(IParent<AbstractReferenceTopLevelWidget> parent) : base(parent) {
-            }
 
             #endregion
         }
@@ -147,20 +138,6 @@ namespace ServiceStudio.Model {
             #endregion
 
             #region Constructors
-
-            /// <summary>
-            /// Used by the Kind when loading or merging an existing key.
-            /// </summary>
-            private ReferenceContainer(ObjectKey key)
-                : base(key) {
-            }
-
-            /// <summary>
-            /// Used by the Kind when a new container is placed in a parent.
-            /// </summary>
-            private ReferenceContainer(IParent<AbstractReferenceTopLevelWidget> parent)
-                : base(parent) {
-            }
 
             #endregion
 

@@ -7,7 +7,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI.Web.Widgets;
@@ -309,16 +309,6 @@ namespace ServiceStudio.Model
                     get { return true; }
                 }
 
-                public override string DocName
-                {
-                    get { return "EditRecord"; }
-                }
-
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-                {
-                    get { return BridaNia.Model.Implementation.SoftwareUnitClass.EditRecord; }
-                }
-
                 /// <summary>
                 /// Lists the layout properties shown in the property sheet, in this order. The
                 /// style property comes from the general widget base; width, margins and their
@@ -334,16 +324,6 @@ namespace ServiceStudio.Model
                         yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractReferenceTable.MarginTopPropertyDescriptor, AbstractReferenceTable.MarginTopPropertyMetadata);
                         yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractReferenceTable.EffectiveWidthPropertyDescriptor, AbstractReferenceTable.EffectiveWidthPropertyMetadata);
                         yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>(AbstractReferenceTable.EffectiveMarginLeftPropertyDescriptor, AbstractReferenceTable.EffectiveMarginLeftPropertyMetadata);
-                    }
-                }
-
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        // No runtime properties are exposed, so callers get an empty sequence,
-                        // never null.
-                        return System.Linq.Enumerable.Empty<Triplet<string, bool, string>>();
                     }
                 }
 

@@ -19,7 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Web;
 using ServiceStudio.PluginAPI.Commands;
@@ -174,52 +174,6 @@ namespace ServiceStudio.Model
 		            yield break;
 		    }
 		    
-		    /// <summary>
-		    /// This is a narrower list than AvailableCollections. It covers only the types whose
-		    /// elements sit directly in a collection, while AvailableCollections also covers types
-		    /// reachable further down. For example, ICustomObject is listed there but not here, so
-		    /// for that type this method yields nothing.
-		    /// </summary>
-		    public static IEnumerable<CollectionMetadata> ChildCollections<Type>()
-		    {
-		            if (typeof(Type) == typeof(AbstractWidget))
-		            {
-		                yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
-		                yield break;
-		            }
-		            if (typeof(Type) == typeof(IHtmlElementWidget))
-		            {
-		                yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
-		                yield break;
-		            }
-		            // Unlike AvailableCollections, IIntermediateObject here yields only the
-		            // extended properties and not the cells.
-		            if (typeof(Type) == typeof(IIntermediateObject))
-		            {
-		                yield return WebWidgets.AbstractReferenceRow.ExtendedPropertiesCollectionMetadata;
-		                yield break;
-		            }
-		            // IReferenceElement is the only type for which both collections are direct
-		            // children.
-		            if (typeof(Type) == typeof(IReferenceElement))
-		            {
-		                yield return WebWidgets.AbstractReferenceRow.ExtendedPropertiesCollectionMetadata;
-		                yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
-		                yield break;
-		            }
-		            if (typeof(Type) == typeof(IWatchable))
-		            {
-		                yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
-		                yield break;
-		            }
-		            if (typeof(Type) == typeof(IWidget))
-		            {
-		                yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
-		                yield break;
-		            }
-		            ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
-		            yield break;
-		    }
 		    
 		    /// <summary>
 		    /// Every collection this row owns, including the text resources collection from

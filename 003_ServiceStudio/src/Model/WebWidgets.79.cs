@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;

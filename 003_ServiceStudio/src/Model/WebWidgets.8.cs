@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 	using BridaNia.MetaModel.Enumerations;
 	using BridaNia.MetaModel.ModelFeatures;
 	using BridaNia.Model.UI;
-	using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+	using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.PluginAPI.Model;
 	using ServiceStudio.PluginAPI.Commands;
@@ -186,15 +186,6 @@ namespace ServiceStudio.Model
 								ExitWriteLock();
 							}
 						}
-					}
-
-					/// <summary>
-					/// Type of the Cell
-					/// </summary>
-					public BridaNia.Model.Implementation.Enumerations.SingleRecordCellType Type
-					{
-						get { return _type; }
-						set { SetType(value, SetReason.PropertyChanged); }
 					}
 				#endregion
 			#endregion

@@ -16,7 +16,7 @@ using BridaNia.Model.UI;
 using ServiceStudio.Collections;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Properties;
 using ServiceStudio.Expressions;
 using BridaNia.Model.Implementation.Enumerations;

@@ -10,7 +10,7 @@ using ServiceStudio.Scope;
 using BridaNia.Model.UI;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using StringType = ServiceStudio.Model.PropertyDescriptors.StringType;
 

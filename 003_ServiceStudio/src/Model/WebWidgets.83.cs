@@ -122,11 +122,6 @@ namespace ServiceStudio.Model
 					}
 				}
 				
-				public ReferenceTableRecordsDataCellScopeCache(WebWidgets.ReferenceTableRecordsDataCell owner) : 
-						base(owner)
-				{
-				}
-				
 				/// <summary>
 				/// No names of its own are added to the scope; expressions inside the cell see only
 				/// the entries the base cell cache provides.
@@ -144,11 +139,6 @@ namespace ServiceStudio.Model
 					{
 						return ((WebWidgets.ReferenceTableRecordsDataCell)(OwnerObject));
 					}
-				}
-				
-				public ReferenceTableRecordsDataCellScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, WebWidgets.ReferenceTableRecordsDataCell owner) : 
-						base(parent, context, owner)
-				{
 				}
 			}
 		}

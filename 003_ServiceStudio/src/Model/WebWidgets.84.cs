@@ -34,7 +34,7 @@ using BridaNia.Model.Concurrency;
 using ServiceStudio.UserSettings;
 using BridaNia.Model.IO.Logic;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 using BridaNia.Model.UI;
 using BridaNia.Model.V1.Internal;
 using BridaNia.Model.UI.Web.Widgets;
@@ -48,7 +48,7 @@ using BridaNia.SOAP.Introspection;
 using BridaNia.ServiceStudio.Encryption;
 using ServiceStudio.Expressions;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.Commands;
 using System.ComponentModel.Design;
 
@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
             /// <summary>
         /// This widget represents a cell in a header row of a Reference Table (Records).
         /// </summary>
-        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, IWidget, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderCell
+        public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, IWidget, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderCell
         {
             /// <summary>
             /// This describes the header cell element kind: its tag, display and doc names,
@@ -69,28 +69,12 @@ namespace ServiceStudio.Model
             {
                 
                 #region AbstractObjectKind overrides
-                
-                public override string TagName
-                {
-                    get
-                    {
-                        return "WebWidgets.ReferenceTableRecordsHeaderCell";
-                    }
-                }
                 public override string DisplayName
                 {
                     get
                     {
                         return "Header Cell";
                     }
-                }
-                /// <summary>
-                /// Loading from storage creates a bare header cell for the given key, with no
-                /// further checks.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-                {
-                    return new WebWidgets.ReferenceTableRecordsHeaderCell(key);
                 }
                 
                 /// <summary>
@@ -110,73 +94,11 @@ namespace ServiceStudio.Model
                 
                 #endregion
                 
-                /// <summary>
-                /// A header cell is accepted only when the base placement rules pass and the parent
-                /// kind is exactly the header row kind. The comparison is by reference on the kind
-                /// singleton, so a different kind that derives from or resembles the header row
-                /// kind is still rejected. Both conditions must hold, and the base check runs
-                /// first.
-                /// </summary>
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                {
-                    return 
-                        BaseIsAllowedInKind(parentKind) &&
-                        (object)parentKind == (object)ReferenceTableRecordsHeaderRow.Kind.Instance;
-                }
-                
                 public override string DocName
                 {
                     get
                     {
                         return "HeaderCell";
-                    }
-                }
-                
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
-                {
-                    get
-                    {
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)275;
-                    }
-                }
-                
-                /// <summary>
-                /// These properties are listed for header cells in this order. The iterator is
-                /// re-run on each enumeration, so every caller receives the same four pairs.
-                /// </summary>
-                public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties
-                {
-                    get
-                    {
-                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractReferenceTableRecordsCell.ColumnPropertyDescriptor, AbstractReferenceTableRecordsCell.ColumnPropertyMetadata);
-                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractReferenceTableRecordsCell.TooltipTargetPropertyDescriptor, AbstractReferenceTableRecordsCell.TooltipTargetPropertyMetadata);
-                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomClassPropertyDescriptor, AbstractWidget.CustomClassPropertyMetadata);
-                        yield return Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, BridaNia.Model.Common.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    }
-                }
-                
-                /// <summary>
-                /// Header cells declare no runtime properties, so this always returns an empty
-                /// sequence.
-                /// </summary>
-                public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties
-                {
-                    get
-                    {
-                        return Enumerable.Empty<Triplet<string, bool, string>>();
-                    }
-                }
-                
-                /// <summary>
-                /// A header cell owns two collections: extended properties, and the child widgets
-                /// placed inside the cell.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children
-                {
-                    get
-                    {
-                        yield return AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
-                        yield return AbstractReferenceCell.ChildWidgetsCollectionMetadata;
                     }
                 }
             }
@@ -450,7 +372,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// This widget represents a header row of a Reference Table (Records).
         /// </summary>
-        public sealed partial class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, IWidget, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderRow
+        public sealed partial class ReferenceTableRecordsHeaderRow : AbstractReferenceTableRecordsRow, IWidget, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget, IHtmlElementWidget, IObjectWithExtendedProperties, ITableRecordsHeaderRow
         {
             /// <summary>
             /// This describes the header row element kind. It may be placed only under the records
@@ -620,20 +542,6 @@ namespace ServiceStudio.Model
                 : base(parent, context, owner)
                 {
                     
-                }
-            }
-            
-            /// <summary>
-            /// The cell collection is created on first access and stored back in the field on every
-            /// read. It is typed to header cells only and tied to this row through the cells
-            /// metadata. The null argument passes no size hint.
-            /// </summary>
-            [BridaNia.Model.IO.Logic.COptimizeWhileTyping()]
-            public override ISSSequence<ReferenceTableRecordsHeaderCell> Cells
-            {
-                get
-                {
-                    return this._cells = Collections.Initialize<ReferenceTableRecordsHeaderCell>(this._cells, this, (CollectionMetadata)ReferenceTableRecordsHeaderRow.CellsCollectionMetadata, default(System.Nullable<int>));
                 }
             }
             

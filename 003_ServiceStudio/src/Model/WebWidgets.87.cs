@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
   using global::ServiceStudio.Model;
   using global::ServiceStudio.Model.HtmlModel;
   using global::ServiceStudio.Model.PropertyDescriptors;
-  using global::ServiceStudio.Model.Reference;
+  using static global::ServiceStudio.Model.Reference;
   using global::ServiceStudio.PluginAPI.Commands;
   using global::ServiceStudio.PluginAPI.DragDrop;
   using global::ServiceStudio.PluginAPI.Model;
@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
   using global::BridaNia.RuntimeCommon;
 
   using global::ServiceStudio.Model.Interfaces;
-  using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+  using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
   public static partial class WebWidgets
   {
     public  sealed partial class ShowRecordCell : AbstractSingleRecordCell, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.UI.Web.Widgets.ICellWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IShowRecordCell

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using BridaNia.Model.Service;
+using static BridaNia.Model.Service;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
@@ -18,7 +18,7 @@ using ServiceStudio.Import;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DataTypes;
 using ServiceStudio.DragDrop;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using TableRecordsRow = ServiceStudio.Model.WebWidgets.TableRecordsRow;
 using TableRecordsHeaderRow = ServiceStudio.Model.WebWidgets.TableRecordsHeaderRow;
 using TableRecordsCell = ServiceStudio.Model.WebWidgets.TableRecordsCell;
@@ -292,23 +292,6 @@ namespace ServiceStudio.Model
                 public override string DisplayName {
                     get { return "Header Row"; }
                 }
-                
-                /// <summary>
-                /// Loading and merging both build the row from its key alone, so the two paths
-                /// create the same initial object.
-                /// </summary>
-                protected override AbstractObject CreateInstanceFromLoader(BridaNia.ObjectKeys.ObjectKey key)
-                    => new TableRecordsHeaderRow(key);
-                
-                protected override AbstractObject CreateInstanceOnMerge(BridaNia.ObjectKeys.ObjectKey key)
-                    => new TableRecordsHeaderRow(key);
-                /// <summary>
-                /// A header row may only be placed directly under a records table. Both the base
-                /// rule and this exact parent kind must hold. The parent is compared against the
-                /// single TableRecords kind instance, so a kind derived from it is rejected.
-                /// </summary>
-                public override bool IsAllowedInKind(AbstractObjectKind parentKind)
-                    => BaseIsAllowedInKind(parentKind) && parentKind == AbstractTableKind<WebWidgets.TableRecords.Kind>.Instance;
                 public override string DocName {
                             get { return "HeaderRow"; }
                 }
@@ -334,18 +317,6 @@ namespace ServiceStudio.Model
                 /// never null.
                 /// </summary>
                 public override IEnumerable<Triplet<string, bool, string>> RuntimeProperties { get => Enumerable.Empty<Triplet<string, bool, string>>(); }
-                /// <summary>
-                /// The child collections in this order are metadata, extended properties and cells.
-                /// The extended properties come from AbstractRow, not from the widget base used by
-                /// the cell above.
-                /// </summary>
-                public override IEnumerable<CollectionMetadata> Children {
-                    get {
-                        yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
-                        yield return AbstractRow.ExtendedPropertiesCollectionMetadata;
-                        yield return TableRecordsHeaderRow.CellsCollectionMetadata;
-                    }
-                }
                 
                 public Kind() { }
             }

@@ -8,7 +8,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Undo;
@@ -144,32 +144,6 @@ namespace ServiceStudio.Model
 						yield return AbstractNonReferenceWidget.MetadataCollectionMetadata;
 						yield return AbstractCell.ChildWidgetsCollectionMetadata;
 						yield return AbstractCell.ExtendedPropertiesCollectionMetadata;
-					}
-				}
-
-				/// <summary>
-				/// Unlike EditRecord, the cell exposes only cell layout properties plus the record
-				/// type. Width, margins and styles come from the enclosing table.
-				/// </summary>
-				public static IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties
-				{
-					get
-					{
-						// from AbstractWidget
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
-
-						// from AbstractCell
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.NamePropertyDescriptor, AbstractCell.NamePropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.HeightPropertyDescriptor, AbstractCell.HeightPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.VerticalAlignmentPropertyDescriptor, AbstractCell.VerticalAlignmentPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCell.StylePropertyDescriptor, AbstractCell.StylePropertyMetadata);
-						// Column span and row span are declared on two different cell base
-						// classes, so each is referenced by its declaring class.
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractCellWithColumnAndRowSpan.RowSpanPropertyDescriptor, AbstractCellWithColumnAndRowSpan.RowSpanPropertyMetadata);
-
-						// from AbstractSingleRecordCell
-						yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(TypePropertyDescriptor, TypePropertyMetadata);
 					}
 				}
 			}

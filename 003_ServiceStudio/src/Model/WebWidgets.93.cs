@@ -8,7 +8,7 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
@@ -165,11 +165,6 @@ namespace ServiceStudio.Model
                     CanResetOverride = true,
                     InvalidParentMessage = Properties.Resources.PropertyInvalidParent_EditRecordWidget
                 };
-
-			/// <summary>
-			/// GetFromFactory is false, so this metadata is built from TitlePropertyDescriptor.
-			/// </summary>
-			public static readonly PropertyMetadata TitlePropertyMetadata=new PropertyMetadata(TitlePropertyDescriptor){GetFromFactory = false};
 			
 			#region CollectionProperties
 			

@@ -13,7 +13,7 @@ using ServiceStudio.Serialization;
 
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 
 namespace ServiceStudio.Model

@@ -4,10 +4,10 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.C5;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgetEvents;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
@@ -69,24 +69,6 @@ namespace ServiceStudio.Model
             #region Structure Metadata
             #endregion
             #region Properties Metadata
-            /// <summary>
-            /// Default getter returns null, so an unset parent edit record has no default to
-            /// compare against.
-            /// </summary>
-            public static readonly PropertyMetadata ParentEditRecordPropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, IValidationWidget>
-                .Create(obj => obj.ParentEditRecord, (obj, val) => obj.ParentEditRecord = val, obj => null, o => ParentEditRecordPropertyMetadata);
-            public static readonly PropertyMetadata PreviousParentEditRecordValuePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, PreviousValue>
-                .Create(obj => obj.PreviousParentEditRecordValue, (obj, val) => obj.PreviousParentEditRecordValue = val, obj => null, o => PreviousParentEditRecordValuePropertyMetadata);
-            public static readonly PropertyMetadata StylePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, System.String>
-                .Create(obj => obj.Style, (obj, val) => obj.Style = val, obj => null, o => StylePropertyMetadata);
-            /// <summary>
-            /// Visible and Enabled have no setter in their metadata; they are read from the loader
-            /// in InitializeProperties and fall back to the instance default values.
-            /// </summary>
-            public static readonly PropertyMetadata VisiblePropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, AbstractExpression>
-                .Create(obj => obj.Visible, obj => ((AbstractTopLevelWidgetWithParentEditRecord) obj).VisibleDefaultValue, o => VisiblePropertyMetadata);
-            public static readonly PropertyMetadata EnabledPropertyMetadata = XmlPropertyMetadata<AbstractTopLevelWidgetWithParentEditRecord, AbstractExpression>
-                .Create(obj => obj.Enabled, obj => ((AbstractTopLevelWidgetWithParentEditRecord) obj).EnabledDefaultValue, o => EnabledPropertyMetadata);
             #endregion
             #region References Metadata
             #endregion
@@ -154,39 +136,6 @@ namespace ServiceStudio.Model
                 set
                 {
                     SetProperty(ref _parentEditRecord, value);
-                }
-            }
-            public PreviousValue PreviousParentEditRecordValue
-            {
-                get
-                {
-                    return _previousParentEditRecordValue;
-                }
-                set
-                {
-                    SetProperty(ref _previousParentEditRecordValue, value);
-                }
-            }
-            public System.String Style
-            {
-                get
-                {
-                    return _style;
-                }
-                set
-                {
-                    SetProperty(ref _style, value);
-                }
-            }
-            public ISSSequence<ExtendedProperty> ExtendedProperties
-            {
-                get
-                {
-                    return _extendedProperties;
-                }
-                set
-                {
-                    SetProperty(ref _extendedProperties, value);
                 }
             }
             public AbstractExpression Visible

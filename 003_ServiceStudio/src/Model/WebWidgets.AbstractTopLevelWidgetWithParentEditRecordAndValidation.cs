@@ -4,10 +4,10 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.C5;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgetEvents;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
@@ -93,17 +93,6 @@ namespace ServiceStudio.Model
             }
             #endregion
             #region Properties
-            public WebWidgetEvents.OnChange OnChange
-            {
-                get
-                {
-                    return _onChange;
-                }
-                set
-                {
-                    SetProperty(ref _onChange, value);
-                }
-            }
             #endregion
             #region Methods
             protected override void InitializeProperties()

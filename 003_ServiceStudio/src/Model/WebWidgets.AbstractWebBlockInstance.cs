@@ -4,10 +4,10 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.C5;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model;
 using ServiceStudio.Commands;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgetEvents;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Expressions;
@@ -82,12 +82,6 @@ namespace ServiceStudio.Model
             #region Structure Metadata
             #endregion
             #region Properties Metadata
-            /// <summary>
-            /// Name is written through SetName rather than a plain setter; no default getter is
-            /// given.
-            /// </summary>
-            public static readonly PropertyMetadata NamePropertyMetadata = XmlPropertyMetadata<AbstractWebBlockInstance, System.String>
-                .Create(obj => obj.Name, (obj, val) => obj.SetName(val));
             #endregion
             #region References Metadata
             #endregion

@@ -170,42 +170,32 @@ namespace ServiceStudio.Model
 
             #region Metadata
             public static PropertyMetadata NamePropertyMetadata { get; }
-            public static PropertyMetadata VariablePropertyMetadata { get; }
-            public static PropertyMetadata MandatoryPropertyMetadata { get; }
-            public static PropertyMetadata SourceRecordListPropertyMetadata { get; }
-            public static PropertyMetadata SourceAttributeParentPropertyMetadata { get; }
-            public static PropertyMetadata PreviousSourceAttributeParentValuePropertyMetadata { get; }
-            public static PropertyMetadata SourceAttributePropertyMetadata { get; }
-            public static PropertyMetadata PreviousSourceAttributeValuePropertyMetadata { get; }
-            public static PropertyMetadata SourceAttributeRecordPropertyMetadata { get; }
-            public static PropertyMetadata PreviousSourceAttributeRecordValuePropertyMetadata { get; }
-            public static PropertyMetadata SourceIdentifierAttributeRecordPropertyMetadata { get; }
-            public static PropertyMetadata PreviousSourceIdentifierAttributeRecordValuePropertyMetadata { get; }
-            public static PropertyMetadata SourceIdentifierAttributeParentPropertyMetadata { get; }
-            public static PropertyMetadata SourceIdentifierAttributePropertyMetadata { get; }
-            public static PropertyMetadata PreviousSourceIdentifierAttributeValuePropertyMetadata { get; }
-            public static PropertyMetadata SpecialVariablePropertyMetadata { get; }
-            public static PropertyMetadata WidthPropertyMetadata { get; }
-            public static PropertyMetadata MarginLeftPropertyMetadata { get; }
-            public static PropertyMetadata MarginTopPropertyMetadata { get; }
-            public static PropertyMetadata EffectiveWidthPropertyMetadata { get; }
             public static PropertyMetadata EffectiveMarginLeftPropertyMetadata { get; }
+            public static PropertyMetadata EffectiveWidthPropertyMetadata { get; }
+            public static PropertyMetadata MarginTopPropertyMetadata { get; }
+            public static PropertyMetadata MarginLeftPropertyMetadata { get; }
+            public static PropertyMetadata WidthPropertyMetadata { get; }
+            public static PropertyMetadata SpecialVariablePropertyMetadata { get; }
+            public static PropertyMetadata PreviousSourceIdentifierAttributeValuePropertyMetadata { get; }
+            public static PropertyMetadata SourceIdentifierAttributePropertyMetadata { get; }
+            public static PropertyMetadata SourceIdentifierAttributeParentPropertyMetadata { get; }
+            public static PropertyMetadata PreviousSourceIdentifierAttributeRecordValuePropertyMetadata { get; }
+            public static PropertyMetadata SourceIdentifierAttributeRecordPropertyMetadata { get; }
+            public static PropertyMetadata SourceAttributeRecordPropertyMetadata { get; }
+            public static PropertyMetadata PreviousSourceAttributeValuePropertyMetadata { get; }
+            public static PropertyMetadata SourceAttributePropertyMetadata { get; }
+            public static PropertyMetadata PreviousSourceAttributeParentValuePropertyMetadata { get; }
+            public static PropertyMetadata SourceAttributeParentPropertyMetadata { get; }
+            public static PropertyMetadata SourceRecordListPropertyMetadata { get; }
+            public static PropertyMetadata MandatoryPropertyMetadata { get; }
+            public static PropertyMetadata VariablePropertyMetadata { get; }
             #endregion
 
             #region Collections
-            // SpecialList is read and written through the static delegates, so the backing field
-            // can be replaced as a whole through the setter.
-            public ISSSequence<SpecialListEntry> SpecialList { get => _specialListGetter(this); set => _specialListSetter(this, value); }
             public static CollectionMetadata SpecialListCollectionMetadata { get; }
             #endregion
 
             #region SubModels
-            // These submodel properties have no checks. Assigning null stores null, and anything
-            // that reads the expression afterwards sees that null.
-            public AbstractExpression Variable { get => _variableGetter(this); set => _variableSetter(this, value); }
-            public AbstractExpression Mandatory { get => _mandatoryGetter(this); set => _mandatorySetter(this, value); }
-            public AbstractExpression SourceRecordList { get => _sourceRecordListGetter(this); set => _sourceRecordListSetter(this, value); }
-            public AbstractExpression SpecialVariable { get => _specialVariableGetter(this); set => _specialVariableSetter(this, value); }
             public static CollectionMetadata VariableCollectionMetadata { get; }
             public static CollectionMetadata MandatoryCollectionMetadata { get; }
             public static CollectionMetadata SourceRecordListCollectionMetadata { get; }

@@ -479,17 +479,6 @@ namespace ServiceStudio.Model
 		#region Public Properties
 
 		/// <summary>
-		///   The name of the object.
-		/// </summary>
-		public sealed override string Name
-		{
-				get
-				{
-						return _name;
-				}
-		}
-
-		/// <summary>
 		///   Sets the new name of the object.<br />
 		/// </summary>
 		/// <param name="value">The new name.</param>
@@ -636,20 +625,42 @@ namespace ServiceStudio.Model
 				}
 		}
 
-		/// <summary>
-		/// The Width of the object.
-		/// </summary>
-		public string Width
+		public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
 		{
 				get
 				{
-						return _width;
+						return _effectiveMarginLeft;
 				}
-				// The stored value is the normalized form of what was assigned, so reading it back
-				// can differ from the input.
 				set
 				{
-						SetWidth(value, SetReason.PropertyChanged);
+						SetEffectiveMarginLeft(value, SetReason.PropertyChanged);
+				}
+		}
+
+		public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
+		{
+				get
+				{
+						return _effectiveWidth;
+				}
+				set
+				{
+						SetEffectiveWidth(value, SetReason.PropertyChanged);
+				}
+		}
+
+		/// <summary>
+		/// The Margin Top of the object.
+		/// </summary>
+		public string MarginTop
+		{
+				get
+				{
+						return _marginTop;
+				}
+				set
+				{
+						SetMarginTop(value, SetReason.PropertyChanged);
 				}
 		}
 
@@ -669,41 +680,19 @@ namespace ServiceStudio.Model
 		}
 
 		/// <summary>
-		/// The Margin Top of the object.
+		/// The Width of the object.
 		/// </summary>
-		public string MarginTop
+		public string Width
 		{
 				get
 				{
-						return _marginTop;
+						return _width;
 				}
+				// The stored value is the normalized form of what was assigned, so reading it back
+				// can differ from the input.
 				set
 				{
-						SetMarginTop(value, SetReason.PropertyChanged);
-				}
-		}
-
-		public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
-		{
-				get
-				{
-						return _effectiveWidth;
-				}
-				set
-				{
-						SetEffectiveWidth(value, SetReason.PropertyChanged);
-				}
-		}
-
-		public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
-		{
-				get
-				{
-						return _effectiveMarginLeft;
-				}
-				set
-				{
-						SetEffectiveMarginLeft(value, SetReason.PropertyChanged);
+						SetWidth(value, SetReason.PropertyChanged);
 				}
 		}
 

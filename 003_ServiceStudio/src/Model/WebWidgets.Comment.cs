@@ -2,7 +2,7 @@ using System.Drawing;
 using ServiceStudio.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using SRModel = ServiceStudio.Model.HtmlModel;
@@ -77,23 +77,6 @@ namespace ServiceStudio.Model {
 			/// reports false.
 			/// </summary>
 			public bool IsInDesignMode => DesignMode == CommentDesignMode.Rich;
-
-			public CommentDesignMode DesignMode
-			{
-				get => (CommentDesignMode)_designMode;
-				set
-				{
-					if(_designMode != (int) value)
-					{
-						int previousMode = _designMode;
-						_designMode = (int) value;
-						// The mode is stored as an int, and the old int value goes to
-						// ObjectChanged as the previous state. Setting the same mode again raises
-						// no change.
-						ObjectChanged(PropertyTag.ViewState, previousMode) ;
-					}
-				}
-			}
 			
 			#endregion
 
@@ -120,13 +103,6 @@ namespace ServiceStudio.Model {
 			#endregion
 
 			#region IWidgetWithEditableText Implementation
-
-			public string Text {
-				// The editable text is not a separate field: reading and writing it goes straight
-				// through Canvas, so both always hold the same value.
-				get => Canvas;
-				set => Canvas = value;
-			}
 
 			#endregion
 		}

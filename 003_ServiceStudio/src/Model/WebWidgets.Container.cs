@@ -15,7 +15,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Commands;
 using ServiceStudio.Collections;
 using ServiceStudio.Model.Exceptions;
-using ServiceStudio.Model.Filter;
+using static ServiceStudio.Model.Filter;
 using System.Diagnostics.Contracts;
 using ServiceStudio.Model.Interfaces;
 

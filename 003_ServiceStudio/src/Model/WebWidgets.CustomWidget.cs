@@ -15,14 +15,14 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Import;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 namespace ServiceStudio.Model;
 public static partial class WebWidgets
 {
-    public partial class CustomWidget : AbstractTopLevelWidget, IWebCustomWidget, ILegacyCustomWidget, ILegacyWidgetWithFormatting
+    public partial class CustomWidget : AbstractTopLevelWidget, IWebCustomWidget, ILegacyCustomWidget, ILegacyWidgetWithFormatting, IParent<CustomPlaceholderWidget>, IParent<CustomProperty>, IParent<ExtendedProperty>, IParent<WebWidgetEvents.EventHandler>
     {
         /// <summary>
         /// Aligns the order of each child collection with the matched foreign object during a

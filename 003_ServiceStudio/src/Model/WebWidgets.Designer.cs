@@ -6,7 +6,7 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using IReferedInScopeAttribute = ServiceStudio.Model.Attributes.IReferedInScopeAttribute;
 using ServiceStudio.Undo;

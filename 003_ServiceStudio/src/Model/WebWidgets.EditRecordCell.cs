@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.Model;
@@ -10,7 +10,7 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.ExtendedProperties;
+using static ServiceStudio.Model.ExtendedProperties;
 using ServiceStudio.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Model.PropertyDescriptors;

@@ -24,7 +24,7 @@ using ExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.Exp
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
-        public sealed partial class EmailLink : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink {
+        public sealed partial class EmailLink : AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEmailLink, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>, IParent<ServiceStudio.Model.WebWidgetEvents.EmailLinkOnClick> {
             private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)108;
             private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)112;
             private const BridaNia.Model.Implementation.CollectionIndex OnClickCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)113;

@@ -35,109 +35,13 @@ namespace ServiceStudio.Model
 
         #region AbstractObject.Kind
 
-        public override String TagName
-        {
-          get
-          {
-            // The tag name must stay fixed, since changing it would mean stored check boxes no
-            // longer match this kind.
-            return "WebWidgets.ReferenceCheckBox";
-          }
-        }
-
-        public override String DisplayName
-        {
-          get
-          {
-            return "Check Box";
-          }
-        }
-
-        public override ServiceStudio.Icon Icon
-        {
-          get
-          {
-            return _icon;
-          }
-        }
-
         #endregion
 
         #region AbstractReferenceTopLevelWidgetWithParentEditRecordAndValidationKind
 
-        /// <summary>
-        /// The loader and merge paths both build the instance from its key alone;
-        /// CreateInstanceInParent builds it from the parent instead.
-        /// </summary>
-        protected override AbstractObject CreateInstanceFromLoader(ObjectKey key)
-        {
-          return new ReferenceCheckBox(key);
-        }
-
-        protected override AbstractObject CreateInstanceOnMerge(ObjectKey key)
-        {
-          return new ReferenceCheckBox(key);
-        }
-
-        public override AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent)
-        {
-          return new ReferenceCheckBox(parent);
-        }
-
-        /// <summary>
-        /// Always true, so every check box is treated as enclosed in an Ajax span.
-        /// </summary>
-        public override bool EnclosedInAjaxSpan
-        {
-          get
-          {
-            return true;
-          }
-        }
-
         #endregion
 
         #region AbstractWidget.Kind
-
-        public override int PropertyHelpId
-        {
-          get
-          {
-            return 4026;
-          }
-        }
-
-        public override int HelpId
-        {
-          get
-          {
-            return 17074;
-          }
-        }
-
-        public override bool IsSoftwareUnit
-        {
-          get
-          {
-            return true;
-          }
-        }
-
-        public override string DocName
-        {
-          get
-          {
-            return "CheckBox";
-          }
-        }
-
-        public override SoftwareUnitClass SoftwareUnitClass
-        {
-          get
-          {
-            return SoftwareUnitClass.WIDGET_COMMON;
-          }
-        }
 
         /// <summary>
         /// Lists the style, width, margin and effective width and margin properties, in this order;
@@ -170,18 +74,6 @@ namespace ServiceStudio.Model
         #endregion
 
         #region XmlRoot.Kind
-
-        /// <summary>
-        /// The only child collection of the check box is the extended properties collection, fewer
-        /// than the button lists.
-        /// </summary>
-        public override IEnumerable<CollectionMetadata> Children
-        {
-          get
-          {
-            yield return AbstractReferenceTopLevelWidgetWithParentEditRecord.ExtendedPropertiesCollectionMetadata;
-          }
-        }
 
         #endregion
       }

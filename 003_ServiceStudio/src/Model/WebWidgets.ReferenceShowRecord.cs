@@ -229,46 +229,6 @@ namespace ServiceStudio.Model
             }
             #endregion
             #region Serialization
-
-            /// <summary>
-            /// Registers the serialization of the cell sequence and the add and remove hooks for
-            /// the cells collection. This runs once, before the first row is used.
-            /// </summary>
-            static ReferenceShowRecordRow()
-            {
-                #region Cells SSSequenceField
-                // Cells are written only when FromSystemStructure is true. For other rows this
-                // field is skipped on save.
-                SerializationSpec<ReferenceShowRecordRow, ISSSequence<ReferenceShowRecordCell>> CellsDescriptor = new SerializationSpec<ReferenceShowRecordRow, ISSSequence<ReferenceShowRecordCell>>(
-                    serializeCondition: x => x.FromSystemStructure,
-                    fieldAccessor: obj => obj._cells,
-                    fieldSetter: (obj, val) => obj._cells = val
-                    );
-                // "Cells" is the meta-model name of the field, so it must stay stable for stored
-                // models to load.
-                CellsDescriptor.AddMetaModelSerialization("Cells");
-
-                AbstractObject.ConfigureCollection<ReferenceShowRecordCell, ConstructorValues>(
-                        CellsCollectionMetadata,
-                        parameters =>
-                        {
-                            ReferenceShowRecordRow newOwner = (ReferenceShowRecordRow)parameters.Owner;
-                            // Cells may still be unset on a freshly created or loaded row.
-                            // Initialize gives it a backing sequence bound to this owner before
-                            // the first Add. Without it, Add would hit an uninitialized
-                            // collection.
-                            newOwner.Cells = Collections.Initialize(newOwner.Cells, parameters.Owner, CellsCollectionMetadata);
-                            // Children are appended, so the cell order follows the order in which
-                            // the adds happen.
-                            newOwner.Cells.Add(parameters.Child);
-                        },
-                        parameters =>
-                        {
-                            ((ReferenceShowRecordRow)parameters.Owner).Cells.RemoveAt(parameters.IndexInParent);
-                        }
-                        );
-                #endregion
-            }
             #endregion
         }
     }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
 

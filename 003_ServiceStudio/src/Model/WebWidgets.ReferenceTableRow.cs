@@ -21,10 +21,10 @@ using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 using ExpressionParserException = ServiceStudio.Expressions.ExpressionParsers.ExpressionParserException;
 using SSExpressions = ServiceStudio.Expressions;
@@ -258,7 +258,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+			internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
 			{
 				base.MergeRegularProperties(skippedProperties);
 				// Match.ForeignObject is assumed to be a ReferenceTableRow; any other type makes

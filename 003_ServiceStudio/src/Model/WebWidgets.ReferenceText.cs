@@ -12,21 +12,22 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Commands;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Verify;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
+using IWidgetSignature = global::BridaNia.Model.UI.IWidgetSignature;
 
 namespace ServiceStudio.Model
 {
 	partial class WebWidgets
 	{
 		[DebuggerNonUserCode]
-		public sealed partial class ReferenceText : WebWidgets.AbstractReferenceTopLevelWidget, IText, ITextWidgetSignature
+		public sealed partial class ReferenceText : WebWidgets.AbstractReferenceTopLevelWidget, IText, ITextWidgetSignature, IParent<ReferenceExtendedProperty>
 		{
 			/// <summary>
 			/// Returns an empty sequence when TextResources is null, so callers never get null.

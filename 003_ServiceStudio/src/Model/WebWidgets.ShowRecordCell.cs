@@ -3,7 +3,7 @@ using System.Diagnostics;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
@@ -763,7 +763,7 @@ namespace ServiceStudio.Model
 }
 namespace ServiceStudio.Model
 {
-    using WebWidgetEvents;
+    using static WebWidgetEvents;
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using System.ComponentModel;

@@ -24,37 +24,6 @@ public static partial class WebWidgets
         // static events in a fixed order. It adds no collection metadata of its own here.
         public sealed partial class Kind : WebWidgets.AbstractTableKind<WebWidgets.Table.Kind>
         {
-            /// <summary>
-            /// Yields each property descriptor paired with its metadata. The sequence order is the
-            /// declared order, so moving a line changes where that property appears wherever this
-            /// sequence is consumed in order. Each pair must keep a descriptor and the metadata of
-            /// the same property.
-            /// </summary>
-            private System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties {
-                get {
-                    // CustomStyle comes from AbstractWidget and is listed first for every widget
-                    // kind in these files.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    // The effective width and effective left margin are listed before Name and the
-                    // raw Width and MarginLeft. They come from AbstractTable, so a change there
-                    // affects Table and any other AbstractTable kind that lists them.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.EffectiveWidthPropertyDescriptor, WebWidgets.AbstractTable.EffectiveWidthPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.EffectiveMarginLeftPropertyDescriptor, WebWidgets.AbstractTable.EffectiveMarginLeftPropertyMetadata);
-                    // Name, Height, Align and Style are taken from Table itself rather than
-                    // AbstractTable. Keep them that way when moving entries between the two.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.NamePropertyDescriptor, WebWidgets.Table.NamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.WidthPropertyDescriptor, WebWidgets.AbstractTable.WidthPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.HeightPropertyDescriptor, WebWidgets.Table.HeightPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.MarginLeftPropertyDescriptor, WebWidgets.AbstractTable.MarginLeftPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.MarginTopPropertyDescriptor, WebWidgets.AbstractTable.MarginTopPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.AlignPropertyDescriptor, WebWidgets.Table.AlignPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.Table.StylePropertyDescriptor, WebWidgets.Table.StylePropertyMetadata);
-                    // The cell-level settings CellHeight and CellSpacing come last and are
-                    // inherited from AbstractTable.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.CellHeightPropertyDescriptor, WebWidgets.AbstractTable.CellHeightPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractTable.CellSpacingPropertyDescriptor, WebWidgets.AbstractTable.CellSpacingPropertyMetadata);
-                }
-            }
             
             /// <summary>
             /// Each triplet is (name, flag, type name). The sequence is lazy, so a new triplet is

@@ -333,6 +333,8 @@ namespace ServiceStudio.Model
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
 
+            public abstract AbstractTableRecordsCellKind AbstractTableRecordsCellKind { get; }
+
             sealed public override AbstractCellWithColumnSpanKind AbstractCellWithColumnSpanKind
             {
                 get { return AbstractTableRecordsCellKind; }
@@ -623,6 +625,8 @@ namespace ServiceStudio.Model
             {
                 CreateOrUpdateTranslationBehavior(id, behavior);
             }
+
+            public abstract AbstractTableRecordsRowKind AbstractTableRecordsRowKind { get; }
 
             sealed override public AbstractRowKind AbstractRowKind
             {

@@ -48,28 +48,6 @@ public static partial class WebWidgets
                     yield return IdTriplet;
                 }
             }
-            
-            /// <summary>
-            /// Property order is the declared order. The span properties are listed after Style and
-            /// before Width, and Width is the only entry taken from TableCell itself.
-            /// </summary>
-            private System.Collections.Generic.IEnumerable<BridaNia.RuntimeCommon.Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> Properties {
-                get {
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(AbstractWidget.CustomStylePropertyDescriptor, AbstractWidget.CustomStylePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCell.NamePropertyDescriptor, WebWidgets.AbstractCell.NamePropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCell.HeightPropertyDescriptor, WebWidgets.AbstractCell.HeightPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCell.VerticalAlignmentPropertyDescriptor, WebWidgets.AbstractCell.VerticalAlignmentPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCell.StylePropertyDescriptor, WebWidgets.AbstractCell.StylePropertyMetadata);
-                    // ColumnSpan is declared on AbstractCellWithColumnSpan and RowSpan on
-                    // AbstractCellWithColumnAndRowSpan. Each descriptor must stay with the
-                    // metadata from the same class.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCellWithColumnSpan.ColumnSpanPropertyDescriptor, WebWidgets.AbstractCellWithColumnSpan.ColumnSpanPropertyMetadata);
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.AbstractCellWithColumnAndRowSpan.RowSpanPropertyDescriptor, WebWidgets.AbstractCellWithColumnAndRowSpan.RowSpanPropertyMetadata);
-                    // Width comes from TableCell, not AbstractCell, unlike Height, which comes
-                    // from AbstractCell.
-                    yield return BridaNia.RuntimeCommon.Pair.Create<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>(WebWidgets.TableCell.WidthPropertyDescriptor, WebWidgets.TableCell.WidthPropertyMetadata);
-                }
-            }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace ServiceStudio.Model
     using ServiceStudio.CopyPaste;
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using ServiceStudio.Model.PropertyDescriptors;
     using ServiceStudio.Scope;
     using ServiceStudio.Serialization;
@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class TableRecordsHeaderRow
+        public sealed partial class TableRecordsHeaderRow : IParent<TableRecordsHeaderCell>
         {
             static TableRecordsHeaderRow()
             {

@@ -4,8 +4,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Metadata;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Metadata;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
@@ -185,13 +185,6 @@ namespace ServiceStudio.Model
                 private new Text Owner { get { return (Text)OwnerObject; } }
 
                 public TextScopeEntry(ScopeEntry parent, AbstractObject context, Text owner) : base(parent, context, owner) { }
-
-                protected override IEnumerable<ScopeEntry> GetChildren()
-                {
-                    // Base children come first, and the runtime properties are appended after
-                    // them.
-                    return base.GetChildren().Concat(GetRuntimeProperties());
-                }
 
                 private IEnumerable<ScopeEntry> GetRuntimeProperties()
                 {

@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// This widget represents an HTML Span element.
         /// </summary>
-        public sealed partial class Text : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.ITextWidget, ServiceStudio.Model.Interfaces.ITextWidget, IWidgetWithEditableText, IObjectWithExtendedProperties, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IText, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget
+        public sealed partial class Text : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.ITextWidget, ServiceStudio.Model.Interfaces.ITextWidget, IWidgetWithEditableText, IObjectWithExtendedProperties, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IText, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, IParent<ExtendedProperty>
         {
             internal override void MergeSequencesOrder()
             {

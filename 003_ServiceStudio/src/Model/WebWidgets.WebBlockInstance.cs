@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
     using Input;
 
     using Interfaces;
-    using Interfaces.WebWidgetInterfaces;
+    using static Interfaces.WebWidgetInterfaces;
 
     using Logger;
 
@@ -58,13 +58,13 @@ namespace ServiceStudio.Model
 
 
 
-    using ExtendedProperties;
+    using static ExtendedProperties;
 
     using PluginAPI.Descriptors.Builtin;
 
     public static partial class WebWidgets
     {
-        public sealed partial class WebBlockInstance
+        public sealed partial class WebBlockInstance : Interfaces.IParent<WebWidgetEvents.OnNotify>
         {
             /// <summary>
             /// Lists every child collection of this block instance that can hold an element of the

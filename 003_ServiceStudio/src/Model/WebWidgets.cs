@@ -2,7 +2,7 @@ using System;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
@@ -845,6 +845,9 @@ namespace ServiceStudio.Model
             AbstractObject IDraggableKind.CreateInstanceInParent(AbstractObject parent) =>
                 this.CreateInstanceInParent((IParent<AbstractReferenceTopLevelWidget>)parent);
 
+            /// <summary>Creates a new widget of this kind inside the given parent.</summary>
+            public abstract AbstractReferenceTopLevelWidget CreateInstanceInParent(IParent<AbstractReferenceTopLevelWidget> parent);
+
             AbstractObjectKind IDraggableKind.AsAbstractObjectKind =>
                 this;
 
@@ -1415,6 +1418,9 @@ namespace ServiceStudio.Model
             /// </summary>
             AbstractObject IDraggableKind.CreateInstanceInParent(AbstractObject parent) =>
                 this.CreateInstanceInParent((IParent<AbstractTopLevelWidget>)parent);
+
+            /// <summary>Creates a new widget of this kind inside the given parent.</summary>
+            public abstract AbstractTopLevelWidget CreateInstanceInParent(IParent<AbstractTopLevelWidget> parent);
 
             AbstractObjectKind IDraggableKind.AsAbstractObjectKind =>
                 this;

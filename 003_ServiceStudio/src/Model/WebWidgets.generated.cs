@@ -83,6 +83,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The kind is sealed so every input subtype reports AbstractInputKind here.
             /// </summary>
+            public abstract AbstractInputKind AbstractInputKind { get; }
+
             public sealed override AbstractTopLevelWidgetWithParentEditRecordAndValidationKind AbstractTopLevelWidgetWithParentEditRecordAndValidationKind { get { return AbstractInputKind; } }
 
             #endregion

@@ -8,7 +8,7 @@ using ServiceStudio.Scope;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.HtmlModel;
 
 namespace ServiceStudio.Model {

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model {
     #region Model Classes
     public static partial class WebWidgets {
 		#region AbstractReferenceCell
-		public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IAbstractCell, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IObjectWithSizeProperties, ITopLevelWebWidgetParent
+		public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IAbstractCell, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IObjectWithSizeProperties, ITopLevelWebWidgetParent, IParent<ReferenceExtendedProperty>, IParent<WebWidgets.AbstractReferenceTopLevelWidget>
 		{
 			#region Properties
 			public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets

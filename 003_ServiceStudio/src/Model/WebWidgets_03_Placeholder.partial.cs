@@ -16,7 +16,7 @@ using ServiceStudio.DataTypes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Properties;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
 
@@ -79,32 +79,32 @@ namespace ServiceStudio.Model
             /// </summary>
             public ReferencePlaceholder() : this(null) { }
 
-            virtual public string Name
+            virtual public string Height
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._name; }
-                set { SetName(value); }
+                get { return this._height; }
+                set { SetHeight(value); }
             }
 
-            virtual public string Description
+            virtual public string MarginTop
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._description; }
-                set { SetDescription(value); }
+                get { return this._marginTop; }
+                set { SetMarginTop(value); }
             }
 
-            virtual public BridaNia.Model.Implementation.Enumerations.Align Align
+            virtual public string MarginLeft
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._align; }
-                set { SetAlign(value); }
+                get { return this._marginLeft; }
+                set { SetMarginLeft(value); }
             }
 
-            virtual public string Style
+            virtual public string Width
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._style; }
-                set { SetStyle(value); }
+                get { return this._width; }
+                set { SetWidth(value); }
             }
 
             /// <summary>
@@ -118,57 +118,25 @@ namespace ServiceStudio.Model
                 set { SetThisOrAncestorIsAjaxRefreshed(value); }
             }
 
-            virtual public string Width
+            virtual public string Style
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._width; }
-                set { SetWidth(value); }
+                get { return this._style; }
+                set { SetStyle(value); }
             }
 
-            virtual public string MarginLeft
+            virtual public string Description
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._marginLeft; }
-                set { SetMarginLeft(value); }
+                get { return this._description; }
+                set { SetDescription(value); }
             }
 
-            virtual public string MarginTop
+            virtual public string Name
             {
                 [System.Diagnostics.DebuggerStepThrough]
-                get { return this._marginTop; }
-                set { SetMarginTop(value); }
-            }
-
-            virtual public BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._effectiveWidth; }
-                set { SetEffectiveWidth(value); }
-            }
-
-            virtual public BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._effectiveMarginLeft; }
-                set { SetEffectiveMarginLeft(value); }
-            }
-
-            virtual public string Height
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._height; }
-                set { SetHeight(value); }
-            }
-
-            /// <summary>
-            /// A key of UI type, checked when it is read back. It is serialized as a string, and
-            /// its default is null.
-            /// </summary>
-            virtual public BridaNia.ObjectKeys.ObjectKey OriginalKey
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._originalKey; }
-                set { SetOriginalKey(value); }
+                get { return this._name; }
+                set { SetName(value); }
             }
 
             private string _name;
@@ -196,15 +164,15 @@ namespace ServiceStudio.Model
             private BridaNia.ObjectKeys.ObjectKey _originalKey;
 
             /// <summary>
+            /// This also stays null until the first extended property is added.
+            /// </summary>
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+
+            /// <summary>
             /// This stays null until the first child is added. See
             /// AddChildWidgetToChildWidgetsActions.
             /// </summary>
             private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets;
-
-            /// <summary>
-            /// This also stays null until the first extended property is added.
-            /// </summary>
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
 
             /// <summary>
             /// Types not handled in the switch fall through to the base class. A property added
@@ -470,24 +438,6 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// The raw setter performs no ownership or undo tracking. The Add* and Remove* actions
-            /// below are what maintain the collection.
-            /// </summary>
-            virtual public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._childWidgets; }
-                set { this._childWidgets = value; }
-            }
-
-            virtual public ISSSequence<ReferenceExtendedProperty> ExtendedProperties
-            {
-                [System.Diagnostics.DebuggerStepThrough]
-                get { return this._extendedProperties; }
-                set { this._extendedProperties = value; }
-            }
-
-            /// <summary>
             /// Inline creation is allowed when either child collection permits an inline add. Here
             /// null means "not allowed".
             /// </summary>
@@ -534,14 +484,6 @@ namespace ServiceStudio.Model
 
                 return base.GetChildCollectionCreateMetadata(scope, context, collectionName);
             }
-
-            /// <summary>
-            /// Zero to many child widgets. Because the minimum is zero, a placeholder with no
-            /// children is valid.
-            /// </summary>
-            public static CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(XmlCollection.ChildWidgets, CollectionMinimumOccurrences.Zero, CollectionMaximumOccurrences.Multiple, XmlVersion.None);
-
-            public static CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(XmlCollection.ExtendedProperties, CollectionMinimumOccurrences.Zero, CollectionMaximumOccurrences.Multiple, XmlVersion.None);
 
             /// <summary>
             /// The collection is created lazily, because it may still be null. AndCheckResult

@@ -10,7 +10,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Collections;
+using static ServiceStudio.Model.Collections;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Serialization;
@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 
         [CheckInvariants]
         [SSSerializable(AbstractWebBlockInstance.Kind.InstanceSafe)]
-        public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IWebBlockInstanceWidget, IPlaceholdersConsumer, IWidgetWithVariables
+        public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget, IWebBlockInstanceWidget, IPlaceholdersConsumer, IWidgetWithVariables, IParent<PlaceholderArgument>, IParent<ReferenceParameterArgument>
         {
 
             //Default values

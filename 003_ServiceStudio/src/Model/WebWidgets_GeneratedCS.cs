@@ -10,7 +10,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

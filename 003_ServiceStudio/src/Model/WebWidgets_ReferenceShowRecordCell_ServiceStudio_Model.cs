@@ -7,7 +7,7 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.CopyPaste;
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Model.Interfaces;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.WeakReferences;
     using global::BridaNia.Internal.Db;

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Import;
     using global::ServiceStudio.Merge;
     using global::ServiceStudio.Model.Interfaces;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.WeakReferences;
     using global::BridaNia.Internal.Db;

@@ -10,14 +10,14 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Model.Expressions;
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+    using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
     using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.DefaultMHL;
     using global::ServiceStudio.Model.PropertyDescriptors;
     using global::ServiceStudio.Properties;
     using global::ServiceStudio.Scope;
     using global::ServiceStudio.Serialization;
     using global::ServiceStudio.Undo;
-    using global::ServiceStudio.Undo.Operations;
+    using static global::ServiceStudio.Undo.Operations;
     using global::ServiceStudio.WeakReferences;
     using global::BridaNia.Model.Implementation;
     using global::BridaNia.Model.Implementation.Keys;

@@ -5,7 +5,7 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System.Collections;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
@@ -20,7 +20,6 @@ public static partial class WebWidgets
 {
 #region ReferenceTableRecordsDataRow
 	public sealed partial class ReferenceTableRecordsDataRow : AbstractReferenceTableRecordsRow, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ITableRecordsDataRow {	
-		private ReferenceTableRecordsDataRow(ObjectKey key) : base(key) { }
 
 		#region Kind class
 		public sealed partial class Kind : AbstractReferenceTableRecordsRowKind<Kind> {
@@ -352,17 +351,11 @@ public static partial class WebWidgets
 #endregion ReferenceTableRecordsDataRow
 #region ReferenceTableRecordsHeaderCell
 	public sealed partial class ReferenceTableRecordsHeaderCell : AbstractReferenceTableRecordsCell, BridaNia.Model.UI.Web.Widgets.ICellWidgetSignature, ITableRecordsHeaderCell {	
-		private ReferenceTableRecordsHeaderCell(ObjectKey key) : base(key) { }
 
 		#region Kind class
 		public sealed partial class Kind : AbstractReferenceTableRecordsCellKind<Kind> {
 			public override String TagName { get { return "WebWidgets.ReferenceTableRecordsHeaderCell"; } }
-			public override String DisplayName { get { return "Cell"; } }
 			protected override AbstractObject CreateInstanceFromLoader(ObjectKey key) {
-				return new ReferenceTableRecordsHeaderCell(key);
-			}
-
-			protected override AbstractObject CreateInstanceOnMerge(ObjectKey key) {
 				return new ReferenceTableRecordsHeaderCell(key);
 			}
 
@@ -376,8 +369,6 @@ public static partial class WebWidgets
 					(parentKind == WebWidgets.AbstractReferenceTableRecordsRowKind<WebWidgets.ReferenceTableRecordsHeaderRow.Kind>.Instance);
 			}
 			#endregion
-			
-			public override String DocName { get { return "Cell"; } }
 			public override SoftwareUnitClass SoftwareUnitClass { get { return (((SoftwareUnitClass)701)); } }
 			public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
 				get {

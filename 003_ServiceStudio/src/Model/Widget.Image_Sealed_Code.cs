@@ -166,12 +166,6 @@ namespace ServiceStudio.Model
                 get { return default(ImageType); }
             }
 
-            public ImageCache CacheDefaultValue
-            {
-                // The cache setting is the only default here that is not the enum's zero value.
-                get { return ImageCache.Permanent; }
-            }
-
             public EffectiveWidthType EffectiveWidthDefaultValue
             {
                 get { return default(EffectiveWidthType); }

@@ -17,9 +17,9 @@ namespace ServiceStudio.Model
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
-    using WebWidgets;
-    using Variables;
-    using NRWebWidgets;
+    using static WebWidgets;
+    using static Variables;
+    using static NRWebWidgets;
     using PropertyDescriptors;
     using Clone;
     using UIProviders;
@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
     using IExpandableWidget = Interfaces.IExpandableWidget;
     using IWidget = Interfaces.IWidget;
     using IPlaceholderWidget = Interfaces.IPlaceholderWidget;
-    using Nodes;
+    using static Nodes;
 
     #region Extended properties
 

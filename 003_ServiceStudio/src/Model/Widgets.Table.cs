@@ -1,5 +1,5 @@
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {

@@ -1,8 +1,8 @@
 using BridaNia.Model;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.NRWebWidgets.CustomWidget;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets.CustomWidget;
 using ServiceStudio.PluginAPI.ToolEntries;
 
 namespace ServiceStudio.Presenter

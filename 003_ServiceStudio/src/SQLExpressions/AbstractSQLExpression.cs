@@ -12,9 +12,9 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Merge.LCS;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
@@ -33,6 +33,8 @@ using BridaNia.C5;
 
 namespace ServiceStudio.SQLExpressions {
     public abstract partial class AbstractSQLExpression : AbstractObject, ITrackableObject, IPropertyObject, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, ILCSAtomSequence, IReferer, IObjectWithPropertiesReferedByName {
+
+        public abstract AbstractSQLExpressionKind AbstractSQLExpressionKind { get; }
 
         public sealed override AbstractObjectKind AbstractObjectKind {
             get {

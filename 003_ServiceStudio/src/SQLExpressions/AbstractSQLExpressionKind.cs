@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.AdvancedQuery;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes.AdvancedQuery;
 
 namespace ServiceStudio.SQLExpressions
 {

@@ -4,8 +4,8 @@ namespace ServiceStudio.SQLExpressions
     using BridaNia.RuntimeCommon;
     using ServiceStudio;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.SQLExpressions.SQLElements;
     using System;
     using System.Collections.Generic;

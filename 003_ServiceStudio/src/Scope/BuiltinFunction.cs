@@ -1,16 +1,16 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.ScriptFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.Signatures;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Signatures.ConstantTypeSignature;
 
 namespace ServiceStudio.Scope

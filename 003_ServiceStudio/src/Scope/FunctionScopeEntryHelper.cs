@@ -2,7 +2,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 using System.Linq;

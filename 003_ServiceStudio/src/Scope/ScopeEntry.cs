@@ -15,7 +15,7 @@ using ServiceStudio.Model.NRNodes.Widget;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.DragDrop;

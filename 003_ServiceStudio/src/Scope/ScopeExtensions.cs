@@ -1,8 +1,8 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using System;
 using BridaNia.FrameworkExtensions;
 using BridaNia.RuntimeCommon;

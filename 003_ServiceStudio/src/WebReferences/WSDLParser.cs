@@ -3,7 +3,7 @@ using BridaNia.SOAP.Introspection;
 using BridaNia.SOAP.Introspection.CodeDom;
 using BridaNia.SOAP.Introspection.WebServices;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.ServerCommunications;

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 

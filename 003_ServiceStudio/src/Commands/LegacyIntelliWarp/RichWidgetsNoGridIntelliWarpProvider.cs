@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.ExpressionParser;
 
 namespace ServiceStudio.Commands.LegacyIntelliWarp

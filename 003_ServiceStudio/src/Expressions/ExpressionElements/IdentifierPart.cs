@@ -6,7 +6,7 @@ using BridaNia.Model.Implementation.Expressions;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using BridaNia.RuntimeCommon;

@@ -10,9 +10,9 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 

@@ -6,7 +6,7 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 
 namespace ServiceStudio.Expressions.Visitors;

@@ -4,7 +4,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model.DataTypes;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using System;

@@ -1,7 +1,7 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

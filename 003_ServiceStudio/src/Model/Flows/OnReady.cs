@@ -17,13 +17,15 @@ using Dependency = BridaNia.Model.Implementation.Dependency;
 using ObjectKeyKind = BridaNia.Model.Implementation.ObjectKeyKind;
 using ObjectSignature = BridaNia.Model.Implementation.ObjectSignature;
 using ObjectSignatureChangeListener = BridaNia.Model.Implementation.ObjectSignatureChangeListener;
-namespace ServiceStudio.Model.Flows
+namespace ServiceStudio.Model
 {
     using global::ServiceStudio.Model;
-	using global::ServiceStudio.Model.Nodes;
+	using static global::ServiceStudio.Model.Nodes;
 	using global::ServiceStudio.Model.PropertyDescriptors;
 	using global::ServiceStudio.Model.Interfaces;
-	using global::ServiceStudio.Model.Flows;
+	using static global::ServiceStudio.Model.Flows;
+public static partial class Flows
+{
 
     public sealed partial class OnReady : AbstractActivityCallback, BridaNia.Model.Logic.ICallback, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature
     {
@@ -90,5 +92,6 @@ namespace ServiceStudio.Model.Flows
             }
         }
     }
+}
 }
 #pragma warning restore 1591

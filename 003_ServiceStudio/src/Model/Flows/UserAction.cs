@@ -1,4 +1,6 @@
-namespace ServiceStudio.Model.Flows
+namespace ServiceStudio.Model
+{
+public static partial class Flows
 {
   public sealed partial class UserAction : AbstractUserAction, ServiceStudio.Model.Interfaces.IObjectWithModelFolder
   {
@@ -509,4 +511,5 @@ namespace ServiceStudio.Model.Flows
       }
     }
   } // UserAction
+}
 } // ServiceStudio.Model.Flows

@@ -4,7 +4,9 @@ using BridaNia.Model.UI.Web;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 
-namespace ServiceStudio.Model.Flows
+namespace ServiceStudio.Model
+{
+public static partial class Flows
 {
   public sealed partial class WebPreparation : IPreparation
   {
@@ -60,4 +62,5 @@ namespace ServiceStudio.Model.Flows
     public sealed override AbstractScreenPreparationFlowKind AbstractScreenPreparationFlowKind
     { get { return AbstractScreenPreparationFlowKind<Kind>.Instance; } }
   }
+}
 }

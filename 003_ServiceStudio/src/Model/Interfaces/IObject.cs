@@ -19,5 +19,10 @@ namespace ServiceStudio.Model.Interfaces
         /// Decides whether this element may appear in the toolbar.
         /// </summary>
         bool IsValidForToolbar();
+
+        /// <summary>
+        /// The model object itself.
+        /// </summary>
+        AbstractObject AsAbstractObject { get; }
     }
 }

@@ -1,10 +1,5 @@
 namespace ServiceStudio.Model.Interfaces
 {
-	/// <summary>
-	/// Raised when a cell value moves to another row and column.
-	/// </summary>
-	public delegate void TablePositionChanged<TValue>(object sender, TablePositionChangedEventArgs<TValue> e);
-	public delegate void TableSizeChanged<TValue>(object sender, TableSizeChangedEventArgs e);
 
 	/// <summary>
 	/// A two-dimensional grid of values, addressed by row and column.

@@ -4,10 +4,10 @@ using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model.NameClashing
 {

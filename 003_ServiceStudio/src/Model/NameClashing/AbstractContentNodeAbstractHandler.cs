@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 using NRAbstractContentNode = ServiceStudio.Model.NRNodes.AbstractContentNode;
 
 namespace ServiceStudio.Model.NameClashing{

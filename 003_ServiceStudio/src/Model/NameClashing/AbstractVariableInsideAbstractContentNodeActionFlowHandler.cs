@@ -4,10 +4,10 @@ using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Model.NameClashing
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.NameClashing

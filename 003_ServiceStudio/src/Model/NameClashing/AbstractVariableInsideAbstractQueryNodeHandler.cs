@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.NameClashing

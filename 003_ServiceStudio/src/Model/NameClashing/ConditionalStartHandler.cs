@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Model.NameClashing
 {

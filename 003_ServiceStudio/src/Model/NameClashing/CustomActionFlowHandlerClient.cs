@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing
 {

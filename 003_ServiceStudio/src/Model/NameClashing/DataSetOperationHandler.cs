@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model.NameClashing
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model.NameClashing
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing
 {

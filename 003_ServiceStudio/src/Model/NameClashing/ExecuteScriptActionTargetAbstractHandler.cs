@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model.NameClashing

@@ -1,6 +1,6 @@
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 using ServiceStudio.Model.Actions;
 
 namespace ServiceStudio.Model.NameClashing {

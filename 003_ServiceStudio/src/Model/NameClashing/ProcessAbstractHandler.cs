@@ -1,6 +1,6 @@
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;

@@ -1,5 +1,5 @@
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using System.Linq;
 
 namespace ServiceStudio.Model.NameClashing

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing
 {

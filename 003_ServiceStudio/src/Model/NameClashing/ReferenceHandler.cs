@@ -1,5 +1,5 @@
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model.NameClashing
 {

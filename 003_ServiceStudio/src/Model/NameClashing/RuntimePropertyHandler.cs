@@ -1,5 +1,5 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Model.NameClashing {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using Flows = ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Model.NameClashing {
     /// <summary>

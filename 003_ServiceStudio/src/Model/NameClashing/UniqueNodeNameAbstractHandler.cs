@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using Flows = ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing {

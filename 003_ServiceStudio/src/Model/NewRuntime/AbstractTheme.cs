@@ -99,6 +99,8 @@ namespace ServiceStudio.Model.NewRuntime
 
         #region AbstractObject Members
 
+        public abstract AbstractThemeKind AbstractThemeKind { get; }
+
         public sealed override AbstractObjectKind AbstractObjectKind { get { return AbstractThemeKind; } }
 
         #endregion

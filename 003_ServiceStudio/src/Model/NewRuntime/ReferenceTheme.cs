@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.NewRuntime {
 
-	public sealed partial class ReferenceTheme : Model.NewRuntime.AbstractTheme, global::BridaNia.Model.UI.IThemeSignature, global::BridaNia.Model.UI.Mobile.IMobileThemeSignature, global::ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, IReferenceTheme, global::ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, global::ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet {
+	public sealed partial class ReferenceTheme : Model.NewRuntime.AbstractTheme, global::BridaNia.Model.UI.IThemeSignature, global::BridaNia.Model.UI.Mobile.IMobileThemeSignature, global::ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, IReferenceTheme, global::ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, global::ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<ReferenceInvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<ReferenceThemeValues>, ServiceStudio.Model.Interfaces.IParent<ReferenceWebStyleSheet> {
 
 		string global::BridaNia.Model.UI.IThemeSignature.CreatedBy {
 			get {

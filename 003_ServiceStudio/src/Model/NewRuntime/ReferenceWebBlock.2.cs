@@ -24,7 +24,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public sealed partial class ReferenceWebBlock: AbstractReferenceWebBlock, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, IReferenceWebBlock
+    public sealed partial class ReferenceWebBlock: AbstractReferenceWebBlock, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, IReferenceWebBlock, IParent<AbstractReferenceTopLevelWidget>, IParent<ReferenceSerializableInputParameter>, IParent<ReferenceWebStyleSheet>
     {
         #region change tracking
         /// <summary>

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model.NewRuntime
         ServiceStudio.Model.Interfaces.IObjectWithCustomizableIcon,
         ServiceStudio.Model.Interfaces.IObjectWithServerSideController,
         ServiceStudio.Model.Interfaces.IReferenceWebBlock,
-        ServiceStudio.Model.Interfaces.IObjectWithJsMvc
+        ServiceStudio.Model.Interfaces.IObjectWithJsMvc, IParent<JavaScript>, IParent<ReferenceWebBlockCustomEvent>, IParent<RichJavaScript>
     {
 #region IParent<JavaScript> implementation
         // The script is a single optional child: adding while one is already set fails, so a new

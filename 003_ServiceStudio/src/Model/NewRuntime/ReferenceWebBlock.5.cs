@@ -8,7 +8,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
-using ServiceStudio.Undo.Operations;
+using static ServiceStudio.Undo.Operations;
 
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;

@@ -267,24 +267,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private string _name = NamePropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read-only</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.NamePropertyDescriptor">Name</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="NamePropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string Name
-        {
-            get
-            {
-                return _name;
-            }
-        }
-
         #endregion
 
         #region Description
@@ -294,28 +276,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="Description"/> property.
         /// </summary>
         private string _description = DescriptionPropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.DescriptionPropertyDescriptor">Description</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="DescriptionPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string Description
-        {
-            get
-            {
-                return _description;
-            }
-            set
-            {
-                property__set(DescriptionPropertyMetadata, ref _description, value);
-            }
-        }
 
         #endregion
 
@@ -327,28 +287,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private byte[] _image = ImagePropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.ImagePropertyDescriptor">Image</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="ImagePropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public byte[] Image
-        {
-            get
-            {
-                return _image;
-            }
-            set
-            {
-                property__set(ImagePropertyMetadata, ref _image, value);
-            }
-        }
-
         #endregion
 
         #region Hidden
@@ -358,28 +296,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="Hidden"/> property.
         /// </summary>
         private bool _hidden = HiddenPropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.HiddenPropertyDescriptor">Hidden</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="HiddenPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public bool Hidden
-        {
-            get
-            {
-                return _hidden;
-            }
-            set
-            {
-                property__set(HiddenPropertyMetadata, ref _hidden, value);
-            }
-        }
 
         #endregion
 
@@ -391,28 +307,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private bool _hasScreenDestination = HasScreenDestinationPropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.HasScreenDestinationPropertyDescriptor">HasScreenDestination</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="HasScreenDestinationPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public bool HasScreenDestination
-        {
-            get
-            {
-                return _hasScreenDestination;
-            }
-            set
-            {
-                property__set(HasScreenDestinationPropertyMetadata, ref _hasScreenDestination, value);
-            }
-        }
-
         #endregion
 
         #region CreatedBy
@@ -422,28 +316,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="CreatedBy"/> property.
         /// </summary>
         private string _createdBy = CreatedByPropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.CreatedByPropertyDescriptor">CreatedBy</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="CreatedByPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string CreatedBy
-        {
-            get
-            {
-                return _createdBy;
-            }
-            set
-            {
-                property__set(CreatedByPropertyMetadata, ref _createdBy, value);
-            }
-        }
 
         #endregion
 
@@ -455,28 +327,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private string _lastModifiedBy = LastModifiedByPropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.LastModifiedByPropertyDescriptor">LastModifiedBy</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="LastModifiedByPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string LastModifiedBy
-        {
-            get
-            {
-                return _lastModifiedBy;
-            }
-            set
-            {
-                property__set(LastModifiedByPropertyMetadata, ref _lastModifiedBy, value);
-            }
-        }
-
         #endregion
 
         #region LastModifiedDate
@@ -486,28 +336,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="LastModifiedDate"/> property.
         /// </summary>
         private DateTime _lastModifiedDate = LastModifiedDatePropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.LastModifiedDatePropertyDescriptor">LastModifiedDate</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="LastModifiedDatePropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public DateTime LastModifiedDate
-        {
-            get
-            {
-                return _lastModifiedDate;
-            }
-            set
-            {
-                property__set(LastModifiedDatePropertyMetadata, ref _lastModifiedDate, value);
-            }
-        }
 
         #endregion
 
@@ -519,28 +347,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private string _lastMergedBy = LastMergedByPropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.LastMergedByPropertyDescriptor">LastMergedBy</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="LastMergedByPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string LastMergedBy
-        {
-            get
-            {
-                return _lastMergedBy;
-            }
-            set
-            {
-                property__set(LastMergedByPropertyMetadata, ref _lastMergedBy, value);
-            }
-        }
-
         #endregion
 
         #region LastMergedDate
@@ -550,28 +356,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="LastMergedDate"/> property.
         /// </summary>
         private DateTime _lastMergedDate = LastMergedDatePropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.LastMergedDatePropertyDescriptor">LastMergedDate</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="LastMergedDatePropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public DateTime LastMergedDate
-        {
-            get
-            {
-                return _lastMergedDate;
-            }
-            set
-            {
-                property__set(LastMergedDatePropertyMetadata, ref _lastMergedDate, value);
-            }
-        }
 
         #endregion
 
@@ -583,28 +367,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private BridaNia.ObjectKeys.ObjectKey _originalKey = OriginalKeyPropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.OriginalKeyPropertyDescriptor">OriginalKey</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="OriginalKeyPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public BridaNia.ObjectKeys.ObjectKey OriginalKey
-        {
-            get
-            {
-                return _originalKey;
-            }
-            set
-            {
-                property__set(OriginalKeyPropertyMetadata, ref _originalKey, value);
-            }
-        }
-
         #endregion
 
         #region OriginalName
@@ -614,28 +376,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="OriginalName"/> property.
         /// </summary>
         private string _originalName = OriginalNamePropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.OriginalNamePropertyDescriptor">OriginalName</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="OriginalNamePropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public string OriginalName
-        {
-            get
-            {
-                return _originalName;
-            }
-            set
-            {
-                property__set(OriginalNamePropertyMetadata, ref _originalName, value);
-            }
-        }
 
         #endregion
 
@@ -647,28 +387,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// </summary>
         private Guid _fullSignatureHash = FullSignatureHashPropertyDescriptor.DefaultValue;
 
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.FullSignatureHashPropertyDescriptor">FullSignatureHash</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="FullSignatureHashPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public Guid FullSignatureHash
-        {
-            get
-            {
-                return _fullSignatureHash;
-            }
-            set
-            {
-                property__set(FullSignatureHashPropertyMetadata, ref _fullSignatureHash, value);
-            }
-        }
-
         #endregion
 
         #region CompatibilitySignatureHash
@@ -678,28 +396,6 @@ namespace ServiceStudio.Model.NewRuntime
         /// <term>reference</term> <see cref="CompatibilitySignatureHash"/> property.
         /// </summary>
         private Guid _compatibilitySignatureHash = CompatibilitySignatureHashPropertyDescriptor.DefaultValue;
-
-        /// <summary>
-        /// The <term>reference</term> <see cref="NRWebFlows.ReferenceWebBlock"/>
-        /// <term>reference</term> <term>read/write</term> <term>reference</term>
-        /// <see cref="PropertyDescriptors.CompatibilitySignatureHashPropertyDescriptor">CompatibilitySignatureHash</see>
-        /// <term>reference</term> property.
-        /// </summary>
-        /// <value>
-        /// <see cref="CompatibilitySignatureHashPropertyDescriptor"/>.
-        /// </value>
-        /// <term>reference</term>
-        public Guid CompatibilitySignatureHash
-        {
-            get
-            {
-                return _compatibilitySignatureHash;
-            }
-            set
-            {
-                property__set(CompatibilitySignatureHashPropertyMetadata, ref _compatibilitySignatureHash, value);
-            }
-        }
 
         #endregion
 
@@ -922,26 +618,6 @@ namespace ServiceStudio.Model.NewRuntime
 
         #region GetChild
 
-        /// <summary>
-        /// Gets a <term>reference</term> child from <see cref="InputParameters"/>
-        /// <term>reference</term> collection.
-        /// </summary>
-        /// <value>
-        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.InputParameters"/>.
-        /// </value>
-        /// <term>reference</term>
-        public ISSSequence<Variables.ReferenceSerializableInputParameter> InputParameters
-        {
-            get
-            {
-                return _inputParameters;
-            }
-            private set
-            {
-                _inputParameters = value;
-            }
-        }
-
         #endregion
         #region AppendChild
 
@@ -1030,26 +706,6 @@ namespace ServiceStudio.Model.NewRuntime
         #region ReferenceWidgets
 
         #region GetChild
-
-        /// <summary>
-        /// Gets a <term>reference</term> child from <see cref="ReferenceWidgets"/>
-        /// <term>reference</term> collection.
-        /// </summary>
-        /// <value>
-        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.ReferenceWidgets"/>.
-        /// </value>
-        /// <term>reference</term>
-        public ISSSequence<ServiceStudio.Model.NewRuntime.NRWebWidgets.AbstractReferenceTopLevelWidget> ReferenceWidgets
-        {
-            get
-            {
-                return _referenceWidgets;
-            }
-            private set
-            {
-                _referenceWidgets = value;
-            }
-        }
 
         #endregion
         #region AppendChild
@@ -1173,26 +829,6 @@ namespace ServiceStudio.Model.NewRuntime
         #region CustomEvents
 
         #region GetChild
-
-        /// <summary>
-        /// Gets a <term>reference</term> child from <see cref="CustomEvents"/>
-        /// <term>reference</term> collection.
-        /// </summary>
-        /// <value>
-        /// <see cref="NRWebFlows.ReferenceWebBlock.CollectionWithIdentifier.CustomEvents"/>.
-        /// </value>
-        /// <term>reference</term>
-        public ISSCollection<ReferenceWebBlockCustomEvent> CustomEvents
-        {
-            get
-            {
-                return _customEvents;
-            }
-            private set
-            {
-                _customEvents = value;
-            }
-        }
 
         #endregion
         #region AppendChild

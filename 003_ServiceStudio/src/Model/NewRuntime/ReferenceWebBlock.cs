@@ -10,10 +10,10 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.Verify;
 using ServiceStudio.WeakReferences;
@@ -408,41 +408,41 @@ namespace ServiceStudio.Model.NewRuntime
             SetName(value, SetReason.PropertyChanged);
         }
 
-        /// <summary>
-        /// Setting through this property counts as a user change. A null or empty value is cleaned
-        /// first, so it never reaches the field in raw form.
-        /// </summary>
-        public string Description { get { return _description; } set { SetDescription(value, SetReason.PropertyChanged); } }
-
-        public byte[] Image { get { return _image; } set { SetImage(value, SetReason.PropertyChanged); } }
-
-        public bool Hidden { get { return _hidden; } set { SetHidden(value, SetReason.PropertyChanged); } }
-
-        public bool HasScreenDestination { get { return _hasScreenDestination; } set { SetHasScreenDestination(value, SetReason.PropertyChanged); } }
-
-        public string CreatedBy { get { return _createdBy; } set { SetCreatedBy(value, SetReason.PropertyChanged); } }
-
-        public string LastModifiedBy { get { return _lastModifiedBy; } set { SetLastModifiedBy(value, SetReason.PropertyChanged); } }
-
-        public DateTime LastModifiedDate { get { return _lastModifiedDate; } set { SetLastModifiedDate(value, SetReason.PropertyChanged); } }
-
-        public string LastMergedBy { get { return _lastMergedBy; } set { SetLastMergedBy(value, SetReason.PropertyChanged); } }
-
-        public DateTime LastMergedDate { get { return _lastMergedDate; } set { SetLastMergedDate(value, SetReason.PropertyChanged); } }
-
-        /// <summary>
-        /// The setter does not check for an empty key. Emptiness is caught only by validation.
-        /// </summary>
-        public ObjectKey OriginalKey { get { return _originalKey; } set { SetOriginalKey(value, SetReason.PropertyChanged); } }
-
-        public string OriginalName { get { return _originalName; } set { SetOriginalName(value, SetReason.PropertyChanged); } }
+        public Guid CompatibilitySignatureHash { get { return _compatibilitySignatureHash; } set { SetCompatibilitySignatureHash(value, SetReason.PropertyChanged); } }
 
         /// <summary>
         /// Both hashes are compared by value. Assigning the same Guid again records no undo step.
         /// </summary>
         public Guid FullSignatureHash { get { return _fullSignatureHash; } set { SetFullSignatureHash(value, SetReason.PropertyChanged); } }
 
-        public Guid CompatibilitySignatureHash { get { return _compatibilitySignatureHash; } set { SetCompatibilitySignatureHash(value, SetReason.PropertyChanged); } }
+        public string OriginalName { get { return _originalName; } set { SetOriginalName(value, SetReason.PropertyChanged); } }
+
+        /// <summary>
+        /// The setter does not check for an empty key. Emptiness is caught only by validation.
+        /// </summary>
+        public ObjectKey OriginalKey { get { return _originalKey; } set { SetOriginalKey(value, SetReason.PropertyChanged); } }
+
+        public DateTime LastMergedDate { get { return _lastMergedDate; } set { SetLastMergedDate(value, SetReason.PropertyChanged); } }
+
+        public string LastMergedBy { get { return _lastMergedBy; } set { SetLastMergedBy(value, SetReason.PropertyChanged); } }
+
+        public DateTime LastModifiedDate { get { return _lastModifiedDate; } set { SetLastModifiedDate(value, SetReason.PropertyChanged); } }
+
+        public string LastModifiedBy { get { return _lastModifiedBy; } set { SetLastModifiedBy(value, SetReason.PropertyChanged); } }
+
+        public string CreatedBy { get { return _createdBy; } set { SetCreatedBy(value, SetReason.PropertyChanged); } }
+
+        public bool HasScreenDestination { get { return _hasScreenDestination; } set { SetHasScreenDestination(value, SetReason.PropertyChanged); } }
+
+        public bool Hidden { get { return _hidden; } set { SetHidden(value, SetReason.PropertyChanged); } }
+
+        public byte[] Image { get { return _image; } set { SetImage(value, SetReason.PropertyChanged); } }
+
+        /// <summary>
+        /// Setting through this property counts as a user change. A null or empty value is cleaned
+        /// first, so it never reaches the field in raw form.
+        /// </summary>
+        public string Description { get { return _description; } set { SetDescription(value, SetReason.PropertyChanged); } }
 
         /// <summary>
         /// A hidden block cannot be deleted by the user. Visibility and deletability are tied to

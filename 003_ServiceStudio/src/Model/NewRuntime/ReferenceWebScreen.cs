@@ -7,7 +7,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
@@ -280,7 +280,7 @@ namespace ServiceStudio.Model.NewRuntime
 
         #region Merge
 
-        internal override void MergeRegularProperties(HashSet<PropertyMetadata> skippedProperties)
+        internal override void MergeRegularProperties(System.Collections.Generic.HashSet<PropertyMetadata> skippedProperties)
         {
             base.MergeRegularProperties(skippedProperties);
 

@@ -28,7 +28,7 @@ using ServiceStudio.Import;
 
 namespace ServiceStudio.Model.NewRuntime
 {
-    public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet
+    public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.UI.Mobile.IMobileTheme, ServiceStudio.Model.Interfaces.IObjectWithWebStyleSheet, ServiceStudio.Model.Interfaces.IObjectWithInvisibleWebStyleSheet, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.InvisibleWebStyleSheet>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.ThemeValues>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.NewRuntime.WebStyleSheet>
     {
         #region Private Members
 

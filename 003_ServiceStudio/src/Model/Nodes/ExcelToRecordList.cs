@@ -15,7 +15,9 @@ using ServiceStudio.Model.API.V1;
 using ServiceStudio.Merge;
 using ServiceStudio.Common.FeatureManagement;
 
-namespace ServiceStudio.Model.Nodes
+namespace ServiceStudio.Model
+{
+public static partial class Nodes
 {
     public sealed partial class ExcelToRecordList : AbstractNode,
         BridaNia.Model.Logic.Nodes.IExcelToRecordListNode,
@@ -537,4 +539,5 @@ namespace ServiceStudio.Model.Nodes
 
         #endregion
     }
+}
 }

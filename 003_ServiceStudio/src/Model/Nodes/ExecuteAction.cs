@@ -13,7 +13,9 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.API.V1;
 
-namespace ServiceStudio.Model.Nodes
+namespace ServiceStudio.Model
+{
+public static partial class Nodes
 {
     public sealed partial class ExecuteAction : AbstractExecuteAction,
         BridaNia.Model.Logic.Nodes.IExecuteServerActionNode,
@@ -254,4 +256,5 @@ namespace ServiceStudio.Model.Nodes
         }
         #endregion
     }
+}
 }

@@ -1,6 +1,6 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
 

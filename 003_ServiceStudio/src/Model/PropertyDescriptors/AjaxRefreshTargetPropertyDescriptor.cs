@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.PropertyDescriptors {
 		public class AjaxRefreshTargetPropertyDescriptor : WidgetPropertyDescriptor<AjaxRefresh, ServiceStudio.Model.Interfaces.IAjaxRefreshTarget> {

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     using ServiceStudio.Merge;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Presenter;
-    using ServiceStudio.PluginAPI.Descriptors.Properties.Property;
+    using static ServiceStudio.PluginAPI.Descriptors.Properties.Property;
     using BridaNia.Model.Implementation;
     using BridaNia.Model.Plugins;
     using BridaNia.MetaModel.Enumerations;

@@ -6,7 +6,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
     using ServiceStudio.Commands;
     using ServiceStudio.Expressions;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.PluginAPI.Descriptors.Properties.Property;
+    using static ServiceStudio.PluginAPI.Descriptors.Properties.Property;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Presenter;
     using ServiceStudio.Telemetry;

@@ -1,8 +1,9 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Verify;
 using WebWidgets;
 

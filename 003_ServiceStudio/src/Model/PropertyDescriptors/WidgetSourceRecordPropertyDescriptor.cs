@@ -1,3 +1,4 @@
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using WebWidgets;

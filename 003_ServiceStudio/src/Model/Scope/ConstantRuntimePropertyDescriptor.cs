@@ -1,6 +1,6 @@
 using BridaNia.RuntimeCommon;
 
-namespace ServiceStudio.Model.Scope
+namespace ServiceStudio.Scope
 {
     /// <summary>
     /// Plain value holder pairing a property name with its read-only flag and type kind; fields are

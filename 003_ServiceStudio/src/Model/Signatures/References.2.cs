@@ -1,6 +1,6 @@
 using System.Linq;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.Model.Implementation;
 
 namespace ServiceStudio.Model.Signatures {

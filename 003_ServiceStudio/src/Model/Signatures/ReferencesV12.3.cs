@@ -5,7 +5,7 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model.Signatures

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.Model.TableOperations
 {
-    using WebWidgets;
+    using static WebWidgets;
 
     public class TableOperations : ITableOperations
     {

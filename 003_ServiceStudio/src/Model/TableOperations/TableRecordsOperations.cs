@@ -2,7 +2,7 @@ namespace ServiceStudio.Model.TableOperations
 {
     using System.Collections.Generic;
     using ServiceStudio.Model.TableOperations.LayoutGridView;
-    using WebWidgets;
+    using static WebWidgets;
 
     /// <summary>
     /// TableRecordsOperations

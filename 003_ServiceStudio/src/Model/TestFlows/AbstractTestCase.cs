@@ -1,4 +1,4 @@
-namespace ServiceStudio.Model.TestFlows
+namespace ServiceStudio.Model
 {
     using System;
     using System.Collections.Generic;
@@ -12,11 +12,11 @@ namespace ServiceStudio.Model.TestFlows
     using BridaNia.ObjectKeys;
     using BridaNia.MetaModel.Enumerations;
     using BridaNia.Model;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.ProcessWatcher;
     using ServiceStudio.Serialization;
     using ServiceStudio.Verify;
@@ -29,6 +29,8 @@ namespace ServiceStudio.Model.TestFlows
     /// <summary>
     /// Represents Abstract Test Case object.
     /// </summary>
+public static partial class TestFlows
+{
     public abstract partial class AbstractTestCase : AbstractTestFlow, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IAction, ServiceStudio.Model.Interfaces.ICallable
     {
 
@@ -231,4 +233,5 @@ namespace ServiceStudio.Model.TestFlows
             this.TearDown = null;
         }
     }
+}
 }

@@ -1,4 +1,4 @@
-namespace ServiceStudio.Model.TestFlows
+namespace ServiceStudio.Model
 {
 	using System;
 	using System.Collections.Generic;
@@ -10,13 +10,13 @@ namespace ServiceStudio.Model.TestFlows
 	using BridaNia.RuntimeCommon;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.Nodes;
+	using static ServiceStudio.Model.Nodes;
 	using ServiceStudio.UserSettings;
 	using ServiceStudio.Verify;
 	using ServiceStudio.Serialization;
 	using ServiceStudio.Undo;
 	using ServiceStudio.Merge;
-	using ServiceStudio.Model.Flows;
+	using static ServiceStudio.Model.Flows;
 	using BridaNia.MetaModel.Enumerations;
     using BridaNia.ObjectKeys;
     using BridaNia.Model;
@@ -25,6 +25,8 @@ namespace ServiceStudio.Model.TestFlows
 	/// <summary>
 	/// Represents Abstract Test Flow object.
 	/// </summary>
+public static partial class TestFlows
+{
     public abstract partial class AbstractTestFlow : AbstractStandaloneActionFlow, ServiceStudio.Model.Interfaces.IObjectWithDescription
     {
 
@@ -404,4 +406,5 @@ namespace ServiceStudio.Model.TestFlows
             }
         }
     }
+}
 }

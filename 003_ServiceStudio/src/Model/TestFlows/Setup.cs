@@ -1,4 +1,4 @@
-namespace ServiceStudio.Model.TestFlows
+namespace ServiceStudio.Model
 {
     using System;
     using BridaNia.RuntimeCommon;
@@ -10,19 +10,21 @@ namespace ServiceStudio.Model.TestFlows
     using ServiceStudio.Merge;
     using ServiceStudio.Telemetry;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
     using System.Diagnostics;
     using ServiceStudio.UserSettings;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using BridaNia.Model.Implementation.Enumerations;
 
 
     /// <summary>
     /// Represents Setup action flow.
     /// </summary>
+public static partial class TestFlows
+{
     public sealed partial class Setup : ServiceStudio.Model.TestFlows.AbstractTestFlow
     {
         /// <summary>
@@ -105,4 +107,5 @@ namespace ServiceStudio.Model.TestFlows
 
     }
 
+}
 }

@@ -18,7 +18,9 @@ using KeyCategory = BridaNia.ObjectKeys.KeyCategory;
 using ServiceStudio.Model.HtmlModel;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-namespace ServiceStudio.Model.WebWidgets
+namespace ServiceStudio.Model
+{
+public static partial class WebWidgets
 {
 	public abstract partial class AbstractRow : AbstractServerWebWidget
 	{
@@ -34,4 +36,5 @@ namespace ServiceStudio.Model.WebWidgets
 				PropertyDescriptor.WidgetExtendedPropertiesSuggestionsByKind.GetValueOrDefault(AbstractRowKind<TableRow.Kind>.Instance, EmptyArray<string>.Instance));
 		}
 	}
+}
 }

@@ -20,8 +20,11 @@ using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
-namespace ServiceStudio.Model.WebWidgets
+namespace ServiceStudio.Model
+{
+public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, WidgetInterfaces.IAbstractSingleRecordCell
 	{
@@ -71,9 +74,12 @@ namespace ServiceStudio.Model.WebWidgets
 		/// <summary>
 		/// Sealed so that every subclass reports the single-record cell kind.
 		/// </summary>
+		public abstract AbstractSingleRecordCellKind AbstractSingleRecordCellKind { get; }
+
 		public sealed override AbstractCellWithColumnAndRowSpanKind AbstractCellWithColumnAndRowSpanKind
 		{
 			get { return AbstractSingleRecordCellKind; }
 		}
 	}
+}
 }

@@ -22,7 +22,9 @@ using BridaNia.Model.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 
-namespace ServiceStudio.Model.WebWidgets
+namespace ServiceStudio.Model
+{
+public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordCell : AbstractCellWithColumnAndRowSpan, WidgetInterfaces.IAbstractSingleRecordCell
 	{
@@ -528,4 +530,5 @@ namespace ServiceStudio.Model.WebWidgets
 			return Width;
 		}
 	}
+}
 }

@@ -16,8 +16,11 @@ using BridaNia.Model.UI.Web.Widgets;
 using BridaNia.RuntimeCommon;
 using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.MetaModel.Enumerations;
+using TranslationBehavior = global::BridaNia.Model.Enumerations.TranslationBehavior;
 
-namespace ServiceStudio.Model.WebWidgets
+namespace ServiceStudio.Model
+{
+public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordRow : AbstractRow, WidgetInterfaces.IAbstractSingleRecordRow
 	{
@@ -64,9 +67,12 @@ namespace ServiceStudio.Model.WebWidgets
 		/// <summary>
 		/// Sealed so that every subclass reports the single-record row kind.
 		/// </summary>
+		public abstract AbstractSingleRecordRowKind AbstractSingleRecordRowKind { get; }
+
 		public sealed override AbstractRowKind AbstractRowKind
 		{
 			get { return AbstractSingleRecordRowKind; }
 		}
 	}
+}
 }

@@ -20,7 +20,9 @@ using WidgetInterfaces = ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 
-namespace ServiceStudio.Model.WebWidgets
+namespace ServiceStudio.Model
+{
+public static partial class WebWidgets
 {
 	public abstract partial class AbstractSingleRecordRow : AbstractRow, WidgetInterfaces.IAbstractSingleRecordRow
 	{
@@ -146,4 +148,5 @@ namespace ServiceStudio.Model.WebWidgets
 
 		#endregion //Validation
 	}
+}
 }

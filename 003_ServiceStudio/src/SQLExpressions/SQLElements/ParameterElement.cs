@@ -2,8 +2,8 @@ namespace ServiceStudio.SQLExpressions.SQLElements
 {
     using ServiceStudio.Expressions;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Serialization;
     using ServiceStudio.Undo;
     using System;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model.PropertyDescriptors;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Resources;
 using BridaNia.RuntimeCommon;
 

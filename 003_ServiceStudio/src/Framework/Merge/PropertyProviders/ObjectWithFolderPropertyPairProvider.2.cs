@@ -1,10 +1,10 @@
 using BridaNia.Model.Implementation;
-using ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
+using static ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders
 {

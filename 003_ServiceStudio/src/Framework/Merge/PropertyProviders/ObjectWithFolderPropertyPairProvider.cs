@@ -1,7 +1,7 @@
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
-using ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
+using static ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders

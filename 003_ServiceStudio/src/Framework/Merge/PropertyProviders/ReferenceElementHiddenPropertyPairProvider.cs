@@ -3,7 +3,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
+using static ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model;
-using ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
+using static ServiceStudio.Framework.DependencyInjection.AutoRegistryDependency;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 
 namespace ServiceStudio.Framework.Merge.PropertyProviders

@@ -8,5 +8,7 @@ namespace ServiceStudio.Model.API.V1
     internal interface ITriggerOwner
     {
         Trigger EventTrigger { get; set; }
+
+        AbstractEntity EventProvider { get; set; }
     }
 }

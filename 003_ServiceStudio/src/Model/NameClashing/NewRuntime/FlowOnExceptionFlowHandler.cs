@@ -3,7 +3,7 @@ using System.Linq;
 
 using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
 using NRNodes = ServiceStudio.Model.NewRuntime.Nodes;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
     public class FlowOnExceptionFlowHandler : AutoRegistryNameClashHandler<FlowOnExceptionFlowHandler, NRFlows.FlowExceptionHandlingFlow, NRFlows.WebFlow> {

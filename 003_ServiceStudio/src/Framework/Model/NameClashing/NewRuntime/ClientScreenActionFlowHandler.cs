@@ -1,8 +1,8 @@
 using ServiceStudio.Model.NameClashing;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Framework.Model.NameClashing.NewRuntime

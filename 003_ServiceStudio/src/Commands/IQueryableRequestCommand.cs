@@ -1,0 +1,8 @@
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Commands
+{
+    public interface IQueryableRequestCommand<T>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using ServiceStudio.Model;
+
+namespace ServiceStudio.DragDrop
+{
+    public interface IDropTarget
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using ServiceStudio.Model;
+
+namespace ServiceStudio.Framework.Commands
+{
+    public interface IObjectCommandTarget
+    {
+        AbstractObject Object { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.Framework.Recorder
+{
+    public interface IRecordable
+    {
+        void Delete();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IDataSourceAttribute
+    {
+        AbstractType Type { get; }
+    }
+}

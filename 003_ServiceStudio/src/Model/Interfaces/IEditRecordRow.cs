@@ -1,0 +1,9 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public static partial class WebWidgetInterfaces
+    {
+        public interface IEditRecordRow
+        {
+        }
+    }
+}

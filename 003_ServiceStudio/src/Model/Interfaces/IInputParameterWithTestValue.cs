@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IInputParameterWithTestValue
+    {
+        ISSCollection<TestAttributeValue> TestAttributeValues { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IInputParametersConsumer
+    {
+        IInputParametersProvider ParametersProvider { get; }
+    }
+}

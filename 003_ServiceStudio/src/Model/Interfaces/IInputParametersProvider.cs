@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IInputParametersProvider
+    {
+        ISSSequence<Variables.SerializableInputParameter> InputParameters { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IIntermediateObjectWithCommands
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface INodeWithScreenActions
+    {
+        IEnumerable<Flows.AbstractScreenActionFlow> ScreenActions { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using BridaNia.Model;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IObjectBinding
+    {
+        IObjectSignature Object { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using ServiceStudio.Model.PropertyDescriptors;
+using ServiceStudio.LightweightExpressions;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IObjectWithLightweightExpressions
+    {
+        string DisplayName { get; }
+        bool IsValidObjectForRebind(PropertyDescriptor associatedProperty, AbstractObject obj);
+        IEnumerable<IExpressionMatch> GetMatches(PropertyDescriptor associatedProperty, string value);
+    }
+}

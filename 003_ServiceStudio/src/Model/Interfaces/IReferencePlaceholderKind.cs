@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IReferencePlaceholderKind
+    {
+        IEnumerable<CollectionMetadata> CollectionsMetadata { get; }
+    }
+}

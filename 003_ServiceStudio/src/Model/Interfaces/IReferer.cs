@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IReferer
+    {
+        IEnumerable<AbstractObject> ReferedObjects { get; }
+        void ReplaceReferences(AbstractObject previousObject, AbstractObject newObject);
+        void CleanupReferences(AbstractObject previousObject);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface IRuntimePropertyBinding
+    {
+        string Name { get; }
+    }
+}

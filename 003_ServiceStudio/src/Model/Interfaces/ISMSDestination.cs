@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface ISMSDestination
+    {
+        ISMSDestination Destination { get; }
+    }
+}

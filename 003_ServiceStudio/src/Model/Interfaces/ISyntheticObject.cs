@@ -1,0 +1,7 @@
+namespace ServiceStudio.Model.Interfaces
+{
+    public interface ISyntheticObject
+    {
+        IInputParameter ConcreteInputParameter { get; set; }
+    }
+}
