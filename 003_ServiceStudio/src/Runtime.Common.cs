@@ -820,7 +820,7 @@ namespace ServiceStudio
         #region Analytics
 
         public abstract void LogToTelemetry(string title, Dictionary<string, string>? data = null);
-        public virtual void TrySyncLogOutToAggregatorWindows(IServerCommunicationsProvider serverCommunications, InfClient.Login.ILoginInfoBase? loginInfoOverride = null) { }
+        public virtual void TrySyncLogOutToAggregatorWindows(global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider serverCommunications, InfClient.Login.ILoginInfoBase? loginInfoOverride = null) { }
 
         #endregion
 
@@ -1093,7 +1093,7 @@ namespace ServiceStudio
         public abstract IEnumerable<IBaseAggregatorPresenter> GetAllAggregators();
         public abstract IEnumerable<IBaseTopLevelPresenter> GetAllBaseTopLevelPresenters();
 
-        public abstract IServerCommunicationsProvider? GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter? aggregator = null);
+        public abstract global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider? GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter? aggregator = null);
         #endregion
 
         public IModelServices ModelServices => BridaNia.Model.ModelServices.Instance;
@@ -1353,12 +1353,12 @@ namespace ServiceStudio
                 return null;
             }
 
-            public override IServerCommunicationsProvider? GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter? aggregator)
+            public override global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider? GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter? aggregator)
             {
                 return null;
             }
 
-            public override IServerCommunicationsProvider? GetServerCommunicationsProvider(ESpace eSpace)
+            public override global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider? GetServerCommunicationsProvider(ESpace eSpace)
             {
                 return null;
             }

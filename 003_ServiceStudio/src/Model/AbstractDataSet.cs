@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
 				get => Table?.RootOperation;
 				set => Table.RootOperation = (Interfaces.ITableOperation)value;
 			}
-			IAddSourceOperation IFullAggregate.CreateAddSourceOperation(IDataSource dataSource) =>
+			IAddSourceOperation IFullAggregate.CreateAddSourceOperation(global::BridaNia.Model.Logic.Aggregates.IDataSource dataSource) =>
 				new DataSetOperations.AddSource(Table ?? new DataTable(this), (Interfaces.IDataSource)dataSource);
 			ICombineSourcesOperation IFullAggregate.CreateCombineSourcesOperation() =>
 				new DataSetOperations.CombineSources(Table ?? new DataTable(this));
@@ -114,14 +114,14 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// An aggregate that has never had a source yields an empty sequence rather than null.
 			/// </summary>
-			IEnumerable<IAliasedSource> IDatabaseAggregate.Sources =>
+			IEnumerable<global::BridaNia.Model.Logic.Aggregates.Database.IAliasedSource> IDatabaseAggregate.Sources =>
 				GetDetailsCombineSources()?.Sources.OfType<IAliasedSource>() ?? Enumerable.Empty<IAliasedSource>();
 			/// <summary>
 			/// The first source also installs a CombineSources as the table root. When Table is
 			/// null, the AddSource is built on a new DataTable, but Table.RootOperation is then
 			/// dereferenced, so this path needs Table to already exist.
 			/// </summary>
-			IAliasedSource IDatabaseAggregate.CreateSource(IDataSource dataSource, string name)
+			global::BridaNia.Model.Logic.Aggregates.Database.IAliasedSource IDatabaseAggregate.CreateSource(global::BridaNia.Model.Logic.Aggregates.IDataSource dataSource, string name)
 			{
 				var addSource = new DataSetOperations.AddSource(Table ?? new DataTable(this), (Interfaces.IDataSource)dataSource);
 				var combineSources = GetDetailsCombineSources();
@@ -133,7 +133,7 @@ namespace ServiceStudio.Model
 				// When no name is given, the data source's own name is used as the alias.
 				return new DataSource(combineSources, name ?? ((AbstractObject)dataSource).Name) { SourceOperation = addSource };
 			}
-			ISequence<IJoin> IDatabaseAggregate.Joins =>
+			ISequence<global::BridaNia.Model.Logic.Aggregates.Database.IJoin> IDatabaseAggregate.Joins =>
 				new SequenceOfModelObjects<IJoin, JoinCondition>(
 					() => GetDetailsCombineSources()?.Joins ?? Enumerable.Empty<JoinCondition>(),
 					elem => elem);
@@ -142,7 +142,7 @@ namespace ServiceStudio.Model
 			/// all need at least one source. An empty or absent CombineSources throws
 			/// InvalidOperationException.
 			/// </summary>
-			IJoin IDatabaseAggregate.CreateJoin()
+			global::BridaNia.Model.Logic.Aggregates.Database.IJoin IDatabaseAggregate.CreateJoin()
 			{
 				var combineSources = GetDetailsCombineSources();
 				if (combineSources == null || Collections.IsEmpty(combineSources.Sources))

@@ -621,7 +621,7 @@ namespace ServiceStudio.Model
 
         AbstractType IDataSourceAttribute.Type { get => Type; }
 
-        IType IModelObjectWithType.Type { get => Type; }
+        global::ServiceStudio.PluginAPI.Model.IType IModelObjectWithType.Type { get => Type; }
 
         int? IStructureField.Length { get => Length.AsIntegerLiteral(); set => SetLength(value.HasValue ? value.Value.ToString() : null); }
 
@@ -719,12 +719,12 @@ namespace ServiceStudio.Model
             return base.PropertyIsVisibleInProperties(prop);
         }
 
-        bool IStructureField.IsAppropriateToBeDisplayed(IContentNode owner)
+        bool IStructureField.IsAppropriateToBeDisplayed(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsAppropriateToBeDisplayed(owner);
         }
 
-        bool IStructureField.IsPictureField(IContentNode owner)
+        bool IStructureField.IsPictureField(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsPictureField(owner);
         }
@@ -1230,7 +1230,7 @@ namespace ServiceStudio.Model
         /// Identifier types allowed by InnerVerify; any other underlying type on the entity's
         /// identifier raises InvalidPrimaryKey_BadType.
         /// </summary>
-        protected static readonly HashSet<TypeKind> ValidIdentifierTypes =
+        protected static readonly HashSet<global::BridaNia.RuntimeCommon.TypeKind> ValidIdentifierTypes =
             new HashSet<TypeKind>
                                         {
                                             TypeKind.Integer,

@@ -452,7 +452,7 @@ namespace ServiceStudio.Model
         /// the owner's own theme. A null owner, a null theme, or no theme with a grid all mean
         /// NoGrid.
         /// </summary>
-        public static GridType GetGridType(IWidgetOwner widgetOwner)
+        public static global::BridaNia.Model.Implementation.Enumerations.GridType GetGridType(IWidgetOwner widgetOwner)
         {
             if (widgetOwner == null)
             {

@@ -718,7 +718,7 @@ namespace ServiceStudio.Model
             /// throws InvalidOperationException, so this getter never returns a TypeKind as
             /// written.
             /// </summary>
-            TypeKind ServiceStudio.PluginAPI.Model.IInputParameter.Type => ((IObjectWithTypeProperty)this).Type?.UnderlyingType.AsPlugInTypeKind() ?? TypeKind.Null;
+            global::BridaNia.Model.Plugins.TypeKind ServiceStudio.PluginAPI.Model.IInputParameter.Type => ((IObjectWithTypeProperty)this).Type?.UnderlyingType.AsPlugInTypeKind() ?? TypeKind.Null;
             #endregion
 
             public IParameterScopeEntry AsParameterScopeEntry(ScopeEntry parent, AbstractObject context)

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model {
         /// Attribute access through these interface views is not supported on this type and always
         /// throws.
         /// </summary>
-        IEnumerable<IAttribute> IRecordType.Attributes => throw new NotSupportedException();
+        IEnumerable<global::BridaNia.Model.Types.IAttribute> global::BridaNia.Model.Types.IRecordType.Attributes => throw new NotSupportedException();
         IEnumerable<IAttributeSignature> IRecordTypeSignature.Attributes => throw new NotSupportedException();
 
         string IStructure.CreatedBy { get => CreatedBy; set => CreatedBy = value; }

@@ -243,12 +243,12 @@ namespace ServiceStudio.Model
             properties.MoveAfter(DescriptionPropertyDescriptor, NamePropertyDescriptor);
         }
 
-        bool IStructureField.IsAppropriateToBeDisplayed(IContentNode owner)
+        bool IStructureField.IsAppropriateToBeDisplayed(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsAppropriateToBeDisplayed(owner);
         }
 
-        bool IStructureField.IsPictureField(IContentNode owner)
+        bool IStructureField.IsPictureField(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsPictureField(owner);
         }

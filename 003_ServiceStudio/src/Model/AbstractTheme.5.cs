@@ -162,7 +162,7 @@ namespace ServiceStudio.Model {
         /// Plain value setter: undo record, assign, notify under the write lock. Setting the same
         /// grid type again is a no-op.
         /// </summary>
-        private void SetUseGrid(GridType value, SetReason reason) {
+        private void SetUseGrid(global::BridaNia.Model.Implementation.Enumerations.GridType value, SetReason reason) {
             if (_useGrid != value) {
                 EnterWriteLock();
 

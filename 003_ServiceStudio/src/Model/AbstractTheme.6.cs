@@ -275,7 +275,7 @@ namespace ServiceStudio.Model
 	    /// <para> Type: GridType</para>
 	    /// <para> Default Value: Fixed</para>
 	    /// </value>
-		public GridType UseGrid
+		public global::BridaNia.Model.Implementation.Enumerations.GridType UseGrid
 		{
 			get
 			{
@@ -1030,7 +1030,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Default grid type, which matches the Fixed default stated on UseGrid.
 		/// </summary>
-		public GridType UseGridDefaultValue
+		public global::BridaNia.Model.Implementation.Enumerations.GridType UseGridDefaultValue
 		{
 		    get
 		    {

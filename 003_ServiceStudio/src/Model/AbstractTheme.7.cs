@@ -284,9 +284,9 @@ namespace ServiceStudio.Model
 
         #region UseGrid
 
-        private static Func<AbstractTheme, GridType> _useGridGetter = obj => obj._useGrid;
+        private static Func<AbstractTheme, global::BridaNia.Model.Implementation.Enumerations.GridType> _useGridGetter = obj => obj._useGrid;
 
-        private static Action<AbstractTheme, GridType> _useGridSetter = (obj, val) => obj._useGrid = val;
+        private static Action<AbstractTheme, global::BridaNia.Model.Implementation.Enumerations.GridType> _useGridSetter = (obj, val) => obj._useGrid = val;
 
         /// <summary>
         /// The stored default is held as the text "GridType.Inherited", not as an enum value. The
@@ -297,7 +297,7 @@ namespace ServiceStudio.Model
 			false,
             "GridType.Inherited", true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-        public static readonly EnumPropertyDescriptor<AbstractTheme, GridType> UseGridPropertyDescriptor = new EnumPropertyDescriptor<AbstractTheme, GridType>(new PropertyDescriptorInfo(
+        public static readonly EnumPropertyDescriptor<AbstractTheme, global::BridaNia.Model.Implementation.Enumerations.GridType> UseGridPropertyDescriptor = new EnumPropertyDescriptor<AbstractTheme, GridType>(new PropertyDescriptorInfo(
 			PropertyType.Enumeration,
 			name: "UseGrid",
 			displayName: "Grid Type",

@@ -198,7 +198,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     }
 
     // Property: DesignMode
-    private void SetDesignMode(DesignMode value, SetReason reason)
+    private void SetDesignMode(global::BridaNia.Model.Implementation.Enumerations.DesignMode value, SetReason reason)
     {
         if (_designMode != value)
         {
@@ -317,7 +317,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
     //
     // Property: DesignMode
     //
-    public DesignMode DesignMode
+    public global::BridaNia.Model.Implementation.Enumerations.DesignMode DesignMode
     {
         get
         {

@@ -217,7 +217,7 @@ namespace ServiceStudio.Model
 			return this.GetIndexInParentSequence();
 		}
 
-		IContentNode IWidget.Owner { get { return Owner as IContentNode; } }
+		global::ServiceStudio.PluginAPI.Model.UI.IContentNode IWidget.Owner { get { return Owner as IContentNode; } }
 		IEspace IWidget.OwnerESpace { get { return OwnerESpace; } }
 
 		void IWidget.ChangeParent(IObjectWithWidgets newParentWidget)

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         public sealed partial class ActivityOutput : AbstractActivityOutput,
                                                      IActivityOutputParameter, IParent<AbstractMetadata>
         {
-            ITypeSignature IParameter.DataType
+            ITypeSignature global::BridaNia.Model.IParameter.DataType
             {
                 get { return Type; }
                 // TryCast takes the property name, so a value of the wrong type can be reported
@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
                 set { Type = this.TryCast<AbstractConstantDBType>(value, nameof(IParameter.DataType)); }
             }
 
-            string IParameter.Name
+            string global::BridaNia.Model.IParameter.Name
             {
                 get { return Name; }
                 set { SetName(value); }
@@ -51,13 +51,13 @@ namespace ServiceStudio.Model
             /// Wraps the Metadata collection on each access instead of copying it, exposing each
             /// AbstractMetadata as IMetadata.
             /// </summary>
-            ISequence<IMetadata> IParameter.Metadata =>
+            ISequence<IMetadata> global::BridaNia.Model.IParameter.Metadata =>
                 new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => this.Metadata, (AbstractMetadata c) => c);
 
             /// <summary>
             /// managedBy is passed to the factory as the only extra constructor argument.
             /// </summary>
-            T IParameter.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, new object[] { managedBy });
+            T global::BridaNia.Model.IParameter.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, new object[] { managedBy });
 
             IExpression IOutputParameter.DefaultValue => DefaultValue;
 

@@ -60,23 +60,23 @@ namespace ServiceStudio.Model
             set { SetDecimals(value.HasValue? value.Value.ToString() : null); }
         }
 
-        BridaNia.Model.Types.ITypeSignature IAttribute.DataType
+        BridaNia.Model.Types.ITypeSignature global::BridaNia.Model.Types.IAttribute.DataType
         {
             get { return Type; }
             set { Type = this.TryCast<AbstractType>(value, "DataType"); }
         }
 
-        IExpression IAttribute.DefaultValue
+        global::BridaNia.Model.IExpression global::BridaNia.Model.Types.IAttribute.DefaultValue
         {
             get { return DefaultValue; }
         }
 
-        void IAttribute.SetDefaultValue(string value)
+        void global::BridaNia.Model.Types.IAttribute.SetDefaultValue(string value)
         {
             SetDefaultValue(value);
         }
 
-        string IAttribute.Description
+        string global::BridaNia.Model.Types.IAttribute.Description
         {
             get { return Description; }
             set { Description = value; }
@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
             set { SetName(value); }
         }
 
-        ISequence<IMetadata> IAttribute.Metadata
+        ISequence<IMetadata> global::BridaNia.Model.Types.IAttribute.Metadata
         {
             get
             {
@@ -102,7 +102,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        T IAttribute.CreateMetadata<T>(string name, string managedBy)
+        T global::BridaNia.Model.Types.IAttribute.CreateMetadata<T>(string name, string managedBy)
         {
             return ModelFactory.Create<T>(this, null, name, managedBy);
         }
@@ -1422,12 +1422,12 @@ namespace ServiceStudio.Model
             }
         }
 		
-        bool IStructureField.IsAppropriateToBeDisplayed(IContentNode owner)
+        bool IStructureField.IsAppropriateToBeDisplayed(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsAppropriateToBeDisplayed(owner);
         }
 
-        bool IStructureField.IsPictureField(IContentNode owner)
+        bool IStructureField.IsPictureField(global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner)
         {
             return this.IsPictureField(owner);
         }

@@ -393,7 +393,7 @@ namespace ServiceStudio.Model
 			public IEnumerable<AbstractNamedRecord> NamedRecordsInUse { get { return Enumerable.Empty<AbstractNamedRecord>(); } }
 			public IEnumerable<AbstractAttribute> GetAttributes() { return Enumerable.Empty<AbstractAttribute>(); }
 
-			string IRecordType.ShortDisplayName { get { return DisplayName; } }
+			string global::ServiceStudio.Model.Interfaces.IRecordType.ShortDisplayName { get { return DisplayName; } }
 
 			public override void ValidateTypeDefinition(Interfaces.IObject obj, PropertyDescriptor prop, Action<VerifyMessage> addMessage, bool recursive)
 			{

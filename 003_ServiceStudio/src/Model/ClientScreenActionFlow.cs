@@ -102,7 +102,7 @@ namespace ServiceStudio.Model
                         );
                 }
             }
-            ISequence<ILocalVariable> Logic.IAction.LocalVariables
+            ISequence<global::BridaNia.Model.ILocalVariable> Logic.IAction.LocalVariables
             {
                 get
                 {
@@ -125,7 +125,7 @@ namespace ServiceStudio.Model
                 return new Variables.GenericInputParameter(this, ToObjectKey(key), name);
             }
 
-            ILocalVariable Logic.IAction.CreateLocalVariable(string name, IKey key)
+            global::BridaNia.Model.ILocalVariable Logic.IAction.CreateLocalVariable(string name, IKey key)
             {
                 return new Variables.LocalVariable(this, ToObjectKey(key), name);
             }

@@ -564,7 +564,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            PropertyDescriptor IWidgetWithDataSource.DataSourcePropertyDescriptor => SourceRecordListPropertyDescriptor;
+            PropertyDescriptor global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource.DataSourcePropertyDescriptor => SourceRecordListPropertyDescriptor;
 
             string IComboBox.Style
             {
@@ -605,9 +605,9 @@ namespace ServiceStudio.Model
                 };
             }
 
-            IExpression IComboBox.IsMandatory => Mandatory;
+            global::ServiceStudio.PluginAPI.Model.IExpression IComboBox.IsMandatory => Mandatory;
 
-            IExpression IComboBox.Variable => Variable;
+            global::ServiceStudio.PluginAPI.Model.IExpression IComboBox.Variable => Variable;
 
             internal void CalculateRecordProperties()
             {

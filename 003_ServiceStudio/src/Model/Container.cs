@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
    , IWidgetWithReplaceableDataDescriptor
     {
       #region Implement IContainerWidget interface
-      Align IContainerWidget.Align
+      global::BridaNia.Model.Enumerations.Align IContainerWidget.Align
       {
         get { return Align; }
         set { Align = value; }
@@ -52,13 +52,13 @@ namespace ServiceStudio.Model
         SetDisplay(value);
       }
 
-      EffectiveMarginLeftType IContainerWidget.EffectiveMarginLeft
+      global::BridaNia.Model.Enumerations.EffectiveMarginLeftType IContainerWidget.EffectiveMarginLeft
       {
         get { return EffectiveMarginLeft; }
         set { EffectiveMarginLeft = value; }
       }
 
-      EffectiveWidthType IContainerWidget.EffectiveWidth
+      global::BridaNia.Model.Enumerations.EffectiveWidthType IContainerWidget.EffectiveWidth
       {
         get { return EffectiveWidth; }
         set { EffectiveWidth = value; }
@@ -158,7 +158,7 @@ namespace ServiceStudio.Model
 
       #region Implement IContainerSignature interface
 
-      Align IContainerWidgetSignature.Align
+      global::BridaNia.Model.Enumerations.Align IContainerWidgetSignature.Align
       {
         get { return Align; }
       }
@@ -168,12 +168,12 @@ namespace ServiceStudio.Model
         get { return Display; }
       }
 
-      EffectiveMarginLeftType IContainerWidgetSignature.EffectiveMarginLeft
+      global::BridaNia.Model.Enumerations.EffectiveMarginLeftType IContainerWidgetSignature.EffectiveMarginLeft
       {
         get { return EffectiveMarginLeft; }
       }
 
-      EffectiveWidthType IContainerWidgetSignature.EffectiveWidth
+      global::BridaNia.Model.Enumerations.EffectiveWidthType IContainerWidgetSignature.EffectiveWidth
       {
         get { return EffectiveWidth; }
       }

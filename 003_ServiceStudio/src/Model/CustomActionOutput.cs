@@ -344,12 +344,12 @@ namespace ServiceStudio.Model {
             /// The element-kind argument is fixed to Structure here, and the given element type
             /// supplies the structure.
             /// </summary>
-            void ICustomObjectWithType.SetType(TypeKind type, IStructureType? elementType)
+            void ICustomObjectWithType.SetType(global::BridaNia.Model.Plugins.TypeKind type, IStructureType? elementType)
                 => Type = this.OwnerESpace.ToAbstractTypeType(Type, type, TypeKind.Structure, elementType);
             /// <summary>
             /// Used for lists of a primitive element kind, so no structure element type is passed.
             /// </summary>
-            void ICustomObjectWithType.SetType(TypeKind type, TypeKind elementType)
+            void ICustomObjectWithType.SetType(global::BridaNia.Model.Plugins.TypeKind type, global::BridaNia.Model.Plugins.TypeKind elementType)
                 => Type = this.OwnerESpace.ToAbstractTypeType(Type, type, elementType, null);
 
             /// <summary>

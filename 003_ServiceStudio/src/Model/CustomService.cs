@@ -230,7 +230,7 @@ namespace ServiceStudio.Model
 
         #region IService
 
-        IEnumerable<IExposedAction> IService.Actions
+        IEnumerable<IExposedAction> global::BridaNia.Model.Logic.Integrations.IService.Actions
         {
             get
             {

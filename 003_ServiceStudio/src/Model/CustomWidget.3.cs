@@ -355,16 +355,16 @@ namespace ServiceStudio.Model
 
             #region EffectiveWidth
 
-            static Func<CustomWidget, EffectiveWidthType> _effectiveWidthGetter =
+            static Func<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthGetter =
              (obj) => obj._effectiveWidth;
-            static Action<CustomWidget, EffectiveWidthType> _effectiveWidthSetter =
+            static Action<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> _effectiveWidthSetter =
                 (obj, val) => obj._effectiveWidth = val;
 
             /// <summary>
             /// Effective values are enums and are not normalised; only a real change records undo
             /// and raises an update.
             /// </summary>
-            private void SetEffectiveWidth(EffectiveWidthType value, SetReason reason)
+            private void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason)
             {
                 if (_effectiveWidth != value)
                 {
@@ -387,12 +387,12 @@ namespace ServiceStudio.Model
 
             #region EffectiveMarginLeft
 
-            static Func<CustomWidget, EffectiveMarginLeftType> _effectiveMarginLeftGetter =
+            static Func<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftGetter =
              (obj) => obj._effectiveMarginLeft;
-            static Action<CustomWidget, EffectiveMarginLeftType> _effectiveMarginLeftSetter =
+            static Action<CustomWidget, global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> _effectiveMarginLeftSetter =
                 (obj, val) => obj._effectiveMarginLeft = val;
 
-            private void SetEffectiveMarginLeft(EffectiveMarginLeftType value, SetReason reason)
+            private void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, SetReason reason)
             {
                 if (_effectiveMarginLeft != value)
                 {

@@ -487,7 +487,7 @@ namespace ServiceStudio.Model
                 || saveMode == ESpace.SaveMode.Run && (ESpace.filesToSkipForRun.Contains(filename) || ESpace.additionalFilesToSkipForRun.Contains(filename));
         }
 
-        private static bool IsNonGenericTypeOfKind(AbstractType type, TypeKind typeKind)
+        private static bool IsNonGenericTypeOfKind(AbstractType type, global::BridaNia.RuntimeCommon.TypeKind typeKind)
         {
             // Generic types are excluded even when their underlying kind matches.
             return type.UnderlyingType == typeKind && !(type is AbstractGenericType);

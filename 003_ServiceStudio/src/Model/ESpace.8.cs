@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
             return Image.Create(this, content, name);
 		}
 
-        IEnumerable<IWebFlow> IEspace.Flows
+        IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IWebFlow> IEspace.Flows
         {
             get
             {

@@ -291,7 +291,7 @@ namespace ServiceStudio.Model
             get { return AnonymousStructures.OfType<IAnonymousStructure>(); }
         }
 
-        IEnumerable<IClientAction> IESpace.ClientActions
+        IEnumerable<global::BridaNia.Model.Logic.IClientAction> IESpace.ClientActions
         {
             get { return ClientActionFlows.OfType<IClientAction>(); }
         }
@@ -350,7 +350,7 @@ namespace ServiceStudio.Model
             get { return this.PreviousScreen; }
         }
 
-        IEnumerable<IProcess> IESpace.Processes
+        IEnumerable<global::BridaNia.Model.Processes.IProcess> IESpace.Processes
         {
             get { return Processes.OfType<IProcess>(); }
         }
@@ -460,7 +460,7 @@ namespace ServiceStudio.Model
             get { return Themes.OfType<BridaNia.Model.UI.Web.IWebTheme>(); }
         }
 
-        IClientAction IESpace.CreateClientAction(string name, IKey key)
+        global::BridaNia.Model.Logic.IClientAction IESpace.CreateClientAction(string name, IKey key)
         {
             // Each factory converts the public key with ToObjectKey and passes this module as
             // parent; adding the new object to the module is left to the caller.
@@ -523,7 +523,7 @@ namespace ServiceStudio.Model
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }
 
-        IProcess IESpace.CreateProcess(string name, IKey key)
+        global::BridaNia.Model.Processes.IProcess IESpace.CreateProcess(string name, IKey key)
         {
             return new Flows.Process(this, ToObjectKey(key), name);
         }

@@ -33,36 +33,36 @@ namespace ServiceStudio.Model
 			set => oml.Header.IsTemplatesBundle = value;
 		}
 
-		IBasicType IESpace.TextType => ServiceStudio.Model.BasicTypes.GetTextType(this);
-		IBasicType IESpace.IntegerType => ServiceStudio.Model.BasicTypes.GetIntegerType(this);
-		IBasicType IESpace.LongIntegerType => ServiceStudio.Model.BasicTypes.GetLongIntegerType(this);
-		IBasicType IESpace.DecimalType => ServiceStudio.Model.BasicTypes.GetDecimalType(this);
-		IBasicType IESpace.BooleanType => ServiceStudio.Model.BasicTypes.GetBooleanType(this);
-		IBasicType IESpace.DateTimeType => ServiceStudio.Model.BasicTypes.GetDateTimeType(this);
-		IBasicType IESpace.DateType => ServiceStudio.Model.BasicTypes.GetDateType(this);
-		IBasicType IESpace.TimeType => ServiceStudio.Model.BasicTypes.GetTimeType(this);
-		IBasicType IESpace.PhoneNumberType => ServiceStudio.Model.BasicTypes.GetPhoneNumberType(this);
-		IBasicType IESpace.EmailType => ServiceStudio.Model.BasicTypes.GetEmailType(this);
-		IBasicType IESpace.BinaryDataType => ServiceStudio.Model.BasicTypes.GetBinaryDataType(this);
-		IBasicType IESpace.CurrencyType => ServiceStudio.Model.BasicTypes.GetCurrencyType(this);
-		IType IESpace.ObjectType => ServiceStudio.Model.BasicTypes.GetObjectType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.TextType => ServiceStudio.Model.BasicTypes.GetTextType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.IntegerType => ServiceStudio.Model.BasicTypes.GetIntegerType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.LongIntegerType => ServiceStudio.Model.BasicTypes.GetLongIntegerType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.DecimalType => ServiceStudio.Model.BasicTypes.GetDecimalType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.BooleanType => ServiceStudio.Model.BasicTypes.GetBooleanType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.DateTimeType => ServiceStudio.Model.BasicTypes.GetDateTimeType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.DateType => ServiceStudio.Model.BasicTypes.GetDateType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.TimeType => ServiceStudio.Model.BasicTypes.GetTimeType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.PhoneNumberType => ServiceStudio.Model.BasicTypes.GetPhoneNumberType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.EmailType => ServiceStudio.Model.BasicTypes.GetEmailType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.BinaryDataType => ServiceStudio.Model.BasicTypes.GetBinaryDataType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.CurrencyType => ServiceStudio.Model.BasicTypes.GetCurrencyType(this);
+		global::BridaNia.Model.Extensions.IType IESpace.ObjectType => ServiceStudio.Model.BasicTypes.GetObjectType(this);
 
-		IBasicType IESpace.TextIdentifierType => ServiceStudio.Model.BasicTypes.GetTextEntityReferenceType(this);
-		IBasicType IESpace.IntegerIdentifierType => ServiceStudio.Model.BasicTypes.GetEntityReferenceType(this);
-		IBasicType IESpace.LongIntegerIdentifierType => ServiceStudio.Model.BasicTypes.GetLongIntEntityReferenceType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.TextIdentifierType => ServiceStudio.Model.BasicTypes.GetTextEntityReferenceType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.IntegerIdentifierType => ServiceStudio.Model.BasicTypes.GetEntityReferenceType(this);
+		global::BridaNia.Model.Types.IBasicType IESpace.LongIntegerIdentifierType => ServiceStudio.Model.BasicTypes.GetLongIntEntityReferenceType(this);
 
 
-		IListType IESpace.GetOrCreateListType(ITypeSignature elementType)
+		global::BridaNia.Model.Types.IListType IESpace.GetOrCreateListType(ITypeSignature elementType)
 		{
 			return GetListType((AbstractType)elementType);
 		}
 
-		IAnonymousStructure IESpace.GetOrCreateAnonymousStructure(IEnumerable<Tuple<string, ITypeSignature>> attributes)
+		global::BridaNia.Model.Types.IAnonymousStructure IESpace.GetOrCreateAnonymousStructure(IEnumerable<Tuple<string, ITypeSignature>> attributes)
 		{
 			return GetAnonymousStructure(attributes.Select(a => Pair.Create(a.Item1, (AbstractType)a.Item2)));
 		}
 
-		IAnonymousStructure IESpace.GetOrCreateAnonymousStructure(params Tuple<string, ITypeSignature>[] attributes)
+		global::BridaNia.Model.Types.IAnonymousStructure IESpace.GetOrCreateAnonymousStructure(params Tuple<string, ITypeSignature>[] attributes)
 		{
 			return GetAnonymousStructure(attributes.Select(a => Pair.Create(a.Item1, (AbstractType)a.Item2)));
 		}

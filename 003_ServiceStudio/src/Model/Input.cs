@@ -482,9 +482,9 @@ namespace ServiceStudio.Model
 		    /// <summary>
 		    /// Type initial value.
 		    /// </summary>
-		    public InputType TypeDefaultValue => InputType.Text;
-		    private static Func<Input, InputType> _typeGetter = (Input obj) => obj._type;
-            private static Action<Input, InputType> _typeSetter = (Input obj, InputType val) => obj._type = val;
+		    public global::BridaNia.Model.Implementation.Enumerations.InputType TypeDefaultValue => InputType.Text;
+		    private static Func<Input, global::BridaNia.Model.Implementation.Enumerations.InputType> _typeGetter = (Input obj) => obj._type;
+            private static Action<Input, global::BridaNia.Model.Implementation.Enumerations.InputType> _typeSetter = (Input obj, InputType val) => obj._type = val;
 		    /// <summary>
 		    /// <para>Type</para>
 		    /// </summary>
@@ -493,14 +493,14 @@ namespace ServiceStudio.Model
 		    /// <summary>
 		    /// Type Property Descriptor instance giving access to Type metadata and validation.
 		    /// </summary>
-		    public static readonly EnumPropertyDescriptor<Input, InputType> TypePropertyDescriptor = new EnumPropertyDescriptor<Input, InputType>(new PropertyDescriptorInfo(PropertyType.Enum, "Type", "Type", null, null, false, false, false, true, true, false, false, (Interfaces.IObject obj) => ((Input)obj).TypeDefaultValue), (Input o) => TypePropertyMetadata, (Input obj) => obj.Type, (Input obj, InputType val) => obj.Type = val);
+		    public static readonly EnumPropertyDescriptor<Input, global::BridaNia.Model.Implementation.Enumerations.InputType> TypePropertyDescriptor = new EnumPropertyDescriptor<Input, InputType>(new PropertyDescriptorInfo(PropertyType.Enum, "Type", "Type", null, null, false, false, false, true, true, false, false, (Interfaces.IObject obj) => ((Input)obj).TypeDefaultValue), (Input o) => TypePropertyMetadata, (Input obj) => obj.Type, (Input obj, InputType val) => obj.Type = val);
 
 
 		    /// <summary>
 		    /// Type
 		    /// </summary>
 		    [SerializationClassMember("Type")]
-		    private InputType _type;
+		    private global::BridaNia.Model.Implementation.Enumerations.InputType _type;
 
 		    /// <summary>
 		    /// <para>If the value of the Input is empty, use this expression to set what will be considered as the value for that Input.</para>

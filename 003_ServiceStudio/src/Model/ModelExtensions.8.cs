@@ -460,7 +460,7 @@ namespace ServiceStudio.Model {
                    dropTargetPresenter.CanDisplayKind(NRWebWidgets.AbstractTopLevelWidgetKind<NRWebWidgets.CustomWidget.Kind>.Instance);
         }
 
-        public static bool IsAppropriateToBeDisplayed(this ServiceStudio.PluginAPI.Model.IStructureField field, IContentNode owner) {
+        public static bool IsAppropriateToBeDisplayed(this ServiceStudio.PluginAPI.Model.IStructureField field, global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner) {
             if (!field.Type.IsAppropriateTypeToBeDisplayed())
                 return false;
 
@@ -490,7 +490,7 @@ namespace ServiceStudio.Model {
             return true;
         }
 
-        public static bool IsPictureField(this ServiceStudio.PluginAPI.Model.IStructureField field, IContentNode owner) {
+        public static bool IsPictureField(this ServiceStudio.PluginAPI.Model.IStructureField field, global::ServiceStudio.PluginAPI.Model.UI.IContentNode owner) {
             if ( field == null ) return false;
 
             // New-runtime modules pick pictures by name and web reference type; others ask the

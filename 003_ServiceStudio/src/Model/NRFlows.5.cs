@@ -628,7 +628,7 @@ namespace ServiceStudio.Model {
                 }
               }
 
-              ISequence<ILocalVariable> IDataAction.LocalVariables {
+              ISequence<global::BridaNia.Model.ILocalVariable> IDataAction.LocalVariables {
                 get {
                   // Local variables are exposed as a live view over the LocalVariables collection.
                   return new SequenceOfModelObjects<ILocalVariable, Variables.LocalVariable>(() => LocalVariables, (Variables.LocalVariable c) => c);

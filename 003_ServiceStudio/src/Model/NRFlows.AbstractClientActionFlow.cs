@@ -356,7 +356,7 @@ namespace ServiceStudio.Model {
                 [ModelModifier]
                 protected set => SetIsAsync(value, SetReason.PropertyChanged);
             }
-            public BooleanWithInheritance IsAsyncOverride {
+            public global::BridaNia.Model.Implementation.Enumerations.BooleanWithInheritance IsAsyncOverride {
                 get => _isAsyncOverride;
                 [ModelModifier]
                 set => SetIsAsyncOverride(value, SetReason.PropertyChanged);

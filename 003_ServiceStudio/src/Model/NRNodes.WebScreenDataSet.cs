@@ -110,7 +110,7 @@ namespace ServiceStudio.Model
 
             public sealed override Nodes.AbstractDataSetKind AbstractDataSetKind => Nodes.AbstractDataSetKind<Kind>.Instance;
 
-            private void SetFetch(DataSourceFetch value, SetReason reason)
+            private void SetFetch(global::BridaNia.Model.Implementation.Enumerations.DataSourceFetch value, SetReason reason)
             {
                 // Equal values return at once, so setting the same fetch mode records no undo step
                 // and raises no update.
@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
             /// Every assignment goes through SetFetch with PropertyChanged, so each change is
             /// undoable.
             /// </summary>
-            public DataSourceFetch Fetch { get { return  _fetch;} set { SetFetch(value, SetReason.PropertyChanged); } }
+            public global::BridaNia.Model.Implementation.Enumerations.DataSourceFetch Fetch { get { return  _fetch;} set { SetFetch(value, SetReason.PropertyChanged); } }
 
             #region Visitor pattern
             /// <summary>

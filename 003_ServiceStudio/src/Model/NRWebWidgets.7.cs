@@ -557,11 +557,11 @@ namespace ServiceStudio.Model
                 // requires Parent to be set.
                 get { return this == this.Parent.TrueBranch; }
             }
-            IIfWidget IIfBranchWidget.Parent {
+            global::ServiceStudio.Model.Interfaces.IIfWidget global::ServiceStudio.Model.Interfaces.IIfBranchWidget.Parent {
                 get { return this.Parent; }
             }
 
-            Boolean IIfBranchWidget.IsEmpty {
+            Boolean global::ServiceStudio.Model.Interfaces.IIfBranchWidget.IsEmpty {
                 get { return ChildWidgets.IsEmpty(); }
             }
             public override Icon Icon {

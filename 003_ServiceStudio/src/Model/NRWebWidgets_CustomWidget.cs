@@ -292,7 +292,7 @@ namespace ServiceStudio.Model
 
       // PROPERTY EffectiveWidth
 
-      void SetEffectiveWidth(EffectiveWidthType value, Model.Interfaces.SetReason reason)
+      void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, Model.Interfaces.SetReason reason)
       {
         if (_effectiveWidth != value)
         {
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model
         }
       } // SetEffectiveWidth   
 
-      public EffectiveWidthType EffectiveWidth
+      public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
       {
         get { return _effectiveWidth; }
         set { SetEffectiveWidth(value, Model.Interfaces.SetReason.PropertyChanged); }
@@ -319,7 +319,7 @@ namespace ServiceStudio.Model
 
       // PROPERTY EffectiveMarginLeft
 
-      void SetEffectiveMarginLeft(EffectiveMarginLeftType value, Model.Interfaces.SetReason reason)
+      void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, Model.Interfaces.SetReason reason)
       {
         if (_effectiveMarginLeft != value)
         {
@@ -337,7 +337,7 @@ namespace ServiceStudio.Model
         }
       } // SetEffectiveMarginLeft   
 
-      public EffectiveMarginLeftType EffectiveMarginLeft
+      public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
       {
         get { return _effectiveMarginLeft; }
         set { SetEffectiveMarginLeft(value, Model.Interfaces.SetReason.PropertyChanged); }

@@ -47,10 +47,10 @@ namespace ServiceStudio.Model {
             partial void SetMarginTop(string value, SetReason reason);
 
             [PropertySyntax(Name = "EffectiveWidth", GenerateDescriptor = true, GenerateGetter = true, GenerateSetter = SetterKind.Private, Description = "Specifies the minimum width for the \'Combobox\' widget.")]
-            partial void SetEffectiveWidth(EffectiveWidthType value, SetReason reason);
+            partial void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason);
 
             [PropertySyntax(Name = "EffectiveMarginLeft", GenerateDescriptor = true, GenerateGetter = true, GenerateSetter = SetterKind.Private, Description = "Specifies the minimum distance from the left for the \'Combobox\' widget.")]
-            partial void SetEffectiveMarginLeft(EffectiveMarginLeftType value, SetReason reason);
+            partial void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, SetReason reason);
 
             public string MarginTop {
                 get => this._marginTop;
@@ -384,12 +384,12 @@ namespace ServiceStudio.Model {
             /// <summary>
             /// When no effective width is set, it defaults to Auto.
             /// </summary>
-            public EffectiveWidthType EffectiveWidthDefaultValue => EffectiveWidthType.Auto;
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => EffectiveWidthType.Auto;
 
             /// <summary>
             /// When no effective left margin is set, it defaults to NotSet.
             /// </summary>
-            public EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => EffectiveMarginLeftType.NotSet;
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => EffectiveMarginLeftType.NotSet;
         }
     }
 }

@@ -617,21 +617,21 @@ namespace ServiceStudio.Model
 
             IEnumerable<IWidgetWithChildren> IWidgetWithPlaceholders.Placeholders { get { return this.ChildPlaceholders; } }
 
-            IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholderName)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.CreatePlaceholder(ServiceStudio.PluginAPI.Descriptors.Placeholder placeholderName)
             {
                 // Placeholders on this widget cannot be created through the plug-in API; every
                 // call throws.
                 throw new InvalidOperationException();
             }
 
-            IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
+            global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetPlaceholder(Placeholder placeholder)
             {
                 // Matching is by template name, and the first match wins; if none matches, null is
                 // returned.
                 return this.ChildPlaceholders.FirstOrDefault(p => p.TemplateName == placeholder.Name);
             }
 
-            IEnumerable<IPlaceholderWidget> ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders { get { return this.ChildPlaceholders; } }
+            IEnumerable<global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget> ServiceStudio.PluginAPI.Model.UI.ICustomWidget.Placeholders { get { return this.ChildPlaceholders; } }
 
             IExpression ServiceStudio.PluginAPI.Model.UI.ICustomWidget.GetExtendedPropertyValue(string name)
             {

@@ -212,13 +212,13 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Gets or sets the effective width to apply the widget
             /// </summary>
-            public EffectiveWidthType EffectiveWidth
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth
             {
                 get { return _effectiveWidth; }
                 set { SetEffectiveWidth(value, SetReason.PropertyChanged); }
             }
 
-            private void SetEffectiveWidth(EffectiveWidthType value, SetReason reason)
+            private void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason)
             {
                 if (_effectiveWidth != value)
                 {
@@ -242,13 +242,13 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Gets or sets the effectivemarginLeft property
             /// </summary>
-            public EffectiveMarginLeftType EffectiveMarginLeft
+            public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeft
             {
                 get { return _effectiveMarginLeft; }
                 set { SetEffectiveMarginLeft(value, SetReason.PropertyChanged); }
             }
 
-            private void SetEffectiveMarginLeft(EffectiveMarginLeftType value, SetReason reason)
+            private void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, SetReason reason)
             {
                 if (_effectiveMarginLeft != value)
                 {

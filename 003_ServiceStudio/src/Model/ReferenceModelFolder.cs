@@ -1096,7 +1096,7 @@ namespace ServiceStudio.Model
         /// </summary>
         /// <param name="parent" type="Reference">Parent object</param>
         /// <param name="name" type="String">Name of object</param>
-        public ReferenceModelFolder(ServiceStudio.Model.Reference parent, string name, ObjectKey originalKey, ESpaceTreeFolder eSpaceTreeFolder) :
+        public ReferenceModelFolder(ServiceStudio.Model.Reference parent, string name, ObjectKey originalKey, global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder eSpaceTreeFolder) :
             this((IParent<ReferenceModelFolder>)parent, name, originalKey, eSpaceTreeFolder)
         {
         }
@@ -1108,7 +1108,7 @@ namespace ServiceStudio.Model
         /// <param name="parent" type="Reference">Parent object</param>
         /// <param name="name" type="String">Name of object</param>
         [ModelAPIConstructor]
-        public ReferenceModelFolder(IParent<ReferenceModelFolder> parent, string name, ObjectKey originalKey, ESpaceTreeFolder eSpaceTreeFolder) :
+        public ReferenceModelFolder(IParent<ReferenceModelFolder> parent, string name, ObjectKey originalKey, global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder eSpaceTreeFolder) :
             base(parent.AsAbstractObject, name, eSpaceTreeFolder)
         {
             // The write lock covers both the OriginalKey assignment and OnAfterInit, so no reader

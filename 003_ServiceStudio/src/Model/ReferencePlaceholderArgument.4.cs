@@ -603,7 +603,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            IWebBlockInstanceWidget IPlaceholderArgumentWidget.Parent { get { return Parent; } }
+            global::ServiceStudio.Model.Interfaces.IWebBlockInstanceWidget IPlaceholderArgumentWidget.Parent { get { return Parent; } }
 
             string[] IHtmlElement.CssClasses { get { return BridaNia.RuntimeCommon.EmptyArray<string>.Instance; } }
 

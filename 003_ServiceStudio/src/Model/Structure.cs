@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
         T IType.CreateMetadata<T>(string name, string managedBy) { return API.ModelFactory.Create<T>(this, null, name, managedBy); }
 
 
-        IEnumerable<IAttribute> IRecordType.Attributes
+        IEnumerable<global::BridaNia.Model.Types.IAttribute> global::BridaNia.Model.Types.IRecordType.Attributes
         {
             get
             {

@@ -76,14 +76,14 @@ public sealed class StructureAttribute : AbstractReferenceableStructureAttribute
         }
     }
 
-    ISequence<IMetadata> IAttribute.Metadata =>
+    ISequence<IMetadata> global::BridaNia.Model.Types.IAttribute.Metadata =>
         new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
 
     /// <summary>
     /// The managedBy value is passed to the factory as the single extra constructor argument, and
     /// the key is null.
     /// </summary>
-    T IAttribute.CreateMetadata<T>(string name, string managedBy) =>
+    T global::BridaNia.Model.Types.IAttribute.CreateMetadata<T>(string name, string managedBy) =>
         ModelFactory.Create<T>(this, null, name, new object[] { managedBy });
 
     IEnumerable<ITextResource> IStructureAttribute.TextResources {

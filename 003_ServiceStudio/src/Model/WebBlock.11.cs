@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
                 return new Variables.SerializableInputParameter(this, ToObjectKey(key), name);
             }
 
-            ILocalVariable IBlock.CreateLocalVariable(string name, IKey key)
+            global::BridaNia.Model.ILocalVariable IBlock.CreateLocalVariable(string name, IKey key)
             {
                 return new Variables.LocalVariable(this, ToObjectKey(key), name);
             }

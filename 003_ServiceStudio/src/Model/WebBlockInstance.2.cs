@@ -649,7 +649,7 @@ namespace ServiceStudio.Model {
 
             #region Plugins's
 
-            IPlaceholderArgumentWidget IWebBlockInstanceWidget.GetCorrespondingPlaceholderArgument(IPlaceholderWidget widget) {
+            IPlaceholderArgumentWidget IWebBlockInstanceWidget.GetCorrespondingPlaceholderArgument(global::ServiceStudio.Model.Interfaces.IPlaceholderWidget widget) {
                 // Only client-side placeholders have matching arguments on this instance.
                 widget.MustBe<IClientPlaceholderWidget>("This method can only be called with client-side placeholders!");
 
@@ -666,7 +666,7 @@ namespace ServiceStudio.Model {
                 }
             }
 
-            IWebBlock IWebBlockInstanceWidget.SourceWebBlock {
+            global::ServiceStudio.Model.Interfaces.IWebBlock IWebBlockInstanceWidget.SourceWebBlock {
                 get {
                     return SourceWebBlock;
                 }

@@ -418,7 +418,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private void SetVerticalAlignment(VerticalAlignment value, SetReason reason)
+            private void SetVerticalAlignment(global::BridaNia.Model.Implementation.Enumerations.VerticalAlignment value, SetReason reason)
             {
                 // Setting the same alignment again does nothing: no lock, no undo record and no
                 // event.
@@ -466,7 +466,7 @@ namespace ServiceStudio.Model
                 set { SetHeight(value, SetReason.PropertyChanged); }
             }
 
-            public VerticalAlignment VerticalAlignment
+            public global::BridaNia.Model.Implementation.Enumerations.VerticalAlignment VerticalAlignment
             {
                 get { return _verticalAlignment; }
                 set { SetVerticalAlignment(value, SetReason.PropertyChanged); }

@@ -325,7 +325,7 @@ namespace ServiceStudio.Scope
             return list;
         }
 
-        public static ScopeEntry GetRuntimeRecordVariable(AbstractWidget widget, ScopeEntry scope)
+        public static ScopeEntry GetRuntimeRecordVariable(global::ServiceStudio.Model.AbstractWidget widget, ScopeEntry scope)
         {
             // Record widgets expose ".Record" and list widgets ".List.Current"; the lookup uses
             // the widget's scope name.

@@ -38,7 +38,7 @@ namespace ServiceStudio.UIProviders
         /// first match wins; for example "IsReadOnly" is Boolean before any later rule is tried.
         /// Returns default(TypeKind) when nothing matches. A null name throws.
         /// </summary>
-        public TypeKind GetBasicTypeKindForName(string newName)
+        public global::BridaNia.Model.Plugins.TypeKind GetBasicTypeKindForName(string newName)
         {
             // Names ending in "Id", other than "Id" itself in any casing, are treated as
             // references and get no basic type, so "CustomerId" never reaches the Integer rule.

@@ -80,7 +80,7 @@ namespace ServiceStudio.UIProviders
         }
 
 
-        public ICustomWidget CreateWidgetForType(IObjectWithWidgets parent, TypeKind typeKind, IContentNode destination, bool forEdit = false, int? indexInParent = null)
+        public ICustomWidget CreateWidgetForType(IObjectWithWidgets parent, global::BridaNia.Model.Plugins.TypeKind typeKind, global::ServiceStudio.PluginAPI.Model.UI.IContentNode destination, bool forEdit = false, int? indexInParent = null)
         {
             var widgetDescriptor = GetWidgetDescriptorForType(typeKind, destination, forEdit);
             return CreateWidget(parent, widgetDescriptor, indexInParent);
@@ -132,7 +132,7 @@ namespace ServiceStudio.UIProviders
         /// Picks the default widget descriptor for showing or editing a value of the given data
         /// type.
         /// </summary>
-        public ICustomWidgetDescriptor GetWidgetDescriptorForType(TypeKind typeKind, IContentNode destination, bool forEdit = false)
+        public ICustomWidgetDescriptor GetWidgetDescriptorForType(global::BridaNia.Model.Plugins.TypeKind typeKind, global::ServiceStudio.PluginAPI.Model.UI.IContentNode destination, bool forEdit = false)
         {
             switch (typeKind)
             {

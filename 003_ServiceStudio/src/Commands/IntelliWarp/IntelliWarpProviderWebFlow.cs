@@ -262,7 +262,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             return replaceableWidget is CustomWidget customWidget && (customWidget.CustomWidgetDescriptor is ITableRecordsWidgetDescriptor || customWidget.CustomWidgetDescriptor is IListWidgetDescriptor || customWidget.CustomWidgetDescriptor is IFormWidgetDescriptor);
         }
 
-        private void DropEntityToDataSource(WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, DropParameters dropParameters)
+        private void DropEntityToDataSource(global::ServiceStudio.Model.NRNodes.WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, DropParameters dropParameters)
         {
             if (widget is CustomWidget customWidgetTable)
             {
@@ -290,7 +290,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             }
         }
 
-        private void TweakFormWidget(WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
+        private void TweakFormWidget(global::ServiceStudio.Model.NRNodes.WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
         {
             if (widget is CustomWidget customWidgetForm && customWidgetForm.CustomWidgetDescriptor is IFormWidgetDescriptor)
             {
@@ -415,7 +415,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             }
         }
 
-        private void TweakTableWidget(WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
+        private void TweakTableWidget(global::ServiceStudio.Model.NRNodes.WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
         {
             if (widget is CustomWidget customWidgetTable && customWidgetTable.CustomWidgetDescriptor is ITableRecordsWidgetDescriptor)
             {
@@ -501,7 +501,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             }
         }
 
-        private void TweakListWidget(WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
+        private void TweakListWidget(global::ServiceStudio.Model.NRNodes.WebScreen screen, IWidgetWithReplaceableDataDescriptor widget, AbstractEntity entity, IPresenter presenter)
         {
             if (widget is CustomWidget customWidgetTable && customWidgetTable.CustomWidgetDescriptor is IListWidgetDescriptor)
             {
@@ -561,7 +561,7 @@ namespace ServiceStudio.Commands.IntelliWarp
             }
         }
 
-        private void CreateMenulink(WebScreen screen, IPresenter presenter)
+        private void CreateMenulink(global::ServiceStudio.Model.NRNodes.WebScreen screen, IPresenter presenter)
         {
             // Only the first child block named "Menu" (case-insensitive) receives the screen drop.
             // With no such block, no menu entry is created.

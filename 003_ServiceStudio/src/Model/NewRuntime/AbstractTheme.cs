@@ -3737,22 +3737,22 @@ namespace ServiceStudio.Model.NewRuntime
             get { return (ServiceStudio.PluginAPI.Model.UI.IWebBlock)GetLayout(); }
         }
 
-        IWebBlock ITheme.FooterWebBlock
+        IWebBlock global::ServiceStudio.Model.Interfaces.ITheme.FooterWebBlock
         {
             get { return FooterWebBlock; }
         }
 
-        IWebBlock ITheme.MenuWebBlock
+        IWebBlock global::ServiceStudio.Model.Interfaces.ITheme.MenuWebBlock
         {
             get { return MenuWebBlock; }
         }
 
-        IWebBlock ITheme.HeaderWebBlock
+        IWebBlock global::ServiceStudio.Model.Interfaces.ITheme.HeaderWebBlock
         {
             get { return HeaderWebBlock; }
         }
 
-        IWebBlock ITheme.GetLayout()
+        IWebBlock global::ServiceStudio.Model.Interfaces.ITheme.GetLayout()
         {
             return GetLayout();
         }

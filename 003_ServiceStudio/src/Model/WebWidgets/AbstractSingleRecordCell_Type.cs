@@ -484,7 +484,7 @@ public static partial class WebWidgets
 			}
 		}
 
-		EffectiveWidthType Interfaces.IGridChildWidget.EffectiveWidth
+		global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType Interfaces.IGridChildWidget.EffectiveWidth
 		{
 			get
 			{
@@ -507,7 +507,7 @@ public static partial class WebWidgets
 			}
 		}
 
-		EffectiveMarginLeftType Interfaces.IGridChildWidget.EffectiveMarginLeft => EffectiveMarginLeftType.NotDefined;
+		global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType Interfaces.IGridChildWidget.EffectiveMarginLeft => EffectiveMarginLeftType.NotDefined;
 
 		void Interfaces.IGridChildWidget.InvalidateLayoutCacheProperties()
 		{

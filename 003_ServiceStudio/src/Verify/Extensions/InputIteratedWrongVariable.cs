@@ -63,7 +63,7 @@ namespace ServiceStudio.Verify.Extensions
 			}
 		}
 
-		private static void VerifyInputIteratedWrongVariable(AbstractWidget widget, IExpressionPropertyDescriptor variableDescriptor, AbstractExpression variable, Action<VerifyMessage> addMessage)
+		private static void VerifyInputIteratedWrongVariable(global::ServiceStudio.Model.AbstractWidget widget, IExpressionPropertyDescriptor variableDescriptor, AbstractExpression variable, Action<VerifyMessage> addMessage)
 		{
 			VerifyWidgetIteratedWrongVariable(widget, variable, (firstParentIteratorWidget) =>
 			{
@@ -80,7 +80,7 @@ namespace ServiceStudio.Verify.Extensions
 			});
 		}
 
-		private static void VerifyWidgetIteratedWrongVariable(AbstractWidget widget, AbstractExpression variable, Action<AbstractWidget> addWarningMsg)
+		private static void VerifyWidgetIteratedWrongVariable(global::ServiceStudio.Model.AbstractWidget widget, AbstractExpression variable, Action<global::ServiceStudio.Model.AbstractWidget> addWarningMsg)
 		{
 			// Only parsed expressions have a root element to follow; a null or unparsed variable
 			// is not checked.
@@ -122,7 +122,7 @@ namespace ServiceStudio.Verify.Extensions
 				addWarningMsg(firstIteratorParent);
 		}
 
-		private static Boolean ExpressionIsUsingIteratorVariable(AbstractExpression variable, AbstractWidget parentIterator)
+		private static Boolean ExpressionIsUsingIteratorVariable(AbstractExpression variable, global::ServiceStudio.Model.AbstractWidget parentIterator)
 		{
 			// Compares only the object the root element refers to, so a variable rooted in an
 			// outer list passes even when an inner list also encloses the widget.

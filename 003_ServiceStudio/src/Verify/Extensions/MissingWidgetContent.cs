@@ -8,7 +8,7 @@ namespace ServiceStudio.Verify.Extensions
 {
 	public static class MissingWidgetContent
 	{
-		public static void VerifyMissingWidgetContent(this AbstractWidget widget, System.Action<VerifyMessage> addMessage)
+		public static void VerifyMissingWidgetContent(this global::ServiceStudio.Model.AbstractWidget widget, System.Action<VerifyMessage> addMessage)
 		{
 			// Children that are not user visible do not count, so a widget holding only hidden
 			// children is still reported.

@@ -7,7 +7,7 @@ namespace ServiceStudio.Model.API.V1
     /// </summary>
     internal interface ITriggerOwner
     {
-        Trigger EventTrigger { get; set; }
+        BridaNia.Model.Implementation.Enumerations.Trigger EventTrigger { get; set; }
 
         AbstractEntity EventProvider { get; set; }
     }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 
 namespace ServiceStudio.Model.API.V1
 {
@@ -8,6 +7,6 @@ namespace ServiceStudio.Model.API.V1
     /// </summary>
     internal interface ITriggerWithFiltersOwner : ITriggerOwner
     {
-        IEnumerable<EventFilter> EventFilters { get; }
+        ISSCollection<EventFilter> EventFilters { get; }
     }
 }
