@@ -18,6 +18,8 @@ using Avalonia.Controls;
 using Avalonia.Threading;
 using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml;
+using TextSelection = ServiceStudio.View.TextSelection;
+using ImageFileType = ServiceStudio.View.ImageFileType;
 
 namespace ServiceStudio.WebViewImplementation
 {

@@ -11,22 +11,13 @@ namespace ServiceStudio.WebViewImplementation
   /// hosting and keyboard actions. Layout and position values are only recorded here for the shell
   /// to read.
   /// </summary>
-  internal class DialogViewAdapter : ViewAdapter<IDialogViewModuleReact>, IViewWithCustomDimensions, IViewWithExtendedControls, IViewWithCustomPosition, IScreenshotableView, IExportableToImageView, IDialogView
+  internal partial class DialogViewAdapter : ViewAdapter<IDialogViewModuleReact>, IViewWithCustomDimensions, IViewWithExtendedControls, IViewWithCustomPosition, IScreenshotableView, IExportableToImageView, IDialogView
   {
     private bool keyPressHandlerAdded;
     private Action escapeAction;
     private Action defaultAction;
     private Action helpAction;
     private ShortcutKey[] defaultActionShortcuts;
-
-    public DialogViewAdapter(DialogView view) : base(view) { }
-
-    public DialogViewAdapter(IDialogViewModuleReact module, string viewName = null) : base(module, viewName) { }
-
-    public IDialogView View
-    {
-      get { return this; }
-    }
 
     public bool ShowPopIn { get; set; }
 
@@ -156,62 +147,6 @@ namespace ServiceStudio.WebViewImplementation
       }
 
       return false;
-    }
-
-    public event DialogViewGetBannerInfoEventHandler GetBannerInfo
-    {
-      add { this.Component.GetBannerInfo += value; }
-      remove { this.Component.GetBannerInfo -= value; }
-    }
-
-    public event DialogViewBannerDismissedEventHandler BannerDismissed
-    {
-      add { this.Component.BannerDismissed += value; }
-      remove { this.Component.BannerDismissed -= value; }
-    }
-
-    public event DialogViewGetFooterActionsEventHandler GetFooterActions
-    {
-      add { this.Component.GetFooterActions += value; }
-      remove { this.Component.GetFooterActions -= value; }
-    }
-
-    public event DialogViewFooterActionTriggeredEventHandler FooterActionTriggered
-    {
-      add { this.Component.FooterActionTriggered += value; }
-      remove { this.Component.FooterActionTriggered -= value; }
-    }
-
-    public bool IsNativeDragDropDisabled
-    {
-      get { return this.Component.IsNativeDragDropDisabled; }
-      set { this.Component.IsNativeDragDropDisabled = value; }
-    }
-
-    public DialogType Type
-    {
-      get { return this.Component.Type; }
-      set { this.Component.Type = value; }
-    }
-
-    public void SetInnerView(string innerViewName)
-    {
-      this.Component.SetInnerView(innerViewName);
-    }
-
-    public void RefreshBanner()
-    {
-      this.Component.RefreshBanner();
-    }
-
-    public void RefreshFooter()
-    {
-      this.Component.RefreshFooter();
-    }
-
-    public void SetFooterActionStatus(string id, bool isEnabled)
-    {
-      this.Component.SetFooterActionStatus(id, isEnabled);
     }
 
     string IWebView.ViewName

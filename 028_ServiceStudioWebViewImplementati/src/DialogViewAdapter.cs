@@ -47,7 +47,7 @@ namespace ServiceStudio.WebViewImplementation
     /// Adapter that exposes a dialog module through IDialogView. Every member is forwarded to
     /// Component, and the adapter keeps no state.
     /// </summary>
-    class DialogViewAdapter : ViewAdapter<IDialogViewModuleReact>, IDialogView
+    partial class DialogViewAdapter : ViewAdapter<IDialogViewModuleReact>, IDialogView
     {
         // Required for UI Designer
         public DialogViewAdapter(DialogView view) :

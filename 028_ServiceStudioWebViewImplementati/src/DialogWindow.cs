@@ -28,6 +28,7 @@ using ServiceStudio.WebViewImplementation.Framework;
 using ServiceStudio.WebViewImplementation.ContextualDispatcher;
 using FrameProps = ContextualDispatcher.FrameProps;
 using PointerTarget = ServiceStudio.View.PointerTarget;
+using ImageFileType = ServiceStudio.View.ImageFileType;
  
 namespace ServiceStudio.WebViewImplementation;
 

@@ -1,5 +1,6 @@
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
+using ImageFileType = ServiceStudio.View.ImageFileType;
 
 namespace ServiceStudio.WebViewImplementation
 {

@@ -10,7 +10,7 @@ namespace ServiceStudio.WebViewImplementation
     /// <summary>
     /// This type adds nothing to DialogConfiguration, so the base settings apply.
     /// </summary>
-    class LanguageInputViewDialogConfiguration : DialogConfiguration
+    partial class LanguageInputViewDialogConfiguration : DialogConfiguration
     {
     }
     #endregion

@@ -158,7 +158,7 @@ new("breadcrumbItems", BreadcrumbItems)];
 /// <summary>
 /// Simple dialog configuration.
 /// </summary>
-internal class TranslationsEditorViewDialogConfiguration: Framework.DialogConfiguration {}
+internal partial class TranslationsEditorViewDialogConfiguration: Framework.DialogConfiguration {}
 /// <summary>
 /// Encapsulates the <see cref="ITranslationsEditorViewModuleReact"/> implementation
 /// to <see cref="ITranslationsEditorView"/> interface representation.

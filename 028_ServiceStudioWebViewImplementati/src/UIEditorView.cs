@@ -1,6 +1,8 @@
 using ReactViewControl;
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
+using RelativePosition = ServiceStudio.View.RelativePosition;
+using ImageFileType = ServiceStudio.View.ImageFileType;
 
 namespace ServiceStudio.WebViewImplementation
 {

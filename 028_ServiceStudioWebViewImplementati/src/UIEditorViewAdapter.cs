@@ -5,6 +5,8 @@ namespace ServiceStudio.WebViewImplementation {
   using ServiceStudio.View;
   using ServiceStudio.WebViewImplementation.Framework;
   using WebViewControl;
+  using RelativePosition = ServiceStudio.View.RelativePosition;
+  using ImageFileType = ServiceStudio.View.ImageFileType;
 
   /// <summary>
   /// Wraps the module so callers see one view object. Events and properties are forwarded to the

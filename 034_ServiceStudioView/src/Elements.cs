@@ -178,10 +178,6 @@ namespace ServiceStudio.View
     {
         Top, Bottom
     }
-    public enum VoluntaryFeedbackTab
-    {
-        ReportIssue, SendFeedback
-    }
     public enum WidgetErrorState
     {
         None,

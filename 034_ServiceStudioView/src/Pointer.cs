@@ -1,6 +1,6 @@
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.ScriptNodes;
+using static ServiceStudio.Model.ScriptNodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

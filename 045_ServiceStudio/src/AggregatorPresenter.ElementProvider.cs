@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Merge;

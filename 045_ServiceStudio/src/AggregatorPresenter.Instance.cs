@@ -2,7 +2,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.WeakReferences;
 using System;

@@ -2,7 +2,7 @@ using BridaNia.FrameworkExtensions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter;

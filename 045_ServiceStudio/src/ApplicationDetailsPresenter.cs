@@ -6,7 +6,7 @@ using ServiceStudio;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.Commands.AddRemoveReferencesCommands;
+using static ServiceStudio.Presenter.Commands.AddRemoveReferencesCommands;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;

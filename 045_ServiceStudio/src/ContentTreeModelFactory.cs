@@ -4,7 +4,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.View;
 using CssProperty = ServiceStudio.Model.HtmlModel.CssProperty;
 

@@ -5,7 +5,7 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.EditData;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;

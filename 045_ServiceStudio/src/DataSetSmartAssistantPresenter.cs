@@ -9,7 +9,7 @@ using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework.Concurrency;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.AI.NaturalLanguage;
 using ServiceStudio.PluginAPI.Suggestions;

@@ -3,12 +3,12 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry.Data;
-using ServiceStudio.Telemetry.SSTelemetry;
+using static ServiceStudio.Telemetry.SSTelemetry;
 
 /// <summary>
 /// Compares a module with the manifest of its last published package and keeps a message describing the change found.

@@ -1,9 +1,9 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Merge.DoublePresenter;

@@ -5,7 +5,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;

@@ -3,7 +3,7 @@ using System;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;

@@ -1,4 +1,5 @@
 using static StyleSheetGenerator;
+using FontFamily = StyleSheetGenerator.FontFamily;
 
 internal static class FontFamilyExtensions
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ScriptFlows;
+using static ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Presenter;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.EntityActions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;

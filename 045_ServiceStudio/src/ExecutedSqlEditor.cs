@@ -6,7 +6,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;

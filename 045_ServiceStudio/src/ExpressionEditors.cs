@@ -3,7 +3,7 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;

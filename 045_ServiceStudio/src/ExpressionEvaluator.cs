@@ -9,7 +9,7 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 
 internal class ExpressionEvaluator : ExpressionElementVisitor

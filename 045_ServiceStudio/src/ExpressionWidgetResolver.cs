@@ -6,7 +6,7 @@ using ServiceStudio.Model.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.FeatureManagement;
 using System.Net;

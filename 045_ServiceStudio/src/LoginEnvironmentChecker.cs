@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using BridaNia.Communication;
-using BridaNia.Communication.Identity.HostInfo;
+using static BridaNia.Communication.Identity.HostInfo;
 using BridaNia.Communication.Rest;
 using BridaNia.Communication.Rest.Exceptions;
 using BridaNia.RuntimeCommon;

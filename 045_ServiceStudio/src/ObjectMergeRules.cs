@@ -1,8 +1,8 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NREvents;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NREvents;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.NRNodes.WebScreen;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;

@@ -1,6 +1,6 @@
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using System.Text;

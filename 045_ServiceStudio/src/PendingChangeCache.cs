@@ -9,7 +9,7 @@ using ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using static ServiceStudio.CrashAPI.ExecutionExtensions;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.View;
 using static BridaNia.RuntimeCommon.StringUtils;
 using BridaNia.RuntimeCommon;

@@ -4,6 +4,8 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.View;
 using System;
+using PropertyType = BridaNia.Model.Plugins.PropertyType;
+using TypeKind = BridaNia.RuntimeCommon.TypeKind;
 
 /// <summary>
 /// Maps designer property values of any supported type onto a PropertyValue with a single kind and

@@ -8,7 +8,7 @@ using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using NewRuntime = ServiceStudio.Model.NewRuntime;

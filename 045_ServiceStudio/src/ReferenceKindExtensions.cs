@@ -1,7 +1,7 @@
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.View;
 using NewRuntime = ServiceStudio.Model.NewRuntime;

@@ -26,6 +26,7 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Applications;
 using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.ObjectKeys;
+using IApplication = BridaNia.Model.Applications.IApplication;
 
 internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPresenter, IContext, IBaseTopLevelPresenterWithPublishSupport, IBaseTopLevelPresenter, ICommandTarget, IBasePresenter, ICustomTelemetryProvider, IDisposable, ITelemetryInteractionProvider
 {

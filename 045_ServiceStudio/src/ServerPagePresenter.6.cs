@@ -12,7 +12,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Commands.ApplicationCommands;
+using static ServiceStudio.Presenter.Commands.ApplicationCommands;
 using ServiceStudio.ServerCommunications;
 
 internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPagePresenter, ServiceStudio.Presenter.ITopLevelPresenter, ServiceStudio.PluginAPI.Model.IContext, ServiceStudio.ServerCommunications.IBaseTopLevelPresenterWithPublishSupport, ServiceStudio.Presenter.IBaseTopLevelPresenter, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Presenter.IBasePresenter, ServiceStudio.Common.Observability.ICustomTelemetryProvider, System.IDisposable, ITelemetryInteractionProvider

@@ -1,5 +1,5 @@
 using System;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.Presenter.Editors;

@@ -2,7 +2,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.View;
 

@@ -1,7 +1,7 @@
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Presenter;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;

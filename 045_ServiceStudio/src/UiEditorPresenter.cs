@@ -22,7 +22,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ServerCommunications.API;

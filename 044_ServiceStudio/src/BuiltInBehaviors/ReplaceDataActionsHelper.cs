@@ -1,7 +1,7 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
  
 namespace ServiceStudio.Commands;
 

@@ -1,9 +1,9 @@
 using System.Linq;
  
 using ServiceStudio.Model;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Commands
 {

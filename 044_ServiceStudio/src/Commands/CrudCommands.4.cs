@@ -10,12 +10,12 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
 using ServiceStudio.Model.DataTypes;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 

@@ -8,13 +8,13 @@ using ServiceStudio.Framework.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgetEvents;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Commands

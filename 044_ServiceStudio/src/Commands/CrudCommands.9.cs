@@ -4,13 +4,13 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Model;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands;

@@ -1,9 +1,9 @@
 using System;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands

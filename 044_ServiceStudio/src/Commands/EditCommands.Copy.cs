@@ -10,7 +10,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 using ServiceStudio.Presenter;
 

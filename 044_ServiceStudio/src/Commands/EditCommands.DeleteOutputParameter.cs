@@ -4,8 +4,8 @@ using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 
 #nullable enable

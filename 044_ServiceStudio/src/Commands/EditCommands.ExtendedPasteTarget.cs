@@ -2,13 +2,13 @@ using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 #nullable enable

@@ -14,12 +14,12 @@ using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 #nullable enable

@@ -7,7 +7,7 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

@@ -5,8 +5,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands

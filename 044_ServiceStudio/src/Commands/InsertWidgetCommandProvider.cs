@@ -9,9 +9,9 @@ namespace ServiceStudio.Commands
     using ServiceStudio.Framework.Commands;
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.WebWidgets;
+    using static ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Model.WebWidgets.Image;
-    using ServiceStudio.Model.WebWidgets.WebBlockInstance;
+    using static ServiceStudio.Model.WebWidgets.WebBlockInstance;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Presenter;
 

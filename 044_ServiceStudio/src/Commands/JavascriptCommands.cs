@@ -2,9 +2,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands

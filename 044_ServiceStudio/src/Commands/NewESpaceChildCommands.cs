@@ -4,9 +4,9 @@ using System.Linq;
 using ServiceStudio.Utility;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.TestFlows;
 using BridaNia.ObjectKeys;
 
 

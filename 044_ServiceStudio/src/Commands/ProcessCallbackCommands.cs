@@ -1,5 +1,5 @@
 using System.Linq;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

@@ -2,14 +2,14 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Properties;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Common;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Commands
 {

@@ -1,7 +1,7 @@
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Commands;
 

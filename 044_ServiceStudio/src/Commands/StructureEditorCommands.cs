@@ -1,6 +1,6 @@
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands

@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 
 namespace ServiceStudio.Commands;
 

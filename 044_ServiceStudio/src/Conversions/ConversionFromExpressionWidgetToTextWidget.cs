@@ -1,7 +1,7 @@
 using BridaNia.MetaModel;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using Flows = ServiceStudio.Model.Flows;
 using NRFlows = ServiceStudio.Model.NRFlows;
 

@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Conversions {
     /// <summary>

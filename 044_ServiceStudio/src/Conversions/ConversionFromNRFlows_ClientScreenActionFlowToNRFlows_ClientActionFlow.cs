@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Conversions {
     /// <summary>

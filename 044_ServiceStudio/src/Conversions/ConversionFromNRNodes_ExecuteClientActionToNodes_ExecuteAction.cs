@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using System;
 using System.Collections.Generic;
 

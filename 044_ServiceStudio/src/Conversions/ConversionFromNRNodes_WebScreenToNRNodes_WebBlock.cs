@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Conversions {
     /// <summary>

@@ -1,11 +1,11 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Signatures;
 using System;
 using System.Collections.Generic;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 
 namespace ServiceStudio.Conversions

@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Conversions {
     /// <summary>

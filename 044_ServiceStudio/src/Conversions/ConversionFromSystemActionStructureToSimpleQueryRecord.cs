@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Conversions;
 
 namespace ServiceStudio.Conversions

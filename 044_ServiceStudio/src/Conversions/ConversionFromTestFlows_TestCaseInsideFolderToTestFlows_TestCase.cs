@@ -1,6 +1,6 @@
 using ServiceStudio.Conversions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 
 namespace ServiceStudio.Conversions
 {

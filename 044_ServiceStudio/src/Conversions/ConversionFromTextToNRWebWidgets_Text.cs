@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 
 namespace ServiceStudio.Conversions
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Signatures;
 
 namespace ServiceStudio.Conversions

@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgetEvents;
 
 namespace ServiceStudio.Conversions
 {

@@ -3,7 +3,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Conversions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Conversions
 {

@@ -2,7 +2,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Common;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Conversions
 {

@@ -2,7 +2,7 @@ namespace ServiceStudio.Conversions
 {
     using ServiceStudio.Import;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
 
     /// <summary>
     /// Each sealed class here registers one permitted conversion from a referenced activity output

@@ -2,8 +2,8 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.DragDrop {

@@ -3,11 +3,11 @@ namespace ServiceStudio.DragDrop
     using System.Collections;
     using System.Linq;
 
-    using ServiceStudio.Model.NRFlows;
-    using ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.NRFlows;
+    using static ServiceStudio.Model.NRNodes;
     using ServiceStudio.Model.Properties;
-    using ServiceStudio.Model.ScriptFlows;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.ScriptFlows;
+    using static ServiceStudio.Model.Variables;
     using System;
     using System.Collections.Generic;
 
@@ -16,11 +16,11 @@ namespace ServiceStudio.DragDrop
     using ServiceStudio.Commands;
     using ServiceStudio.Commands.Properties;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.ScriptNodes;
+    using static ServiceStudio.Model.ScriptNodes;
     using ServiceStudio.Presenter;
     using ServiceStudio.Serialization;
 

@@ -10,7 +10,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Import;
 using ServiceStudio.Clone;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Implementation;
 using ContainerKind = ServiceStudio.Model.WebWidgets.Container.Kind;

@@ -4,7 +4,7 @@ using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using C5;
 using System.Linq;

@@ -1,9 +1,9 @@
 #region
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Presenter;
 using System.Linq;
 

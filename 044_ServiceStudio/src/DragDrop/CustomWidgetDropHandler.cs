@@ -2,14 +2,14 @@ using System;
 using System.Text;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 using System.Linq;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using BridaNia.Model;
 
 namespace ServiceStudio.DragDrop;

@@ -2,7 +2,7 @@
 
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -5,7 +5,7 @@ using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

@@ -6,7 +6,7 @@ using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
 using BridaNia.RuntimeCommon;

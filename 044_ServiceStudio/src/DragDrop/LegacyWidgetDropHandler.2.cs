@@ -6,13 +6,13 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Editors;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using Debug = System.Diagnostics.Debug;
-using ServiceStudio.BuiltInBehaviors.Providers.DataSourceOperationsProvider;
+using static ServiceStudio.BuiltInBehaviors.Providers.DataSourceOperationsProvider;
 using PluginApiWidgetData = ServiceStudio.PluginAPI.Model.IWidgetDataSource;
 
 namespace ServiceStudio.DragDrop

@@ -1,6 +1,6 @@
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.DragDrop {

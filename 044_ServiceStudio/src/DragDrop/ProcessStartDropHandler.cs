@@ -1,6 +1,6 @@
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.DragDrop {

@@ -1,9 +1,9 @@
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Properties;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Resources;
 using ServiceStudio.Presenter;

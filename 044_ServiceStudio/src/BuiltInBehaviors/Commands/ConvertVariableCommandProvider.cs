@@ -5,7 +5,7 @@ using ServiceStudio.Clone;
 using ServiceStudio.Commands;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.BuiltInBehaviors.Commands

@@ -3,10 +3,10 @@ namespace ServiceStudio.BuiltInBehaviors.Providers {
     using BridaNia.RuntimeCommon.Cryptography;
     using ServiceStudio.ModelFeatures;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
-    using ServiceStudio.Model.NRNodes;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.NRWebWidgets;
+    using static ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.NRWebWidgets;
     using Button = ServiceStudio.Model.WebWidgets.Button;
     using ListRecords = ServiceStudio.Model.WebWidgets.ListRecords;
     using WebPlaceholder = ServiceStudio.Model.WebWidgets.Placeholder;

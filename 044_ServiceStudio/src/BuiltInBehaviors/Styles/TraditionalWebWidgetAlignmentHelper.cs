@@ -1,7 +1,7 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
+using static ServiceStudio.Model.WebWidgets;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -2,7 +2,7 @@ using BridaNia.FrameworkExtensions;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 

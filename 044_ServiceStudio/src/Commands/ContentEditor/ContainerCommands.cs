@@ -4,7 +4,7 @@ using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,6 +1,6 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using System.Linq;
 

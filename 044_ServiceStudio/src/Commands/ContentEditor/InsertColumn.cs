@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.ContentEditor {

@@ -3,7 +3,7 @@ namespace ServiceStudio.Commands.ContentEditor
     using System.Collections.Generic;
     using System.Linq;
     using ServiceStudio.Framework.Commands;
-    using ServiceStudio.Model.WebWidgets;
+    using static ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Presenter;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace ServiceStudio.Commands.ContentEditor
 {
     using System.Collections.Generic;
-    using ServiceStudio.Model.WebWidgets;
+    using static ServiceStudio.Model.WebWidgets;
     using ServiceStudio.Presenter;
 
     /// <summary>

@@ -1,9 +1,9 @@
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using Linq = System.Linq;
 
 using InteractionType = ServiceStudio.Presenter.InteractionType;

@@ -1,6 +1,6 @@
 using System.Linq;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.ContentEditor

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Commands.ContentEditor
 {

@@ -1,5 +1,5 @@
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Editors;
 using ServiceStudio.PluginAPI.Services;

@@ -5,7 +5,7 @@ using ServiceStudio.Clone;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.ContentEditor

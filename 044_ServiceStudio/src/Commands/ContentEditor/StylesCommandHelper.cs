@@ -5,7 +5,7 @@ using ServiceStudio.BuiltInBehaviors.Styles;
 using ServiceStudio.Commands.ContentEditor;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;

@@ -3,7 +3,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.TableOperations;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 
 namespace ServiceStudio.Commands.ContentEditor;
 

@@ -1,7 +1,7 @@
 namespace ServiceStudio.Commands.FlowEditor
 {
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Presenter;
     using System;

@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Commands.FlowEditor
 {

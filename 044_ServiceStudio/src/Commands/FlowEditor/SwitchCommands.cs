@@ -1,5 +1,5 @@
 using ServiceStudio.Common;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 
 namespace ServiceStudio.Commands.FlowEditor
 {

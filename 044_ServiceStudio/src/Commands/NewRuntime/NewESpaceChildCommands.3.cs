@@ -1,7 +1,7 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.SystemClientActions;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.SystemClientActions;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Commands.NewRuntime
 { 

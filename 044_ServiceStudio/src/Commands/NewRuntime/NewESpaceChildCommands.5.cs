@@ -1,9 +1,9 @@
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 
 

@@ -7,8 +7,8 @@ using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Commands.Auxiliar;
 using ServiceStudio.Model.Interfaces;
 

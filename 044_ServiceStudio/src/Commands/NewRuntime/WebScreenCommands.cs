@@ -2,9 +2,9 @@ using System;
 
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Commands.Auxiliar;
 
 namespace ServiceStudio.Commands.NewRuntime

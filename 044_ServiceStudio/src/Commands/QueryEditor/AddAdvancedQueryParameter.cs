@@ -1,6 +1,6 @@
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using BridaNia.ServiceStudio.ShortcutKeys;

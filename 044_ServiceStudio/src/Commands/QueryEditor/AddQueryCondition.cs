@@ -1,8 +1,8 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using BridaNia.ServiceStudio.ShortcutKeys;
 

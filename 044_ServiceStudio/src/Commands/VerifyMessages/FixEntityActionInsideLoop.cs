@@ -8,8 +8,8 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Verify;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Links;
 
 namespace ServiceStudio.Commands.VerifyMessages
 {

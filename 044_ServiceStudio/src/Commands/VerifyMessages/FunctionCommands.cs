@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Verify;
 using System.Collections.Generic;

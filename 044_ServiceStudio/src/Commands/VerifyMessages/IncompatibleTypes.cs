@@ -5,7 +5,7 @@ using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Commands.VerifyMessages;
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Scope;
 using ServiceStudio.Verify;
 using ServiceStudio.Presenter;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.Verify;
 using ServiceStudio.Presenter;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Services;
 using System.Linq.Expressions;

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.DragDrop.NewRuntime;
 

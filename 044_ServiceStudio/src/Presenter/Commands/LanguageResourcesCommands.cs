@@ -10,7 +10,7 @@ using System.Linq;
 using ServiceStudio.Model;
 using System.ComponentModel;
 using System.Globalization;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using BridaNia.Model;
 using ServiceStudio.CrashAPI;
 using BridaNia.Internal.Db;

@@ -25,6 +25,7 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace ServiceStudio.Presenter {
     [PublicAPI]

@@ -14,7 +14,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.AddRemoveReferences;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Commands.FindCommands;
+using static ServiceStudio.Presenter.Commands.FindCommands;
 using ServiceStudio.Presenter.CompoundDataTypes;
 using ServiceStudio.Presenter.CrudWrappers;
 using ServiceStudio.Presenter.GuidanceSmartAssistant;

@@ -24,7 +24,7 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ESpacePortalWindowPresenter = ServiceStudio.Presenter.EsPortal.ESpacePortalWindowPresenter;
 using IApplicationPublisherPresenter = ServiceStudio.ServerCommunications.IApplicationPublisherPresenter;
 using LibraryDependencies = ServiceStudio.Presenter.AppSpace.LibraryDependencies;

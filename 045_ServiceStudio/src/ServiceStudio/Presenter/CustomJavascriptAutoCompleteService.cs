@@ -3,8 +3,8 @@ using ServiceStudio.View;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Interfaces;
 using BridaNia.ServiceStudio.JSAutoCompleteService;
 

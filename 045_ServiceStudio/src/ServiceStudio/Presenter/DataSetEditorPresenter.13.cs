@@ -9,9 +9,9 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.View;
 

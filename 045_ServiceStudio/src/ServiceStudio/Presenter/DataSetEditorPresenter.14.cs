@@ -2,13 +2,13 @@
 
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.View;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Presenter.Commands.DataSetEditorCommands;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Presenter.Commands.DataSetEditorCommands;
 using System.Collections.Generic;
 using System.Linq;
 

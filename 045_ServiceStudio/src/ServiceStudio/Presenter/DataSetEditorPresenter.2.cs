@@ -1,7 +1,7 @@
 using ServiceStudio.View;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
 using System.Collections.Generic;
 using System.Linq;

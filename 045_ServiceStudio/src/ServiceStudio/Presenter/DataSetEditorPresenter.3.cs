@@ -8,7 +8,7 @@ namespace ServiceStudio.Presenter {
     using ServiceStudio.Commands;
     using ServiceStudio.View;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     partial class DataSetEditorPresenter{
         DiagnosticsInfo IPendingStateProvider.CreatePendingState()
         {

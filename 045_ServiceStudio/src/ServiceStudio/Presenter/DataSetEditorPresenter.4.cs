@@ -6,7 +6,7 @@ using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.EditData;
 using BridaNia.RuntimeCommon;

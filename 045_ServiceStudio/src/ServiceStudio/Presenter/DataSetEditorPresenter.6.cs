@@ -2,15 +2,15 @@ using ServiceStudio.Commands;
 using ServiceStudio.Commands.DataSets;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ServiceStudio.Model.BasicTypes;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.DataSetOperations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 

@@ -1,7 +1,7 @@
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using BridaNia.Model.Implementation.Enumerations;

@@ -15,7 +15,7 @@ using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
-using ServiceStudio.Presenter.Commands.DebuggerCommands;
+using static ServiceStudio.Presenter.Commands.DebuggerCommands;
 using ServiceStudio.Model;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model.Interfaces;

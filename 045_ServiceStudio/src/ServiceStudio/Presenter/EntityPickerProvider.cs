@@ -1,6 +1,6 @@
 using ServiceStudio.Commands;
-using ServiceStudio.Commands.CrudCommands;
-using ServiceStudio.Commands.EntityCommands;
+using static ServiceStudio.Commands.CrudCommands;
+using static ServiceStudio.Commands.EntityCommands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;

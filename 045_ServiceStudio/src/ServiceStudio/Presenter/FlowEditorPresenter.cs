@@ -1,7 +1,7 @@
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.View;
 using BridaNia.Model.Logic.Nodes;
@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Common.FeatureManagement;
 using System.Text.RegularExpressions;
 using System.Threading;

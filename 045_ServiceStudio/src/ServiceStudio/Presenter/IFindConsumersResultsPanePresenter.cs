@@ -3,8 +3,6 @@ using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter
 {
-    public delegate void StatusChangedEventHandler();
-
     /// <summary>
     /// Holds find-consumers results and shows them as data grid rows.
     /// </summary>

@@ -1,6 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.View;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.UserSettings.Settings;
+using static ServiceStudio.UserSettings.Settings;
 using ServiceStudio.Model;
 using ServiceStudio.View;
 

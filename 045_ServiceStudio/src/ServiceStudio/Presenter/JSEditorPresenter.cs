@@ -12,10 +12,10 @@ namespace ServiceStudio.Presenter
   using ServiceStudio.Common;
   using ServiceStudio.Model;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.Model.NRFlows;
-  using ServiceStudio.Model.NRNodes;
+  using static ServiceStudio.Model.NRFlows;
+  using static ServiceStudio.Model.NRNodes;
   using ServiceStudio.Model.PropertyDescriptors;
-  using ServiceStudio.Model.Variables;
+  using static ServiceStudio.Model.Variables;
   using ServiceStudio.Presenter.Commands;
   using ServiceStudio.Presenter.LanguageValidators;
   using ServiceStudio.UserSettings;

@@ -9,9 +9,9 @@ namespace ServiceStudio.Presenter
   using ServiceStudio.Commands;
   using ServiceStudio.Model;
   using ServiceStudio.Model.Interfaces;
-  using ServiceStudio.Model.NRFlows;
-  using ServiceStudio.Model.NRNodes;
-  using ServiceStudio.Model.Variables;
+  using static ServiceStudio.Model.NRFlows;
+  using static ServiceStudio.Model.NRNodes;
+  using static ServiceStudio.Model.Variables;
   using ServiceStudio.View;
 
   /// <summary>

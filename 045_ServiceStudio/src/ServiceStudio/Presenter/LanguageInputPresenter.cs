@@ -10,7 +10,7 @@ using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Presenter.Commands.FindCommands;
+using static ServiceStudio.Presenter.Commands.FindCommands;
 using static ServiceStudio.Presenter.Commands.PropertiesCommands;
 using ServiceStudio.Presenter.LanguageValidators;
 using ServiceStudio.Scope;

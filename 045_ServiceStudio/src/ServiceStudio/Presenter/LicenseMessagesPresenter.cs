@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using ServiceStudio.Presenter.Commands.ServiceCenterCommands;
+using static ServiceStudio.Presenter.Commands.ServiceCenterCommands;
 using ServiceStudio.Common;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;

@@ -4,7 +4,7 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;

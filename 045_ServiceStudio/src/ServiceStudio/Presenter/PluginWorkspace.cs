@@ -32,6 +32,7 @@ using MessageDefinition = BridaNia.RuntimeCommon.MessageDefinition;
 using ServiceStudio.ServerCommunications;
 using BridaNia.Model.Data;
 using FeaturesProvider = ServiceStudio.Common.FeatureManagement.FeaturesProvider;
+using SegmentationKind = BridaNia.Model.Plugins.SegmentationKind;
 
 namespace ServiceStudio.Presenter
 {

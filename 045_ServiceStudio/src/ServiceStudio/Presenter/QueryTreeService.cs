@@ -1,8 +1,8 @@
 using System;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.QueryCondition;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 namespace ServiceStudio.Presenter;
 
 public class QueryTreeService

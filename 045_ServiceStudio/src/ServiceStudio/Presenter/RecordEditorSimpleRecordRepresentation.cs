@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Presenter
 {

@@ -1,11 +1,11 @@
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.ScriptFlows;
+using static ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Scope;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;

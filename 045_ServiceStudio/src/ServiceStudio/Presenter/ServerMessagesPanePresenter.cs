@@ -7,7 +7,7 @@ using ServiceStudio.CrashAPI;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

@@ -3,9 +3,9 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.DialogWindows;

@@ -12,11 +12,11 @@ namespace ServiceStudio.Presenter
     using ServiceStudio.CrashAPI;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Flows;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.NewRuntime;
-    using ServiceStudio.Model.NRNodes;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.GuidedTour;
     using ServiceStudio.PluginAPI.ToolEntries;

@@ -2,7 +2,7 @@ using ServiceStudio.BuiltInBehaviors;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.CompoundDataTypes;
 using ServiceStudio.Presenter.DialogWindows;

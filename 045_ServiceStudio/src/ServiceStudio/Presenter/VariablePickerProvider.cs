@@ -7,7 +7,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.DialogWindows;

@@ -7,7 +7,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Verify;
 
 using BridaNia.Model.Logic.Aggregates.Database;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.BuiltInBehaviors.AI.NaturalLanguage;
 

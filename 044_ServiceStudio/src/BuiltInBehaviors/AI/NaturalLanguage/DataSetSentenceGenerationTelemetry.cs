@@ -5,7 +5,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.BuiltInBehaviors.AI.NaturalLanguage;
 

@@ -1,11 +1,11 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Commands;
 using Assignment = ServiceStudio.Model.Assignment;
 using GenericInputParameter = ServiceStudio.Model.Variables.GenericInputParameter;

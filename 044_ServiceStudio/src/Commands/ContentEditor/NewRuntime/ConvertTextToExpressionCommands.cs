@@ -1,8 +1,8 @@
 using System;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;

@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.UIProviders;
 using System.Linq;

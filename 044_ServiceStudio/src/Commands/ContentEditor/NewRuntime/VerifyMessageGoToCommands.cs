@@ -2,7 +2,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Verify;
 

@@ -9,7 +9,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.View;
 using NewRuntime = ServiceStudio.Model.NewRuntime;
 using WebWidgets = ServiceStudio.Model.WebWidgets;

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.ServerCommunications.API;
 using BridaNia.ObjectKeys;
 using System;

@@ -1,6 +1,6 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using System.Collections.Generic;

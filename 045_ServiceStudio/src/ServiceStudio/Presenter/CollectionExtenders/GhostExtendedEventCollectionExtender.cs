@@ -1,7 +1,7 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;

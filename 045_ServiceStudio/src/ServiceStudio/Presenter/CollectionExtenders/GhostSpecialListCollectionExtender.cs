@@ -1,7 +1,7 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.CollectionExtenders

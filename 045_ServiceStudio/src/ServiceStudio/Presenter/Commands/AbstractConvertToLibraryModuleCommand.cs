@@ -10,11 +10,11 @@ namespace ServiceStudio.Presenter.Commands
     using ServiceStudio.Common.FeatureManagement;
     using ServiceStudio.Import;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
-    using ServiceStudio.Model.NRFlows;
-    using ServiceStudio.Model.NRNodes;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.NRFlows;
+    using static ServiceStudio.Model.NRNodes;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Variables;
 
     public abstract class AbstractConvertToLibraryModuleCommand<ConcreteConvertModule> : AbstractConvertModuleCommand<ConcreteConvertModule>
         where ConcreteConvertModule : AbstractConvertModuleCommand<ConcreteConvertModule>, new()

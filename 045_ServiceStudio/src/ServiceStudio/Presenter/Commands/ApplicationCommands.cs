@@ -15,7 +15,7 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Framework.Model;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Presenter.AddRemoveReferences;
 using ServiceStudio.ServerCommunications;

@@ -14,8 +14,8 @@ using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.UserSettings;
 using ServiceStudio;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ServiceStudio.Commands;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.AI.NaturalLanguage;
 using ServiceStudio.PluginAPI.Common;

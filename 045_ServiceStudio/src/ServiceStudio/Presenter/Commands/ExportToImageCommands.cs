@@ -4,7 +4,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Runtime;
 using ServiceStudio.Telemetry;
 using ServiceStudio.View;

@@ -8,7 +8,7 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;
 using ServiceStudio.Commands;

@@ -8,7 +8,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Framework.Messages;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;

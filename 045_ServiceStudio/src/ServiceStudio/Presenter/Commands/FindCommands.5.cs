@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Expressions;
-using ServiceStudio.Model.ScriptNodes;
+using static ServiceStudio.Model.ScriptNodes;
 using System;
 using System.Threading;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.ProcessNodes;
 
 namespace ServiceStudio.Presenter.Commands
 {

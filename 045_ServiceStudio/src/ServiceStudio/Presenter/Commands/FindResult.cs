@@ -7,7 +7,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.View;
 

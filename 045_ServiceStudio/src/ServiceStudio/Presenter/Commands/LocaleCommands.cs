@@ -3,7 +3,7 @@ using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Signatures;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.ModelFeatures;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Model.Implementation;

@@ -5,7 +5,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter.Commands

@@ -2,7 +2,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 namespace ServiceStudio.Presenter.Commands

@@ -1,9 +1,9 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.ServerCommunications;

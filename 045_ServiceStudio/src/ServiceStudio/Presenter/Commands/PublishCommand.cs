@@ -25,7 +25,7 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.AddRemoveReferences;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.Presenter.Notifications;

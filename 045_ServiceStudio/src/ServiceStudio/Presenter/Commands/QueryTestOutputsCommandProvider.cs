@@ -4,7 +4,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.QueryEditors;
 
 namespace ServiceStudio.Presenter.Commands;

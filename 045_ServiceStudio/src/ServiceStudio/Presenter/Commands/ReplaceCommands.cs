@@ -6,7 +6,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.ObjectKeys;
 
@@ -87,9 +87,9 @@ namespace ServiceStudio.Presenter.Commands
             return replacedCount;
         }
 
-        public static IList<MessageDefinition> GetReplaceWarnings(IAggregatorPresenter aggregator, AbstractObject fromObject, AbstractObject toObject, string replacementText, IEnumerable<FindResult> list, out int readOnlyCount)
+        public static System.Collections.Generic.IList<MessageDefinition> GetReplaceWarnings(IAggregatorPresenter aggregator, AbstractObject fromObject, AbstractObject toObject, string replacementText, IEnumerable<FindResult> list, out int readOnlyCount)
         {
-            IList<MessageDefinition> warnings = null;
+            System.Collections.Generic.IList<MessageDefinition> warnings = null;
             var localReadOnlyCount = 0;
 
             Command.Execute(aggregator.GetPresenterContext(), "Check For Warnings", () =>
@@ -107,7 +107,7 @@ namespace ServiceStudio.Presenter.Commands
             return warnings;
         }
 
-        private static IList<MessageDefinition> CheckForWarnings(IAggregatorPresenter aggregator, AbstractObject fromObject,
+        private static System.Collections.Generic.IList<MessageDefinition> CheckForWarnings(IAggregatorPresenter aggregator, AbstractObject fromObject,
             AbstractObject toObject, string replacementText, IEnumerable<FindResult> list, out int readOnlyCount)
         {
             readOnlyCount = 0;

@@ -1,9 +1,9 @@
 using ServiceStudio.Commands;
 using ServiceStudio.FeatureManagement;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.ModelExtensions;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.ModelExtensions;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Presenter.Commands

@@ -1,7 +1,7 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ShortcutKeys = BridaNia.ServiceStudio.ShortcutKeys;
 
 

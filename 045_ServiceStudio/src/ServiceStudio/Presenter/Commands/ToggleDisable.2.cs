@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ProcessNodes;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Commands;
@@ -9,8 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.Verify;
 

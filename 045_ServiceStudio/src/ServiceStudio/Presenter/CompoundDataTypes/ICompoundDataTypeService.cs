@@ -1,7 +1,7 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;
 

@@ -3,11 +3,11 @@ using System.Linq;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.View.Debugger;
 using BridaNia.RuntimeCommon;
 

@@ -11,7 +11,7 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework.Messages;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Properties;

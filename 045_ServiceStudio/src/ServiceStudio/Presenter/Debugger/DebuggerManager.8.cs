@@ -1,7 +1,7 @@
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Model;
-using ServiceStudio.Model.TestFlows;
-using ServiceStudio.Model.TestNodes;
+using static ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestNodes;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Debugger;

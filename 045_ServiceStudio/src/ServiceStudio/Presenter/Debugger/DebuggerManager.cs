@@ -14,7 +14,7 @@ using ServiceStudio.Common.Observability;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.TestFlows;
+using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Properties;

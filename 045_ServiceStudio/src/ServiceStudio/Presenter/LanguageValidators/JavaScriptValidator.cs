@@ -1,4 +1,4 @@
-using ServiceStudio.NodeServices.NodeHub;
+using static ServiceStudio.NodeServices.NodeHub;
 
 namespace ServiceStudio.Presenter.LanguageValidators
 {

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Presenter.LanguageValidators
 {
-    using ServiceStudio.NodeServices.NodeHub;
+    using static ServiceStudio.NodeServices.NodeHub;
 
     /// <summary>
     /// Shared instance with a private constructor; JSON parsing runs in the Node host.

@@ -2,7 +2,7 @@ namespace ServiceStudio.Presenter.LoginCheckEnvironment
 {
     using Newtonsoft.Json;
     using BridaNia.Communication;
-    using BridaNia.Communication.Identity.HostInfo;
+    using static BridaNia.Communication.Identity.HostInfo;
 
     /// <summary>
     /// One environment returned by a lookup; also the base for EnvironmentHost.

@@ -4,7 +4,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.PropertyExtenders

@@ -4,8 +4,8 @@ using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 

@@ -1,6 +1,6 @@
 using MetaModel = BridaNia.MetaModel;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.UserSettings;

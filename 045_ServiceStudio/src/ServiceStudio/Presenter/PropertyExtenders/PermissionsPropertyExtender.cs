@@ -6,7 +6,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.ProcessNodes;
+    using static ServiceStudio.Model.ProcessNodes;
     using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
     /// <summary>

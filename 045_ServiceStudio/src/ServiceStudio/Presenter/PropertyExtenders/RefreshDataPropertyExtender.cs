@@ -1,7 +1,7 @@
 namespace ServiceStudio.Presenter.PropertyExtenders
 {
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.PropertyDescriptors;
 

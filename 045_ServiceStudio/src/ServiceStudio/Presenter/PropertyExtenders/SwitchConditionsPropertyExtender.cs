@@ -5,7 +5,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 

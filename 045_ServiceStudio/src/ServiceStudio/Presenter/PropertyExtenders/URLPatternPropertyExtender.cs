@@ -4,9 +4,9 @@ using System.Linq;
 
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.PropertyExtenders

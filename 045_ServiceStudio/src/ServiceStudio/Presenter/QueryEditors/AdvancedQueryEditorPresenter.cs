@@ -9,9 +9,9 @@ namespace ServiceStudio.Presenter.QueryEditors
     using ServiceStudio.Commands;
     using ServiceStudio.Common;
     using ServiceStudio.Import;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Nodes;
     using ServiceStudio.Model.PropertyDescriptors;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Model;
     using ServiceStudio.Presenter.Commands;
     using ServiceStudio.Presenter.LanguageValidators;

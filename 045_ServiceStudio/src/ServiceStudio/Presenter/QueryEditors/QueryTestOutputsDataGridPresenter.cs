@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;

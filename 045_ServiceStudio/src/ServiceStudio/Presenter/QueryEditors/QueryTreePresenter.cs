@@ -3,7 +3,7 @@ using System.Linq;
 using BridaNia.FrameworkExtensions;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter.QueryEditors

@@ -20,10 +20,6 @@ using System;
 
 namespace ServiceStudio.Presenter.StylesEditor
 {
-    public interface IWidgetStylesEditorPresenter : IStylesEditorPresenter
-    {
-    }
-
     public class WidgetStylesEditorPresenter : StylesEditorPresenter, IWidgetStylesEditorPresenter
     {
         private CssPropertyDictionaryWithSource cachedProperties;

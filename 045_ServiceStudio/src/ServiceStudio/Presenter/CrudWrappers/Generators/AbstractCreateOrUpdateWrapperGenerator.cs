@@ -9,7 +9,7 @@ using BridaNia.Model.Logic.Nodes;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.BasicTypes;
 using Boolean = ServiceStudio.Model.BasicTypes.Boolean;
 using DateTime = ServiceStudio.Model.BasicTypes.DateTime;
 using Decimal = ServiceStudio.Model.BasicTypes.Decimal;

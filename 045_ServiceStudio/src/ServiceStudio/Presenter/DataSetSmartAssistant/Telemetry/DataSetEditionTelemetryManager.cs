@@ -3,7 +3,7 @@ using DataSetDefinition = ServiceStudio.AI.Model.DataTypes.DataSetSerializer.Dat
 using ServiceStudio.AI.Model.Metadata;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using System;
 using System.Diagnostics;
 using ServiceStudio.Common.FeatureManagement;

@@ -4,7 +4,7 @@ using System.Linq;
 using ServiceStudio.AI.Model.DataTypes;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
 {

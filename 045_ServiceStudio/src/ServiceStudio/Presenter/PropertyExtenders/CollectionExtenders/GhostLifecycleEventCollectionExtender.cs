@@ -1,16 +1,16 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NREvents;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NREvents;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using System.Linq;
 using Model = ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Model.NREvents;
+using static ServiceStudio.Model.NREvents;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
 {

@@ -4,7 +4,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;

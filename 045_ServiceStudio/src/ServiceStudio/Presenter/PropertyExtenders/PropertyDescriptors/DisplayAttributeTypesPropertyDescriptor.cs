@@ -1,6 +1,6 @@
 using System;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;

@@ -3,7 +3,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.TestNodes;
+using static ServiceStudio.Model.TestNodes;
 using System;
 using System.Linq;
 

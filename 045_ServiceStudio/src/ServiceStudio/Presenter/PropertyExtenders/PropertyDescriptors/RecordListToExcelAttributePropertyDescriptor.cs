@@ -5,7 +5,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Merge;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;

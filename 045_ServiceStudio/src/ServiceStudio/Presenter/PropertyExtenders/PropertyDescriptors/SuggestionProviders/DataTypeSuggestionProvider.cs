@@ -1,6 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.PropertyDescriptors.SuggestionProviders;
 using ServiceStudio.Presenter.CompoundDataTypes;

@@ -8,7 +8,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.PropertyDescriptors.SuggestionProviders;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.SuggestionProviders

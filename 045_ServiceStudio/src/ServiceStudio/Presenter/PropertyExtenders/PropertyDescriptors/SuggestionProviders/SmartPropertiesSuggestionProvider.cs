@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.PropertyDescriptors.SuggestionProviders;
 using ServiceStudio.PluginAPI;
