@@ -1,3 +1,4 @@
+using System;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Presenter;
 

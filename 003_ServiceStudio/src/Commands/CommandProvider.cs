@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;

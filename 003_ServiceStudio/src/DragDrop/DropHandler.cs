@@ -6,8 +6,6 @@ using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Flows.BasicFlows;
-using ServiceStudio.Model.Flows.CSharpFlows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;

@@ -7,7 +7,6 @@ using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Flows.FlowVersions;
 using ServiceStudio.Model.Exceptions;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

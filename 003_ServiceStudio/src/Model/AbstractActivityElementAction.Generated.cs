@@ -23,7 +23,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using Key = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
-using ErrorManagement = ServiceStudio.ErrorManagement.ErrorManagement; using ProcessNodes = ServiceStudio.Model.Nodes.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = ServiceStudio.Model.Nodes.Variables; using Flows = ServiceStudio.Model.Nodes.Flows; using TestFlows = ServiceStudio.Model.Nodes.TestFlows; using Versions = ServiceStudio.Model.Nodes.Versions; using Processes = ServiceStudio.Model.Nodes.Processes; using P = ServiceStudio.Model.Nodes.Processes; using UIFormats = ServiceStudio.Model.Nodes.SystemStructures.UI;
+using ErrorManagement = ServiceStudio.ErrorManagement.ErrorManagement; using ProcessNodes = global::ServiceStudio.Model.ProcessNodes; using ActivityElementActions = ServiceStudio.Model.ProcessAPI.ProcessElements.ActivityElementActions; using Nodes = ServiceStudio.Model.Nodes; using Variables = global::ServiceStudio.Model.Variables; using Flows = global::ServiceStudio.Model.Flows; using TestFlows = global::ServiceStudio.Model.TestFlows; using Versions = ServiceStudio.Model.Nodes.Versions; using Processes = ServiceStudio.Model.Nodes.Processes; using P = ServiceStudio.Model.Nodes.Processes; using UIFormats = ServiceStudio.Model.Nodes.SystemStructures.UI;
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractActivityElementAction : AbstractElementActionSignature, IActionSignature, BridaNia.Model.IFlowSignature, IInputParametersProvider, IParent<Variables.SyntheticInputParameter>

@@ -7,8 +7,6 @@ using ServiceStudio.ServerCommunications;
 using ServiceStudio.Undo;
 using static ServiceStudio.Undo.Operations;
 using ServiceStudio.Model.HtmlModel;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.NonUiWebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.WebWidgetFieldInterfaces;
 using IWidget = BridaNia.Model.UI.IWidget;
 using BridaNia.Model.UI.Web.Widgets;
 

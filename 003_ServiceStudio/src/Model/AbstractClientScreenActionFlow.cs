@@ -13,7 +13,7 @@ using Hashes = ServiceStudio.Hashes.HashType;
 
 namespace ServiceStudio.Model
 {
-    using Action = Flows.AbstractClientScreenActionFlowKind;
+    using Action = global::ServiceStudio.Model.NRFlows.AbstractClientScreenActionFlowKind;
     using ExpKind = Expressions.AbstractExpressionKind;
     using ObjKind = Kinds.AbstractObjectKind;
 

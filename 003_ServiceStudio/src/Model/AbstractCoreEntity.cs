@@ -38,9 +38,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;
 
-using NRNodes = ServiceStudio.Model.Nodes.NR;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 using Nodes = ServiceStudio.Model.Nodes;
-using ProcessNodes = ServiceStudio.Model.Nodes.Processes;
+using ProcessNodes = global::ServiceStudio.Model.ProcessNodes;
 
 #endregion // Auto Generated Code
 

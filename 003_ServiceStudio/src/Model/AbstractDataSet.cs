@@ -35,9 +35,9 @@ namespace ServiceStudio.Model
 				TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 			T IFlowNode.CreateMetadata<T>(string name, string managedBy) =>
 				ModelFactory.Create<T>(this, null, name, managedBy);
-			void IFlowNode.CreateOrUpdateTranslation(Enumerations.Culture culture, string id, string value) =>
+			void IFlowNode.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value) =>
 				CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
-			void IFlowNode.SetTranslationBehavior(string id, Enumerations.TranslationBehavior behavior) =>
+			void IFlowNode.SetTranslationBehavior(string id, global::BridaNia.Model.Enumerations.TranslationBehavior behavior) =>
 				CreateOrUpdateTranslationBehavior(id, behavior);
 
 			int? IAggregate.CacheInMinutes { get => Cache; set => Cache = value; }
@@ -57,9 +57,9 @@ namespace ServiceStudio.Model
 				TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 			T IAggregate.CreateMetadata<T>(string name, string managedBy) =>
 				ModelFactory.Create<T>(this, null, name, managedBy);
-			void IAggregate.CreateOrUpdateTranslation(Enumerations.Culture culture, string id, string value) =>
+			void IAggregate.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value) =>
 				CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
-			void IAggregate.SetTranslationBehavior(string id, Enumerations.TranslationBehavior behavior) =>
+			void IAggregate.SetTranslationBehavior(string id, global::BridaNia.Model.Enumerations.TranslationBehavior behavior) =>
 				CreateOrUpdateTranslationBehavior(id, behavior);
 
 			IFullAggregate IAggregate.AsFullAggregate => this;

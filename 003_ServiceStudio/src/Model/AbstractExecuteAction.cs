@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.ObjectKeys;

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
         {
             private static readonly string CssPropertyFormat = "\t{0}: {1};" + Environment.NewLine;
 
-            public static string Generate(ITheme theme)
+            public static string Generate(global::ServiceStudio.Model.Interfaces.ITheme theme)
             {
                 if (theme.UseGrid == GridType.NoGrid)
                 {

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model {
             currentLink.TargetNode = toNode;
         }
 
-        internal ICollection<T> GetTargets<T>(ref API.CollectionOfModelObjects<AbstractLink, T> targetsWrapper)
+        internal System.Collections.Generic.ICollection<T> GetTargets<T>(ref API.CollectionOfModelObjects<AbstractLink, T> targetsWrapper)
             where T : IFlowNode {
             if (targetsWrapper == null)
                 targetsWrapper = new API.CollectionOfModelObjects<AbstractLink, T>(() => Links, l => (T)l.TargetNode,
@@ -70,7 +70,7 @@ namespace ServiceStudio.Model {
             return targetsWrapper;
         }
 
-        internal ICollection<IRoleSignature> GetPermissions(ref API.CollectionOfModelObjects<Permission, IRoleSignature> permissionsWrapper) {
+        internal System.Collections.Generic.ICollection<IRoleSignature> GetPermissions(ref API.CollectionOfModelObjects<Permission, IRoleSignature> permissionsWrapper) {
             if (permissionsWrapper == null) {
                 var nodeWithPermissions = (INodeWithPermissions)this;
                 permissionsWrapper = new API.CollectionOfModelObjects<Permission, IRoleSignature>(() => nodeWithPermissions.Permissions, p => (IRoleSignature)p.Role,

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Flows;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using BridaNia.RuntimeCommon;

@@ -18,7 +18,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.ServiceModel;
 using static ServiceStudio.Model.Collections;
 using ServiceStudio.Scope;
-using ServiceStudio.Model.Collections.Options;
 using static ServiceStudio.Model.Metadata;
 
 namespace ServiceStudio.Model

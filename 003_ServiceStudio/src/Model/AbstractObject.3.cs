@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.Extensions;
@@ -30,7 +31,7 @@ using ActionParameter = ServiceStudio.Model.Services_Actions.ActionParameter;
 namespace ServiceStudio.Model
 {
     public abstract partial class AbstractObject:
-        IObject,
+        global::BridaNia.Model.IObject,
         IObjectSignature,
         Interfaces.IObject,
         ITrackableObject,

@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
         /// Enumerator that returns the objects that will need to be verified when this object is verified
         /// </summary>
         /// <remarks>Returns nothing if this AbstractObject has no verify cache</remarks>
-        public IEnumerable<AbstractObject> DependentObjects
+        public virtual IEnumerable<AbstractObject> DependentObjects
         {
             get
             {

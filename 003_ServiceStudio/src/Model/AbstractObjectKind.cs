@@ -194,7 +194,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// ModelFeature
 		/// </summary>
-		public virtual ModelFeatures.ModelFeature ModelFeature { get { return null; } }
+		public virtual global::BridaNia.MetaModel.ModelFeatures.ModelFeature ModelFeature { get { return null; } }
 
 		/// <summary>
 		/// The help id used to show help from the property pane.

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model {
             /// Gets the type parameter.
             /// </summary>
             /// <value>The type parameter.</value>
-            Nodes.ListType Interfaces.IQueryInstanceProvider.Type {
+            global::ServiceStudio.Model.ListType Interfaces.IQueryInstanceProvider.Type {
                 // The interface exposes the same list type as ListType, so callers through
                 // IQueryInstanceProvider and direct callers always see one value.
                 get { return this.ListType; }
@@ -63,7 +63,7 @@ namespace ServiceStudio.Model {
             /// Gets the list type.
             /// </summary>
             /// <value>The list type</value>
-            public Nodes.ListType ListType {
+            public global::ServiceStudio.Model.ListType ListType {
                 // Direct cast rather than "as": if Type is not a ListType this throws
                 // InvalidCastException instead of returning null.
                 get { return (Nodes.ListType)this.Type; }

@@ -237,7 +237,7 @@ namespace ServiceStudio.Model
 
 			#region Constructors
 
-			protected AbstractReferenceInput(ServiceStudio.Model.WebWidgets.ReferenceWebBlock parent) : this((IParent<AbstractReferenceTopLevelWidget>)parent) { }
+			protected AbstractReferenceInput(global::ServiceStudio.Model.ReferenceWebBlock parent) : this((IParent<AbstractReferenceTopLevelWidget>)parent) { }
 			protected AbstractReferenceInput(ServiceStudio.Model.WebWidgets.ReferenceCustomPlaceholderWidget parent) : this((IParent<AbstractReferenceTopLevelWidget>)parent) { }
 			protected AbstractReferenceInput(ServiceStudio.Model.WebWidgets.AbstractReferenceCell parent) : this((IParent<AbstractReferenceTopLevelWidget>)parent) { }
 			protected AbstractReferenceInput(ServiceStudio.Model.WebWidgets.AbstractReferenceContainer parent) : this((IParent<AbstractReferenceTopLevelWidget>)parent) { }

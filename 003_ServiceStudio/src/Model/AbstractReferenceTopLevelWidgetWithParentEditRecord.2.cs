@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;

@@ -19,7 +19,6 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Exceptions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.Flows.ActionFlow;
 using PluginIWebBlock = ServiceStudio.PluginAPI.Model.UI.IWebBlock;
 
 namespace ServiceStudio.Model {

@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.TableCell))]
         [global::ServiceStudio.ComponentModel.PasteSupportedTypes(typeof(global::ServiceStudio.Model.WebWidgets.CustomWidget))]
         //WebWidgets.AbstractRow
-        public abstract partial class AbstractRow : AbstractNonReferenceWidget, IHtmlElementWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature
+        public abstract partial class AbstractRow : IHtmlElementWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidget, global::BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature
         {
         }
     }

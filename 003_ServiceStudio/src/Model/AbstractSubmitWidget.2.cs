@@ -36,7 +36,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public virtual Enumerations.Method GetDefaultMethod() {
+			public virtual global::BridaNia.Model.Implementation.Enumerations.Method GetDefaultMethod() {
 				return Enumerations.Method.GET;
 			}
 

@@ -33,16 +33,16 @@ namespace ServiceStudio.Model {
 				return ModelFactory.Create<T>(this, null, name, managedBy);
 			}
 
-			IEnumerable<ITextResource> IWidgetSignature.TextResources {
+			IEnumerable<ITextResource> global::BridaNia.Model.UI.IWidgetSignature.TextResources {
 				get {
 					return (TextResources?.Resources) ?? Enumerable.Empty<ITextResource>();
 				}
 			}
 
-			void IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value) {
+			void global::BridaNia.Model.UI.IWidgetSignature.CreateOrUpdateTranslation(Culture culture, string id, string value) {
 				CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
 			}
-			void IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) {
+			void global::BridaNia.Model.UI.IWidgetSignature.SetTranslationBehavior(string id, TranslationBehavior behavior) {
 				CreateOrUpdateTranslationBehavior(id, behavior);
 			}
 
@@ -135,7 +135,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			private void SetEffectiveWidth(Enumerations.EffectiveWidthType value, SetReason reason) {
+			private void SetEffectiveWidth(global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType value, SetReason reason) {
 				if (_effectiveWidth != value) {
 					EnterWriteLock();
 					try {
@@ -148,7 +148,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			private void SetEffectiveMarginLeft(Enumerations.EffectiveMarginLeftType value, SetReason reason) {
+			private void SetEffectiveMarginLeft(global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType value, SetReason reason) {
 				if (_effectiveMarginLeft != value) {
 					EnterWriteLock();
 					try {
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model {
 			/// not copied along with the other properties.
 			/// </summary>
 			[PropertyDescriptor(EffectiveWidthPropertyDescriptor.Kind.Instance, NotifyUI = true, PropagationPurposes = PropagationPurpose.None)]
-			public Enumerations.EffectiveWidthType EffectiveWidth {
+			public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidth {
 				get {
 					return _effectiveWidth;
 				}
@@ -460,8 +460,8 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-			public Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => Enumerations.EffectiveWidthType.AUTO;
-			public Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => Enumerations.EffectiveMarginLeftType.AUTO;
+			public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue => Enumerations.EffectiveWidthType.AUTO;
+			public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue => Enumerations.EffectiveMarginLeftType.AUTO;
 		}
 	}
 }

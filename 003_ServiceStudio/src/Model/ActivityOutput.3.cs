@@ -246,7 +246,7 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// The scope cache adds no entries beyond the ones the output parameter base
                 /// provides.
                 /// </summary>
-                private partial class ActivityOutputScopeCache : AbstractOutputParameterScopeCache
+                private partial class ActivityOutputScopeCache
                 {
 
                     public ActivityOutputScopeCache(ActivityOutput owner): base(owner)
@@ -262,7 +262,7 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
                 /// <summary>
                 /// The scope entry adds nothing to the base entry except a typed view of its owner.
                 /// </summary>
-                private partial class ActivityOutputScopeEntry : AbstractOutputParameterScopeEntry
+                private partial class ActivityOutputScopeEntry
                 {
 
                     public ActivityOutputScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ActivityOutput owner) : base(parent, context, owner)

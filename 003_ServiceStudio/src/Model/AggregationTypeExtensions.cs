@@ -5,7 +5,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Visitor;
-using ServiceStudio.Model.Visitor.Base;
 using ServiceStudio.Resources;
 using System;
 using System.Linq;

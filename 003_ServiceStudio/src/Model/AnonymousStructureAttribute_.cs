@@ -48,13 +48,13 @@ namespace ServiceStudio.Model
     {
         #region IAttribute Implementation
 
-        int? IAttribute.Length
+        int? global::BridaNia.Model.Types.IAttribute.Length
         {
             get { return Length.AsIntegerLiteral(); }
             set { SetLength(value.HasValue? value.Value.ToString() : null); }
         }
 
-        int? IAttribute.Decimals
+        int? global::BridaNia.Model.Types.IAttribute.Decimals
         {
             get { return Decimals.AsIntegerLiteral(); }
             set { SetDecimals(value.HasValue? value.Value.ToString() : null); }
@@ -82,13 +82,13 @@ namespace ServiceStudio.Model
             set { Description = value; }
         }
 
-        bool IAttribute.IsMandatory
+        bool global::BridaNia.Model.Types.IAttribute.IsMandatory
         {
             get { return IsMandatory; }
             set { IsMandatory = value; }
         }
 
-        string IAttribute.Name
+        string global::BridaNia.Model.Types.IAttribute.Name
         {
             get { return Name; }
             set { SetName(value); }

@@ -1,3 +1,6 @@
+using static global::ServiceStudio.Model.Nodes;
+using static global::ServiceStudio.Model.ProcessNodes;
+using static global::ServiceStudio.Model.ScriptNodes;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

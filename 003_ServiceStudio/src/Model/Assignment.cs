@@ -27,7 +27,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using static BridaNia.Model.Implementation.CollectionIndex;
 using ApiExpressionPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor;
 using ApiAssignment = BridaNia.Model.Logic.IAssignment;
-using NRFlows = ServiceStudio.Model.Nodes.FlowNodes;
+using NRFlows = global::ServiceStudio.Model.NRFlows;
 using TextStringList = System.Collections.Generic.IEnumerable<BridaNia.Model.ITextResource>;
 using StringList = System.Collections.Generic.IEnumerable<string>;
 using ApiParent = BridaNia.Model.IObject;

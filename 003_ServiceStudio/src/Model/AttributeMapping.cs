@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;

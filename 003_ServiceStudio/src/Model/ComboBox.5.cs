@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets
     {
-        public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IComboBoxWidget, ILegacyWidgetWithFormatting, IWidgetWithVariables, IGridChildWidget, IObjectWithSizeProperties, IHtmlElementWidget, IWidgetWithMandatory, IWidgetWithDataSource, IComboBox, IReferer, IObjectWithWritableName, IWidgetWithReplaceableDataDescriptor
+        public sealed partial class ComboBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IComboBoxWidget, ILegacyWidgetWithFormatting, IWidgetWithVariables, IGridChildWidget, IObjectWithSizeProperties, IHtmlElementWidget, IWidgetWithMandatory, global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource, IComboBox, IReferer, IObjectWithWritableName, IWidgetWithReplaceableDataDescriptor
         {
             /// <summary>
             /// An unnamed combo box has nothing to be referenced by, so it is left out of scope.

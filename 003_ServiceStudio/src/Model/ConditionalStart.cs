@@ -384,7 +384,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// A new conditional start fires at any time until a trigger is chosen.
             /// </summary>
-            public Trigger EventTriggerDefaultValue => Trigger.Anytime;
+            public global::BridaNia.Model.Implementation.Enumerations.Trigger EventTriggerDefaultValue => global::BridaNia.Model.Implementation.Enumerations.Trigger.Anytime;
         }
     }
 

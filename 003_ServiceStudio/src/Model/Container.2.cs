@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 
     public static partial class WebWidgets
     {
-        public sealed partial class Container : global::ServiceStudio.Model.WebWidgets.AbstractContainer, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>
+        public sealed partial class Container : global::ServiceStudio.Model.WebWidgets.AbstractContainer, global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>
         {
             /// <summary>
             /// Reports which child collections of a Container can hold an object of the requested
@@ -345,7 +345,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Property to access and manage the child object 'OnClick' declared in the parent 'Container'.
             /// </summary>
-            public global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick OnClick
+            public global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick OnClick
             {
                 get
                 {
@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
             /// exists; the event must be removed first. Notifications fire after the slot is
             /// filled, so listeners see the new child.
             /// </summary>
-            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.AddChild(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child, bool isLazyLoading)
+            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>.AddChild(global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick child, bool isLazyLoading)
             {
                 OwnerESpace.DoModelChangeAffectingScopeCaches(isLazyLoading, () =>
                 {
@@ -435,7 +435,7 @@ namespace ServiceStudio.Model
                 OnAfterChildAdded(child);
                 OnCollectionUpdate(global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata, UpdateReason.ChildCreated, null, null, false);
             }
-            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.RemoveChild(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
+            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>.RemoveChild(global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick child)
             {
                 // OnClick is a single slot and not an indexed list, so there is no position to
                 // report, and -1 stands in place of an index.
@@ -452,7 +452,7 @@ namespace ServiceStudio.Model
                 OnCollectionUpdate(global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata, UpdateReason.ChildDeleted, null, null, false);
                 OnAfterChildRemoved(child, originalIndex);
             }
-            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.OnChildUpdate(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+            void global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>.OnChildUpdate(global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
             {
                 // A change inside the click event is reported as an update of this container's
                 // OnClick collection. The original change metadata and owner are passed through so
@@ -460,11 +460,11 @@ namespace ServiceStudio.Model
                 OnCollectionUpdate(global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
                 OnAfterChildUpdated(child);
             }
-            ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollectionMetadata(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
+            ServiceStudio.Model.CollectionMetadata global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>.GetChildCollectionMetadata(global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick child)
             {
                 return global::ServiceStudio.Model.WebWidgets.Container.OnClickCollectionMetadata;
             }
-            ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick>.GetChildCollection(global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick child)
+            ServiceStudio.Model.ISSCollection<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> global::ServiceStudio.Model.Interfaces.IParent<global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick>.GetChildCollection(global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick child)
             {
                 return _onClick.ToSSSequence();
             }
@@ -484,8 +484,8 @@ namespace ServiceStudio.Model
             /// The static delegates give undo operations raw access to _onClick, which bypasses the
             /// property setter and its undo recording.
             /// </summary>
-            private static readonly global::System.Func<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick> _onClickGetter = (global::ServiceStudio.Model.WebWidgets.Container obj) => obj._onClick;
-            private static readonly global::System.Action<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick> _onClickSetter = (global::ServiceStudio.Model.WebWidgets.Container obj, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick val) => obj._onClick = val;
+            private static readonly global::System.Func<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> _onClickGetter = (global::ServiceStudio.Model.WebWidgets.Container obj) => obj._onClick;
+            private static readonly global::System.Action<global::ServiceStudio.Model.WebWidgets.Container, global::ServiceStudio.Model.WebWidgetEvents.ContainerOnClick> _onClickSetter = (global::ServiceStudio.Model.WebWidgets.Container obj, global::ServiceStudio.Model.WebWidgets.WebWidgetEvents.ContainerOnClick val) => obj._onClick = val;
             /// <summary>
             /// containsSingleChild marks this as the one-slot OnClick collection. isPersisted is
             /// false. The index 113 used here must stay equal to the literal 113 used throughout

@@ -773,7 +773,7 @@ namespace ServiceStudio.Model {
                 throw new ArgumentException("Invalid output descriptor.");
             }
         }
-        protected virtual IInputParameter CreateInputParameter(string name, IKey key) {
+        protected virtual global::BridaNia.Model.IInputParameter CreateInputParameter(string name, IKey key) {
             throw new NotImplementedException("This method must be overriden");
         }
         protected virtual IOutputParameter CreateOutputParameter(string name, IKey key) {
@@ -1553,9 +1553,9 @@ namespace ServiceStudio.Model {
         string IConsumedAction.LastModifiedBy { get => LastModifiedBy; set => LastModifiedBy = value; }
         DateTime IConsumedAction.LastModifiedDate { get => LastModifiedDate; set => LastModifiedDate = value; }
         IEnumerable<string> IConsumedAction.TextResourcesIds => GetTextResourcesIds();
-        ISequence<IExtendedProperty> IConsumedAction.ExtendedProperties =>
+        ISequence<global::BridaNia.Model.IExtendedProperty> IConsumedAction.ExtendedProperties =>
             new SequenceOfModelObjects<IExtendedProperty, ExtendedProperty>(() => ExtendedProperties, c => c);
-        ISequence<IInputParameter> IConsumedAction.InputParameters =>
+        ISequence<global::BridaNia.Model.IInputParameter> IConsumedAction.InputParameters =>
             new SequenceOfModelObjects<IInputParameter, CustomActionInput>(() => InputParameters, c => c);
         ISequence<IMetadata> IConsumedAction.Metadata =>
             new SequenceOfModelObjects<IMetadata, AbstractMetadata>(() => Metadata, c => c);
@@ -1564,10 +1564,10 @@ namespace ServiceStudio.Model {
         IEnumerable<ITextResource> IConsumedAction.TextResources
             => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
 
-        IExtendedProperty IConsumedAction.CreateExtendedProperty() {
+        global::BridaNia.Model.IExtendedProperty IConsumedAction.CreateExtendedProperty() {
             return new ExtendedProperty(this);
         }
-        IInputParameter IConsumedAction.CreateInputParameter(string name, IKey key) {
+        global::BridaNia.Model.IInputParameter IConsumedAction.CreateInputParameter(string name, IKey key) {
             return CreateInputParameter(name, key);
         }
         T IConsumedAction.CreateMetadata<T>(string name, string managedBy) {

@@ -4,7 +4,6 @@ using BridaNia.Model.Logic.Integrations;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.Visitors;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model {

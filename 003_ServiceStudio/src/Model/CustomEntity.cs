@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
             get { return IsActive; }
         }
 
-        Enumerations.BooleanWithInheritance IEntity.IsMultiTenant
+        global::BridaNia.Model.Enumerations.BooleanWithInheritance IEntity.IsMultiTenant
         {
             set { IsMultitenant = value; }
             get { return IsMultitenant; }
@@ -212,7 +212,7 @@ namespace ServiceStudio.Model
             get { return GetTextResourcesIds(); }
         }
 
-        Enumerations.UpdateEntityBehaviorType IEntity.UpdateBehavior
+        global::BridaNia.Model.Enumerations.UpdateEntityBehaviorType IEntity.UpdateBehavior
         {
             set { UpdateBehavior = value; }
             get { return UpdateBehavior; }
@@ -248,12 +248,12 @@ namespace ServiceStudio.Model
             return CreateAttribute(name, key);
         }
 
-        void IEntity.CreateOrUpdateTranslation(Enumerations.Culture culture, string id, string value)
+        void IEntity.CreateOrUpdateTranslation(global::BridaNia.Model.Enumerations.Culture culture, string id, string value)
         {
             CreateOrUpdateTranslation(culture.ToCultureInfo(), id, value);
         }
 
-        void IEntity.SetTranslationBehavior(string id, Enumerations.TranslationBehavior behavior)
+        void IEntity.SetTranslationBehavior(string id, global::BridaNia.Model.Enumerations.TranslationBehavior behavior)
         {
             CreateOrUpdateTranslationBehavior(id, behavior);
         }
@@ -288,7 +288,7 @@ namespace ServiceStudio.Model
             get { return IsActive; }
         }
 
-        Enumerations.BooleanWithInheritance IEntitySignature.IsMultiTenant
+        global::BridaNia.Model.Enumerations.BooleanWithInheritance IEntitySignature.IsMultiTenant
         {
             get { return IsMultitenant; }
         }
@@ -349,7 +349,7 @@ namespace ServiceStudio.Model
             get { return ShowTenantIdentifier; }
         }
 
-        Enumerations.UpdateEntityBehaviorType IEntitySignature.UpdateBehavior
+        global::BridaNia.Model.Enumerations.UpdateEntityBehaviorType IEntitySignature.UpdateBehavior
         {
             get { return UpdateBehavior; }
         }

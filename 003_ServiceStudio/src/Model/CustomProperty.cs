@@ -45,7 +45,7 @@ namespace ServiceStudio.Model {
                                                 IIntermediateObject,
                                                 IReferenceableElement,
                                                 IObjectWithPropertiesReferedByName,
-                                                CustomPropertyCommonBehaviors<CustomProperty>.ICustomProperty, IParent<AbstractMetadata >, IParent<AbstractMetadata>
+                                                CustomPropertyCommonBehaviors<CustomProperty>.ICustomProperty, IParent<AbstractMetadata>
     {
         
         #region Fields

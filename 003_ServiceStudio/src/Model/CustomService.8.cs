@@ -14,7 +14,6 @@ using static ServiceStudio.Model.DataSetOperations;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes.Abstract;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Properties;
 using ServiceStudio.Serialization;

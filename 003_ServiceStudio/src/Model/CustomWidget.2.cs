@@ -380,7 +380,7 @@ public static partial class NRWebWidgets
             return typeDependentPropertyValue;
         }
 
-        private AbstractType? GetRuntimePropertyType(RuntimeProperty runtimeProperty)
+        private AbstractType? GetRuntimePropertyType(global::ServiceStudio.PluginAPI.Descriptors.RuntimeProperty runtimeProperty)
         {
             AbstractType? propertyType = null;
             var kind = runtimeProperty.Type.AsTypeKind();
@@ -398,7 +398,7 @@ public static partial class NRWebWidgets
             return propertyType;
         }
 
-        private IEnumerable<RuntimeProperty> RuntimeProperties => CustomWidgetDescriptor.RuntimeProperties;
+        private IEnumerable<global::ServiceStudio.PluginAPI.Descriptors.RuntimeProperty> RuntimeProperties => CustomWidgetDescriptor.RuntimeProperties;
 
 
         bool Interfaces.ICustomObject.ShouldAutoOpenOnDrop => CustomWidgetDescriptor.ShouldAutoOpenOnDrop;

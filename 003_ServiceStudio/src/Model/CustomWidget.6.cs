@@ -389,7 +389,7 @@ namespace ServiceStudio.Model
                 return AllowsChildKind(kind, null);
             }
 
-            public bool AllowsChildKind(AbstractWidgetKind kind, IWidget originalTarget)
+            public bool AllowsChildKind(AbstractWidgetKind kind, global::ServiceStudio.PluginAPI.Model.UI.IWidget originalTarget)
             {
                 // Custom widgets and custom placeholders are always accepted as children. Built-in
                 // kinds are left to the plugin, which also sees the original drop target. That

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.C5;
 using BridaNia.Communication.Identity;
 using BridaNia.Model;
@@ -8,7 +9,6 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.PropertyDescriptorsOrDefaultValueProviders;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors;

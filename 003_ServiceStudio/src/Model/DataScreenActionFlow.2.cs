@@ -4,7 +4,6 @@ using static ServiceStudio.Model.Flows;
 using ServiceStudio.Undo;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables.Configuration;
 using ServiceStudio.Collections;
 
 namespace ServiceStudio.Model {

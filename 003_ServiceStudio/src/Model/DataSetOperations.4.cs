@@ -8,7 +8,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.CodeGeneration;
 using static ServiceStudio.Model.Nodes.DataSet;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

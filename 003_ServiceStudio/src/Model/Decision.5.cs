@@ -22,7 +22,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Resources;
 using NRProcessNodes = BridaNia.Model.Processes.Nodes;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Flows.Extensibility;
 
 namespace ServiceStudio.Model
 {

@@ -14,7 +14,7 @@ using BridaNia.Model.Implementation;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Commands;
-using Process = global::ServiceStudio.Model.ProcessNodes.Process;
+using Process = global::ServiceStudio.Model.Flows.Process;
 using ProcessNodes = global::ServiceStudio.Model.ProcessNodes;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;

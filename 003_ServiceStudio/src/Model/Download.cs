@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
 			/// Scope entry for a download node; it exposes the node's output parameter as its only
 			/// scope property.
 			/// </summary>
-			private partial class DownloadScopeEntry : ScopeEntry
+			private partial class DownloadScopeEntry
 			{
 				#region Construction and Destruction
 
@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// Scope cache whose single root entry is the download node's own scope entry.
 			/// </summary>
-			private partial class DownloadScopeCache : ScopeCache
+			private partial class DownloadScopeCache
 			{
 				#region Construction and Destruction
 

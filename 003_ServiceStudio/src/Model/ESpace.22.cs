@@ -1,3 +1,6 @@
+using static global::ServiceStudio.Model.Flows;
+using static global::ServiceStudio.Model.NRFlows;
+using static global::ServiceStudio.Model.Variables;
 using System.Text.Json.Nodes;
 using C5;
 using Flows;

@@ -1,3 +1,5 @@
+using static global::ServiceStudio.Model.ScriptFlows;
+using static global::ServiceStudio.Model.TestFlows;
 using BridaNia.Model.Applications;
 using BridaNia.Model.Implementation.Keys;
 using BridaNia.ObjectKeys;

@@ -21,7 +21,6 @@ using ServiceStudio.Commands;
 using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.JavaScript;
-using ServiceStudio.Model.JavaScript.Implementation;
 using ServiceStudio.Model.Signatures;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;

@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Model;
 using ServiceStudio.Common.FeatureManagement;
 using BridaNia.RuntimeCommon;

@@ -516,12 +516,12 @@ namespace ServiceStudio.Model
 				return BuiltinFunctions.Functions.Where(IsServerQueryFunctionWithDifferentSemantics).Select(GetBuiltinFunctionName).Contains(fname);
 			}
 
-			internal static bool IsServerQueryFunctionWithDifferentSemantics(BuiltinFunctions.BuiltinFunctionDescriptor builtIn)
+			internal static bool IsServerQueryFunctionWithDifferentSemantics(global::ServiceStudio.Scope.BuiltinFunctions.BuiltinFunctionDescriptor builtIn)
 			{
 				return builtIn.IsVisibleInServerQueries && !builtIn.DBAndMemSemanticsAreEqual;
 			}
 
-			internal static string GetBuiltinFunctionName(BuiltinFunctions.BuiltinFunctionDescriptor builtIn)
+			internal static string GetBuiltinFunctionName(global::ServiceStudio.Scope.BuiltinFunctions.BuiltinFunctionDescriptor builtIn)
 			{
 				return builtIn.Name;
 			}

@@ -16,7 +16,6 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.Interfaces;
 using ServiceStudio.Model.Properties;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;

@@ -18,7 +18,6 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.FlowDocument;
 using ServiceStudio.Model.Signatures;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI;

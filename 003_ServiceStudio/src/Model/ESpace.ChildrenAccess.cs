@@ -12,8 +12,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Help;
 using ServiceStudio.Model.DataTypes;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Flows.ServerActions.InTypes;
-using ServiceStudio.Model.Flows.ServerActions.OutTypes;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.Properties;
 using ServiceStudio.Variables;
@@ -21,14 +19,13 @@ using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Serialization;
 
 using NRFlows = ServiceStudio.Model.NewRuntime.Flows;
-using TestFlows = ServiceStudio.Model.Flows.TestFlows;
-using ScriptFlows = ServiceStudio.Model.Flows.Scripts;
+using TestFlows = global::ServiceStudio.Model.TestFlows;
+using ScriptFlows = global::ServiceStudio.Model.ScriptFlows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.WeakReferences;
 using ObjectGuid = BridaNia.Model.Implementation.ObjectGuid;
 using AccessType = BridaNia.Model.Applications.AccessType;
 using Environment = System.Environment;
-using ServiceStudio.Model.Flows.Scripts;
 
 namespace ServiceStudio.Model
 {

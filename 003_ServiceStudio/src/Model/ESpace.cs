@@ -17,7 +17,7 @@ using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.PluginAPI.Commands;
 using ModelAPIV1 = ServiceStudio.Model.API.V1;
-using NRFlows = ServiceStudio.Model.Flows.ReactiveWebFlow;
+using NRFlows = global::ServiceStudio.Model.NRFlows;
 
 namespace ServiceStudio.Model
 {

@@ -19,7 +19,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 namespace ServiceStudio.Model {
 using AttributeMetadata = global::BridaNia.Model.UI.AttributeMetadata;
 using AttributeAccessor = global::BridaNia.Model.AttributeAccessor;
-using CollectionMetadata = global::BridaNia.Model.UI.CollectionMetadata;
 using CollectionAccessorBuilder = global::BridaNia.Model.CollectionAccessorBuilder;
 using ElementTagMetadata = global::BridaNia.Model.UI.ElementTagMetadata;
 using IElementVisitor = global::BridaNia.Model.UI.IElementVisitor;

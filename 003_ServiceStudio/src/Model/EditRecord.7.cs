@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 

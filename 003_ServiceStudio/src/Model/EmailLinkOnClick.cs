@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaNia.ObjectKeys;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.UI.Web.Events;

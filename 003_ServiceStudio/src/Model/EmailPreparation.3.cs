@@ -7,7 +7,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.UI.Web;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.Visitors;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

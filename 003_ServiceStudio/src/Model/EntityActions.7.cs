@@ -11,7 +11,6 @@ using ServiceStudio.Scope;
 using ServiceStudio.Import;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
-using static ServiceStudio.Model.EntityActions.ConsistencyCheckerHelper;
 using BridaNia.MetaModel;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;

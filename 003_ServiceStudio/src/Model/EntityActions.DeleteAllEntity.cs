@@ -1,4 +1,3 @@
-using ServiceStudio.Model.EntityActions.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

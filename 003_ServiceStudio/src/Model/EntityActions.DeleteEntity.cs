@@ -1,4 +1,3 @@
-using ServiceStudio.Model.EntityActions.Interfaces;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Serialization;

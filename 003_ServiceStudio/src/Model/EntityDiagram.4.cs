@@ -12,7 +12,7 @@ using ServiceStudio.Scope;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using NRNodes = ServiceStudio.Model.Nodes.NonReactive;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using SkiaSharp;

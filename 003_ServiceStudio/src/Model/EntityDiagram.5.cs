@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     {
 
 
-        public sealed partial class EntityDiagram : Flows.AbstractFlow, IObjectWithChangeTracking, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer
+        public sealed partial class EntityDiagram : global::ServiceStudio.Model.AbstractFlow, IObjectWithChangeTracking, IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, IObjectWithDescription, IObjectWithWritableName, IObjectWithModelFolder, IReferer
         {
 #line default
 #line hidden

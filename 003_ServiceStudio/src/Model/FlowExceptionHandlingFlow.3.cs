@@ -10,12 +10,11 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Flows.Nodes;
+using static global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Flows.Nodes.DataSetUtils;
 
 using static Model.Flows.Nodes.Node;
 using static Model.NRFlows;

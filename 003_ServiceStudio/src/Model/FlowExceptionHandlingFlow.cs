@@ -15,7 +15,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Model.NewRuntime;
     using static ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.Nodes.ActionNodes;
     using static ServiceStudio.Model.NRNodes;
     using static ServiceStudio.Model.Variables;
     using ServiceStudio.Scope;
@@ -30,7 +29,6 @@ namespace ServiceStudio.Model {
     using Step = Steps.Step;
     using NewRuntime = NewRuntime;
     using BridaNia.Model.Enumerations;
-    using ServiceStudio.Model.NRNodes.KeyboardQuery;
     using BridaNia.Model;
     using Xliff = Xliff;
 

@@ -8,8 +8,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.WeakReferences;
 using BridaNia.Model.UI;
 using ServiceStudio.DataSetOperations;
-using ServiceStudio.Model.Nodes.Exceptions;
-using ServiceStudio.Model.Nodes.Flow;
 
 namespace ServiceStudio.Model {
 

@@ -31,7 +31,6 @@ using System.Diagnostics;
 using MsBuild = Microsoft.Build;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Collections;
-using ServiceStudio.Model.Reference.Ranking;
 using System.Collections;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.UserSettings;

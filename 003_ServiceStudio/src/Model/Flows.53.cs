@@ -11,9 +11,9 @@ using ServiceStudio.Undo;
 using ServiceStudio.CopyPaste;
 using System.Diagnostics;
 
-using Links = ServiceStudio.Model.Flows.Links;
+using Links = global::ServiceStudio.Model.Links;
 using Model = ServiceStudio.Model;
-using Nodes = ServiceStudio.Model.Flows.Nodes;
+using Nodes = global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Import;
 
 namespace ServiceStudio.Model {

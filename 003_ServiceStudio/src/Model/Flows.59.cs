@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using static ServiceStudio.Model.Flows.AbstractFlow;
 using static ServiceStudio.Model.Flows.AbstractStandaloneActionFlow;
-using Nodes = ServiceStudio.Model.Flows.Nodes;
+using Nodes = global::ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model
 {

@@ -17,7 +17,6 @@ using BridaNia.Model.Types;
 using BridaNia.Model.UI;
 using BridaNia.Model;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.NodeProperties;
 
 #region abstract flows
 

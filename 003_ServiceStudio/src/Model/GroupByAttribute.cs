@@ -1,3 +1,4 @@
+using DataSetOperations = global::ServiceStudio.Model.DataSetOperations;
 namespace ServiceStudio.Model {
     using ServiceStudio.Common.FeatureManagement;
     using System;
@@ -30,7 +31,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Merge;
     using ServiceStudio.UserSettings;
     using MetaModel.Enumerations;
-    using DataSetOperations = Nodes.DataSetOperations;
 
     public sealed partial class GroupByAttribute : AbstractObject, IGroupByAttribute, IReferedInScope, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IAttributeReferenceProvider, IObjectWithWritableName, IObjectWithCalculatedName, IParent<AbstractMetadata>, IParent<AttributeReference> {
         #region Fields

@@ -16,7 +16,7 @@ public abstract class AbstractImageKind:AbstractObjectKind
 	/// <summary>
 	/// Get the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
             // Every image kind returns the one shared icon; the property is sealed, so derived
             // kinds cannot supply their own.
             get {
@@ -115,7 +115,7 @@ public abstract class AbstractImageKind:AbstractObjectKind
         /// every derived image kind. If ToIcon throws here, the exception surfaces as a
         /// TypeInitializationException when the type is first used.
         /// </summary>
-        private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Image.ico");
+        private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Image.ico");
 }
 
 /// <summary>
@@ -266,7 +266,7 @@ public abstract class AbstractLocalizedImageKind : AbstractObjectKind
 	/// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         // All localized image kinds share one icon, and the property is sealed.
         get {
             return _icon;
@@ -312,7 +312,7 @@ public abstract class AbstractLocalizedImageKind : AbstractObjectKind
     /// Loaded once and shared by every derived localized image kind. If the load fails, the type's
     /// static initialization fails with it.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/LocalizedImage.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/LocalizedImage.ico");
 }
 
 /// <summary>
@@ -470,7 +470,7 @@ public abstract class AbstractProcessActionKind : AbstractElementActionSignature
     /// <summary>
     /// Handles getting the concrete kind of object's icon.
     /// </summary>
-    public sealed override System.Drawing.Icon Icon
+    public sealed override global::ServiceStudio.Model.Icon Icon
     {
         get {
             // All process action kinds share one icon.
@@ -486,7 +486,7 @@ public abstract class AbstractProcessActionKind : AbstractElementActionSignature
     /// <summary>
     /// Loaded once for the class and shared by every derived process action kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ProcessAction.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/ProcessAction.ico");
 }
 
 /// <summary>
@@ -558,7 +558,7 @@ public abstract class AbstractQueryRecordKind : AbstractObjectKind {
 	/// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         get {
             // Query record kinds share a single icon, the same image file used for entities.
             return _icon;
@@ -595,7 +595,7 @@ public abstract class AbstractQueryRecordKind : AbstractObjectKind {
     /// <summary>
     /// Loaded once for the class; it uses the same image file as entities.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Entity.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Entity.ico");
 }
 
 /// <summary>
@@ -1111,7 +1111,7 @@ public abstract class AbstractReferenceServerActionKind : AbstractReferenceActio
 	/// <summary>
 	/// Handles getting the concrete kind of object's icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         get {
             // All referenced server action kinds share one icon.
             return _icon;
@@ -1177,7 +1177,7 @@ public abstract class AbstractReferenceServerActionKind : AbstractReferenceActio
     /// <summary>
     /// Loaded once and shared by every derived referenced server action kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Action.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Action.ico");
 }
 
 /// <summary>
@@ -1358,7 +1358,7 @@ public abstract class AbstractResourceKind : AbstractObjectKind
 	/// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         get {
             // All resource kinds share one icon.
             return _icon;
@@ -1463,7 +1463,7 @@ public abstract class AbstractResourceKind : AbstractObjectKind
     /// <summary>
     /// Loaded once and shared by every derived resource kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Resource.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Resource.ico");
 }
 
 /// <summary>
@@ -1499,7 +1499,7 @@ public abstract class AbstractRoleActionKind : AbstractElementActionSignatureKin
     /// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
                 get {
                         // All role action kinds share one icon.
                         return _icon;
@@ -1524,7 +1524,7 @@ public abstract class AbstractRoleActionKind : AbstractElementActionSignatureKin
     /// <summary>
     /// Loaded once and shared by every derived role action kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/RoleAction.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/RoleAction.ico");
 }
 
 /// <summary>
@@ -1545,7 +1545,7 @@ public abstract class AbstractRoleKind : AbstractObjectKind
 	/// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         get {
             // All role kinds share one icon.
             return _icon;
@@ -1628,7 +1628,7 @@ public abstract class AbstractRoleKind : AbstractObjectKind
     /// <summary>
     /// Loaded once and shared by every derived role kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Role.ico");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Role.ico");
 }
 
 /// <summary>
@@ -1713,7 +1713,7 @@ public abstract class AbstractScriptKind : AbstractObjectKind
 	/// <summary>
 	/// Gets the kind Icon.
 	/// </summary>
-	public sealed override System.Drawing.Icon Icon {
+	public sealed override global::ServiceStudio.Model.Icon Icon {
         get {
             // All script kinds share one icon.
             return _icon;
@@ -1770,6 +1770,6 @@ public abstract class AbstractScriptKind : AbstractObjectKind
     /// Unlike the other kinds, this icon is loaded from a .png path. It is still passed through
     /// ToIcon and shared by every derived script kind.
     /// </summary>
-    private static System.Drawing.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/JavaScript.png");
+    private static global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/JavaScript.png");
 }
 }

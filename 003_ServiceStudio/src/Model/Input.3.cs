@@ -83,18 +83,6 @@ namespace ServiceStudio.Model
     private partial class InputFilenameScopeEntry : AbstractTopLevelWidgetWithParentEditRecordScopeEntry
     {
       public InputFilenameScopeEntry(InputFilename owner, Context context) : base(owner, context) { }
-
-      override public IEnumerable<ScopeEntry> Children(ActionContext actionContext)
-      {
-        // Each check asks the owning widget whether the current context leaves that value out.
-        // When all three checks exclude, the entry has no children at all.
-        if (!Owner.ExcludeContentFromScope(context))
-          yield return new RuntimeProperty(this, context, "Content", false, TypeKind.BinaryData);
-        if (!Owner.ExcludeTypeFromScope(context))
-          yield return new RuntimeProperty(this, context, "Type", false, TypeKind.Text);
-        if (!Owner.ExcludeFilenameFromScope(context))
-          yield return new RuntimeProperty(this, context, "Filename", false, TypeKind.Text);
-      }
     }
     #endregion
 

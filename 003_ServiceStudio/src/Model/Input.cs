@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
 {
     public static partial class WebWidgets 
     {
-        public sealed partial class Input : AbstractInput, IInput, IAbstractInput, IAbstractTopLevelWidgetWithParentEditRecordAndValidation, IGenericInput
+        public sealed partial class Input : AbstractInput, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IInput, IAbstractInput, IAbstractTopLevelWidgetWithParentEditRecordAndValidation, IGenericInput
 		{
 		    #region Collections
 		    /// <summary>

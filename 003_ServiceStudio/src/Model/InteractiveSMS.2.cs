@@ -16,7 +16,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio;
 using ServiceStudio.Properties;
 using ServiceStudio.ServerCommunications.API;
-using NRNodes = ServiceStudio.Model.Nodes.APIs;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 namespace ServiceStudio.Model {
     public static partial class Nodes {
         /// <summary>

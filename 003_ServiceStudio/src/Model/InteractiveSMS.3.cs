@@ -9,7 +9,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using static BridaNia.Model.Implementation.CollectionIndex;
-using static ServiceStudio.Model.Nodes.Language;
 
 namespace ServiceStudio.Model;
 

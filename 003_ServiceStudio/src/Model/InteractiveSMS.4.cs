@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.HtmlModel.HtmlModelConstants;
 namespace ServiceStudio.Model
 {
     using System;

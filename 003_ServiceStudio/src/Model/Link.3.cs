@@ -8,7 +8,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.WarningValidation;
 using ServiceStudio.Model.Properties;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
@@ -56,12 +55,12 @@ namespace ServiceStudio.Model
 					}
 				}
 				
-				public override Icon Icon {
+				public override global::ServiceStudio.Model.Icon Icon {
 					get {
 						return _icon;
 					}
 				}
-				static Icon _icon;
+				static global::ServiceStudio.Model.Icon _icon;
 				
 				/// <summary>
 				/// Kept out of the generated documentation.
@@ -208,12 +207,12 @@ namespace ServiceStudio.Model
 					}
 				}
 				
-				public override Icon Icon {
+				public override global::ServiceStudio.Model.Icon Icon {
 					get {
 						return _icon;
 					}
 				}
-				static Icon _icon;
+				static global::ServiceStudio.Model.Icon _icon;
 				
 				public override bool ExcludeFromAutoDoc {
 					get {

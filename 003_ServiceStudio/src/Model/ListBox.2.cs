@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
         /// Represents a listbox widget.
         /// </summary>
         public sealed partial class ListBox : AbstractTopLevelWidgetWithParentEditRecordAndValidation, IListBox,
-                                      IWidgetWithDataSource, ILegacyWidgetWithFormatting,
+                                      global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource, ILegacyWidgetWithFormatting,
                                       IGridChildWidgetWithHeight, IObjectWithSizeProperties,
                                       IGenericInput, IWidgetWithReplaceableDataDescriptor
         {

@@ -6,7 +6,6 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.OnScreenMessages;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.Model {

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Nodes;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -518,24 +519,24 @@ namespace ServiceStudio.Model
                 }
             }
 
-            private ImageFormats ToImageFormat(ImageFormat format)
+            private ImageFormats ToImageFormat(global::System.Drawing.Imaging.ImageFormat format)
             {
-                if (format.Equals(ImageFormat.Png))
+                if (format.Equals(global::System.Drawing.Imaging.ImageFormat.Png))
                 {
                     return ImageFormats.Png;
                 }
 
-                if (format.Equals(ImageFormat.Jpeg))
+                if (format.Equals(global::System.Drawing.Imaging.ImageFormat.Jpeg))
                 {
                     return ImageFormats.Jpg;
                 }
 
-                if (format.Equals(ImageFormat.Gif))
+                if (format.Equals(global::System.Drawing.Imaging.ImageFormat.Gif))
                 {
                     return ImageFormats.Gif;
                 }
 
-                if (format.Equals(ImageFormat.Icon))
+                if (format.Equals(global::System.Drawing.Imaging.ImageFormat.Icon))
                 {
                     return ImageFormats.Ico;
                 }

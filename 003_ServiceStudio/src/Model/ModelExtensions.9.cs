@@ -190,7 +190,7 @@ namespace ServiceStudio.Model {
             return action is IServerExecuteActionClientSideTarget;
         }
 
-        public static IEnumerable<Image> GetAllImages(this IWebBlock webBlock) {
+        public static IEnumerable<Image> GetAllImages(this global::ServiceStudio.Model.Interfaces.IWebBlock webBlock) {
             // Collects images from image widgets and from custom widgets that behave as images;
             // unresolved or non-image values are dropped.
             return webBlock.AsAbstractObject.GetAllChildrenOfType<WebWidgets.Image>().Select(img => img.ActualImage).OfType<Image>()
@@ -335,11 +335,11 @@ namespace ServiceStudio.Model {
             return true;
         }
 
-        public static IWebBlock SourceWebBlock(this IParent<CustomEventHandler> parent) {
+        public static global::ServiceStudio.Model.Interfaces.IWebBlock SourceWebBlock(this IParent<CustomEventHandler> parent) {
             return (parent as IWebBlockInstanceWidget)?.SourceWebBlock;
         }
 
-        public static bool CanTriggerEvent(this IWebBlock block, ICustomEvent @event) {
+        public static bool CanTriggerEvent(this global::ServiceStudio.Model.Interfaces.IWebBlock block, ICustomEvent @event) {
             return @event != null && block == @event.AsAbstractObject.FindParent<IWebBlock>();
         }
 

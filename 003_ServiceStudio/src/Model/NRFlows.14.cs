@@ -7,22 +7,15 @@ using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Flows.Nodes;
+using static global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
-using ServiceStudio.Model.Flows.Nodes.DataSetUtils;
-using ServiceStudio.Model.Flows.StartFlowSecurity;
-using ServiceStudio.Model.Flows.StartFlowSecurity.ValidationContainer;
 using static Model.Flows.Nodes.Node;
 using static Model.NRFlows;
 using ServiceStudio.Model.Flows.Nodes.ForEach;
-using ServiceStudio.Model.Flows.Nodes.DataSetUtils.Async;
-using ServiceStudio.Model.Flows.Nodes.DataSetUtils.Async.Base;
-using ServiceStudio.Model.Flows.NetworkConstraints;
 using ServiceStudio.Common;
-using ServiceStudio.Model.Flows.Nodes.FilterNode;
 
 namespace ServiceStudio.Model
 {

@@ -16,11 +16,10 @@ namespace ServiceStudio.Model
     using ServiceStudio.WeakReferences;
     using ServiceStudio.Import;
     using ServiceStudio.ExpressionParser;
-    using ServiceStudio.Model.Flows.Links;
-    using ServiceStudio.Model.Flows.Nodes;
-    using ServiceStudio.Model.Flows.NREvents;
-    using ServiceStudio.Model.Flows.Variables;
-    using ServiceStudio.Model.Flows.Variables.InputOutputVariables;
+    using static global::ServiceStudio.Model.Links;
+    using static global::ServiceStudio.Model.Nodes;
+    using static global::ServiceStudio.Model.NREvents;
+    using static global::ServiceStudio.Model.Variables;
     using System.CodeDom.Compiler;
     using ServiceStudio.Model.Impl;
     using ServiceStudio.PluginAPI.Commands;

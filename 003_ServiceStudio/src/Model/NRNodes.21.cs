@@ -10,7 +10,7 @@ using ServiceStudio.Hashes;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.Links;
+using static global::ServiceStudio.Model.Links;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.ExpressionParser;
-using ServiceStudio.Model.NRWebWidgets.Messages;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
         /// sealed, so no other widget can derive from it, and it gets its top-level behavior from
         /// AbstractTopLevelWidget while other code can reach it through IIf.
         /// </summary>
-        public sealed partial class If : AbstractTopLevelWidget, IIf
+        public sealed partial class If : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IIf
         {
         }
     }

@@ -175,7 +175,7 @@ namespace ServiceStudio.Model
         #endregion CustomPlaceholderWidget
 
         #region CustomWidget
-        public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget, IWebCustomWidget, ICustomWidgetCommon
+        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IWebCustomWidget, ICustomWidgetCommon
         {
             #region Kind
 

@@ -197,15 +197,15 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// Returns the model default value of the Align property.
 		/// </summary>
-		public Enumerations.Align AlignDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.Align.Inherit; } }
+		public global::BridaNia.Model.Implementation.Enumerations.Align AlignDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.Align.Inherit; } }
 		/// <summary>
 		/// Returns the model default value of the EffectiveWidth property.
 		/// </summary>
-		public Enumerations.EffectiveWidthType EffectiveWidthDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Stretches; } }
+		public global::BridaNia.Model.Implementation.Enumerations.EffectiveWidthType EffectiveWidthDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.Stretches; } }
 		/// <summary>
 		/// Returns the model default value of the EffectiveMarginLeft property.
 		/// </summary>
-		public Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NoMargin; } }
+		public global::BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType EffectiveMarginLeftDefaultValue { get { return BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType.NoMargin; } }
 		#endregion
 		}
 		#endregion

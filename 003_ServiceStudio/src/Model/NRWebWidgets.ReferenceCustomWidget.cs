@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
         {
             /// <summary>
             /// The widget is identified by the descriptor's GUID, which it stores instead of the

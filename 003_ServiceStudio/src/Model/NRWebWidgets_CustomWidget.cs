@@ -443,7 +443,7 @@ namespace ServiceStudio.Model
 
       #endregion
 
-      Metadata.PropertyMetadata Interfaces.ICustomObject.CustomObjectImplKeyPropertyMetadata => CustomObjectImplKeyPropertyMetadata;
+      global::ServiceStudio.Model.PropertyMetadata Interfaces.ICustomObject.CustomObjectImplKeyPropertyMetadata => CustomObjectImplKeyPropertyMetadata;
 
       /// <summary>
       /// The PluginDescriptor represents the widget within the plugin API. This is where all the behaviors and definitions are defined.

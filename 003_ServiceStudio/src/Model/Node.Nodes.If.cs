@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
             /// SingleOrDefault returns null when no True link exists, and throws if the node
             /// somehow holds more than one.
             /// </summary>
-            public Model.Nodes.Links.True TrueLink
+            public global::ServiceStudio.Model.Links.True TrueLink
             {
                 get
                 {
@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            public Model.Nodes.Links.False FalseLink
+            public global::ServiceStudio.Model.Links.False FalseLink
             {
                 get
                 {
@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
             /// With both branches set, the kept target is the branch the other one flows into, so
             /// incoming links skip straight to where both paths meet.
             /// </summary>
-            protected override Model.Nodes.AbstractNode GetTargetNodeForInLinksRerouting()
+            protected override global::ServiceStudio.Model.AbstractNode GetTargetNodeForInLinksRerouting()
             {
                 Model.Nodes.Links.True trueLink = TrueLink;
                 Model.Nodes.Links.False falseLink = FalseLink;

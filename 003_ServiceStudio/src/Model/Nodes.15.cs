@@ -7,7 +7,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using NRNodes = ServiceStudio.Model.Nodes.NRNodes;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

@@ -15,7 +15,7 @@ using ServiceStudio.WeakReferences;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.WebWidgets.WebWidgetEvents;
+using static global::ServiceStudio.Model.WebWidgetEvents;
 using WebBlock = ServiceStudio.Model.Nodes.WebBlock;
 
 namespace ServiceStudio.Model

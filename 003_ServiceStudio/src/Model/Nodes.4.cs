@@ -30,7 +30,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using static Common.OsGeometry;
 using static BridaNia.Internal.Db.Cloner;
-using static ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Common.FeatureManagement;
 
 using Callable = ServiceStudio.Model.Interfaces.ICallable;
 using DEIndicator = ServiceStudio.Model.DataElementAccessIndicatorInternal;

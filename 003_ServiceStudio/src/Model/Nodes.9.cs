@@ -452,7 +452,7 @@ namespace ServiceStudio.Model {
 
             private IEnumerable<AbstractMetadata> EnumerateMetadata() { return Metadata; }
 
-            private IEnumerable<Nodes.Assignment> EnumerateAssignments() { return Assignments; }
+            private IEnumerable<global::ServiceStudio.Model.Assignment> EnumerateAssignments() { return Assignments; }
         }
         #endregion
         #region NodeAttachEmailContent

@@ -58,7 +58,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override Icon? Icon
+                public override global::ServiceStudio.Model.Icon? Icon
                 {
                     get
                     {

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IServerScreenFlowNode,
             ServiceStudio.Model.Interfaces.IScreenFlowNode,
             ServiceStudio.Model.Interfaces.IObjectWithDescription,
-            ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<Nodes.AbstractMetadata>
+            ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<global::ServiceStudio.Model.AbstractMetadata>
         {
             void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
             {
@@ -314,7 +314,7 @@ namespace ServiceStudio.Model
 		}
 
 #region Collection Metadata
-		public ISSSequence<Nodes.AbstractMetadata> Metadata { get => _metadata; private set { if(_metadata != value) { Operations.CreateChangeField<WebEntry, ISSSequence<Nodes.AbstractMetadata>>(this, _metadataGetter, _metadataSetter); _metadata = value; } } }
+		public ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata { get => _metadata; private set { if(_metadata != value) { Operations.CreateChangeField<WebEntry, ISSSequence<Nodes.AbstractMetadata>>(this, _metadataGetter, _metadataSetter); _metadata = value; } } }
 		#region Overrides from AbstractNode
 		internal override void MergeSequencesOrder()
 		{
@@ -404,7 +404,7 @@ namespace ServiceStudio.Model
 			return base.ChildCollectionIsEmpty(collectionIndex);
 		}
 		#endregion
-		void IParent<Nodes.AbstractMetadata>.AddChild(Nodes.AbstractMetadata child, bool isLazyLoading)
+		void IParent<global::ServiceStudio.Model.AbstractMetadata>.AddChild(global::ServiceStudio.Model.AbstractMetadata child, bool isLazyLoading)
 		{			
 			// Scope caches depend on the children, so the add runs inside the scope-cache change
 			// wrapper. Initialize turns the shared empty placeholder into a real sequence on first
@@ -420,7 +420,7 @@ namespace ServiceStudio.Model
 			OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildCreated);			
 		}
 
-		void IParent<Nodes.AbstractMetadata>.RemoveChild(Nodes.AbstractMetadata child)
+		void IParent<global::ServiceStudio.Model.AbstractMetadata>.RemoveChild(global::ServiceStudio.Model.AbstractMetadata child)
 		{
 			// The index is read before removal because OnAfterChildRemoved needs the position the
 			// child held; AndCheckResult enforces that the child is present.
@@ -434,17 +434,17 @@ namespace ServiceStudio.Model
 			OnAfterChildRemoved(child, indexInParent);
 		}
 
-		void IParent<Nodes.AbstractMetadata>.OnChildUpdate(Nodes.AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
+		void IParent<global::ServiceStudio.Model.AbstractMetadata>.OnChildUpdate(global::ServiceStudio.Model.AbstractMetadata child, Metadata originalChangeMetadata, AbstractObject originalChangeMetadataOwner, bool ignoreChangeTracking)
 		{
 			OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildUpdated, originalChangeMetadata, originalChangeMetadataOwner, ignoreChangeTracking);
 			OnAfterChildUpdated(child);
 		}
 
-		CollectionMetadata IParent<Nodes.AbstractMetadata>.GetChildCollectionMetadata(Nodes.AbstractMetadata child)
+		CollectionMetadata IParent<global::ServiceStudio.Model.AbstractMetadata>.GetChildCollectionMetadata(global::ServiceStudio.Model.AbstractMetadata child)
 		{
 			return Nodes.WebEntry.MetadataCollectionMetadata;
 		}
-		ISSCollection<Nodes.AbstractMetadata> IParent<Nodes.AbstractMetadata>.GetChildCollection(Nodes.AbstractMetadata child)
+		ISSCollection<global::ServiceStudio.Model.AbstractMetadata> IParent<global::ServiceStudio.Model.AbstractMetadata>.GetChildCollection(global::ServiceStudio.Model.AbstractMetadata child)
 		{
 			return this.Metadata;
 		}
@@ -494,11 +494,11 @@ namespace ServiceStudio.Model
 
 		#region Internal constructors
 
-		public WebEntry(Nodes.AbstractEntity parent, string name)
+		public WebEntry(global::ServiceStudio.Model.AbstractEntity parent, string name)
 			: this((Model.Interfaces.IParent<AbstractNode>)parent, name)
 		{ }
 
-		public WebEntry(Nodes.AbstractFlow parent, string name)
+		public WebEntry(global::ServiceStudio.Model.AbstractFlow parent, string name)
 			: this((Model.Interfaces.IParent<AbstractNode>)parent, name)
 		{ }
 

@@ -74,19 +74,19 @@ namespace ServiceStudio.Model
             /// </summary>
             partial void DataPropertyUpdated(ITypedDataDefinition newValue, ITypedDataDefinition oldValue);
 
-            partial void LinkSuccessPropertyUpdated(Nodes.AbstractLink newValue, Nodes.AbstractLink oldValue);
+            partial void LinkSuccessPropertyUpdated(global::ServiceStudio.Model.AbstractLink newValue, global::ServiceStudio.Model.AbstractLink oldValue);
             /// <summary>
             /// The Model hook receives only the old model pair, a link kind with its stored values.
             /// This lets a handler see what the link was before it was replaced.
             /// </summary>
-            partial void LinkSuccessModelPropertyUpdated(Pair<Nodes.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
+            partial void LinkSuccessModelPropertyUpdated(Pair<global::ServiceStudio.Model.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
 
-            partial void LinkExceptionPropertyUpdated(Nodes.AbstractLink newValue, Nodes.AbstractLink oldValue);
+            partial void LinkExceptionPropertyUpdated(global::ServiceStudio.Model.AbstractLink newValue, global::ServiceStudio.Model.AbstractLink oldValue);
             /// <summary>
             /// Same shape as the success hook, but for the exception link. The two links are
             /// tracked separately.
             /// </summary>
-            partial void LinkExceptionModelPropertyUpdated(Pair<Nodes.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
+            partial void LinkExceptionModelPropertyUpdated(Pair<global::ServiceStudio.Model.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
 
             partial void IsDisabledPropertyUpdated(bool newValue, bool oldValue);
 
@@ -165,11 +165,11 @@ namespace ServiceStudio.Model
             /// </summary>
             partial void JSONPropertyUpdated(Variable newValue, Variable oldValue);
 
-            partial void LinkSuccessPropertyUpdated(Nodes.AbstractLink newValue, Nodes.AbstractLink oldValue);
-            partial void LinkSuccessModelPropertyUpdated(Pair<Nodes.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
+            partial void LinkSuccessPropertyUpdated(global::ServiceStudio.Model.AbstractLink newValue, global::ServiceStudio.Model.AbstractLink oldValue);
+            partial void LinkSuccessModelPropertyUpdated(Pair<global::ServiceStudio.Model.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
 
-            partial void LinkExceptionPropertyUpdated(Nodes.AbstractLink newValue, Nodes.AbstractLink oldValue);
-            partial void LinkExceptionModelPropertyUpdated(Pair<Nodes.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
+            partial void LinkExceptionPropertyUpdated(global::ServiceStudio.Model.AbstractLink newValue, global::ServiceStudio.Model.AbstractLink oldValue);
+            partial void LinkExceptionModelPropertyUpdated(Pair<global::ServiceStudio.Model.AbstractLink.Kind, Dictionary<string, object>> oldModelValue);
 
             partial void IsDisabledPropertyUpdated(bool newValue, bool oldValue);
 

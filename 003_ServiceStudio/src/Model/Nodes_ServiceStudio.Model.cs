@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
 
             public QueueSMS(global::ServiceStudio.Model.AbstractFlow parent, string name) : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent, name) { }
 
-            public QueueSMS(global::ServiceStudio.Model.Nodes.NRNodes.AbstractWebInteractiveContentNode parent, string name) : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent, name) { }
+            public QueueSMS(global::ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode parent, string name) : this((global::ServiceStudio.Model.Interfaces.IParent<AbstractNode>)parent, name) { }
 
             public QueueSMS(global::ServiceStudio.Model.Interfaces.IParent<AbstractNode> parent, string name) : base(parent, name)
             {
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
             /// Container for the scope entries of the element
             /// Having it nested prevent it from being accidentaly used instead of the actual element.
             /// </summary>
-            private sealed partial class QueueSMSScopeEntry : global::ServiceStudio.Scope.ScopeEntry
+            private sealed partial class QueueSMSScopeEntry
             {
                 public QueueSMSScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, Nodes.QueueSMS declarationObject) : base(parent, context, declarationObject)
                 {

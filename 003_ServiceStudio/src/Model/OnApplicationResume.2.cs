@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.NRFlows;
 using BridaNia.RuntimeCommon;
 using System.Collections.Generic;
 using System.Data;

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
     public static partial class WebWidgets
     {
         
-        public sealed partial class PlaceholderArgument : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>
+        public sealed partial class PlaceholderArgument : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>
         {
             
 			#pragma warning disable 109

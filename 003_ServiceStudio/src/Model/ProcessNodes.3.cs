@@ -16,7 +16,7 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.API.V1;
 using ServiceStudio.Model.Concurrency;
-using ServiceStudio.Model.Flows.Nodes;
+using static global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;

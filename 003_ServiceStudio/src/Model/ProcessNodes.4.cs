@@ -15,7 +15,6 @@ using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.PropertyMetadata;
-using ServiceStudio.Model.PropertyMetadata.Dependencies;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.Scope;

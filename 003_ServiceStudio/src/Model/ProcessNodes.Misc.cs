@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Processes.Nodes;

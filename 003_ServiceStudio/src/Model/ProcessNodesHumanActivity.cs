@@ -24,7 +24,7 @@ namespace ServiceStudio.Model {
                 /// node and base-activity entries come first, then the activity's own ones. Adding
                 /// or moving an entry changes that order for every consumer of this sequence.
                 /// </summary>
-                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, ServiceStudio.Model.Metadata.PropertyMetadata>> PropertiesDescriptorsMetadata() {
+                public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, ServiceStudio.Model.PropertyMetadata>> PropertiesDescriptorsMetadata() {
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
                     yield return BridaNia.RuntimeCommon.Pair.Create<PropertyDescriptor, PropertyMetadata>(AbstractNode.IsDisabledPropertyDescriptor, AbstractNode.IsDisabledPropertyMetadata);

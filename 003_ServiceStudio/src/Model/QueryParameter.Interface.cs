@@ -82,8 +82,8 @@ namespace ServiceStudio.Model
             #region Collections
             #region Metadata
             
-            private ISSSequence<Variables.AbstractMetadata> _metadata;
-            public ISSSequence<Variables.AbstractMetadata> Metadata
+            private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata;
+            public ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata
             {
                 get
                 {

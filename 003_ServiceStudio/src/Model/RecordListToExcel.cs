@@ -9,7 +9,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
 using Operations = ServiceStudio.Undo.Operations;
 
-using SetReason = ServiceStudio.Model.AbstractNode.SetReason;
+using SetReason = global::ServiceStudio.Model.SetReason;
 
 namespace ServiceStudio.Model
 {

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using System.Diagnostics;
 using ServiceStudio.Variables;
 

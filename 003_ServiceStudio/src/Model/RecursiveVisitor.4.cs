@@ -1,3 +1,5 @@
+using static global::ServiceStudio.Model.Flows;
+using static global::ServiceStudio.Model.NRFlows;
 /* NOTE: THIS IS A GENERATED FILE. PLEASE DO NOT CHANGE HERE */
 
 using ServiceStudio.Flows;

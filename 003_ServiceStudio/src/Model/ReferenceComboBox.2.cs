@@ -18,13 +18,10 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.HtmlModel;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ClientProperties;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ClientVariables;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Visitors;
-using ServiceStudio.Model.WebWidgets.HtmlModel;
 using ServiceStudio.Expressions.Visitors;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets
@@ -102,7 +99,7 @@ namespace ServiceStudio.Model {
         /// Each typed parent constructor only narrows the parent type and passes it on to the
         /// general IParent constructor.
         /// </summary>
-        public ReferenceComboBox(WebWidgets.ReferenceWebBlock parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent) {}
+        public ReferenceComboBox(global::ServiceStudio.Model.ReferenceWebBlock parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent) {}
         public ReferenceComboBox(WebWidgets.ReferenceCustomPlaceholderWidget parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent) {}
         public ReferenceComboBox(WebWidgets.AbstractReferenceCell parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent) {}
         public ReferenceComboBox(WebWidgets.AbstractReferenceContainer parent) : this((ServiceStudio.Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent) {}

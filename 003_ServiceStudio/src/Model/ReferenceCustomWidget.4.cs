@@ -1,7 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
-using ServiceStudio.Model.NRWebWidgets.Scope;
 using ServiceStudio.Scope;
 using ServiceStudio.Undo;
 using ServiceStudio.UIProviders;
@@ -22,7 +21,7 @@ using ServiceStudio.Expressions;
 
 namespace ServiceStudio.Model {
     public static partial class NRWebWidgets {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget {
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget {
             #region Kind
 
             /// <summary>

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
         /// Unlike the other reference widgets, this class is not sealed and its Kind hides the
         /// inherited name with new.
         /// </summary>
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, ICustomWidget
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomWidget
         {
             /// <summary>
             /// It also implements ICustomObjectKind. OtherProperties is not overridden here, so the

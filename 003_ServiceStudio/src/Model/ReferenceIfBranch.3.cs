@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using System.Collections.Generic;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace ServiceStudio.Model;
 
 public static partial class WebWidgets

@@ -25,7 +25,6 @@ namespace ServiceStudio.Model
     using ContentCategory = BridaNia.Model.Implementation.Enumerations.ContentCategory;
     using ServiceStudio.DragDrop;
     using ServiceStudio.Verify;
-    using CollectionMetadata = BridaNia.Metadata.CollectionMetadata;
 
     public static partial class WebWidgets
     {

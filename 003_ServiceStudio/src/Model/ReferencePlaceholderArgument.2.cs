@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 {
     public static partial class NRWebWidgets
     {
-        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceNRWebWidget, IPlaceholderArgument
+        public sealed partial class ReferencePlaceholderArgument : AbstractReferenceNRWebWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.IPlaceholderArgument
         {
             public sealed partial class Kind : AbstractReferenceNRWebWidgetKind<Kind>
             {

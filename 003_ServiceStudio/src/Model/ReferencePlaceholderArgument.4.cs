@@ -487,7 +487,7 @@ namespace ServiceStudio.Model
 
             #region IServerPlaceholderArgumentWidget properties
 
-            public IPlaceholderWidget GetPlaceholderParameter()
+            public global::ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget GetPlaceholderParameter()
             {
                 return Placeholder;
             }

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 #pragma warning disable
 namespace ServiceStudio.Model
 {

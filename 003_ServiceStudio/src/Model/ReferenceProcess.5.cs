@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NameClashing;

@@ -19,8 +19,6 @@ using System.Drawing;
 using System.Linq;
 using System;
 using static ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.Interfaces;
-using ServiceStudio.Model.WebWidgets.Validations;
 using NamingCommands = ServiceStudio.Model.Commands.Naming;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.Commands;

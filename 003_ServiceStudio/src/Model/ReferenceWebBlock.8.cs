@@ -503,7 +503,7 @@ namespace ServiceStudio.Model
 				get { return true; }
 			}
 
-			public override Enumerations.RuntimeKind RuntimeKind
+			public override global::BridaNia.MetaModel.Enumerations.RuntimeKind RuntimeKind
 			{
 				get { return Enumerations.RuntimeKind.WebBlock; }
 			}

@@ -12,7 +12,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.ModelFeatures;
-using NRNodes = ServiceStudio.Model.Nodes.Internal.Renderer.Nodes;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Model
 {

@@ -585,13 +585,13 @@ public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject
 
     public sealed class Kind : AbstractObjectKind<Kind>, IIntermediateObjectKind {
 
-        private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/JavaScript.png");
+        private static readonly global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/JavaScript.png");
 
         public override string TagName => "RichJavaScript";
 
         public override string DisplayName => "RichJavaScript";
 
-        public override Icon? Icon => _icon;
+        public override global::ServiceStudio.Model.Icon? Icon => _icon;
 
         public override bool ExcludeFromAutoDoc => true;
 

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 {
     // Element
     public sealed partial class Role :
-        AbstractRole, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>
+        AbstractRole, IParent<AbstractMetadata>
     {
         /// <summary>
         /// Wires the field accessors used by undo, then the property and collection metadata, then

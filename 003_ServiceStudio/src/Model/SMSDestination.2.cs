@@ -32,13 +32,12 @@ namespace ServiceStudio.Model
             /// Base dependents come first, then the destination object if one is set; a null
             /// destination adds nothing.
             /// </summary>
-            internal override IEnumerable<AbstractObject> DependentObjects()
-            {
-            foreach (AbstractObject __ret in base.DependentObjects())
+            public override IEnumerable<AbstractObject> DependentObjects { get {
+            foreach (AbstractObject __ret in base.DependentObjects)
             { yield return __ret; }
             //	Destination Expandable Property
                 if  (_destination != null) yield return ((IObject)_destination).AsAbstractObject;
-            }
+            } }
 
             public partial class Kind
             {

@@ -94,7 +94,7 @@ namespace ServiceStudio.Model {
             }
 
             [System.Diagnostics.DebuggerNonUserCode()]
-            protected sealed override ServiceStudio.Model.Visitor.VisitorResult CallOnEnterOfVisitor(Visitor.RecursiveVisitor visitor) {
+            protected sealed override global::ServiceStudio.Model.VisitorResult CallOnEnterOfVisitor(Visitor.RecursiveVisitor visitor) {
                 return visitor.OnEnter(this);
             }
 

@@ -16,7 +16,6 @@ namespace ServiceStudio.Model
 	using ServiceStudio.Model.HtmlModel;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Model.PropertyDescriptors;
-	using ServiceStudio.Model.SMSWidgets.CrossChannelDifferences;
 	using ServiceStudio.PluginAPI;
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.PluginAPI.DragDrop;
@@ -36,7 +35,7 @@ namespace ServiceStudio.Model
 		///<summary>
 		///ListRecords
 		///</summary>
-		public sealed partial class ListRecords : AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget, IWidgetWithDataSource, IHtmlElementWidget, IObjectWithTypeDependentOnRecordDefinition
+		public sealed partial class ListRecords : AbstractTopLevelWidget, ITopLevelSMSWidgetParent, IRecordListCompositeWidget, global::ServiceStudio.Model.Interfaces.IWidgetWithDataSource, IHtmlElementWidget, IObjectWithTypeDependentOnRecordDefinition
 		{
 
 			/// <summary>

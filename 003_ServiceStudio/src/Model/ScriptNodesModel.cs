@@ -1,3 +1,4 @@
+using Interfaces = global::ServiceStudio.Model.Interfaces;
 namespace ServiceStudio.Model
 {
     using System;
@@ -18,7 +19,6 @@ namespace ServiceStudio.Model
     using BridaNia.Internal.Db;
     using BridaNia.RuntimeCommon;
     using System.Linq;
-    using Interfaces = ServiceStudio.Model.Interfaces;
     using ServiceStudio.Undo;
     using ServiceStudio.CopyPaste;
     using ServiceStudio.ExpressionParser;

@@ -9,7 +9,6 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.TextResources;
-using ServiceStudio.Model.TextResources.DifferenceAlgorithm;
 using ServiceStudio.Resources;
 using ServiceStudio.Expressions;
 using ServiceStudio.Serialization;

@@ -10,7 +10,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model.API.V1;
-using ServiceStudio.Model.Flows.Nodes;
+using static global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Theme;
 using static ServiceStudio.Model.Variables;

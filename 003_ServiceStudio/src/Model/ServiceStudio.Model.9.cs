@@ -16,7 +16,7 @@ namespace ServiceStudio.Model {
 
     using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
-    using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.WebWidgetEvents;
+    using static global::ServiceStudio.Model.WebWidgetEvents;
 
 
 

@@ -180,7 +180,7 @@ namespace ServiceStudio.Model
                     get { return "Comment"; }
                 }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get { return _icon; }
                 }
@@ -408,7 +408,7 @@ namespace ServiceStudio.Model
                     get { return "Highlight Container"; }
                 }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get { return _icon; }
                 }

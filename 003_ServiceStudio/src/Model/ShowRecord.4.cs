@@ -351,7 +351,7 @@ namespace ServiceStudio.Model
       public static readonly ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractRecord> TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractRecord>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Object, "Type", "Type", null, null, false, false, true, false, false, true, false, obj => null, null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val);
       public static readonly ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractEntity> MasterEntityPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractEntity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Object, "MasterEntity", "MasterEntity", null, null, false, false, true, false, false, true, false, obj => null, null), o => MasterEntityPropertyMetadata, obj => obj.MasterEntity, (obj, val) => obj.MasterEntity = val);
       public ShowRecord(
-          ServiceStudio.Model.SMSWidgets.Nodes.AbstractSMSContentNode parent,
+          global::ServiceStudio.Model.Nodes.AbstractSMSContentNode parent,
           string name) :
         this(
           (IParent<AbstractTopLevelWidget>)parent,

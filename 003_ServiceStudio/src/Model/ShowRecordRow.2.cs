@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Serialization;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Forms;
 
 namespace ServiceStudio.Model
 {

@@ -273,12 +273,12 @@ namespace ServiceStudio.Model
 
             #region Properties And Collections
 
-            public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata.PropertyMetadata>> Properties
+            public override IEnumerable<Pair<PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>> Properties
             {
                 get
                 {
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata.PropertyMetadata>(ValuePropertyDescriptor, ValuePropertyMetadata);
-                    yield return Pair.Create<PropertyDescriptor, PropertyMetadata.PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(ValuePropertyDescriptor, ValuePropertyMetadata);
+                    yield return Pair.Create<PropertyDescriptor, global::ServiceStudio.Model.PropertyMetadata>(LabelPropertyDescriptor, LabelPropertyMetadata);
                 }
             }
     
@@ -453,7 +453,7 @@ namespace ServiceStudio.Model
             get { return StringUtils.IsEmpty(Value) && StringUtils.IsEmpty(Label); }
         }
 
-        internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
+        internal override void RefreshState(RefreshReason reason, Func<global::ServiceStudio.Model.PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter)
         {
             base.RefreshState(reason, wasSet, additionalDataGetter);
             // The dropdown preview is regenerated only when Label was set, because only the label

@@ -16,7 +16,6 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.WebWidgets.Interfaces.API;
 
 using Nodes = ServiceStudio.Model.Logic.Nodes;
 

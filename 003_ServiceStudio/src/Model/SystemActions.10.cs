@@ -8,7 +8,6 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Model.Signatures;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Variables.Expressions;
 using ServiceStudio.Scope;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

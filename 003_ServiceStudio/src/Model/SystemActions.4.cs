@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Flows;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -14,8 +14,8 @@ using ServiceStudio.Model.API.V1;
 using Nodes = ServiceStudio.Model.Nodes;
 using Flows = ServiceStudio.Model.Flows;
 using Variables = ServiceStudio.Model.Variables;
-using NRFlows = ServiceStudio.Model.Flows.NewRuntime;
-using NRNodes = ServiceStudio.Model.Nodes.NewRuntime;
+using NRFlows = global::ServiceStudio.Model.NRFlows;
+using NRNodes = global::ServiceStudio.Model.NRNodes;
 using ServiceStudio.Scope;
 using ServiceStudio.Model.Interfaces;
 
@@ -763,7 +763,7 @@ namespace ServiceStudio.Model
             /// Returns the shared singleton kind for this class instead of creating a new kind on
             /// each call.
             /// </summary>
-            public sealed override ServiceStudio.Model.Flows.NewRuntime.AbstractSystemClientActionKind AbstractSystemClientActionKind { get { return ServiceStudio.Model.Flows.NewRuntime.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind>.Instance; } }
+            public sealed override ServiceStudio.Model.NRFlows.AbstractSystemClientActionKind AbstractSystemClientActionKind { get { return ServiceStudio.Model.NRFlows.AbstractSystemClientActionKind<SystemClientActions.OnApplicationResume.Kind>.Instance; } }
 
             public sealed override string Name {
                 // The name is fixed. It cannot be changed through this property, whatever the

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.NRFlows;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

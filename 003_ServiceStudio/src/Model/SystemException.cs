@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ServiceStudio.Model.API;
+using ServiceStudio.Model.API;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model

@@ -18,7 +18,6 @@ using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.CrashAPI;
 using BridaNia.Model.UI.Web.Widgets;
-using ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Forms;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Model

@@ -18,7 +18,6 @@ using static ServiceStudio.Undo.Operations;
 using ServiceStudio.WeakReferences;
 using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Flows.Extensions;
 using BridaNia.ObjectKeys;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel;

@@ -4,7 +4,7 @@ using ServiceStudio.Serialization;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Scope;
 using RuntimeTypeKind = BridaNia.RuntimeCommon.TypeKind;
-using PropertyMetadata = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor.PropertyMetadata;
+using PropertyMetadata = global::ServiceStudio.Model.PropertyMetadata;
 using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using PropertyValue = ServiceStudio.Model.PropertyDescriptors.PropertyValue;
 using BridaNia.Internal.Db;

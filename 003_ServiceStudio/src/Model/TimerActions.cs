@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 
 	public static partial class TimerActions
 	{
-		public sealed partial class WakeTimer : global::ServiceStudio.Model.TimerActions.AbstractTimerAction , BridaNia.Model.Logic.IActionSignature
+		public sealed partial class WakeTimer : global::ServiceStudio.Model.AbstractTimerAction , BridaNia.Model.Logic.IActionSignature
 		{
 		    #region Interface Property Redefinitions
             /// <summary>
@@ -43,10 +43,10 @@ namespace ServiceStudio.Model
 			/// Forwards to the model API constructor by casting the timer to its parent interface,
 			/// so both paths share the same initialisation.
 			/// </summary>
-			public WakeTimer(ServiceStudio.Model.TimerActions.Timer parent) : this((IParent<ServiceStudio.Model.TimerActions.AbstractTimerAction >)parent) {}
+			public WakeTimer(global::ServiceStudio.Model.Timer parent) : this((IParent<ServiceStudio.Model.TimerActions.AbstractTimerAction >)parent) {}
 
 			[ModelAPIConstructor]
-			public WakeTimer(IParent<ServiceStudio.Model.TimerActions.AbstractTimerAction > parent) : base(parent) {
+			public WakeTimer(IParent<global::ServiceStudio.Model.AbstractTimerAction > parent) : base(parent) {
                 // OnAfterInit runs while the write lock is held, and the finally block releases
                 // the lock even if initialisation throws.
                 EnterWriteLock();
@@ -96,7 +96,7 @@ namespace ServiceStudio.Model {
     using IOutputParameter = Variables.AbstractOutputParameter;
 
     public static partial class TimerActions {
-        public sealed partial class WakeTimer : global::ServiceStudio.Model.TimerActions.AbstractTimerAction , BridaNia.Model.Logic.IActionSignature {
+        public sealed partial class WakeTimer : global::ServiceStudio.Model.AbstractTimerAction , BridaNia.Model.Logic.IActionSignature {
             
 
 #region PropertyAccessors

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public sealed partial class Kind: AbstractLinkKind<Kind>
             {
-                private static readonly Icon _icon;
+                private static readonly global::ServiceStudio.Model.Icon _icon;
 
                 /// <summary>
                 /// Loads the icon once per process, so every Icon read returns the same instance.
@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
                 public override string DisplayName
                 { get { return "TutorialLink"; } }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 { get { return _icon; } }
 
                 /// <summary>

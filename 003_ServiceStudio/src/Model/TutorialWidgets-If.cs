@@ -99,7 +99,7 @@ namespace ServiceStudio.Model {
 				/// <summary>
 				/// Static, so the icon is loaded once and shared by all branch kinds.
 				/// </summary>
-				public static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
+				public static readonly global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/If.ico");
 
 				public override string TagName {
 					get { return "TutorialWidgets.IfBranch"; }
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model {
 					get { return "IfBranch"; }
 				}
 
-				public override Icon Icon {
+				public override global::ServiceStudio.Model.Icon Icon {
 					get { return _icon; }
 				}
 

@@ -192,7 +192,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get
                     {
@@ -391,7 +391,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get
                     {

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
                         return "Sub Tasks Container";
                     }
                 }
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get {
                         return _icon;

@@ -122,7 +122,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Loaded once per process and shared by every Text kind lookup.
                 /// </summary>
-                private static readonly Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Text.ico");
+                private static readonly global::ServiceStudio.Model.Icon _icon = ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Text.ico");
 
                 public override string TagName
                 {
@@ -134,7 +134,7 @@ namespace ServiceStudio.Model
                     get { return "Text"; }
                 }
 
-                public override Icon Icon
+                public override global::ServiceStudio.Model.Icon Icon
                 {
                     get { return _icon; }
                 }

@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
                         return "ToolTip Container";
                     }
                 }
-                public override Icon Icon {
+                public override global::ServiceStudio.Model.Icon Icon {
                     get {
                         return _icon;
                     }

@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
         #region TutorialWidgets.SubTask
 
 
-        public sealed partial class SubTask: TutorialWidgets.AbstractTutorialWidget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IContentObject, ITopLevelTutorialWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IObjectWithTaskValidations, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<ScriptFlows.TaskPreparation>, IParent<ScriptFlows.TaskValidations>, IParent<TutorialWidgets.AbstractTopLevelWidget>, IParent<Variables.LocalVariable>
+        public sealed partial class SubTask: global::ServiceStudio.Model.AbstractTutorialWidget, ServiceStudio.Model.Interfaces.IReferedInScope, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IContentObject, ITopLevelTutorialWidgetParent, ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, ServiceStudio.Model.Interfaces.IObjectWithPreparation, ServiceStudio.Model.Interfaces.IObjectWithTaskValidations, ServiceStudio.Model.Interfaces.IObjectWithWritableName, IParent<ScriptFlows.TaskPreparation>, IParent<ScriptFlows.TaskValidations>, IParent<TutorialWidgets.AbstractTopLevelWidget>, IParent<Variables.LocalVariable>
         {
             
 

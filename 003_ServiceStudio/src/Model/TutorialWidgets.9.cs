@@ -17,7 +17,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using static ServiceStudio.Model.ESpace;
-using ServiceStudio.Model.ESpace.Tree;
 using ServiceStudio.Merge;
 using ServiceStudio.Undo;
 using ServiceStudio.CopyPaste;

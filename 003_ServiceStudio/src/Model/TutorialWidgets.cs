@@ -20,7 +20,6 @@ namespace ServiceStudio.Model
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using static ScriptNodes;
-    using ScriptNodes.Expressions;
     using ServiceStudio;
     using ServiceStudio.Commands;
     using ServiceStudio.CopyPaste;

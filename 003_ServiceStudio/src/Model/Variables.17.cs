@@ -1,3 +1,5 @@
+using static global::ServiceStudio.Model.TutorialWidgets;
+using System;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

@@ -76,7 +76,6 @@ namespace ServiceStudio.Model {
     using IndexedAndCascadingPropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.IndexedAndCascadingPropertyDescriptor;
     using PropertyPriority = BridaNia.Model.V1.PropertyPriority;
     
-    using SetReason = ServiceStudio.Model.SSMetadata.SetReason;
     
 
     public static partial class Variables {

@@ -825,8 +825,8 @@ namespace ServiceStudio.Model
                 }
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
-            private ISSSequence<ServiceStudio.Model.Variables.CustomProperty> _customProperties;
-            public ISSSequence<ServiceStudio.Model.Variables.CustomProperty> CustomProperties
+            private ISSSequence<global::ServiceStudio.Model.CustomProperty> _customProperties;
+            public ISSSequence<global::ServiceStudio.Model.CustomProperty> CustomProperties
             {
                 get
                 {

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 #pragma warning disable 1591
 using ServiceStudio.Merge;
 

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.ScriptFlows;
 using System;
 using System.Collections.Generic;
 using System.Linq;

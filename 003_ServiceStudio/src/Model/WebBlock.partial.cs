@@ -15,10 +15,7 @@ using BridaNia.ObjectKeys;
 
 using ServiceStudio.Undo;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Model.WebWidgets.Interfaces;
-using ServiceStudio.Model.WebWidgets.Interfaces.API;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Flows.Interfaces.API;
 using ServiceStudio.Model.API;
 
 // USED VIEWS
@@ -384,7 +381,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            ICollection<IUIFlowNode> IWebBlock.Targets
+            ICollection<IUIFlowNode> global::BridaNia.Model.UI.Web.IWebBlock.Targets
             {
                 get
                 {
@@ -394,12 +391,12 @@ namespace ServiceStudio.Model
                 }
             }
 
-            IPreparation IWebBlock.Preparation
+            IPreparation global::BridaNia.Model.UI.Web.IWebBlock.Preparation
             {
                 get { return this.Preparation; }
             }
 
-            IEnumerable<IScreenAction> IWebBlock.ScreenActions
+            IEnumerable<IScreenAction> global::BridaNia.Model.UI.Web.IWebBlock.ScreenActions
             {
                 get
                 {
@@ -408,7 +405,7 @@ namespace ServiceStudio.Model
             }
             
 
-            BridaNia.Model.ISequence<IWebWidget> IWebBlock.Widgets
+            BridaNia.Model.ISequence<IWebWidget> global::BridaNia.Model.UI.Web.IWebBlock.Widgets
             {
                 get 
                 {
@@ -418,19 +415,19 @@ namespace ServiceStudio.Model
                 }
             }
 
-            IPreparation IWebBlock.CreatePreparation()
+            IPreparation global::BridaNia.Model.UI.Web.IWebBlock.CreatePreparation()
             {
                 // Each call builds a new preparation attached to this block; it does not return
                 // the existing one.
                 return new Flows.WebPreparation(this);
             }
 
-            IScreenAction IWebBlock.CreateScreenAction(string name, IKey key)
+            IScreenAction global::BridaNia.Model.UI.Web.IWebBlock.CreateScreenAction(string name, IKey key)
             {
                 return new Flows.WebScreenAction(this, ToObjectKey(key), name);
             }
 
-            T IWebBlock.CreateWidget<T>(string name, IKey key)
+            T global::BridaNia.Model.UI.Web.IWebBlock.CreateWidget<T>(string name, IKey key)
             {
                 return ModelFactory.Create<T>(this, ToObjectKey(key), name);
             }

@@ -138,7 +138,7 @@ namespace ServiceStudio.Model
             : this((IParent<AbstractNode>)parent)
             {
             }     
-            public WebDestination(Nodes.AbstractFlow parent)
+            public WebDestination(global::ServiceStudio.Model.AbstractFlow parent)
             : this((IParent<AbstractNode>)parent)
             {
             }     

@@ -8,7 +8,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Identifiers;
 using ServiceStudio.Import;
 using ServiceStudio.Merge;
-using ServiceStudio.Model.ESpace.Decompiled;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ModelFeatures;
 using ServiceStudio.Serialization;

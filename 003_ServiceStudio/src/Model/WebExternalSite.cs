@@ -10,7 +10,6 @@ using ServiceStudio.Import;
 using ServiceStudio.Merge;
 using ServiceStudio.Model.API;
 using static ServiceStudio.Model.ESpace;
-using ServiceStudio.Model.ESpace.Decompiled;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Serialization;
 using ServiceStudio.Undo;

@@ -27,7 +27,6 @@ namespace ServiceStudio.Model {
     using ExecutionException = ExecutionExceptions.ExecutionException;
     using M = Messages;
     using N = Names;
-    using ServiceStudio.Model.Flows.PhoneGap;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile;
     using BridaNia.Model.Enumerations;

@@ -12,10 +12,8 @@ using BridaNia.MetaModel;
 
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.RecordList;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Nodes.Json;
-using ServiceStudio.Model.Nodes.DataSetOperations;
+using static global::ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.DragDrop;
 using ILogger = ServiceStudio.Common.ILogger;
 

@@ -9,10 +9,7 @@ namespace ServiceStudio.Model {
     using System.Drawing;
     
     using DebugExtensions = BridaNia.Model.DebugExtensions;
-    using CollectionMetadata = BridaNia.Model.Implementation.CollectionMetadata;
-    using PropertyMetadata = BridaNia.Model.Implementation.PropertyMetadata;
     using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
-    using Metadata = BridaNia.Model.Metadata;
     using IFlowNode = BridaNia.Model.IFlowNode;
     using IFlowNodeSignature = BridaNia.Model.IFlowNodeSignature;
     using IObjectSignature = BridaNia.Model.IObjectSignature;

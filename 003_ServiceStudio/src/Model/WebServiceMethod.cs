@@ -9,9 +9,8 @@ using System.Diagnostics;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.CollectionsMetadata;
-using static ServiceStudio.Model.Flows.AbstractWebContentFlow;
-using Variables = ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.Variables;
-using Nodes = ServiceStudio.Model.Flows.AbstractStandaloneActionFlow.Nodes;
+using Variables = global::ServiceStudio.Model.Variables;
+using Nodes = global::ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model
 {

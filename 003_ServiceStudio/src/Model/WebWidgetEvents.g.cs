@@ -230,12 +230,12 @@ namespace ServiceStudio.Model
                 return base.GetRequiredExpressionTypes(exprProperty);
             }
 
-            public Enumerations.Method MethodDefaultValue
+            public global::BridaNia.Model.Implementation.Enumerations.Method MethodDefaultValue
             {
                 get { return Enumerations.Method.Submit; }
             }
 
-            public Enumerations.Validation ValidationDefaultValue
+            public global::BridaNia.Model.Implementation.Enumerations.Validation ValidationDefaultValue
             {
                 get { return Enumerations.Validation.Server; }
             }
@@ -565,7 +565,7 @@ namespace ServiceStudio.Model
 
             // override GetMethod
 
-            public override Enumerations.Method GetMethod()
+            public override global::BridaNia.Model.Implementation.Enumerations.Method GetMethod()
             { return Method; }
 
             // override GetMethodPropertyDescriptor

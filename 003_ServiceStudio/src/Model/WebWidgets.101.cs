@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
             /// </summary>
             private partial class TextScopeEntry : AbstractTopLevelWidgetScopeEntry
             {
-                public override IEnumerable<ScopeEntry> GetChildren()
+                protected override IEnumerable<ScopeEntry> GetChildren()
                 {
                     // Type kind Text must agree with the "Text" type declared for the "Id" event
                     // above.

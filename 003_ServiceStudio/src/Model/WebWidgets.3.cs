@@ -1,3 +1,4 @@
+using Interfaces = global::ServiceStudio.Model.Interfaces;
 namespace ServiceStudio.Model {
     using System;
     using System.Collections.Generic;
@@ -22,7 +23,6 @@ namespace ServiceStudio.Model {
     using ServiceStudio.Undo;
     using ServiceStudio.Merge;
     using ServiceStudio.Verify;
-    using Interfaces = ServiceStudio.Model.Interfaces;
     using PluginAPI = ServiceStudio.PluginAPI.Model;
 
     public static partial class WebWidgets {
@@ -31,11 +31,11 @@ namespace ServiceStudio.Model {
         public abstract partial class AbstractContainer: AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IWebWidget,
             ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractContainer {
 
-            ISequence<IMetadata> IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(
+            ISequence<IMetadata> global::BridaNia.Model.UI.IWidget.Metadata => new SequenceOfModelObjects<IMetadata, AbstractMetadata>(
                 () => this.Metadata,
                 (c) => c);
 
-            T IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
+            T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy) => ModelFactory.Create<T>(this, null, name, managedBy);
 
             IEnumerable<ITextResource> IWidgetSignature.TextResources => TextResources?.Resources ?? Enumerable.Empty<ITextResource>();
             

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Creates a new instance of ReferenceEmailContainer
             /// </summary>
-            public ReferenceEmailContainer(ServiceStudio.Model.WebWidgets.ReferenceWebBlock parent) : this((ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidget>)parent)
+            public ReferenceEmailContainer(global::ServiceStudio.Model.ReferenceWebBlock parent) : this((ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.AbstractReferenceTopLevelWidget>)parent)
             {
 
             }

@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
       /// Each typed constructor simply narrows which parents may own this widget and forwards to
       /// the general parent constructor.
       /// </summary>
-      public ReferenceIf(WebWidgets.ReferenceWebBlock parent) : this((Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent)
+      public ReferenceIf(global::ServiceStudio.Model.ReferenceWebBlock parent) : this((Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>) parent)
       {
       }
 
@@ -802,12 +802,12 @@ namespace ServiceStudio.Model
       /// No design modes are offered to choose from, so asking for a tooltip is never expected and
       /// throws.
       /// </summary>
-      IEnumerable<Enumerations.DesignMode> Interfaces.IWidgetWithDesignMode.ModesAllowed
+      IEnumerable<global::BridaNia.Model.Implementation.Enumerations.DesignMode> Interfaces.IWidgetWithDesignMode.ModesAllowed
       {
         get { return Enumerable.Empty<Enumerations.DesignMode>(); }
       }
 
-      string Interfaces.IWidgetWithDesignMode.TooltipForMode(Enumerations.DesignMode? mode)
+      string Interfaces.IWidgetWithDesignMode.TooltipForMode(global::BridaNia.Model.Implementation.Enumerations.DesignMode? mode)
       {
         throw new InvalidOperationException();
       }

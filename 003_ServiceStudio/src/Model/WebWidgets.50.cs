@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
 
             #region IWidget
 
-            ISequence<BridaNia.Model.IMetadata> IWidget.Metadata
+            ISequence<BridaNia.Model.IMetadata> global::BridaNia.Model.UI.IWidget.Metadata
             {
                 get
                 {
@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            T IWidget.CreateMetadata<T>(string name, string managedBy)
+            T global::BridaNia.Model.UI.IWidget.CreateMetadata<T>(string name, string managedBy)
             {
                 return (T) ModelFactory.Create<T>(this, null, name, managedBy);
             }

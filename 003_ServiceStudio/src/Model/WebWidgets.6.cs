@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 namespace ServiceStudio.Model;
 #nullable enable
 public static partial class WebWidgets

@@ -33,7 +33,7 @@ using System.Collections.Immutable;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
-        public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget, ILegacyCustomWidget, IWebCustomWidget, ILegacyWidgetWithFormatting {
+        public partial class CustomWidget : AbstractTopLevelWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.ICustomWidget, ILegacyCustomWidget, IWebCustomWidget, ILegacyWidgetWithFormatting {
             /// <summary>
             /// Returns a new list on each call, holding only properties whose underlying type is
             /// Attributes or HtmlAttributes.

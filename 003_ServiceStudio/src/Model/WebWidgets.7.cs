@@ -7,9 +7,6 @@ namespace ServiceStudio.Model
 
     using ServiceStudio.CopyPaste;
     using ServiceStudio.DragDrop;
-    using ServiceStudio.Model.ExtendedProperties.Timers;
-    using ServiceStudio.Model.ExtendedProperties.WidgetAttributes;
-    using ServiceStudio.Model.ExtendedProperties.WidgetKinds;
     using ServiceStudio.Model.HtmlModel;
     using ServiceStudio.Model.Interfaces;
     using ServiceStudio.Serialization;

@@ -37,7 +37,7 @@ namespace ServiceStudio.Model {
 
 			public bool IsReadOnly => false;
 
-			public ComboBoxKind Kind => ComboBoxKind.Instance;
+			public Kind ComboBoxKind => Kind.Instance;
 
 			public override bool IsInputWidget()
 			{
@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
 
 			protected override string GetAdministratorCategory()
 			{
-				return ComboBoxKind.Instance.DisplayName;
+				return Kind.Instance.DisplayName;
 			}
 
 			/// <summary>

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 		public sealed partial class If : AbstractTopLevelWidget, IIfWidget, IWidgetWithDesignMode, WebWidgetInterfaces.IIf, IObjectWithWritableName, ServiceStudio.PluginAPI.Model.UI.IBuiltinWidget, ServiceStudio.PluginAPI.Model.UI.IIf, ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
 		{
 
-			public Enumerations.DesignMode DesignModeDefaultValue => Enumerations.DesignMode.Automatic;
+			public global::BridaNia.Model.Implementation.Enumerations.DesignMode DesignModeDefaultValue => Enumerations.DesignMode.Automatic;
 
 #pragma warning disable CS0414, CS0169, CS9264
 
@@ -34,10 +34,10 @@ namespace ServiceStudio.Model
 			private static Action<If, string> _nameSetter = (obj, val) => obj._name = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			private static Func<If, Enumerations.DesignMode> _designModeGetter = obj => obj._designMode;
+			private static Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter = obj => obj._designMode;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			private static Action<If, Enumerations.DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
+			private static Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeSetter = (obj, val) => obj._designMode = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			public static BridaNia.Model.Implementation.PropertyMetadata NamePropertyMetadata { get; } = new BridaNia.Model.Implementation.PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false, null);
@@ -82,13 +82,13 @@ namespace ServiceStudio.Model
 			public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", (string)null, (string)null, false, false, false, true, true, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)null), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => ConditionPropertyMetadata, ConditionGetter, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
 
 			[DebuggerNonUserCode]
-			private static readonly Func<If, Enumerations.DesignMode> DesignModeGetter = (If @this) => @this.DesignMode;
+			private static readonly Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeGetter = (If @this) => @this.DesignMode;
 
 			[DebuggerNonUserCode]
-			private static readonly Action<If, Enumerations.DesignMode> DesignModeSetter = (If @this, Enumerations.DesignMode val) => @this.DesignMode = val;
+			private static readonly Action<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeSetter = (If @this, Enumerations.DesignMode val) => @this.DesignMode = val;
 
 			[DebuggerNonUserCode]
-			public static readonly EnumPropertyDescriptor<If, Enumerations.DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<If, Enumerations.DesignMode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "DesignMode", "Design Mode", (string)null, (string)null, false, false, false, false, false, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)((If)obj).DesignModeDefaultValue), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => DesignModePropertyMetadata, DesignModeGetter, DesignModeSetter);
+			public static readonly EnumPropertyDescriptor<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<If, Enumerations.DesignMode>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enum, "DesignMode", "Design Mode", (string)null, (string)null, false, false, false, false, false, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)((If)obj).DesignModeDefaultValue), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => DesignModePropertyMetadata, DesignModeGetter, DesignModeSetter);
 
 			[System.Diagnostics.DebuggerNonUserCode]
 			private void InitializeDefaultValues()
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
 			/// <summary>
 			/// All three design modes are offered, including the two forced ones.
 			/// </summary>
-			IEnumerable<Enumerations.DesignMode> IWidgetWithDesignMode.ModesAllowed
+			IEnumerable<global::BridaNia.Model.Implementation.Enumerations.DesignMode> IWidgetWithDesignMode.ModesAllowed
 			{
 				get {
 					yield return Enumerations.DesignMode.Automatic;
@@ -521,12 +521,12 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			string? IWidgetWithDesignMode.TooltipForMode(Enumerations.DesignMode? mode)
+			string? IWidgetWithDesignMode.TooltipForMode(global::BridaNia.Model.Implementation.Enumerations.DesignMode? mode)
 			{
 				return this.TooltipForMode(mode);
 			}
 
-			public override Icon GetDesignModeIcon(Enumerations.DesignMode? forcedDesignMode)
+			public override Icon GetDesignModeIcon(global::BridaNia.Model.Implementation.Enumerations.DesignMode? forcedDesignMode)
 			{
 				// A forced mode given by the caller wins over the stored one. ForceVisible and
 				// ForceHidden get their own icons, and Automatic falls back to the normal widget
@@ -575,7 +575,7 @@ namespace ServiceStudio.Model
 				return Branches[index];
 			}
 
-			public void SetDesignMode(Enumerations.DesignMode mode)
+			public void SetDesignMode(global::BridaNia.Model.Implementation.Enumerations.DesignMode mode)
 			{
 				this.DesignMode = mode;
 			}

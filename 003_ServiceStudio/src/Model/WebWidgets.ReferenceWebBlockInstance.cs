@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using BridaNia.MetaModel;
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;

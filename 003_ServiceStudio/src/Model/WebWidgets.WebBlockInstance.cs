@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.WebWidgets;
 namespace ServiceStudio.Model
 {
     using System;

@@ -79,28 +79,28 @@ namespace ServiceStudio.Model
             /// </summary>
             public ReferencePlaceholder() : this(null) { }
 
-            virtual public string Height
+            public string Height
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._height; }
                 set { SetHeight(value); }
             }
 
-            virtual public string MarginTop
+            public string MarginTop
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._marginTop; }
                 set { SetMarginTop(value); }
             }
 
-            virtual public string MarginLeft
+            public string MarginLeft
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._marginLeft; }
                 set { SetMarginLeft(value); }
             }
 
-            virtual public string Width
+            public string Width
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._width; }
@@ -111,28 +111,28 @@ namespace ServiceStudio.Model
             /// The name suggests a flag for this widget or an ancestor, but the code computes
             /// nothing here. It is a plain stored value that defaults to false.
             /// </summary>
-            virtual public bool ThisOrAncestorIsAjaxRefreshed
+            public bool ThisOrAncestorIsAjaxRefreshed
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._thisOrAncestorIsAjaxRefreshed; }
                 set { SetThisOrAncestorIsAjaxRefreshed(value); }
             }
 
-            virtual public string Style
+            public string Style
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._style; }
                 set { SetStyle(value); }
             }
 
-            virtual public string Description
+            public string Description
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._description; }
                 set { SetDescription(value); }
             }
 
-            virtual public string Name
+            public string Name
             {
                 [System.Diagnostics.DebuggerStepThrough]
                 get { return this._name; }

@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
-        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<WebWidgets. ReferenceCustomPlaceholderWidget>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceCustomPlaceholderWidget> {
+        public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceCustomPlaceholderWidget> {
             /// <summary>
             /// Maps a requested child type to the collections that may hold such a child at any
             /// depth. It yields each collection once, in an order chosen per type. For a type that

@@ -11,7 +11,6 @@ namespace ServiceStudio.Model
     using global::ServiceStudio.Model.HtmlModel;
     using global::ServiceStudio.Model.Interfaces;
     using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.DefaultMHL;
     using global::ServiceStudio.Model.PropertyDescriptors;
     using global::ServiceStudio.Properties;
     using global::ServiceStudio.Scope;
@@ -35,7 +34,6 @@ namespace ServiceStudio.Model
     using global::System.Diagnostics;
     using global::System.Linq;
     using global::BridaNia.Model.Enumerations;
-    using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.TextInput;
     using global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.Button;
 
     /// <content>

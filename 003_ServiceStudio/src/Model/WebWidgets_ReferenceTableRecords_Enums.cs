@@ -311,7 +311,7 @@ public static partial class WebWidgets
 		/// Data cells go into Cells; any other child type goes to the base class, which keeps the
 		/// row's other collections.
 		/// </summary>
-		public override void AddChild(AbstractObject child) {
+		protected override void AddChild(AbstractObject child) {
 			if (child is WebWidgets.ReferenceTableRecordsDataCell referenceTableRecordsDataCell) {
 				// Cells may not exist yet on a fresh or loaded row, so it is created on demand
 				// before the first add.

@@ -292,12 +292,12 @@ namespace ServiceStudio.Model
 
         #region Styles
 
-        public static ITheme GetThemeBeingUsed(this IWebFlow flow)
+        public static global::ServiceStudio.Model.Interfaces.ITheme GetThemeBeingUsed(this global::ServiceStudio.Model.Interfaces.IWebFlow flow)
         {
             return flow.Theme ?? flow.AsAbstractObject.FindParent<ESpace>().EffectiveDefaultTheme;
         }
 
-        public static ITheme GetFirstThemeWithGrid(this IWidgetOwner widgetOwner)
+        public static global::ServiceStudio.Model.Interfaces.ITheme GetFirstThemeWithGrid(this IWidgetOwner widgetOwner)
         {
             ITheme theme = widgetOwner.GetThemeBeingUsed();
             if (theme != null)
@@ -306,7 +306,7 @@ namespace ServiceStudio.Model
                 return null;
         }
        
-        public static ITheme GetThemeBeingUsed(this IWidgetOwner widgetOwner)
+        public static global::ServiceStudio.Model.Interfaces.ITheme GetThemeBeingUsed(this IWidgetOwner widgetOwner)
         {
             //Theme is not configurable in NotResponsiveToolSaids
             if (!(widgetOwner is IWebWidgetOwner)) { return null; }
@@ -378,7 +378,7 @@ namespace ServiceStudio.Model
             return webStyleSheets;
         }
 
-        public static IEnumerable<IWebBlock> GetAllChildWebBlocks(this IWebWidgetOwner webWidgetOwner)
+        public static IEnumerable<global::ServiceStudio.Model.Interfaces.IWebBlock> GetAllChildWebBlocks(this IWebWidgetOwner webWidgetOwner)
         {
             return GetAllChildWebBlocks(webWidgetOwner, new HashSet<IWebBlock>());
         }
@@ -387,7 +387,7 @@ namespace ServiceStudio.Model
         /// Every block reachable through non-zombie block instances, each reported once. Instances
         /// that have no source block are skipped.
         /// </summary>
-        private static IEnumerable<IWebBlock> GetAllChildWebBlocks(this IWebWidgetOwner webWidgetOwner, HashSet<IWebBlock> visitedWebBlocks)
+        private static IEnumerable<global::ServiceStudio.Model.Interfaces.IWebBlock> GetAllChildWebBlocks(this IWebWidgetOwner webWidgetOwner, HashSet<global::ServiceStudio.Model.Interfaces.IWebBlock> visitedWebBlocks)
         {
             return webWidgetOwner.AsAbstractObject
                 .GetAllChildrenOfType<IWebBlockInstanceWidget>()
@@ -562,7 +562,7 @@ namespace ServiceStudio.Model
         /// Removing a referer can change the verification of the block and of every block it
         /// instances, so the whole tree is invalidated.
         /// </summary>
-        public static void OnBlockRefererRemoved(this IWebBlock webBlock, IReferer referer)
+        public static void OnBlockRefererRemoved(this global::ServiceStudio.Model.Interfaces.IWebBlock webBlock, IReferer referer)
         {
             webBlock.AsAbstractObject.InvalidateSelfVerifyCache();
             RecursiveInvalidateWebBlocks(webBlock, new HashSet<IWebBlock>());
@@ -601,7 +601,7 @@ namespace ServiceStudio.Model
         /// block's own cache is invalidated by the caller, and this walk covers the blocks it
         /// instances. The visited set prevents endless recursion on cyclic includes.
         /// </summary>
-        private static void RecursiveInvalidateWebBlocks(this IWebBlock webBlock, HashSet<IWebBlock> visitedWebBlocks)
+        private static void RecursiveInvalidateWebBlocks(this global::ServiceStudio.Model.Interfaces.IWebBlock webBlock, HashSet<global::ServiceStudio.Model.Interfaces.IWebBlock> visitedWebBlocks)
         {
             // Invalidate all web block contexts within the tree
             visitedWebBlocks.Add(webBlock);

@@ -15,8 +15,8 @@ using ServiceStudio.Serialization;
 using ServiceStudio.Undo;
 using ServiceStudio.WeakReferences;
 using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
-using WebWidgetEvents = ServiceStudio.Model.WebWidgets.Events;
-using WebWidgetNodes = ServiceStudio.Model.WebWidgets.Nodes;
+using WebWidgetEvents = global::ServiceStudio.Model.WebWidgetEvents;
+using WebWidgetNodes = global::ServiceStudio.Model.Nodes;
 using BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.Model {

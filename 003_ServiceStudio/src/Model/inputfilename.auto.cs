@@ -23,8 +23,8 @@ using ServiceStudio.WeakReferences;
 using Nodes = ServiceStudio.Model.ActionModel.Nodes;
 using JavascriptActions = ServiceStudio.Model.JavascriptModel.Actions;
 using WebWidgetScripts = ServiceStudio.Model.WebWidgets.Scripts;
-using WebWidgetEvents = ServiceStudio.Model.WebWidgets.Events;
-using WebWidgetNodes = ServiceStudio.Model.WebWidgets.Nodes;
+using WebWidgetEvents = global::ServiceStudio.Model.WebWidgetEvents;
+using WebWidgetNodes = global::ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model {
 	public static partial class WebWidgets {

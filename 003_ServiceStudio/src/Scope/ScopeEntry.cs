@@ -11,7 +11,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Telemetry;
-using ServiceStudio.Model.NRNodes.Widget;
 using ServiceStudio.Model.Concurrency;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

@@ -103,7 +103,7 @@ namespace ServiceStudio.UIProviders
         /// grows through RegisterKind.
         /// </summary>
         public WidgetType CreateBuiltinWidget<WidgetType>(IObjectWithWidgets parent)
-            where WidgetType : IWidget
+            where WidgetType : global::ServiceStudio.PluginAPI.Model.UI.IWidget
         {
             var kind = NRInterfaceToCreateActionMap.GetValueOrDefault(typeof(WidgetType));
             if (kind != null)
@@ -178,7 +178,7 @@ namespace ServiceStudio.UIProviders
         // registration of custom widget types are done at the time of
         // initialization, therefore this dictionary needs only to be
         // read-only at runtime
-        private static readonly Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, IWidget>> NRInterfaceToCreateActionMap = new Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, IWidget>>()
+        private static readonly Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, global::ServiceStudio.PluginAPI.Model.UI.IWidget>> NRInterfaceToCreateActionMap = new Dictionary<Type, Func<IParent<AbstractTopLevelWidget>, IWidget>>()
         {
             { typeof(IText), p => p.NewText() },
             { typeof(IIf), p => p.NewIf() }

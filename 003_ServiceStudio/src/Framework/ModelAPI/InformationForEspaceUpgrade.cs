@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Keys.ModelAPI.V1;
 using BridaNia.ObjectKeys;

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.WebWidgets;
 using System;
 using WebWidgets;
 

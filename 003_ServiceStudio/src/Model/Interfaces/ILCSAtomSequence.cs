@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.Merge.LCS;
 
 namespace ServiceStudio.Model.Interfaces

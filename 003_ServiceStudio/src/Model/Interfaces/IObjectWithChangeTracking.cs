@@ -1,3 +1,4 @@
+using System;
 namespace ServiceStudio.Model.Interfaces
 {
     /// <summary>

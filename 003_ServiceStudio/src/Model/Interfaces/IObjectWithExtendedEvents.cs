@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Model.Interfaces

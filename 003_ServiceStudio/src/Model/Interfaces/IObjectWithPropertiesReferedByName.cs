@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.Model.PropertyDescriptors;
 
 namespace ServiceStudio.Model.Interfaces

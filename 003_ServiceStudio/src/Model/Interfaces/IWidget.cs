@@ -28,7 +28,6 @@ namespace ServiceStudio.Model.Interfaces
 		/// Returns whether this widget behaves as the given type T, which can be true even when the
 		/// widget does not implement T directly.
 		/// </summary>
-		bool BehavesAs<T>() 
-			where T:class;
+		bool BehavesAs<T>();
 	}
 }

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

@@ -10,8 +10,8 @@ namespace ServiceStudio.Model.NameClashing
     /// </summary>
     public abstract class AbstractNodeAbstractHandler<ConcreteType, NodeType, FlowType> : AutoRegistryNameClashHandler<ConcreteType, NodeType, FlowType>
         where ConcreteType : AbstractNodeAbstractHandler<ConcreteType, NodeType, FlowType>, new()
-        where NodeType : Nodes.AbstractNode
-        where FlowType : Flows.AbstractFlow
+        where NodeType : global::ServiceStudio.Model.AbstractNode
+        where FlowType : global::ServiceStudio.Model.AbstractFlow
     {
         public override IEnumerable<string> GetNamesToNameClash(NodeType clashAgainst, FlowType parent)
         {
@@ -23,9 +23,9 @@ namespace ServiceStudio.Model.NameClashing
     /// <summary>
     /// Fallback handler for nodes in any flow, with the same rule as the base.
     /// </summary>
-    public class AbstractNodeHandler : AbstractNodeAbstractHandler<AbstractNodeHandler, Nodes.AbstractNode, Flows.AbstractFlow>
+    public class AbstractNodeHandler : AbstractNodeAbstractHandler<AbstractNodeHandler, global::ServiceStudio.Model.AbstractNode, global::ServiceStudio.Model.AbstractFlow>
     {
-		public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractNode clashAgainst, Flows.AbstractFlow parent)
+		public override IEnumerable<string> GetNamesToNameClash(global::ServiceStudio.Model.AbstractNode clashAgainst, global::ServiceStudio.Model.AbstractFlow parent)
         {
 
 			return NameClashHandler.GetGlobalScopeNames(clashAgainst.OwnerESpace, clashAgainst, false, false, false)
@@ -36,9 +36,9 @@ namespace ServiceStudio.Model.NameClashing
     /// <summary>
     /// Nodes in an activity action also see the names of the enclosing process.
     /// </summary>
-    public sealed class AbstractNodeInsideAbstractActivityActionHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractActivityActionHandler, Nodes.AbstractNode, Flows.AbstractActivityAction>
+    public sealed class AbstractNodeInsideAbstractActivityActionHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractActivityActionHandler, global::ServiceStudio.Model.AbstractNode, Flows.AbstractActivityAction>
     {
-		public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractNode clashAgainst, Flows.AbstractActivityAction parent)
+		public override IEnumerable<string> GetNamesToNameClash(global::ServiceStudio.Model.AbstractNode clashAgainst, Flows.AbstractActivityAction parent)
 		{
             // If the node has no enclosing process, null is passed on to the process lookup.
             Flows.Process process = clashAgainst.FindParent<Flows.Process>();
@@ -50,9 +50,9 @@ namespace ServiceStudio.Model.NameClashing
     /// Nodes in a preparation also clash with names outside screen actions of the owning screen or
     /// block, and with a block's own name.
     /// </summary>
-    public sealed class AbstractNodeInsideAbstractPreparationFlowHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractPreparationFlowHandler, Nodes.AbstractNode, Flows.AbstractPreparationFlow>
+    public sealed class AbstractNodeInsideAbstractPreparationFlowHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractPreparationFlowHandler, global::ServiceStudio.Model.AbstractNode, Flows.AbstractPreparationFlow>
     {
-		public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractNode clashAgainst, Flows.AbstractPreparationFlow parent)
+		public override IEnumerable<string> GetNamesToNameClash(global::ServiceStudio.Model.AbstractNode clashAgainst, Flows.AbstractPreparationFlow parent)
         {
 			// The preparation's parent is assumed to implement IObjectWithPreparation; otherwise
 			// this cast throws.
@@ -65,9 +65,9 @@ namespace ServiceStudio.Model.NameClashing
     /// <summary>
     /// Nodes in a process callback also see the names of the enclosing process.
     /// </summary>
-    public sealed class AbstractNodeInsideAbstractProcessCallbackHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractProcessCallbackHandler, Nodes.AbstractNode, Flows.AbstractProcessCallback>
+    public sealed class AbstractNodeInsideAbstractProcessCallbackHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractProcessCallbackHandler, global::ServiceStudio.Model.AbstractNode, Flows.AbstractProcessCallback>
     {
-		public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractNode clashAgainst, Flows.AbstractProcessCallback parent)
+		public override IEnumerable<string> GetNamesToNameClash(global::ServiceStudio.Model.AbstractNode clashAgainst, Flows.AbstractProcessCallback parent)
         {
             Flows.Process process = clashAgainst.FindParent<Flows.Process>();
             return base.GetNamesToNameClash(clashAgainst, parent).Concat(ProcessHandler.Instance.GetNamesToClashInsideProcess(process, clashAgainst));
@@ -78,9 +78,9 @@ namespace ServiceStudio.Model.NameClashing
     /// Nodes in a screen action clash with screen action names of the screen and its ancestors,
     /// names in this flow, and a block's own name.
     /// </summary>
-    public sealed class AbstractNodeInsideAbstractScreenActionFlowHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractScreenActionFlowHandler, Nodes.AbstractNode, Flows.AbstractScreenActionFlow>
+    public sealed class AbstractNodeInsideAbstractScreenActionFlowHandler : AbstractNodeAbstractHandler<AbstractNodeInsideAbstractScreenActionFlowHandler, global::ServiceStudio.Model.AbstractNode, Flows.AbstractScreenActionFlow>
     {
-		public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractNode clashAgainst, Flows.AbstractScreenActionFlow parent)
+		public override IEnumerable<string> GetNamesToNameClash(global::ServiceStudio.Model.AbstractNode clashAgainst, Flows.AbstractScreenActionFlow parent)
         {
 			// Only when the parent holds screen actions are their names collected; otherwise
 			// nothing is added.
@@ -98,7 +98,7 @@ namespace ServiceStudio.Model.NameClashing
     /// A query node may not share a name with its own input parameters.
     /// </summary>
     public sealed class AbstractQueryNodeHandler : AbstractNodeAbstractHandler<AbstractQueryNodeHandler, Nodes.AbstractQuery,
-                                                        Flows.AbstractFlow>
+                                                        global::ServiceStudio.Model.AbstractFlow>
     {
         public override IEnumerable<string> GetNamesToNameClash(Nodes.AbstractQuery clashAgainst, AbstractFlow parent)
         {

@@ -9,11 +9,11 @@ namespace ServiceStudio.Model.NameClashing
     /// Base for screen action flows, unique among flows of the same type under the node, and never
     /// equal to the preparation name.
     /// </summary>
-    public abstract class AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType> : AutoRegistryNameClashHandler<ConcreteType, ScreenActionFlowType, Nodes.AbstractNode>
+    public abstract class AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType> : AutoRegistryNameClashHandler<ConcreteType, ScreenActionFlowType, global::ServiceStudio.Model.AbstractNode>
         where ConcreteType : AbstractScreenActionFlowAbstractHandler<ConcreteType, ScreenActionFlowType>, new()
         where ScreenActionFlowType : Flows.AbstractScreenActionFlow
     {
-        public override IEnumerable<string> GetNamesToNameClash(ScreenActionFlowType clashAgainst, Nodes.AbstractNode parent)
+        public override IEnumerable<string> GetNamesToNameClash(ScreenActionFlowType clashAgainst, global::ServiceStudio.Model.AbstractNode parent)
         {
             IEnumerable<string> names = NameClashHandler.GetAllNamesInsideObjOfType<ScreenActionFlowType>(parent, clashAgainst);
             // PreparationName can be null, in which case nothing extra is reserved.

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Nodes;
 using System.Collections.Generic;
 using System.Linq;
 

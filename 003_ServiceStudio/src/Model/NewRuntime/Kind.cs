@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using BridaNia.MetaModel;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using ServiceStudio.Commands;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using BridaNia;
 using BridaNia.FrameworkExtensions;
 using BridaNia.MetaModel;

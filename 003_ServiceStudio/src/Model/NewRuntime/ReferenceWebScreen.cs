@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Variables;
 using C5;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -28,7 +29,7 @@ namespace ServiceStudio.Model.NewRuntime
 {
     public sealed partial class ReferenceWebScreen : AbstractObject, BridaNia.Model.UI.IScreenSignature, BridaNia.Model.UI.Mobile.IMobileScreenSignature, IServerScreenFlowNode, IWebScreenWithCustomURL, IReferenceWebScreen, IEventHandlerTarget, IModelObjectWithName,
                                              ServiceStudio.Model.Interfaces.IWebScreen, ServiceStudio.PluginAPI.Model.UI.IWebScreen,
-                                             IContentNode, IDraggableModelObject<IContentNode>, IObjectWithCustomizableIcon, IInputParametersProvider, ITopLevelReferenceElement, IObjectWithWritableName, IObjectWithDescription, IObjectWithInputParameters,
+                                             global::ServiceStudio.PluginAPI.Model.UI.IContentNode, IDraggableModelObject<global::ServiceStudio.PluginAPI.Model.UI.IContentNode>, IObjectWithCustomizableIcon, IInputParametersProvider, ITopLevelReferenceElement, IObjectWithWritableName, IObjectWithDescription, IObjectWithInputParameters,
                                              IParent<ReferenceSerializableInputParameter>,
                                              IArgumentParametersProvider<ServiceStudio.Model.Interfaces.IInputParameter>,
                                              IInputOrReferenceParametersProvider<ServiceStudio.Model.Interfaces.IInputParameter>
@@ -1787,7 +1788,7 @@ namespace ServiceStudio.Model.NewRuntime
             get { throw new NotSupportedException(); }
         }
 
-        public ITheme ThemeBeingUsed
+        public global::ServiceStudio.PluginAPI.Model.UI.ITheme ThemeBeingUsed
         {
             get { throw new NotSupportedException(); }
         }

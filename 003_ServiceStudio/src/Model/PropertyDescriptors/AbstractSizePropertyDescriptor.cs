@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ServiceStudio.Commands;
 using ServiceStudio.Common.FeatureManagement;

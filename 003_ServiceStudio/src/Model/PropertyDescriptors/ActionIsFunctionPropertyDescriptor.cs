@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;

@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Flows;

@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Nodes;
 using Nodes;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;

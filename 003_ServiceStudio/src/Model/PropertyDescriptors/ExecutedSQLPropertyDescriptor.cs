@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Nodes;
 using Nodes;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.Enumerations;

@@ -1,3 +1,4 @@
+using System;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.RuntimeCommon;

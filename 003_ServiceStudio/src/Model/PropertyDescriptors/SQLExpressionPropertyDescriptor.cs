@@ -1,3 +1,4 @@
+using static global::ServiceStudio.Model.Nodes;
 using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.SQLExpressions;

@@ -1,3 +1,4 @@
+using System;
 namespace ServiceStudio.Model.PropertyDescriptors {
     public static class TypePropertyDescriptor {
         /// <summary>

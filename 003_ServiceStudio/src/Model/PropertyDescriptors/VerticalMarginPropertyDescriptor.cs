@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
 using System.Text.RegularExpressions;

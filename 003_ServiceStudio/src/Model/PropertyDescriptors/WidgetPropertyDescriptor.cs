@@ -1,3 +1,4 @@
+using System;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model.PropertyDescriptors

@@ -1,3 +1,4 @@
+using System;
 using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;

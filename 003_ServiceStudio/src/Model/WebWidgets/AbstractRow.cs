@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Import;

@@ -24,7 +24,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using IReferenceSignature = BridaNia.Model.IReference;
-using Nodes = ServiceStudio.Model.Nodes.V1;
+using Nodes = global::ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Model.API.V1
 {
@@ -52,7 +52,7 @@ namespace ServiceStudio.Model.API.V1
             return ESpace.LoadUnregistered(oml, productKey, informationForEspaceUpgrade);
         }
 
-        public IESpace CreateESpace(SegmentationKind kind, string name, string activationCode, bool isTemplatesBundleESpace, IKey eSpaceKey)
+        public IESpace CreateESpace(global::BridaNia.Model.Enumerations.SegmentationKind kind, string name, string activationCode, bool isTemplatesBundleESpace, IKey eSpaceKey)
         {
             KeyServices.CheckIsNotReservedKey(eSpaceKey);
             // A non-null key means the caller supplies the module's identity; a null key lets a

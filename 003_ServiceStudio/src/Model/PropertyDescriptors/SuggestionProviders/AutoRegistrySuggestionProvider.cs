@@ -1,3 +1,6 @@
+using static global::ServiceStudio.Model.ScriptNodes;
+using System;
+using System.Collections.Generic;
 using ServiceStudio.Model.Interfaces;
 
 namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {

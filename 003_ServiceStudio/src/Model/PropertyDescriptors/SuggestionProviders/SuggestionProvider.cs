@@ -1,3 +1,6 @@
+using static global::ServiceStudio.Model.ScriptNodes;
+using System;
+using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.CrashAPI;
@@ -31,7 +34,7 @@ namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders {
         /// <summary>
         /// Awaits providers one at a time in priority order, not in parallel.
         /// </summary>
-        public static async Task PreparePredefinedValues(IObject obj, PropertyDescriptor prop) {
+        public static async System.Threading.Tasks.Task PreparePredefinedValues(IObject obj, PropertyDescriptor prop) {
             var applicableProviders = GetApplicableProviders(obj, prop);
             foreach (var provider in applicableProviders) {
                 await provider.PreparePredefinedValues(obj, prop);
