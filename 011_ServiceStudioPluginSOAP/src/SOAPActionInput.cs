@@ -3,17 +3,14 @@ using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Plugin.SOAP.Enumerations;
-using ServiceStudio.Plugin.SOAP.Converter;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Undo;
-using ServiceStudio.Plugin.SOAP.Constants;
-using ServiceStudio.Plugin.SOAP.Dependencies;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Plugin.SOAP
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Plugin.SOAP.Converter;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
@@ -11,7 +10,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.Model;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Model.Integration;
 
 namespace ServiceStudio.Plugin.SOAP

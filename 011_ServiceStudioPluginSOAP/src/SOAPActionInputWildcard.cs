@@ -4,7 +4,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;

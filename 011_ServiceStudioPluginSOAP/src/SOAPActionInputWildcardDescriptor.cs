@@ -1,11 +1,9 @@
 using System.Linq;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.SOAP.Enumerations;
-using ServiceStudio.Plugin.SOAP.Util;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Messages;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.RuntimeCommon;
 

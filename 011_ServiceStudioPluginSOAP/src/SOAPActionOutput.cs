@@ -1,4 +1,4 @@
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.PluginAPI.Model.Integration;
 using System;
@@ -8,7 +8,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Variables.Properties;
 
 namespace ServiceStudio.Plugin.SOAP {
     /// <summary>

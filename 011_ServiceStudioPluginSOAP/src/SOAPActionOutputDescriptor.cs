@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Exceptions;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -12,7 +11,6 @@ using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using ServiceStudio.Plugin.SOAP.Enumerations;
-using ServiceStudio.Plugin.SOAP.Helpers;
 
 namespace ServiceStudio.Plugin.SOAP {
     #region Descriptor

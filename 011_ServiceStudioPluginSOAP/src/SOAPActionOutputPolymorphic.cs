@@ -1,5 +1,4 @@
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Variables.Properties;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.PluginAPI.Model.Integration;
 using System;

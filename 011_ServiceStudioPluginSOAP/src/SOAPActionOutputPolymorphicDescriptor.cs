@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Linq;
 using BridaNia.Model.Plugins;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Variables.Properties;
-using ServiceStudio.Model.ObjectImages;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Undo;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Support.Messages;
-using ServiceStudio.MenuImages;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
 

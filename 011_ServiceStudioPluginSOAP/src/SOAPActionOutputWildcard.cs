@@ -13,7 +13,7 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.SOAP.Utils;
 
 namespace ServiceStudio.Plugin.SOAP {

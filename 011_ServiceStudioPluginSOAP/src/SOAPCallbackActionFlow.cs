@@ -5,7 +5,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Undo;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 namespace ServiceStudio.Plugin.SOAP {

@@ -7,11 +7,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Actions;
-using ServiceStudio.PluginAPI.Descriptors.Handlers;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Visual;
 
 using ServiceStudio.Plugin.SOAP.Enumerations;
 

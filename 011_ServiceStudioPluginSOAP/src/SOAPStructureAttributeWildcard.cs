@@ -1,7 +1,6 @@
 using System;
 using ServiceStudio.Model;
 using BridaNia.Model.Data;
-using ServiceStudio.Plugin.Utils;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;

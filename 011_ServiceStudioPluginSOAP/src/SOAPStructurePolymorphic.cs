@@ -7,11 +7,9 @@ using BridaNia.Model;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Types;
 using BridaNia.Model.Logic;
-using ServiceStudio.Entities;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Icons;
 using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Plugin.SOAP

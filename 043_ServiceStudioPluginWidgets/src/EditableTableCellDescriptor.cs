@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.Common;
-using BridaNia.Model.External.Expr;
-using BridaNia.Model.External.UI;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Events;
@@ -12,14 +10,10 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.Events;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Events;
-using ServiceStudio.PluginAPI.Rendering;
-using ServiceStudio.PluginAPI.Rendering.Widgets.Builtin;
 
 namespace ServiceStudio.Plugin.Widgets
 {

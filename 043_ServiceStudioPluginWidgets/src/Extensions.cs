@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Plugins;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Helpers;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;

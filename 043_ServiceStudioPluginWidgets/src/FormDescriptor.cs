@@ -12,9 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.Plugins.Serializable;
 using BridaNia.Model.Plugins.UI;
-using BridaNia.Model.Plugins.Legacy;
 using CommonVerbId=BridaNia.Model.Plugins.CommonVerbId;
 using Placeholder=ServiceStudio.PluginAPI.Descriptors.Placeholder;
 

@@ -1,4 +1,3 @@
-using ServiceStudio.PluginAPI.Model.UI.Builtin;
 
 namespace ServiceStudio.Plugin.Widgets
 {

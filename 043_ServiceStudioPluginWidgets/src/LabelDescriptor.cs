@@ -12,15 +12,11 @@ using BridaNia.Model;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
-using ServiceStudio.PluginAPI.Model.UI.Builtin;
 using System.Linq;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
-using ServiceStudio.PluginAPI.Model.UI.Web;
 using System;
-using ServiceStudio.PluginAPI.Model.UI.Web.Widgets;
 using System.ComponentModel.Design;
-using ServiceStudio.PluginAPI.DragDrop.ListDragSource;
 
 namespace ServiceStudio.Plugin.Widgets
 {

@@ -1,7 +1,7 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Plugin.Widgets;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Undo;
 

@@ -5,7 +5,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for the dialog that lets the user pick one endpoint of an API.
     /// </summary>
-    public interface IChooseEndpoint
+    public partial interface IChooseEndpoint
     {
         event ChooseEndpointFinishButtonClickedEventHandler FinishButtonClicked;
         event ChooseEndpointGetApiNameEventHandler GetApiName;

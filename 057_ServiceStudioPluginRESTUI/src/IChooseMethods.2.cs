@@ -5,7 +5,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for the dialog that lets the user pick which methods to import.
     /// </summary>
-    public interface IChooseMethods
+    public partial interface IChooseMethods
     {
         event ChooseMethodsFinishButtonClickedEventHandler FinishButtonClicked;
         event ChooseMethodsCancelButtonClickedEventHandler CancelButtonClicked;

@@ -3,7 +3,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for the confirmation dialog listing external references.
     /// </summary>
-    public interface IExternalRefs
+    public partial interface IExternalRefs
     {
         event ExternalRefsContinueButtonClickedEventHandler ContinueButtonClicked;
         event ExternalRefsCancelButtonClickedEventHandler CancelButtonClicked;

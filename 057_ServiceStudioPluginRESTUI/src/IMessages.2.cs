@@ -5,7 +5,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for a dialog that shows messages and offers only Continue.
     /// </summary>
-    public interface IMessages
+    public partial interface IMessages
     {
         /// VIEW REQUESTS GETTER
         event MessagesContinueButtonClickedEventHandler ContinueButtonClicked;

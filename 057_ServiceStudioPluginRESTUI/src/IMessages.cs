@@ -6,7 +6,7 @@ namespace ServiceStudio.Plugin.REST.UI
     // - This interface was generated from the platform file "View/ViewHost.ts".
     // - Any changes you make to this file will NOT be preserved.
 
-    public interface IMessages : IViewHost
+    public partial interface IMessages : IViewHost
     {
     }
 }

@@ -5,7 +5,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for the dialog importing from a description given by URL or uploaded file.
     /// </summary>
-    public interface IRestActionFromSwagger
+    public partial interface IRestActionFromSwagger
     {
         event RestActionFromSwaggerPrimaryButtonClickedEventHandler PrimaryButtonClicked;
         event RestActionFromSwaggerCancelButtonClickedEventHandler CancelButtonClicked;

@@ -6,26 +6,7 @@ namespace ServiceStudio.Plugin.REST.UI
     // - This interface was generated from the platform file "View/ViewHost.ts".
     // - Any changes you make to this file will NOT be preserved.
 
-    public interface IRestActionFromSwagger : IViewHost
+    public partial interface IRestActionFromSwagger : IViewHost
     {
-        /// <summary>
-        /// Indicates if the user is refreshing the list.
-        /// </summary>
-        bool IsRefreshing { get; set; }
-
-        /// <summary>
-        /// The list of URLs that have already been used.
-        /// </summary>
-        string[] RecentUrls { get; set; }
-
-        /// <summary>
-        /// Refreshes the URL according to the UrlChanged event.
-        /// </summary>
-        void RefreshUrl();
-
-        /// <summary>
-        /// Refreshes whether the add-all button is enabled depending on whether the URL is valid or not.
-        /// </summary>
-        void RefreshAddAllMethodsIsEnabled();
     }
 }

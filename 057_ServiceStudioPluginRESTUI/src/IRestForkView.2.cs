@@ -6,7 +6,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// Contract for the dialog choosing between a simple REST method and an import from a
     /// description.
     /// </summary>
-    public interface IRestForkView
+    public partial interface IRestForkView
     {
         event RestForkViewContinueClickedEventHandler ContinueClicked;
         event RestForkViewCancelClickedEventHandler CancelClicked;

@@ -6,7 +6,7 @@ namespace ServiceStudio.Plugin.REST.UI
     /// <summary>
     /// Contract for the dialog that defines or tests one REST method.
     /// </summary>
-    public interface ISingleRestAction
+    public partial interface ISingleRestAction
     {
         event SingleRestActionCancelButtonClickedEventHandler CancelButtonClicked;
         event SingleRestActionFinishButtonClickedEventHandler FinishButtonClicked;

@@ -4,7 +4,6 @@ using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;

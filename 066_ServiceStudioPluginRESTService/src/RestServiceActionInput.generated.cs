@@ -2,7 +2,6 @@ namespace ServiceStudio.Plugin.RESTService
 {
     using System;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Extensibility;
     using BridaNia.ObjectKeys;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Descriptors;

@@ -3,17 +3,11 @@ namespace ServiceStudio.Plugin.RESTService
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using ServiceStudio.IntegrationStudio.Properties;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Descriptors;
-    using ServiceStudio.PluginAPI.Descriptors.Actions;
     using ServiceStudio.PluginAPI.Descriptors.Properties;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.Integration;
-    using ServiceStudio.PluginAPI.UI;
-    using ServiceStudio.PluginAPI.UI.Commands;
-    using ServiceStudio.PluginAPI.UI.Properties;
-    using ServiceStudio.PluginAPI.Primitives;
     
     /// <summary>
     /// Provides descriptor information about objects of type: 'RestServiceActionInput'

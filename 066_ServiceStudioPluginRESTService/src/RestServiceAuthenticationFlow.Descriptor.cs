@@ -2,7 +2,6 @@ using BridaNia.Model.Plugins;
 using ServiceStudio.Plugin.RESTService.Enumerations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Dependency;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using System;

@@ -3,7 +3,7 @@ using ServiceStudio.Plugin.RESTService.Enumerations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Undo;
 using System;
 

@@ -1,7 +1,7 @@
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;

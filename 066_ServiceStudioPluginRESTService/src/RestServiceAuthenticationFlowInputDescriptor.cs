@@ -1,15 +1,11 @@
 using ServiceStudio.Model;
 using System.Collections.Generic;
 using ServiceStudio.Plugin.RESTService.Enumerations;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Action;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Action.Input;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Messages;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Plugins;
-using ServiceStudio.Model.Logic.Api;
 
 namespace ServiceStudio.Plugin.RESTService {
     /// <summary>

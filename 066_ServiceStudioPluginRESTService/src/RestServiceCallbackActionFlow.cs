@@ -1,14 +1,7 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Plugin.RESTService.Enumerations;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Callback;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Action;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Action.Input;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.Action.Output;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.CallbackActionFlow;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.CallbackActionFlow.Input;
-using ServiceStudio.Plugin.RESTService.Facets.Custom.MetaModel.CallbackActionFlow.Output;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Undo;

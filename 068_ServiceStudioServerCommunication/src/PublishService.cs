@@ -9,8 +9,6 @@ using BridaNia.Model.Implementation.Oml;
 using ServiceStudio.Hashes;
 using ServiceStudio.Model;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.ServerCommunications.CommunicationLog;
-using ServiceStudio.Services;
 using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.ServerCommunications.ServiceCenter

@@ -1,7 +1,5 @@
 using BridaNia.Communication.RESTServices.DTO;
 using BridaNia.Communication.ServiceCenter;
-using BridaNia.Communication.ServiceCenter.Exceptions;
-using BridaNia.Communication.ServiceCenter.FaultException;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;

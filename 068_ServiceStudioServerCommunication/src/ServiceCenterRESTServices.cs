@@ -2,7 +2,6 @@ using BridaNia.Communication.Identity.Login;
 using ServiceStudio.ServerCommunications.API;
 using BridaNia.Communication.Rest;
 using System;
-using BridaNia.Communication.Rest.ContentConverter;
 using BridaNia.Model.DependenciesProviders;
 
 namespace ServiceStudio.ServerCommunications.ServiceCenter {

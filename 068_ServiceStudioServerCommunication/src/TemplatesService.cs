@@ -10,7 +10,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.ServerCommunications.API;
-using ServiceStudio.ServerCommunications.ServiceCenter.Services.Templates.TemplateManager;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;

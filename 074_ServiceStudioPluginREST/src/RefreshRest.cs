@@ -1,9 +1,7 @@
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.Plugin.REST.ModelDefinition;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Highlight;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Library;
 using ServiceStudio.PluginAPI.Services;
 using System;
 using System.Collections.Generic;

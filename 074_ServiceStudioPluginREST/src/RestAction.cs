@@ -1,11 +1,9 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables.Structure;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Recipe;
 using ServiceStudio.Undo;
 using BridaNia.MetaModel;
 using BridaNia.Model;
@@ -17,17 +15,9 @@ using Assert = System.Diagnostics.Debug;
 using BridaNia.Model.Logic;
 using ServiceStudio.Plugin.REST.Enumerations;
 using BridaNia.Model.Logic.Integrations;
-using ServiceStudio.Model.Integration;
-using ServiceStudio.Plugin.REST.Code.Integration;
-using ServiceStudio.PluginAPI.Model.Integration.Integrations;
-using BridaNia.Communication.Rest.Utilities;
-using BridaNia.RuntimeCommon.Communication.Rest.Configuration;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 using BridaNia.Internal.Db;
-using BridaNia.ModelCompiler.Constants;
-using BridaNia.ModelCompiler.Modules;
-using ServiceStudio.Plugin.REST.Code.Idioms;
 namespace ServiceStudio.Plugin.REST
 {
     /// <summary>

@@ -1,20 +1,16 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using System;
-using ServiceStudio.Model.Variables.Structure;
-using ServiceStudio.PluginAPI.Window;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Recipe;
 using ServiceStudio.Plugin.REST.Enumerations;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.MetaModel;
-using ServiceStudio.Model.Integration;
 
 namespace ServiceStudio.Plugin.REST
 {

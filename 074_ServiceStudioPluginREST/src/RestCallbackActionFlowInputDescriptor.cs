@@ -7,22 +7,10 @@ using ServiceStudio.Model;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Commands;
-using ServiceStudio.PluginAPI.Descriptors.CustomActionMapping;
-using ServiceStudio.PluginAPI.Descriptors.CustomFlow;
-using ServiceStudio.PluginAPI.Descriptors.CustomSidebarTab;
-using ServiceStudio.PluginAPI.Descriptors.CustomStructureDefaultValueProvider;
-using ServiceStudio.PluginAPI.Descriptors.NodeActions;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Events;
-using ServiceStudio.PluginAPI.IContextItemPresentation;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.ExpressionModel;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.LogicFlow;
-using ServiceStudio.PluginAPI.Platforms.PlatformModel;
 using ServiceStudio.PluginAPI.Services;
-using ServiceStudio.PluginAPI.VariableType;
 
 namespace ServiceStudio.Plugin.REST;
 

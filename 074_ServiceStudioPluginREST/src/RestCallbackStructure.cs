@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Data;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Undo;

@@ -1,5 +1,4 @@
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Kinds;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Undo;
 using BridaNia.Model;

@@ -1,6 +1,5 @@
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.Kinds;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Undo;
 using BridaNia.Model;

@@ -19,7 +19,6 @@ using BridaNia.MetaModel;
 
 using BridaNia.Model.Data;
 using BridaNia.Model.Types;
-using BridaNia.RestCommon.WSDL;
 using ServiceStudio.Plugin.REST.Enumerations;
 
 namespace ServiceStudio.Plugin.REST

@@ -18,11 +18,8 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 
 using BridaNia.Model.Data;
 using BridaNia.Model.Types;
-using ServiceStudio.PluginAPI.Export;
 using BridaNia.Communication.Rest;
-using ServiceStudio.Plugin.REST.Externals;
 using BridaNia.MetaModel;
-using BridaNia.RestCommon.WSDL;
 using ServiceStudio.Plugin.REST.Enumerations;
 
 namespace ServiceStudio.Plugin.REST

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Plugin.REST.Parser;
-using ServiceStudio.PluginAPI.Options;
 using ServiceStudio.PluginAPI;
 using BridaNia.Model;
 using Newtonsoft.Json.Linq;
-using ServiceStudio.PluginAPI.Idioms.Tags;
 
 namespace ServiceStudio.Plugin.REST
 {

@@ -5,28 +5,18 @@ using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Interaction.Events;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Events;
-using BridaNia.Model.UI.Mobile.Mappings;
 using BridaNia.Model.UI.Mobile.Widgets;
-using BridaNia.Model.V1;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using ServiceStudio.Framework.Common.Localization;
-using ServiceStudio.Framework.Common.Solstice.ComponentModel.Validation;
-using ServiceStudio.Model.SolsticeModel;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.DragDrop.Builtin;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.ExtendedProperties;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.ExtendedProperties;
-using ServiceStudio.PluginAPI.Model.UI.FileOperations;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
 
 namespace ServiceStudio.Plugin.NRWidgets {

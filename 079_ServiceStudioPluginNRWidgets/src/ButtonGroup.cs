@@ -5,7 +5,7 @@ using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;

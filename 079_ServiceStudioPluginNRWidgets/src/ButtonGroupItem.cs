@@ -1,25 +1,14 @@
 namespace ServiceStudio.Plugin.NRWidgets
 {
-    using BridaNia.DesignPatterns.Behaviours.EventsBehaviours;
     using BridaNia.ObjectKeys;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.NRWebWidgets;
-    using ServiceStudio.PluginAPI.Base.RightClick;
-    using ServiceStudio.PluginAPI.BusinessProcess.ServerActions;
+    using static ServiceStudio.Model.NRWebWidgets;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.Model;
-    using ServiceStudio.PluginAPI.Model.BusinessProcess;
-    using ServiceStudio.PluginAPI.Model.BusinessProcess.ServerActions;
-    using ServiceStudio.PluginAPI.Model.ObjectValues;
-    using ServiceStudio.PluginAPI.Model.ObjectValues.Mutations;
-    using ServiceStudio.PluginAPI.Model.ObjectValues.Queries;
-    using ServiceStudio.PluginAPI.Model.Pages;
-    using ServiceStudio.PluginAPI.Model.Records;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Undo;
     using System.Collections.Generic;
     using System.Linq;
-    using BridaNia.BuildMachine.ModelingCommon;
     using BridaNia.Model;
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile.Events;

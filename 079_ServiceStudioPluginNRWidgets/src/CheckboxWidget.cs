@@ -1,10 +1,7 @@
 using BridaNia.Model;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.Events;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Properties;
-using ServiceStudio.PluginAPI.Descriptors.Builtin.VirtualProperties;
 using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.Model.Plugins;

@@ -1,22 +1,13 @@
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.Events;
-using ServiceStudio.PluginAPI.Descriptors.ExtendedProperties;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
-using ServiceStudio.Plugin.Constants;
-using ServiceStudio.PluginAPI.Descriptors.Builtin.ActionFlow;
-using ServiceStudio.PluginAPI.Descriptors.Builtin.DataStructures;
-using ServiceStudio.PluginAPI.Descriptors.Builtin.Images;
 using BridaNia.Model.Common;
-using ServiceStudio.PluginAPI.Descriptors.Builtin.Structure;
-using ServiceStudio.Plugin.NRWidgets.Resources;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

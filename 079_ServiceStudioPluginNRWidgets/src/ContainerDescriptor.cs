@@ -12,7 +12,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Model.ValidationProviders;
 using System.Collections.Generic;
 using System.Linq;
 using System;

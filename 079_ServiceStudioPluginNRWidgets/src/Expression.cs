@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Mobile;
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using Plugins = BridaNia.Model.Plugins;

@@ -1,5 +1,3 @@
-using ServiceStudio.Plugin.NRWidgets.Widgets;
-using ServiceStudio.Plugin.NRWidgets.Widgets.SubWidgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

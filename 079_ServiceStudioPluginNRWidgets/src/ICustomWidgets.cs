@@ -11,17 +11,8 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// Read-only view of a radio button; unlike the other widgets here it has no editable
     /// counterpart interface, only this signature.
     /// </summary>
-    public interface IRadioButtonSignature : IMobileWidgetSignature
+    public partial interface IRadioButtonSignature : IMobileWidgetSignature
     {
-        IExpression Value { get; }
-
-        IExpression Enabled { get; }
-
-        IExpression Style { get; }
-
-        IEnumerable<IMobileWidgetSignature> Widgets { get; }
-
-        IEnumerable<IExtendedPropertySignature> ExtendedProperties { get; }
     }
 
     /// <summary>

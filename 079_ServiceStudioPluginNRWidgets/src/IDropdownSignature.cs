@@ -1,6 +1,4 @@
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
-using ServiceStudio.Plugin.NRWidgets.Widgets;
-using ServiceStudio.Plugin.NRWidgets.Widgets.SubWidgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -1,4 +1,3 @@
-using ServiceStudio.Plugin.NRWidgets.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -9,17 +9,13 @@ using ServiceStudio.PluginAPI.Editors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
-using ServiceStudio.PluginAPI.Tasks;
 using PluginAPILogging = ServiceStudio.PluginAPI.Logging;
 using ServiceStudio.Undo;
-using ServiceStudio.Core.NativeInterface;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Events;
-using BridaNia.Model.Attributes;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using BridaNia.Model.UI.Mobile.Widgets;
-using ServiceStudio.Logging;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
 
 namespace ServiceStudio.Plugin.NRWidgets

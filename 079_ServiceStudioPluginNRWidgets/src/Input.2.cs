@@ -1,10 +1,9 @@
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
-using ServiceStudio.Plugin.NRWidgets.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
     [OSMeta.Designer("NRWidgets.Input_WD_Smart_Widget_Properties")]
-    public interface IInputSignature : IMobileWidgetSignature
+    public partial interface IInputSignature : IMobileWidgetSignature
     {
         [OSMeta.Designer("NRWidgets.Variable_Prop")]
         BridaNia.Model.IExpression Variable { get; }
@@ -38,7 +37,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// Unlike most widget interfaces in this set, no builder attribute is declared here.
     /// </summary>
     [OSMeta.Designer("NRWidgets.Input_Plugin_Widget_Properties", IconName = "nrinput.png", GetIconImage = typeof(Properties.Resources))]
-    public interface IInput : IInputSignature, IMobileWidget
+    public partial interface IInput : IInputSignature, IMobileWidget
     {
         /// <summary>
         /// Variable becomes the default property only on this interface. The signature leaves it

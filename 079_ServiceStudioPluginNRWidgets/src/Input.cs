@@ -1,5 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
@@ -22,45 +22,15 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// <remarks>The signature types define subsets of the object's API (i.e., a read-only view).
     /// They make it possible to return the input widget from a method without exposing the writing methods.
     /// </remarks>
-    public interface IInputSignature : IMobileWidgetSignature
+    public partial interface IInputSignature : IMobileWidgetSignature
     {
-        IExpression Variable { get; }
-        IExpression Prompt { get; }
-        InputType InputType { get; }
-        int? MaxLength { get; }
-        IExpression Mandatory { get; }
-        IExpression Enabled { get; }
-        IExpression Style { get; }
-        IEnumerable<IExtendedPropertySignature> ExtendedProperties { get; }
     }
 
     /// <summary>
     /// Editable abstraction of an input widget.
     /// </summary>
-    public interface IInput : IInputSignature, IMobileWidget
+    public partial interface IInput : IInputSignature, IMobileWidget
     {
-        new IExpression Variable { get; }
-        new IExpression Prompt { get; }        
-        new InputType InputType { get; set; }
-        new int? MaxLength { get; set; }
-        new IExpression Mandatory { get; }
-        new IExpression Enabled { get; }
-        new IExpression Style { get; }      
-        new string Name { get; set; }
-        new ISequence<IExtendedProperty> ExtendedProperties { get; }
-        new ISequence<IEvent> Events { get; }
-
-        void SetVariable(string value);
-        void SetPrompt(string value);
-        void SetMandatory(string value);
-        void SetMandatory(bool value);
-        void SetEnabled(string value);
-        void SetEnabled(bool value);
-        void SetStyle(string value);
-
-        IBuiltinEvent OnChange { get; }
-        new IExtendedProperty CreateExtendedProperty();
-        new IEvent CreateEvent();
     }
 
     #endregion

@@ -7,10 +7,8 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Globalization;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.VSExtensions;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using InputType = ServiceStudio.Plugin.NRWidgets.Enumerations.InputType;
 

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Base;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
@@ -14,7 +13,6 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
-using ServiceStudio.PluginAPI.UIActions;
 using BridaNia.Model.UI;
 
 namespace ServiceStudio.Plugin.NRWidgets {

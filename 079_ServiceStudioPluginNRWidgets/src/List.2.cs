@@ -1,5 +1,4 @@
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
-using ServiceStudio.Plugin.NRWidgets.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

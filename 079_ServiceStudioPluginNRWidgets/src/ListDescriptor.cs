@@ -10,16 +10,13 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.Plugins.Enumerations;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.DropPositions.Builtin;
 using ServiceStudio.PluginAPI.DataSourceReplace;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.UIProviders;
-using ServiceStudio.PluginAPI.Stubs;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 

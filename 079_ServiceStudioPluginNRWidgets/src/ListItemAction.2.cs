@@ -1,5 +1,4 @@
 using BridaNia.Model.UI.Mobile.Widgets;
-using ServiceStudio.Plugin.NRWidgets.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -1,4 +1,4 @@
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using System.Collections.Generic;

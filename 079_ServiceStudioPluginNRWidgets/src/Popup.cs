@@ -3,19 +3,16 @@ using System.Collections.Generic;
 
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Mobile;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Mobile;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 
 using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile.Events;
-using BridaNia.Model.UI.Designtime;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
 

@@ -1,9 +1,8 @@
-using ServiceStudio.Plugin.NRWidgets.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
     [OSMeta.Designer("NRWidgets.RadioButton_WD_Smart_Widget_Properties")]
-    public interface IRadioButtonSignature : IMobileWidgetSignature
+    public partial interface IRadioButtonSignature : IMobileWidgetSignature
     {
         [OSMeta.Designer("NRWidgets.Value_Prop")]
         BridaNia.Model.IExpression Value { get; }

@@ -8,8 +8,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.UI.Mobile.Widgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Plugin.NRWidgets

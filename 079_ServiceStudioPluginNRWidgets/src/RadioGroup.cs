@@ -6,7 +6,7 @@ using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using IMobileWidget = BridaNia.Model.UI.Mobile.Widgets.IMobileWidget;
 using IMobileWidgetSignature = BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature;
 using IContent = BridaNia.Model.UI.Mobile.IContent;

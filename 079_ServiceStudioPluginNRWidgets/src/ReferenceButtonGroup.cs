@@ -1,17 +1,9 @@
 using System.Linq;
-using BridaNia.BuildMachine.ModelingCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.PluginAPI.BusinessProcess.ServerActions;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.BusinessProcess;
-using ServiceStudio.PluginAPI.Model.BusinessProcess.ServerActions;
-using ServiceStudio.PluginAPI.Model.ObjectValues;
-using ServiceStudio.PluginAPI.Model.ObjectValues.Mutations;
-using ServiceStudio.PluginAPI.Model.ObjectValues.Queries;
-using ServiceStudio.PluginAPI.Model.Records;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 using BridaNia.Model;

@@ -1,22 +1,12 @@
-using BridaNia.BuildMachine.ModelingCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.PluginAPI.BusinessProcess.ServerActions;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.BusinessProcess;
-using ServiceStudio.PluginAPI.Model.BusinessProcess.ServerActions;
-using ServiceStudio.PluginAPI.Model.ObjectValues;
-using ServiceStudio.PluginAPI.Model.ObjectValues.Mutations;
-using ServiceStudio.PluginAPI.Model.ObjectValues.Queries;
-using ServiceStudio.PluginAPI.Model.Pages;
-using ServiceStudio.PluginAPI.Model.Records;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 using BridaNia.Model;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Reference;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -3,7 +3,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.Model.UI.Mobile;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using Plugins = BridaNia.Model.Plugins;

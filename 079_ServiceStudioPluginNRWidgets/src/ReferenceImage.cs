@@ -3,7 +3,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.Undo;

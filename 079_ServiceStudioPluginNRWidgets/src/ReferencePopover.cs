@@ -2,7 +2,7 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Undo;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using BridaNia.Model.UI.Mobile.Events;
 using System.Collections.Generic;
 using BridaNia.Model.UI.Mobile;

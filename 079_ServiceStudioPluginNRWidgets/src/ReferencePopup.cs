@@ -7,12 +7,11 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 
 using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile;
-using BridaNia.Model.UI.Designtime;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Plugin.NRWidgets

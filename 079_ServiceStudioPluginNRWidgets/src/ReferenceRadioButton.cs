@@ -7,7 +7,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Model.UI;
 
 

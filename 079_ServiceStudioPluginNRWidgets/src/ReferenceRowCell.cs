@@ -1,22 +1,17 @@
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Message.V1;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.WidgetProviders;
-using ServiceStudio.PluginAPI.UI.Analytics.V1;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using ServiceStudio.Model.TinyKeys;
 using BridaNia.Model.UI;
-using ServiceStudio.Model.UI.Mobile.Wrappers;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Plugin.NRWidgets

@@ -3,19 +3,15 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Message.V1;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.WidgetProviders;
-using ServiceStudio.PluginAPI.UI.Analytics.V1;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using ServiceStudio.Model.TinyKeys;
 using ServiceStudio.Undo;
 
 namespace ServiceStudio.Plugin.NRWidgets

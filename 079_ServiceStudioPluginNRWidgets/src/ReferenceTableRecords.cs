@@ -3,14 +3,13 @@ namespace ServiceStudio.Plugin.NRWidgets
     using System.Collections.Generic;
     using BridaNia.Model;
     using BridaNia.Model.UI;
-    using BridaNia.Model.UI.Enums;
     using BridaNia.Model.UI.Mobile;
     using BridaNia.Model.UI.Mobile.Widgets;
     using BridaNia.ObjectKeys;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.Undo;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.NRWebWidgets;
+    using static ServiceStudio.Model.NRWebWidgets;
     
     /// <summary>
     /// The user-defined Table in the UI tree uses the ReferenceTable class, although it has no behavior besides the name,

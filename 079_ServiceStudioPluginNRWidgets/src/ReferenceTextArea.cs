@@ -4,7 +4,7 @@ using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Events;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Extensions;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;

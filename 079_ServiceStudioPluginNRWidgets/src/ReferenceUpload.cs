@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
@@ -14,8 +14,6 @@ using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BridaNia.Model.UI.Mobile.Forms;
-using ServiceStudio.PluginAPI.Model.UI.Events;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 
 namespace ServiceStudio.Plugin.NRWidgets

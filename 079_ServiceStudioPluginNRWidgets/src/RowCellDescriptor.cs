@@ -7,8 +7,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.WidgetProviders;
-using ServiceStudio.PluginAPI.Properties.Wrappers;
 using BridaNia.Model.Plugins;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;

@@ -4,13 +4,12 @@ using ServiceStudio.PluginAPI.Model;
 using BridaNia.ObjectKeys;
 using System.Collections.Generic;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using System;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile.Events;
-using ServiceStudio.Model.UI.Mobile.Widgets;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 
 namespace ServiceStudio.Plugin.NRWidgets

@@ -7,14 +7,11 @@ namespace ServiceStudio.Plugin.NRWidgets
     using BridaNia.Model.Plugins;
     using BridaNia.Model.UI;
     using ServiceStudio.PluginAPI.Descriptors.Properties;
-    using BridaNia.Model.UI.ToolboxContent;
     using ServiceStudio.Model;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
-    using ServiceStudio.PluginAPI.Model.Events;
-    using ServiceStudio.PluginAPI.Model.Scriptables;
     using System;
     
     /// <summary>

@@ -3,7 +3,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     using System;
     using System.Collections.Generic;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.NRWebWidgets;
+    using static ServiceStudio.Model.NRWebWidgets;
     using ServiceStudio.PluginAPI;
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.Model;

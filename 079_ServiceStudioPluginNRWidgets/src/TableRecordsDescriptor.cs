@@ -16,7 +16,6 @@ namespace ServiceStudio.Plugin.NRWidgets
     using ServiceStudio.PluginAPI.Descriptors.Properties;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
-    using UI.Model.Widgets.InputWidgetsGroup.RadioGroupWidgetNS;
 
     [CustomServiceStudioObject(DisplayName = "Table",
     Description = "Displays a list in a tabular layout.",

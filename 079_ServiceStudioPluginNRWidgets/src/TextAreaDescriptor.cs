@@ -5,14 +5,12 @@ using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Attributes;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Validation;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

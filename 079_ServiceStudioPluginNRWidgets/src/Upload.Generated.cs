@@ -8,34 +8,24 @@ using System.Linq;
 
 using BridaNia.Model;
 using BridaNia.Model.UI;
-using BridaNia.Model.UI.Widgets;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Import.Logger;
 
 using ServiceStudio.Model;
-using ServiceStudio.Model.UI;
-using ServiceStudio.Model.Plugins;
-using ServiceStudio.Model.Features;
-using ServiceStudio.Log;
 using ServiceStudio.Undo;
 
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Attributes;
-using ServiceStudio.PluginAPI.Validation;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.WidgetsDescriptors;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Preview;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 namespace ServiceStudio.Plugin.NRWidgets {
 
     /// <summary>

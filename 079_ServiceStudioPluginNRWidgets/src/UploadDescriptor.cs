@@ -1,4 +1,3 @@
-using BridaNia.Model.Library;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
@@ -8,7 +7,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.PluginAPI.Descriptors.WidgetEnumerations.Uncategorized.Widget;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
 
@@ -17,14 +15,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.ApiWeb;
 
 using NRWidgets;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 
 using BridaNia.Model.UI.Mobile;
-using BridaNia.Model.UI.Async.InputWidgets;
-using BridaNia.ModelLibraries.UIElements;
 
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 

@@ -5,13 +5,9 @@ using ServiceStudio.PluginAPI.Commands;
 using System.Xml.Serialization;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Entities;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Workspace.Design;
 using ServiceStudio.Plugin.SOAP.Model;
 using static ServiceStudio.Plugin.SOAP.Parser.ImportedWSDL;
-using ServiceStudio.PluginAPI.Descriptors.Visual;
-using ServiceStudio.PluginAPI.Descriptors.Visual.Events;
 
 namespace ServiceStudio.Plugin.SOAP.Commands {
     /// <summary>

@@ -7,12 +7,7 @@ using System;
 using System.Xml.Serialization;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Entities;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Workspace.Design;
-using ServiceStudio.PluginAPI.Descriptors.Visual;
-using ServiceStudio.PluginAPI.Descriptors.Visual.Events;
-using ServiceStudio.PluginAPI.Extensibility;
 using ServiceStudio.Plugin.SOAP.Parser;
 
 namespace ServiceStudio.Plugin.SOAP.Commands {

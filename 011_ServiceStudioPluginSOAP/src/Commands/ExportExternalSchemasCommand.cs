@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml;
 using BridaNia.Model.Logic.Integrations;
 using BridaNia.ObjectKeys;
-using BridaNia.Model.Metadata.Internal;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;

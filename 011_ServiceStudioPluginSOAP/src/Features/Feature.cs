@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Plugin.SOAP.Exceptions;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Workspace.Design;
 using BridaNia.MetaModel.ModelFeatures;
 
 namespace ServiceStudio.Plugin.SOAP.Features {

@@ -4,7 +4,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.IntegrationPlugins.Utils;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Integration.Soap;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using System.Xml;
 using System.Xml.Schema;

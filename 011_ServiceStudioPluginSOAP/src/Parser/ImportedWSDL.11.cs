@@ -6,13 +6,11 @@ using ServiceStudio.CrashAPI;
 using BridaNia.SOAP.Introspection;
 using BridaNia.SOAP.Introspection.ServiceModel;
 using BridaNia.SOAP.Introspection.WebServices;
-using BridaNia.SOAP.Introspection.WebServices.XSD;
 using ServiceStudio.PluginAPI.Model.Integration;
 using Service = ServiceStudio.Plugin.SOAP.Model.Service;
 using Port = ServiceStudio.Plugin.SOAP.Model.Port;
 using Method = ServiceStudio.Plugin.SOAP.Model.Method;
 using Parameter = ServiceStudio.Plugin.SOAP.Model.Parameter;
-using ServiceStudio.Plugin.SOAP.WSTrust;
 using ServiceStudio.Plugin.SOAP.Model;
 
 // ReSharper disable once CheckNamespace

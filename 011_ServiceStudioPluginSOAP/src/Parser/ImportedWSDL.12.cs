@@ -2,23 +2,19 @@ using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Plugin.SOAP.Features;
-using ServiceStudio.Plugin.SOAP.GenericTypes;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using BridaNia.SOAP.Introspection.Security;
 using BridaNia.SOAP.Introspection.ServiceModel;
-using BridaNia.SOAP.Introspection.Timeouts;
 using BridaNia.SOAP.Introspection.WebServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
-using ServiceStudio.Plugin.SOAP.Utilities.Helpers;
 using Service = BridaNia.SOAP.Introspection.WebServices.Service;
 
 namespace ServiceStudio.Plugin.SOAP.Parser

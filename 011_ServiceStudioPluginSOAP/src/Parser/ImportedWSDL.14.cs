@@ -1,8 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.Plugin.SOAP.Features;
-using ServiceStudio.Plugin.SOAP.UIConstants;
-using ServiceStudio.Plugin.SOAP.Introspection;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;

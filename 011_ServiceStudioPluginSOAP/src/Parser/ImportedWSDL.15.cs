@@ -6,25 +6,16 @@ using BridaNia.SOAP.Introspection.ServiceModel;
 using BridaNia.SOAP.Introspection.WebServices;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.Plugin.SOAP.Features;
-using ServiceStudio.Plugin.SOAP.UI.UI.Parser;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Collections;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Integration.Common;
-using ServiceStudio.PluginAPI.Model.Integration.Rest;
-using ServiceStudio.PluginAPI.Model.Integration.SOAP;
-using ServiceStudio.PluginAPI.Model.Workflows.Activities.Widgets;
-using ServiceStudio.PluginAPI.ServiceStudioUtils;
-using ServiceStudio.Plugin.SOAP.Model.Extensions;
 using MessagePart = BridaNia.SOAP.Introspection.WebServices.MessagePart;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.IntegrationPlugins.Utils;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Types;
-using ServiceStudio.MetaModel;
 
 namespace ServiceStudio.Plugin.SOAP.Parser
 {

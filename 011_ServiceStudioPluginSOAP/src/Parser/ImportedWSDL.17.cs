@@ -2,13 +2,11 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Plugin.SOAP.Exceptions;
 using ServiceStudio.Plugin.SOAP.Features;
 using ServiceStudio.Plugin.SOAP.Model;
-using ServiceStudio.Plugin.SOAP.ReflectionAssemblyBinder;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using System.Xml.Serialization.Advanced;
 using XmlSchema = System.Xml.Schema.XmlSchema;
 
 namespace ServiceStudio.Plugin.SOAP.Parser {
@@ -37,7 +35,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
         /// <summary>
         /// Records the element type of a SOAP array and whether it has more than one dimension.
         /// </summary>
-        internal class SoapArrayDefinition
+        internal partial class SoapArrayDefinition
         {
             public XmlQualifiedName TypeQualifiedName { get; set; }
 

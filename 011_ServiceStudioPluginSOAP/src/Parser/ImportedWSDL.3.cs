@@ -1,25 +1,19 @@
 #region Imports
 
-using BridaNia.Internal.DotnetLogger;
-using BridaNia.ServiceStudio.PluginSDK.Helpers;
-using BridaNia.Internal.UI;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.SOAP;
 using BridaNia.SOAP.Introspection;
 using BridaNia.SOAP.Introspection.ServiceModel;
 using BridaNia.SOAP.Introspection.WebServices;
-using BridaNia.Utils;
 using ServiceStudio.Common;
 using ServiceStudio.Plugin.SOAP.Features;
 using ServiceStudio.Plugin.SOAP.Model;
 using ServiceStudio.Plugin.SOAP.SOAPDevServiceModel;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.ArtifactInfo;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Utils;
 using BridaNia.Model.Logic.Integrations;
 using Service = BridaNia.SOAP.Introspection.WebServices.Service;
 using Port = BridaNia.SOAP.Introspection.WebServices.Port;
@@ -35,7 +29,6 @@ using Int = BridaNia.Model.Logic.Integrations;
 using Model = BridaNia.Model;
 using SOAP = BridaNia.SOAP.Native;
 using ServiceStudio.CrashAPI;
-using ServiceStudio.Interfaces;
 using ServiceStudio.IntegrationPlugins;
 using BridaNia.Model;
 using PluginTypeKind = BridaNia.Model.Plugins.TypeKind;

@@ -6,11 +6,9 @@ using ServiceStudio.Common;
 using ServiceStudio.IntegrationPlugins.Utils;
 using ServiceStudio.Plugin.SOAP.Enumerations;
 using ServiceStudio.Plugin.SOAP.Features;
-using ServiceStudio.Plugin.SOAP.Parser.Resolvers;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Integration.FilterTypes;
 using BridaNia.Model.Plugins;
 
 namespace ServiceStudio.Plugin.SOAP.Parser

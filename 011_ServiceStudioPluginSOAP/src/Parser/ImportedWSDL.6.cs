@@ -12,7 +12,6 @@ using BridaNia.SOAP.Introspection;
 using ServiceStudio.Common;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Metrics;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Plugin.SOAP.Exceptions;

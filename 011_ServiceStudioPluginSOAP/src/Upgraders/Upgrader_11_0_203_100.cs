@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
-using ServiceStudio.PluginAPI.Descriptors.References;
 using ServiceStudio.PluginAPI.Model.Integration;
 
 namespace ServiceStudio.Plugin.SOAP.Upgraders

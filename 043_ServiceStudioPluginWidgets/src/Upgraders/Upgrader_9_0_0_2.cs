@@ -4,8 +4,6 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
-using ServiceStudio.PluginAPI.Model.UI.Web;
-using ServiceStudio.PluginAPI.Model.UI.Web.Widgets;
 using System;
 
 namespace ServiceStudio.Plugin.Widgets.Upgraders

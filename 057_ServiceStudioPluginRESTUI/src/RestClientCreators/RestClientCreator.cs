@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.Model.Rest;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.Integration;

@@ -1,7 +1,6 @@
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     using ServiceStudio.Plugin.RESTService;
-    using BridaNia.Model.Interfaces;
     
     /// <summary>
     /// Values skip 2: Basic is 1 and Custom is 3.

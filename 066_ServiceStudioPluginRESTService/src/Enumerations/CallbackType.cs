@@ -1,7 +1,6 @@
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     using ServiceStudio.Plugin.RESTService;
-    using BridaNia.Model.Interfaces;
     
     /// <summary>
     /// Unknown is 0 and the default; OnRequest and OnResponse take 1 and 2 implicitly.

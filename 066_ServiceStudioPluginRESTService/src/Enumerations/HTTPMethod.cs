@@ -1,5 +1,4 @@
 using ServiceStudio.Plugin.RESTService;
-using BridaNia.Model.Interfaces;
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     /// <summary>

@@ -1,7 +1,6 @@
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     using ServiceStudio.Plugin.RESTService;
-    using BridaNia.Model.Interfaces;
     
     /// <summary>
     /// No is 0 and the default; Yes is 1.

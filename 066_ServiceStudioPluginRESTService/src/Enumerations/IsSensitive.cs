@@ -1,7 +1,6 @@
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     using ServiceStudio.Plugin.RESTService;
-    using BridaNia.Model.Interfaces;
     
     /// <summary>
     /// Sensitive is 0, so the default value is Sensitive.

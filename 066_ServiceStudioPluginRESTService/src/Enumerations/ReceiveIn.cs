@@ -1,7 +1,6 @@
 namespace ServiceStudio.Plugin.RESTService.Enumerations
 {
     using ServiceStudio.Plugin.RESTService;
-    using BridaNia.Model.Interfaces;
     
     /// <summary>
     /// Implicit values: URL is 0 and the default, Header is 1, Body is 2.

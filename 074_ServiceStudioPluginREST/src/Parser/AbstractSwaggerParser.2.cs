@@ -10,13 +10,11 @@ using Newtonsoft.Json.Linq;
 using ServiceStudio.PluginAPI.Features;
 using BridaNia.Communication.Rest;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1;
 
 
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.Plugin.REST.ModelDefinition;
 using ServiceStudio.Plugin.REST.ModelDefinition.Types;
-using ServiceStudio.Plugin.REST.Parser.Rewriting;
 using ServiceStudio.Plugin.REST.Utils;
 using BridaNia.RuntimeCommon;
 using PossibleTypes = System.Collections.Generic.List<string>;

@@ -1,5 +1,4 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Plugin.REST.Http;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using ServiceStudio.Plugin.REST.AbstractSwaggerSchema;
 using System;
 using System.Collections.Generic;
 using SwaggerParser30 = ServiceStudio.Plugin.REST.SwaggerParser30;

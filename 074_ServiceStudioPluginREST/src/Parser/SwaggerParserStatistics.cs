@@ -1,5 +1,3 @@
-using ServiceStudio.Plugin.REST.AbstractSwaggerSchema;
-using ServiceStudio.Plugin.REST.SwaggerParser30;
 
 namespace ServiceStudio.Plugin.REST.Parser {
     /// <summary>

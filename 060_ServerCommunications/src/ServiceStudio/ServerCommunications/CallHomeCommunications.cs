@@ -1,12 +1,10 @@
 using BridaNia.RuntimeCommon;
-using ServiceStudio.ServerCommunications.PhaseOut;
 using System;
 using System.ServiceModel;
 using BridaNia.Communication.WebServices;
 using BridaNia.FrameworkExtensions;
 using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.Common;
-using ServiceStudio.Common.NETFramework;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.ServerCommunications.Versioning;
 using ServiceStudio.Telemetry;
