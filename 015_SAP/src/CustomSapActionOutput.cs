@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Descriptors;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;

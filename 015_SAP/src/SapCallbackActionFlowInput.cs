@@ -1,6 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Types;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.Undo;

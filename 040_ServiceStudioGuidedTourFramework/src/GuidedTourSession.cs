@@ -7,7 +7,6 @@ using ServiceStudio.GuidedTourFramework.Events;
 using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.PluginAPI.GuidedTour;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.GuidedTourView;
 using System;
 using System.Threading.Tasks;
 using ServiceStudio.View;

@@ -1,6 +1,6 @@
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Cache;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Engine;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Utils;

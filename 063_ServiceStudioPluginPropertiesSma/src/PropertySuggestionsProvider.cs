@@ -1,6 +1,6 @@
 using ServiceStudio.AI.Model.Suggestions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Plugin.PropertiesSmartAssistant.Engine;
 using ServiceStudio.Plugin.PropertiesSmartAssistant.Rules;

@@ -2,7 +2,7 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.AI.NaturalLanguage;
 using ServiceStudio.PluginAPI.Suggestions;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Plugin.DataManipulationSmartAssistant.Telemetry;
 using ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine;
 using ServiceStudio.Plugins.AI.Common.SuggestionsProvider;

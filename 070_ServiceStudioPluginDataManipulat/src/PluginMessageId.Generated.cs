@@ -3,20 +3,11 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Resources;
-    using BridaNia.Internal.Api;
     using BridaNia.Internal.Db;
-    using BridaNia.Runtime.Api;
     using BridaNia.ObjectKeys;
     using BridaNia.RuntimeCommon;
     using BridaNia.Model;
-    using Com.BridaNia;
     using System.Collections.Concurrent;
-    using BridaNia.Internal.Db.Linq;
-    using BridaNia.Abstract.Runtime.Api;
-    using BridaNia.Internal.Clustering;
-    using BridaNia.Logging.Api;
-    using Com.BridaNia.Definitions;
-    using BridaNia.NativeArrayBuilders;
 
     /// <summary>
     /// A message identifier whose equality and hash depend only on the id string, so separate

@@ -10,9 +10,9 @@ using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Aggregates.Database;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.AI.Model.DataTypes
 {

@@ -4,7 +4,7 @@ using BridaNia.Model;
 using System;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.AI.Model.Metadata
 {

@@ -12,9 +12,9 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
 
 namespace ServiceStudio.AI.Model.NaturalLanguage

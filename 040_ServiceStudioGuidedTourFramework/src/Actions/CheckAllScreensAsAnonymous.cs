@@ -3,11 +3,10 @@ using BridaNia.GuidedTour.Framework.Model;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.NodeRelationships;
 using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.Presenter;
 
 namespace ServiceStudio.GuidedTourFramework.Actions;

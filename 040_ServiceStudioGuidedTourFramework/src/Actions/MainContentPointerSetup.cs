@@ -4,7 +4,7 @@ using BridaNia.Model.UI.Mobile;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.GuidedTourFramework.Validations;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Presenter;
 using System;
 using System.Linq;

@@ -10,7 +10,7 @@ using ServiceStudio.GuidedTourFramework.Model;
 using System;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Editors;

@@ -7,7 +7,6 @@ using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Commands.ThemeEditorCommands;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
 

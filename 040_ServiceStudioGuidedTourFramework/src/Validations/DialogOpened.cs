@@ -3,7 +3,6 @@ using BridaNia.GuidedTour.Framework.Validation;
 using ServiceStudio.GuidedTourFramework.Events;
 using ServiceStudio.PluginAPI.GuidedTour;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.GuidedTourView;
 using BridaNia.GuidedTour.Framework.Model;
 
 namespace ServiceStudio.GuidedTourFramework.Validations;

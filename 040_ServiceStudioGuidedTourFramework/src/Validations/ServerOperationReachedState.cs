@@ -3,7 +3,6 @@ using BridaNia.GuidedTour.Framework.Validation;
 using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.GuidedTourView;
 using System.Linq;
 
 namespace ServiceStudio.GuidedTourFramework.Validations;

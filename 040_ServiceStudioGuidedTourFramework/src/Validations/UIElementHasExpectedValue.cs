@@ -3,9 +3,7 @@ using BridaNia.GuidedTour.Framework.Validation;
 using ServiceStudio.GuidedTourFramework.Events;
 using ServiceStudio.PluginAPI.GuidedTour;
 using ServiceStudio.PluginAPI.Model;
-using ServiceStudio.PluginAPI.Model.Server;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.Mobile;
 using ServiceStudio.GuidedTourFramework.Helper;
 using BridaNia.GuidedTour.Framework.Model;
 

@@ -5,7 +5,6 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.GuidedTour;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
-using ServiceStudio.Presenter.GuidedTourView;
 using System.Linq;
 using BridaNia.GuidedTour.Framework.Model;
 

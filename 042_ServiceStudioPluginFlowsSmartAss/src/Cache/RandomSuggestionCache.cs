@@ -1,7 +1,6 @@
 using System;
 using ServiceStudio.Model;
 using ServiceStudio.Plugins.AI.Common.Cache;
-using ServiceStudio.Plugins.AI.Common.Cache.Key;
 using ServiceStudio.PluginAPI.Suggestions;
 using ServiceStudio.PluginAPI.Telemetry;
 using ServiceStudio.WeakReferences;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
 
 namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 {

@@ -4,11 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
-using ServiceStudio.Extensions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.RuntimeCommon;
 using System.Text.RegularExpressions;
 #endregion

@@ -3,13 +3,13 @@ using System.Linq;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Nodes.ExecuteAction;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Engine;
-using ServiceStudio.Plugin.FlowsSmartAssistant.Engine.RemoteEngine.Reply;
+using static ServiceStudio.Plugin.FlowsSmartAssistant.Engine.RemoteEngine.Reply;
 using Entity = ServiceStudio.Plugin.FlowsSmartAssistant.Engine.RemoteEngine.Reply.Entity;
 
 namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils

@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Text;
 using ModelContextProtocol.Server;
 using ServiceStudio.Mcp.Common;
-using ServiceStudio.Mcp.Key;
 using ServiceStudio.Mcp.Model;
 using ServiceStudio.Mcp.Oml;
 using ServiceStudio.Mcp.Tools.Schemas.QueryESpace;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
 
 namespace ServiceStudio.Conversions

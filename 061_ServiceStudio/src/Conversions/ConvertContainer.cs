@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.VisualEditors;
 using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;

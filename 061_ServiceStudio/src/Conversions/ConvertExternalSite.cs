@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
 
 /// <summary>
 /// Maps an old web external site node onto the reactive node kind. All property copying is left to

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.RuntimeCommon;
 

@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.RuntimeCommon;
 

@@ -1,9 +1,8 @@
 using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.PluginAPI.Model.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Expressions;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;

@@ -1,10 +1,8 @@
 using ServiceStudio.Clone;
-using ServiceStudio.Conversions.Utils;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.PluginAPI.Model.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;

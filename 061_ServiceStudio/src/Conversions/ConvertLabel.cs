@@ -2,11 +2,9 @@ using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Api;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 using Widgets = ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.ServerCommunications.API.Interfaces;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 

@@ -1,10 +1,8 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.PluginAPI.Api;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
-using ServiceStudio.ServerCommunications.API.Interfaces;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 
 

@@ -6,7 +6,6 @@ using ServiceStudio.PluginAPI.Model.UI;
 using NRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 using Widgets = ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.ServerCommunications.API.Interfaces;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;

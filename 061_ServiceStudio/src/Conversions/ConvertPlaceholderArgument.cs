@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using PlaceholderArgument = ServiceStudio.Model.NRWebWidgets.PlaceholderArgument;
 
 

@@ -1,6 +1,6 @@
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using System;
 using System.Collections.Generic;
 

@@ -6,10 +6,10 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 

@@ -7,10 +7,10 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
 using ModelNRWebWidgets = ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 

@@ -7,9 +7,9 @@ using System.Linq;
 using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using BridaNia.Internal.Db;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ModelNRWebWidgets = ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
 using Text = ServiceStudio.Model.WebWidgets.Text;
 
 namespace ServiceStudio.Conversions {

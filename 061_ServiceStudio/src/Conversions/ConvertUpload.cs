@@ -1,8 +1,8 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.Plugin.TraditionalToReactive;

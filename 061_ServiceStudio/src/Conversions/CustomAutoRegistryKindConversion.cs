@@ -1,7 +1,7 @@
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRFlows;
 using System;
 using System.Linq;
 

@@ -4,8 +4,8 @@ using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Plugin.TraditionalToReactive.MigrationConstants;
 
 namespace ServiceStudio.Conversions

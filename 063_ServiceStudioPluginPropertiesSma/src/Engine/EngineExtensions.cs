@@ -1,7 +1,6 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Plugin.PropertiesSmartAssistant.Settings;
 using ServiceStudio.PluginAPI.Common;
-using ServiceStudio.UI;
 using System.Security.Cryptography;
 
 namespace ServiceStudio.Plugin.PropertiesSmartAssistant.Engine;

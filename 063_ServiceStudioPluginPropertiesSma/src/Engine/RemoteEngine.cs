@@ -3,7 +3,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Plugin.PropertiesSmartAssistant.Cache;
 using ServiceStudio.Plugins.AI.Common.Engine;

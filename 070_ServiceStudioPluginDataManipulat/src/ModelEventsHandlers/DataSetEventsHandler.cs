@@ -5,8 +5,7 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.ModelEventsHandler
 	using BridaNia.RuntimeCommon;
 	using BridaNia.Model;
 	using ServiceStudio.Model;
-	using Com.BridaNia;
-	using ServiceStudio.Model.Nodes;
+	using static ServiceStudio.Model.Nodes;
 	using ServiceStudio.Plugin.DataManipulationSmartAssistant.Telemetry;
 	using BridaNia.Model.Logic.Aggregates.Database;
 

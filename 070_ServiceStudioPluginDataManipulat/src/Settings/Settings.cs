@@ -1,6 +1,5 @@
 using BridaNia.Model.Implementation;
 using ServiceStudio.Plugins.AI.Common.Settings;
-using ServiceStudio.Shell;
 using System.Diagnostics;
 
 namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Settings

@@ -1,8 +1,7 @@
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Interfaces.Abstract;
 using ServiceStudio.PluginAPI.AI.NaturalLanguage;
-using RemoteEngine.Request;
+using static ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine.RemoteEngine.Request;
 
 namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine.Sentence;
 

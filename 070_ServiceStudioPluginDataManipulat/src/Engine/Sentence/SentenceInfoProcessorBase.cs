@@ -1,7 +1,6 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Interfaces.Abstract;
 using ServiceStudio.PluginAPI.AI.NaturalLanguage;
-using RemoteEngine.Request;
+using static ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine.RemoteEngine.Request;
 
 namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine.Sentence;
 

@@ -1,6 +1,6 @@
 using BridaNia.Model;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Descriptors;

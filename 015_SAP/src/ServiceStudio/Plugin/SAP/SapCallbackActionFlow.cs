@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using ServiceStudio.Undo;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Plugin.SAP
 {

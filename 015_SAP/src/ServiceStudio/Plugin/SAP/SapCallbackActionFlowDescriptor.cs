@@ -1,13 +1,9 @@
 using ServiceStudio.PluginAPI;
-using ServiceStudio.PluginAPI.Attributes;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
-using ServiceStudio.PluginAPI.Model.Structure;
-using ServiceStudio.PluginAPI.Widgets;
-using ServiceStudio.PluginAPI.Widgets.ToolbarButton;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.Plugin.SAP.Enumerations;
-using ServiceStudio.Plugin.SAP.Resources;
 using ServiceStudio.PluginAPI.Model.Integration;
 using BridaNia.Model.Plugins;
 using System;

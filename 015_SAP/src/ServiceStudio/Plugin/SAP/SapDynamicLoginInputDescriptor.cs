@@ -17,7 +17,6 @@ namespace ServiceStudio.Plugin.SAP
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.PluginAPI.Descriptors;
 	using ServiceStudio.PluginAPI.Model;
-	using ServiceStudio.PluginAPI.Types;
 	
 	/// <summary>
 	/// Represents an input parameter for a SAP function in the application model.

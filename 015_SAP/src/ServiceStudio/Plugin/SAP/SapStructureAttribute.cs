@@ -16,7 +16,6 @@ namespace ServiceStudio.Plugin.SAP
 	using BridaNia.Model.Types;
 	using BridaNia.ObjectKeys;
 	using ServiceStudio.Model;
-	using ServiceStudio.PluginAPI.Types;
 	using ServiceStudio.Undo;
 	
 	/// <summary>

@@ -2,7 +2,6 @@ using BridaNia.Internal.Db;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.UIControlsHelper;
 using ServiceStudio.Plugin.SAP.Enumerations;
 using ServiceStudio.Plugin.SAP.Utils;
 using ServiceStudio.PluginAPI;

@@ -20,7 +20,6 @@ namespace ServiceStudio.Plugin.SAP
 	using ServiceStudio.PluginAPI.Commands;
 	using ServiceStudio.PluginAPI.Descriptors;
 	using ServiceStudio.PluginAPI.Model;
-	using ServiceStudio.PluginAPI.Types;
 	
 	/// <summary>
 	/// Represents a SAP structure element in the application model.

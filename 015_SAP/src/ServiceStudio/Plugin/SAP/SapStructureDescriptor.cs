@@ -1,6 +1,5 @@
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
-using BridaNia.RuntimeCommon.UIControlsHelper;
 using ServiceStudio.Plugin.SAP.Enumerations;
 using ServiceStudio.Plugin.SAP.Utils;
 using ServiceStudio.PluginAPI;

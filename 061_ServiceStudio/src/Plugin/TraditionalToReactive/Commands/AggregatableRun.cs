@@ -1,6 +1,5 @@
 using ServiceStudio.Model;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgets.Interfaces;
+using static ServiceStudio.Model.Nodes;
 using System;
 using System.Collections.Generic;
 

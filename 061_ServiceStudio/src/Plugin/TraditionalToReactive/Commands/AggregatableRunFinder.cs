@@ -5,8 +5,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
     using System.Linq;
     using ServiceStudio.Commands.FlowEditor;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
-    using ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Nodes;
 
     /// <summary>Walks the Start branch to gather consecutive aggregatable runs.</summary>
     internal sealed class AggregatableRunFinder(Func<AbstractNode, bool> isAggregatable, Func<AbstractNode, bool> isFusableBranchNode)

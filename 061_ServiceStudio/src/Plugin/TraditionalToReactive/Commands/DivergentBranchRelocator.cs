@@ -2,9 +2,9 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
     using System.Collections.Generic;
     using ServiceStudio.Model;
-    using ServiceStudio.Model.Flows;
-    using ServiceStudio.Model.Nodes;
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Flows;
+    using static ServiceStudio.Model.Nodes;
+    using static ServiceStudio.Model.Variables;
     using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
     /// <summary>Detaches and reattaches divergent targets during run extraction.</summary>

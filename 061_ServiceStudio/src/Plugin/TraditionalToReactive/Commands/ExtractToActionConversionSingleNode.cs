@@ -1,7 +1,7 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Commands.FlowEditor;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Scope;

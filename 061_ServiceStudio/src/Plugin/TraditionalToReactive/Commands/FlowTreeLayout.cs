@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Links;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Nodes;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

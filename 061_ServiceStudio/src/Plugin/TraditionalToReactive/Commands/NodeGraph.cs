@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Links;
+using static ServiceStudio.Model.Links;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -1,27 +1,20 @@
 using C5;
 using ServiceStudio.Commands;
-using ServiceStudio.Core;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Silk;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
-using ServiceStudio.Plugin.TraditionalToReactive.PresetReferenceActions;
-using ServiceStudio.Runtime.Silk;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.Model.Implementation.Logic.Nodes;
-using BridaNia.Model.Implementation.Logic.Nodes.Variables;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Logic.Nodes;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -5,16 +5,15 @@ using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NREvents;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRWidgets;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NREvents;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgetEvents;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
@@ -28,7 +27,6 @@ using static ServiceStudio.Plugin.TraditionalToReactive.Helpers.ExtensionMethods
 using AbstractWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
 using ComboBox = ServiceStudio.Model.WebWidgets.ComboBox;
 using WebBlockInstance = ServiceStudio.Model.NRWebWidgets.WebBlockInstance;
-using ServiceStudio.Model.NREntities;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

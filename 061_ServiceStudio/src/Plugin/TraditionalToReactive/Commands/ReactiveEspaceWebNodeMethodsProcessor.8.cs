@@ -1,14 +1,14 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRWebWidgetEvents;
-using ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRWebWidgetEvents;
+using static ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgetEvents;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.ObjectKeys;
 using System;
@@ -27,7 +27,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
     /// Processes the converted Reactive Widgets and Flow Event Handlers and adds them to the Reactive Web node
     /// Contains specific methods for converting Actions and Events inside Reactive Preparations
     /// </summary>
-    static class ReactiveEspaceWebNodeMethodsProcessor
+    static partial class ReactiveEspaceWebNodeMethodsProcessor
     {
         #region Container
         internal static void ProcessContainerWidgets(TWWebInteractiveContentNode originalWebNode, NRWebInteractiveContentNode newWebNode, TraditionalEspacePreparer preProcess)

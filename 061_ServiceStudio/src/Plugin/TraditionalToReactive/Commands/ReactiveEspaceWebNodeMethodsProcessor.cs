@@ -1,12 +1,12 @@
 using ServiceStudio.Clone;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Plugin.NRWidgets;
 using System;

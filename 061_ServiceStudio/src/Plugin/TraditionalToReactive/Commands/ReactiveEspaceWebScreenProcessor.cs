@@ -4,12 +4,8 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRInvocations;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRNodes.InlineWidgets;
-using ServiceStudio.Model.Services;
-using ServiceStudio.Shared;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
 using static ServiceStudio.Model.NRNodes.InlineWidgets.RichText;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

@@ -1,8 +1,8 @@
 using ServiceStudio.Clone;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -10,10 +10,10 @@ using ServiceStudio.Commands.FlowEditor;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.BasicTypes;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.BasicTypes;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Presenter;
 

@@ -7,15 +7,15 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.EntityActions;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.SystemClientActions;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.SystemClientActions;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

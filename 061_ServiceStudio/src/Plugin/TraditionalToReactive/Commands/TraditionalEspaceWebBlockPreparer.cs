@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter.Commands;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

@@ -1,44 +1,15 @@
 #nullable disable
-using ServiceStudio.Bi;
-using ServiceStudio.Common.GenericSearch;
-using ServiceStudio.Common.ReplacementScan;
-using ServiceStudio.Common.ReplacementScan.Actions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Bi;
-using ServiceStudio.Model.CE;
 using ServiceStudio.Model.Expressions;
-using ServiceStudio.Model.Expressions.Tokens;
-using ServiceStudio.Model.Expressions.Tokens.ElementReferences;
-using ServiceStudio.Model.Expressions.Tokens.References;
-using ServiceStudio.Model.Explorers;
-using ServiceStudio.Model.Filters;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Identifiers;
-using ServiceStudio.Model.Inputs;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Parameters;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Screens;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Plugin.TraditionalToReactive.Extensions;
-using ServiceStudio.Plugin.TraditionalToReactive.Validation;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.InvertMasterFlow;
-using ServiceStudio.Presenter.Modals;
-using ServiceStudio.Presenter.Modals.InvertMasterFlow;
-using ServiceStudio.Presenter.Validators;
-using ServiceStudio.Presenter.Validators.WarningTypes;
 using ServiceStudio.ServerCommunications;
-using ServiceStudio.ServerCommunications.Entities;
-using ServiceStudio.Utils.Extensions;
-using ServiceStudio.View.Styles;
-using ServiceStudio.View.Views;
-using ServiceStudio.View.Views.Canvas.Nodes;
-using ServiceStudio.View.Views.Docking.DockedTabs;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using BridaNia.Extensions;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -7,10 +7,10 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using ReferenceExpressionElement = ServiceStudio.Expressions.ExpressionElements.ReferenceExpressionElement;
 
@@ -20,7 +20,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
     /// Contains methods that prepare Web <see cref="AbstractWebInteractiveContentNode"/> (except <see cref="PopupBlock"/>)
     /// for conversion from Traditional UI to Reactive UI.
     /// </summary>
-    internal static class TraditionalEspaceWebNodeMethodsPreparer
+    internal static partial class TraditionalEspaceWebNodeMethodsPreparer
     {
         private const string LocalPrefix = "Local_";
         private const string AggregateAssignName = "Set Aggregate Inputs";

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgetEvents;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.WebWidgetEvents;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI;
 using static ServiceStudio.Plugin.TraditionalToReactive.Commands.MigrateToReactive;
 using Activity = ServiceStudio.Model.Flows.Activity;
@@ -17,9 +17,9 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.ProcessNodes;
-using ServiceStudio.Model.ActivityElementActions;
-using ServiceStudio.Model.ProcessActions;
+using static ServiceStudio.Model.ProcessNodes;
+using static ServiceStudio.Model.ActivityElementActions;
+using static ServiceStudio.Model.ProcessActions;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.ActivityElementActions;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.ActivityElementActions;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.ProcessActions;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.ProcessActions;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

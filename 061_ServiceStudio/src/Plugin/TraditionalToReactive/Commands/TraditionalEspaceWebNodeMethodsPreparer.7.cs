@@ -1,13 +1,13 @@
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter.Commands;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Expressions;
 using System.Linq;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Plugin.TraditionalToReactive.Commands;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;

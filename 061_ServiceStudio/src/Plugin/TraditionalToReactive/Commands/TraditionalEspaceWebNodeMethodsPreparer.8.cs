@@ -1,19 +1,17 @@
 using ServiceStudio.Model;
 using System.Collections.Generic;
 using System.Linq;
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using ServiceStudio.Expressions;
 using System;
 using ServiceStudio.Expressions.ExpressionElements;
-using ServiceStudio.Plugin.TraditionalToReactive.RegexPatterns;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Clone;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Attributes;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -4,10 +4,10 @@ using System.Linq;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
-using ServiceStudio.Model.WebWidgets;
+using static ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

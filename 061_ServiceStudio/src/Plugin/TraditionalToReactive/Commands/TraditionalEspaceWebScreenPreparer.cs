@@ -1,10 +1,7 @@
 #nullable disable
-using ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.Properties;
-using ServiceStudio.Model.Screens;
-using ServiceStudio.Plugin.TraditionalToReactive.Extensions;
 using ServiceStudio.Presenter.Commands;
-using BridaNia.Extensions;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

@@ -1,9 +1,8 @@
 using System.Linq;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataSetOperations;
-using ServiceStudio.Model.NRWebWidgets;
+using static ServiceStudio.Model.DataSetOperations;
+using static ServiceStudio.Model.NRWebWidgets;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Expressions.Constants;
 namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 {
     internal static class ConvertPagination

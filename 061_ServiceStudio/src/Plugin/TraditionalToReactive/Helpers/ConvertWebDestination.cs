@@ -7,13 +7,13 @@ using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Flows;
+using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.NewRuntime;
-using ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Variables;
+using static ServiceStudio.Model.NRFlows;
+using static ServiceStudio.Model.NRNodes;
+using static ServiceStudio.Model.Nodes;
+using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.TraditionalToReactive.Commands;
 using ServiceStudio.PluginAPI.Model;
 

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 {
-    using ServiceStudio.Model.Variables;
+    using static ServiceStudio.Model.Variables;
     using System.Text.RegularExpressions;
 
     /// <summary> Shared heuristics to decide whether a site property should be treated as a secret </summary>

@@ -1,8 +1,6 @@
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using ServiceStudio.Model.Widgets;
-using ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.Interfaces;
+using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Model.UI;
 using System;
 using System.Linq;
