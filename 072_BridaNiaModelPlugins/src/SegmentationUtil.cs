@@ -9,7 +9,7 @@ namespace BridaNia.Model.Plugins
     /// </summary>
     public static class SegmentationUtil
     {
-        public static bool IsMobile(SegmentationKind segmentationKind)
+        public static bool IsMobile(this SegmentationKind segmentationKind)
         {
             return segmentationKind.IsOneOf(SegmentationKind.Mobile, SegmentationKind.MobileLibrary);
         }
@@ -19,7 +19,7 @@ namespace BridaNia.Model.Plugins
             return IsMobile(ParseSegmentationKind(segmentationKind));
         }
 
-        public static bool IsReactive(SegmentationKind segmentationKind)
+        public static bool IsReactive(this SegmentationKind segmentationKind)
         {
             return segmentationKind.IsOneOf(SegmentationKind.CrossDevice, SegmentationKind.ReactiveLibrary);
         }

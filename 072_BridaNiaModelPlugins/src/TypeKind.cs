@@ -23,6 +23,12 @@ namespace BridaNia.Model.Plugins
         Time,
         Object,
         Element,
-        List
+        List,
+        // The names the integration plugins use for the same kinds.
+        Phone = PhoneNumber,
+        Number = Decimal,
+        Entity = List + 1,
+        User,
+        Record
     }
 }
