@@ -5,7 +5,7 @@ using ServiceStudio.Plugin.ChromeBrowserAdapter.Requests;
 using ServiceStudio.Plugin.ChromeBrowserAdapter.WebSocketConnector;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Debugger;
-using ServiceStudio.PluginAPI.Debugger.DebuggerAdapter;
+using static ServiceStudio.PluginAPI.Debugger.DebuggerAdapter;
 using ServiceStudio.PluginAPI.Telemetry;
 using BridaNia.Communication.Rest;
 using BridaNia.Communication.Rest.Exceptions;
@@ -23,7 +23,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
     /// Speaks the browser remote debugging protocol over a websocket; subclasses must override
     /// Name, which logging and telemetry read on every call.
     /// </summary>
-    public class ChromeDevToolsProtocolClient : CustomClientDescriptor<ChromeDevToolsProtocolClient>, IRemoteDebugProtocolClient
+    public class ChromeDevToolsProtocolClient : IRemoteDebugProtocolClient
     {
         private static readonly TimeSpan DefaultChromeTimeout = TimeSpan.FromSeconds(10);
 
@@ -64,7 +64,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
             {"protocol", this.Name }
         };
         private ServiceStudio.Plugin.ChromeBrowserAdapter.Requests.CallFrame currentFrame;
-        public override string GetParentFolder()
+        public virtual string GetParentFolder()
         {
             throw new NotImplementedException();
         }

@@ -365,7 +365,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
             return success;
         }
 
-        public override string GetHelpUrl(ICustomObject obj)
+        public virtual string GetHelpUrl(ICustomObject obj)
         {
             return "30135";
         }

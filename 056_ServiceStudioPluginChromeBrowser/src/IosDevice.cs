@@ -310,7 +310,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
             proxyLog = String.Empty;
         }
 
-        public override string GetHelpUrl(ICustomObject obj)
+        public virtual string GetHelpUrl(ICustomObject obj)
         {
             return "30130";
         }

@@ -2,6 +2,7 @@ using BridaNia.Communication.Rest;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Debugger;
+using static ServiceStudio.PluginAPI.Debugger.DebuggerAdapter;
 using ServiceStudio.PluginAPI.Telemetry;
 using SharpAdbClient.Exceptions;
 using System;
